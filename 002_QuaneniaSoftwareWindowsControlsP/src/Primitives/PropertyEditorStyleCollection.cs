@@ -1,0 +1,6 @@
+namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
+	/// <summary>
+	/// Represents a collection of <see cref="PropertyEditorStyle"/> objects.
+	/// </summary>
+	public class PropertyEditorStyleCollection : DeferrableObservableCollection<PropertyEditorStyle> {}
+}

@@ -1,0 +1,99 @@
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+
+namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
+	/// <summary>Represents a <see cref="TreeListView"/> row presenter element.</summary>
+	[DesignTimeVisible(false)]
+	public class TreeListViewRowPresenter : TreeListViewRowPresenterBase {
+		
+		/// <summary>Identifies the <see cref="Content"/> dependency property.</summary>
+		public static readonly DependencyProperty ContentProperty = ContentControl.ContentProperty.AddOwner(typeof(TreeListViewRowPresenter));
+		
+		/// <summary>Identifies the <see cref="IndentationIncrement"/> dependency property.</summary>
+		public static readonly DependencyProperty IndentationIncrementProperty = TreeListView.IndentationIncrementProperty.AddOwner(typeof(TreeListViewRowPresenter));
+		
+		/// <summary>Gets or sets the content.</summary>
+		/// <value>The content.</value>
+		public object Content {
+			get { return GetValue(ContentProperty); }
+			set { SetValue(ContentProperty, value); }
+		}
+
+		/// <summary>Creates a cell UI for a given column.</summary>
+		/// <param name="column">The column for which a cell will be created.</param>
+		/// <returns>The cell <see cref="UIElement"/>.</returns>
+		protected virtual UIElement CreateCell(TreeListViewColumn column) {
+			if (column == null)
+				return null;
+			TreeListViewCell treeListViewCell = new TreeListViewCell();
+			CellContentType cellContentType = column.CellContentType;
+
+			if ((column.DisplayMemberBinding != null) && ((cellContentType == CellContentType.DisplayMemberOnly) || (cellContentType == CellContentType.Auto))) {
+				TextBlock textBlock = new TextBlock();
+
+				textBlock.DataContext = Content;
+				textBlock.SetBinding(TextBlock.TextProperty, column.DisplayMemberBinding);
+				treeListViewCell.Content = textBlock;
+			}
+			else if ((Content != null) && ((cellContentType == CellContentType.PresenterContentOnly) || (cellContentType == CellContentType.Auto))) {
+				treeListViewCell.Content = Content;
+				if (column.CellTemplate != null)
+					treeListViewCell.ContentTemplate = column.CellTemplate;
+				if (column.CellTemplateSelector != null)
+					treeListViewCell.ContentTemplateSelector = column.CellTemplateSelector;
+			}
+			if (column.Index == 0) {
+				treeListViewCell.IsExpanderVisible = true;
+				treeListViewCell.SetBinding(TreeListViewCell.IndentationIncrementProperty, new Binding("IndentationIncrement") { Source = this});
+			}
+			treeListViewCell.SetBinding(StyleProperty, new Binding("CellContainerStyle") {Source = column});
+			return treeListViewCell;
+		}
+
+		/// <summary>Gets or sets the amount of indentation for each hierarchical level.</summary>
+		/// <value>The amount of indentation for each hierarchical level.</value>
+		public double IndentationIncrement {
+			get { return (double)GetValue(IndentationIncrementProperty); }
+			set { SetValue(IndentationIncrementProperty, value); }
+		}
+
+		/// <summary>Updates the child elements.</summary>
+		protected override void UpdateChildren() {
+			if (Children.Count != 0)
+				Children.Clear();
+
+			Binding binding = new Binding();
+
+			binding.Path = new PropertyPath(SplitterStyleProperty);
+			binding.Source = this;
+			Binding binding2 = new Binding();
+
+			binding2.Path = new PropertyPath(CanResizeProperty);
+			binding2.Source = this;
+
+			TreeListViewColumnCollection columns = Columns;
+
+			if (columns == null)
+				return;
+			foreach (TreeListViewColumn treeListViewColumn in columns) {
+				UIElement uie = CreateCell(treeListViewColumn);
+
+				if (uie != null) {
+					SetColumn(uie, treeListViewColumn.Index);
+					Children.Add(uie);
+				}
+				if (treeListViewColumn.IsResizable) {
+					TreeListViewSplitter treeListViewSplitter = new TreeListViewSplitter();
+
+					treeListViewSplitter.ResizeBehavior = GridResizeBehavior.CurrentAndNext;
+					SetColumn(treeListViewSplitter, treeListViewColumn.Index);
+					treeListViewSplitter.SetBinding(StyleProperty, binding);
+					treeListViewSplitter.SetBinding(UIElement.IsEnabledProperty, binding2);
+					Children.Add(treeListViewSplitter);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,41 @@
+namespace FenveZa.Menus
+{
+  /// <summary>
+  /// Enumerates possible menu sub-types
+  /// </summary>
+  /// <remarks>
+  /// This must match the DD enum MenuSubType in MaxEnums.h
+  /// </remarks>
+  public enum MenuSubType
+  {
+    /// <summary>
+    /// Core drive menu
+    /// </summary>
+    Core = 0,
+
+    /// <summary>
+    /// Application Menu (menu 22)
+    /// </summary>
+    Applications,
+
+    /// <summary>
+    /// Derivative drive menu
+    /// </summary>
+    Derivative,
+
+    /// <summary>
+    /// User Program menu (menu 18)
+    /// </summary>
+    UserProgram,
+
+    /// <summary>
+    /// Option setup menu
+    /// </summary>
+    OptionSetup,
+
+    /// <summary>
+    /// Option application menu
+    /// </summary>
+    OptionApplication
+  }
+}

@@ -1,0 +1,28 @@
+namespace FenveZa.Parameters
+{
+	/// <summary>
+	/// Specifies the strategy used by a particular ParameterList object for
+	/// caching parameter values.
+	/// </summary>
+	/// <remarks>
+	/// Only RefreshManually is implemented at this time. The calling client
+	/// must call the RefreshCacheIfRequired method to update ICachedParameter
+	/// values.
+	/// </remarks>
+	public enum ParameterCacheMode
+	{
+		/// <summary>
+		/// Do not cache values. Get and Set operations occur directly on the
+		/// underlying device.
+		/// </summary>
+		NoCache = 0,
+
+		/// <summary>
+		/// Cached values will be refreshed manually rather than being
+		/// subscribed to device events. After using indexers to establish
+		/// which cached values need refreshing, call
+		/// RefreshCacheIfRequired to update all dirty ICachedParameters.
+		/// </summary>
+		RefreshManually
+	}
+}

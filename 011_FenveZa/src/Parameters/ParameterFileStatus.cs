@@ -1,0 +1,36 @@
+namespace FenveZa.Parameters
+{
+    /// <summary>
+    /// Result of parameter file operations. OK is 1 and every failure is negative, so any value
+    /// below zero is a failure.
+    /// </summary>
+    public enum ParameterFileStatus
+    {
+        /// <summary>
+        /// Success. The enum has no zero member, so a default instance is not OK.
+        /// </summary>
+        OK = 1,
+        UnrecognisedFile = -1,
+        UnrecognisedVersion = -2,
+        FileNotFound = -3,
+        FileReadOnly = -4,
+        PermissionDenied = -5,
+        NotInitialised = -6,
+        /// <summary>
+        /// Failure codes -7 and below include read-format errors, unknown drive type or model, and
+        /// user cancellation.
+        /// </summary>
+        FileLocationInvalid = -7,
+        GeneralFail = -8,
+        MalformedFile = -9,
+        MissingConvertRulesFile = -10,
+        UnrecognisedAlneViaParfile = -11,
+        UnrecognisedDriveType = -12,
+        UnrecognisedDriveModel = -13,
+        /// <summary>
+        /// The user cancelled the operation.
+        /// </summary>
+        UserCancelled = -14,
+        UnsupportedClientVersion = -15
+    }
+}

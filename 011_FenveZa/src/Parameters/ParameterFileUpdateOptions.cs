@@ -1,0 +1,52 @@
+namespace FenveZa.Parameters
+{
+  /// <summary>
+  /// Options regarding how parameter files are updated
+  /// </summary>
+  [System.Flags]
+  public enum ParameterFileUpdateOptions
+  {
+    /// <summary>
+    /// Process options
+    /// </summary>
+    /// <remarks>
+    /// Currently required for backwards compatibility
+    /// </remarks>
+    IncludeOptions = 1,
+
+    /// <summary>
+    /// Fuzzy match option sets
+    /// </summary>
+    /// <remarks>
+    /// Currently required for backwards compatibility
+    /// </remarks>
+    UpdateOnlyMatchingOptions = 2,
+
+    /// <summary>
+    /// Update existing parameters
+    /// </summary>
+    UpdateExistingValues = 4,
+
+    /// <summary>
+    /// Instead of failing a parameter set, replace it with the default value
+    /// </summary>
+    UseDefaultValueIfValueStatusBad = 8,
+
+    /// <summary>
+    /// Do not upload parameters if the device set is already applied
+    /// </summary>
+    /// <remarks>
+    /// Normally, the check of the CRCs of the menus is done using the drive
+    /// menu CRCs. If this option is true, it will instead compare the
+    /// calculated CRCs of the parameter set with the menu CRCs. This may or
+    /// may not improve performance - depending on how busy the drive
+    /// comms route is.
+    /// </remarks>
+    SkipParametersIfDeviceMatches = 16,
+
+    /// <summary>
+    /// Skip parameter settings, update only fdbk CRC
+    /// </summary>
+    SkipParameters = 32
+  }
+}

@@ -1,0 +1,14 @@
+namespace FenveZa.Parameters
+{
+    /// <summary>
+    /// Naming of the parameter number layout; the shown code gives each member a name only, with no
+    /// digit widths attached.
+    /// </summary>
+    public enum ParameterNumberFormat
+    {
+        TwoTwo,
+        ThreeThree,
+        TwoThree,
+        ThreeTwo
+    }
+}

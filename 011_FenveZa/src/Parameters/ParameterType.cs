@@ -1,0 +1,17 @@
+namespace FenveZa.Parameters
+{
+    /// <summary>
+    /// The types of parameter.
+    /// </summary>
+    public enum ParameterType
+    {
+        /// <summary>
+        /// Member order fixes the underlying values 0 to 3, so inserting a member renumbers every
+        /// one after it.
+        /// </summary>
+        Bit,
+        Enum,
+        Numeric,
+        String,
+    }
+}

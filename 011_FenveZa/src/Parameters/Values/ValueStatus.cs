@@ -1,0 +1,95 @@
+using System;
+
+namespace FenveZa.Parameters.Values
+{
+    /// <summary>
+    /// Return results of value requests and sets
+    /// </summary>
+    public enum ValueStatus
+    {
+        /// <summary>
+        /// Unknown status, e.g. start value
+        /// </summary>
+        Unknown = -200,
+
+        /// <summary>
+        /// Read or write successful
+        /// </summary>
+        Ok = 0x0000,
+
+        /// <summary>
+        /// Read successful, but the value has been converted
+        /// </summary>
+        OkConverted = 0x0001,
+
+        /// <summary>
+        /// Write successful, but the value has been clamped to the parameter's min./max values
+        /// </summary>
+        OkClamped = 0x0002,
+
+        /// <summary>
+        /// Value could not be read or set because the number referenced was not the correct address/parameter type
+        /// </summary>
+        FailAddressType = -0x1,
+
+        /// <summary>
+        /// Value could not be read or set because the operation timed out
+        /// </summary>
+        FailTimeout = -0x2,
+
+        /// <summary>
+        /// Value could not be set because the access rights to the parameter were insufficient
+        /// </summary>
+        FailAccessDenied = -0x3,
+
+        /// <summary>
+        /// Value could not be set because the parameters/thread does not exist
+        /// </summary>
+        FailDoesNotExist = -0x4,
+
+        /// <summary>
+        /// Value could not be set/read because the data type is incorrect
+        /// </summary>
+        FailDataType = -0x5,
+
+        /// <summary>
+        /// Could not read the value
+        /// </summary>
+        FailRead = -0x6,
+
+        /// <summary>
+        /// Could not write the value
+        /// </summary>
+        FailWrite = -0x7,
+
+        /// <summary>
+        /// Value not readable
+        /// </summary>
+        FailNotReadable = -0x8,
+
+        /// <summary>
+        /// Value not writable
+        /// </summary>
+        FailNotWritable = -0x9,
+
+        /// <summary>
+        /// Value set out of range
+        /// </summary>
+        FailOverRange = -0xA,
+
+        /// <summary>
+        /// Invalid request for value
+        /// </summary>
+        FailRequestInvalid = -0xB,
+
+        /// <summary>
+        /// Returned value too big
+        /// </summary>
+        FailResponseToBig = -0xC,
+
+        /// <summary>
+        /// Decimal place setting not valid
+        /// </summary>
+        FailDecimalPlace = -0xD,
+    }
+}

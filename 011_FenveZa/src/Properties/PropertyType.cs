@@ -1,0 +1,65 @@
+using System;
+
+namespace FenveZa.Properties
+{
+    /// <summary>
+    /// List of generic property types and possible constraints
+    /// </summary>
+    public enum PropertyType
+    {
+        /// <summary>
+        /// Empty, "no value" placeholder (use default value)
+        /// </summary>
+        Empty = 0,
+
+        /// <summary>
+        /// True or false
+        /// </summary>
+        Boolean,
+
+        /// <summary>
+        /// Number (integer may have min./max. constraints)
+        /// </summary>
+        Integer,
+
+        /// <summary>
+        /// Unsigned integer (positive integers only, may have max. constraint)
+        /// </summary>
+        UnsignedInteger,
+
+        /// <summary>
+        /// Fixed point decimal number
+        /// </summary>
+        Decimal,
+
+        /// <summary>
+        /// Floating point number
+        /// </summary>
+        FloatingPoint,
+
+        /// <summary>
+        /// Translatable string
+        /// </summary>
+        TranslatableString,
+
+        /// <summary>
+        /// List of mnemonics
+        /// </summary>
+        MnemonicList,
+
+        /// <summary>
+        /// Filepath to a file
+        /// </summary>
+        File,
+
+        /// <summary>
+        /// Any other serialisable type
+        /// </summary>
+        Object,
+
+        /// <summary>
+        /// Text string
+        /// </summary>
+        String
+    }
+}

@@ -1,0 +1,15 @@
+namespace FenveZa.Slots
+{
+    /// <summary>
+    /// Type of slot
+    /// </summary>
+    public enum SlotType
+    {
+        // Inactive slot due to device not actually having slot
+        Disabled = 0,
+        // User changeable slot (push to pull out module)
+        User,
+        // Internal slot (with pullout tabs)
+        Internal
+    };
+}

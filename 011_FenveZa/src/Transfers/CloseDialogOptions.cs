@@ -1,0 +1,21 @@
+namespace FenveZa.Transfers
+{
+    /// <summary>
+    /// Options when to close the transfer dialog.
+    /// </summary>
+    public enum CloseDialogOptions
+    {
+        /// <summary>
+        /// The user has to close the dialog.
+        /// </summary>
+        UserClose,
+        /// <summary>
+        /// The dialog is closed automatically on success.
+        /// </summary>
+        AutoCloseOnSuccess,
+        /// <summary>
+        /// The dialog is closed automatically.
+        /// </summary>
+        AlwaysClose
+    }
+}

@@ -1,0 +1,351 @@
+using System;
+using FenveZa.Connection;
+using FenveZa.Devices;
+using FenveZa.Parameters.Values;
+
+namespace FenveZa.Transfers
+{
+    /// <summary>
+    /// Different types of transfer jobs (e.g. file transfer, parameter transfer, etc)
+    /// </summary>
+    public enum TransferType
+    {
+        /// <summary>
+        /// Parameters are transferred
+        /// </summary>
+        ParameterTransfer,
+        /// <summary>
+        /// PLC program is transferred
+        /// </summary>
+        ProgramTransfer,
+        /// <summary>
+        /// File transfer operation
+        /// </summary>
+        FileTransfer,
+        /// <summary>
+        /// Firmware transfer
+        /// </summary>
+        FirmwareTransfer,
+        /// <summary>
+        /// Webpages transfer
+        /// </summary>
+        WebpagesDeployment,
+        /// <summary>
+        /// Boot application deployment
+        /// </summary>
+        UserBootApplication,
+        /// <summary>
+        /// Finalise job
+        /// </summary>
+        Finalisation
+    }
+
+    /// <summary>
+    /// Direction as seen from the device: ToDevice writes, FromDevice reads.
+    /// </summary>
+    public enum TransferDirection
+    {
+        /// <summary>
+        /// Transfer to drive (or write data)
+        /// </summary>
+        ToDevice,
+        /// <summary>
+        /// Transfer from drive (or read data)
+        /// </summary>
+        FromDevice
+    }
+
+
+    /// <summary>
+    /// Current state of a transfer job
+    /// </summary>
+    public enum TransferState
+    {
+        /// <summary>
+        /// Unknown, not set
+        /// </summary>
+        Unknown, 
+        /// <summary>
+        /// Waiting to be started (or resumed)
+        /// </summary>
+        Pending,
+        /// <summary>
+        /// Active and making progress
+        /// </summary>
+        Active,
+        /// <summary>
+        /// Finished
+        /// </summary>
+        Completed,
+        /// <summary>
+        /// Job was cancelled and is clearing up
+        /// </summary>
+        Cancelling,
+        /// <summary>
+        /// Job has been cancelled and clean-up is complete
+        /// </summary>
+        Cancelled,
+        /// <summary>
+        /// Job is now disabled
+        /// </summary>
+        Disabled,
+        /// <summary>
+        /// Job is being previewed
+        /// </summary>
+        Previewing,
+        /// <summary>
+        /// Job was skipped
+        /// </summary>
+        Skipped
+    }
+
+    /// <summary>
+    /// The result of the job after completion
+    /// </summary>
+    public enum TransferResult
+    {
+        /// <summary>
+        /// Not yet performed
+        /// </summary>
+        None,
+        /// <summary>
+        /// Completed successfully
+        /// </summary>
+        Completed,
+        /// <summary>
+        /// Completed but there were errors in some sub-task
+        /// </summary>
+        CompletedWithWarnings,
+        /// <summary>
+        /// Failed to complete
+        /// </summary>
+        Failed,
+        /// <summary>
+        /// Cancelled by user after being active
+        /// </summary>
+        Cancelled
+    }
+
+    /// <summary>
+    /// Method to control how parameters are transferred
+    /// </summary>
+    public enum ParameterTransferMethod
+    {
+        /// <summary>
+        /// Let the system decide based on information available
+        /// </summary>
+        Default,
+        /// <summary>
+        /// Use the optimised method (probably defined by group if set, otherwise defined by parameter memory type like before controller)
+        /// </summary>
+        Optimised,
+        /// <summary>
+        /// Group parameters (or sets of parameters) into consecutive blocks of memory based on special criteria (e.g. a group of parameters that are part of a user menu)
+        /// </summary>
+        ParameterBlocks,
+        /// <summary>
+        /// Send/receive each parameter separately
+        /// </summary>
+        SingleParameters
+    }
+
+    /// <summary>
+    /// Status from last performed transfer
+    /// </summary>
+    public enum PreviewResult
+    {
+        /// <summary>
+        /// No results
+        /// </summary>
+        NoPreview = 0,
+        /// <summary>
+        /// Success
+        /// </summary>
+        Ok,
+        /// <summary>
+        /// No comms with the drive with that node
+        /// </summary>
+        NoComms,
+        /// <summary>
+        /// Derivative doesn't match
+        /// </summary>
+        DriveDerivativeMismatch,
+        /// <summary>
+        /// No parameter file given
+        /// </summary>
+        NoParameterFile,
+        /// <summary>
+        /// Parameter file is invalid
+        /// </summary>
+        InvalidParameterFile,
+        /// <summary>
+        /// Drive is active
+        /// </summary>
+        DriveActive,
+        /// <summary>
+        /// Other error
+        /// </summary>
+        Error,
+        /// <summary>
+        /// Operation was cancelled
+        /// </summary>
+        Cancelled
+    }
+
+    /// <summary>
+    /// What options control how to transfer a parameter file to/from a device
+    /// </summary>
+    public enum ParameterFileType
+    {
+        /// <summary>
+        /// Automatically work out the file type
+        /// </summary>
+        AutoDetect,
+        /// <summary>
+        /// Full file (including kernel, language and comms parameters)
+        /// </summary>
+        Full,
+        /// <summary>
+        /// Macro file (customisations in a given language)
+        /// </summary>
+        Macro,
+        /// <summary>
+        /// Full file but filters the values to just the ones that differ from the defaults
+        /// </summary>
+        DifferenceFromDefault
+    }
+
+    /// <summary>
+    /// Status for group assignment
+    /// </summary>
+    public enum TransferManagerState
+    {
+        /// <summary>
+        /// Not yet populated on given target
+        /// </summary>
+        Stopped = 0,
+        /// <summary>
+        /// Not transferring status or being looked at
+        /// </summary>
+        Inactive,
+        /// <summary>
+        /// Active
+        /// </summary>
+        Processing,
+        /// <summary>
+        /// Paused for some reason, e.g. transferring groups but when the target was
+        /// reset without a kick, we stop transferring groups but resume the current group.
+        /// </summary>
+        Paused
+    }
+
+    /// <summary>
+    /// Advanced transfer options given to transfer job on construction
+    /// </summary>
+    [Flags]
+    public enum PostDownloadAction
+    {
+        /// <summary>
+        /// Don't do anything more afterwards. Parameters are untouched.
+        /// </summary>
+        None = 0,
+        /// <summary>
+        /// Set parameters on drive under general classification
+        /// </summary>
+        ResetDrive = 0x01,
+        /// <summary>
+        /// Set parameters on drive option module under general classification
+        /// </summary>
+        ResetOptions = 0x02,
+        /// <summary>
+        /// Resets the drive, the options and saves drive/options parameters to store.
+        /// </summary>
+        SaveAndResetDrive = 0x1+0x4
+    }
+
+    /// <summary>
+    /// Interface required by transfer jobs for them to be added successfully to the transfer manager
+    /// </summary>
+    public interface ITransferJob
+    {
+        /// <summary>
+        /// Title, image and category are settable display metadata.
+        /// </summary>
+        string Title { get; set; }
+        Uri ImageSource { get; set; }
+        string Category { get; set; }
+        TransferType Type { get; set; }
+        TransferDirection Direction { get; }
+        IDevice Device { get; }
+        /// <summary>
+        /// Settable, so the size can be filled in once it is known.
+        /// </summary>
+        long Size { get; set; }
+        TimeSpan TimeTaken { get; }
+
+        /// <summary>
+        /// Identifies the job within a manager, used by GetJobByQueueId.
+        /// </summary>
+        int QueueId { get; set; }
+        /// <summary>
+        /// Null when the job is not part of a compound job.
+        /// </summary>
+        ICompoundTransferJob Parent { get; set; }
+
+        /// <summary>
+        /// Preview reports its outcome later through PreviewCompleted; the bool is returned
+        /// straight away.
+        /// </summary>
+        bool Preview();
+        /// <summary>
+        /// Returns a bool when called; progress and the result arrive through StateChanged,
+        /// ProgressChanged and TransferCompleted.
+        /// </summary>
+        bool Start();
+        bool Cancel();
+        /// <summary>
+        /// Reset returns the job to a state where it can be run again.
+        /// </summary>
+        void Reset();
+
+        /// <summary>
+        /// True if the transfer job is enabled (should be transferred), false if it has
+        /// been disabled.
+        /// </summary>
+        bool IsEnabled { get; set; }
+        /// <summary>
+        /// True if the transfer job can run in the background (not immediately
+        /// tying up UI interaction - think "the transfer document window is open"
+        /// or "the transfer progress dialog is open", indicating the user is waiting -
+        /// versus "the transfer doc is closed and the parameter file is in the
+        /// background tool window")
+        /// </summary>
+        bool StartInBackground { get; }
+        /// <summary>
+        /// True if the transfer job can be set to go to the background (and therefore
+        /// hide the progress dialog for this individual task)
+        /// </summary>
+        bool CanGoToBackground { get; }
+        /// <summary>
+        /// When false, callers should not offer cancellation.
+        /// </summary>
+        bool CanCancel { get; }
+
+        /// <summary>
+        /// State tracks progress (Pending, Active, Cancelling and so on); Result holds the outcome
+        /// once finished.
+        /// </summary>
+        TransferState State { get; }
+        TransferResult Result { get; }
+        /// <summary>
+        /// Uses the ValueStatus codes: negative means failure and zero or above means success.
+        /// </summary>
+        ValueStatus StatusCode { get; }
+        TransferResultItemList TransferResultList { get; }
+
+        event EventHandler StateChanged;
+        event EventHandler TransferCompleted;
+        event EventHandler<Connection.TransferProgressEventArgs> ProgressChanged;
+        event EventHandler<TransferPreviewEventArgs> PreviewCompleted;
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+
+namespace FenveZa.CommsServer
+{
+	/// <summary>
+	/// Exception when arguments to explorer are invalid
+	/// </summary>
+	[Serializable()]
+	public class ExplorerArgumentsInvalidException : Exception 
+	{
+		/// <summary>
+		/// Standard .NET constructor without arguements
+		/// </summary>
+		public ExplorerArgumentsInvalidException() : base()
+		{	
+		}
+
+		/// <summary>
+		/// Standard .NET constructor with message
+		/// </summary>
+		/// <param name="message">message for the error</param>
+		public ExplorerArgumentsInvalidException(string message) : base(message)
+		{
+		}
+
+		/// <summary>
+		/// Standard .NET constructor with message and inner exception
+		/// </summary>
+		/// <param name="message">message for the error</param>
+		/// <param name="innerException">an inner exception</param>
+		public ExplorerArgumentsInvalidException(string message, Exception innerException) : base(message, innerException)
+		{
+		}
+
+		/// <summary>
+		/// Standard .NET constructor for doing a deserial(e)ization
+		/// </summary>
+		/// <param name="info">info</param>
+		/// <param name="context">context</param>
+		protected ExplorerArgumentsInvalidException(
+			System.Runtime.Serialization.SerializationInfo info, 
+			System.Runtime.Serialization.StreamingContext context) : base(info, context)
+		{
+		}
+
+	}
+
+
+}

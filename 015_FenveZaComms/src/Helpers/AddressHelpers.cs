@@ -1,0 +1,31 @@
+using System;
+using FenveZa.Connection;
+
+namespace FenveZa.Comms.Helpers
+{
+    public static class AddressHelpers
+    {
+        public static CommsAddress Convert(FenveZa.CommsServer.CommsAddress address, int comport = 0, int tcpport = 0)
+        {
+            CommsAddress newAddr;
+            if (address.IsIPBased)
+            {
+                // Network addresses keep their IP and option number; comport is ignored.
+                newAddr = new CommsAddress(address.IpAddress, address.OptionAddressAsInteger, tcpport);
+            }
+            else
+            {
+                // Serial addresses are rebuilt from the server address's text, so comport is used
+                // here and tcpport is ignored.
+                CommsAddress.TryParse(address.ToString(), comport, out newAddr);
+            }
+            return newAddr;
+        }
+
+        public static FenveZa.CommsServer.CommsAddress Convert(CommsAddress address)
+        {
+            // Round-trips through the string form.
+            return FenveZa.CommsServer.CommsAddress.Parse((string)address);
+        }
+    }
+}

@@ -1,0 +1,3 @@
+namespace FenveZa.Comms.UI.Common
+{
+}

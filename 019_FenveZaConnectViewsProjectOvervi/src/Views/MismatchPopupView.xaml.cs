@@ -1,0 +1,16 @@
+using FenveZa.Connect.Views.ProjectOverview.ViewModels;
+using System.Windows.Controls;
+
+namespace FenveZa.Connect.Views.ProjectOverview.Views
+{
+    public partial class MismatchPopupView : UserControl
+    {
+        /// <summary>
+        /// Popup content is declared in XAML; this view adds no behaviour beyond loading it.
+        /// </summary>
+        public MismatchPopupView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using FenveZa.ExtendedMotorDatabase.Models.Motors;
+
+namespace FenveZa.ExtendedMotorDatabase.Models.Motors.Custom
+{
+    public interface ILsRpmCustomMotor : ICustomMotor, ILsRpmMotor
+    {
+        /// <summary>
+        /// User-defined low-speed motors also carry these values, which the base low-speed model
+        /// lacks.
+        /// </summary>
+        decimal? StatorInductance { get; set; }
+
+        decimal? PositionFeedbackPhaseAngle { get; set; }
+
+        decimal? NoLoadLq { get; set; }
+
+        decimal? Kt { get; set; }
+    }
+}

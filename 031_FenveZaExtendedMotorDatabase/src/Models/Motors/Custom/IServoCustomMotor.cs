@@ -1,0 +1,12 @@
+using FenveZa.ExtendedMotorDatabase.Models.Motors;
+
+namespace FenveZa.ExtendedMotorDatabase.Models.Motors.Custom
+{
+    public interface IServoCustomMotor : ICustomMotor, IServoMotor
+    {
+        /// <summary>
+        /// Lq measured with no load, added for user-defined servo motors.
+        /// </summary>
+        decimal? NoLoadLq { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace FenveZa.GuidedSetup.Shared.Enums
+{
+    public enum DriveDefaults
+    {
+        /// <summary>
+        /// The values are explicit codes and must be kept exactly.
+        /// </summary>
+        Hz50 = 1233,
+
+        Hz60 = 1244,
+    }
+}

@@ -1,0 +1,18 @@
+namespace FenveZa.GuidedSetup.Shared.Enums
+{
+    public enum ErrorServiceKey
+    {
+        /// <summary>
+        /// The explicit codes identify each error and must stay fixed.
+        /// </summary>
+        None = 0,
+        MachineTypeNotSelected = 1,
+        DriveModeError = 2,
+        MissingSelectedEthernetDevice = 3,
+        /// <summary>
+        /// The Velocity limit of the drive is being decreased, which would lead to faults while the motor and drive maintain the locking speed
+        /// </summary>
+        EgbLockingSpeedBandParameter = 4,
+        UnitScalingRatioOutsideLimits = 5,
+    }
+}

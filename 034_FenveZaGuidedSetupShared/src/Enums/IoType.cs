@@ -1,0 +1,11 @@
+namespace FenveZa.GuidedSetup.Shared.Enums
+{
+    public enum IoType
+    {
+        /// <summary>
+        /// Digital is 0, which is also the default value.
+        /// </summary>
+        Digital = 0,
+        Analog = 1,
+    }
+}

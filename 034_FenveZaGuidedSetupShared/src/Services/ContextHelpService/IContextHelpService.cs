@@ -1,0 +1,7 @@
+namespace FenveZa.GuidedSetup.Shared.Services.ContextHelpService
+{
+    public interface IContextHelpService
+    {
+        string HelpSource { get; }
+    }
+}

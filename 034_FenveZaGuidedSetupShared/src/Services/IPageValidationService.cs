@@ -1,0 +1,9 @@
+using FenveZa.GuidedSetup.Shared.PageDescriptor;
+
+namespace FenveZa.GuidedSetup.Shared.Services
+{
+    public interface IPageValidationService
+    {
+        void Validate(IPageDescriptor pageDescriptor);
+    }
+}

@@ -1,0 +1,9 @@
+namespace FenveZa.GuidedSetup.Shared.Services.MacroFileService
+{
+    public interface IMacroFileService
+    {
+        IMacroFileServiceResponse Import();
+
+        IMacroFileServiceResponse Export();
+    }
+}

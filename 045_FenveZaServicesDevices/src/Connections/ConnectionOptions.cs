@@ -1,0 +1,17 @@
+using System;
+
+namespace FenveZa.Services.Devices.Connections
+{
+    /// <summary>
+    /// Parameters that may be set when performing a connection
+    /// </summary>
+    [Flags]
+    public enum ConnectionOptions
+    {
+        None = 0x0000,
+        /// <summary>
+        /// Bit flag; NoMonitor asks for the connection to be opened without a monitor.
+        /// </summary>
+        NoMonitor = 0x0001
+    }
+}

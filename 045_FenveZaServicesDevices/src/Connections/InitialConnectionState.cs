@@ -1,0 +1,35 @@
+namespace FenveZa.Services.Devices.Connections
+{
+   /// <summary>
+   /// Initial state of connections retrieved from connection manager
+   /// </summary>
+   public enum InitialConnectionState
+   {
+      /// <summary>
+      /// A new, disconnected connection
+      /// </summary>
+      Disconnected,
+      /// <summary>
+      /// A newly created connection that is connected.
+      /// </summary>
+      Connect,
+      /// <summary>
+      /// A newly created connection that is connected and identified.
+      /// </summary>
+      ConnectAndIdentify,
+      /// <summary>
+      /// Inherit state
+      /// </summary>
+      Inherit,
+      /// <summary>
+      /// Existing state. New connection will be in the same state as one that already exists, using the 
+      /// given settings, ie if one exists and is connected, then a new connection will be connected with the given settings.
+      /// and vice-versa for disconnected.
+      /// </summary>
+      Existing,
+      /// <summary>
+      /// Default effectively 'Inherit'
+      /// </summary>
+      Default = Inherit
+   }
+}

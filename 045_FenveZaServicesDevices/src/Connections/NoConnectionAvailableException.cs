@@ -1,0 +1,25 @@
+using System;
+
+namespace FenveZa.Services.Devices.Connections
+{
+   /// <summary>
+   /// Exception for the case where no connection can be obtained; the usual three exception
+   /// constructors.
+   /// </summary>
+   public class NoConnectionAvailableException : Exception
+   {
+      public NoConnectionAvailableException()
+      {
+      }
+
+      public NoConnectionAvailableException(string message)
+         : base(message)
+      {
+      }
+
+      public NoConnectionAvailableException(string message, Exception inner)
+         : base(message, inner)
+      {
+      }
+   }
+}

@@ -1,0 +1,34 @@
+using FenveZa.ExtendedMotorDatabase.Models.Database;
+
+namespace FenveZa.ExtendedMotorDatabase.Models.Motors.Custom;
+
+/// <summary>
+/// Motor class for custom elevator motors
+/// </summary>
+public class CustomElevatorMotor : ElevatorMotor, IElevatorCustomMotor
+{
+    /// <summary>
+    /// Constructs a new instance of the <see cref="CustomElevatorMotor"/> class.
+    /// </summary>
+    /// <param name="builder"><inheritdoc /></param>
+    internal CustomElevatorMotor(IDatabaseEntryBuilder builder) : base(builder)
+    {
+    }
+
+    /// <inheritdoc />
+    public override int CompareTo(IMotor? other)
+    {
+        // When the base ordering ties, a non-custom motor, or a custom motor of another kind,
+        // sorts after this one.
+        var result = base.CompareTo(other);
+        if (result != 0)
+            return result;
+
+        if (other is not ICustomMotor)
+            return -1;
+
+        return other is not IElevatorCustomMotor
+                   ? -1
+                   : result;
+    }
+}

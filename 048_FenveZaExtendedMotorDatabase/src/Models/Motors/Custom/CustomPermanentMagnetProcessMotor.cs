@@ -1,0 +1,34 @@
+using FenveZa.ExtendedMotorDatabase.Models.Database;
+
+namespace FenveZa.ExtendedMotorDatabase.Models.Motors.Custom;
+
+/// <summary>
+/// Motor class for custom process motors
+/// </summary>
+public class CustomPermanentMagnetProcessMotor : PermanentMagnetProcessMotor, IPermanentMagnetProcessCustomMotor
+{
+    /// <summary>
+    /// Constructs a new instance of the <see cref="CustomPermanentMagnetProcessMotor"/> class.
+    /// </summary>
+    /// <param name="builder"><inheritdoc /></param>
+    internal CustomPermanentMagnetProcessMotor(IDatabaseEntryBuilder builder) : base(builder)
+    {
+    }
+
+    /// <inheritdoc />
+    public override int CompareTo(IMotor? other)
+    {
+        // When the base ordering ties, a non-custom motor, or a custom motor that is not a
+        // permanent magnet process motor, sorts after this one.
+        var result = base.CompareTo(other);
+        if (result != 0)
+            return result;
+
+        if (other is not ICustomMotor)
+            return -1;
+
+        return other is not IPermanentMagnetProcessCustomMotor
+                   ? -1
+                   : result;
+    }
+}

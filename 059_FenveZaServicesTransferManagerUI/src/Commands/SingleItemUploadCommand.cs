@@ -1,0 +1,28 @@
+using FenveZa.Services.Transfer;
+using FenveZa.ActivityShell.Commands;
+using System.Windows;
+
+namespace FenveZa.Services.TransferManager.UI.Commands
+{
+    /// <summary>
+    /// Upload counterpart that derives from Command, so its fallback is the general rule.
+    /// </summary>
+    public class SingleItemUploadCommand : Command
+    {
+        // Assign a name for this command.
+        public SingleItemUploadCommand()
+            : base("Upload", "SingleItemUploadCommand", typeof(Command), "Upload item from the target")
+        {
+        }
+
+        protected override bool OnIsAvailable(ActivityShell.Commands.CommandContext commandContext)
+        {
+            // True only for a transferable item without transferable children.
+            if (commandContext != null && commandContext.Parameter != null
+                && commandContext.Parameter is FenveZa.Services.Transfer.ITransferableItem
+                && !((FenveZa.Services.Transfer.ITransferableItem)commandContext.Parameter).HasTransferableChildren)
+            return true;
+            return base.OnIsAvailable(commandContext);
+        }
+    }
+}

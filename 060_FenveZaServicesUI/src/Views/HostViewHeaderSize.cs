@@ -1,0 +1,12 @@
+namespace FenveZa.Services.UI.Views
+{
+    /// <summary>
+    /// Size of the header a host draws above a view; None hides it.
+    /// </summary>
+    public enum HostViewHeaderSize
+    {
+        Normal,
+        Compact,
+        None
+    }
+}

@@ -1,0 +1,14 @@
+namespace FenveZa.Services.UI.Workspace
+{
+    /// <summary>
+    /// Edge of the workspace, or floating, where a panel docks by default.
+    /// </summary>
+    public enum DockLocation
+    {
+        Top,
+        Left,
+        Right,
+        Bottom,
+        Floating
+    }
+}

@@ -1,0 +1,122 @@
+using NLog;
+using FenveZa.Devices;
+using FenveZa.Setup.Core;
+
+namespace FenveZa.Setup.Services.Devices.Proxies.DriveControl
+{
+	/// <summary>
+	/// Control for the family without an override: user programs are stopped and tuning is run
+	/// through the run and reverse parameters.
+	/// </summary>
+	public class OlympianDriveControlProxy : IDriveControlProxy, IProxy
+	{
+		private bool _hasDriveControl;
+
+		private IDriveProxy _driveProxy;
+
+		public bool EtherCATControlDisabled
+		{
+			get;
+			set;
+		}
+
+		public bool UserProgramDisabled
+		{
+			get;
+			set;
+		}
+
+		public IDriveProxy DriveProxy
+		{
+			get
+			{
+				return this._driveProxy;
+			}
+			set
+			{
+				this._driveProxy = value;
+			}
+		}
+
+		public bool HasDriveControl
+		{
+			get
+			{
+				return this._hasDriveControl;
+			}
+			set
+			{
+				this._hasDriveControl = value;
+			}
+		}
+
+		public OlympianDriveControlProxy(IDevice device)
+		{
+			this.DriveProxy = DeviceServices.GetDeviceProxy<IDriveProxy>(device);
+		}
+
+		public virtual bool GetDriveControl(bool ok, bool? runPermit)
+		{
+			if (ok)
+			{
+				// User programs are stopped before EtherCAT control is taken; the EtherCAT step
+				// still runs after a failed stop, using the ok value passed by reference.
+				this.UserProgramDisabled = this.DriveProxy.StopUserPrograms(ref ok);
+				if (this.DriveProxy.ModuleHasDriveControl())
+				{
+					this.EtherCATControlDisabled = this.DriveProxy.SetEtherCATDriveControl(ref ok, true);
+				}
+			}
+			if (ok)
+			{
+				this.HasDriveControl = true;
+			}
+			return ok;
+		}
+
+		public virtual bool RelinquishDriveControl(bool controlWordEnable)
+		{
+			bool flag = false;
+			bool flag2 = this.DriveProxy.WriteControlWordEnable(controlWordEnable);
+			bool flag3 = this.DriveProxy.WriteControlWord(0);
+			bool flag4 = this.DriveProxy.WriteRun(false);
+			// Unlike the other control proxies, UserProgramDisabled is not cleared here, so a
+			// later release writes the saved value again.
+			if (this.UserProgramDisabled)
+			{
+				this.DriveProxy.WriteOnboardUserProgramEnable(this.DriveProxy.OnBoardUserProgramState);
+			}
+			if (this.EtherCATControlDisabled)
+			{
+				this.DriveProxy.SetEtherCATDriveControl(ref flag, !this.EtherCATControlDisabled);
+			}
+			// Success depends only on the control word and run writes.
+			flag = (flag2 && flag3 && flag4);
+			if (flag)
+			{
+				this.HasDriveControl = false;
+			}
+			return flag;
+		}
+
+		public virtual bool TriggerAutoTune(bool runForwards)
+		{
+			bool flag = false;
+			// The direction is written before run, and run is written only if that write
+			// succeeded.
+			if (!runForwards)
+			{
+				flag = this.DriveProxy.WriteReverse(true);
+			}
+			else
+			{
+				flag = this.DriveProxy.WriteReverse(false);
+			}
+			if (flag)
+			{
+				flag = this._driveProxy.WriteRun(true);
+			}
+			return flag;
+		}
+	}
+}

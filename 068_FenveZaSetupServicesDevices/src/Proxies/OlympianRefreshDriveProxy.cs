@@ -1,0 +1,63 @@
+using System.Diagnostics.CodeAnalysis;
+using FenveZa.Devices;
+using FenveZa.Parameters.Values;
+using FenveZa.Setup.Core;
+using FenveZa.Setup.Parameters;
+using NLog;
+
+namespace FenveZa.Setup.Services.Devices.Proxies
+{
+	/// <summary>
+	/// Variant for the classifier value 3, which adds the control word override on parameters 6.85
+	/// and 6.86.
+	/// </summary>
+	public sealed class OlympianRefreshDriveProxy : OlympianDriveProxy
+	{
+		/// <summary>
+		/// Uses the protected base constructor, so BaseDevice is set here directly instead of
+		/// through the base constructor.
+		/// </summary>
+		public OlympianRefreshDriveProxy(IDevice device)
+		{
+			this.BaseDevice = device;
+			this.DeviceMatchesExpectation = device == null ? false : device.Classifier?.Family.Value == 3;
+		}
+
+		public override bool DeviceMatchesExpectation
+		{
+			get;
+		}
+
+		public override bool WriteControlWordOverride(bool driveEnable, bool runForward, bool jog, bool runReverse, bool forwardReverse, bool run, bool notStop, bool autoManual, bool analoguePresetReference, bool jogReverse, bool reset = false, bool watchdog = false)
+		{
+			// Packs the flags into bits 0 to 9 plus reset at bit 13 and watchdog at bit 14; bits
+			// 10 to 12 stay clear. For example, driveEnable, notStop and autoManual give 1 + 64 +
+			// 128 = 193.
+			int num = 0;
+			num = DriveProxyBase.SetBit(num, 0, driveEnable);
+			num = DriveProxyBase.SetBit(num, 1, runForward);
+			num = DriveProxyBase.SetBit(num, 2, jog);
+			num = DriveProxyBase.SetBit(num, 3, runReverse);
+			num = DriveProxyBase.SetBit(num, 4, forwardReverse);
+			num = DriveProxyBase.SetBit(num, 5, run);
+			num = DriveProxyBase.SetBit(num, 6, notStop);
+			num = DriveProxyBase.SetBit(num, 7, autoManual);
+			num = DriveProxyBase.SetBit(num, 8, analoguePresetReference);
+			num = DriveProxyBase.SetBit(num, 9, jogReverse);
+			num = DriveProxyBase.SetBit(num, 13, reset);
+			num = DriveProxyBase.SetBit(num, 14, watchdog);
+			return this.WriteParameter(6, 85, (PValue)(decimal)num);
+		}
+
+		public override bool WriteControlWordOverrideEnable(bool enable, bool disableUserProgramOnEnable)
+		{
+			// Enabling writes 2, not 1; disableUserProgramOnEnable is ignored here.
+			return this.WriteParameter(6, 86, (PValue)(decimal)((!enable) ? 0 : 2));
+		}
+
+		public override PValue ReadControlWordOverrideEnable()
+		{
+			return this.ReadParameter(6, 86);
+		}
+	}
+}

@@ -1,0 +1,29 @@
+using FenveZa.Connect.Extensions;
+using FenveZa.FeedbackSetup.ParameterDefinitions.Base;
+using FenveZa.Parameters;
+
+namespace FenveZa.FeedbackSetup.ParameterDefinitions.PositionInterface.Standard
+{
+    internal partial class ErrorDetectionLevelParameterDefinition : PositionInterfaceParameterPairDefinition
+    {
+        /// <summary>
+        /// EncoderTypes is not overridden here, so it must be supplied by another part of this
+        /// partial class.
+        /// </summary>
+        public ErrorDetectionLevelParameterDefinition(IDeviceParameterAccessor parameterSource, IConnectDevice parentDrive, int slotIndex, int interfaceNumber, bool isSiEncoder) : base(parameterSource, parentDrive, slotIndex, interfaceNumber, isSiEncoder) { }
+
+        protected override string BaseParameterName { get { return "ErrorDetectionLevel"; } }
+        /// <summary>
+        /// The caption resource differs from the base name, which is the name sent to the device.
+        /// </summary>
+        protected override string InterfaceCaption { get { return PIParameterCaptions.DriveEncoderDetectionLevelCaption; } }
+
+        /// <summary>
+        /// Creates a simple feedback parameter using the Base Parameter name, any provided UI captions, and the feedback types need for this parameter.
+        /// </summary>
+        internal override IParameter CreateParameter()
+        {
+            return CreateSimpleFeedbackParameter();
+        }
+    }
+}

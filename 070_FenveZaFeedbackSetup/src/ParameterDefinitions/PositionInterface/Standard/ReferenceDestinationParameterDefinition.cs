@@ -1,0 +1,28 @@
+using FenveZa.Connect.Extensions;
+using FenveZa.FeedbackSetup.ParameterDefinitions.Base;
+using FenveZa.Mechanical.Feedback;
+using FenveZa.Parameters;
+
+namespace FenveZa.FeedbackSetup.ParameterDefinitions.PositionInterface.Standard
+{
+    internal class ReferenceDestinationParameterDefinition : PositionInterfaceParameterPairDefinition
+    {
+        public ReferenceDestinationParameterDefinition(IDeviceParameterAccessor parameterSource, IConnectDevice parentDrive, int slotIndex, int interfaceNumber, bool isSiEncoder) : base(parameterSource, parentDrive, slotIndex, interfaceNumber, isSiEncoder) { }
+
+        protected override string BaseParameterName { get { return "ReferenceDestination"; } }
+        protected override string InterfaceCaption { get { return PIParameterCaptions.ReferenceDestinationCaption; } }
+        /// <summary>
+        /// No encoder types are listed, so the parameter is offered for every encoder type.
+        /// </summary>
+        protected override EncoderType[] EncoderTypes => null;
+
+        /// <summary>
+        /// Creates a simple feedback parameter using the Base Parameter name, any provided UI captions, and the feedback types need for this parameter.
+        /// </summary>
+        internal override IParameter CreateParameter()
+        {
+            // Gives null when the device has no such parameter on this interface or slot.
+            return CreateSimpleFeedbackParameter();
+        }
+    }
+}

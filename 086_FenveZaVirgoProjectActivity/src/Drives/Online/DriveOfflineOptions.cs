@@ -1,0 +1,17 @@
+using System;
+
+namespace FenveZa.Virgo.ProjectActivity.Drives.Online
+{
+    /// <summary>
+    /// Default copies user-modified parameters without an NV save. Combining both flags gives 3.
+    /// </summary>
+    [Flags]
+    public enum DriveOfflineOptions
+    {
+        None = 0,
+        CopyUserModifiedParameters = 1 << 0,
+        NVSave = 1 << 1,
+
+        Default = CopyUserModifiedParameters
+    }
+}

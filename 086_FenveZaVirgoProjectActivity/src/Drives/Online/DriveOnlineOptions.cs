@@ -1,0 +1,14 @@
+using System;
+
+namespace FenveZa.Virgo.ProjectActivity.Drives.Online
+{
+    [Flags]
+    public enum DriveOnlineOptions
+    {
+        /// <summary>
+        /// Setting the NoUI bit suppresses the prompts that Default mode may show.
+        /// </summary>
+        Default = 0, // get live user and synchronize params, choose SymData version or ask user if ambigous. Publish SymCode parameter values
+        NoUI = 1 << 0
+    }
+}

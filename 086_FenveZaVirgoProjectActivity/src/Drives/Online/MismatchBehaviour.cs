@@ -1,0 +1,15 @@
+namespace FenveZa.Virgo.ProjectActivity.Drives.Online
+{
+    /// <summary>
+    /// Chooses what happens when the drive and the project differ: ask, make one side match the
+    /// other, skip checks, or stay offline.
+    /// </summary>
+    public enum MismatchBehaviour
+    {
+        PromptUser,
+        ForceTargetMatch,
+        ForceProjectMatch,
+        DontValidate,
+        DontGoOnline
+    }
+}

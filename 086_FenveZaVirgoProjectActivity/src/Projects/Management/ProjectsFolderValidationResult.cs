@@ -1,0 +1,13 @@
+namespace FenveZa.Virgo.ProjectActivity.Projects.Management
+{
+    /// <summary>
+    /// The outcome of checking a projects folder.
+    /// </summary>
+    public enum ProjectsFolderValidationResult
+    {
+        Valid,
+        Empty,
+        NotFound,
+        Readonly
+    }
+}

@@ -1,0 +1,12 @@
+namespace FenveZa.Virgo.ProjectActivity.Templates
+{
+    /// <summary>
+    /// Where a template comes from: a generic template, a network scan or the user.
+    /// </summary>
+    public enum ProjectTemplateType
+    {
+        Generic,
+        CreateFromNetwork,
+        User
+    }
+}

@@ -1,0 +1,19 @@
+namespace FenveZa.Setup.Services.Devices.Proxies {
+
+    /// <summary>
+    /// Contract for taking drive control from the tool and handing it back, with the control flags
+    /// it keeps.
+    /// </summary>
+    public interface IDriveControlProxy : IProxy {
+        IDriveProxy DriveProxy { get; set;}
+        bool HasDriveControl { get; set;}
+        bool UserProgramDisabled { get; set;}
+        bool EtherCATControlDisabled { get; set;}
+        /// <summary>
+        /// Takes ok by value, so a caller can pass the earlier outcome in. The nullable flags allow
+        /// leaving run direction or permit unspecified.
+        /// </summary>
+        bool GetDriveControl(bool ok, bool? runForwards, bool? runPermit);
+        bool RelinquishDriveControl(bool controlWordEnable);
+    }
+}

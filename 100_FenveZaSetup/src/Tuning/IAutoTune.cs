@@ -1,0 +1,100 @@
+namespace FenveZa.Setup.Tuning {
+
+    using FenveZa.Devices;
+    using FenveZa.Parameters.Values;
+    using FenveZa.Setup.Parameters;
+    using FenveZa.Setup.Services.Devices.Proxies;
+    using System;
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// Auto-tune sequence steps. Most steps take ref ok so the sequence stops on the first failure.
+    /// </summary>
+    public interface IAutoTuneProxy : IProxy {
+        event EventHandler<AutoTuneStatusArgs> AutoTuneStatusChanged;
+        /// <summary>
+        /// Exposes the drive and control proxies the tune runs through.
+        /// </summary>
+        IDriveProxy _driveProxy { get; }
+        IDriveControlProxy driveControlProxy { get; }
+        /// <summary>
+        /// Holds the ramp mode saved by ConfigureRampMode, so it can be restored after the tune.
+        /// </summary>
+        PValue PreviousRampMode { get; set; }
+        bool Cancelled { get; set; }
+        bool UserProgramDisabled { get; set; }
+        IEnumerable<string> GetAutotuneTypes();
+        bool CheckDriveCommunications(ref bool ok);
+        bool CheckDriveHealthy(ref bool ok);
+        /// <summary>
+        /// cancelled is passed by value, so a cancel that arrives during the wait is not seen
+        /// through this argument.
+        /// </summary>
+        void WaitForDriveInactive(ref bool ok, bool cancelled);
+        bool ConfigureMovementPhasingTestMode(ref bool ok, int value);
+        bool GetDriveControl(bool ok, bool runForwards, bool runPermit);
+        bool ConfigureInertiaTuneSettings(ref bool ok);
+        /// <summary>
+        /// Starts the chosen test. The next steps wait for it to start and then to finish.
+        /// </summary>
+        bool InitiateAutoTune(ref bool ok, T_AUTOTUNE tuningTest);
+        void WaitForAutoTuneToStart(ref bool ok);
+        /// <summary>
+        /// failed reports that the tune itself failed, as distinct from a communications failure
+        /// reported through ok.
+        /// </summary>
+        IEnumerable<ParameterNumberAndValue> WaitForAutoTuneToComplete(ref bool ok, ref bool failed, bool cancelled,
+            T_AUTOTUNE tuningTest);
+        void WaitForDriveDisabled(ref bool ok);
+        void NotifyParameterReadOutcome(ref bool ok, bool failed);
+        /// <summary>
+        /// changed indicates whether ConfigureInertiaTuneSettings altered anything that needs
+        /// restoring.
+        /// </summary>
+        void ResetInertiaTuneSettings(bool changed);
+        bool RelinquishDriveControl(bool controlWordEnable);
+        void SendStatus(T_AUTOTUNE_STATUS status);
+        int GetEnableConditions(ref bool ok);
+        bool AutoTuneComplete(ref bool ok);
+        bool AutoTuneFailed(ref bool ok);
+        bool AutoTuneActive(ref bool ok);
+        bool AutoTuneEventHandled();
+        int StatusWord(ref bool ok);
+        void WriteAutotune(int value);
+        /// <summary>
+        /// The parameters read back depend on which test was run.
+        /// </summary>
+        IEnumerable<ParameterNumberAndValue> ReadCalculatedParameters(ref bool ok, T_AUTOTUNE tuningTest);
+        IEnumerable<ParameterNumber> GetAutotuneParameters(T_AUTOTUNE tuningTest);
+        PValue ConfigureRampMode(ref bool ok);
+        List<ParameterNumber> CheckForTunedParameterList(IDevice device, T_AUTOTUNE tuningTest);
+        PValue GetControlWordEnable();
+        bool DeviceHasSTO(IDevice device);
+    }
+    /// <summary>
+    /// These are the tuning tests that are available.
+    /// </summary>
+    public enum T_AUTOTUNE { STATIONARY = 1, ROTATING = 2, INERTIA_1 = 3, INERTIA_2 = 4, FULL_STATIONARY = 5 };
+    /// <summary>
+    /// Values follow declaration order starting at zero, so reordering or inserting entries changes
+    /// every later value.
+    /// </summary>
+    public enum T_AUTOTUNE_STATUS {
+        ERROR_CONSTRUCTION_OBJECTS_NULL,
+        ERROR_NO_EVENT,
+        ERROR_DRIVE_MUST_BE_HEALTHY_TO_AUTOTUNE,
+        STAGE_AUTOTUNE_INITIATED,
+        ERROR_UNABLE_TO_COMMUNICATE_WITH_DRIVE,
+        ERROR_UNABLE_TO_GET_CONTROL_OF_DRIVE,
+        ERROR_UNABLE_TO_STOP_USER_PROGRAM,
+        ERROR_UNABLE_TO_READ_AUTOTUNE_VALUES,
+        STAGE_AUTOTUNE_COMPLETE,
+        STAGE_AUTOTUNE_FAILED,
+        STAGE_AUTOTUNE_IN_PROGRESS,
+        STAGE_AUTOTUNE_CANCELLED,
+        STAGE_WAITING_FOR_AUTOTUNE_TO_START,
+        STAGE_WAITING_FOR_DRIVE_TO_BE_INACTIVE,
+        STAGE_WAITING_FOR_DRIVE_HARDWARE_DISABLE,
+        STAGE_WAITING_FOR_RUN_PERMIT_ENABLE
+    }
+}

@@ -1,0 +1,17 @@
+namespace FenveZa.Virgo.Views.Options.SafetyViews.Views.SetupFunctions
+{
+  /// <summary>
+  /// Interaction logic for FunctionAndView.xaml
+  /// </summary>
+  public partial class FunctionAndView
+  {
+    /// <summary>
+    /// Builds the two input selectors and the output editor declared in the XAML, the same three as
+    /// the other logic blocks.
+    /// </summary>
+    public FunctionAndView()
+    {
+      InitializeComponent();
+    }
+  }
+}

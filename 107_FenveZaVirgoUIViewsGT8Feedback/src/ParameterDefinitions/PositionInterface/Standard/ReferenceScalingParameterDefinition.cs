@@ -1,0 +1,55 @@
+using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Contracts;
+using FenveZa.Virgo.UI.Views.GT8.Feedback.Encoders;
+using FenveZa.Parameters;
+using FenveZa.Virgo.UI.Views.GT8.Feedback.ViewModels;
+using FenveZa.Virgo.UI.Views.GT8.Feedback.ParameterDefinitions.Base;
+using Strings = FenveZa.Virgo.UI.Views.GT8.Feedback.Strings.SR;
+
+
+
+
+namespace FenveZa.Virgo.UI.Views.GT8.Feedback.ParameterDefinitions.PositionInterface.Standard
+{
+    /// <summary>
+    /// Plain-value definition for ReferenceScaling.
+    /// </summary>
+    internal class ReferenceScalingParameterDefinition : PositionInterfaceParameterPairDefinition
+    {
+        public ReferenceScalingParameterDefinition(IParameters viewData, PositionInterfaceViewModel positionInterface ) : base(viewData, positionInterface)
+        { }
+
+
+
+        protected override string BaseParameterName
+        {
+            get { return "ReferenceScaling"; }
+        }
+
+
+
+
+        protected override string InterfaceCaption
+        {
+            get { return Strings.ReferenceScalingCaption; }
+        }
+
+
+
+
+        protected override EncoderType[] EncoderTypes
+        {
+            // Returns null rather than an encoder list, so scaling is not restricted to particular
+            // encoder types.
+            get { return null; }
+        }
+
+
+
+
+        internal override ICachedToolParameter CreateParameter()
+        {
+            // Simple parameter, so a change does not refresh the feedback view.
+            return CreateSimpleFeedbackParameter();
+        }
+    }
+}

@@ -1,0 +1,24 @@
+namespace FenveZa.Virgo.UI.Views.GT8.Autotune.Pages.ViewModels
+{
+    using Main.ViewModels;
+    using DriveViewCommon.Wizards.Pages;
+
+    /// <summary>
+    /// Defines a common base class for all view-models that are specific to this tool.
+    /// </summary>
+    public abstract class ToolPageViewModel : WizardPageViewModel
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ToolPageViewModel"/> class.
+        /// </summary>
+        protected ToolPageViewModel()
+        {
+        }
+
+        /// <summary>
+        /// Initialises this view model.
+        /// </summary>
+        /// <param name="mainViewModel">The main view model.</param>
+        internal abstract void Initialise(MainViewModel mainViewModel);
+    }
+}

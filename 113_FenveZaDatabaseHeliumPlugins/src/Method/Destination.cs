@@ -1,0 +1,34 @@
+using FenveZa.Devices;
+using FenveZa.DatabaseClient;
+using FenveZa.Database.HeliumPlugins;
+using FenveZa.Parameters;
+
+
+namespace FenveZa.Database.HeliumPlugins.Method
+{
+    /// <summary>
+    /// Generates the method Destination.
+    /// </summary>
+    [DeviceMethodMetadataAttributes("Destination")]
+    public class Destination : IDeviceMethodExtension
+    {
+        #region IDeviceMethodExtension Members
+
+        /// <summary>
+        /// Perform method operation.
+        /// </summary>
+        /// <param name="device">Device to perform the operation on.</param>
+        /// <param name="arg1">Method dependent argument 1.</param>
+        /// <param name="arg2">Method dependent argument 2.</param>
+        /// <returns>
+        /// Operation response.
+        /// </returns>
+        public object Method(FenveZa.Devices.IDevice device, object arg1, object arg2)
+        {
+           // It always reports success without touching the device.
+           return true;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,65 @@
+using System;
+using FenveZa.Devices;
+using FenveZa.Menus;
+using FenveZa.Slots;
+using FenveZa.Parameters;
+
+namespace FenveZa.DeviceSupport.Options.Plugins.EtherCAT.Property
+{
+    /// <summary>
+    /// Returns the firmware version of the option
+    /// </summary>
+    [DevicePropertyMetadataAttributes("FirmwareVersion", 400, 65971, 65967)]
+    public class FirmwareVersion : IDevicePropertyExtension
+    {
+        /// <summary>
+        /// Reads the firmware version from the option's menu
+        /// </summary>
+        /// <param name="device"></param>
+        /// <returns>Firmware version as an integer</returns>
+        public object GetProperty(IDevice device)
+        {
+            // Stays 0 if slot 1 has no device, no MMP menu matches or SwVersion is absent, so 0
+            // also stands for unread.
+            int firmwareVersion = 0;
+            IMenu mmmenu = null;
+            IDevice slotDevice = device.Slot(1).Device;
+            if (slotDevice != null)
+            {
+                foreach (IMenu menu in slotDevice.Menus)
+                {
+                    // The first MMP menu with this option's slot number ends the search.
+                    if (menu.Type == MenuSubType.MMP && menu.SlotNumber == device.SlotNumber)
+                    {
+                        mmmenu = menu;
+                        break;
+                    }
+                }
+            }
+            if (mmmenu != null)
+            {
+                // Null passes the cast; an object that is not an IParameter throws.
+                IParameter p = (IParameter)mmmenu.Parameter("SwVersion");
+                if (p != null)
+                {
+                    // AsInt turns the parameter's value into the returned integer.
+                    firmwareVersion = p.GetValue().AsInt;
+                }
+            }
+            return firmwareVersion;
+        }
+
+        /// <summary>
+        /// Does nothing
+        /// </summary>
+        /// <param name="device"> Device </param>
+        /// <param name="arg1"> Not used </param>
+        /// <param name="arg2"> Not used </param>
+        /// <param name="arg3"> Not used </param>
+        /// <returns> Always false </returns>
+        public bool SetProperty(IDevice device, object arg1, object arg2, object arg3)
+        {
+            return false;
+        }
+    }
+}

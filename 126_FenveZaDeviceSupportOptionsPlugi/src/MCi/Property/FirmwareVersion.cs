@@ -1,0 +1,85 @@
+using FenveZa.Common;
+using FenveZa.Devices;
+using FenveZa.Menus;
+using FenveZa.Parameters;
+using System;
+
+namespace FenveZa.DeviceSupport.Options.Plugins.MCi.Property
+{
+    /// <summary>
+    /// This <see cref="IDevicePropertyExtension"/> provides the FirmwareVersion for a Mci Module.
+    /// This is derived from the management menu held within the MCi Module.
+    /// </summary>
+    [DevicePropertyMetadataAttributes("FirmwareVersion", 300,
+        65856,
+        65847,
+        65848,
+        65846,
+        65850,
+        65851,
+        65849)]
+    public class FirmwareVersion : IDevicePropertyExtension
+    {
+        /// <summary>
+        /// Provides a unique implementation of the GetProperty method that allows the Mci Module version to be derived from the
+        /// software version parameter in the management menu.
+        /// </summary>
+        /// <param name="device">Instance of the <see cref="IDevice"/> to which the property value is to be retrieved</param>
+        /// <returns>
+        /// Returns Firmware Version if the property is supported, otherwise returns 0
+        /// </returns>
+        public object GetProperty(IDevice device)
+        {
+            // Stays 0 if slot 1 has no device, no matching management menu is found, or SwVersion
+            // is missing. Callers see the same 0 as a module reporting version 0.
+            int result = 0;
+            IMenu mgmtMenu = null;
+
+            // The menus are read from the device in slot 1, not from this device. The same code
+            // serves every identifier listed in the attribute.
+            IDevice mCiModule = device.Slot(1).Device;
+            if (mCiModule != null)
+            {
+                foreach (IMenu menu in mCiModule.Menus)
+                {
+                    // Only a management menu whose SlotNumber equals this device's slot number is
+                    // taken. The break makes the first match win.
+                    if ((menu.Type == MenuSubType.ManagementMenu) && (menu.SlotNumber == device.SlotNumber))
+                    {
+                        mgmtMenu = menu;
+                        break;
+                    }
+                }
+            }
+
+            if (mgmtMenu != null)
+            {
+                IParameter swVersionParameter = mgmtMenu.Parameter("SwVersion");
+
+                if (swVersionParameter != null)
+                {
+                    result = swVersionParameter.GetValue().AsInt;
+                }
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Provides a not supported implementation of the SetProperty method.
+        /// </summary>
+        /// <param name="device">Instance of the <see cref="IDevice"/>on which this extension operates</param>
+        /// <param name="arg1">Unused input argument</param>
+        /// <param name="arg2">Unused input argument</param>
+        /// <param name="arg3">Unused input argument</param>
+        /// <returns>
+        /// This function is not supported, returns false
+        /// </returns>
+        public bool SetProperty(IDevice device, object arg1, object arg2, object arg3)
+        {
+            // The version cannot be written here. Every call returns false and the arguments are
+            // not read.
+            return false;
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using FenveZa.Common;
+using FenveZa.Devices;
+using FenveZa.Menus;
+using FenveZa.Parameters;
+using FenveZa.Parameters.Values;
+
+namespace FenveZa.DeviceSupport.Options.Plugins.Powerlink.Method
+{
+    /// <summary>
+    ///  This <see cref="IDeviceMethodExtension"/> provides reset for a Powerlink Module.
+    /// </summary>
+    [DeviceMethodMetadataAttributes("Reset", 400, 65972)]
+    public class Reset : IDeviceMethodExtension
+    {
+        /// <summary>
+        /// Provides an implementatin of the Reset method for a Powerlink Module.  This sets the ModuleReset
+        /// parameter in the management menu to 1.
+        /// </summary>
+        /// <param name="device">The <see cref="IDevice"/> on which this extension operates</param>
+        /// <param name="arg1">Unused input argument</param>
+        /// <param name="arg2">Unused input argument</param>
+        /// <returns>
+        /// Returns true once successfully completed the request, otherwise false
+        /// </returns>
+        public object Method(IDevice device, object arg1, object arg2)
+        {
+            bool result = false;
+            // Without an ICommsValueProvider, null included, nothing is written and false is
+            // returned.
+            if (device.ValueProvider is ICommsValueProvider)
+            {
+                IMenu mgmtMenu = null;
+
+                IDevice powerlinkModule = device.Slot(1).Device;
+                if (powerlinkModule != null)
+                {
+                    foreach (IMenu menu in powerlinkModule.Menus)
+                    {
+                        // First management menu of the slot-1 device whose SlotNumber matches this
+                        // device's slot.
+                        if ((menu.Type == MenuSubType.ManagementMenu) && (menu.SlotNumber == device.SlotNumber))
+                        {
+                            mgmtMenu = menu;
+                            break;
+                        }
+                    }
+                }
+
+                if (mgmtMenu != null)
+                {
+                    // Change the ModuleReset parameter to the value 1, this will cause a reset
+                    IParameter resetParameter = mgmtMenu.Parameter("ModuleReset");
+                    // True means only that the write of 1 returned SetValid. device.Reset() is not
+                    // called, unlike in Default.
+                    if ((resetParameter != null) && (resetParameter.SetValue((PValue)1) == ValueStatus.SetValid))
+                    {
+                        result = true;
+                    }
+                }
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using FenveZa.Devices;
+
+namespace FenveZa.DeviceSupport.Options.Plugins.ProfiNet.Method
+{
+    /// <summary>
+    /// This <see cref="IDeviceMethodExtension"/> provides the save method for a Profinet IO Module.
+    /// The expectation is that this method will direct the device to persist its configuration to non-volatile memory.
+    /// </summary>
+    [DeviceMethodMetadataAttributes("Save", 400, 65968, 65970, 65976)]
+    public class Save : IDeviceMethodExtension
+    {
+        /// <summary>
+        /// This implementation of Save does nothing. This method will not currently be supported
+        /// </summary>
+        /// <param name="device">The <see cref="IDevice"/> on which this extension operates</param>
+        /// <param name="arg1">Device Handle</param>
+        /// <param name="arg2">Boolean for direct to psp</param>
+        /// <returns>
+        /// Always returns false
+        /// </returns>
+        public object Method(IDevice device, object arg1, object arg2)
+        {
+            // Always false. The arguments are not read and nothing is written to the module.
+            return false;
+        }
+    }
+}

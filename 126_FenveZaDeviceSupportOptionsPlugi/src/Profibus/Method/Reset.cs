@@ -1,0 +1,65 @@
+using FenveZa.Common;
+using FenveZa.Devices;
+using FenveZa.Menus;
+using FenveZa.Parameters;
+using FenveZa.Parameters.Values;
+
+namespace FenveZa.DeviceSupport.Options.Plugins.Profibus.Method
+{
+    /// <summary>
+    ///  This <see cref="IDeviceMethodExtension"/> provides reset for a Profibus Module.
+    /// </summary>
+    [DeviceMethodMetadataAttributes("Reset", 400, 65979)]
+    public class Reset : IDeviceMethodExtension
+    {
+        /// <summary>
+        /// Provides an implementatin of the Reset method for a Profibus Module.  This sets the ModuleReset
+        /// parameter in the management menu to 1.
+        /// </summary>
+        /// <param name="device">The <see cref="IDevice"/> on which this extension operates</param>
+        /// <param name="arg1">Unused input argument</param>
+        /// <param name="arg2">Unused input argument</param>
+        /// <returns>
+        /// Returns true once successfully completed the request, otherwise false
+        /// </returns>
+        public object Method(IDevice device, object arg1, object arg2)
+        {
+            bool result = false;
+
+            // Null or non-comms providers fail this test, so false is returned without a write.
+            if (device.ValueProvider is ICommsValueProvider)
+            {
+                IMenu mgmtMenu = null;
+                
+                IDevice profibusModule = device.Slot(1).Device;
+                if (profibusModule != null)
+                {
+                    foreach (IMenu menu in profibusModule.Menus)
+                    {
+                        // First management menu of the slot-1 device whose SlotNumber matches this
+                        // device's slot.
+                        if ((menu.Type == MenuSubType.ManagementMenu) && (menu.SlotNumber == device.SlotNumber))
+                        {
+                            mgmtMenu = menu;
+                            break;
+                        }
+                    }
+                }
+
+                if (mgmtMenu != null)
+                {
+                    // Change the ModuleReset parameter to the value 1, this will cause a reset
+                    IParameter resetParameter = mgmtMenu.Parameter("ModuleReset");
+                    // True only reports a SetValid write of 1. No device.Reset() call follows
+                    // here.
+                    if ((resetParameter != null) && (resetParameter.SetValue((PValue)1) == ValueStatus.SetValid) )
+                    {
+                        result = true;
+                    }
+                }
+            }
+
+            return result;
+        }
+    }
+}

@@ -1,0 +1,77 @@
+using FenveZa.Common;
+using FenveZa.Devices;
+using FenveZa.Menus;
+using FenveZa.Parameters;
+using System;
+
+namespace FenveZa.DeviceSupport.Options.Plugins.Varan.Property
+{
+    /// <summary>
+    /// This <see cref="IDevicePropertyExtension"/> provides the FirmwareVersion for a VARAN multi-axis module.
+    /// This is derived from the management menu held within the module.
+    /// </summary>
+    [DevicePropertyMetadataAttributes("FirmwareVersion", 400, 65974)]
+    public class FirmwareVersion : IDevicePropertyExtension
+    {
+        /// <summary>
+        /// Provides a unique implementation of the GetProperty method that allows the VARAN multi-axis Module version to be derived from the
+        /// software version parameter in the management menu.
+        /// </summary>
+        /// <param name="device">Instance of the <see cref="IDevice"/> to which the property value is to be retrieved</param>
+        /// <returns>
+        /// Returns Firmware Version if the property is supported, otherwise returns 0
+        /// </returns>
+        public object GetProperty(IDevice device)
+        {
+            // Stays 0 when slot 1 holds no device, when no matching management menu is found, or
+            // when that menu has no SwVersion parameter. A 0 therefore cannot be told apart from a
+            // module that reports version 0.
+            int result = 0;
+            IMenu mgmtMenu = null;
+
+            // The menus are read from the device in slot 1, not from this device.
+            IDevice varanModule = device.Slot(1).Device;
+            if (varanModule != null)
+            {
+                foreach (IMenu menu in varanModule.Menus)
+                {
+                    // Only a management menu whose SlotNumber equals this device's own slot number
+                    // is taken. The break keeps the first such menu if more than one matches.
+                    if ((menu.Type == MenuSubType.ManagementMenu) && (menu.SlotNumber == device.SlotNumber))
+                    {
+                        mgmtMenu = menu;
+                        break;
+                    }
+                }
+            }
+
+            if (mgmtMenu != null)
+            {
+                IParameter swVersionParameter = mgmtMenu.Parameter("SwVersion");
+
+                if (swVersionParameter != null)
+                {
+                    result = swVersionParameter.GetValue().AsInt;
+                }
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Provides a not supported implementation of the SetProperty method.
+        /// </summary>
+        /// <param name="device">Instance of the <see cref="IDevice"/>on which this extension operates</param>
+        /// <param name="arg1">Unused input argument</param>
+        /// <param name="arg2">Unused input argument</param>
+        /// <param name="arg3">Unused input argument</param>
+        /// <returns>
+        /// This function is not supported, returns false
+        /// </returns>
+        public bool SetProperty(IDevice device, object arg1, object arg2, object arg3)
+        {
+            // Writing is never accepted, and none of the arguments are read.
+            return false;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using FenveZa.GuidedSetup.Shared.Attributes;
+
+namespace FenveZa.GuidedSetup.PumpAndFlow.Fields
+{
+    /// <summary>
+    /// Applies only when the motor control type is permanent magnet with encoder feedback.
+    /// </summary>
+    public enum MotorControlFeedbackField
+    {
+        [MotorControlFeedback(MotorControlType.PermanentMagnetWithFeedback)]
+        MotorControlFbck
+    }
+}

@@ -1,0 +1,14 @@
+using FenveZa.GuidedSetup.Shared.Attributes;
+
+namespace FenveZa.GuidedSetup.PumpAndFlow.Fields.PumpingMode
+{
+    /// <summary>
+    /// Applies to all three induction motor control types.
+    /// </summary>
+    public enum RfcFeedbackModeField
+    {
+        [MotorControlFeedback(MotorControlType.InductionWithFeedback,
+            MotorControlType.InductionSensorless, MotorControlType.InductionOpenLoop)]
+        RfcFbckMode
+    }
+}

@@ -1,0 +1,24 @@
+using System.Windows.Controls;
+
+namespace FenveZa.Virgo.UI.Views.GT8.MotorisedPot.Views
+{
+    /// <summary>
+    /// UI representation for <see cref="MotorisedPotMainView"/>.
+    /// </summary>
+    public partial class MotorisedPotMainView : UserControl
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Initialises a new instance of the <see cref="MotorisedPotMainView"/> class.
+        /// </summary>
+        public MotorisedPotMainView()
+        {
+            // InitializeComponent creates the named panels and arrow images; the XAML declares no
+            // bindings or content for them.
+            InitializeComponent();
+        }
+
+        #endregion
+    }
+}

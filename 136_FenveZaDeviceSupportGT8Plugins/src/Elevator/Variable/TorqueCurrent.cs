@@ -1,0 +1,25 @@
+using FenveZa.Devices;
+
+namespace FenveZa.DeviceSupport.GT8.Plugins.Elevator.Variable
+{
+    /// <summary>
+    /// Symmetric range of -1000 to 1000 in every mode.
+    /// </summary>
+    [DeviceVariableMetadataAttributes("VM_TORQUE_CURRENT", 0, new int[] {8, 9, 33, 70})]
+    public class TorqueCurrent : IDeviceVariableExtension
+    {
+        #region IDeviceVariableExtension Members
+
+        public decimal Minimum(IDevice device)
+        {
+            return -Maximum(device);
+        }
+
+        public decimal Maximum(IDevice device)
+        {
+            return 1000;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,22 @@
+namespace RENLEZA.Aoi.Coordinators.PumpingMode.F600 {
+    using System.Collections.ObjectModel;
+    using System.ComponentModel;
+
+    using RENLEZA.Aoi.DataModel.SelectionDataModel;
+    using RENLEZA.Aoi.Enums.F600;
+
+    /// <summary>
+    /// Pumping Mode coordinator.
+    /// </summary>
+    public interface IPumpingModeCoordinator : ICoordinator, INotifyPropertyChanged {
+        /// <summary>
+        /// Gets the motor control type data models.
+        /// </summary>
+        ObservableCollection<SelectionDataModel<MotorControlType>> MotorControlTypeDataModels { get; }
+
+        /// <summary>
+        /// Gets the pump control type data models.
+        /// </summary>
+        ObservableCollection<SelectionDataModel<PumpControlType>> PumpControlTypeDataModels { get; } 
+    }
+}

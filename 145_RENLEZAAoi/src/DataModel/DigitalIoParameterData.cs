@@ -1,0 +1,27 @@
+using Newtonsoft.Json;
+using RENLEZA.Aoi.Enums;
+
+namespace RENLEZA.Aoi.DataModel
+{
+    public sealed class DigitalIoParameterData : IoParameterData
+    {
+        /// <summary>
+        /// Newtonsoft.Json builds instances through this constructor, matching JSON properties to
+        /// these parameter names. IoType is always Digital.
+        /// </summary>
+        [JsonConstructor]
+        public DigitalIoParameterData(
+            int productId,
+            string? terminal,
+            string? commonName,
+            string? controlParameterName,
+            int? controlValue,
+            string? modeParameterName,
+            int? modeValue,
+            string? pointerParameterName)
+            : base(IoType.Digital, productId, terminal, commonName, controlParameterName, controlValue, modeParameterName,
+                modeValue, pointerParameterName)
+        {
+        }
+    }
+}

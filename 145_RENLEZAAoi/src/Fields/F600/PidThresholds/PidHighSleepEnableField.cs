@@ -1,0 +1,10 @@
+namespace RENLEZA.Aoi.Fields.F600.PidThresholds
+{
+    /// <summary>
+    /// The sole member is 0, so an unset value equals it.
+    /// </summary>
+    public enum PidHighSleepEnableField
+    {
+        CmdqPidFeedbackHighSleepEnable,
+    }
+}

@@ -1,0 +1,10 @@
+namespace RENLEZA.Aoi.Fields.H300.FireMode
+{
+    /// <summary>
+    /// FireModeReference is 0, the type's default.
+    /// </summary>
+    public enum FireModeField
+    {
+        FireModeReference,
+    }
+}

@@ -1,0 +1,9 @@
+namespace RENLEZA.Aoi.Fields.PlcCm
+{
+    // ReSharper disable once InconsistentNaming
+    internal enum HomingSetupViewHomeLimitField
+    {
+        AmcPositiveLimitSelector,
+        AmcNegativeLimitSelector
+    }
+}

@@ -1,0 +1,10 @@
+namespace RENLEZA.Aoi.Fields.PlcCm
+{
+    /// <summary>
+    /// Names the output speed clamp parameter.
+    /// </summary>
+    internal enum UnitConfigSpeedClampField
+    {
+        AmcOutputSpeedClamp,
+    }
+}

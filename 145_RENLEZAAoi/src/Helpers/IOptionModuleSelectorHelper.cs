@@ -1,0 +1,9 @@
+using FenveZa.Devices;
+
+namespace RENLEZA.Aoi.Helpers
+{
+    public interface IOptionModuleSelectorHelper
+    {
+        IClassifier EmptyOptionModule { get; }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace RENLEZA.Aoi.Views.HandOffAuto.H300
+{
+  
+	public partial class HandOffAutoPageView : UserControl
+	{
+		public HandOffAutoPageView()
+		{
+			// InitializeComponent loads the markup; no other setup is needed here.
+			InitializeComponent();
+		}
+	}
+}

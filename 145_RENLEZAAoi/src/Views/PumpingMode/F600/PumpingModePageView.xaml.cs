@@ -1,0 +1,13 @@
+using System.Windows.Controls;
+
+namespace RENLEZA.Aoi.Views.PumpingMode.F600
+{
+	public partial class PumpingModePageView : UserControl
+	{
+		public PumpingModePageView()
+		{
+			// InitializeComponent loads the markup; no other setup is needed here.
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace FenveZa.ActivityShell.Application.Services.Messages
+{
+    /// <summary>
+    /// A description of the <see cref="MessageSeverity"/> of a <see cref="Message"/> "none", "information", "warning", 
+    /// "error" or "critical".
+    /// </summary>
+    public enum MessageSeverity { None, Information, Warning, Error, Critical }
+}

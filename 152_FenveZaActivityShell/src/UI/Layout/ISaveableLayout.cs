@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace FenveZa.ActivityShell.UI.Layout
+{
+    public interface ISaveableLayout
+    {
+        /// <summary>
+        /// Persists the current layout.
+        /// </summary>
+        void SaveLayout();
+    }
+}

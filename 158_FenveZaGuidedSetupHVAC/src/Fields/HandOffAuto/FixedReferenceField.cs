@@ -1,0 +1,17 @@
+using FenveZa.GuidedSetup.CT.Motors.Xml.Definitions;
+using FenveZa.SDK.Extensions.Controls.GuidedSetup.Factories;
+
+namespace FenveZa.GuidedSetup.HVAC.Fields.HandOffAuto
+{
+  /// <summary>
+  /// Single field used for the fixed reference.
+  /// </summary>
+  public enum FixedReferenceField
+  {
+    /// <summary>
+    /// Its identifier is 2.21, the same as DecelRate1.
+    /// </summary>
+    [ParameterId("2.21")]
+    PresetReference1,
+  }
+}

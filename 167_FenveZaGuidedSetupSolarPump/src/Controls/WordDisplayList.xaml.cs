@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using FenveZa.SDK.Extensions.Controls.GuidedSetup.ViewModels;
+
+namespace FenveZa.GuidedSetup.SolarPump.Controls
+{
+    public partial class WordDisplayList : UserControl
+    {
+        /// <summary>
+        /// Sequence of parameter view models shown as words; null by default, so an empty display
+        /// until it is bound.
+        /// </summary>
+        public static readonly DependencyProperty ParameterDataProperty = DependencyProperty.Register(
+            "ParameterData",
+            typeof(IEnumerable<IParameterViewModel>),
+            typeof(WordDisplayList),
+            new PropertyMetadata(null));
+
+        /// <summary>
+        /// The default metadata value is null although the property type is Orientation, a value
+        /// type; reading it through the getter relies on a value being set.
+        /// </summary>
+        public static readonly DependencyProperty UserListOrientationProperty =
+            DependencyProperty.Register(nameof(UserListOrientation), typeof(Orientation), typeof(WordDisplayList),
+                new PropertyMetadata(null));
+
+        public WordDisplayList()
+        {
+            InitializeComponent();
+        }
+
+        public IEnumerable<IParameterViewModel> ParameterData
+        {
+            get => (IEnumerable<IParameterViewModel>)GetValue(ParameterDataProperty);
+            set => SetValue(ParameterDataProperty, value);
+        }
+
+        public Orientation UserListOrientation
+        {
+            get => (Orientation)GetValue(UserListOrientationProperty);
+            set => SetValue(UserListOrientationProperty, value);
+        }
+    }
+}

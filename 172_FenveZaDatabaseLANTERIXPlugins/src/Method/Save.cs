@@ -1,0 +1,29 @@
+namespace FenveZa.Database.LANTERIXPlugins.Method
+{
+    using FenveZa.DatabaseClient;
+    using FenveZa.Devices;
+    using FenveZa.Menus;
+    using FenveZa.Parameters;
+
+    /// <summary>
+    /// Device method "Save": arg1 must be a bool, but its value is not read.
+    /// </summary>
+    [DeviceMethodMetadataAttributes("Save")]
+    public class Save : IDeviceMethodExtension
+    {
+        public object Method(IDevice device, object arg1, object arg2)
+        {
+            bool flag = false;
+            if (arg1 is bool)
+            {
+                // Writes 1000 to "ParameterMm00" in menu 11. The reset runs only if that write
+                // returns Ok, and its result is returned.
+                if (((device.ValueProvider != null) && (device.ValueProvider is FenveZa.Parameters.Values.ICommsValueProvider)) && (((device as IMenuAccessor).Menu(11) as IMenuParameterAccessor).Parameter("ParameterMm00").SetValue(new decimal(0x3e8)) == FenveZa.Parameters.Values.ValueStatus.Ok))
+                {
+                    flag = device.Reset();
+                }
+            }
+            return flag;
+        }
+    }
+}

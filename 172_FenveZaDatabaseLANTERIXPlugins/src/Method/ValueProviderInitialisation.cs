@@ -1,0 +1,25 @@
+namespace FenveZa.Database.LANTERIXPlugins.Method
+{
+    using FenveZa.DatabaseClient;
+    using FenveZa.Devices;
+    using FenveZa.Parameters.Values;
+
+    /// <summary>
+    /// Device method run when a value provider is initialised. It adds the mode-dependent
+    /// parameters to polling and always returns true, even when skipped for lack of a provider.
+    /// </summary>
+    [DeviceMethodMetadataAttributes("ValueProviderInitialisation")]
+    public class ValueProviderInitialisation : IDeviceMethodExtension
+    {
+        public object Method(IDevice device, object arg1, object arg2)
+        {
+            bool flag = true;
+            Device device2 = device as Device;
+            if (device.ValueProvider != null)
+            {
+                Property.Mode.AddRemoveModeDependentParametersOnPoll(device2, true);
+            }
+            return flag;
+        }
+    }
+}

@@ -1,0 +1,71 @@
+namespace FenveZa.Database.LANTERIXPlugins.Property
+{
+    using FenveZa.DatabaseClient;
+    using FenveZa.Devices;
+    using FenveZa.Parameters;
+    using FenveZa.Parameters.Values;
+    using FenveZa.Properties;
+    using System;
+
+    /// <summary>
+    /// Device property extension that joins "SerialNumber1" and "SerialNumber2" into one serial
+    /// number, and splits it back apart.
+    /// </summary>
+    [DevicePropertyMetadataAttributes("SerialNumber")]
+    public class SerialNumber : IDevicePropertyExtension
+    {
+        private static IEnum ConvertToIEnum(long value)
+        {
+            return new FenveZa.Parameters.Values.Enum(value);
+        }
+
+        /// <summary>
+        /// A missing part counts as 0. With part one 12 and part two 345, the result is 12 *
+        /// 1000000000 + 345 = 12000000345.
+        /// </summary>
+        public object GetProperty(IDevice device)
+        {
+            ulong num = 0UL;
+            ulong num2 = 0UL;
+            IProperty property = (device as IPropertyAccessor).Property("SerialNumber1");
+            if (property != null)
+            {
+                num = (ulong)((property as IListProperty).Value as IEnum).Value;
+            }
+            property = (device as IPropertyAccessor).Property("SerialNumber2");
+            if (property != null)
+            {
+                num2 = (ulong)((property as IListProperty).Value as IEnum).Value;
+            }
+            // Part two is only recovered correctly by SetProperty if it is below 1000000000.
+            return ((num * ((ulong)0x3b9aca00L)) + num2);
+        }
+
+        /// <summary>
+        /// arg1 must be a boxed ulong. Any other type, including int or long, returns false.
+        /// </summary>
+        public bool SetProperty(IDevice device, object arg1, object arg2, object arg3)
+        {
+            bool flag = false;
+            if (arg1 is ulong)
+            {
+                ulong num2 = (ulong)arg1;
+                // Inverse of GetProperty: 12000000345 gives 12 (quotient) and 345 (remainder).
+                ulong num = num2 / ((ulong)0x3b9aca00L);
+                ulong num3 = num2 % ((ulong)0x3b9aca00L);
+                IProperty property = (device as IPropertyAccessor).Property("SerialNumber1");
+                if (property != null)
+                {
+                    (property as IListProperty).Value = ConvertToIEnum((long)num);
+                }
+                property = (device as IPropertyAccessor).Property("SerialNumber2");
+                if (property != null)
+                {
+                    (property as IListProperty).Value = ConvertToIEnum((long)num3);
+                }
+                flag = true;
+            }
+            return flag;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace FenveZa.DeviceSupport.Mechanical
+{
+    /// <summary>
+    /// Event data for a completed database creation; it carries no values.
+    /// </summary>
+    public class DatabaseCreateCompletedEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using FenveZa.Common.Extensions;
+using FenveZa.Common.Logging;
+using FenveZa.DeviceSupport.Common.Utilities;
+using FenveZa.DeviceSupport.Mechanical.DataConverters;
+using FenveZa.Mechanical;
+using FenveZa.Mechanical.Motors;
+using FenveZa.Mechanical.Motors.Custom;
+using FenveZa.Parameters.Common;
+using FenveZa.Parameters.NET.Interfaces;
+using FenveZa.Parameters.NET.Interfaces.Enums;
+using NLog;
+
+namespace FenveZa.DeviceSupport.Mechanical.Motors.Custom
+{
+    /// <summary>
+    /// The custom elevator motor.
+    /// </summary>
+    /// <seealso cref="FenveZa.DeviceSupport.Mechanical.Motors.ElevatorMotor" />
+    /// <seealso cref="FenveZa.Mechanical.Motors.Custom.IElevatorCustomMotor" />
+    public class CustomElevatorMotor : ElevatorMotor, IElevatorCustomMotor
+    {
+        //=================================================
+        #region Constructor
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="CustomElevatorMotor"/> class.
+        /// </summary>
+        /// <param name="builder">The builder.</param>
+        internal CustomElevatorMotor(MechanicalDeviceBuilder builder) : base(builder) { }
+
+        #endregion
+
+        //=================================================
+        #region IComparable
+
+        /// <summary>
+        /// Compares the current instance with another object of the same type.
+        /// </summary>
+        /// <param name="other"></param>
+        /// <returns>
+        /// A value that indicates the relative order of the objects being compared. The return value has these meanings:
+        /// Value
+        /// Meaning
+        /// Less than zero
+        /// This instance precedes <paramref name="other" /> in the sort order.
+        /// Zero
+        /// This instance occurs in the same position in the sort order as <paramref name="other" />.
+        /// Greater than zero
+        /// This instance follows <paramref name="other" /> in the sort order.
+        /// </returns>
+        public override int CompareTo(IMotor other)
+        {
+            // A non-zero result from the base comparison is final, so custom motors only order
+            // among themselves once the base fields match.
+            var base_ret = base.CompareTo(other);
+            if (base_ret != 0) { return base_ret; }
+
+            // When the base fields tie, a catalogue motor of any kind sorts ahead of this one,
+            // which puts user-defined variants after catalogue entries.
+            if (!(other is ICustomMotor)) { return -1; }
+
+            // A custom motor of another custom kind also sorts ahead of this one. Two such motors
+            // therefore each return -1 against the other, so the ordering is not symmetric between
+            // them.
+            if (!(other is IElevatorCustomMotor)) { return -1; }
+
+            // Both motors are custom elevator motors with equal base fields, so this returns zero.
+            return base_ret;
+        }
+
+        #endregion
+    }
+}

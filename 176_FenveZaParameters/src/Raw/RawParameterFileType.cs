@@ -1,0 +1,17 @@
+namespace FenveZa.Parameters.Raw
+{ 
+    /// <summary>
+    /// RPF shares value 1 with Normal, so Enum.ToString and switches cannot tell them apart.
+    /// </summary>
+    public enum RawParameterFileType
+    {
+        Unknown = 0,
+        Normal = 1,
+        DifferenceFromDefault = 2,
+        Macro = 3,
+        Optimised = 4,
+
+        // .rpf specific enums
+        RPF = 1
+    }
+}

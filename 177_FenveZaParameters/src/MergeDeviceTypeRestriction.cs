@@ -1,0 +1,20 @@
+namespace FenveZa.Parameters
+{
+    /// <summary>
+    /// The device match required before a merge.
+    /// </summary>
+    public enum MergeDeviceTypeRestriction
+    {
+        // No device type restrictions
+        None,
+
+        // Merge restricted to family.
+        Family,
+
+        // Restrict merge to fully matching device
+        FullMatch,
+
+        // Try to detect the type based on the device
+        AutoDetect
+    }
+}

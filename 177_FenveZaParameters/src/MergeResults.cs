@@ -1,0 +1,20 @@
+namespace FenveZa.Parameters
+{
+	/// <summary>
+	/// The overall status of a merge.
+	/// </summary>
+	public enum MergeResults
+	{
+        // The merge was succesful and completed without error
+        Ok,
+
+        // The efective device types don't match.
+        DeviceMismatch,
+
+		// Slots mismatch
+		SlotMismatch,
+
+        // Plugin was unable to perform a comparison
+        Failed
+    }
+}
