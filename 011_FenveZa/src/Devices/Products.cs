@@ -402,14 +402,14 @@ namespace FenveZa.Devices
 
 		/// <summary> Match the input classifier with the input productId. </summary>
 		/// <returns> True if the input `classifier` refers to the product. </returns>
-		public static bool Is(IClassifier classifier, int productId)
+		public static bool Is(this IClassifier classifier, int productId)
 		{
 			return IsOneOf(classifier, productId);
 		}
 
 		/// <summary> Gets true if the classifier belongs to the same family. </summary>
 		/// <returns> True If the classifier is of the family. </returns>
-		public static bool IsFamily(IClassifier classifier, int familyId)
+		public static bool IsFamily(this IClassifier classifier, int familyId)
 		{
 			// Values up to 255, or multiples of 100, are taken as bare family numbers and compared
 			// directly; for example, 2 matches Helium drives. Any other value goes through IsOneOf
@@ -426,7 +426,7 @@ namespace FenveZa.Devices
 
 		/// <summary> Gets true of the classifier is the same as one of the provided productIds. </summary>
 		/// <returns> True If the classifier matches one of productId. </returns>
-		public static bool IsOneOf(IClassifier classifier, int productId)
+		public static bool IsOneOf(this IClassifier classifier, int productId)
 		{
 			DeviceType deviceType = GetDeviceType(productId);
 			int familyId = GetFamily(productId);
@@ -441,7 +441,7 @@ namespace FenveZa.Devices
 				&& (product == classifier.Product.Value || product == 0 || (product == familyId && IsOptionFamily(familyId)));
 		}
 
-		public static bool IsOneOf(IClassifier classifier, int[] productIds)
+		public static bool IsOneOf(this IClassifier classifier, int[] productIds)
 		{
 			// A null classifier, a null array or an empty array all give false. The first match
 			// stops the search.

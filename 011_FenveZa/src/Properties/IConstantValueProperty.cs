@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using FenveZa.Parameters.Validators;
 using FenveZa.Parameters.Values;
 
 namespace FenveZa.Properties

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using FenveZa.Parameters;
-using FenveZa.Parameters.Validators;
 using FenveZa.Parameters.Values;
 
 namespace FenveZa.Properties

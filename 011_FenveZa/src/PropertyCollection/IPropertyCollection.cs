@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using FenveZa.Parameters;
-using FenveZa.Parameters.Validators;
 
 namespace FenveZa.PropertyCollection
 {

@@ -2,9 +2,9 @@ namespace FenveZa.Transfers {
     public class TransferDialogResult {
         public TransferDialogResult(ITransferJob job) {
             Job = job;
-            // A null job reports Error rather than throwing.
+            // A null job reports Failed rather than throwing.
             Result = job == null
-                ? TransferResult.Error
+                ? TransferResult.Failed
                 : job.Result;
         }
 

@@ -11,7 +11,7 @@ namespace FenveZa.Common.Parameters
     /// <summary>
     /// Represents a set of parameters and values for a menu on a drive.
     /// </summary>
-    public class MenuParameters : IParameters, IDeviceParameterAccessor, IMenuAccessor, IParameterBlockValues
+    public partial class MenuParameters : IParameters, IDeviceParameterAccessor, IMenuAccessor, IParameterBlockValues
     {
         /// <summary>
         /// Only this one menu is held. Every lookup goes to it.

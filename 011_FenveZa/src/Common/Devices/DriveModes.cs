@@ -1,0 +1,14 @@
+namespace FenveZa.Common.Devices
+{
+    /// <summary>
+    /// Drive operating modes, numbered as the drive mode parameter values.
+    /// </summary>
+    public enum DriveModes
+    {
+        None = 0,
+        OpenLoop = 1,
+        RfcA = 2,
+        RfcS = 3,
+        Regen = 4
+    }
+}

@@ -1,0 +1,4 @@
+namespace FenveZa.Common.Devices
+{
+    public delegate void OnlineStateChanged(object sender, OnlineState state);
+}

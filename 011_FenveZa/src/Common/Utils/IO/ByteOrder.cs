@@ -1,0 +1,7 @@
+namespace FenveZa.Common.Utils.IO
+{
+    public enum ByteOrder
+    {
+        LittleEndian, BigEndian
+    }
+}

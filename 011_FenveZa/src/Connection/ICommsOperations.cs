@@ -1,0 +1,9 @@
+namespace FenveZa.Connection
+{
+    /// <summary>
+    /// Device operations over a connection. Members are added as the parts calling them come in.
+    /// </summary>
+    public interface ICommsOperations
+    {
+    }
+}

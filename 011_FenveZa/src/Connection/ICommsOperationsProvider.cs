@@ -1,0 +1,9 @@
+namespace FenveZa.Connection
+{
+    public interface ICommsOperationsProvider
+    {
+        ICommsOperations Operations { get; }
+
+        ICommsFileOperations FileOperations { get; }
+    }
+}

@@ -1,0 +1,17 @@
+namespace FenveZa.Connection
+{
+    /// <summary>
+    /// The communications protocol of an address.
+    /// </summary>
+    public enum Protocol
+    {
+        None,
+        RTU,
+        CTNet,
+        Ethernet,
+        BluetoothLE,
+        TwinCATADS,
+        USB,
+        NFC
+    }
+}

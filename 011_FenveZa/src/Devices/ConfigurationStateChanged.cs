@@ -1,0 +1,4 @@
+namespace FenveZa.Devices
+{
+    public delegate void ConfigurationStateChanged(ConfigurationState state);
+}

@@ -1,0 +1,20 @@
+namespace FenveZa.Devices
+{
+    /// <summary>
+    /// The kind of device. Drive and Option match the type part (bits 16 up) of a product ID, see Products.GetDeviceType.
+    /// </summary>
+    public enum DeviceType
+    {
+        Unknown = -1,
+        Drive = 0,
+        Option = 1,
+        SlotOption,
+        ControlModule,
+        PowerModule,
+        PowerStructure,
+        Inverter,
+        HighPerformanceDrive,
+        SiDrive,
+        ProjectDevice
+    }
+}

@@ -1,0 +1,6 @@
+namespace FenveZa.Mechanical.Brakes
+{
+    public interface IMotorBrake : IMechanicalDevice
+    {
+    }
+}

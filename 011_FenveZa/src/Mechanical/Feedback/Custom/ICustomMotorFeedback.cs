@@ -1,0 +1,9 @@
+namespace FenveZa.Mechanical.Feedback.Custom
+{
+    /// <summary>
+    /// A user-defined feedback device.
+    /// </summary>
+    public interface ICustomMotorFeedback : IMotorFeedback
+    {
+    }
+}

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using FenveZa.Parameters;
+
+namespace FenveZa.Mechanical
+{
+    /// <summary>
+    /// A motor, feedback device or brake from the mechanical device database.
+    /// </summary>
+    public interface IMechanicalDevice : INotifyPropertyChanged
+    {
+        MechanicalDeviceType Type { get; }
+
+        string Model { get; }
+
+        string Manufacturer { get; }
+
+        string UniqueIdentifier { get; }
+
+        bool IsCustom { get; }
+
+        IEnumerable<IParameter> GetEntryParameters(IDeviceParameterAccessor source);
+    }
+}

@@ -1,0 +1,94 @@
+using System;
+using System.Globalization;
+using FenveZa.Parameters.Values;
+
+namespace FenveZa.Parameters
+{
+    /// <summary>
+    /// The address of a parameter: slot (0 for the drive), menu and parameter number.
+    /// A pointer parameter holds such an address as a value menu.parameter, e.g. 4.013 with
+    /// precision 3.
+    /// </summary>
+    public class ParameterNumber : IEquatable<ParameterNumber>
+    {
+        public ParameterNumber(int menu, int parameter) : this(0, menu, parameter)
+        {
+        }
+
+        public ParameterNumber(int slot, int menu, int parameter)
+        {
+            Slot = slot;
+            Menu = menu;
+            Parameter = parameter;
+        }
+
+        public int Slot { get; }
+
+        public int Menu { get; }
+
+        public int Parameter { get; }
+
+        /// <summary>
+        /// The pointer value for menu and parameter: the parameter takes the last precision
+        /// digits.
+        /// </summary>
+        public static PValue CreatePValue(int menu, int parameter, int precision = 3)
+        {
+            return new PValue(menu * Pow10(precision) + parameter, precision);
+        }
+
+        /// <summary>
+        /// Reads a pointer value back into menu and parameter, using the value's precision.
+        /// </summary>
+        public static ParameterNumber FromPValue(PValue value)
+        {
+            int scale = Pow10(value.Precision);
+            long raw = (long)decimal.Round(value.AsDecimal * scale);
+            return new ParameterNumber((int)(raw / scale), (int)(raw % scale));
+        }
+
+        public static string Format(int menu, int parameter, ParameterNumberFormat format)
+        {
+            switch (format)
+            {
+                case ParameterNumberFormat.ThreeThree:
+                    return string.Format(CultureInfo.InvariantCulture, "{0:D3}.{1:D3}", menu, parameter);
+                case ParameterNumberFormat.TwoThree:
+                    return string.Format(CultureInfo.InvariantCulture, "{0:D2}.{1:D3}", menu, parameter);
+                case ParameterNumberFormat.ThreeTwo:
+                    return string.Format(CultureInfo.InvariantCulture, "{0:D3}.{1:D2}", menu, parameter);
+                default:
+                    return string.Format(CultureInfo.InvariantCulture, "{0:D2}.{1:D2}", menu, parameter);
+            }
+        }
+
+        private static int Pow10(int digits)
+        {
+            int result = 1;
+            for (int i = 0; i < digits; i++)
+            {
+                result *= 10;
+            }
+            return result;
+        }
+
+        public bool Equals(ParameterNumber other)
+        {
+            return other != null && other.Slot == Slot && other.Menu == Menu && other.Parameter == Parameter;
+        }
+
+        public override bool Equals(object obj) => Equals(obj as ParameterNumber);
+
+        public override int GetHashCode() => (Slot << 24) ^ (Menu << 12) ^ Parameter;
+
+        /// <summary>
+        /// "menu.parameter", with the slot in front ("slot.menu.parameter") for an option.
+        /// </summary>
+        public override string ToString()
+        {
+            return Slot == 0
+                ? string.Format(CultureInfo.InvariantCulture, "{0}.{1}", Menu, Parameter)
+                : string.Format(CultureInfo.InvariantCulture, "{0}.{1}.{2}", Slot, Menu, Parameter);
+        }
+    }
+}
