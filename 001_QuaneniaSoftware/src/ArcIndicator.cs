@@ -1,3 +1,4 @@
+using QuaneniaSoftware.Windows.Controls.Gauge;
 /// <summary>
 /// Half-round cap closed by a straight chord. It spans 220 degrees of a circle, opening toward the
 /// chosen orientation.

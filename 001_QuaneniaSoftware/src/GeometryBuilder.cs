@@ -11,6 +11,15 @@ internal abstract class GeometryBuilder
 		return builder.CreateGeometry();
 	}
 
+	// Other names callers use for Build.
+	public static Geometry a(GeometryBuilder builder) => Build(builder);
+
+	public static Geometry Create(GeometryBuilder builder) => Build(builder);
+
+	public static Geometry CreateGeometry(GeometryBuilder builder) => Build(builder);
+
+	public static Geometry CreateGearGeometry(GeometryBuilder builder) => Build(builder);
+
 	protected GeometryBuilder()
 	{
 	}

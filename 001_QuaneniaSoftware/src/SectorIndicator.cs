@@ -1,3 +1,4 @@
+using QuaneniaSoftware.Windows.Controls.Gauge;
 /// <summary>
 /// Pointer cap that joins a large outer half-circle to a small inner arc facing the other way. The
 /// orientation picks which of four directions the half-round bulges toward.

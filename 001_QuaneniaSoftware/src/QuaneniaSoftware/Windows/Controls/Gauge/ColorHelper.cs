@@ -29,5 +29,23 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 			}
 			return color;
 		}
+
+		// Other names callers use: a factor of 0 to 10 scales the colour (ScaleColor), a factor below 1 shades it
+		// (ShadeColor).
+		public static Color a(Color color, float factor, byte alpha) => ScaleColorWithAlpha(color, factor, alpha);
+
+		public static Color MultiplyMaximum(Color color, float factor) => ScaleColor(color, factor);
+
+		public static Color MultiplyMinimum(Color color, float factor) => ScaleColor(color, factor);
+
+		public static Color AdjustLightness(Color color, float factor) => ScaleColor(color, factor);
+
+		public static Color AdjustDarkness(Color color, float factor) => ScaleColor(color, factor);
+
+		public static Color Darken(Color color, float factor) => ScaleColor(color, factor);
+
+		public static Color Brighten(Color color, float factor) => ShadeColor(color, factor);
+
+		public static Color Lighten(Color color, float factor) => ShadeColor(color, factor);
 	}
 }

@@ -45,5 +45,24 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 			}
 			return result;
 		}
+
+		// Other names callers use.
+		public static bool AlmostEquals(double value1, double value2) => AreClose(value1, value2);
+
+		public static bool Contains(DoubleCollection collection, double value) => ContainsValue(collection, value);
+
+		public static bool AreClose(DoubleCollection collection, double value) => ContainsValue(collection, value);
+
+		/// <summary>Adds to <paramref name="target"/> the values of <paramref name="values"/> it does not hold yet.</summary>
+		public static void Merge(DoubleCollection target, DoubleCollection values) {
+			if (target == null || values == null)
+				return;
+			foreach (double value in values) {
+				if (!ContainsValue(target, value))
+					target.Add(value);
+			}
+		}
+
+		public static void Union(DoubleCollection target, DoubleCollection values) => Merge(target, values);
 	}
 }

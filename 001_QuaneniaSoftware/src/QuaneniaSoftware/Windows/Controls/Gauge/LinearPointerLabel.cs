@@ -189,7 +189,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
 			double num1 = this.Angle;
 			FontFamily fontFamily = this.FontFamily;
 			Unit fontSize = this.FontSize;
-			double pixels = fontSize.GetPixels(System.Windows.Orientation.Vertical == this.Orientation ? this.ActualWidth : this.ActualHeight);
+			double pixels = fontSize.GetPixels(Orientation.Vertical == this.Orientation ? this.ActualWidth : this.ActualHeight);
 			FontStyle fontStyle = this.FontStyle;
 			FontWeight fontWeight = this.FontWeight;
 			Brush brush = this.Foreground;
@@ -208,7 +208,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
 			Typeface typeface = new Typeface(fontFamily, fontStyle, fontWeight, FontStretches.Normal);
 			FormattedText formattedText = new FormattedText(text, CultureInfo.CurrentUICulture, this.FlowDirection, typeface, pixels, brush);
 			Rect bounds = Rect.Empty;
-			if (System.Windows.Orientation.Horizontal == this.Orientation)
+			if (Orientation.Horizontal == this.Orientation)
 			{
 				double num2 = center.X - this.ScaleBarExtent / 2 - formattedText.Width / 2;
 				fontSize = this.ScaleOffset;
@@ -246,7 +246,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
 			}
 			Point point = new Point(bounds.Left + bounds.Width / 2, bounds.Top + bounds.Height / 2);
 			double num3 = this.ValueExtent;
-			if (System.Windows.Orientation.Horizontal == this.Orientation)
+			if (Orientation.Horizontal == this.Orientation)
 				drawingContext.PushTransform(new TranslateTransform(num3, 0.0));
 			else
 				drawingContext.PushTransform(new TranslateTransform(0.0, -num3));

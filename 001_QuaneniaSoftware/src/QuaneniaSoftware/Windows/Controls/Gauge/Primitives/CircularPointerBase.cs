@@ -5,7 +5,6 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 	using System.Windows;
 	using System.Windows.Media;
 	using System.Windows.Media.Animation;
-	using QuaneniaSoftware.Windows.Extensions;
 	using QuaneniaSoftware.Windows;
 
 	/// <summary>Represents the base class from which all circular pointers derive.</summary>

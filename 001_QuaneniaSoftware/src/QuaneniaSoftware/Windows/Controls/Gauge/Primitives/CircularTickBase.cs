@@ -7,9 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using QuaneniaSoftware;
-using QuaneniaSoftware.Internal;
 using QuaneniaSoftware.Windows;
-using QuaneniaSoftware.Windows.Internal;
 
 namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 	/// <summary>Contains the tick markers that divide a <see cref="QuaneniaSoftware.Windows.Controls.Gauge.Primitives.CircularScaleBase" />.</summary>

@@ -85,7 +85,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 		/// Returns false for every character, including space and characters with no pattern. Those
 		/// go through DrawCharacter like any other and get the dimmed grid from it.
 		/// </summary>
-		protected override bool ShouldSkipCharacter(char character)
+		protected override bool IsSeparator(char character)
 		{
 			return false;
 		}

@@ -96,7 +96,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 		/// <returns>
 		/// True if the character is a point or a colon; otherwise false.
 		/// </returns>
-		protected override bool IsPointOrColon(char value) {
+		protected override bool IsSeparator(char value) {
 			// The base class decides how to lay these characters out; this override only
 			// classifies '.' and ':'.
 			return ((value == '.') || (value == ':'));

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using QuaneniaSoftware.Windows.Controls.Gauge.Utility;
 using QuaneniaSoftware.Windows.Data;
 using System.Diagnostics.CodeAnalysis;
 using System.ComponentModel;
