@@ -15,7 +15,7 @@ namespace FenveZa.Connection
     /// "(a.b.c.d[:port])[.slot]", Bluetooth "XX:XX:XX:XX:XX:XX[.slot]" and TwinCAT ADS
     /// "a.b.c.d.e.f:port[.slot]".
     /// </summary>
-    public class CommsAddress : IEquatable<CommsAddress>
+    public partial class CommsAddress : IEquatable<CommsAddress>
     {
         /// <summary>
         /// The TCP port used when an Ethernet address gives none.
@@ -179,6 +179,11 @@ namespace FenveZa.Connection
         /// The node number, IP address, MAC address or ADS net id, without slot or port.
         /// </summary>
         public string PrimaryAddress => _primary;
+
+        /// <summary>
+        /// The primary address, as parameter files store it beside the port.
+        /// </summary>
+        public string Address => _primary;
 
         /// <summary>
         /// The node number of a serial or CTNet address; -1 for other addresses.

@@ -12,6 +12,10 @@ namespace FenveZa.Connection
         BluetoothLE,
         TwinCATADS,
         USB,
-        NFC
+        NFC,
+
+        // Older names callers (013 CommsAddressType) switch on.
+        Serial = RTU,
+        Bluetooth = BluetoothLE
     }
 }

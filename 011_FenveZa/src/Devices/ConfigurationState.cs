@@ -19,6 +19,7 @@ namespace FenveZa.Devices
         CommunicationsError,
         ConfigurationErrors,
         Failed,
-        Error
+        Error,
+        OfflineUnknown
     }
 }

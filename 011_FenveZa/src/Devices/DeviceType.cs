@@ -15,6 +15,10 @@ namespace FenveZa.Devices
         Inverter,
         HighPerformanceDrive,
         SiDrive,
-        ProjectDevice
+        ProjectDevice,
+        /// <summary>A parameter file standing in for a device.</summary>
+        ParameterFile,
+        /// <summary>No device, as for slot items of the database.</summary>
+        None
     }
 }

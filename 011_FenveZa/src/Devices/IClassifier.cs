@@ -7,24 +7,19 @@ namespace FenveZa.Devices
     /// </summary>
     public interface IClassifier : IEquatable<IClassifier>
     {
-        IFamily Family { get; set; }
+        IFamily Family { get; }
 
-        IProduct Product { get; set; }
+        IProduct Product { get; }
 
         IVersion Version { get; set; }
 
-        DeviceType DeviceType { get; set; }
+        DeviceType DeviceType { get; }
 
-        string DeviceName { get; set; }
+        string DeviceName { get; }
 
-        string Image { get; set; }
+        string Image { get; }
 
-        int FirmwareVersion { get; set; }
-
-        /// <summary>
-        /// True when neither family nor product is set.
-        /// </summary>
-        bool IsNone { get; }
+        int FirmwareVersion { get; }
 
         bool EqualsIgnoreVersion(IClassifier other);
     }

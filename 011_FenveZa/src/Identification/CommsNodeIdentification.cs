@@ -1,3 +1,5 @@
+using FenveZa.Devices;
+
 namespace FenveZa.Identification
 {
     /// <summary>
@@ -10,5 +12,22 @@ namespace FenveZa.Identification
         public int DriveDerivative { get; set; }
 
         public TargetCommsProtocol CommsProtocol { get; set; }
+
+        public DeviceType DeviceType { get; set; }
+
+        public IdentificationStatus IdentificationState { get; set; }
+
+        public DatabaseVersionInfo DatabaseVersion { get; set; }
+
+        /// <summary>
+        /// The versions of the device's core and customisation databases, each packed as major in
+        /// the high byte and minor in the low byte.
+        /// </summary>
+        public struct DatabaseVersionInfo
+        {
+            public ushort CoreVersion;
+
+            public ushort CustomisationVersion;
+        }
     }
 }

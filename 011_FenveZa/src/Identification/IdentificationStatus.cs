@@ -10,6 +10,8 @@ namespace FenveZa.Identification
         Unchanged,
         Timeout,
         Abnormal,
-        UnidentifiedOffline
+        UnidentifiedOffline,
+        /// <summary>Not identified yet, as for a device built from a file.</summary>
+        NotIdentified
     }
 }

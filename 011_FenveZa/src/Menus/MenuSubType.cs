@@ -36,6 +36,8 @@ namespace FenveZa.Menus
     /// <summary>
     /// Option application menu
     /// </summary>
-    OptionApplication
+    OptionApplication,
+    /// <summary>A menu of no particular kind, as the custom menus built from a parameter database.</summary>
+    Generic
   }
 }

@@ -31,6 +31,22 @@ namespace FenveZa.Parameters
         /// The user cancelled the operation.
         /// </summary>
         UserCancelled = -14,
-        UnsupportedClientVersion = -15
+        UnsupportedClientVersion = -15,
+        // Names the XML and raw parameter files of FenveZa.Parameters use.
+        Ok = OK,
+        Serialise_Succesful = OK,
+        FileMissing = FileNotFound,
+        ReadOnly = FileReadOnly,
+        Cancelled = UserCancelled,
+        UnknownError = GeneralFail,
+        InvalidFormat = MalformedFile,
+        /// <summary>The file's format version is older than the oldest one still read.</summary>
+        UnsupportedVersion = -16,
+        /// <summary>The file's format version is newer than this program reads.</summary>
+        FutureVersion = -17,
+        /// <summary>Saving was asked for with no file name.</summary>
+        NoFilename = -18,
+        /// <summary>A raw file of this type cannot be converted to that kind of file.</summary>
+        Serialise_Failed_Invalid_FileDataType = -19
     }
 }

@@ -32,7 +32,21 @@ namespace FenveZa.Parameters
         /// Set to 100 so that adding new file types after Definition does not collide with this
         /// marker.
         /// </summary>
-        NotSpecified = 100
+        NotSpecified = 100,
+        // File types the XML and raw parameter files of FenveZa.Parameters use; the type is saved
+        // by name.
+        /// <summary>No type given.</summary>
+        None = -1,
+        /// <summary>A whole parameter set converted from a raw parameter file.</summary>
+        Standard = 4,
+        /// <summary>A drive's parameter set, with its options.</summary>
+        Drive = 5,
+        /// <summary>An option module's parameter set.</summary>
+        Module = 6,
+        /// <summary>A parameter set merged with whole-device matching.</summary>
+        Normal = 7,
+        /// <summary>A RAM-to-ROM parameter set.</summary>
+        RamToRom = 8
     }
 
 }

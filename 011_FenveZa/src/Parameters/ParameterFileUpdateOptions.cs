@@ -47,6 +47,19 @@ namespace FenveZa.Parameters
     /// <summary>
     /// Skip parameter settings, update only fdbk CRC
     /// </summary>
-    SkipParameters = 32
+    SkipParameters = 32,
+    // Options ParameterFile.UpdateFromDevice (FenveZa.Parameters) reads.
+    /// <summary>Values already in the file are updated too, not only the missing ones added.</summary>
+    UpdateOverriddenValues = 64,
+    /// <summary>The file's parameters are kept when the device matches it.</summary>
+    KeepExisting = 128,
+    /// <summary>With IfValid: a parameter whose device value is not valid goes back to its default.</summary>
+    RemoveMissing = 256,
+    /// <summary>Only valid device values are taken; others give the default.</summary>
+    IfValid = 512,
+    /// <summary>The option slots are updated too.</summary>
+    UpdateOptions = 1024,
+    /// <summary>With UpdateOptions: only slots holding the same option type are updated.</summary>
+    OnlySameType = 2048
   }
 }

@@ -9,6 +9,8 @@ namespace FenveZa.Parameters
         TwoTwo,
         ThreeThree,
         TwoThree,
-        ThreeTwo
+        ThreeTwo,
+        /// <summary>Menu and parameter joined by a full stop (written as TwoTwo).</summary>
+        FullStop
     }
 }

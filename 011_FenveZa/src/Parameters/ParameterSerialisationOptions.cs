@@ -33,6 +33,35 @@ namespace FenveZa.Parameters
         /// <summary>
         /// A full serialisation of the default parameter definition in the current language as well as the value.
         /// </summary>
-        DisplayValue = 0x10
+        DisplayValue = 0x10,
+        // The options below are the ones the XML parameter files of FenveZa.Parameters (176) read.
+        /// <summary>Part of a device serializer's default options.</summary>
+        IgnoreClonable = 0x20,
+        /// <summary>Part of a device serializer's default options.</summary>
+        ExcludeValueStatements = 0x40,
+        /// <summary>Default option of a raw file conversion to XML.</summary>
+        IncludeDefaultOptional = 0x80,
+        /// <summary>A raw file conversion to XML that takes nothing from the reference parameter set.</summary>
+        Minimal = 0x100,
+        /// <summary>The parameter is written whatever its state; the device serializer sets it for each parameter it writes.</summary>
+        ForceInclude = 0x200,
+        /// <summary>The options under which a parameter's value is written.</summary>
+        Various = ForceInclude,
+        /// <summary>Limits, default, format and attributes are written as the comms layer reads them.</summary>
+        ForceCommsFormat = 0x400,
+        /// <summary>The display value is written beside the value.</summary>
+        SaveDisplayValue = 0x800,
+        /// <summary>Definitions of user-customised parameters are written.</summary>
+        UserDefinedPars = 0x1000,
+        /// <summary>With ForceCommsFormat: the file goes to a comms module, so captions are written only when overridden.</summary>
+        DownloadToCommsModule = 0x2000,
+        /// <summary>Every field of each used menu is written.</summary>
+        WriteAllMenuFields = 0x4000,
+        /// <summary>With WriteAllMenuFields: the fields are written for customisable and user-customised menus too.</summary>
+        ForceIncludeMenuFields = 0x8000,
+        /// <summary>Caption and keypad fields of user-customised menus are written, with their CRC and version.</summary>
+        WriteMenuCrcAndVersion = 0x10000,
+        /// <summary>Set on the custom-menu parameter file a parameter database builds.</summary>
+        OmitDefaults = 0x20000
     }
 }

@@ -13,5 +13,8 @@ namespace FenveZa.Parameters
         Enum,
         Numeric,
         String,
+        // Names the parameter files of FenveZa.Parameters use.
+        Numerical = Numeric,
+        Mnemonic = Enum,
     }
 }

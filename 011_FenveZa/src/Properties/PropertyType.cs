@@ -60,6 +60,11 @@ namespace FenveZa.Properties
         /// <summary>
         /// Text string
         /// </summary>
-        String
+        String,
+
+        /// <summary>
+        /// Informative text of a menu or parameter (caption, keypad text), a string.
+        /// </summary>
+        Informative = String
     }
 }

@@ -34,7 +34,7 @@ namespace FenveZa.Common.Utils
         {
             uint crc = InitialiseCrcValue();
 
-            // end is exclusive. With offset 0, Reverse feeds the bytes from last to first.
+            // end is exclusive. Reverse feeds the bytes from end - 1 down to offset.
             for (int i = offset; i < end; i++)
             {
                 byte data_i;
@@ -45,7 +45,7 @@ namespace FenveZa.Common.Utils
                 }
                 else
                 {
-                    data_i = ((byte)data[(end - 1) - i]);
+                    data_i = ((byte)data[(end - 1) - (i - offset)]);
                 }
 
                 crc = FeedByteIntoCrc(crc, data_i);

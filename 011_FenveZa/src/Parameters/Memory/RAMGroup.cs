@@ -16,6 +16,12 @@ namespace FenveZa.Parameters.Memory
         // 32-bit variable
         _32Bit,
         // 64-bit variable
-        _64Bit
+        _64Bit,
+        // Names of the parameter database size groups (FenveZa.Parameters).
+        BitControl16 = _1Bit,
+        Typical8 = _8Bit,
+        Source16 = _16Bit,
+        Type32 = _32Bit,
+        Type64 = _64Bit
     }
 }

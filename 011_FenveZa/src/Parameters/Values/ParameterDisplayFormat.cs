@@ -17,6 +17,15 @@ namespace FenveZa.Parameters.Values
         LeadZeroPad,
         MaxValuePerDigit,
         MenuParamNumeric,
-        MenuParamAlphaNumeric
+        MenuParamAlphaNumeric,
+
+        // Names 013's NumericControl uses: the same packed formats, and two with no counterpart.
+        Frequency = 13,
+        DateTime = 14,
+        Decimal = Standard,
+        Ascii = String,
+        I320Text = SlotMenuParameter,
+        MenuParameter = MenuParamNumeric,
+        AlphaNumeric = MenuParamAlphaNumeric
     }
 }

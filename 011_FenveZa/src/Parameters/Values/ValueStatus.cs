@@ -91,5 +91,12 @@ namespace FenveZa.Parameters.Values
         /// Decimal place setting not valid
         /// </summary>
         FailDecimalPlace = -0xD,
+
+        // Names FenveZa.Parameters uses for a value it does not have.
+        Timeout = FailTimeout,
+        Invalid = FailDoesNotExist,
+
+        // The name 013's parameter controls use for Ok.
+        OK = Ok,
     }
 }
