@@ -1,4 +1,3 @@
-using QuaneniaSoftware.Utilities;
 using System;
 using System.Collections.Specialized;
 using System.ComponentModel;

@@ -1,5 +1,4 @@
 using QuaneniaSoftware;
-using QuaneniaSoftware.ComponentModel;
 using QuaneniaSoftware.Windows;
 using QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives;
 

@@ -67,7 +67,7 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 			TreeListViewColumnCollection columns = Columns;
 			
 			if ((columns != null) && (columns.Count > 0)) {
-				columns.ArrangeColumns(finalSize.Width);
+				columns.CalculateArrangeWidths(finalSize.Width);
 
 				foreach (UIElement uie in Children) {
 					TreeListViewColumn treeListViewColumn = columns[MathHelper.Range(GetColumn(uie), 0, columns.Count)];
@@ -139,7 +139,7 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 			bool isInfiniteWidth = double.IsInfinity(availableSize.Width);
 
 			CanResize = !isInfiniteWidth;
-			columns.MeasureColumns(availableSize.Width);
+			columns.MeasureWidths(availableSize.Width);
 			foreach (UIElement uie in Children) {
 				TreeListViewColumn treeListViewColumn = columns[MathHelper.Range(GetColumn(uie), 0, columns.Count)];
 

@@ -86,7 +86,7 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 				// Test for collection data accessor
 				if (immutableObject)
 					child = CreateImmutablePropertyDataAccessor(parentAccessor, value, property);
-				else if ((options.CollectionDisplayMode != PropertyGridCollectionDisplayMode.None) && CollectionHelper.IsSupportedType(property.PropertyType))
+				else if ((options.CollectionDisplayMode != PropertyGridCollectionDisplayMode.None) && CollectionHelper.IsCollectionType(property.PropertyType))
 					child = CreateCollectionPropertyDataAccessor(parentAccessor, value, property);
 				else
 					child = CreatePropertyDataAccessor(parentAccessor, value, property);

@@ -137,7 +137,7 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 				// Test for collection data accessor
 				if (immutableObject)
 					child = CreateImmutablePropertyDataAccessor(parentAccessor, value, descriptor);
-				else if ((options.CollectionDisplayMode != PropertyGridCollectionDisplayMode.None) && CollectionHelper.IsSupportedType(info.PropertyType))
+				else if ((options.CollectionDisplayMode != PropertyGridCollectionDisplayMode.None) && CollectionHelper.IsCollectionType(info.PropertyType))
 					child = CreateCollectionPropertyDataAccessor(parentAccessor, value, descriptor);
 				else
 					child = CreatePropertyDataAccessor(parentAccessor, value, descriptor);
