@@ -1,9 +1,7 @@
-using FenveZa.Common.Helpers;
 using FenveZa.Connection;
 using FenveZa.Devices;
 using FenveZa.Devices.Implementation;
 using FenveZa.Menus;
-using FenveZa.Parameters.Files.Serialisation;
 using FenveZa.Parameters.Helpers;
 using FenveZa.Parameters.Strings;
 using FenveZa.Parameters.Values;
@@ -21,7 +19,7 @@ namespace FenveZa.Parameters
     /// <summary>
     /// Class to serialize a CTDevice or CTOption to Xml and deserialize it back.
     /// </summary>
-    public class DeviceXmlSerializer : IFileSlotData, IFileValueProvider, IValueProvider, IDeviceConfiguration, IParameters, IDeviceParameterAccessor, IMenuAccessor, IParameterBlockValues, IModifiableParameterSet, IPropertyCollection, INotifyPropertyChanged
+    public partial class DeviceXmlSerializer : IFileSlotData, IFileValueProvider, IValueProvider, IDeviceConfiguration, IParameters, IDeviceParameterAccessor, IMenuAccessor, IParameterBlockValues, IModifiableParameterSet, IPropertyCollection, INotifyPropertyChanged
     {
         // top level node for the drive
         private const string DriveElementName = "drive";
@@ -680,7 +678,7 @@ namespace FenveZa.Parameters
                         MenuSubType type;
                         // Subtype names are matched case-insensitively. An unknown name leaves the
                         // type unchanged.
-                        if (Enum.TryParse(subType, true, out type))
+                        if (System.Enum.TryParse(subType, true, out type))
                         {
                             menuDef.Type = type;
                         }
@@ -738,7 +736,7 @@ namespace FenveZa.Parameters
             if (classifier != null)
             {
                 // add
-                _deviceNode.AddOrReplaceElement(classifier, overwrite: true);
+                _deviceNode.AddOrReplaceElement(classifier, excludeIfEmpty: true);
             }
 
             // write out name etc.
@@ -1257,7 +1255,7 @@ namespace FenveZa.Parameters
         /// <summary>
         /// Get an option representation.
         /// </summary>
-        protected DeviceXmlSerializer GetOption(int slotNumber, bool create)
+        protected DeviceXmlSerializer GetOption(int slotNumber, bool create = false)
         {
             // Only a drive has options. For an option, this always returns null.
             if (_deviceType == DeviceType.Drive)

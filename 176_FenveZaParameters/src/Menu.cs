@@ -14,7 +14,7 @@ namespace FenveZa.Parameters
     /// <summary>
     /// Represents a Domain Menu
     /// </summary>
-    public class Menu : IMenu, IMenuParameterAccessor, IParameterBlockValues, IPropertyAccessor, INotifyPropertyChanged
+    public partial class Menu : IMenu, IMenuParameterAccessor, IParameterBlockValues, IPropertyAccessor, INotifyPropertyChanged
     {
         /// <summary>
         /// The keypad property.

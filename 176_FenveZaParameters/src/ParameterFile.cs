@@ -2,7 +2,6 @@ using FenveZa.Devices;
 using FenveZa.Files;
 using FenveZa.Menus;
 using FenveZa.Parameters.Helpers;
-using FenveZa.Parameters.ModifiableParameterSet;
 using FenveZa.Parameters.Values;
 using FenveZa.PropertyCollection;
 using FenveZa.Slots;
@@ -827,7 +826,7 @@ namespace FenveZa.Parameters
             string fileType = _xRoot.GetAttributeValue("type", "");
             // An empty or unrecognised type falls back to None; the FileType setter marks the file
             // modified.
-            FileType = fileType != string.Empty ? (Enum.TryParse(fileType, out ParameterFileType result) ? result : ParameterFileType.None) : ParameterFileType.None;
+            FileType = fileType != string.Empty ? (System.Enum.TryParse(fileType, out ParameterFileType result) ? result : ParameterFileType.None) : ParameterFileType.None;
 
             XElement xDriveSection = _xRoot.Element("drive");
             if (xDriveSection == null)

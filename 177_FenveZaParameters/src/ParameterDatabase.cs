@@ -296,7 +296,7 @@ namespace FenveZa.Parameters
 
             if (baseParameter != null)
             {
-                parameter = new Parameter(baseParameter, incrementalAddressingOnly: true)
+                parameter = new Parameter(baseParameter, dontSetModifiedFlag: true)
                 {
                     Name = String.Format("CustomMenu_{0:D2}_{1:D3}", menuNumber, parameterNumber),
                     Caption = String.Format("CustomParameter{0}", parameterNumber),
@@ -683,7 +683,7 @@ namespace FenveZa.Parameters
 
                     if (diff.HasValue)
                     {
-                        param.Default = diff.Value;
+                        param.Default = PValue.FromFixedPoint(diff.Value, param.Precision, param.Signed);
                     }
                 }
 

@@ -214,7 +214,15 @@ namespace FenveZa.Connection
 
         public string IPAddressAndPort => IsIPAddress ? _primary + ":" + _port.ToString(CultureInfo.InvariantCulture) : string.Empty;
 
-        public string MACAddress => IsBluetoothAddress ? _primary : string.Empty;
+        /// <summary>
+        /// The MAC of a Bluetooth address; for an Ethernet address the adapter MAC a network scan
+        /// found (set by the comms server), empty when not known.
+        /// </summary>
+        public string MACAddress
+        {
+            get => IsBluetoothAddress ? _primary : _ethernetMac ?? string.Empty;
+            set => _ethernetMac = value;
+        }
 
         public bool IsIPAddress => Protocol == Protocol.Ethernet;
 

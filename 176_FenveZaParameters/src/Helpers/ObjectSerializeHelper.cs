@@ -7,7 +7,6 @@ namespace FenveZa.Parameters.Helpers
     using System.Xml;
     using FenveZa.Devices;
     using FenveZa.Devices.Implementation;
-    using FenveZa.Parameters.IO;
     using Stream = System.IO.Stream;
     using Version = FenveZa.Devices.Implementation.Version;
     using XName = System.Xml.Linq.XName;

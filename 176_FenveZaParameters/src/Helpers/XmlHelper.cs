@@ -15,7 +15,7 @@ namespace FenveZa.Parameters.Helpers
         /// A missing attribute yields the fallback, but a present empty attribute yields the empty
         /// string.
         /// </summary>
-        public static string GetAttributeValue(XElement node, XName attributeName, string fallback = "")
+        public static string GetAttributeValue(this XElement node, XName attributeName, string fallback = "")
         {
             XAttribute xAttribute = node.Attribute(attributeName);
 
@@ -35,7 +35,7 @@ namespace FenveZa.Parameters.Helpers
         /// The out value is the empty string when the attribute is missing, so check the return
         /// value to tell missing from empty.
         /// </summary>
-        public static bool TryGetAttributeValue(XElement node, XName attributeName, out string value)
+        public static bool TryGetAttributeValue(this XElement node, XName attributeName, out string value)
         {
             XAttribute xAttribute = node.Attribute(attributeName);
 
@@ -49,12 +49,12 @@ namespace FenveZa.Parameters.Helpers
         /// A missing attribute and an unparsable one both give the fallback, so -1 cannot be told
         /// apart from a stored -1.
         /// </summary>
-        public static int GetAttributeValueAsInt(XElement node, XName attributeName, int fallback = -1)
+        public static int GetAttributeValueAsInt(this XElement node, XName attributeName, int fallback = -1)
         {
             return int.TryParse(GetAttributeValue(node, attributeName), out int result) ? result : fallback;
         }
 
-        public static uint GetAttributeValueAsUInt(XElement node, XName attributeName, uint fallback = 0)
+        public static uint GetAttributeValueAsUInt(this XElement node, XName attributeName, uint fallback = 0)
         {
             return uint.TryParse(GetAttributeValue(node, attributeName), out uint result) ? result : fallback;
         }
@@ -69,7 +69,7 @@ namespace FenveZa.Parameters.Helpers
             return ulong.TryParse(GetAttributeValue(node, attributeName), out ulong result) ? result : fallback;
         }
 
-        public static bool GetAttributeValueAsBool(XElement node, XName attributeName, bool fallback = false)
+        public static bool GetAttributeValueAsBool(this XElement node, XName attributeName, bool fallback = false)
         {
             return bool.TryParse(GetAttributeValue(node, attributeName), out bool result) ? result : fallback;
         }
@@ -79,7 +79,7 @@ namespace FenveZa.Parameters.Helpers
         /// Reads an element shaped like &lt;X Value="3"&gt;Name&lt;/X&gt;; fails with name null and
         /// value 0 unless Value parses as a long.
         /// </summary>
-        public static bool ElementToNameValue(XElement node, out string name, out long value)
+        public static bool ElementToNameValue(this XElement node, out string name, out long value)
         {
             bool retVal = false;
 
@@ -119,7 +119,7 @@ namespace FenveZa.Parameters.Helpers
         /// With excludeIfEmpty, an empty element removes any existing sibling of the same name
         /// rather than writing an empty one. Only the first child of that name is replaced.
         /// </summary>
-        public static void AddOrReplaceElement(XElement parent, XElement element, bool excludeIfEmpty = false)
+        public static void AddOrReplaceElement(this XElement parent, XElement element, bool excludeIfEmpty = false)
         {
             if (element == null) return;
 
@@ -147,7 +147,7 @@ namespace FenveZa.Parameters.Helpers
         /// A null element removes the existing child named elementName; the new element's own name
         /// is not checked against elementName.
         /// </summary>
-        public static void AddOrReplaceElement(XElement parent, XName elementName, XElement element)
+        public static void AddOrReplaceElement(this XElement parent, XName elementName, XElement element)
         {
             XElement existingElement = parent.Element(elementName);
 
@@ -180,7 +180,7 @@ namespace FenveZa.Parameters.Helpers
 
 
 
-        public static XElement GetOrCreateChildElement(XElement parent, XName elementName)
+        public static XElement GetOrCreateChildElement(this XElement parent, XName elementName)
         {
             XElement childElement = parent.Element(elementName);
             if (childElement == null)

@@ -7,7 +7,7 @@ namespace FenveZa.Parameters.Raw
     /// Device Configuration stored in a RawParameterFile that is used when interpreting
     /// parameters.
     /// </summary>
-    internal class DeviceConfiguratonInfo : IDeviceConfiguration
+    internal partial class DeviceConfiguratonInfo : IDeviceConfiguration
     {
         /// <summary>
         /// Cosntructs a new DeviceConfiguraton object

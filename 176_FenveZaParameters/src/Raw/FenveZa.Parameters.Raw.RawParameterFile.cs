@@ -198,7 +198,7 @@ namespace FenveZa.Parameters.Raw
             }
             RawParameterFile rawParameterFile = new RawParameterFile(fileType)
             {
-                _header = RawParameterFileHeader.FromParameterFile(file, slotNumber, fileType, null, includeTimestamp: false, opfSchema)
+                _header = RawParameterFileHeader.FromParameterFile(file, slotNumber, fileType, null, useNormalDuty: false, opfSchema)
             };
             IFileSlotData fileSlotData = file.Slot(slotNumber);
             if (fileSlotData != null)
@@ -236,7 +236,7 @@ namespace FenveZa.Parameters.Raw
             }
             RawParameterFile rawParameterFile = new RawParameterFile(fileType)
             {
-                _header = RawParameterFileHeader.FromDevice(device, fileType, null, includeTimestamp: false, -1)
+                _header = RawParameterFileHeader.FromDevice(device, fileType, null, useNormalDuty: false, -1)
             };
             foreach (IParameter parameter in parameters)
             {
@@ -276,7 +276,7 @@ namespace FenveZa.Parameters.Raw
             }
             RawParameterFile rawParameterFile = new RawParameterFile(fileType)
             {
-                _header = RawParameterFileHeader.FromDevice(dataDevice, fileType, referenceDevice, includeTimestamp: false, -1)
+                _header = RawParameterFileHeader.FromDevice(dataDevice, fileType, referenceDevice, useNormalDuty: false, -1)
             };
             if (fileType == RawParameterFileType.Macro)
             {

@@ -173,8 +173,15 @@ namespace FenveZa.Common.Utils.IO
             if (numBytes <= 0 || numBytes > _buffer.Length)
                 throw new ArgumentException("numBytes");
             // Reads straight from BaseStream. Each call overwrites what the previous one left in
-            // the buffer.
-            BaseStream.Read(_buffer, 0, numBytes);
+            // the buffer. A stream that ends first throws, as BinaryReader's own reads do.
+            int read = 0;
+            while (read < numBytes)
+            {
+                int count = BaseStream.Read(_buffer, read, numBytes - read);
+                if (count == 0)
+                    throw new EndOfStreamException();
+                read += count;
+            }
         }
     }
 }

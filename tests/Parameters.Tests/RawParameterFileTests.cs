@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using FenveZa.Parameters;
+using FenveZa.Parameters.Raw;
+using Xunit;
+
+namespace Parameters.Tests
+{
+    public class RawParameterFileTests
+    {
+        [Theory]
+        [InlineData(RawParameterFileType.Normal, "drive.rpf")]
+        [InlineData(RawParameterFileType.DifferenceFromDefault, "drive.par")]
+        [InlineData(RawParameterFileType.Macro, "drive.mac")]
+        [InlineData(RawParameterFileType.Optimised, "drive.opf")]
+        public void RawFile_WritesReadsAndConvertsToXml(RawParameterFileType type, string name)
+        {
+            var xml = new ParameterFile(new TestDevice((1, 1, 50m, 0m), (2, 3, 1234m, 0m)));
+            string path = ParameterFileTests.TempFile(name);
+
+            RawParameterFile.CreateFromParameterFile(xml, type).Write(path);
+            var raw = RawParameterFile.Load(path);
+
+            Assert.Equal(type, raw.FileType);
+            Assert.Equal(2, raw.NumberOfParameters);
+            Assert.Equal(1234m, raw.GetParameterValue(2, 3).Value);
+
+            var converted = raw.ConvertToParameterFile();
+            Assert.Equal(50m, converted.Slot(0).Parameter(1, 1).Value.Value);
+            Assert.Equal(1234m, converted.Slot(0).Parameter(2, 3).Value.Value);
+        }
+
+        [Fact]
+        public void Read_RefusesWrongTypeAndTruncatedFiles()
+        {
+            string path = ParameterFileTests.TempFile("wrong.par");
+            File.WriteAllBytes(path, new byte[] { 0x58, 0x59, 0x5A, 0, 1, 2, 3, 4 });
+            var ex = Assert.Throws<ParameterFileLoadException>(() => RawParameterFile.Load(path));
+            Assert.Equal(ParameterFileLoadException.RawFileTypeException.Message, ex.Message);
+
+            // A PAR file cut off inside its header: the header reads as invalid, loading throws.
+            File.WriteAllBytes(path, new byte[] { 0x50, 0x41, 0x52, 0, 0, 0, 0, 1 });
+            Assert.False(RawParameterFileHeader.Read(path).IsValid);
+            Assert.Throws<EndOfStreamException>(() => RawParameterFile.Load(path));
+        }
+    }
+}
