@@ -42,14 +42,15 @@ namespace FenveZa.ExtendedMotorDatabase
         /// </summary>
         private IEnumerable<GenericFileWriter> FileWriters => _fileWriters ?? (_fileWriters = new List<GenericFileWriter>
         {
-            new GenericFileWriter(DatabaseEntryType.Motor),
-            new GenericFileWriter(DatabaseEntryType.RegenUnit),
-            new GenericFileWriter(DatabaseEntryType.ControllerAmp),
-            new GenericFileWriter(DatabaseEntryType.ControllerServo),
-            new GenericFileWriter(DatabaseEntryType.FilterCapacitorComboUnit),
-            new GenericFileWriter(DatabaseEntryType.LowVoltageMotor),
-            new GenericFileWriter(DatabaseEntryType.HighVoltageMotor),
-            new GenericFileWriter(DatabaseEntryType.LinearMotor),
+            new GenericFileWriter(DatabaseEntryType.AsynchronousMotors),
+            new GenericFileWriter(DatabaseEntryType.PMServoMotors),
+            new GenericFileWriter(DatabaseEntryType.PMProcessMotors),
+            new GenericFileWriter(DatabaseEntryType.ElevatorMotors),
+            new GenericFileWriter(DatabaseEntryType.ElevatorMotorsNA),
+            new GenericFileWriter(DatabaseEntryType.HybridProcessMotors),
+            new GenericFileWriter(DatabaseEntryType.PositionFeedback),
+            new GenericFileWriter(DatabaseEntryType.TempFeedback),
+            new GenericFileWriter(DatabaseEntryType.HoldingBrake)
         });
 
         /// <summary>
@@ -58,14 +59,15 @@ namespace FenveZa.ExtendedMotorDatabase
         /// </summary>
         private IEnumerable<GenericFileReader> FileReaders => _fileReaders ?? (_fileReaders = new List<GenericFileReader>
         {
-            new GenericFileReader(DatabaseEntryType.Motor),
-            new GenericFileReader(DatabaseEntryType.RegenUnit),
-            new GenericFileReader(DatabaseEntryType.ControllerAmp),
-            new GenericFileReader(DatabaseEntryType.ControllerServo),
-            new GenericFileReader(DatabaseEntryType.FilterCapacitorComboUnit),
-            new GenericFileReader(DatabaseEntryType.LowVoltageMotor),
-            new GenericFileReader(DatabaseEntryType.HighVoltageMotor),
-            new GenericFileReader(DatabaseEntryType.LinearMotor)
+            new GenericFileReader(DatabaseEntryType.AsynchronousMotors),
+            new GenericFileReader(DatabaseEntryType.PMServoMotors),
+            new GenericFileReader(DatabaseEntryType.PMProcessMotors),
+            new GenericFileReader(DatabaseEntryType.ElevatorMotors),
+            new GenericFileReader(DatabaseEntryType.ElevatorMotorsNA),
+            new GenericFileReader(DatabaseEntryType.HybridProcessMotors),
+            new GenericFileReader(DatabaseEntryType.PositionFeedback),
+            new GenericFileReader(DatabaseEntryType.TempFeedback),
+            new GenericFileReader(DatabaseEntryType.HoldingBrake)
         });
 
         /// <summary>
@@ -265,7 +267,7 @@ namespace FenveZa.ExtendedMotorDatabase
 
             // Populate from system path
             if(!string.IsNullOrEmpty(_systemPath))
-                GetImp(local, _systemPath, ~DatabaseEntryType.None, DatabaseEntrySpecification.Motor);
+                GetImp(local, _systemPath, ~DatabaseEntryType.None, DatabaseEntrySpecification.System);
 
             // Populate custom path
             if (!string.IsNullOrEmpty(_customPath))

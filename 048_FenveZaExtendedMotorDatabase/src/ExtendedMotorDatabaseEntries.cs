@@ -5,6 +5,9 @@ using FenveZa.ExtendedMotorDatabase.Models.Feedback;
 using FenveZa.ExtendedMotorDatabase.Models.Motors;
 using System.Collections.Generic;
 using System.Linq;
+using FenveZa.Mechanical.Brakes;
+using FenveZa.Mechanical.Feedback;
+using FenveZa.Mechanical.Motors;
 
 namespace FenveZa.ExtendedMotorDatabase
 {

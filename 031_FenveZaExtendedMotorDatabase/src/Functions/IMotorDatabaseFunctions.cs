@@ -1,5 +1,6 @@
 using FenveZa.Devices;
 using FenveZa.ExtendedMotorDatabase.Models.Motors;
+using FenveZa.Mechanical.Motors;
 
 namespace FenveZa.ExtendedMotorDatabase.Functions
 {

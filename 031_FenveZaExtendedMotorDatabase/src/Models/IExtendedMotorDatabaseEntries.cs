@@ -3,6 +3,9 @@ using FenveZa.ExtendedMotorDatabase.Models.Brakes;
 using FenveZa.ExtendedMotorDatabase.Models.Database;
 using FenveZa.ExtendedMotorDatabase.Models.Feedback;
 using FenveZa.ExtendedMotorDatabase.Models.Motors;
+using FenveZa.Mechanical.Brakes;
+using FenveZa.Mechanical.Feedback;
+using FenveZa.Mechanical.Motors;
 
 namespace FenveZa.ExtendedMotorDatabase.Models
 {

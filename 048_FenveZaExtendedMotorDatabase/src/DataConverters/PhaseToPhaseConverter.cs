@@ -1,4 +1,5 @@
 using FenveZa.ExtendedMotorDatabase.Models.Motors;
+using FenveZa.Mechanical.Motors;
 
 namespace FenveZa.ExtendedMotorDatabase.DataConverters
 {

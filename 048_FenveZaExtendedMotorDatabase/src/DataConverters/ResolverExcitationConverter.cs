@@ -71,7 +71,7 @@ namespace FenveZa.ExtendedMotorDatabase.DataConverters
 
             switch (CurrentDeviceType(device))
             {
-                case DeviceType.UnidriveM:
+                case DeviceType.ControlModule:
                     var deviceFamily = CurrentDeviceFamily(device);
                     switch (deviceFamily)
                     {
@@ -85,11 +85,11 @@ namespace FenveZa.ExtendedMotorDatabase.DataConverters
                             // null.
                             switch (CurrentPositionInterface(positionInterface))
                             {
-                                case Feedback.Position1:
+                                case 1:
                                     //for p1 there's a single resolver excitation value in the drive
                                     result = HighPerformanceP1ResolverExcitations[resolverExcitation];
                                     break;
-                                case Feedback.Position2:
+                                case 2:
                                     //for p2 there's a single resolver excitation value in the drive, the same as for p1
                                     result = HighPerformanceP1ResolverExcitations[resolverExcitation];
                                     break;
@@ -97,7 +97,7 @@ namespace FenveZa.ExtendedMotorDatabase.DataConverters
                             break;
                     }
                     break;
-                case DeviceType.Avtrak:
+                case DeviceType.PowerModule:
                     // Other Avtrak families and products leave the result null.
                     if (device.Family.Value == ErfFamily)
                     {
@@ -129,7 +129,7 @@ namespace FenveZa.ExtendedMotorDatabase.DataConverters
             {
                 switch (CurrentDeviceType(device))
                 {
-                    case DeviceType.UnidriveM:
+                    case DeviceType.ControlModule:
                         var deviceFamily = CurrentDeviceFamily(device);
                         switch (deviceFamily)
                         {
@@ -139,12 +139,12 @@ namespace FenveZa.ExtendedMotorDatabase.DataConverters
                             case 0:
                                 switch (CurrentPositionInterface(positionInterface))
                                 {
-                                    case Feedback.Position1:
+                                    case 1:
                                         //for p1 there's a single resolver excitation value in the drive
                                         // ReSharper disable once StyleCop.SA1008
                                         result = StringFromResolverExcitation(HighPerformanceP1ResolverExcitations.FirstOrDefault(vp => vp.Value == value).Key);
                                         break;
-                                    case Feedback.Position2:
+                                    case 2:
                                         //for p2 there's a single resolver excitation value in the drive, the same as for p1
                                         // ReSharper disable once StyleCop.SA1008
                                         result = StringFromResolverExcitation(HighPerformanceP1ResolverExcitations.FirstOrDefault(vp => vp.Value == value).Key);
@@ -153,7 +153,7 @@ namespace FenveZa.ExtendedMotorDatabase.DataConverters
                                 break;
                         }
                         break;
-                    case DeviceType.Avtrak:
+                    case DeviceType.PowerModule:
                         if (device.Family.Value == ErfFamily)
                         {
                             if (Products.IsOneOf(device, Erf30Product))

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.Composition;
 using FenveZa.ExtendedMotorDatabase.Calculators;
 using FenveZa.ExtendedMotorDatabase.Models.Motors;
+using FenveZa.Mechanical.Motors;
 
 #pragma warning disable CS0618 // Type or member is obsolete
 

@@ -1,4 +1,5 @@
 using FenveZa.ExtendedMotorDatabase.Models.Database;
+using FenveZa.Mechanical.Motors;
 
 namespace FenveZa.ExtendedMotorDatabase.Models.Motors
 {

@@ -1,6 +1,7 @@
 using FenveZa.ExtendedMotorDatabase.Models.Database;
 
 using System.Collections.Generic;
+using FenveZa.Mechanical.Motors;
 
 namespace FenveZa.ExtendedMotorDatabase.Models.Motors
 {

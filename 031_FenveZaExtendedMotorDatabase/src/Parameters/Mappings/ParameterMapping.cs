@@ -31,7 +31,7 @@ namespace FenveZa.ExtendedMotorDatabase.Parameters.Mappings
         /// Instantiates a new instance of the <see cref="ParameterMapping" /> class.
         /// </summary>
         /// <param name="parameterNames">The names of parameters we need to map</param>
-        public ParameterMapping(string[] parameterNames)
+        public ParameterMapping(params string[] parameterNames)
         {
             // The array is stored as given, so the single-name constructor maps exactly one name.
             ParameterNames = parameterNames;

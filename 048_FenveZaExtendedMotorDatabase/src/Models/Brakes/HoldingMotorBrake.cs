@@ -1,6 +1,7 @@
 using FenveZa.ExtendedMotorDatabase.Enums;
 using FenveZa.ExtendedMotorDatabase.Models.Database;
 using System;
+using FenveZa.Mechanical.Brakes;
 
  namespace FenveZa.ExtendedMotorDatabase.Models.Brakes
 {
@@ -20,7 +21,7 @@ public class HoldingMotorBrake : DatabaseEntry, IHoldingMotorBrake, IComparable<
     /// </value>
     public override DatabaseEntryType Type
     {
-        get { return DatabaseEntryType.HoldingMotorBrake; }
+        get { return DatabaseEntryType.HoldingBrake; }
     }
 
     /// <summary>

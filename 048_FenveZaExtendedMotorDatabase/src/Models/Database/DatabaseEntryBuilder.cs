@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FenveZa.Common.Utils.Extensions;
 using FenveZa.ExtendedMotorDatabase.Enums;
 using FenveZa.ExtendedMotorDatabase.Models.Brakes;
 using FenveZa.ExtendedMotorDatabase.Models.Feedback;
@@ -10,6 +9,7 @@ using FenveZa.ExtendedMotorDatabase.Models.Motors;
 using FenveZa.ExtendedMotorDatabase.Models.Motors.Custom;
 using FenveZa.ExtendedMotorDatabase.Parameters.Mappings;
 using FenveZa.ExtendedMotorDatabase.Repositories;
+using FenveZa.Mechanical.Motors;
 using FenveZa.Parameters;
 
 namespace FenveZa.ExtendedMotorDatabase.Models.Database
@@ -113,44 +113,44 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Database
             // null.
             switch (EntryType)
             {
-                case DatabaseEntryType.AsynchronousMotor:
+                case DatabaseEntryType.AsynchronousMotors:
                     entry = IsCustom == true
                         ? (DatabaseEntry)new  CustomAsynchronousMotor(this)
                         :  new AsynchronousMotor(this);
                     break;
-                case DatabaseEntryType.PMAC:
+                case DatabaseEntryType.PMServoMotors:
                     entry = IsCustom == true
                         ? (DatabaseEntry)new CustomPermanentMagnetServoMotor(this)
                         : new PermanentMagnetServoMotor(this);
                     break;
-                case DatabaseEntryType.PMDC:
+                case DatabaseEntryType.PMProcessMotors:
                     entry = IsCustom == true
                         ? (DatabaseEntry)new CustomPermanentMagnetProcessMotor(this)
                         : new PermanentMagnetProcessMotor(this);
                     break;
-                case DatabaseEntryType.HybridProcessMotor:
+                case DatabaseEntryType.HybridProcessMotors:
                     entry = IsCustom == true
                         ? (DatabaseEntry)new CustomHybridProcessMotor(this)
                         : new HybridProcessMotor(this);
                     break;
-                case DatabaseEntryType.ElevatorMotor:
+                case DatabaseEntryType.ElevatorMotors:
                     entry = IsCustom == true
                         ? (DatabaseEntry)new CustomElevatorMotor (this)
                         : new ElevatorMotor(this);
                     break;
-                case DatabaseEntryType.ElevatorNAMotor:
+                case DatabaseEntryType.ElevatorMotorsNA:
                     entry = IsCustom == true
                         ? (DatabaseEntry)new CustomElevatorNAMotor(this)
                         : new ElevatorNAMotor(this);
                     break;
 
-                case DatabaseEntryType.EncoderFeedback:
+                case DatabaseEntryType.PositionFeedback:
                     entry = IsCustom == true
                         ? (DatabaseEntry) new CustomEncoderMotorFeedback(this)
                         : new EncoderMotorFeedback(this);
                     break;
                 // Thermistor entries always use the stock class, even when IsCustom is true.
-                case DatabaseEntryType.ThermistorFeedback:
+                case DatabaseEntryType.TempFeedback:
                     entry = new ThermistorMotorFeedback(this);
                     break;
 

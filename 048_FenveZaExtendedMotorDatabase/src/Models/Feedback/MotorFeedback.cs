@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using FenveZa.Devices;
 using FenveZa.ExtendedMotorDatabase.Models.Database;
+using FenveZa.Mechanical.Feedback;
 
 namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
 {

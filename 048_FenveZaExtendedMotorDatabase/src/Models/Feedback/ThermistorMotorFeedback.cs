@@ -3,6 +3,7 @@ using System.ComponentModel.Composition;
 using FenveZa.Devices;
 using FenveZa.ExtendedMotorDatabase.Enums;
 using FenveZa.ExtendedMotorDatabase.Models.Database;
+using FenveZa.Mechanical.Feedback;
 
 
 namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
@@ -10,11 +11,11 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
     /// <summary>
     /// Thermistor Motor Feedback Class
     /// </summary>
-    public class ThermistorMotorFeedback : DatabaseEntry, IThermistorMotorFeedback
+    public class ThermistorMotorFeedback : MotorFeedback, IThermistorMotorFeedback
     {
         public override DatabaseEntryType Type
         {
-            get { return DatabaseEntryType.MotorFeedback_ThermistorFeedback; }
+            get { return DatabaseEntryType.TempFeedback; }
         }
 
         public decimal ThermistorType { get; }

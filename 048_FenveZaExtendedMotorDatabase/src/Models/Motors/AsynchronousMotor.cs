@@ -4,6 +4,7 @@ using System.Text;
 using FenveZa.ExtendedMotorDatabase.Enums;
 using FenveZa.ExtendedMotorDatabase.Models.Database;
 using FenveZa.ExtendedMotorDatabase.Parameters.Mappings;
+using FenveZa.Mechanical.Motors;
 
 #pragma warning restore CS0618
 
@@ -15,7 +16,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
         #region Public properties
 
         /// <inheritdoc/>
-        public override DatabaseEntryType Type => DatabaseEntryType.AsynchronousMotor;
+        public override DatabaseEntryType Type => DatabaseEntryType.AsynchronousMotors;
 
         /// <inheritdoc/>
         public override bool IsPermanentMagnet

@@ -5,6 +5,7 @@ using System.Security.Cryptography;
 using FenveZa.ExtendedMotorDatabase.Enums;
 using FenveZa.ExtendedMotorDatabase.Models.Database;
 using FenveZa.ExtendedMotorDatabase.Parameters.Mappings;
+using FenveZa.Mechanical.Motors;
 
 namespace FenveZa.ExtendedMotorDatabase.Models.Motors
 {
@@ -14,7 +15,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
         #region Public properties
 
         /// <inheritdoc/>
-        public override DatabaseEntryType Type => DatabaseEntryType.ElevatorMotor;
+        public override DatabaseEntryType Type => DatabaseEntryType.ElevatorMotors;
 
         /// <inheritdoc/>
         public override bool IsPermanentMagnet

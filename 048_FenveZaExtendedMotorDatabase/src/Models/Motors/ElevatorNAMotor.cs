@@ -5,6 +5,7 @@ using System.Security.Cryptography;
 using FenveZa.ExtendedMotorDatabase.Enums;
 using FenveZa.ExtendedMotorDatabase.Models.Database;
 using FenveZa.ExtendedMotorDatabase.Parameters.Mappings;
+using FenveZa.Mechanical.Motors;
 
 namespace FenveZa.ExtendedMotorDatabase.Models.Motors
 {
@@ -12,7 +13,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
     public class ElevatorNAMotor : ElevatorMotor, IElevatorNAMotor
     {
         /// <inheritdoc/>
-        public override DatabaseEntryType Type => DatabaseEntryType.ElevatorNAMotor;
+        public override DatabaseEntryType Type => DatabaseEntryType.ElevatorMotorsNA;
 
         /// <inheritdoc/>
         public int? ServiceBrakes

@@ -11,6 +11,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
     using FenveZa.ExtendedMotorDatabase.Parameters.Mappings;
     using FenveZa.Parameters;
     using FenveZa.Parameters.Values;
+    using FenveZa.Mechanical.Motors;
 
     /// <summary>
     /// Represents a hybrid motor used within processes.
@@ -20,7 +21,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
     public class HybridProcessMotor : Motor, IHybridProcessMotor
     {
         /// <inheritdoc />
-        public override DatabaseEntryType Type => DatabaseEntryType.HybridProcess;
+        public override DatabaseEntryType Type => DatabaseEntryType.HybridProcessMotors;
 
         /// <summary>
         /// Gets a value indicating whether this is a permanent motor.

@@ -8,6 +8,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
     using FenveZa.ExtendedMotorDatabase.Models.Database;
     using FenveZa.ExtendedMotorDatabase.Parameters.Mappings;
     using FenveZa.Parameters;
+    using FenveZa.Mechanical.Motors;
 
     /// <summary>
     /// The base class for all motors.
@@ -167,7 +168,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
         }
 
         /// <inheritdoc/>
-        public IList<string> AssociatedEntityIdentifiers
+        public IList<string> AssociatedMechanicalDevices
         {
             get
             {
@@ -228,7 +229,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
             {
                 bool found = this.TryFindEntryItemByName(name, out IParameterItem entry1);
 
-                if (found != motor.TryFindEntryItemByName(name, out IParameterItem entry2))
+                if (found != ((IDatabaseEntry)motor).TryFindEntryItemByName(name, out IParameterItem entry2))
                 {
                     return false;
                 }
@@ -261,7 +262,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
             {
                 bool found = this.TryFindEntryItemByName(name, out IDatabaseEntryItem entry1);
 
-                if (found != other.TryFindEntryItemByName(name, out IDatabaseEntryItem entry2))
+                if (found != ((IDatabaseEntry)other).TryFindEntryItemByName(name, out IDatabaseEntryItem entry2))
                 {
                     return -1;
                 }

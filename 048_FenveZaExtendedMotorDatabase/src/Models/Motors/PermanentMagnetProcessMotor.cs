@@ -4,6 +4,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
     using FenveZa.ExtendedMotorDatabase.Enums;
     using FenveZa.ExtendedMotorDatabase.Models.Database;
     using FenveZa.ExtendedMotorDatabase.Parameters.Mappings;
+    using FenveZa.Mechanical.Motors;
 
     /// <summary>
     /// Represents a PermanentMagnet motor used within processes.
@@ -13,7 +14,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
     public class PermanentMagnetProcessMotor : Motor, IPermanentMagnetProcessMotor
     {
         /// <inheritdoc />
-        public override DatabaseEntryType Type => DatabaseEntryType.PermanentMagnetProcess;
+        public override DatabaseEntryType Type => DatabaseEntryType.PMProcessMotors;
 
         /// <summary>
         /// Gets a value indicating whether this is a permanent motor.

@@ -8,6 +8,7 @@ using FenveZa.ExtendedMotorDatabase.Extensions;
 using FenveZa.ExtendedMotorDatabase.Models.Database;
 using FenveZa.ExtendedMotorDatabase.Parameters.Mappings;
 using FenveZa.Parameters;
+using FenveZa.Mechanical.Motors;
 
 namespace FenveZa.ExtendedMotorDatabase.Models.Motors
 {
@@ -16,7 +17,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
     /// </summary>
     public class PermanentMagnetServoMotor : Motor, IPermanentMagnetServoMotor
     {
-        public override DatabaseEntryType Type => DatabaseEntryType.PermanentMagnetServo;
+        public override DatabaseEntryType Type => DatabaseEntryType.PMServoMotors;
 
         /// <inheritdoc />
         public override bool IsPermanentMagnet => true;

@@ -4,6 +4,7 @@ using FenveZa.Devices;
 using FenveZa.ExtendedMotorDatabase.Models.Motors;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
+using FenveZa.Mechanical.Motors;
 
 namespace FenveZa.ExtendedMotorDatabase.Parameters.BaseDriveSettings
 {

@@ -51,14 +51,14 @@ namespace FenveZa.ExtendedMotorDatabase.Parameters.Mappings
     }
 
     /// <summary>
-    /// Only the two open-loop vector modes qualify. In any other mode this returns false, even when
+    /// Only the two induction motor modes (open loop, RFC-A) qualify. In any other mode this returns false, even when
     /// the feedback parameter is 1 or 3.
     /// </summary>
     private bool IsSensorLess( IParameter? parameter )
     {
       var currentDevice = CurrentDevice( parameter );
       var deviceMode = CurrentDeviceMode( currentDevice );
-      if (deviceMode == DriveModes.OpenLoopVector || deviceMode == DriveModes.OpenLoopVectorPmac)
+      if (deviceMode == DriveModes.OpenLoop || deviceMode == DriveModes.RfcA)
       {
         var sensorless = currentDevice?.Parameter( SensorlessParameterName );
         if (sensorless != null)

@@ -1,4 +1,5 @@
 using FenveZa.ExtendedMotorDatabase.Models.Motors;
+using FenveZa.Mechanical.Motors.Custom;
 
 namespace FenveZa.ExtendedMotorDatabase.Models.Motors.Custom
 {

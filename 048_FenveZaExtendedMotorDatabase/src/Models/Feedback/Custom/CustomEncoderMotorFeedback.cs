@@ -1,4 +1,5 @@
 using FenveZa.ExtendedMotorDatabase.Models.Database;
+using FenveZa.Mechanical.Feedback.Custom;
 
 namespace FenveZa.ExtendedMotorDatabase.Models.Feedback.Custom
 {

@@ -1,4 +1,6 @@
 using FenveZa.ExtendedMotorDatabase.Models.Database;
+using FenveZa.Mechanical.Motors;
+using FenveZa.Mechanical.Motors.Custom;
 
 namespace FenveZa.ExtendedMotorDatabase.Models.Motors.Custom;
 

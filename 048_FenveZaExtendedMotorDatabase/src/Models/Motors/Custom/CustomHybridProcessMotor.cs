@@ -2,6 +2,8 @@ using FenveZa.ExtendedMotorDatabase.Calculators;
 using FenveZa.ExtendedMotorDatabase.DataConverters;
 using FenveZa.ExtendedMotorDatabase.Models.Database;
 using FenveZa.ExtendedMotorDatabase.Parameters.Mappings;
+using FenveZa.Mechanical.Motors;
+using FenveZa.Mechanical.Motors.Custom;
 
 namespace FenveZa.ExtendedMotorDatabase.Models.Motors.Custom;
 
