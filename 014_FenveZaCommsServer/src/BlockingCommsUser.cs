@@ -1,4 +1,3 @@
-using CTCOMMSLAYERLib;
 using FenteVio;
 using FenveZa.Connection;
 using NLog;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using FenveZa.Connection;
-using FenveZa.Utilities;
 using NLog;
 
 namespace FenveZa.CommsServer
@@ -75,7 +74,7 @@ namespace FenveZa.CommsServer
 
             using (var comms = new BlockingCommsUser())
             {
-                if (comms.Go(Protocol) == T_CONNECT.CONNECT_OK)
+                if (comms.Go(Protocol) == T_STATUS.OK)
                 {
                     ECMPReadWithTypeResponse numberOfModules;
                     if (comms.ReadWithType(Address, new ECMPReadWithTypeRequest(NumberOfFittedModuleParameterId), out numberOfModules) ==

@@ -1,4 +1,3 @@
-using CommsInterfaceRevB.Scanning;
 using FenveZa.Connection;
 
 namespace FenveZa.CommsServer

@@ -1,5 +1,4 @@
 using FenveZa.CommsServer.Internal;
-using FenveZa.Utilities;
 using NLog;
 
 namespace FenveZa.CommsServer

@@ -1,3 +1,4 @@
+using T_PARAMETER_ACCESS_DATA = FenveZa.CommsServer.ParameterValue.T_PARAMETER_ACCESS_DATA;
 namespace FenveZa.CommsServer
 {
     #region Message request

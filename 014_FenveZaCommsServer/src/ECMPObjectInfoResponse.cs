@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using T_PARAMETER_ACCESS_DATA = FenveZa.CommsServer.ParameterValue.T_PARAMETER_ACCESS_DATA;
 
 namespace FenveZa.CommsServer
 {

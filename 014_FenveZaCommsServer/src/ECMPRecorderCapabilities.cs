@@ -1,7 +1,6 @@
 using FenveZa.CommsServer.Internal;
 using NLog;
 using System.Collections.Generic;
-using FenveZa.Utilities;
 
 namespace FenveZa.CommsServer
 {

@@ -1,5 +1,4 @@
 using NLog;
-using FenveZa.Utilities;
 using System;
 using System.Collections.Generic;
 

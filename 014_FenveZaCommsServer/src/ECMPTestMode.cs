@@ -2,7 +2,6 @@ using FenveZa.CommsServer.Internal;
 using NLog;
 using System;
 using System.Collections.Generic;
-using FenveZa.Utilities;
 
 namespace FenveZa.CommsServer
 {

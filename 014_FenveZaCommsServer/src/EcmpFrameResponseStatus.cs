@@ -10,6 +10,7 @@ namespace FenveZa.CommsServer
         /// mean the final response is still to come.
         /// </summary>
         Ok = 0,
+        Success = Ok,
         OkChunksFollow = 1,
         ProcessingRequest = 2,
         DelayingRequest = 3,

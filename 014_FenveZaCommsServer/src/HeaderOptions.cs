@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FenveZa.Common.Logging;
 
 namespace FenveZa.CommsServer
 {

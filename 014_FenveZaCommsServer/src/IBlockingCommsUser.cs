@@ -6,7 +6,7 @@ namespace FenveZa.CommsServer
     /// <summary>
     /// Interface to define a communications user (i.e. a DLL that uses a communications channel to a drive/node).
     /// </summary>
-    public interface IBlockingCommsUser
+    public interface IBlockingCommsUser : ICommsUser
     {
         /// <summary>
         /// Send a compound message to the drive.

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using FenveZa.Connection;
 using System.IO;
-using CommsServerDataStore;
 
 namespace FenveZa.CommsServer
 {
@@ -1671,17 +1670,17 @@ namespace FenveZa.CommsServer
                         StartMessage startRequest = _currentRequest as StartMessage;
 
                         T_STATUS startStatus;
-                        if (startRequest.Protocol.Value == CommsServerDataStore.Protocol.T_PROTOCOL.ETHERNET)
+                        if (startRequest.Protocol.Value == Protocol.T_PROTOCOL.ETHERNET)
                         {
                             startStatus = mEngine.StartEthernet(hWnd, handle);
                         }
-                        else if (startRequest.Protocol.Value == CommsServerDataStore.Protocol.T_PROTOCOL.BLUETOOTH_LE)
+                        else if (startRequest.Protocol.Value == Protocol.T_PROTOCOL.BLUETOOTH_LE)
                         {
                             startStatus = mEngine.StartBluetoothLE(hWnd, handle);
                         } 
-                        else if (startRequest.Protocol.Value == CommsServerDataStore.Protocol.T_PROTOCOL.CUSTOM)
+                        else if (startRequest.Protocol.Value == Protocol.T_PROTOCOL.CUSTOM)
                         {
-                            ECMPCustomProtocol requestedCustomProtocol = CustomProtocolManager.GetProtocolEngine(startRequest.Protocol.CustomProtocolIdentifier);
+                            ICustomProtocolEngine requestedCustomProtocol = CustomProtocolManager.GetProtocolEngine(startRequest.Protocol.CustomProtocolIdentifier);
                             startStatus = mEngine.StartCustom(hWnd, handle, requestedCustomProtocol);
                         }
                         else
@@ -1839,7 +1838,7 @@ namespace FenveZa.CommsServer
         /// </summary>
         private void mEngine_ECMPFail(ECMPTxRxLayer sender, ECMPTxRxLayer.T_FAIL_TYPE FailType)
         {
-            if (FailType == ECMPTxRxLayer.T_FAIL_TYPE.FAIL_TIMEOUT)
+            if (FailType == ECMPTxRxLayer.T_FAIL_TYPE.TIMEOUT)
             {
                 mPortCommand.SetCommand(PortServerCommand.T_COMMAND.TIMEOUT, null);
             }

@@ -1,8 +1,5 @@
-using FenveZa.CommsServer.BluetoothLE;
 using FenveZa.CommsServer.EventArguments;
-using FenveZa.CommsServer.Explorer;
 using FenveZa.CommsServer.Internal;
-using FenveZa.CommsServer.Plugin;
 using FenveZa.CommsServer.Utils;
 using FenveZa.Connection;
 using System;
@@ -472,7 +469,7 @@ namespace FenveZa.CommsServer
                 }
                 // Besides the COM identify request, the keypad backlight is flashed over Ethernet
                 // ECMP at the same IP address.
-                var comms = new CommsAddress(targetAddress);
+                var comms = CommsAddress.CreateIPAddress(targetAddress);
                 FlashKeypadBacklightAsync(Protocol.EthernetProtocol(), comms);
             }
         }
@@ -937,7 +934,7 @@ namespace FenveZa.CommsServer
                             var status = _commsUser.Go(protocol);
                             if (status != T_STATUS.OK)
                             {
-                                throw new Exceptions.CommsServerException($"Failed to start comms: {status}");
+                                throw new CommsServerException($"Failed to start comms: {status}");
                             }
 
                             if (_commsUser.Identify(address,
@@ -1094,7 +1091,7 @@ namespace FenveZa.CommsServer
                 var knStatus = net.GetParameters(ref parameters);
                 if (knStatus != FenteVio.enmKnReturnCodes.KN_RETURN_SUCCESS)
                 {
-                    throw new Exceptions.CommsServerException(string.Format("Failed to get comms parameters: {0}", knStatus));
+                    throw new CommsServerException(string.Format("Failed to get comms parameters: {0}", knStatus));
                 }
                 ctModTcpOnly = parameters.Protocol;
                 if (ctModTcpOnly != FenteVio.enmKnProtocols.KN_PROTOCOL_CTMODTCP)
@@ -1107,7 +1104,7 @@ namespace FenveZa.CommsServer
                 var status = _commsUser.Go(protocol);
                 if (status != T_STATUS.OK)
                 {
-                    throw new Exceptions.CommsServerException(string.Format("Failed to start comms: {0}", status));
+                    throw new CommsServerException(string.Format("Failed to start comms: {0}", status));
                 }
 
                 var explorer = (FenteVio.ICTNetworkExplorer2)new FenteVio.CTNetworkExplorer();
@@ -1719,19 +1716,19 @@ namespace FenveZa.CommsServer
             ECMPReadResponse pvs;
             if (_commsUser.Read(address, new ECMPReadRequest(parameters), out pvs) == T_RESPONSE_STATUS.SUCCESS && pvs != null && pvs.ParameterValues.Count == parameters.Count)
             {
-                if (pvs.ParameterValues[0].Status == ParameterValueAndStatus.T_STATUS.READ_OK)
+                if (pvs.ParameterValues[0].Status == T_PARAMETER_ACCESS_STATUS.OK)
                 {
                     netmask = new IPAddress((long)ByteManipulators.SwapByteOrder(pvs.ParameterValues[0].Value.UINTData)).ToString();
                 }
-                if (pvs.ParameterValues[1].Status == ParameterValueAndStatus.T_STATUS.READ_OK)
+                if (pvs.ParameterValues[1].Status == T_PARAMETER_ACCESS_STATUS.OK)
                 {
                     gateway = new IPAddress((long)ByteManipulators.SwapByteOrder(pvs.ParameterValues[1].Value.UINTData)).ToString();
                 }
-                if (pvs.ParameterValues[2].Status == ParameterValueAndStatus.T_STATUS.READ_OK)
+                if (pvs.ParameterValues[2].Status == T_PARAMETER_ACCESS_STATUS.OK)
                 {
                     dhcpEnabled = pvs.ParameterValues[2].Value.UINTData == 1;
                 }
-                if (pvs.ParameterValues[3].Status == ParameterValueAndStatus.T_STATUS.READ_OK)
+                if (pvs.ParameterValues[3].Status == T_PARAMETER_ACCESS_STATUS.OK)
                 {
                     // BitConverter gives little-endian bytes here, so the six low bytes are
                     // printed from the highest down. For example, 0x0000AABBCCDDEEFF gives
@@ -1739,7 +1736,7 @@ namespace FenveZa.CommsServer
                     var bytes = BitConverter.GetBytes(pvs.ParameterValues[3].Value.UINT64Data);
                     macAddress = string.Format("{0:X2}:{1:X2}:{2:X2}:{3:X2}:{4:X2}:{5:X2}", bytes[5], bytes[4], bytes[3], bytes[2], bytes[1], bytes[0]);
                 }
-                if (pvs.ParameterValues[4].Status == ParameterValueAndStatus.T_STATUS.READ_OK)
+                if (pvs.ParameterValues[4].Status == T_PARAMETER_ACCESS_STATUS.OK)
                 {
                     uint uiIp;
                     // The IP address may come back as a signed or an unsigned 32-bit value, and

@@ -1,6 +1,5 @@
 using System;
 
-using FenveZa.Connection.Node;
 
 namespace FenveZa.CommsServer
 {

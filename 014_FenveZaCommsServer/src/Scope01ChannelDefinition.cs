@@ -1,4 +1,3 @@
-using FenveZa.Common.Logging;
 
 namespace FenveZa.CommsServer
 {

@@ -3,7 +3,6 @@ namespace FenveZa.CommsServer
     using System;
     using System.Collections.Generic;
     using FenveZa.Connection;
-    using FenveZa.Common.Logging;
 
     /// <summary>
     /// Writes the scope setup to the scope file, then opens it and keeps reading it. The first read

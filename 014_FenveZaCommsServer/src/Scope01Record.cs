@@ -1,7 +1,6 @@
 namespace FenveZa.CommsServer
 {
     using System.Collections.Generic;
-    using FenveZa.Common.Logging;
 
     /// <summary>
     /// This class contains a response to a parameter recorder upload.

@@ -99,7 +99,7 @@ namespace FenveZa.CommsServer
                     return null;
                 }
 
-                T_PROTOCOL_ERROR protocolError;
+                EcmpFrameResponseStatus protocolError;
                 int payloadOffset, payloadLength;
                 HeaderOptions headerOptions;
 
@@ -113,7 +113,7 @@ namespace FenveZa.CommsServer
                 }
                 else if ((protocolError =
                     ecmpEngine.ParseECMPHeader(data, responseLength, ref i, out payloadOffset, out payloadLength,
-                        out headerOptions)) == T_PROTOCOL_ERROR.OK)
+                        out headerOptions)) == EcmpFrameResponseStatus.Ok)
                 {
                     ECMPMessageResponseBase response = ECMPMessageResponseBase.ConstructMessageFrom(data, i,
                         responseLength - (i - lastResponseEnd),

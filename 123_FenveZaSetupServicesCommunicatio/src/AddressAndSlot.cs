@@ -1,6 +1,5 @@
 #region Using directives
 
-using FenveZa.Comms.NetCommsServer.ECMP;
 
 #endregion
 

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using FenveZa.CommsServer;
 using FenveZa.Connection;
+using Protocol = FenveZa.CommsServer.Protocol;
+using T_PARAMETER_ACCESS_DATA = FenveZa.CommsServer.ParameterValue.T_PARAMETER_ACCESS_DATA;
 
 namespace FenveZa.Setup.Services.Communications.ECMP
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using FenveZa.CommsServer;
 using FenveZa.Connection;
 using FenveZa.Common.Devices;
+using Protocol = FenveZa.CommsServer.Protocol;
 
 namespace FenveZa.Setup.Services.Communications.ECMP
 {

@@ -1,6 +1,7 @@
 using FenveZa.CommsServer;
 using System.Collections.Generic;
 using AccessData = FenveZa.CommsServer.ParameterValue.T_PARAMETER_ACCESS_DATA;
+using T_PARAMETER_ACCESS_DATA = FenveZa.CommsServer.ParameterValue.T_PARAMETER_ACCESS_DATA;
 
 namespace FenveZa.Setup.Services.Communications.ECMP
 {

@@ -2,6 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using FenveZa.CommsServer;
 using FenveZa.Connection;
+using Protocol = FenveZa.CommsServer.Protocol;
 
 namespace FenveZa.Setup.Services.Communications.ECMP
 {

@@ -5,6 +5,8 @@ namespace FenveZa.Connection
     /// </summary>
     public enum FileStatus
     {
+        /// <summary>The file did not fit in the memory the device has for it.</summary>
+        LimitExceeded = -2,
         Timeout = -1,
         OkStart = 0,
         Ok = OkStart

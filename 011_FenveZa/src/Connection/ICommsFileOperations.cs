@@ -1,3 +1,5 @@
+using System;
+
 namespace FenveZa.Connection
 {
     /// <summary>
@@ -5,5 +7,23 @@ namespace FenveZa.Connection
     /// </summary>
     public interface ICommsFileOperations
     {
+        event EventHandler<TransferProgressEventArgs> FileTransferProgressChanged;
+
+        /// <summary>
+        /// Raised with the file operations as sender when a started write or delete ends.
+        /// </summary>
+        event EventHandler<TransferCompleteEventArgs> FileTransferComplete;
+
+        /// <summary>
+        /// Starts writing a local file to the device; false when it cannot be started.
+        /// </summary>
+        bool WriteFile(string sourceFile, string destinationFile, FileReadWriteOptions options);
+
+        /// <summary>
+        /// Starts deleting a file on the device; false when it cannot be started.
+        /// </summary>
+        bool DeleteFile(string file);
+
+        bool CancelTransfer();
     }
 }

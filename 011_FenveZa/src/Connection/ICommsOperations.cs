@@ -5,5 +5,9 @@ namespace FenveZa.Connection
     /// </summary>
     public interface ICommsOperations
     {
+        /// <summary>
+        /// Performs a general reset of a cpu/slot; true when the device accepted it.
+        /// </summary>
+        bool Reset(ResetType operation);
     }
 }

@@ -11,6 +11,11 @@ namespace FenveZa.Identification
 
         public int DriveDerivative { get; set; }
 
+        /// <summary>
+        /// The option ID of a control module or option (see Products.OptionId).
+        /// </summary>
+        public int OptionId { get; set; }
+
         public TargetCommsProtocol CommsProtocol { get; set; }
 
         public DeviceType DeviceType { get; set; }

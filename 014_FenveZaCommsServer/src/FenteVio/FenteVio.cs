@@ -422,6 +422,10 @@ namespace FenteVio
         /// KN_E_OK->KN_E_OK
         KN_E_OK = 0,
 
+        // Names callers use for KN_E_OK.
+        KN_RC_OK = KN_E_OK,
+        KN_RETURN_SUCCESS = KN_E_OK,
+
         /// KN_E_FAIL->KN_E_FAIL
         KN_E_FAIL = -1,
 
@@ -692,6 +696,12 @@ namespace FenteVio
 
         /// 0x0FF
         NodeUnknown = 255,
+
+        // Used by NetworkExplorer.GetOptionInformation but missing from this declaration; values
+        // chosen clear of the others (the comms server stand-in reports no nodes).
+        NodeMissing = 254,
+
+        NodeCTSoftDrive = 253,
 
         /// 0x7FF
         NodeECMP = 2047,
