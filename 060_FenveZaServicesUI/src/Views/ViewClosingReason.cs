@@ -17,6 +17,9 @@ namespace FenveZa.Services.UI.Views
         ActivitySwitching = 4,
         DriveReloading = 5,
         FirmwareTransfer = 6,
-        ModuleRemoved = 7
+        ModuleRemoved = 7,
+        DriveDetachedReload = 8,
+        CommunicationsSettingsChanged = 9,
+        ApplicationUpdate = 10
     }
 }

@@ -6,10 +6,10 @@ namespace FenveZa.Services.UI.Views
     /// <summary>
     /// Carries the view an event is about; the setter is private, so handlers cannot swap it.
     /// </summary>
-    public class ViewEventArg : EventArgs
+    public class ViewEventArgs : EventArgs
     {
         public IView View { get; private set; }
-        public ViewEventArg(IView View)
+        public ViewEventArgs(IView View)
         {
             this.View = View;
         }

@@ -6,10 +6,10 @@ namespace FenveZa.Services.UI.Views
     /// <summary>
     /// Carries a view's description rather than the view; null is stored unchecked.
     /// </summary>
-    public class ViewInfoEventArg : EventArgs
+    public class ViewInfoEventArgs : EventArgs
     {
         public IViewInfo ViewInfo { get; private set; }
-        public ViewInfoEventArg(IViewInfo ViewInfo)
+        public ViewInfoEventArgs(IViewInfo ViewInfo)
         {
             this.ViewInfo = ViewInfo;
         }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using FenveZa.UICommon.WPFCustomControls.Utils;
+using FenveZa.Common.Utils;
 
 namespace FenveZa.UICommon.WPFCustomControls
 {

@@ -96,7 +96,7 @@ namespace FenveZa.Common.WPFUserControls.ViewModels
             CommsAddressType = new CommsAddressType(FenveZa.Connection.Protocol.Ethernet);
 
             // rtu default address object is required for setting the com port number
-            DefaultRtuAddress = CommsAddress.CreateRTUAddress(DefaultRtuAddressInternal, _comPortNumber);
+            DefaultRtuAddress = CommsAddress.CreateRTUAddress(DefaultRtuAddressInternal, 0, _comPortNumber);
 
             // ip default address object is required for setting the tcp port number
             DefaultIPAddress = CommsAddress.CreateIPAddress(DefaultIPAddressInternal, -1, DefaultTcpPortNumberInternal);

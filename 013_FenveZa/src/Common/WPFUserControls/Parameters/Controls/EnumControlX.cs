@@ -108,8 +108,8 @@ namespace FenveZa.Common.WPFUserControls.Parameters.Controls
         }
 
         /// <summary>
-        /// With displayDefaults set, IsEditing is derived from Mode: Auto starts in view mode,
-        /// anything else starts in edit mode. Otherwise it toggles, but only when DoubleClickToEdit
+        /// With displayDefaults set, IsEditing is derived from Mode: View starts in view mode,
+        /// Edit starts in edit mode. Otherwise it toggles, but only when DoubleClickToEdit
         /// is set, using the view grid's visibility as the current state.
         /// </summary>
         private void ToggleMode(bool displayDefaults)
@@ -121,7 +121,7 @@ namespace FenveZa.Common.WPFUserControls.Parameters.Controls
 
             if (displayDefaults)
             {
-                if (Mode == EditMode.Auto)
+                if (Mode == DisplayMode.View)
                 {
                     IsEditing = false;
                 }
