@@ -152,7 +152,7 @@ namespace FenveZa.Packages.CTActionScript.Actions
                 fileOperations.FileTransferProgressChanged -= OnFileTransferProgress;
 
                 //Only a transfer that exceeded the memory limit is retried
-                if(!e.Ok && e.FileStatus != Enums.FileStatus.LimitExceeded)
+                if(!e.Ok && e.FileStatus != FileStatus.LimitExceeded)
                 {
                     //We don't want to retry if a transfer is cancelled by the user.
                     NumberOfRetries = 0;
