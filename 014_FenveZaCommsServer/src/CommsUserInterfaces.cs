@@ -120,13 +120,9 @@ namespace FenveZa.CommsServer
     {
     }
 
-    public enum ResetType
-    {
-        Full = 0,
-    }
-
     public enum ResetStatus
     {
+        Success = 0,
     }
 
     /// <summary>Control bits of a tunnelled frame (as the response's status byte carries them).</summary>

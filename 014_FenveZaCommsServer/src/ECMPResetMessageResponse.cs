@@ -1,3 +1,4 @@
+using ResetType = FenveZa.Connection.ResetType;
 namespace FenveZa.CommsServer
 {
     class ECMPResetMessageResponse : ECMPMessageResponseBase

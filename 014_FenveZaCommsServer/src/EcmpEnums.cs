@@ -35,6 +35,8 @@ namespace FenveZa.CommsServer
         FAILED_TO_REGISTER = -2,
         FAILED_NOT_REGISTERED = -3,
         FAILED_INVALID_REQUEST = -4,
+        // Name part 123 uses.
+        STATUS_SUCCESS = OK,
     }
 
     /// <summary>Outcome of one request/response exchange.</summary>
@@ -44,6 +46,18 @@ namespace FenveZa.CommsServer
         SUCCESS = OK,
         COMMS_OK = OK,
         RESPONSE_RECEIVED = OK,
+        Success = OK,
+        // Names part 123 uses; the values not above are chosen clear of the others.
+        RESPONSE_OK = OK,
+        RESPONSE_WARNING = 2,
+        RESP_FAILED = FAILED_TO_TRANSMIT,
+        RESPONSE_FAILED = FAILED_FILE_ERROR_RESPONSE,
+        RESP_TIMEOUT = RESPONSE_TIMED_OUT,
+        RESP_ERROR = FAILED_INVALID_REQUEST,
+        InvalidResponse = FAILED_UNEXPECTED_RESPONSE,
+        DeviceError = -13,
+        NoData = -14,
+        FileNotFound = -15,
         OK_CLOSED = 1,
         FAILED_TO_TRANSMIT = -1,
         RESPONSE_TIMED_OUT = -2,
@@ -70,6 +84,12 @@ namespace FenveZa.CommsServer
         FAIL_DOES_NOT_EXIST = -4,
         FAIL_READ = -6,
         BUSY = -14,
+        // Names the engineering tools (020) use; the values not above follow ParameterAccessStatus.
+        OKAY = OK,
+        DOES_NOT_EXIST_ERROR = FAIL_DOES_NOT_EXIST,
+        RESPONSE_NOT_READABLE_ERROR = -8,
+        READONLY_ERROR = -9,
+        OVERRANGE_ERROR = -10,
     }
 
     /// <summary>How a parameter is addressed in a read or write request.</summary>
@@ -107,6 +127,9 @@ namespace FenveZa.CommsServer
         FAIL_TIMEOUT = -8,
         FAIL_CANCELLED = -9,
         FAIL_UNINITIALIZED = -10,
+        // Names part 123 uses.
+        FILE_ACCEPTED = OK,
+        Complete = OK,
     }
 
     /// <summary>File open mode (low nibble of the access mode byte).</summary>
@@ -142,11 +165,29 @@ namespace FenveZa.CommsServer
         LAST_MENU = 8,
         MENU_CUSTOMISATION_INFO = 9,
         DATABASE_VERSION_INFO = 10,
+        OBJECT_NAME = 11,
+        // Names part 123 uses.
+        OI_T_DATATYPE = DATA_TYPE,
+        OI_T_PARAM_VALUE_MINIMUM = MIN_VALUE,
+        OI_T_PARAM_VALUE_MAXIMUM = MAX_VALUE,
+        OI_T_PARAMETER_FORMAT = PARAM_FORMAT,
+        OI_T_MIN_PARAMETER_IN_MENU = MIN_IN_MENU,
+        OI_T_MAX_PARAMETER_IN_MENU = MAX_IN_MENU,
+        OI_T_MIN_MENU = FIRST_MENU,
+        OI_T_MAX_MENU = LAST_MENU,
+        // Names the engineering tools (020) use.
+        MENU_PARAM_MIN = MIN_IN_MENU,
+        MENU_PARAM_MAX = MAX_IN_MENU,
+        PARAMETER_FORMAT = PARAM_FORMAT,
+        MIN_VAL = MIN_VALUE,
+        MAX_VAL = MAX_VALUE,
+        CORE_DATABASE_VERSION = DATABASE_VERSION_INFO,
     }
 
     public enum T_IDENTIFY_CATEGORY
     {
         DRIVE = 0,
+        Drive = DRIVE,
         OPTION_MODULE = 1,
         CANOPEN_PROFILE = 2,
     }
@@ -157,6 +198,10 @@ namespace FenveZa.CommsServer
         DEVICE_NAME = 1,
         PRODUCT_FAMILY = 2,
         COLOUR_CODES = 3,
+        MANUFACTURERS_NAME = 4,
+        PRODUCT_MODEL = 5,
+        DATE_CODE = 6,
+        VERSION_SUMMARY = 7,
     }
 
     public enum T_CYCLIC_LINK_MODE

@@ -18,6 +18,10 @@ namespace FenveZa.CommsServer
         // Do realize, however, that the maximum buffer size chosen will HAVE TO BE what the target expects, since this is how the target buffers the information from the incoming writes of the file. Thus, as per
         // the policy of the assumed necessity of this option, this option comes into play only when you choose to overrule this value in such a way that it does not match what your target accepts.
         [SuppressMessage("Design", "CA1069:Enums should not have duplicate values", Justification = "That's what we intend to do.")]
-        DisableAutoBufferSize = 0x00000001
+        DisableAutoBufferSize = 0x00000001,
+
+        // Options part 123 passes; this version of the comms user does not act on them.
+        DoNotCreateEncrpytedVersion = 0x00000002,
+        UseUnloggedDownload = 0x00000004,
     }
 }

@@ -908,6 +908,18 @@ namespace FenveZa.CommsServer
             STRING_ID_TYPE = 0x1E, //30
             STRING_TYPE = 0x1F, //31
             STRING_OCTET_TYPE = 0x20, //32
+            // Names the engineering tools (020) use.
+            PACCESS_BOOL_TYPE = BOOLEAN_TYPE,
+            PACCESS_UINT_TYPE = UINT32_TYPE,
+            PACCESS_LONGUINT_TYPE = UINT64_TYPE,
+            // Names part 123 uses; the last three are types 014 does not decode (values chosen).
+            BOOLEAN = BOOLEAN_TYPE, T_BOOLEAN = BOOLEAN_TYPE,
+            INTEGER8 = INT8_TYPE, INTEGER16 = INT16_TYPE, INTEGER32 = INT32_TYPE,
+            UNSIGNED8 = UINT8_TYPE, UNSIGNED16 = UINT16_TYPE, UNSIGNED32 = UINT32_TYPE,
+            T_INT8 = INT8_TYPE, T_INT16 = INT16_TYPE, T_SINT32 = INT32_TYPE, T_INT64 = INT64_TYPE,
+            T_UINT8 = UINT8_TYPE, T_UINT16 = UINT16_TYPE, T_UINT32 = UINT32_TYPE, T_UINT64 = UINT64_TYPE,
+            T_REAL32 = SINGLE_TYPE, T_REAL64 = DOUBLE_TYPE, PARAM_ACCESS_DATA_FLOATING = DOUBLE_TYPE,
+            T_DATE_TIME_STRUCT = 0x21, T_BYTE_VAR = 0x22, T_BYTE_ARRAY = 0x23,
         }
 
         /// <summary>

@@ -4,10 +4,8 @@ using System.ComponentModel; // For PropertyChangedEventArgs and PropertyChanged
 using System.Globalization;
 using System.Linq;
 using NLog;
-using FenveZa.Communication;
-using FenveZa.DatabaseClient.DatabaseServices;
+using FenveZa.DatabaseServices;
 using FenveZa.Devices;
-using FenveZa.Model;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.Properties;
@@ -54,7 +52,7 @@ namespace FenveZa.DatabaseClient
         // expression refers to a model property.
         var isModelDependent = false;
         if (DatabaseProperty != null && DatabaseProperty.Conditions != null &&
-            DatabaseProperty.Conditions.Length > 0)
+            DatabaseProperty.Conditions.Count > 0)
         {
           if (Parameter != null)
           {
@@ -73,7 +71,7 @@ namespace FenveZa.DatabaseClient
     {
       // Conditions take priority over a variable reference. Every failed step falls back to
       // _value, which holds the override if one is set and the database value otherwise.
-      if (DatabaseProperty != null && DatabaseProperty.Conditions != null && DatabaseProperty.Conditions.Length > 0)
+      if (DatabaseProperty != null && DatabaseProperty.Conditions != null && DatabaseProperty.Conditions.Count > 0)
       {
         // Property has conditions - evaluate the conditions and calculate the value
         if (Parameter != null)
@@ -309,7 +307,7 @@ namespace FenveZa.DatabaseClient
           // Get the value of the property of the model object
           var name = operandText.Substring(6);
           var value = string.Empty;
-          var property = ((Model.Model) _device.Model).Property(name);
+          var property = ((Model) _device.Model).Property(name);
           if (property is IConstantValueProperty)
           {
             value = ((IConstantValueProperty) property).Value.ToString(CultureInfo.InvariantCulture);

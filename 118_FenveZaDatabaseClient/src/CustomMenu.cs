@@ -5,7 +5,7 @@ using FenveZa.Devices;
 using FenveZa.Menus;
 using FenveZa.Parameters;
 using FenveZa.Properties;
-using FenveZa.DatabaseClient.DatabaseServices;
+using FenveZa.DatabaseServices;
 
 namespace FenveZa.DatabaseClient
 {
@@ -100,7 +100,7 @@ namespace FenveZa.DatabaseClient
                                                 Name = name,
                                                 Type = (int)PropertyType.String,
                                                 Overridable = overridable,
-                                                Conditions = new Condition[0],
+                                                Conditions = new List<Condition>(),
                                                 Value = value,
                                             });
         }

@@ -4,7 +4,7 @@ using FenveZa.Devices;
 using FenveZa.Menus;
 using FenveZa.Parameters;
 using FenveZa.Properties;
-using FenveZa.DatabaseClient.DatabaseServices;
+using FenveZa.DatabaseServices;
 
 namespace FenveZa.DatabaseClient
 {
@@ -123,7 +123,7 @@ namespace FenveZa.DatabaseClient
                 Name = name,
                 Type = (int)PropertyType.String,
                 Overridable = overridable,
-                Conditions = new Condition[0],
+                Conditions = new System.Collections.Generic.List<Condition>(),
                 Value = value,
             });
         }

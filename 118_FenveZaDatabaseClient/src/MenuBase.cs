@@ -1,3 +1,4 @@
+using FenveZa.Common.Devices;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using FenveZa.DatabaseClient.DatabaseServices;
+using FenveZa.DatabaseServices;
 using FenveZa.Parameters;
 using NLog;
 using System;

@@ -2,7 +2,7 @@
 
 using System;
 using FenveZa.Common.Devices;
-using FenveZa.DatabaseClient.DatabaseServices;
+using FenveZa.DatabaseServices;
 using FenveZa.Parameters.Values;
 using FenveZa.Properties;
 
@@ -71,7 +71,7 @@ namespace FenveZa.DatabaseClient
                         property.PropertyChanged += RaisePropertyChanged;
                         // Only properties with conditions are re-raised when the device
                         // configuration changes.
-                        if (item.Conditions.Length != 0)
+                        if (item.Conditions.Count != 0)
                         {
                             device.ConfigurationPropertyChanged += ((TranslatableStringProperty)property).RaisePropertyChanged;
                         }
@@ -81,7 +81,7 @@ namespace FenveZa.DatabaseClient
                         property = new FileProperty(item, device);
                         PropertiesDictionary.Add(property.Name, property);
                         property.PropertyChanged += RaisePropertyChanged;
-                        if (item.Conditions.Length != 0)
+                        if (item.Conditions.Count != 0)
                         {
                             device.ConfigurationPropertyChanged += ((FileProperty)property).RaisePropertyChanged;
                         }
@@ -126,7 +126,7 @@ namespace FenveZa.DatabaseClient
                         property = new ConstantValueProperty(item, device, this);
                         PropertiesDictionary.Add(property.Name, property);
                         property.PropertyChanged += RaisePropertyChanged;
-                        if (item.Conditions.Length != 0)
+                        if (item.Conditions.Count != 0)
                         {
                             device.ConfigurationPropertyChanged += ((ConstantValueProperty)property).RaisePropertyChanged;
                         }
@@ -157,7 +157,7 @@ namespace FenveZa.DatabaseClient
                 property.PropertyChanged += RaisePropertyChanged;
 
                 // Step through item groups
-                for (var i = 0; i < _databaseParameter.Groups.Length; i++)
+                for (var i = 0; i < _databaseParameter.Groups.Count; i++)
                 {
                     var groupName = _databaseParameter.Groups[i].Name;
                     // Groups the device does not know are skipped.

@@ -69,7 +69,7 @@ namespace FenveZa.DatabaseClient
                         // Only conditional properties listen to the device's configuration
                         // changes, because their text is re-evaluated from the configuration and
                         // must raise a change when it moves.
-                        if (databaseProperty.Conditions.Length > 0)
+                        if (databaseProperty.Conditions.Count > 0)
                         {
                             _device.ConfigurationPropertyChanged +=
                                 (property as TranslatableStringProperty).RaisePropertyChanged;
@@ -81,7 +81,7 @@ namespace FenveZa.DatabaseClient
                         PropertiesDictionary.Add(property.Name, property);
                         (property as INotifyPropertyChanged).PropertyChanged +=
                             RaisePropertyChanged;
-                        if (databaseProperty.Conditions.Length > 0) 
+                        if (databaseProperty.Conditions.Count > 0) 
                         {
                             _device.ConfigurationPropertyChanged +=
                                 (property as FileProperty).RaisePropertyChanged;
@@ -269,7 +269,7 @@ namespace FenveZa.DatabaseClient
                     // A non-empty Required list takes precedence, and Prohibited is then ignored.
                     // A negative Product is a wildcard for product and version, and a negative
                     // Version is a wildcard for the version only.
-                    if (DatabaseSlot.Required.Length > 0)
+                    if (DatabaseSlot.Required.Count > 0)
                     {
                         foreach (DatabaseServices.Classifier required in DatabaseSlot.Required)
                         {
@@ -309,7 +309,7 @@ namespace FenveZa.DatabaseClient
                             }
                         }
                     }
-                    else if (DatabaseSlot.Prohibited.Length > 0)
+                    else if (DatabaseSlot.Prohibited.Count > 0)
                     {
                         // all options without a prohibited state
                         availables.AddRange (CommonDatabaseCache.OptionsDevices);
@@ -681,7 +681,7 @@ namespace FenveZa.DatabaseClient
                 if (Device == null)
                 {
                     // An empty slot is only a fault when the database lists required devices.
-                    status = DatabaseSlot.Required.Length == 0 ? SlotStatus.Empty : SlotStatus.MissingRequired;
+                    status = DatabaseSlot.Required.Count == 0 ? SlotStatus.Empty : SlotStatus.MissingRequired;
                 }
                 
                 // drives

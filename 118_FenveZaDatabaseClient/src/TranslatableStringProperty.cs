@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using FenveZa.DatabaseClient.DatabaseServices;
+using FenveZa.DatabaseServices;
 
 namespace FenveZa.DatabaseClient
 {
@@ -13,7 +13,7 @@ namespace FenveZa.DatabaseClient
         /// <summary>
         /// The internal backing storage for the database property.
         /// </summary>
-        private FenveZa.DatabaseClient.DatabaseServices.Property _databaseProperty;
+        private FenveZa.DatabaseServices.Property _databaseProperty;
 
         /// <summary>
         /// The internal backing storage for the current value.
@@ -68,7 +68,7 @@ namespace FenveZa.DatabaseClient
         /// <summary>
         /// Gets the underlying DatabaseProperty.
         /// </summary>
-        private FenveZa.DatabaseClient.DatabaseServices.Property DatabaseProperty
+        private FenveZa.DatabaseServices.Property DatabaseProperty
         {
             get { return _databaseProperty; }
             set { _databaseProperty = value; }
@@ -88,10 +88,10 @@ namespace FenveZa.DatabaseClient
                     return _value;
                 }
 
-                if (this.DatabaseProperty.Conditions.Length > 0)
+                if (this.DatabaseProperty.Conditions.Count > 0)
                 {
                     // without an override, return the evaluated value based on the device configuration.
-                    FenveZa.DatabaseClient.DatabaseServices.Expression expression =
+                    FenveZa.DatabaseServices.Expression expression =
                         this.Device.EvaluateConditions(this.DatabaseProperty.Conditions);
                     // A null expression means no condition applied, so the unconditional base text
                     // is used.
@@ -141,9 +141,9 @@ namespace FenveZa.DatabaseClient
             get
             {
                 int value = Convert.ToInt32(this.DatabaseProperty.Value);
-                if (this.DatabaseProperty.Conditions.Length > 0)
+                if (this.DatabaseProperty.Conditions.Count > 0)
                 {
-                    FenveZa.DatabaseClient.DatabaseServices.Expression expression =
+                    FenveZa.DatabaseServices.Expression expression =
                         this.Device.EvaluateConditions(this.DatabaseProperty.Conditions);
                     if (expression != null)
                     {
@@ -209,7 +209,7 @@ namespace FenveZa.DatabaseClient
         /// </summary>
         /// <param name="property">The DatabaseProperty backing this property.</param>
         /// <param name="device">The Device to which this property belongs.</param>
-        internal TranslatableStringProperty(FenveZa.DatabaseClient.DatabaseServices.Property property, Device device)
+        internal TranslatableStringProperty(FenveZa.DatabaseServices.Property property, Device device)
         {
             this.DatabaseProperty = property;
             // Device must be set before Value, BaseValue or Id are read, because every text lookup

@@ -47,7 +47,7 @@ namespace FenveZa.DatabaseClient
         /// </summary>
         /// <param name="unit">the values table row being wrapped.</param>
         /// <param name="device">The owning device for use by translatable strings.</param>
-        internal Unit(FenveZa.DatabaseClient.DatabaseServices.ValueProperties unit, Device device)
+        internal Unit(FenveZa.DatabaseServices.ValueProperties unit, Device device)
         {
             Value = (int)unit.Value;
             PropertiesDictionary = new Dictionary<string, IProperty>();
@@ -55,7 +55,7 @@ namespace FenveZa.DatabaseClient
             // Only translatable strings (type 6) are kept, and a repeated name makes Add throw.
             // They are not hooked to the device's configuration event, so they raise no change
             // when conditions change, although each read still evaluates the conditions again.
-            foreach (FenveZa.DatabaseClient.DatabaseServices.Property databaseProperty in unit.Properties)
+            foreach (FenveZa.DatabaseServices.Property databaseProperty in unit.Properties)
             {
                 if (databaseProperty.Type == 6)
                 {

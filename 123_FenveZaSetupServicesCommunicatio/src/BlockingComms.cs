@@ -1,3 +1,4 @@
+using ResetType = FenveZa.Connection.ResetType;
 using FenveZa.CommsServer;
 using FenteVio;
 using System;
@@ -416,7 +417,7 @@ namespace FenveZa.Setup.Services.Communications.ECMP
             CmpReturnCode = _mCmpComms.ReadObject(_mCmpUserId, _mAddress.WholeAddressAsString, ref temp);
 
             if ((CmpReturnCode == enmKnReturnCodes.KN_RC_OK) && WaitForResponse())
-                return _mCmpComms[_mCmpUserId].Value_I;
+                return _mCmpComms.get_ObjectListData(_mCmpUserId, 0).Value_I;
 
             HandleError("CMPParameterValue failed");
             // int.MinValue marks failure when ThrowExceptions is off, so a real parameter holding

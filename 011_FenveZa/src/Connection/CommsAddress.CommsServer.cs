@@ -17,6 +17,11 @@ namespace FenveZa.Connection
         /// </summary>
         public static CommsAddress InterceptAddress => CreateRTUAddress(1);
 
+        public static CommsAddress CreateRTUAddressWithOption(int address, int slot)
+        {
+            return CreateRTUAddress(address, slot);
+        }
+
         public static CommsAddress CreateIPAddressWithPort(IPAddress address, int port, int slot = 0)
         {
             return new CommsAddress(address, slot, port);

@@ -20,6 +20,16 @@ namespace FenveZa.Devices
         ConfigurationErrors,
         Failed,
         Error,
-        OfflineUnknown
+        OfflineUnknown,
+        // The device is being identified from its value provider (database client).
+        Identify,
+        // The name the database client (FenveZa.DatabaseClient) uses.
+        x3ConfigDone = Complete
+        ,
+        // States device support (FenveZa.DeviceSupport) gives a device: built from the database
+        // only (model mode), set up offline through a parameter file, and edited as a project.
+        ModelMode = 17,
+        DriveConfiguringOffline = 18,
+        Authoring = 19
     }
 }

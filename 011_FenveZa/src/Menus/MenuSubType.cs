@@ -38,6 +38,30 @@ namespace FenveZa.Menus
     /// </summary>
     OptionApplication,
     /// <summary>A menu of no particular kind, as the custom menus built from a parameter database.</summary>
-    Generic
+    Generic,
+
+    /// <summary>
+    /// Menu only shown to administrators
+    /// </summary>
+    Administrator,
+
+    // Names the database client (FenveZa.DatabaseClient) uses.
+    Normal = Core,
+    Setup = OptionSetup
+    ,
+    // The menu kinds device support (FenveZa.DeviceSupport) lays out non-volatile storage and
+    // keypad files by.
+    Basic = 8,
+    Advanced,
+    Extended,
+    Master,
+    Slot,
+    WpSlot,
+    SlotBasic,
+    SlotAdvanced
+    ,
+    Internal,
+    UserSingle,
+    UserMultiple
   }
 }

@@ -15,6 +15,13 @@ namespace FenveZa.Parameters
         {
         }
 
+        /// <summary>
+        /// The address of a parameter of a drive or option: its menu and parameter number.
+        /// </summary>
+        public ParameterNumber(IParameter parameter) : this(parameter.MenuNumber, parameter.Number)
+        {
+        }
+
         public ParameterNumber(int slot, int menu, int parameter)
         {
             Slot = slot;

@@ -16,5 +16,13 @@ namespace FenveZa.Parameters
         // Names the parameter files of FenveZa.Parameters use.
         Numerical = Numeric,
         Mnemonic = Enum,
+        // Names the database client (FenveZa.DatabaseClient) uses: numeric parameters and mnemonic ones.
+        Integer = Numeric,
+        Real = Numeric,
+        Bitmap = Enum,
+        // Names device support (FenveZa.DeviceSupport) gives a parameter's keypad type: a full
+        // numeric parameter, or one with the easy (reduced) keypad form.
+        Full = Numeric,
+        Easy = 4,
     }
 }

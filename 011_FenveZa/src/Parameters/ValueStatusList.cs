@@ -15,5 +15,10 @@ namespace FenveZa.Parameters
         }
 
         public ValueStatus OverallStatus { get; set; }
+
+        /// <summary>
+        /// True when every status in the list is a success.
+        /// </summary>
+        public bool AllOk => TrueForAll(PValue.IsValueStatusOk);
     }
 }

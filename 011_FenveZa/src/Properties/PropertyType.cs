@@ -65,6 +65,34 @@ namespace FenveZa.Properties
         /// <summary>
         /// Informative text of a menu or parameter (caption, keypad text), a string.
         /// </summary>
-        Informative = String
+        Informative = String,
+
+        // The names the database client (FenveZa.DatabaseClient) uses for the database type codes.
+        Bool = Boolean,
+        Enum = Boolean,
+        Numeric = Integer,
+        Enumerated = Integer,
+        Unsigned = UnsignedInteger,
+        Float = FloatingPoint,
+        Real = FloatingPoint,
+        EnumType = MnemonicList
+        ,
+        // The names device support (FenveZa.DeviceSupport) uses for the database property types.
+        BooleanNumeric = Boolean,
+        Bit = Boolean,
+        PBoolean = Boolean,
+        Int = Integer,
+        Int16 = Integer,
+        Number = Integer,
+        PInt = Integer,
+        UInt = UnsignedInteger,
+        HexNumeric = UnsignedInteger,
+        PDecimal = Decimal,
+        Double = FloatingPoint,
+        PDouble = FloatingPoint,
+        Blob = TranslatableString,
+        Enumeration = MnemonicList,
+        BinaryData = Object,
+        PString = String
     }
 }

@@ -24,6 +24,20 @@ namespace FenveZa.Slots
         /// <summary>
         /// Option module in slot is required, the correct module in the wrong slot
         /// </summary>
-        Illegal = 4
+        Illegal = 4,
+        /// <summary>
+        /// Slot cannot take an option module (a drive in a drive's slot, or a device that is neither drive nor option)
+        /// </summary>
+        Disabled = 5,
+
+        // The names the database client (FenveZa.DatabaseClient) uses.
+        Ok = Good,
+        MissingRequired = Required
+        ,
+        // The names device support (FenveZa.DeviceSupport) uses.
+        OK = Good,
+        NotNeeded = Empty,
+        NotInstalled = Required,
+        Invalid = Illegal
     }
 }

@@ -194,7 +194,7 @@ namespace FenteVio
             user.Client = null;
         }
 
-        private static byte[] ReadExactly(Stream stream, int count)
+        internal static byte[] ReadExactly(Stream stream, int count)
         {
             byte[] bytes = new byte[count];
             int read = 0;
@@ -213,7 +213,7 @@ namespace FenteVio
         /// <summary>
         /// "(a.b.c.d)", "(a.b.c.d:port)", either followed by ".slot".
         /// </summary>
-        private static bool TryParseEthernet(string address, out string host, out int port)
+        internal static bool TryParseEthernet(string address, out string host, out int port)
         {
             host = null;
             port = DefaultPort;
@@ -243,12 +243,18 @@ namespace FenteVio
         private static readonly MethodInfo WndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
 
         /// <summary>
-        /// Posts (message, wParam) to the registered window: the call runs on the window's own
-        /// thread through its WndProc, as a posted Windows message would.
+        /// Posts (message, wParam, lParam) to the registered window: the call runs on the window's
+        /// own thread through its WndProc, as a posted Windows message would. A window that is not
+        /// a WinForms control gets a real posted message on Windows.
         /// </summary>
-        private static void Post(int windowHandle, int message, int wParam)
+        internal static void Post(int windowHandle, int message, int wParam, int lParam = 0)
         {
             Control window = Control.FromHandle(new IntPtr(windowHandle));
+            if (window == null && Environment.OSVersion.Platform == PlatformID.Win32NT)
+            {
+                PostMessage(new IntPtr(windowHandle), message, new IntPtr(wParam), new IntPtr(lParam));
+                return;
+            }
             if (window == null || window.IsDisposed)
             {
                 return;
@@ -257,7 +263,7 @@ namespace FenteVio
             {
                 window.BeginInvoke(new Action(() =>
                 {
-                    object[] args = { Message.Create(new IntPtr(windowHandle), message, new IntPtr(wParam), IntPtr.Zero) };
+                    object[] args = { Message.Create(new IntPtr(windowHandle), message, new IntPtr(wParam), new IntPtr(lParam)) };
                     WndProc.Invoke(window, args);
                 }));
             }
@@ -266,5 +272,8 @@ namespace FenteVio
                 // The window has gone.
             }
         }
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool PostMessage(IntPtr window, int message, IntPtr wParam, IntPtr lParam);
     }
 }

@@ -2,7 +2,8 @@
 // (123_FenveZaSetupServicesCommunicatio/src/FenteVio/Kn_objects.cs, an embedded copy of the type
 // library's types). That file is left out of 123's build because its other four types repeat
 // 014's fuller FenteVio.cs, which is built here; these three are taken from it, so that every
-// FenteVio type is built once, in this assembly. KN_ST_OK (the status 123 waits for) is added.
+// FenteVio type is built once, in this assembly. KN_ST_OK, the
+// status 123 waits for, is added as another name of KN_ST_ACK (123's callers take ACK as success).
 namespace FenteVio
 {
     using System.Runtime.InteropServices;
@@ -10,8 +11,8 @@ namespace FenteVio
     [Guid("B596FA69-510F-44C3-8D6F-9400C20CD68D")]
     public enum enmKnStatusCodes
     {
-        KN_ST_OK = 0,
         KN_ST_ACK = 1, // 0x00000001
+        KN_ST_OK = KN_ST_ACK,
         KN_ST_EOF = -1, // 0xFFFFFFFF
         KN_ST_UNKNOWN = -2, // 0xFFFFFFFE
         KN_ST_RDONLY = -3, // 0xFFFFFFFD

@@ -9,6 +9,12 @@ namespace FenveZa.Common.Devices
         OpenLoop = 1,
         RfcA = 2,
         RfcS = 3,
-        Regen = 4
+        Regen = 4,
+        ServoDrive = RfcS
+        ,
+        // The names device support (FenveZa.DeviceSupport) uses.
+        Open = OpenLoop,
+        RotaryInductionMotor = OpenLoop,
+        RotaryInductionMotorUsingRFC = RfcA
     }
 }

@@ -324,6 +324,8 @@ namespace FenveZa.Parameters.Values
             _precision = precision;
         }
 
+        public static readonly PValue Zero = new PValue(0);
+
         public PValue(int value)
             : this()
         {

@@ -75,6 +75,18 @@ namespace FenveZa.Parameters.Values
         /// <summary>
         /// Text string
         /// </summary>
-        String
+        String,
+
+        // Names of the same types used by the comms layer.
+        IsUnknown = Number,
+        CTBool = Boolean,
+        CTByte = Int8,
+        CTUByte = UInt8,
+        CTShort = Int16,
+        CTUShort = UInt16,
+        CTInt32 = Int32,
+        CTUInt32 = UInt32,
+        CTFloat = Single,
+        CTDouble = Double
     }
 }

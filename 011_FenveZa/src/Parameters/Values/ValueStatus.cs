@@ -98,5 +98,17 @@ namespace FenveZa.Parameters.Values
 
         // The name 013's parameter controls use for Ok.
         OK = Ok,
+
+        // Names the database client (FenveZa.DatabaseClient) uses.
+        NoDataAvailable = FailRead,
+        ParameterNotFound = FailDoesNotExist,
+        NotAccessible = FailAccessDenied,
+        // Names device support (FenveZa.DeviceSupport) uses.
+        VALUE_OK = Ok,
+        COMMS_ERROR = FailRead,
+        COMMS_NOT_ALLOWED = FailAccessDenied,
+        Disconnected = FailTimeout,
+        DATABASE_ERROR = FailDoesNotExist,
+        Error = FailRequestInvalid,
     }
 }
