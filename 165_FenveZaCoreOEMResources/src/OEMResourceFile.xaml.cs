@@ -1,8 +1,10 @@
+using System.ComponentModel.Composition;
 using System.Windows;
-using FenveZa.Core.Contracts.OEMAppContracts;
 
 namespace FenveZa.Core.OEMResources
 {
+    // Exported as the plain "OEM" dictionary the host (005 Bootstrapper.LoadOEMData) merges.
+    [Export("OEM", typeof(ResourceDictionary))]
     public partial class OEMResourceFile : ResourceDictionary
     {
         /// <summary>

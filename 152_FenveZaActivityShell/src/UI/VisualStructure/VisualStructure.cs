@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows;
 using FenveZa.Common.Weak;
+using WeakEventManager = FenveZa.Common.Weak.WeakEventManager;
 
 namespace FenveZa.ActivityShell.UI.VisualStructure
 {
@@ -15,7 +16,7 @@ namespace FenveZa.ActivityShell.UI.VisualStructure
 	/// TreeNode-style (VS) structure for using 'ToVisual' generic UI.
 	/// </summary>
 	[DebuggerDisplay("VisualStructure {GetType()}, Text={Text}, Data={DataObject}, nChildren={Children.Count")]
-	public class VisualStructure : Contracts.UI.IVisualStructure, ICollection<VisualStructure>, INotifyPropertyChanged, INotifyCollectionChanged
+	public class VisualStructure : IVisualStructure, ICollection<VisualStructure>, INotifyPropertyChanged, INotifyCollectionChanged
     {
         /// <summary>
         /// Logging instance for this class

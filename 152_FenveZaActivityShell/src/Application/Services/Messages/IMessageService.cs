@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using FenveZa.Common.Messages;
 
 namespace FenveZa.ActivityShell.Application.Services.Messages
 {
