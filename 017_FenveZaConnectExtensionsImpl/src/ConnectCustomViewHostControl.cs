@@ -340,7 +340,7 @@ namespace FenveZa.Connect.Extensions.Impl
             if (_view != null)
             {
                 // When the extension returns false, the close is vetoed.
-                if (!_view.OnViewClosing(args.Reason))
+                if (!_view.OnViewClosing((ViewClosingReason)args.Reason))
                 {
                     args.Cancel = true;
                 }

@@ -746,7 +746,8 @@ namespace FenveZa.Connect.Extensions.Impl
 			// their underlying values matching.
 			var o = (FenveZa.Services.Devices.Parameters.ParameterFileLoadOptions)options;
 
-			return pfs.LoadParameterFileIntoDevice(fileName, _device, MergeOptions.UpdateExistingParameters, o, out errorMessage);
+			// The service's ParameterFileLoadResult has the numbers of LoadParametersFromFileResult (Ok = Success).
+			return (LoadParametersFromFileResult)pfs.LoadParameterFileIntoDevice(fileName, _device, MergeOptions.UpdateExistingParameters, o, out errorMessage);
 		}
 
 		public LoadParametersFromFileResult LoadParametersFromFile(IParameterFile parameterFile, ParameterFileLoadOptions options,
@@ -761,7 +762,7 @@ namespace FenveZa.Connect.Extensions.Impl
 
 			var o = (FenveZa.Services.Devices.Parameters.ParameterFileLoadOptions)options;
 
-			return pfs.LoadParameterFileIntoDevice(parameterFile, _device, MergeOptions.UpdateExistingParameters, o,
+			return (LoadParametersFromFileResult)pfs.LoadParameterFileIntoDevice(parameterFile, _device, MergeOptions.UpdateExistingParameters, o,
 				out errorMessage);
 		}
 		#endregion
@@ -829,7 +830,8 @@ namespace FenveZa.Connect.Extensions.Impl
 				}
 			}
 
-			return onlineManager.SetDriveOnline(drv, action, blockingAndNoUi ? DriveOnlineOptions.Blocking : DriveOnlineOptions.None);
+			// OnlineMismatchAction carries the MismatchBehaviour numbers (WarnUser = PromptUser, Abort = DontGoOnline).
+			return onlineManager.SetDriveOnline(drv, (MismatchBehaviour)action, blockingAndNoUi ? DriveOnlineOptions.Blocking : DriveOnlineOptions.None);
 		}
 
 		public bool GoOffline(OfflineAction action)

@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using FenveZa.Parameters.Values;
+
+namespace FenveZa.Parameters
+{
+    /// <summary>
+    /// A view's set of parameters. Members that are <see cref="ICachedParameter"/>s keep their
+    /// edits until committed or undone.
+    /// </summary>
+    public class ParameterList : ObservableCollection<IParameter>
+    {
+        public ParameterList()
+        {
+        }
+
+        public ParameterList(IEnumerable<IParameter> parameters) : base(parameters)
+        {
+        }
+
+        /// <summary>
+        /// True when any member was changed by the user.
+        /// </summary>
+        public bool ModifiedByUser => this.Any(p => p != null && p.ModifiedByUser);
+
+        public IParameter Parameter(string name) => this.FirstOrDefault(p => p != null && p.Name == name);
+
+        public IParameter Parameter(int menuNumber, int parameterNumber) =>
+            this.FirstOrDefault(p => p != null && p.MenuNumber == menuNumber && p.Number == parameterNumber);
+
+        /// <summary>
+        /// Commits the cached members the user changed; one status per commit.
+        /// </summary>
+        public ValueStatusList CommitOnlyModified()
+        {
+            var statuses = this.OfType<ICachedParameter>().Where(p => p.ModifiedByUser).Select(p => p.Commit()).ToList();
+            // The first failure is the overall status; Ok when every commit succeeded.
+            var overall = statuses.FirstOrDefault(s => !PValue.IsValueStatusOk(s));
+            return new ValueStatusList(overall, statuses);
+        }
+
+        /// <summary>
+        /// Puts the cached members back to their original values.
+        /// </summary>
+        public void UndoCachedParameters()
+        {
+            foreach (var p in this.OfType<ICachedParameter>())
+            {
+                p.Undo();
+            }
+        }
+    }
+}
