@@ -6,7 +6,6 @@ using FenveZa.DeviceSupport.Mechanical;
 using FenveZa.DeviceSupport.Plugins;
 using FenveZa.DeviceSupport.Prg;
 using FenveZa.DeviceSupport.Resources;
-using FenveZa.DeviceSupport.Utils;
 using FenveZa.Mechanical;
 using NLog;
 using System;

@@ -7,5 +7,10 @@ namespace FenveZa.Connection
     public enum ResetType
     {
         Full = 0,
+        // The resets the database plug-ins (FenveZa.Database.*Plugins) ask for; no other code is known.
+        Hardware = Full,
+        Soft = Full,
+        SoftwareReset = Full,
+        ResetToPowerOnState = Full,
     }
 }

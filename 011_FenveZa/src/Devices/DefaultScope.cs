@@ -19,6 +19,10 @@ namespace FenveZa.Devices
         /// <summary>
         /// Only parameters that are not saved in the device.
         /// </summary>
-        NonPersistentOnly
+        NonPersistentOnly,
+        /// <summary>
+        /// No default (nothing pending).
+        /// </summary>
+        None
     }
 }

@@ -20,5 +20,13 @@ namespace FenveZa.Devices
         ParameterFile,
         /// <summary>No device, as for slot items of the database.</summary>
         None
+        ,
+        // A PLC module (device support, FenveZa.DeviceSupport).
+        Plc
+        ,
+        // The name device support (FenveZa.DeviceSupport) uses for a drive.
+        Device = Drive,
+        /// <summary>The name the device manager (046) uses for a drive product.</summary>
+        Product = Drive
     }
 }

@@ -92,6 +92,9 @@ namespace FenveZa.Devices
 		public const int UnidriveM800 = 4;
 		public const int UnidriveM600 = 5;
 		public const int UnidriveM810 = 6;
+		// The older Unidrive SP that device support (FenveZa.DeviceSupport) tells apart; it is not one
+		// of this suite's products and its id is not known here, so no classifier matches it.
+		public const int Unidrive_SP = -1;
 		public const int Lanterix100 = 7;
 		public const int ElevatorE200 = 8;
 		public const int ElevatorE300 = 9;
@@ -441,7 +444,7 @@ namespace FenveZa.Devices
 				&& (product == classifier.Product.Value || product == 0 || (product == familyId && IsOptionFamily(familyId)));
 		}
 
-		public static bool IsOneOf(this IClassifier classifier, int[] productIds)
+		public static bool IsOneOf(this IClassifier classifier, params int[] productIds)
 		{
 			// A null classifier, a null array or an empty array all give false. The first match
 			// stops the search.

@@ -63,5 +63,13 @@ namespace FenveZa.Menus
     Internal,
     UserSingle,
     UserMultiple
+    ,
+    // Menu kinds the device commands (FenveZa.Services.Devices.Commands) look for on a drive.
+    CommsAndOptions,
+    Module,
+    // The option menus (those of the option in a slot) the database plug-ins (FenveZa.Database.*Plugins) look for.
+    Op = Slot,
+    MenuV2 = Slot,
+    OptionSmart = Slot
   }
 }

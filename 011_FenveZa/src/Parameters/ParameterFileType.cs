@@ -47,6 +47,11 @@ namespace FenveZa.Parameters
         Normal = 7,
         /// <summary>A RAM-to-ROM parameter set.</summary>
         RamToRom = 8
+        ,
+        // Files device support (FenveZa.DeviceSupport) makes from a device.
+        Project = 101,
+        Snapshot = 102,
+        System = 103
     }
 
 }

@@ -61,5 +61,10 @@ namespace FenveZa.Parameters
     UpdateOptions = 1024,
     /// <summary>With UpdateOptions: only slots holding the same option type are updated.</summary>
     OnlySameType = 2048
+    ,
+    // What a file made from a device takes from it (device support, FenveZa.DeviceSupport).
+    IncludeConfiguration = 4096,
+    IncludeGroups = 8192,
+    IncludeParameters = 16384
   }
 }

@@ -12,5 +12,7 @@ namespace FenveZa.Parameters
         Child = 1,
         Sibling = 2,
         Parent = 3,
+        // A reference straight to the parameter (device support, FenveZa.DeviceSupport).
+        DIRECT = 4,
     }
 }

@@ -92,7 +92,7 @@ namespace FenveZa.Properties
         PDouble = FloatingPoint,
         Blob = TranslatableString,
         Enumeration = MnemonicList,
-        BinaryData = Object,
+        BinaryData = File,
         PString = String
     }
 }

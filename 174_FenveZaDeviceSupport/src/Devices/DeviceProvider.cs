@@ -8,7 +8,6 @@ using FenveZa.DeviceSupport.Devices.Internal.Database;
 using FenveZa.Devices;
 using FenveZa.Devices.Implementation;
 using FenveZa.DeviceSupport.Devices.Internal.ModelParsers;
-using FenveZa.DeviceSupport.Devices.Internal.ValueProviders;
 using FenveZa.DeviceSupport.Devices.NvStorage;
 using FenveZa.Identification;
 using FenveZa.Parameters;
@@ -164,7 +163,7 @@ namespace FenveZa.DeviceSupport.Devices
       return null;
     }
 
-    public IClassifier GetClassifier(int familyValue, int productValue, Version versionValue)
+    public IClassifier GetClassifier(int familyValue, int productValue, System.Version versionValue)
     {
       return GetClassifier(familyValue, productValue, versionValue.ToPaddedInteger());
     }
@@ -546,7 +545,7 @@ namespace FenveZa.DeviceSupport.Devices
         parameters.SetMode((int) config.Mode.Value);
         parameters.SetRegion((int) config.Region.Value);
         parameters.SetVoltageRating(config.Model.Voltage);
-        return parameters;
+        return (IParameters)parameters;
       }
       return null;
     }

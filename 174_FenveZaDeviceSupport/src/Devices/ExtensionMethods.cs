@@ -6,11 +6,7 @@ using FenveZa.Common.Devices;
 using FenveZa.Devices;
 using FenveZa.Identification;
 using FenveZa.Parameters;
-using FenveZa.Parameters.Parameters;
-using FenveZa.Parameters.Parameters.Implementation;
-using FenveZa.Parameters.Validation;
 using FenveZa.Parameters.Values;
-using FenveZa.Parameters.Values.Implementation;
 
 
 namespace FenveZa.DeviceSupport.Devices

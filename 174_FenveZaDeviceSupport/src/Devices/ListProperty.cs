@@ -4,7 +4,6 @@ namespace FenveZa.DeviceSupport.Devices
     using System.Collections.Generic;
     using System.Linq;
     using FenveZa.DeviceSupport.Devices.Internal.Database;
-    using FenveZa.DeviceSupport.Properties;
     using FenveZa.Parameters;
     using FenveZa.Parameters.Values;
     using FenveZa.Properties;

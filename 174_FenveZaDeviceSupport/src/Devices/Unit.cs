@@ -12,7 +12,7 @@ namespace FenveZa.DeviceSupport.Devices
     /// <summary>
     /// Measurement unit with its translated texts. Only TranslatableString properties are kept.
     /// </summary>
-    internal class Unit : IUnit
+    internal class Unit : IUnit, IMnemonic
     {
         internal Unit(DatabaseValueProperties unit, Device device)
         {

@@ -1,6 +1,5 @@
 using FenveZa.Common;
 using FenveZa.Common.DataObjects;
-using FenveZa.Common.TypeExtensions;
 using FenveZa.DeviceSupport.Diagnostics.Alarms;
 using FenveZa.DeviceSupport.Diagnostics.DriveStatus;
 using FenveZa.DeviceSupport.Diagnostics.Trips;
@@ -9,7 +8,6 @@ using FenveZa.Devices;
 using FenveZa.Diagnostics;
 using System;
 using System.Collections.Generic;
-using FenveZa.ParameterManager;
 using NLog;
 
 namespace FenveZa.DeviceSupport.Diagnostics

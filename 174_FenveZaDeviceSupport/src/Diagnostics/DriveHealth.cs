@@ -18,7 +18,6 @@ using FenveZa.Diagnostics.Trips;
 using FenveZa.Menus;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
-using FenveZa.Plugin;
 using FenveZa.Slots;
 using NLog;
 

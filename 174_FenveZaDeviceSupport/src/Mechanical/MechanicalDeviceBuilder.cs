@@ -159,31 +159,31 @@ namespace FenveZa.DeviceSupport.Mechanical
             // ignored for those two types.
             switch (EntryType)
             {
-                case MechanicalDeviceType.IndustrialInductionMotor:
+                case MechanicalDeviceType.AsynchronousMotors:
                     result = IsCustom ? new CustomAsynchronousMotor(this) : (IMechanicalDevice)new AsynchronousMotor(this);
                     break;
-                case MechanicalDeviceType.ServoPermanentMagnetMotor:
+                case MechanicalDeviceType.PMServoMotors:
                     result = IsCustom ? (IMechanicalDevice)new CustomPermanentMagnetServoMotor(this) : new PermanentMagnetServoMotor(this);
                     break;
-                case MechanicalDeviceType.ProcessPermanentMagnetMotor:
+                case MechanicalDeviceType.PMProcessMotors:
                     result = IsCustom ? (IMechanicalDevice)new CustomPermanentMagnetProcessMotor(this) : new PermanentMagnetProcessMotor(this);
                     break;
-                case MechanicalDeviceType.ProcessHybridMotor:
+                case MechanicalDeviceType.HybridProcessMotors:
                     result = IsCustom ? (IMechanicalDevice)new CustomHybridProcessMotor(this) : new HybridProcessMotor(this);
                     break;
-                case MechanicalDeviceType.ElevatorMotor:
+                case MechanicalDeviceType.ElevatorMotors:
                     result = IsCustom ? (IMechanicalDevice)new CustomElevatorMotor(this) : new ElevatorMotor(this);
                     break;
-                case MechanicalDeviceType.ElevatorNAMotor:
+                case MechanicalDeviceType.ElevatorMotorsNA:
                     result = IsCustom ? (IMechanicalDevice)new CustomElevatorNAMotor(this) : new ElevatorNAMotor(this);
                     break;
-                case MechanicalDeviceType.EncoderMotorFeedback:
+                case MechanicalDeviceType.PositionFeedback:
                     result = IsCustom ? (IMechanicalDevice)new CustomEncoderMotorFeedback(this) : new EncoderMotorFeedback(this);
                     break;
-                case MechanicalDeviceType.ThermistorMotorFeedback:
+                case MechanicalDeviceType.TempFeedback:
                     result = new ThermistorMotorFeedback(this);
                     break;
-                case MechanicalDeviceType.Holding:
+                case MechanicalDeviceType.HoldingBrake:
                     result = new HoldingMotorBrake(this);
                     break;
                 default:

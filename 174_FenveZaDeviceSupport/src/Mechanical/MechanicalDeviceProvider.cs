@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using FenveZa.DeviceSupport.Mechanical.Feedback;
-using FenveZa.DeviceSupport.ParameterFile.Database.Mechanical;
 using FenveZa.Devices;
 using FenveZa.Mechanical;
 using FenveZa.Mechanical.Brakes;
@@ -44,14 +43,14 @@ namespace FenveZa.DeviceSupport.Mechanical
         /// </summary>
         private static readonly List<MechanicalDeviceType> WriterTypes = new List<MechanicalDeviceType>()
         {
-            MechanicalDeviceType.Brake,
-            MechanicalDeviceType.Encoder,
             MechanicalDeviceType.HoldingBrake,
-            MechanicalDeviceType.ID,
-            MechanicalDeviceType.APMSMotor,
-            MechanicalDeviceType.ASMotor,
-            MechanicalDeviceType.HybridMotor,
-            MechanicalDeviceType.PMSMotor,
+            MechanicalDeviceType.PositionFeedback,
+            MechanicalDeviceType.HoldingBrake,
+            MechanicalDeviceType.TempFeedback,
+            MechanicalDeviceType.PMProcessMotors,
+            MechanicalDeviceType.AsynchronousMotors,
+            MechanicalDeviceType.HybridProcessMotors,
+            MechanicalDeviceType.PMServoMotors,
         };
 
         /// <summary>

@@ -67,6 +67,54 @@ namespace FenveZa.Mechanical.Feedback
 		[Description("SMART-ABS")]
 		SmartAbs = 22,
 		[Description("Sankyo")]
-		Sankyo = 23
+		Sankyo = 23,
+		// Encoder device types of the drives' universal encoder interfaces (device support,
+		// FenveZa.DeviceSupport); stored in the database files by name.
+		[Description("Default")]
+		Default = 24,
+		[Description("FirstUniversal")]
+		FirstUniversal = 25,
+		[Description("SinCosAM287")]
+		SinCosAM287 = 26,
+		[Description("SinCosAM288")]
+		SinCosAM288 = 27,
+		[Description("SinCosAM256")]
+		SinCosAM256 = 28,
+		[Description("EnDAT3A")]
+		EnDAT3A = 29,
+		[Description("SC485")]
+		SC485 = 30,
+		[Description("EnDAT3Z")]
+		EnDAT3Z = 31,
+		[Description("SSI_1_1")]
+		SSI_1_1 = 32,
+		[Description("SSI_F1_1")]
+		SSI_F1_1 = 33,
+		[Description("SC485_1")]
+		SC485_1 = 34,
+		[Description("EQDT")]
+		EQDT = 35,
+		[Description("EnDAT3Z_1")]
+		EnDAT3Z_1 = 36,
+		[Description("SSI_F5_3")]
+		SSI_F5_3 = 37,
+		[Description("SSI_1_2")]
+		SSI_1_2 = 38,
+		[Description("SC485H")]
+		SC485H = 39,
+		[Description("SSI_2_26")]
+		SSI_2_26 = 40,
+		[Description("SinCos_1")]
+		SinCos_1 = 41,
+		[Description("P_Q33AM286")]
+		P_Q33AM286 = 42,
+		[Description("SSI_F1_2")]
+		SSI_F1_2 = 43,
+		[Description("SSI_F22_1")]
+		SSI_F22_1 = 44,
+		[Description("Heidenhain_ROD226x")]
+		Heidenhain_ROD226x = 45,
+		[Description("Heidenhain_ROD426x")]
+		Heidenhain_ROD426x = 46
 	}
 }

@@ -10,6 +10,9 @@ namespace FenveZa.Parameters.Memory
         // User save RAM
         UserSave,
         // Power-down save RAM
-        PowerDownSave
+        PowerDownSave,
+        // Names NvParameterData (174) uses for the two non-volatile areas
+        NVRamUserSave = UserSave,
+        NVRamPowerDown = PowerDownSave
     }
 }

@@ -110,5 +110,11 @@ namespace FenveZa.Parameters.Values
         Disconnected = FailTimeout,
         DATABASE_ERROR = FailDoesNotExist,
         Error = FailRequestInvalid,
+        // Names the database plug-ins (FenveZa.Database.*Plugins) use for a successful set.
+        Success = Ok,
+        ValueOk = Ok,
+        SetSuccess = Ok,
+        NoProcessingError = Ok,
+        Confirmed = Ok,
     }
 }

@@ -1,4 +1,3 @@
-using FenveZa.DeviceSupport.Operations;
 using System;
 using System.Diagnostics;
 

@@ -6,11 +6,6 @@ using System.Composition;
 using System.Diagnostics;
 using System.Linq;
 using FenveZa.DeviceSupport.Devices;
-using FenveZa.DeviceSupport.Diagnostics.Trips.Internal;
-using FenveZa.DeviceSupport.Diagnostics.Trips.Internal.Database;
-using FenveZa.DeviceSupport.Diagnostics.Trips.Internal.Recipes;
-using FenveZa.DeviceSupport.Diagnostics.Trips.Internal.Sources;
-using FenveZa.DeviceSupport.Drive;
 
 namespace FenveZa.DeviceSupport.Diagnostics.Trips
 {

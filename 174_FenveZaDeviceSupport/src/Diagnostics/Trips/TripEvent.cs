@@ -7,7 +7,6 @@ using FenveZa.Common.Collections;
 using FenveZa.Diagnostics;
 using FenveZa.Diagnostics.Trips;
 
-using ParameterValueSource = FenveZa.Parameters.Values.ParameterValueSource;
 
 namespace FenveZa.DeviceSupport.Diagnostics.Trips
 {

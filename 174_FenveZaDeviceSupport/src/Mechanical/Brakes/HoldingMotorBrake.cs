@@ -1,8 +1,6 @@
 using System;
-using FenveZa.Devices.Diagnostics;
 using FenveZa.Mechanical;
 using FenveZa.Mechanical.Brakes;
-using FenveZa.Scaling;
 using YamlDotNet.Serialization.NamingConventions;
 
 namespace FenveZa.DeviceSupport.Mechanical.Brakes
@@ -12,7 +10,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Brakes
     /// </summary>
     public class HoldingMotorBrake : MechanicalDevice, IHoldingMotorBrake
     {
-        public override MechanicalDeviceType Type => MechanicalDeviceType.Brake;
+        public override MechanicalDeviceType Type => MechanicalDeviceType.HoldingBrake;
         public string BrakeType { get; }
         public string Enable { get; }
         public decimal BrakeDelay { get; }

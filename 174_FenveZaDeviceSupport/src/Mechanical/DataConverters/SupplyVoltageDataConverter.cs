@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using FenveZa.Common.Extensions;
 using FenveZa.Devices;
-using FenveZa.Devices.Diagnostics;
 
 namespace FenveZa.DeviceSupport.Mechanical.DataConverters
 {

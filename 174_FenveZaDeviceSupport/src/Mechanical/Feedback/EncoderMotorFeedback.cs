@@ -2,16 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using FenveZa.Common.Logging;
 using FenveZa.DeviceSupport.Mechanical.DataConverters;
-using FenveZa.DeviceSupport.Mechanical.OldEncodersMotors;
-using FenveZa.DeviceSupport.Parameters.Extensions;
 using FenveZa.Mechanical;
 using FenveZa.Mechanical.Feedback;
-using FenveZa.Parameters.Common;
-using FenveZa.Parameters.NET;
-using FenveZa.Parameters.NET.Interfaces;
-using FenveZa.Parameters.NET.Interfaces.Enums;
 using NLog;
 using CommonExtensions = FenveZa.Common.Extensions;
 using DataConverters = FenveZa.DeviceSupport.Mechanical.DataConverters;
@@ -34,7 +27,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
         /// <value>
         /// The type of the device.
         /// </value>
-        public override MechanicalDeviceType Type => MechanicalDeviceType.EncoderFeedbackMotor;
+        public override MechanicalDeviceType Type => MechanicalDeviceType.PositionFeedback;
 
         /// <summary>
         /// Gets or sets the codes.

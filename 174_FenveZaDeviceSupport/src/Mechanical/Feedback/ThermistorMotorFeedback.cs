@@ -10,7 +10,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
     /// </summary>
     public class ThermistorMotorFeedback : MechanicalDevice, IThermistorMotorFeedback
     {
-        public override MechanicalDeviceType Type { get { return MechanicalDeviceType.MotorThermistor; } }
+        public override MechanicalDeviceType Type { get { return MechanicalDeviceType.TempFeedback; } }
         public decimal ThermistorType { get; }
         public decimal TripThreshold { get; }
         public decimal ResetThreshold { get; }

@@ -15,7 +15,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Motors
         /// Gets the type of device based on the motor flags.
         /// </summary>
         public override MechanicalDeviceType Type =>
-            MechanicalDeviceType.InductionMotor;
+            MechanicalDeviceType.AsynchronousMotors;
 
         /// <summary>
         /// Is permanent magnet always false for this motor type.

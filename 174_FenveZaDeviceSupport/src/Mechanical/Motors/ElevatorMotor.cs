@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using FenveZa.Common;
 using FenveZa.Common.Utils;
-using FenveZa.DeviceSupport.Mechanical.Drives;
 using FenveZa.DeviceSupport.Mechanical.Parameters;
 using FenveZa.DeviceSupport.Mechanical.Parameters.Mappings;
 using FenveZa.Devices;
@@ -18,7 +17,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Motors
     /// </summary>
     public class ElevatorMotor : Motor, IElevatorMotor
     {
-        public override MechanicalDeviceType Type => MechanicalDeviceType.ElevatorMotor;
+        public override MechanicalDeviceType Type => MechanicalDeviceType.ElevatorMotors;
 
         public override bool IsPermanentMagnet => true;
 

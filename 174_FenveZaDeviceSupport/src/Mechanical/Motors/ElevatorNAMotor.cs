@@ -1,7 +1,6 @@
 using System;
 using FenveZa.Common;
 using FenveZa.Common.Utils;
-using FenveZa.DeviceSupport.Mechanical.Drives;
 using FenveZa.DeviceSupport.Mechanical.Parameters;
 using FenveZa.DeviceSupport.Mechanical.Parameters.BaseDriveSettings;
 using FenveZa.DeviceSupport.Mechanical.Parameters.Mappings;
@@ -18,7 +17,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Motors
     /// </summary>
     public class ElevatorNAMotor : ElevatorMotor, IElevatorNAMotor
     {
-        public override MechanicalDeviceType Type => MechanicalDeviceType.ElevatorNaMotor;
+        public override MechanicalDeviceType Type => MechanicalDeviceType.ElevatorMotorsNA;
 
         /// <summary>
         /// Number of service brakes

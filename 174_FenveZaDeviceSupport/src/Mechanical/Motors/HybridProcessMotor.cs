@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using FenveZa.Common;
 using FenveZa.Common.Utils;
-using FenveZa.DeviceSupport.Mechanical.Drives;
 using FenveZa.DeviceSupport.Mechanical.Parameters;
 using FenveZa.DeviceSupport.Mechanical.Parameters.BaseDriveSettings;
 using FenveZa.DeviceSupport.Mechanical.Parameters.Mappings;
@@ -20,7 +19,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Motors
     /// </summary>
     public class HybridProcessMotor : Motor, IHybridProcessMotor
     {
-        public override MechanicalDeviceType Type => MechanicalDeviceType.HybridProcessMotor;
+        public override MechanicalDeviceType Type => MechanicalDeviceType.HybridProcessMotors;
 
         public override bool IsPermanentMagnet => true;
 

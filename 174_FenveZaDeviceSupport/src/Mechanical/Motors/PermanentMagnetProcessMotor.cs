@@ -13,7 +13,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Motors
         /// Permanent magnet process motor; adds sensorless current, trip level, Ke, switching
         /// frequency, headroom and thermal data.
         /// </summary>
-        public override MechanicalDeviceType Type => MechanicalDeviceType.PermanentMagnetProcess;
+        public override MechanicalDeviceType Type => MechanicalDeviceType.PMProcessMotors;
 
         /// <summary>
         /// Gets whether the motor is a permanent magnet motor.

@@ -19,7 +19,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Motors
         /// Permanent magnet servo motor. When they are not stored, current loop gains are computed
         /// from the attached device, Ld and stator resistance.
         /// </summary>
-        public override MechanicalDeviceType Type => MechanicalDeviceType.PermanentMagnetServo;
+        public override MechanicalDeviceType Type => MechanicalDeviceType.PMServoMotors;
         /// <summary>
         /// Gets whether the motor is a permanent magnet motor.
         /// </summary>

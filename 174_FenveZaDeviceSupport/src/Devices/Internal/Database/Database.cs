@@ -8,7 +8,6 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using FenveZa.Devices;
-using FenveZa.Devices.Classification;
 using FenveZa.Menus;
 using FenveZa.Parameters;
 using NLog;

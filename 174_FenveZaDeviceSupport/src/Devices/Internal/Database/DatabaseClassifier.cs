@@ -17,6 +17,14 @@ namespace FenveZa.DeviceSupport.Devices.Internal.Database
         {
         }
 
+        /// <summary>
+        /// The classifier of a product (no version yet) of a family.
+        /// </summary>
+        internal DatabaseClassifier(IFamily family, IProduct product)
+            : this(family, product, null, DeviceType.Unknown, string.Empty, string.Empty, 0)
+        {
+        }
+
         internal DatabaseClassifier(IFamily family, IProduct product, IVersion version, DeviceType deviceType, string deviceName, string imagePath, int firmwareVersion)
         {
             Family = family;

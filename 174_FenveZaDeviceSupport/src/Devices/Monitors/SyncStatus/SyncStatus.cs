@@ -7,6 +7,9 @@ namespace FenveZa.DeviceSupport.Devices.Monitors.SyncStatus
     {
         NeverSynced,
         OutOfSync,
-        Synced
+        Synced,
+        // The names SyncStatusMonitor sets.
+        Dirty = OutOfSync,
+        Clean = Synced
     }
 }

@@ -4,7 +4,6 @@ using FenveZa.ExtensionMethods;
 using FenveZa.Parameters;
 using FenveZa.Properties;
 using FenveZa.PropertyCollection;
-using FenveZa.SynchronizationEngine;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

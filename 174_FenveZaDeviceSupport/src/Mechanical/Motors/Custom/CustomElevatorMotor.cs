@@ -1,14 +1,9 @@
 using System;
 using FenveZa.Common.Extensions;
-using FenveZa.Common.Logging;
-using FenveZa.DeviceSupport.Common.Utilities;
 using FenveZa.DeviceSupport.Mechanical.DataConverters;
 using FenveZa.Mechanical;
 using FenveZa.Mechanical.Motors;
 using FenveZa.Mechanical.Motors.Custom;
-using FenveZa.Parameters.Common;
-using FenveZa.Parameters.NET.Interfaces;
-using FenveZa.Parameters.NET.Interfaces.Enums;
 using NLog;
 
 namespace FenveZa.DeviceSupport.Mechanical.Motors.Custom

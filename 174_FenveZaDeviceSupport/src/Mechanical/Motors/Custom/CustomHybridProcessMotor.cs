@@ -1,12 +1,8 @@
 using System;
 using FenveZa.Common.Extensions;
-using FenveZa.Common.Logging;
-using FenveZa.DeviceSupport.Common.Utilities;
 using FenveZa.Mechanical;
 using FenveZa.Mechanical.Motors;
 using FenveZa.Mechanical.Motors.Custom;
-using FenveZa.Parameters.NET;
-using FenveZa.Parameters.NET.Interfaces;
 using NLog;
 using DataConverters = FenveZa.DeviceSupport.Mechanical.DataConverters;
 

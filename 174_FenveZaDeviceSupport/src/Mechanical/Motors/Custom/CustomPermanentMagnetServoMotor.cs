@@ -1,13 +1,9 @@
 using System;
 using FenveZa.Common.Extensions;
-using FenveZa.Common.Logging;
-using FenveZa.DeviceSupport.Common.Utilities;
 using FenveZa.DeviceSupport.Mechanical.DataConverters;
 using FenveZa.Mechanical;
 using FenveZa.Mechanical.Motors;
 using FenveZa.Mechanical.Motors.Custom;
-using FenveZa.Parameters.NET;
-using FenveZa.Parameters.NET.Interfaces;
 using NLog;
 
 namespace FenveZa.DeviceSupport.Mechanical.Motors.Custom

@@ -1,4 +1,3 @@
-using FenveZa.DeviceSupport.Mechanical.ChangeNotifiers.Parameters;
 using FenveZa.Devices;
 using FenveZa.Mechanical;
 using FenveZa.Parameters;

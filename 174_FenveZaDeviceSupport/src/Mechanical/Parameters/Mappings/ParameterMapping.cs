@@ -44,7 +44,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Parameters.Mappings
         /// Initializes a new instance of the <see cref="ParameterMapping"/> class.
         /// </summary>
         /// <param name="parameterNames">Parameter names.</param>
-        public ParameterMapping(string[] parameterNames)
+        public ParameterMapping(params string[] parameterNames)
         {
             ParameterNames = parameterNames;
         }

@@ -1,0 +1,79 @@
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using FenveZa.Devices;
+using FenveZa.Mechanical.Motors;
+using FenveZa.DeviceSupport;
+using Xunit;
+
+namespace DeviceSupport.Tests
+{
+    // DeviceSupportProvider is static: the tests of this class run one after another.
+    public class DeviceSupportProviderTests
+    {
+        // TestData/drive.xdb (family 9, product 1) is a loose device file in a scan folder;
+        // TestData/devices/option.xdb (product 2) is embedded in this unsigned assembly as devices.zip.
+        private static BuildOptions Options(bool allowUnsigned)
+        {
+            var options = new BuildOptions { AllowScanningForXdbs = true, AllowUnsignedAssemblies = allowUnsigned };
+            options.ScanPaths.Add(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "TestData"));
+            options.Assemblies.Add(typeof(DeviceSupportProviderTests).Assembly);
+            return options;
+        }
+
+        private static string[] ProductNames()
+        {
+            var family = DeviceSupportProvider.DeviceProvider.Families().Single(f => f.Family.Value == 9);
+            return DeviceSupportProvider.DeviceProvider.Products(family).Select(p => p.Product.Name).OrderBy(n => n).ToArray();
+        }
+
+        [Fact]
+        public async Task BuildAsync_IndexesScanFolder_AndPlugInOnlyWhenUnsignedAllowed()
+        {
+            Assert.True(await DeviceSupportProvider.BuildAsync(Options(allowUnsigned: false)));
+            Assert.Equal(new[] { "drive.xdb" }, DeviceSupportProvider.LoadedXdbs);
+            Assert.Equal(new[] { "TestDrive" }, ProductNames());
+
+            Assert.True(await DeviceSupportProvider.BuildAsync(Options(allowUnsigned: true)));
+            Assert.Equal(new[] { "drive.xdb", "option.xdb" }, DeviceSupportProvider.LoadedXdbs.OrderBy(x => x));
+            Assert.Equal(new[] { "TestDrive", "TestOption" }, ProductNames());
+        }
+
+        [Fact]
+        public async Task GetDevice_FromClassifier_TakesMenusAndParametersFromDatabase()
+        {
+            Assert.True(await DeviceSupportProvider.BuildAsync(Options(allowUnsigned: false)));
+            var provider = DeviceSupportProvider.DeviceProvider;
+
+            var device = provider.GetDevice(provider.GetClassifier(9, 1));
+
+            Assert.Equal(ConfigurationState.ModelMode, device.ConfigurationState);
+            Assert.Equal(DeviceType.Drive, device.Type);
+            Assert.Equal("Speed", device.Menu(1).Name);
+            var parameter = device.Parameter(1, 6);
+            Assert.Equal("MaxSpeed", parameter.Name);
+            Assert.Equal("Maximum speed", parameter.Caption);
+            Assert.Equal(1500, parameter.Value.AsInt);
+            Assert.Same(parameter, device.Parameter("MaxSpeed"));
+        }
+
+        [Fact]
+        public async Task BuildAsync_MotorFilesInScanPathAreSystemEntries_InSavePathCustom()
+        {
+            var savePath = Path.Combine(Path.GetTempPath(), "DeviceSupport.Tests.Motors");
+            Directory.CreateDirectory(savePath);
+            File.WriteAllText(Path.Combine(savePath, "Custom_AsynchronousMotors.xml"),
+                File.ReadAllText(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "TestData", "System_AsynchronousMotors.xml")).Replace("Generic", "Mine"));
+            var options = Options(allowUnsigned: false);
+            options.AllowScanningForMotors = true;
+            options.SavePath = savePath;
+
+            Assert.True(await DeviceSupportProvider.BuildAsync(options));
+
+            var motors = DeviceSupportProvider.MechanicalDeviceProvider.AllMotors.OfType<IAsynchronousMotor>().OrderBy(m => m.Manufacturer).ToList();
+            Assert.Equal(new[] { "Generic", "Mine" }, motors.Select(m => m.Manufacturer));
+            Assert.Equal(new[] { false, true }, motors.Select(m => m.IsCustom));
+            Assert.Equal(400, motors[0].Voltage);
+        }
+    }
+}
