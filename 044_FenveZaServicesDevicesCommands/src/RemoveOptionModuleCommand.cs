@@ -1,5 +1,4 @@
 using FenveZa.ActivityShell.Commands;
-using FenveZa.ActivityShell.Documents;
 using FenveZa.Common.Utils;
 using FenveZa.Core;
 using FenveZa.Devices;

@@ -59,7 +59,7 @@ namespace FenveZa.Services.Devices.Commands
 
                 // Resetting through the connected drive needs it to be online. Any other state
                 // reports "No comms".
-                if (connectedDrive.ConfigurationState == ConfigurationState.Online)
+                if (connectedDrive.ConfigurationState == ConfigurationState.Configured)
                 {
                     if (device.Type == DeviceType.Drive)
                     {

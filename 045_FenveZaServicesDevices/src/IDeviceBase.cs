@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using FenveZa.Core.Data;
+using FenveZa.Data;
 using FenveZa.Devices;
 using FenveZa.Connection;
 using FenveZa.Menus;
@@ -8,7 +8,7 @@ using FenveZa.Parameters;
 using FenveZa.Properties;
 using FenveZa.Slots;
 
-namespace FenveZa.Services.Devices
+namespace FenveZa.Devices
 {
     /// <summary>
     /// Merges the device, configuration, slot, property, parameter and menu access interfaces into

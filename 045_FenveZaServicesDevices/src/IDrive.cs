@@ -3,8 +3,9 @@ using FenveZa.Connection;
 using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.PropertyCollection;
+using FenveZa.Services.Devices;
 
-namespace FenveZa.Services.Devices
+namespace FenveZa.Devices
 {
     /// <summary>
     /// Top level class for all drives / inverters.

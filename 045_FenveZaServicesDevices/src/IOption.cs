@@ -1,7 +1,7 @@
 using FenveZa.Devices;
 using FenveZa.PropertyCollection;
 
-namespace FenveZa.Services.Devices
+namespace FenveZa.Devices
 {
     /// <summary>
     /// An option module, which is itself a full device and always belongs to a parent drive.

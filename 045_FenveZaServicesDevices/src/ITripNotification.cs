@@ -1,5 +1,5 @@
 using FenveZa.Devices;
-using FenveZa.Services.Devices.Connections;
+using FenveZa.Connection;
 
 namespace FenveZa.Services.Devices
 {

@@ -1,7 +1,7 @@
 using System;
 using FenveZa.Services.Devices;
 
-namespace FenveZa.Services.Devices
+namespace FenveZa.Devices
 {
    /// <summary>
    /// Raised after a slot's option changes; carries the slot number plus the option before and

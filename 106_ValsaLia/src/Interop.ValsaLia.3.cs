@@ -15,7 +15,7 @@ namespace ValsaLia {
     [ComSourceInterfaces("ValsaLia._ISelleTixEvents\0\0")]
     [ClassInterface(ClassInterfaceType.None)]
     [ComImport()]
-    public class SelleTixClass : ISelleTix4, SelleTix, _ISelleTixEvents_Event {
+    public partial class SelleTixClass : ISelleTix4, SelleTix, _ISelleTixEvents_Event {
         
         [DispId(12)]
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -80,9 +80,54 @@ namespace ValsaLia {
     [ComImport()]
     public interface ISelleTix4 : ISelleTix3 {
         
+        [DispId(1)]
+        new short MenuNo { get; set; }
+        
+        [DispId(2)]
+        new short DriveMode { get; set; }
+        
+        [DispId(3)]
+        new string DiagramsLocation { get; set; }
+        
+        [DispId(4)]
+        new ushort ZoomLevel { get; }
+        
+        [DispId(5)]
+        new bool CanZoomIn { get; }
+        
+        [DispId(6)]
+        new bool CanZoomOut { get; }
+        
+        [DispId(7)]
+        new bool ShowNavigationControls { get; set; }
+        
+        [DispId(8)]
+        new bool ShowDiagramKeyButton { get; set; }
+        
+        [DispId(9)]
+        new bool CanNavigateBack { get; }
+        
+        [DispId(10)]
+        new bool CanShowDiagramKey { get; }
+        
+        [DispId(11)]
+        new bool IsShowingDiagramKey { get; }
+        
         [DispId(12)]
         [MethodImpl(MethodImplOptions.InternalCall)]
         new void Parameters(out System.Array ParameterNumbers);
+        
+        [DispId(13)]
+        new bool EditDialogEnabled { get; set; }
+        
+        [DispId(14)]
+        new bool ParameterHelpAvailable { get; set; }
+        
+        [DispId(15)]
+        new bool AppHelpAvailable { get; set; }
+        
+        [DispId(16)]
+        new string DiagramsSubDirectory { get; set; }
         
         [DispId(20)]
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -120,6 +165,9 @@ namespace ValsaLia {
         [MethodImpl(MethodImplOptions.InternalCall)]
         new bool HasMenuDiagram([In()] short MenuNumber);
         
+        [DispId(34)]
+        new string Language { get; set; }
+        
         [DispId(35)]
         [MethodImpl(MethodImplOptions.InternalCall)]
         new void LoadFile([In()] [MarshalAs(UnmanagedType.BStr)] string bstrFilename);
@@ -147,9 +195,54 @@ namespace ValsaLia {
     [ComImport()]
     public interface ISelleTix3 : ISelleTix2 {
         
+        [DispId(1)]
+        new short MenuNo { get; set; }
+        
+        [DispId(2)]
+        new short DriveMode { get; set; }
+        
+        [DispId(3)]
+        new string DiagramsLocation { get; set; }
+        
+        [DispId(4)]
+        new ushort ZoomLevel { get; }
+        
+        [DispId(5)]
+        new bool CanZoomIn { get; }
+        
+        [DispId(6)]
+        new bool CanZoomOut { get; }
+        
+        [DispId(7)]
+        new bool ShowNavigationControls { get; set; }
+        
+        [DispId(8)]
+        new bool ShowDiagramKeyButton { get; set; }
+        
+        [DispId(9)]
+        new bool CanNavigateBack { get; }
+        
+        [DispId(10)]
+        new bool CanShowDiagramKey { get; }
+        
+        [DispId(11)]
+        new bool IsShowingDiagramKey { get; }
+        
         [DispId(12)]
         [MethodImpl(MethodImplOptions.InternalCall)]
         new void Parameters(out System.Array ParameterNumbers);
+        
+        [DispId(13)]
+        new bool EditDialogEnabled { get; set; }
+        
+        [DispId(14)]
+        new bool ParameterHelpAvailable { get; set; }
+        
+        [DispId(15)]
+        new bool AppHelpAvailable { get; set; }
+        
+        [DispId(16)]
+        new string DiagramsSubDirectory { get; set; }
         
         [DispId(20)]
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -191,6 +284,9 @@ namespace ValsaLia {
         /// DispId 34 is skipped between HasMenuDiagram and LoadFile. Late-bound callers dispatch by
         /// these numbers, so they must not be renumbered to close the gap.
         /// </summary>
+        [DispId(34)]
+        new string Language { get; set; }
+        
         [DispId(35)]
         [MethodImpl(MethodImplOptions.InternalCall)]
         void LoadFile([In()] [MarshalAs(UnmanagedType.BStr)] string bstrFilename);
@@ -201,17 +297,62 @@ namespace ValsaLia {
     }
     
     /// <summary>
-    /// Adds HasMenuDiagram to the base interface. The inherited members are restated first to keep
-    /// the vtable order.
+    /// Adds HasMenuDiagram and Language to the base interface. The inherited members are restated
+    /// first to keep the vtable order.
     /// </summary>
     [TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
     [Guid("320FE1E0-2D73-43ED-950D-F52F0002E945")]
     [ComImport()]
     public interface ISelleTix2 : ISelleTix {
         
+        [DispId(1)]
+        new short MenuNo { get; set; }
+        
+        [DispId(2)]
+        new short DriveMode { get; set; }
+        
+        [DispId(3)]
+        new string DiagramsLocation { get; set; }
+        
+        [DispId(4)]
+        new ushort ZoomLevel { get; }
+        
+        [DispId(5)]
+        new bool CanZoomIn { get; }
+        
+        [DispId(6)]
+        new bool CanZoomOut { get; }
+        
+        [DispId(7)]
+        new bool ShowNavigationControls { get; set; }
+        
+        [DispId(8)]
+        new bool ShowDiagramKeyButton { get; set; }
+        
+        [DispId(9)]
+        new bool CanNavigateBack { get; }
+        
+        [DispId(10)]
+        new bool CanShowDiagramKey { get; }
+        
+        [DispId(11)]
+        new bool IsShowingDiagramKey { get; }
+        
         [DispId(12)]
         [MethodImpl(MethodImplOptions.InternalCall)]
         new void Parameters(out System.Array ParameterNumbers);
+        
+        [DispId(13)]
+        new bool EditDialogEnabled { get; set; }
+        
+        [DispId(14)]
+        new bool ParameterHelpAvailable { get; set; }
+        
+        [DispId(15)]
+        new bool AppHelpAvailable { get; set; }
+        
+        [DispId(16)]
+        new string DiagramsSubDirectory { get; set; }
         
         [DispId(20)]
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -252,6 +393,9 @@ namespace ValsaLia {
         [DispId(33)]
         [MethodImpl(MethodImplOptions.InternalCall)]
         bool HasMenuDiagram([In()] short MenuNumber);
+        
+        [DispId(34)]
+        string Language { get; set; }
     }
     
     /// <summary>
@@ -263,9 +407,54 @@ namespace ValsaLia {
     [ComImport()]
     public interface ISelleTix {
         
+        [DispId(1)]
+        short MenuNo { get; set; }
+        
+        [DispId(2)]
+        short DriveMode { get; set; }
+        
+        [DispId(3)]
+        string DiagramsLocation { get; set; }
+        
+        [DispId(4)]
+        ushort ZoomLevel { get; }
+        
+        [DispId(5)]
+        bool CanZoomIn { get; }
+        
+        [DispId(6)]
+        bool CanZoomOut { get; }
+        
+        [DispId(7)]
+        bool ShowNavigationControls { get; set; }
+        
+        [DispId(8)]
+        bool ShowDiagramKeyButton { get; set; }
+        
+        [DispId(9)]
+        bool CanNavigateBack { get; }
+        
+        [DispId(10)]
+        bool CanShowDiagramKey { get; }
+        
+        [DispId(11)]
+        bool IsShowingDiagramKey { get; }
+        
         [DispId(12)]
         [MethodImpl(MethodImplOptions.InternalCall)]
         void Parameters(out System.Array ParameterNumbers);
+        
+        [DispId(13)]
+        bool EditDialogEnabled { get; set; }
+        
+        [DispId(14)]
+        bool ParameterHelpAvailable { get; set; }
+        
+        [DispId(15)]
+        bool AppHelpAvailable { get; set; }
+        
+        [DispId(16)]
+        string DiagramsSubDirectory { get; set; }
         
         [DispId(20)]
         [MethodImpl(MethodImplOptions.InternalCall)]

@@ -48,7 +48,7 @@ namespace ValsaLia
                 m_ZoomLevelChangedDelegate();
         }
 
-        public enmParameterStatus ParameterValueRequest(int hAdapter, int nParamNumber, bool bForceRefresh, ref int plDataSize, ref ushort pwDataType)
+        public enmParameterStatus ParameterValueRequest(int hAdapter, int nParamNumber, bool bForceRefresh, out int plDataSize, out ushort pwDataType)
         {
             // The handler takes size and type as out, so once a handler is registered it must
             // assign both before returning, and whatever it assigns replaces the values the
@@ -56,7 +56,9 @@ namespace ValsaLia
             if (m_ParameterValueRequestDelegate != null)
                 return m_ParameterValueRequestDelegate(hAdapter, nParamNumber, bForceRefresh, out plDataSize, out pwDataType);
             // With no handler registered, the control gets default(enmParameterStatus), the enum's
-            // zero value, and the ref size and type arguments keep whatever the caller passed in.
+            // zero value, and 0 for size and type.
+            plDataSize = 0;
+            pwDataType = 0;
             return default(enmParameterStatus);
         }
 

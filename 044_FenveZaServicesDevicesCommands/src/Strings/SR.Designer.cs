@@ -240,6 +240,28 @@ namespace FenveZa.Services.Devices.Commands.Strings
         }
 
         /// <summary>
+        /// Looks up a localized string similar to Rename.
+        /// </summary>
+        internal static string RenameDriveCommand_Title
+        {
+            get
+            {
+                return ResourceManager.GetString("RenameDriveCommand_Title", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        /// Looks up a localized string similar to Rename the drive.
+        /// </summary>
+        internal static string RenameDriveCommand_ToolTip
+        {
+            get
+            {
+                return ResourceManager.GetString("RenameDriveCommand_ToolTip", resourceCulture);
+            }
+        }
+
+        /// <summary>
         /// Looks up a localized string similar to Remove Slot.
         /// </summary>
         internal static string RemoveOption_Title

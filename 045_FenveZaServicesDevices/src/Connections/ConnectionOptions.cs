@@ -1,6 +1,6 @@
 using System;
 
-namespace FenveZa.Services.Devices.Connections
+namespace FenveZa.Connection
 {
     /// <summary>
     /// Parameters that may be set when performing a connection

@@ -1,4 +1,4 @@
-namespace FenveZa.Services.Devices.Connections
+namespace FenveZa.Connection
 {
     using System.Collections.Generic;
 

@@ -5,7 +5,7 @@ using FenveZa.Services.Devices;
 using FenveZa.Connection;
 using FenveZa.Identification;
 
-namespace FenveZa.Services.Devices.Connections
+namespace FenveZa.Connection
 {
    /// <summary>
    /// Hands out connections by settings and raises events as connections are added or removed.

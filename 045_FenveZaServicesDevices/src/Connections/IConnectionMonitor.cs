@@ -2,7 +2,7 @@ using System;
 using FenveZa.Connection;
 using FenveZa.CommsServer;
 
-namespace FenveZa.Services.Devices.Connections
+namespace FenveZa.Connection
 {
     /// <summary>
     /// Watches a connection's status; Dispose releases it.

@@ -1,6 +1,6 @@
 using FenveZa.Connection;
 
-namespace FenveZa.Services.Devices.Connections
+namespace FenveZa.Connection
 {
    /// <summary>
    /// A service to provide connections

@@ -2,6 +2,7 @@ namespace FenveZa.Services.Devices.Connections
 {
     using FenveZa.CommsServer;
     using FenveZa.Connection;
+    using Protocol = FenveZa.CommsServer.Protocol;
     using System.Threading.Tasks;
 
     /// <summary>

@@ -1,4 +1,4 @@
-namespace FenveZa.Services.Devices.Connections
+namespace FenveZa.Connection
 {
    /// <summary>
    /// Initial state of connections retrieved from connection manager
@@ -30,6 +30,10 @@ namespace FenveZa.Services.Devices.Connections
       /// <summary>
       /// Default effectively 'Inherit'
       /// </summary>
-      Default = Inherit
+      Default = Inherit,
+      /// <summary>
+      /// The name callers use for <see cref="Connect"/>.
+      /// </summary>
+      Connected = Connect
    }
 }

@@ -1,6 +1,6 @@
 using System;
 
-namespace FenveZa.Services.Devices.Connections
+namespace FenveZa.Connection
 {
 	/// <summary>
 	/// Exception for the case where no comms address has been set.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using FenveZa.Connection;
 using FenveZa.Services.Devices.Strings;
 
 namespace FenveZa.Services.Devices.Connections.Discovery

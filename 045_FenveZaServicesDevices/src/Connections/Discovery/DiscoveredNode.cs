@@ -1,4 +1,5 @@
 using System;
+using FenveZa.Connection;
 
 namespace FenveZa.Services.Devices.Connections.Discovery
 {

@@ -1,6 +1,6 @@
 using System;
 using FenveZa.Parameters;
-using FenveZa.Services.Devices;
+using FenveZa.Devices;
 
 namespace FenveZa.Services.Parameters
 {

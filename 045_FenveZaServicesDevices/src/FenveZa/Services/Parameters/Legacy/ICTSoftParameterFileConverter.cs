@@ -1,5 +1,5 @@
 using FenveZa.Parameters;
-using FenveZa.Services.Devices;
+using FenveZa.Devices;
 
 namespace FenveZa.Services.Parameters.Legacy
 {
