@@ -336,7 +336,9 @@ namespace FenveZa.TorsaRex.Common
             MaxValue,
             FirstMenu,
             LastMenu,
-            CoreDatabaseVersion
+            CoreDatabaseVersion,
+            // The power-system tool (026) reads the drive database version under this name.
+            RawDataBlock
         }
 
         public bool GetObjectInfo(int menu, int parameter, ObjectInfoTypes objectInfo)
@@ -373,6 +375,7 @@ namespace FenveZa.TorsaRex.Common
                     break;
 
                 case ObjectInfoTypes.CoreDatabaseVersion:
+                case ObjectInfoTypes.RawDataBlock:
                     infoType = T_INFO_TYPE.CORE_DATABASE_VERSION;
                     break;
 
@@ -460,6 +463,7 @@ namespace FenveZa.TorsaRex.Common
                     break;
 
                 case ObjectInfoTypes.CoreDatabaseVersion:
+                case ObjectInfoTypes.RawDataBlock:
                     int coreVersion = response.DatabaseVersion.CoreVersion;
                     // The high byte of the core version is scaled by 100 and the low byte is
                     // added. For example, 0x0305 gives 3 * 100 + 5 = 305 here and 3.05 in
@@ -487,7 +491,10 @@ namespace FenveZa.TorsaRex.Common
             SerialNumber,
             DateCode,
             DeviceName,
-            VersionSummary
+            VersionSummary,
+            // The power-system tool (026) identifies the drive under this name; it asks for the
+            // product family, as the default below does.
+            Online
         };
 
         public bool GetIdentifyData(IdentifyRequest identifyRequest, out int productType, out int driveDerivative, out int optionID, out string attribute)

@@ -1,4 +1,3 @@
-using FenveZa.TorsaRex.EncoderCommsTool.Common;
 using FenveZa.TorsaRex.EncoderCommsTool.Properties;
 using System.Windows.Controls;
 

@@ -103,8 +103,8 @@ namespace FenveZa.TorsaRex.DriveProfilingTool.ThermalModelling
             Tjc = Matrix.CalculateSteadyStateTemperatures(data.Zjc, PLoss, numOfSamples, ct, null, 0);
 
             taskRunning.Report("2: Tca calculation");
-            double[][] tca = Matrix.CalculateSteadyStateTemperatures(data.Zca, PLoss, numOfSamples, ct, taskPercent, 0);
-            Tca = tca;
+            double[][] steadyStateTca = Matrix.CalculateSteadyStateTemperatures(data.Zca, PLoss, numOfSamples, ct, taskPercent, 0);
+            Tca = steadyStateTca;
          
             for (int i = 0; i < numOfSamples; i++)
             {
