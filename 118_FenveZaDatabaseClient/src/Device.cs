@@ -22,7 +22,7 @@ namespace FenveZa.DatabaseClient
     /// the database service for its classifier, its parameter values from the value provider
     /// opened on it (a drive connection or a parameter file).
     /// </summary>
-    public class Device : IDevice
+    public partial class Device : IDevice
     {
         private static readonly Logger Log = LogManager.GetCurrentClassLogger();
 

@@ -55,6 +55,14 @@ namespace FenveZa.DatabaseClient
         }
 
         /// <summary>
+        /// Unit ids reach the plug-ins as long, the type of the unit indexes they compare with.
+        /// </summary>
+        internal object Method(string name, IDevice device, long arg1, object arg2 = null)
+        {
+            return Method(name, device, (object)arg1, arg2);
+        }
+
+        /// <summary>
         /// The named variable extension; null when there is none.
         /// </summary>
         internal IDeviceVariableExtension Variable(string name)

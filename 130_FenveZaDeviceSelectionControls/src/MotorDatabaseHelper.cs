@@ -1,3 +1,4 @@
+using FenveZa.ActivityShell.Application.Systems;
 using FenveZa.Connect.Extensions;
 using FenveZa.ExtendedMotorDatabase.Repositories;
 using System.IO;

@@ -119,7 +119,7 @@ namespace FenveZa.DeviceSelectionControls.ViewModels
             // updates it and does not add a copy.
             var existingItems = DependencyBag.Instance.MotorDatabase.ListDuplicates(new[] { entity });
             var motorWasAlreadyInTheDatabase = existingItems.Any(motor => motor.Equals(entity));
-            DependencyBag.Instance.MotorDatabase.RemoveCustomMotors(existingItems);
+            DependencyBag.Instance.MotorDatabase.RemoveCustomEntries(existingItems);
 
             // The handler unsubscribes itself so it reports only this one add.
             void OnDatabaseAddSuccess(object sender, ExtendedMotorDatabaseAddCompletedEventArgs args)
@@ -134,7 +134,7 @@ namespace FenveZa.DeviceSelectionControls.ViewModels
 
             // Listeners are told before the add starts.
             AddingEntityToDatabase?.Invoke(this, new AddingEntityToDatabaseEventArgs(entity));
-            DependencyBag.Instance.MotorDatabase.AddCustomMotors(new[] { entity });
+            DependencyBag.Instance.MotorDatabase.AddCustomEntries(new[] { entity });
         }
 
         public ICommand RemoveEntityCommand => new DelegateCommand<T>(RemoveEntity, CanRemoveEntity);
@@ -156,7 +156,7 @@ namespace FenveZa.DeviceSelectionControls.ViewModels
             }
 
             DependencyBag.Instance.MotorDatabase.OnRemoveCompleted += OnDatabaseRemoveSuccess;
-            DependencyBag.Instance.MotorDatabase.RemoveCustomMotors(new[] { entityVm.Entity });
+            DependencyBag.Instance.MotorDatabase.RemoveCustomEntries(new[] { entityVm.Entity });
         }
 
         private Dictionary<string, string> ValidationErrors(IDatabaseEntry entity)

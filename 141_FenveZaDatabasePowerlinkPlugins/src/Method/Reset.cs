@@ -12,8 +12,8 @@ namespace FenveZa.Database.PowerlinkPlugins.Method
     /// <summary>
     /// Resets the device to defaults
     /// </summary>
-    [DeviceMethodMetadataAttributes("Default")]
-    public class Default : IDeviceMethodExtension
+    [DatabaseClient.DeviceMethodMetadataAttributes("Default")]
+    public class Default : DatabaseClient.IDeviceMethodExtension
     {
         #region IDeviceMethodExtension Members
 
@@ -70,8 +70,8 @@ namespace FenveZa.Database.PowerlinkPlugins.Method
     /// <summary>
     /// Resets the device
     /// </summary>
-    [DeviceMethodMetadataAttributes("Reset")]
-    public class Reset : IDeviceMethodExtension
+    [DatabaseClient.DeviceMethodMetadataAttributes("Reset")]
+    public class Reset : DatabaseClient.IDeviceMethodExtension
     {
         #region IDeviceMethodExtension Members
 
@@ -123,8 +123,8 @@ namespace FenveZa.Database.PowerlinkPlugins.Method
     /// <summary>
     /// Save method; not supported for this device.
     /// </summary>
-    [DeviceMethodMetadataAttributes("Save")]
-    public class Save : IDeviceMethodExtension
+    [DatabaseClient.DeviceMethodMetadataAttributes("Save")]
+    public class Save : DatabaseClient.IDeviceMethodExtension
     {
         #region IDeviceMethodExtension Members
 

@@ -13,8 +13,8 @@ namespace FenveZa.Database.PowerlinkPlugins.Property
     /// <summary>
     /// Obtains the firmware version from the powerlink device.
     /// </summary>
-    [DevicePropertyMetadataAttributes("FirmwareVersion")]
-    public class FirmwareVersion : IDevicePropertyExtension
+    [DatabaseClient.DevicePropertyMetadataAttributes("FirmwareVersion")]
+    public class FirmwareVersion : DatabaseClient.IDevicePropertyExtension
     {
         #region IDevicePropertyExtension Members
 

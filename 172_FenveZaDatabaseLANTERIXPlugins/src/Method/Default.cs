@@ -9,8 +9,8 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
     /// <summary>
     /// Device method "Default": writes 0 to parameter 16 of menu 19, then resets the device.
     /// </summary>
-    [DeviceMethodMetadataAttributes("Default")]
-    public class Default : IDeviceMethodExtension
+    [DatabaseClient.DeviceMethodMetadataAttributes("Default")]
+    public class Default : DatabaseClient.IDeviceMethodExtension
     {
         public object Method(IDevice device, object arg1, object arg2)
         {

@@ -10,8 +10,8 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
     /// Device method "Destination": returns false for a menu 8 destination parameter whose
     /// companion parameter is visible and above zero. Everything else returns true.
     /// </summary>
-    [DeviceMethodMetadataAttributes("Destination")]
-    public class Destination : IDeviceMethodExtension
+    [DatabaseClient.DeviceMethodMetadataAttributes("Destination")]
+    public class Destination : DatabaseClient.IDeviceMethodExtension
     {
         public object Method(IDevice device, object arg1, object arg2)
         {

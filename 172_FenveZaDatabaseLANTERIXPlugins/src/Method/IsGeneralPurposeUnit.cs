@@ -7,8 +7,8 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
     /// Device method that returns true only when arg1 is a boxed long equal to one of the general
     /// or closed-loop unit indices. Any other type returns false.
     /// </summary>
-    [DeviceMethodMetadataAttributes("IsGeneralPurposeUnit")]
-    internal class IsGeneralPurposeUnit : IDeviceMethodExtension
+    [DatabaseClient.DeviceMethodMetadataAttributes("IsGeneralPurposeUnit")]
+    internal class IsGeneralPurposeUnit : DatabaseClient.IDeviceMethodExtension
     {
         public object Method(IDevice device, object arg1, object arg2)
         {

@@ -8,8 +8,8 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
     /// Device method that reacts to a PropertyChangedEventArgs in arg1. It returns the event args,
     /// renamed for split properties, or null when arg1 is of another type.
     /// </summary>
-    [DeviceMethodMetadataAttributes("PropertyChanged")]
-    public class PropertyChanged : IDeviceMethodExtension
+    [DatabaseClient.DeviceMethodMetadataAttributes("PropertyChanged")]
+    public class PropertyChanged : DatabaseClient.IDeviceMethodExtension
     {
         public object Method(IDevice device, object arg1, object arg2)
         {

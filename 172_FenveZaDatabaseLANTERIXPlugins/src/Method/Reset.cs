@@ -9,8 +9,8 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
     /// <summary>
     /// Device method "Reset": needs a comms value provider. Otherwise it returns false.
     /// </summary>
-    [DeviceMethodMetadataAttributes("Reset")]
-    public class Reset : IDeviceMethodExtension
+    [DatabaseClient.DeviceMethodMetadataAttributes("Reset")]
+    public class Reset : DatabaseClient.IDeviceMethodExtension
     {
         public object Method(IDevice device, object arg1, object arg2)
         {

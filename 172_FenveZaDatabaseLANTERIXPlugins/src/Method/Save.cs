@@ -8,8 +8,8 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
     /// <summary>
     /// Device method "Save": arg1 must be a bool, but its value is not read.
     /// </summary>
-    [DeviceMethodMetadataAttributes("Save")]
-    public class Save : IDeviceMethodExtension
+    [DatabaseClient.DeviceMethodMetadataAttributes("Save")]
+    public class Save : DatabaseClient.IDeviceMethodExtension
     {
         public object Method(IDevice device, object arg1, object arg2)
         {

@@ -13,8 +13,8 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
     /// Device method that picks the concrete unit behind a general or closed-loop unit index, then
     /// copies that unit's string properties into the general unit.
     /// </summary>
-    [DeviceMethodMetadataAttributes("UnitConversion")]
-    public class UnitConversion : IDeviceMethodExtension
+    [DatabaseClient.DeviceMethodMetadataAttributes("UnitConversion")]
+    public class UnitConversion : DatabaseClient.IDeviceMethodExtension
     {
         /// <summary>
         /// Linear only when linear speed is selected, sensorless mode is off, and the selected

@@ -8,8 +8,8 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
     /// Device method run when a value provider is initialised. It adds the mode-dependent
     /// parameters to polling and always returns true, even when skipped for lack of a provider.
     /// </summary>
-    [DeviceMethodMetadataAttributes("ValueProviderInitialisation")]
-    public class ValueProviderInitialisation : IDeviceMethodExtension
+    [DatabaseClient.DeviceMethodMetadataAttributes("ValueProviderInitialisation")]
+    public class ValueProviderInitialisation : DatabaseClient.IDeviceMethodExtension
     {
         public object Method(IDevice device, object arg1, object arg2)
         {

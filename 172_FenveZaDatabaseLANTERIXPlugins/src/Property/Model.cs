@@ -10,8 +10,8 @@ namespace FenveZa.Database.LANTERIXPlugins.Property
     /// Device property extension for "Model": setting a model also moves the "Voltage" list to the
     /// entry matching that model's voltage rating.
     /// </summary>
-    [DevicePropertyMetadataAttributes("Model")]
-    public class Model : IDevicePropertyExtension
+    [DatabaseClient.DevicePropertyMetadataAttributes("Model")]
+    public class Model : DatabaseClient.IDevicePropertyExtension
     {
         public object GetProperty(IDevice device)
         {

@@ -11,8 +11,8 @@ namespace FenveZa.Database.LANTERIXPlugins.Property
     /// Device property extension that joins "SerialNumber1" and "SerialNumber2" into one serial
     /// number, and splits it back apart.
     /// </summary>
-    [DevicePropertyMetadataAttributes("SerialNumber")]
-    public class SerialNumber : IDevicePropertyExtension
+    [DatabaseClient.DevicePropertyMetadataAttributes("SerialNumber")]
+    public class SerialNumber : DatabaseClient.IDevicePropertyExtension
     {
         private static IEnum ConvertToIEnum(long value)
         {

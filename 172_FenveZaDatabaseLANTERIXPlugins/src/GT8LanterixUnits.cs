@@ -1,0 +1,40 @@
+namespace FenveZa.Database.LANTERIXPlugins
+{
+    /// <summary>
+    /// The LANTERIX unit codes (the GT8 values of GT8Units) the plug-ins convert between.
+    /// </summary>
+    public static class GT8LanterixUnits
+    {
+        public static long Blank = 0;
+
+        public static long Millimetres = 2;
+
+        public static long Revolutions = 5;
+
+        public static long GeneralPositionUnit = 8;
+
+        public static long MillimetresPerSecond = 9;
+
+        public static long RevolutionsPerMinute = 11;
+
+        public static long GeneralSpeedUnit = 15;
+
+        public static long ClosedLoopSpeedUnit = 16;
+
+        public static long SecondsPer1000MillimetresPerSecond = 17;
+
+        public static long SecondsPer1000Rpm = 19;
+
+        public static long GeneralAccelerationUnit = 21;
+
+        public static long ClosedLoopAccelerationUnit = 22;
+
+        public static long SecondsSquaredPer1000MillimetresPerSecond = 23;
+
+        public static long SecondsSquaredPer1000Rpm = 25;
+
+        public static long GeneralJerkUnit = 27;
+
+        public static long ClosedLoopJerkUnit = 28;
+    }
+}

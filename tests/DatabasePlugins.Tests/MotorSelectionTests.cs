@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using System.Linq;
+using FenveZa.DeviceSelectionControls.ViewModels;
+using FenveZa.ExtendedMotorDatabase.Enums;
+using FenveZa.ExtendedMotorDatabase.Models.Database;
+using Xunit;
+
+namespace DatabasePlugins.Tests
+{
+    public class MotorSelectionTests
+    {
+        private class MotorVm : EntityViewModel
+        {
+            public MotorVm(IDatabaseEntry entry) : base(entry) { }
+
+            public override string ToString() => ManufacturerAndModel;
+        }
+
+        private class Selection : MotorDatabaseSelectionViewModel<MotorVm>
+        {
+            public List<MotorVm> Motors = new List<MotorVm>();
+
+            protected override IEnumerable<MotorVm> AllEntityViewModels() => Motors;
+        }
+
+        private static MotorVm Motor(string manufacturer, string model) =>
+            new MotorVm(new DatabaseEntryBuilder(DatabaseEntryType.AsynchronousMotors, false) { Manufacturer = manufacturer, Model = model }.Build());
+
+        [Fact]
+        public void SearchKeepsMotorsMatchingEveryWordAndQuotedPhrase()
+        {
+            var selection = new Selection();
+            selection.Motors.AddRange(new[] { Motor("Generic", "AM 4P 1.5kW"), Motor("Generic", "AM 4P 3kW"), Motor("Acme", "PM 3kW"), Motor("Generic", "3kW AM 4P") });
+
+            var found = selection.DoSearch("generic \"4p 3kw\"", 10, null).Cast<MotorVm>().ToList();
+
+            Assert.Equal("Generic AM 4P 3kW", Assert.Single(found).ManufacturerAndModel);
+        }
+    }
+}
