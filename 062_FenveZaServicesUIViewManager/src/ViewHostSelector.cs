@@ -81,9 +81,9 @@ namespace FenveZa.Services.UI.ViewManager
 
             // This is reached only when no host was chosen. The unhosted device view then takes
             // its device straight from the associated object.
-            if ((view is IDeviceView) && (view.AssociatedObject is Devices.IDevice))
+            if ((view is IDeviceView) && (view.AssociatedObject is FenveZa.Devices.IDevice))
             {
-                (view as IDeviceView).ViewDevice = view.AssociatedObject as Devices.IDevice;
+                (view as IDeviceView).ViewDevice = view.AssociatedObject as FenveZa.Devices.IDevice;
             }
 
             return null;

@@ -7,7 +7,6 @@ namespace FenveZa.Services.UI.ViewManager
     using System.Linq;
 
     using FenveZa.ActivityShell.Contracts.UI;
-    using FenveZa.Core.Extensions;
     using FenveZa.Services.UI.Views;
 
     using NLog;

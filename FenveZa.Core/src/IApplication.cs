@@ -5,5 +5,10 @@ namespace FenveZa.Core
     /// </summary>
     public interface IApplication
     {
+        /// <summary>
+        /// Runs the shutdown tasks and ends the application; false (and the application keeps running)
+        /// when a task refuses. The main frame calls it when its window is closed.
+        /// </summary>
+        bool Shutdown();
     }
 }

@@ -6,7 +6,6 @@ namespace FenveZa.Services.UI.ViewManager.Workspace
     using System.Linq;
 
     using FenveZa.ActivityShell.Application.Activities;
-    using FenveZa.Core.Extensions;
     using FenveZa.Services.UI.Workspace;
 
     /// <summary>

@@ -1,8 +1,6 @@
-using QuaneniaSoftware.Products.Shared;
 using QuaneniaSoftware.Windows.Controls.Ribbon.Controls;
 using System;
 using System.ComponentModel.Composition;
-using Control = QuaneniaSoftware.Windows.Controls.Ribbon.Controls.Control;
 using Command = FenveZa.ActivityShell.Commands.Command;
 
 namespace FenveZa.ActivityShell.UI.Ribbon.Controls

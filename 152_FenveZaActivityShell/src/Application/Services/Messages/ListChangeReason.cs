@@ -8,6 +8,9 @@ namespace FenveZa.ActivityShell.Application.Services.Messages
         {
             ItemAdded,
             MultipleItemsAdded,
-            Reset
+            Reset,
+            /// <summary>The message service's names: one message added, a category cleared.</summary>
+            Added = ItemAdded,
+            Cleared = Reset
         }
 }

@@ -1,0 +1,188 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Composition;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using FenveZa.ActivityShell.Application.Activities;
+using FenveZa.ActivityShell.Commands;
+using FenveZa.ActivityShell.UI.Ribbon;
+using FenveZa.Core;
+using FenveZa.Core.OEM;
+using FenveZa.Core.UI;
+
+namespace FenveZa.ActivityShell.UI
+{
+    /// <summary>
+    /// The main window: a button per activity on the left, the current activity's navigation and
+    /// application content beside them, and the current activity's ribbon tabs on top. It is the
+    /// host's activity switcher.
+    /// </summary>
+    [Export(typeof(IMainFrame))]
+    [Export(typeof(IActivitySwitcher))]
+    [Export(typeof(IActivitySwitchCommandFactory))]
+    [PartCreationPolicy(CreationPolicy.Shared)]
+    public partial class MainFrame : Window, IMainFrame, IActivitySwitcher, IActivitySwitchCommandFactory
+    {
+        [Import]
+        private IActivityManager _activityManager;
+
+        [Import]
+        private IApplication _application;
+
+        [Import(AllowDefault = true)]
+        private Lazy<ISplashScreen> _splashScreen;
+
+        private IActivity _currentActivity;
+        private EventHandler _loaded;
+
+        public MainFrame()
+        {
+            InitializeComponent();
+            base.Loaded += (s, e) => _loaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        event EventHandler IMainFrame.Loaded
+        {
+            add { _loaded += value; }
+            remove { _loaded -= value; }
+        }
+
+        public event EventHandler<ActivitySwitchingEventArgs> ActivitySwitching;
+
+        public event EventHandler<ActivitySwitchedEventArgs> ActivitySwitched;
+
+        public string CurrentActivityId => _currentActivity?.ActivityId;
+
+        /// <summary>
+        /// Lists the activities, switches to the default one and shows the window until it is
+        /// closed (the host ends the application when the start returns); the splash screen goes
+        /// when the window has loaded.
+        /// </summary>
+        public void Initialise()
+        {
+            foreach (var activity in _activityManager.Activities)
+            {
+                var button = new Button { Content = activity.Title, Tag = activity.ActivityId };
+                button.Click += (s, e) => SwitchActivity((string)((Button)s).Tag);
+                _activityButtons.Children.Add(button);
+            }
+
+            System.Windows.Application.Current.MainWindow = this;
+            if (_activityManager.DefaultActivity != null)
+            {
+                SwitchActivity(_activityManager.DefaultActivity.ActivityId);
+            }
+            UpdateMainTitle();
+            base.Loaded += (s, e) => _splashScreen?.Value.Hide();
+            ShowDialog();
+        }
+
+        public void UpdateMainTitle()
+        {
+            Title = string.IsNullOrEmpty(_currentActivity?.ApplicationTitle)
+                ? OEMInfo.ApplicationName
+                : _currentActivity.ApplicationTitle;
+        }
+
+        /// <summary>
+        /// False when no activity has the id or a handler of ActivitySwitching cancels.
+        /// </summary>
+        public bool SwitchActivity(string ActivityId)
+        {
+            var activity = _activityManager.Activities.FirstOrDefault(a => a.ActivityId == ActivityId);
+            if (activity == null)
+            {
+                return false;
+            }
+            if (activity == _currentActivity)
+            {
+                return true;
+            }
+
+            var switching = new ActivitySwitchingEventArgs(CurrentActivityId, ActivityId);
+            ActivitySwitching?.Invoke(this, switching);
+            if (switching.Cancel)
+            {
+                return false;
+            }
+
+            if (_currentActivity != null)
+            {
+                _currentActivity.TitleChanged -= OnActivityTitleChanged;
+                (_currentActivity as IActivityActivationEvents)?.OnDeactivation();
+            }
+
+            _currentActivity = activity;
+            _navigationContent.Content = activity.NavigationContent;
+            _applicationContent.Content = activity.ApplicationContent;
+            ShowRibbonTabs(activity);
+            activity.TitleChanged += OnActivityTitleChanged;
+            (activity as IActivityActivationEvents)?.OnActivation();
+            UpdateMainTitle();
+
+            ActivitySwitched?.Invoke(this, new ActivitySwitchedEventArgs(ActivityId));
+            return true;
+        }
+
+        public Command CreateActivitySwitchCommand(IActivity targetActivity)
+        {
+            return new ActivitySwitchCommand(this, targetActivity);
+        }
+
+        /// <summary>
+        /// Closing the window asks the application to shut down; the window stays open when a
+        /// shutdown task refuses.
+        /// </summary>
+        protected override void OnClosing(CancelEventArgs e)
+        {
+            base.OnClosing(e);
+            if (!e.Cancel && _application != null)
+            {
+                e.Cancel = !_application.Shutdown();
+            }
+        }
+
+        private void ShowRibbonTabs(IActivity activity)
+        {
+            _ribbon.Tabs.Clear();
+            var tabs = (activity as IRibbonTabCollectionProvider)?.RibbonTabCollection?.Tabs
+                ?? new[] { (activity as IRibbonTabProvider)?.Tab }.Where(t => t != null);
+            foreach (var tab in tabs)
+            {
+                _ribbon.Tabs.Add(tab);
+            }
+            if (_ribbon.Tabs.Count > 0)
+            {
+                _ribbon.SelectedIndex = 0;
+            }
+        }
+
+        private void OnActivityTitleChanged(object sender, EventArgs e)
+        {
+            Dispatcher.BeginInvoke(new Action(UpdateMainTitle));
+        }
+
+        /// <summary>
+        /// The command an activity's button runs: switches the shell to the activity.
+        /// </summary>
+        private class ActivitySwitchCommand : Command
+        {
+            private readonly IActivitySwitcher _switcher;
+            private readonly IActivity _activity;
+
+            public ActivitySwitchCommand(IActivitySwitcher switcher, IActivity activity)
+                : base(activity.Title, activity.ActivityId, typeof(MainFrame))
+            {
+                _switcher = switcher;
+                _activity = activity;
+                ImageUri = activity.ImageUri;
+            }
+
+            protected override void OnExecute(CommandContext commandContext)
+            {
+                _switcher.SwitchActivity(_activity.ActivityId);
+            }
+        }
+    }
+}
