@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Linq;
-using FenveZa.Common.Setting;
+using FenveZa.Common.Devices;
 using FenveZa.Common.Weak;
 using FenveZa.Connection;
-using FenveZa.Core.Contracts.Data;
 using FenveZa.Core.Data;
-using FenveZa.Database;
 using FenveZa.DeviceSupport;
 using FenveZa.Devices;
 using FenveZa.Menus;
@@ -16,8 +14,6 @@ using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.Properties;
 using FenveZa.PropertyCollection;
-using FenveZa.Services.Contracts.Marvin;
-using FenveZa.Services.Database.MarvinDeviceData.Serialization;
 using FenveZa.Setup.Telemetry;
 using FenveZa.Slots;
 using FenveZa.Transfers;
@@ -41,7 +37,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 		/// are re-raised through it.
 		/// </summary>
 		private readonly WeakEventManager WeakEventManager = new WeakEventManager();
-		private IDeviceProvider _deviceProvider;
+		private FenveZa.DeviceSupport.Devices.DeviceProvider _deviceProvider;
 		protected IDevice _dbDevice;
 		/// <summary>
 		/// Keyed by slot number. RequerySlots only adds entries and never removes them, so a slot
@@ -101,7 +97,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 		/// The provider is cached only when it is non-null, so a missing provider is looked up
 		/// again on the next call.
 		/// </summary>
-		protected IDeviceProvider GetDeviceProvider()
+		protected FenveZa.DeviceSupport.Devices.DeviceProvider GetDeviceProvider()
 		{
 			if ((this._deviceProvider == null))
 			{
@@ -437,6 +433,11 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 		public string Help
 		{
 			get { return this._dbDevice == null ? "" : this._dbDevice.Help; }
+		}
+
+		public string GetDiagnosticsIdentifier()
+		{
+			return this._dbDevice == null ? "" : this._dbDevice.GetDiagnosticsIdentifier();
 		}
 
 		public string ParameterReferenceGuide
@@ -902,12 +903,12 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 
 		public IMenu Menu(string menuName)
 		{
-			return this._dbDevice == null ? (FenveZa.Services.Database.MarvinDeviceData.Menu)null : this._dbDevice.Menu(menuName);
+			return this._dbDevice == null ? (IMenu)null : this._dbDevice.Menu(menuName);
 		}
 
 		public IMenu Menu(int menuNumber)
 		{
-			return this._dbDevice == null ? (FenveZa.Services.Database.MarvinDeviceData.Menu)null : this._dbDevice.Menu(menuNumber);
+			return this._dbDevice == null ? (IMenu)null : this._dbDevice.Menu(menuNumber);
 		}
 
 		public IEnumerable<string> MenuNames

@@ -1013,7 +1013,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 			var file = CreateDefaultFile(mode, region, cache);
 			// Only the differences format can be written to /par/diff. A standard-format file is
 			// rejected, not sent.
-			if (file == null || file.FileType == RawParameterFileType.Standard)
+			if (file == null || file.FileType == RawParameterFileType.Normal)
 			{
 				// Only do this for diff file format
 				return Task.FromResult(false);
@@ -1065,7 +1065,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 			{
 				Classifier = Classifier,
 				Model = Model,
-				FileType = ParameterFileType.DriveFile,
+				FileType = FenveZa.Parameters.ParameterFileType.Drive,
 				Mode = mode as IMode,
 				Region = region as IRegion
 			};

@@ -69,7 +69,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 					return false;
 				}
 
-				return ParentDrive.Slot(SlotNumber).SlotType == Slots.SlotType.Internal;
+				return ParentDrive.Slot(SlotNumber).SlotType == FenveZa.Slots.SlotType.Internal;
 			}
 		}
 

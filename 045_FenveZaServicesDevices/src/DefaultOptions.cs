@@ -24,6 +24,10 @@ namespace FenveZa.Services.Devices
     /// <summary>
     /// Keep the existing drive properties. By default these are cleared.
     /// </summary>
-    KeepProperties = 0x0004
+    KeepProperties = 0x0004,
+    // The names the device database (FenveZa.Services.Database.MarvinDeviceData) tests the same flags by.
+    MaintainName = KeepName,
+    NoRenameFolder = DontChangeDirectory,
+    RemoveProperties = KeepProperties
   }
 }

@@ -16,6 +16,10 @@ namespace FenveZa.Connection
         MatchError,
         DeviceIdentifyFailed,
         Stopped,
-        Terminated
+        Terminated,
+        // Name the connection manager's proxy uses.
+        Ended = Terminated,
+        // Name the device database (FenveZa.Services.Database.MarvinDeviceData) and the tuning controls use for an up connection.
+        Connected = Online
     }
 }

@@ -9,6 +9,11 @@ namespace FenveZa.Connection
         LimitExceeded = -2,
         Timeout = -1,
         OkStart = 0,
-        Ok = OkStart
+        Ok = OkStart,
+        // Failures the CMP file transfer (FenveZa.Services.Connections.ConnectionManager) reports.
+        FlashProtected = -3,
+        SDCardAccessError = -4,
+        DriveError = -5,
+        CouldNotReadFile = -6
     }
 }

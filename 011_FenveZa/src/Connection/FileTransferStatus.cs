@@ -11,6 +11,7 @@ namespace FenveZa.Connection
         Timeout,
         TimeoutRetryable,
         FileTransferError,
-        DriveSpecificError
+        DriveSpecificError,
+        Unknown
     }
 }

@@ -19,6 +19,8 @@ namespace FenveZa.Connection
         /// </summary>
         bool WriteFile(string sourceFile, string destinationFile, FileReadWriteOptions options);
 
+        bool WriteFileBytes(byte[] sourceBuffer, int numberOfBytes, string destinationFile, FileReadWriteOptions options);
+
         /// <summary>
         /// Starts deleting a file on the device; false when it cannot be started.
         /// </summary>

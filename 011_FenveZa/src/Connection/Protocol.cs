@@ -16,6 +16,14 @@ namespace FenveZa.Connection
 
         // Older names callers (013 CommsAddressType) switch on.
         Serial = RTU,
-        Bluetooth = BluetoothLE
+        Bluetooth = BluetoothLE,
+        // Name part 042 uses.
+        TWINCAT_ADS = TwinCATADS,
+        // Names the connection manager (041) uses; the CMP links run over the same ports.
+        TCP = Ethernet,
+        TcpIp = Ethernet,
+        ADS = TwinCATADS,
+        RS485ChannelHalfDuplex = RTU,
+        CANChannel = 8
     }
 }

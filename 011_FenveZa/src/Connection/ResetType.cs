@@ -12,5 +12,11 @@ namespace FenveZa.Connection
         Soft = Full,
         SoftwareReset = Full,
         ResetToPowerOnState = Full,
+        // The reset the device-support plug-ins (FenveZa.DeviceSupport.*Plugins) ask for.
+        HighLevel = Full,
+        Drive = Full,
+        FullReset = Full,
+        // The reset 015's EthernetAddressUpdater sends after the NV save.
+        ProductReset = Full,
     }
 }

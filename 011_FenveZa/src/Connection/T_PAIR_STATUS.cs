@@ -33,6 +33,11 @@ namespace FenveZa.Connection
 
         // The names 012's BluetoothMACAddressControl checks; Pair (014) reports no save problem.
         PAIR_DONE_BUT_SAVE_PROBLEM,
-        PAIR_DONE = PAIR_STATUS_PAIRED
+        PAIR_DONE = PAIR_STATUS_PAIRED,
+        // The names the connection manager (041) checks: no Bluetooth dongle gives no device.
+        T_PAIR_SUCCESS = PAIR_STATUS_PAIRED,
+        T_PAIR_ALREADY_PAIRED = PAIR_STATUS_ALREADY_PAIRED,
+        T_PAIR_NOT_AUTHORIZED = PAIR_STATUS_AUTHENTICATION_NOT_ALLOWED,
+        T_DONGLE_NOTFOUND = PAIR_STATUS_FAILED_DEVICE_NOT_FOUND
     }
 }

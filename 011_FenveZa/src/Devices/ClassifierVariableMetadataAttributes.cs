@@ -27,6 +27,9 @@ namespace FenveZa.Devices
 		/// <param name="family">Device family.</param>
 		public ClassifierVariableMetadataAttributes(string name, int family) : this(name, family, null) { }
 
+		// Name only: the family stays 0, the GT8 family, as the GT8 plug-ins (FenveZa.DeviceSupport.GT8Plugins) register.
+		public ClassifierVariableMetadataAttributes(string name) : this(name, FenveZa.Devices.Products.GT8Family, null) { }
+
 		/// <summary>
 		/// Initializes a new instance of the <see cref="ClassifierVariableMetadataAttributes" /> class.
 		/// </summary>

@@ -23,6 +23,15 @@ namespace FenveZa.Devices
         /// <summary>
         /// No default (nothing pending).
         /// </summary>
-        None
+        None,
+        // The names the device-support plug-ins (FenveZa.DeviceSupport.*Plugins) use for the same scopes.
+        PreserveJobProperties = ExceptOptions,
+        Ddsm = None,
+        // Local: without the option menus; Everything: with them (GT8 Elevator and Pump mode plug-ins).
+        Local = ExceptOptions,
+        Everything = All,
+        // OlympianRefresh plug-ins: Default loads without the option menus; Current is the cleared pending scope.
+        Default = ExceptOptions,
+        Current = None
     }
 }

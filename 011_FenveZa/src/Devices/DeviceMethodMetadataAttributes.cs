@@ -24,6 +24,9 @@ namespace FenveZa.Devices
 		/// </summary>
 		public DeviceMethodMetadataAttributes(string name, int family) : this(name, family, null) { }
 
+		// Name only: the family stays 0, the GT8 family, as the GT8 plug-ins (FenveZa.DeviceSupport.GT8Plugins) register.
+		public DeviceMethodMetadataAttributes(string name) : this(name, FenveZa.Devices.Products.GT8Family, null) { }
+
 		public DeviceMethodMetadataAttributes(string name, int family, params int[] products) : base(typeof(IDeviceMethodExtension))
 		{
 			Name = name;

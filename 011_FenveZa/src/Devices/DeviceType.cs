@@ -27,6 +27,8 @@ namespace FenveZa.Devices
         // The name device support (FenveZa.DeviceSupport) uses for a drive.
         Device = Drive,
         /// <summary>The name the device manager (046) uses for a drive product.</summary>
-        Product = Drive
+        Product = Drive,
+        /// <summary>The name 015's Ethernet address editor uses for a drive's inverter.</summary>
+        DefaultInverter = Inverter
     }
 }

@@ -27,6 +27,9 @@ namespace FenveZa.Devices
 		/// <param name="family">The device family.</param>
 		public DeviceVariableMetadataAttributes(string name, int family) : this(name, family, null) { }
 
+		// Name only: the family stays 0, the GT8 family, as the GT8 plug-ins (FenveZa.DeviceSupport.GT8Plugins) register.
+		public DeviceVariableMetadataAttributes(string name) : this(name, FenveZa.Devices.Products.GT8Family, null) { }
+
 		/// <summary>
 		/// A null products array, as passed by the two-argument form, becomes empty, giving a
 		/// family-wide variable. Each listed product must map to Family through Products.GetFamily,

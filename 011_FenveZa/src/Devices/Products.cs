@@ -8,7 +8,7 @@ namespace FenveZa.Devices
 	/// For a drive, bits 8-15 hold the family and the low byte holds the product. For an option,
 	/// the low 16 bits hold the family, a multiple of 100, plus the product number.
 	/// </summary>
-	public static class Products
+	public static partial class Products
 	{
 		// Masks the derivative part out.
 		public const int DerivativeMask = 255;

@@ -24,6 +24,18 @@ namespace FenveZa.Identification
 
         public DatabaseVersionInfo DatabaseVersion { get; set; }
 
+        public ulong SerialNumber { get; set; }
+
+        public string Name { get; set; }
+
+        public string Version { get; set; }
+
+        public string Manufacturer { get; set; }
+
+        public string Model { get; set; }
+
+        public string Date { get; set; }
+
         /// <summary>
         /// The versions of the device's core and customisation databases, each packed as major in
         /// the high byte and minor in the low byte.
@@ -33,6 +45,10 @@ namespace FenveZa.Identification
             public ushort CoreVersion;
 
             public ushort CustomisationVersion;
+
+            public uint CoreCRC;
+
+            public uint CustomisationCRC;
         }
     }
 }

@@ -12,6 +12,21 @@ namespace FenveZa.Identification
         Abnormal,
         UnidentifiedOffline,
         /// <summary>Not identified yet, as for a device built from a file.</summary>
-        NotIdentified
+        NotIdentified,
+        /// <summary>Identification has started and not finished.</summary>
+        InProgress,
+        /// <summary>The node answers, but not on a comms protocol this program supports.</summary>
+        TargetCommsProtocolNotSupported,
+
+        // Names the connection drivers (FenveZa.Services.Connections.ConnectionManager) switch on.
+        Identified = Success,
+        Match = Success,
+        MismatchedNode = Changed,
+        Mismatch = Changed,
+        NotRequiredRequery = Unchanged,
+        NoResponse = Timeout,
+        MatchError = Abnormal,
+        NotRequired = NotIdentified,
+        VersionNotSupported = TargetCommsProtocolNotSupported
     }
 }

@@ -67,9 +67,16 @@ namespace FenveZa.Menus
     // Menu kinds the device commands (FenveZa.Services.Devices.Commands) look for on a drive.
     CommsAndOptions,
     Module,
+    // The same drive menu of a slot's module data (its SwVersion) under the name the safety plug-ins (FenveZa.DeviceSupport.Safety) use.
+    ModuleData = Module,
     // The option menus (those of the option in a slot) the database plug-ins (FenveZa.Database.*Plugins) look for.
     Op = Slot,
     MenuV2 = Slot,
-    OptionSmart = Slot
+    OptionSmart = Slot,
+    // The same option menus under the names the device-support plug-ins (FenveZa.DeviceSupport.*Plugins) use.
+    ManagementMenu = Slot,
+    MMP = Slot,
+    // The drive control menu of a slot the autotune (FenveZa.SDK.Extensions.Controls) looks for.
+    Control = Module + 1
   }
 }

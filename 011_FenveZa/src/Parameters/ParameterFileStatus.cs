@@ -47,6 +47,9 @@ namespace FenveZa.Parameters
         /// <summary>Saving was asked for with no file name.</summary>
         NoFilename = -18,
         /// <summary>A raw file of this type cannot be converted to that kind of file.</summary>
-        Serialise_Failed_Invalid_FileDataType = -19
+        Serialise_Failed_Invalid_FileDataType = -19,
+        // Results of saving a drive to its project folder (FenveZa.Services.Database.MarvinDeviceData).
+        GlobalCacheAccessDenied = -20,
+        OtherSaveError = -21
     }
 }

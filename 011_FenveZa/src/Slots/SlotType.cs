@@ -10,6 +10,10 @@ namespace FenveZa.Slots
         // User changeable slot (push to pull out module)
         User,
         // Internal slot (with pullout tabs)
-        Internal
+        Internal,
+        // Kinds the guided setups (FenveZa.GuidedSetup.Shared) tell apart.
+        None = Disabled,
+        CompactSlot = 3,
+        IsengardOptionModule = 4
     };
 }

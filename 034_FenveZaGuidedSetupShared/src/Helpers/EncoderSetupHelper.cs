@@ -50,6 +50,22 @@ namespace FenveZa.GuidedSetup.Shared.Helpers
                 { EncoderDrivePortOrder.Slot3P2, (_, _, _, s3) => HasEncoderModule(s3) && HasSecondInterface(s3) },
             };
 
+        public Func<string, FenveZa.Parameters.IParameter> ParameterFinderFunction(EncoderDrivePortOrder encoderDrivePortOrder)
+        {
+            var slotNumber = encoderDrivePortOrder.GetSlotNumber();
+            var portNumber = encoderDrivePortOrder.GetPortNumber();
+
+            // Slot number zero is the drive itself, whose parameters come from the cache; a slot
+            // port reads through that slot's menu repository, and without one finds nothing.
+            if (slotNumber == 0)
+            {
+                return _cachedParameterRepository.Parameter;
+            }
+
+            var repository = _slotParameterRepositoryFactory.MenuRepository(slotNumber, portNumber);
+            return repository != null ? repository.Parameter : (Func<string, FenveZa.Parameters.IParameter>)(s => null);
+        }
+
         public string DefaultEncoderName(EncoderDrivePortOrder encoderDrivePortOrder)
         {
             string DefaultEncoderName()

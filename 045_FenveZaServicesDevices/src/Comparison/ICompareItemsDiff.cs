@@ -1,4 +1,5 @@
 using System;
+using FenveZa.Parameters;
 
 namespace FenveZa.Services.Devices.Comparison
 {

@@ -12,6 +12,8 @@ namespace FenveZa.Connection
         /// <summary>
         /// Bit flag; NoMonitor asks for the connection to be opened without a monitor.
         /// </summary>
-        NoMonitor = 0x0001
+        NoMonitor = 0x0001,
+        // Name the connection manager (041) uses.
+        SuppressMonitor = NoMonitor
     }
 }

@@ -1,4 +1,4 @@
-namespace FenveZa.Connection
+namespace FenveZa.Services.Devices.Connections
 {
     using System.Collections.Generic;
 

@@ -34,6 +34,15 @@ namespace FenveZa.Connection
       /// <summary>
       /// The name callers use for <see cref="Connect"/>.
       /// </summary>
-      Connected = Connect
+      Connected = Connect,
+      // Names the connection manager (041) uses. This version has no separate disconnect after
+      // a request time-out, so that flag adds nothing to ConnectWhenActive.
+      DoNothing = Disconnected,
+      Inactive = Disconnected,
+      Active = Connect,
+      ConnectWhenActive = Connect,
+      DisconnectAfterRequestTimeout = Disconnected,
+      ConnectToSameStateAs = Inherit,
+      ExistingOnly = Existing
    }
 }

@@ -61,6 +61,15 @@ namespace FenveZa.Services.Devices.Parameters
         /// ShowSuccessDialog | ShowFailureDialog
         /// </summary>
         Default = ShowResultDialog,
+
+        // The names the loaders (054 and its callers) use for the flags above.
+        ConfirmOnLoad = AskUserToConfirmLoad,
+        ShowDialogOnLoadSuccess = ShowSuccessDialog,
+        ShowMessageDialogOnError = ShowFailureDialog,
+        ForbidLegacyFileLoad = SkipConversionCheck,
+        IgnoreDeviceClassifier = RelaxDerivativeCheck,
+        LoadDefaultsAfterLoading = DefaultDevice,
+        LoadDefaultsAfterLoadingIfFactoryFile = DefaultDeviceIfFullOrDfdFile,
     }
 
     /// <summary>
@@ -102,7 +111,14 @@ namespace FenveZa.Services.Devices.Parameters
         /// <summary>
         /// The user declined the load, so this is a cancellation and not an error.
         /// </summary>
-        UserCancelled
+        UserCancelled,
+
+        // The names the loaders (054 and its callers) use for the results above.
+        Success = Ok,
+        InvalidParameterFile = FileInvalid,
+        IncompatibleTarget = DeviceMismatch,
+        Failed = GeneralFail,
+        Cancelled = UserCancelled
     }
 
     /// <summary>

@@ -209,6 +209,12 @@ namespace FenveZa.Setup.Monitoring
         /// Timeout counts as not inactive for starting new items.
         /// </summary>
         Timeout,
+        NotActive,
+        Running,
+        Ready,
+        Monitoring,
+        Idle,
+        Failed,
     }
 
     /// <summary>

@@ -26,18 +26,14 @@ namespace FenveZa.Setup.Tuning {
         IEnumerable<string> GetAutotuneTypes();
         bool CheckDriveCommunications(ref bool ok);
         bool CheckDriveHealthy(ref bool ok);
-        /// <summary>
-        /// cancelled is passed by value, so a cancel that arrives during the wait is not seen
-        /// through this argument.
-        /// </summary>
-        void WaitForDriveInactive(ref bool ok, bool cancelled);
+        void WaitForDriveInactive(ref bool ok);
         bool ConfigureMovementPhasingTestMode(ref bool ok, int value);
-        bool GetDriveControl(bool ok, bool runForwards, bool runPermit);
+        bool GetDriveControl(bool ok, bool runPermit);
         bool ConfigureInertiaTuneSettings(ref bool ok);
         /// <summary>
         /// Starts the chosen test. The next steps wait for it to start and then to finish.
         /// </summary>
-        bool InitiateAutoTune(ref bool ok, T_AUTOTUNE tuningTest);
+        bool InitiateAutoTune(ref bool ok, T_AUTOTUNE tuningTest, bool runForwards = true);
         void WaitForAutoTuneToStart(ref bool ok);
         /// <summary>
         /// failed reports that the tune itself failed, as distinct from a communications failure

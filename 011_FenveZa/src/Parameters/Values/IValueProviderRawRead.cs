@@ -1,5 +1,7 @@
-namespace FenveZa.Parameters.Values
+namespace FenveZa.Common.Parameters.Values
 {
+    using FenveZa.Parameters.Values;
+
     /// <summary>
     /// Reads values as the device holds them, without conversion.
     /// </summary>

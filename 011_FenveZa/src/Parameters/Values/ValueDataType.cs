@@ -87,6 +87,12 @@ namespace FenveZa.Parameters.Values
         CTInt32 = Int32,
         CTUInt32 = UInt32,
         CTFloat = Single,
-        CTDouble = Double
+        CTDouble = Double,
+        // Names the connection manager (041) uses when writing values.
+        Bool = Boolean,
+        FmtFPInt32 = Int32,
+        FmtFPUInt32 = UInt32,
+        CMPMask = UInt8,
+        PValueDouble = Double
     }
 }

@@ -116,5 +116,35 @@ namespace FenveZa.Parameters.Values
         SetSuccess = Ok,
         NoProcessingError = Ok,
         Confirmed = Ok,
+        // The start value of the device-support Save plug-in (FenveZa.DeviceSupport.OlympianPlugins).
+        BadArguments = FailRequestInvalid,
+        // Names the device-support plug-ins (FenveZa.DeviceSupport.*Plugins) use for a successful set.
+        NoError = Ok,
+        SetValid = Ok,
+        eValueStatusOk = Ok,
+        // The start value of the GT8 Elevator Save plug-in, replaced by the write's status.
+        COMMS_NOT_SUPPORTED = FailRequestInvalid,
+        // The start value of the OlympianRefresh Save plug-in, replaced by the write's status.
+        Comms = FailRead,
+        // Names the connection manager (FenveZa.Services.Connections.ConnectionManager) uses for
+        // link and reply failures; TypeMismatch and NVMReadOnlyAzDbuBit are compared with the
+        // status a drive returns for a write it refused (wrong data type, not writable).
+        DeviceNotPresent = FailTimeout,
+        ResponseTimeout = FailTimeout,
+        ConnectionTimeout = FailTimeout,
+        NoResponse = FailTimeout,
+        ConnectionErrorTimeout = FailTimeout,
+        CommunicationError = FailRead,
+        ConnectionErrorComms = FailRead,
+        CannotOpenConnection = FailRead,
+        PortNotAvailable = FailRead,
+        ResponseError = FailRequestInvalid,
+        ConnectionErrorResponseReceived = FailRequestInvalid,
+        InternalError = FailRequestInvalid,
+        OtherError = FailRequestInvalid,
+        DataConversionError = FailDataType,
+        ConnectionErrorResponseTypeMismatch = FailDataType,
+        TypeMismatch = FailDataType,
+        NVMReadOnlyAzDbuBit = FailNotWritable,
     }
 }

@@ -9,7 +9,7 @@ namespace FenveZa.Utils.AddressFormat {
         /// <summary>
         /// Convert MAC address in ulong format to hex format
         /// </summary>
-        public static string ULongToMacAddress(ulong ulongValue) {
+        public static string ULongToMacAddress(this ulong ulongValue) {
             try {
                 string hexValue = ulongValue.ToString("X");
 

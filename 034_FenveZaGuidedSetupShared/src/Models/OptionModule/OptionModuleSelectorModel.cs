@@ -167,7 +167,7 @@ namespace FenveZa.GuidedSetup.Shared.Models.OptionModule
 			return AvailableOptionModules[index];
 		}
 
-		private void OnSlotDeviceChanged(object sender, SlotChangedEventArgs e)
+		private void OnSlotDeviceChanged(object sender, Connect.Extensions.SlotChangedEventArgs e)
 		{
 			// The parent device raises this for every slot, so events for other slots are ignored.
 			if (e.SlotNumber != Slot.SlotNumber)

@@ -73,7 +73,7 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Processes
         /// <value>
         /// <c>true</c> if this instance is applicable; otherwise, <c>false</c>.
         /// </value>
-        public bool IsApplicable => this._connectViewHost.Device.Classifier.IsOneOf(Product.Olympian);
+        public bool IsApplicable => this._connectViewHost.Device.Classifier.IsOneOf(Products.Olympian);
 
         #endregion Properties
 

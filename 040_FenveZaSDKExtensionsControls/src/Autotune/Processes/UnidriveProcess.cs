@@ -80,10 +80,10 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Processes
                 var device = this._connectViewHost.Device;
                 // The device must classify as Unidrive while matching none of uni40, Commander or
                 // Commander40. Those exclusions keep this process from handling them.
-                return device.Classifier.IsOneOf(Product.Unidrive) &&
-                       !device.Classifier.IsOneOf(Product.uni40) &&
-                       !device.Classifier.IsOneOf(Product.Commander) &&
-                       !device.Classifier.IsOneOf(Product.Commander40);
+                return device.Classifier.IsOneOf(Products.Unidrive) &&
+                       !device.Classifier.IsOneOf(Products.uni40) &&
+                       !device.Classifier.IsOneOf(Products.Commander) &&
+                       !device.Classifier.IsOneOf(Products.Commander40);
             }
         }
 

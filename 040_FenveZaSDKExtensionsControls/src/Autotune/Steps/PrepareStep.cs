@@ -18,7 +18,7 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Steps
     /// First tuning step: arms autotune, watches the preconditions and hardware enable, and moves
     /// to Tripped, RunOk or UserCanceled.
     /// </summary>
-    internal class PrepareStep : StepBase
+    internal class PrepareStep : StepBase, IStep
     {
         private readonly IConnectViewHost3 _connectViewHost;
         private readonly AutotuneRunner _autotuneRunner;

@@ -51,7 +51,7 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Types
         /// <summary>
         /// Valid only once Direction is set past Undefined and the mode still allows this kind.
         /// </summary>
-        public bool IsValid() { return Direction > Direction.Undefined && IsApplicable(); }
+        public bool IsValid() { return Direction > Direction.Unknown && IsApplicable(); }
 
         public Direction Direction { get; set; }
     }

@@ -45,7 +45,7 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Types
         /// <summary>
         /// Needs a chosen Direction as well as mode 3; a new instance starts at the enum default.
         /// </summary>
-        public bool IsValid() { return Direction > Direction.Undefined && IsApplicable(); }
+        public bool IsValid() { return Direction > Direction.Unknown && IsApplicable(); }
 
         public Direction Direction { get; set; }
     }

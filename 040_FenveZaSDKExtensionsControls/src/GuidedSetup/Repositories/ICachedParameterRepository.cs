@@ -4,6 +4,7 @@ namespace FenveZa.SDK.Extensions.Controls.GuidedSetup.Repositories
     using System.Collections.Generic;
     using Parameters;
     using Parameters.Values;
+    using Enum = System.Enum;
 
     public interface ICachedParameterRepository
     {

@@ -3,6 +3,7 @@ using FenveZa.Connection;
 using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Setup.Parameters;
+using ParameterNumber = FenveZa.Setup.Parameters.ParameterNumber;
 
 namespace FenveZa.Setup.Services.Communications
 {

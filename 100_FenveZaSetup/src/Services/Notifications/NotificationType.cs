@@ -7,6 +7,8 @@ namespace FenveZa.Setup.Services.Notifications {
 		Info,
 		Warning,
 		Error,
-		Success
+		Success,
+		Critical,
+		Caution
 	}
 }

@@ -3,7 +3,7 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Conditions.Error
     using System.ComponentModel;
     using Connect.Extensions;
     using NLog;
-    using Parameters;
+    using FenveZa.Parameters;
     using Strings;
 
     /// <summary>

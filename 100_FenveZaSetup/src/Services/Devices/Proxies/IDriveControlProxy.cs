@@ -10,10 +10,10 @@ namespace FenveZa.Setup.Services.Devices.Proxies {
         bool UserProgramDisabled { get; set;}
         bool EtherCATControlDisabled { get; set;}
         /// <summary>
-        /// Takes ok by value, so a caller can pass the earlier outcome in. The nullable flags allow
-        /// leaving run direction or permit unspecified.
+        /// Takes ok by value, so a caller can pass the earlier outcome in. The nullable flag allows
+        /// leaving the run permit unspecified.
         /// </summary>
-        bool GetDriveControl(bool ok, bool? runForwards, bool? runPermit);
+        bool GetDriveControl(bool ok, bool? runPermit);
         bool RelinquishDriveControl(bool controlWordEnable);
     }
 }

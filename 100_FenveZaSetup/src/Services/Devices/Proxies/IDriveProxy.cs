@@ -4,6 +4,7 @@ namespace FenveZa.Setup.Services.Devices.Proxies {
 	using FenveZa.Parameters;
 	using FenveZa.Parameters.Values;
 	using FenveZa.Setup.Parameters;
+	using ParameterNumber = FenveZa.Setup.Parameters.ParameterNumber;
 	using System.Collections.Generic;
 
 	/// <summary>

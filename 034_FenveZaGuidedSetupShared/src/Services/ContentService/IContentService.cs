@@ -1,0 +1,9 @@
+namespace FenveZa.GuidedSetup.Shared.Services.ContentService
+{
+    /// <summary>
+    /// A content service: it builds the content a setup page shows from its coordinators.
+    /// </summary>
+    public interface IContentService
+    {
+    }
+}

@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using FenveZa.Devices;
+using FenveZa.DeviceSupport;
+using FenveZa.Services.Database.MarvinDeviceData.UI;
+using Xunit;
+
+namespace DevicePlugins.Tests
+{
+    // DeviceSupportProvider is static: it is built once, the way the program builds it, over a folder holding
+    // the sample device-data plug-in and the safety plug-ins, and the tests of this class run one after another.
+    public class SampleDevicesTests
+    {
+        private static readonly Lazy<Task<bool>> Build = new Lazy<Task<bool>>(() =>
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "DevicePlugins.Tests", "DeviceSupport");
+            Directory.CreateDirectory(folder);
+            foreach (var dll in new[] { "FenveZa.DeviceSupport.SampleDevices.dll", "FenveZa.DeviceSupport.Safety.dll" })
+            {
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(folder, dll), true);
+            }
+            var options = BuildOptions.DefaultSecurity;
+            options.ScanPaths.Add(folder);
+            return DeviceSupportProvider.BuildAsync(options);
+        });
+
+        private static async Task<IDevice> Device(int family, int product, int version = 0)
+        {
+            Assert.True(await Build.Value);
+            var provider = DeviceSupportProvider.DeviceProvider;
+            return provider.GetDevice(provider.GetClassifier(family, product, version));
+        }
+
+        [Fact]
+        public async Task BuildAsync_OverPlugInFolder_BuildsCatalogue()
+        {
+            Assert.True(await Build.Value);
+            var provider = DeviceSupportProvider.DeviceProvider;
+
+            Assert.Contains("sd.xdb", DeviceSupportProvider.LoadedXdbs);
+            var family = provider.Families().Single(f => f.Family.Value == 5);
+            Assert.Equal(new[] { "SD100", "SD200" }, provider.Products(family).Select(p => p.Product.Name).OrderBy(n => n));
+            var sd100 = provider.Products(family).Single(p => p.Product.Value == 1);
+            Assert.Equal(new[] { "01.00.00", "01.01.00" }, provider.Versions(sd100).Select(v => v.Version.Name).OrderBy(n => n));
+            var drive = provider.GetDevice(provider.GetClassifier(5, 2));
+            Assert.Contains(drive.Slot(1).Available, c => c.Product.Name == "SafetyIO" && c.DeviceType == DeviceType.Option);
+        }
+
+        // The device database of the program (043 MarvinDeviceDatabase.CreateFullDrive) wraps this device, but its
+        // image members name WPF types that Mono cannot load; the device comes from the same provider here.
+        [Fact]
+        public async Task GetDevice_FromClassifier_TakesParametersOfEachTypeFromDatabase()
+        {
+            var drive = await Device(5, 2, 1010000);
+
+            Assert.Equal("SD200", drive.Classifier.Product.Name);
+            Assert.Equal("01.01.00", drive.Version.Name);
+            Assert.Equal("Maximum speed", drive.Parameter(1, 6).Caption);
+            Assert.Equal(1500, drive.Parameter("MaxSpeed").Value.AsInt);
+            Assert.False(drive.Parameter("BipolarReferenceEnable").Value.AsBool);
+            Assert.Equal(5.000m, drive.Parameter("AccelerationRate1").Value.AsDecimal);
+            Assert.Equal(4.20m, drive.Parameter(5, 7).Value.AsDecimal);
+            Assert.Equal(1, drive.Parameter("VoltageMode").Value.AsInt);
+        }
+
+        [Fact]
+        public void DriveFolderName_IsNumberedPastFoldersInUse()
+        {
+            var parent = Path.Combine(Path.GetTempPath(), "DevicePlugins.Tests", "Project");
+            Directory.CreateDirectory(Path.Combine(parent, "Pump"));
+            Directory.CreateDirectory(Path.Combine(parent, "Pump (2)"));
+            var generator = new DriveFolderNameGenerator();
+
+            Assert.Equal(Path.Combine(parent, "pump (3)"), generator.GetDriveFolderName("pump", parent));
+            Assert.Equal(Path.Combine(parent, "Fan"), generator.GetDriveFolderName("Fan", parent));
+            Assert.Equal(Path.Combine(parent, "Unnamed_"), generator.GetDriveFolderName("  ", parent));
+        }
+
+        [Fact]
+        public async Task DeviceHelpPage_AndRenderImage_AreServed()
+        {
+            var drive = await Device(5, 1);
+
+            Assert.Equal("prg://sd/index.html", drive.Help);
+            using (var page = new StreamReader(DeviceSupportProvider.PrgProvider.OpenPrgFile(drive.Help)))
+            {
+                Assert.Contains("SD parameter reference", page.ReadToEnd());
+            }
+            using (var image = DeviceSupportProvider.ImageProvider.GetImage(drive, DeviceImageType.Render))
+            {
+                Assert.Equal(0x89, image.ReadByte());
+            }
+        }
+
+        [Fact]
+        public async Task TripCode_ResolvesToDiagnosticsText_ThroughSafetyIdentifierForTheModule()
+        {
+            var drive = await Device(5, 1);
+            var trips = DeviceSupportProvider.DiagnosticsProvider.GetAllTrips(drive);
+            Assert.Equal("Over voltage", trips.Single(t => t.Id == 2).Display);
+            Assert.Equal("Over current at start", trips.Single(t => t.Id == 3).SubTrips["1"].Display);
+
+            // The safety plug-in names the module's diagnostics folder by product and version: SafetyIOV010000.
+            var module = await Device(Products.SafetyFamily, 502);
+            Assert.Equal("Safety function", DeviceSupportProvider.DiagnosticsProvider.GetAllTrips(module).Single(t => t.Id == 1).Display);
+        }
+
+        [Fact]
+        public async Task SafetyModule_InSlot_TakesFirmwareVersionFromDriveModuleMenu()
+        {
+            var drive = await Device(5, 1);
+            var module = await Device(Products.SafetyFamily, 502);
+            Assert.Equal(0, module.FirmwareVersion);
+
+            drive.Slot(1).Device = module;
+
+            Assert.Same(drive, module.Slot(1).Device);
+            Assert.Equal(1020300, module.FirmwareVersion);
+        }
+    }
+}
