@@ -61,6 +61,15 @@ namespace FenveZa.DeviceSupport.Olympian.Plugins
         }
 
         /// <summary>
+        /// The form the mode plugin uses for parameters that limits depend on: the variable event
+        /// only. No value cache is kept here, so lazyCacheOverride changes nothing.
+        /// </summary>
+        internal static void MonitorParameter(IDevice device, string paramName, bool add, bool lazyCacheOverride = false)
+        {
+            MonitorParameter(device, paramName, add, true, false, false);
+        }
+
+        /// <summary>
         /// With add set, attaches the handlers chosen by the flags; otherwise detaches them. A
         /// hidden parameter is skipped without a message; only a missing one is traced.
         /// </summary>

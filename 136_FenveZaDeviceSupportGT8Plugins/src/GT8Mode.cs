@@ -5,13 +5,13 @@ namespace FenveZa.DeviceSupport.GT8.Plugins
     /// </summary>
     public static class GT8Mode
     {
-        public static long OpenLoop = 1;
-        public static long RfcA = 2;
-        public static long RfcS = 3;
+        public const long OpenLoop = 1;
+        public const long RfcA = 2;
+        public const long RfcS = 3;
         /// <summary>
         /// Regen matches no branch in Mode or UnitConversion, so it gets no mode-dependent
         /// handling.
         /// </summary>
-        public static long Regen = 4;
+        public const long Regen = 4;
     }
 }

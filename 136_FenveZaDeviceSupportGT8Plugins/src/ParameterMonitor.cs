@@ -44,6 +44,12 @@ namespace FenveZa.DeviceSupport.GT8.Plugins
                 device.RaiseVariableEvent(sender, e);
         }
 
+        // The form the mode plugins use for parameters that limits depend on: the variable event only.
+        internal static void MonitorParameter(IDevice device, string paramName, bool add)
+        {
+            MonitorParameter(device, paramName, add, true, false, false);
+        }
+
         internal static void MonitorParameter(IDevice device, string paramName, bool add, bool variableEvent, bool unitEvent, bool destinationEvent)
         {
             IParameter parameter = device.Parameter(paramName);

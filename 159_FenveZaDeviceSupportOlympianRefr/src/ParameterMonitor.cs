@@ -96,7 +96,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins
         /// <param name="unitEvent">if set to <c>true</c> [unit event].</param>
         /// <param name="destinationEvent">if set to <c>true</c> [destination event].</param>
         internal static void MonitorParameter(IDevice device, string paramName, bool add, bool variableEvent,
-            bool unitEvent, bool destinationEvent)
+            bool unitEvent = false, bool destinationEvent = false)
         {
 
             IParameter listenParam = device.Parameter(paramName);

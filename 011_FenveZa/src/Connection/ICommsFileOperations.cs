@@ -26,6 +26,8 @@ namespace FenveZa.Connection
         /// </summary>
         bool DeleteFile(string file);
 
+        bool ReadFileBytes(string sourceFile, FileReadWriteOptions options);
+
         bool CancelTransfer();
     }
 }

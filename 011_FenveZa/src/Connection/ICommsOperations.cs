@@ -9,5 +9,7 @@ namespace FenveZa.Connection
         /// Performs a general reset of a cpu/slot; true when the device accepted it.
         /// </summary>
         bool Reset(ResetType operation);
+
+        bool GetMenuCustomisationInfo(int[] menus, out MenuCustomisationData[] customisationData);
     }
 }

@@ -9,7 +9,7 @@ namespace FenveZa.Devices
     /// </summary>
     public interface IDevicePluginSupport : IDevice
     {
-        IDictionary<int, IUnit> UnitsDictionary { get; }
+        IDictionary<long, IUnit> UnitsDictionary { get; }
 
         IModel GetModel(long value);
 

@@ -50,6 +50,22 @@ namespace FenveZa.Parameters
         Serialise_Failed_Invalid_FileDataType = -19,
         // Results of saving a drive to its project folder (FenveZa.Services.Database.MarvinDeviceData).
         GlobalCacheAccessDenied = -20,
-        OtherSaveError = -21
+        OtherSaveError = -21,
+        // Names the parameter services and file converters (FenveZa.Services.Parameters.*) use.
+        Success = OK,
+        LOADED = OK,
+        FILE_OK = OK,
+        ERR_FILE_NOT_FOUND = FileNotFound,
+        ERR_UNKNOWN_PARFILE_TYPE = MalformedFile,
+        ERR_UNRECOGNISED_FILE_TYPE = UnrecognisedFile,
+        ERR_UNRECOGNISED_DRIVE_TYPE = UnrecognisedDriveType,
+        ERR_UNRECOGNISED_DRIVE_MODEL = UnrecognisedDriveModel,
+        ERR_MISSING_CONVERT_RULES_FILE = MissingConvertRulesFile,
+        ERR_USER_CANCELLED = UserCancelled,
+        CONVERSION_CANCELED = UserCancelled,
+        MatchingIssue = UserCancelled,
+        FileReadError = MalformedFile,
+        ConvertFileUnSupportException = GeneralFail,
+        ERR_MISSING_PARAMETER_NO = -22
     }
 }

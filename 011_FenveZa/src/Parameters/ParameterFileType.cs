@@ -51,7 +51,11 @@ namespace FenveZa.Parameters
         // Files device support (FenveZa.DeviceSupport) makes from a device.
         Project = 101,
         Snapshot = 102,
-        System = 103
+        System = 103,
+        // Names the parameter file service (FenveZa.Services.Parameters) uses: factory (full) files and
+        // legacy difference-from-default files, both loaded over a defaulted device.
+        Factory = Full,
+        Legacy = DifferenceFromDefault
     }
 
 }

@@ -62,6 +62,8 @@ namespace FenveZa.Parameters
         /// <summary>Caption and keypad fields of user-customised menus are written, with their CRC and version.</summary>
         WriteMenuCrcAndVersion = 0x10000,
         /// <summary>Set on the custom-menu parameter file a parameter database builds.</summary>
-        OmitDefaults = 0x20000
+        OmitDefaults = 0x20000,
+        // The name the custom menu extractor (FenveZa.Services.Parameters.ParameterManager) uses.
+        MenuParameterRelays = DefinitionsForUserCustomisedMenus
     }
 }

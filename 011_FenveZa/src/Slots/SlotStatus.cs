@@ -38,6 +38,8 @@ namespace FenveZa.Slots
         OK = Good,
         NotNeeded = Empty,
         NotInstalled = Required,
-        Invalid = Illegal
+        Invalid = Illegal,
+        // The name the parameter file service (FenveZa.Services.Parameters) uses.
+        Used = Good
     }
 }

@@ -14,6 +14,8 @@ namespace FenveZa.Slots
         // Kinds the guided setups (FenveZa.GuidedSetup.Shared) tell apart.
         None = Disabled,
         CompactSlot = 3,
-        IsengardOptionModule = 4
+        IsengardOptionModule = 4,
+        // A slot with no hardware behind it (the parameter file service leaves such slots alone).
+        Software = 5
     };
 }

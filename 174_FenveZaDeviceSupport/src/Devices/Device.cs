@@ -58,7 +58,7 @@ namespace FenveZa.DeviceSupport.Devices
         private readonly Dictionary<string, IMnemonics> _mnemonics = new Dictionary<string, IMnemonics>();
         private readonly Dictionary<string, HashSet<int>> _monitoring = new Dictionary<string, HashSet<int>>();
         private readonly Dictionary<int, List<ParameterNumber>> _pendingRequests = new Dictionary<int, List<ParameterNumber>>();
-        private Dictionary<int, IUnit> _units;
+        private Dictionary<long, IUnit> _units;
         private DatabaseDevice _databaseDevice;
         private DatabaseLanguage _language;
         private DatabaseLanguage _fallbackLanguage;
@@ -900,7 +900,7 @@ namespace FenveZa.DeviceSupport.Devices
         {
             if (_units == null)
             {
-                _units = new Dictionary<int, IUnit>();
+                _units = new Dictionary<long, IUnit>();
                 var units = Classifier == null ? null : Database.GetDeviceUnits(Classifier);
                 foreach (var unit in units ?? Enumerable.Empty<DatabaseValueProperties>())
                 {
@@ -1088,7 +1088,7 @@ namespace FenveZa.DeviceSupport.Devices
 
         #region IDevicePluginSupport
 
-        public IDictionary<int, IUnit> UnitsDictionary
+        public IDictionary<long, IUnit> UnitsDictionary
         {
             get
             {

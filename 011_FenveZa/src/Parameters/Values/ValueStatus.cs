@@ -102,6 +102,8 @@ namespace FenveZa.Parameters.Values
         // Names the database client (FenveZa.DatabaseClient) uses.
         NoDataAvailable = FailRead,
         ParameterNotFound = FailDoesNotExist,
+        // Setup drive proxies (068): the device is not the one the proxy expects, kept apart from ParameterNotFound.
+        InvalidParameterId = FailAddressType,
         NotAccessible = FailAccessDenied,
         // Names device support (FenveZa.DeviceSupport) uses.
         VALUE_OK = Ok,

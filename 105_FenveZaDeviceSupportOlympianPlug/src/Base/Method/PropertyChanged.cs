@@ -25,7 +25,7 @@ namespace FenveZa.DeviceSupport.Olympian.Plugins.Base.Method
                 switch (pce.PropertyName)
                 {
                     case nameof(IDevice.Mode):
-                    case nameof(IDevice.Category):
+                    case "Category":
                         MenuChangeAction(deviceExtension);
                         break;
                 }
@@ -42,8 +42,8 @@ namespace FenveZa.DeviceSupport.Olympian.Plugins.Base.Method
                 {
                     case nameof(IDevice.Region):
                     case nameof(IDevice.Model):
-                    case nameof(IDevice.PowerStage):
-                    case nameof(IDevice.ControlBoard):
+                    case "PowerStage":
+                    case "ControlBoard":
                         ConfigurationChangeAction(deviceExtension);
                         break;
 
@@ -56,17 +56,17 @@ namespace FenveZa.DeviceSupport.Olympian.Plugins.Base.Method
                         DefaultChangeAction(device);
                         break;
 
-                    case nameof(IDevice.DisplayName1):
-                    case nameof(IDevice.DisplayName2):
-                    case nameof(IDevice.DisplayName3):
-                    case nameof(IDevice.DisplayName4):
+                    case "DisplayName1":
+                    case "DisplayName2":
+                    case "DisplayName3":
+                    case "DisplayName4":
                         // A change to any of the four parts is reported as a single DisplayName
                         // change.
                         result = new PropertyChangedEventArgs(nameof(IDevice.DisplayName));
                         break;
 
-                    case nameof(IDevice.SerialNumber1):
-                    case nameof(IDevice.SerialNumber2):
+                    case "SerialNumber1":
+                    case "SerialNumber2":
                         result = new PropertyChangedEventArgs(nameof(IDevice.SerialNumber));
                         break;
                 }

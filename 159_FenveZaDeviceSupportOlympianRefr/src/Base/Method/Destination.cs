@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using FenveZa.Devices;
-using FenveZa.Devices.Manager;
 
 namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Method
 {

@@ -1,5 +1,4 @@
 using FenveZa.Devices;
-using FenveZa.Devices.Manager;
 
 namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Method
 {

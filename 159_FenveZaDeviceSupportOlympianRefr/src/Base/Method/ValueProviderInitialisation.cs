@@ -1,6 +1,5 @@
 using FenveZa.Devices;
 using FenveZa.Parameters.Values;
-using FenveZa.Parameters.Values.Comms;
 
 
 namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Method

@@ -10,7 +10,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Property
     /// The display name is up to 16 characters, packed four per property across DisplayName1 to
     /// DisplayName4.
     /// </summary>
-    [DevicePropertyMetadataAttributes("DisplayName", DeviceMetadataLocation.Plugin)]
+    [DevicePropertyMetadataAttributes("DisplayName", 3)]
     class DisplayName : IDevicePropertyExtension
     {
         // convert value to IEnum

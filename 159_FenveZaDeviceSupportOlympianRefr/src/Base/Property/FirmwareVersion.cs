@@ -6,7 +6,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Property
     /// <summary>
     /// Read-only firmware version taken from the SoftwareVersion parameter.
     /// </summary>
-    [DevicePropertyMetadataAttributes("FirmwareVersion", DeviceMetadataLocation.Plugin)]
+    [DevicePropertyMetadataAttributes("FirmwareVersion", 3)]
     public class FirmwareVersion : IDevicePropertyExtension
     {
         /// <summary>

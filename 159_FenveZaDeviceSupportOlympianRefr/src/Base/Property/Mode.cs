@@ -9,7 +9,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Property
     /// Placeholder property with no value. It carries the polling set for mode-dependent
     /// parameters.
     /// </summary>
-    [DevicePropertyMetadataAttributes("Mode", DeviceMetadataLocation.Plugin)]
+    [DevicePropertyMetadataAttributes("Mode", 3)]
     public class Mode : IDevicePropertyExtension
     {
         /// <summary>

@@ -7,7 +7,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Property
     /// <summary>
     /// Writing a model code also selects the matching voltage from the Voltage list.
     /// </summary>
-    [DevicePropertyMetadataAttributes("Model", DeviceMetadataLocation.Plugin)]
+    [DevicePropertyMetadataAttributes("Model", 3)]
     public class Model : IDevicePropertyExtension
     {
         public object GetProperty(IDevice device)

@@ -8,7 +8,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Property
     /// The serial number is split across two properties: the digits above the last six, and the
     /// last six digits.
     /// </summary>
-    [DevicePropertyMetadataAttributes("SerialNumber", DeviceMetadataLocation.Plugin)]
+    [DevicePropertyMetadataAttributes("SerialNumber", 3)]
     public class SerialNumber : IDevicePropertyExtension
     {
         // convert value to IEnum

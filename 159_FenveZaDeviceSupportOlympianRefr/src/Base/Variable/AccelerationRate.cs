@@ -10,7 +10,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// </summary>
     [DeviceVariableMetadataAttributes(
         name: "VM_ACCELERATION_RATE",
-        version: 3)]
+        family: 3)]
     public class AccelerationRate : IDeviceVariableExtension
     {
         private static readonly Logger Log = LogManager.GetCurrentClassLogger();

@@ -10,7 +10,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// </summary>
     [DeviceVariableMetadataAttributes(
         name: "VM_ANALOG_REFERENCE",
-        version: 3)]
+        family: 3)]
     public class AnalogueReference : IDeviceVariableExtension
     {
         private static readonly Logger Log = LogManager.GetCurrentClassLogger();

@@ -10,7 +10,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// </summary>
     [DeviceVariableMetadataAttributes(
         name: "VM_AUTOTUNE",
-        version: 3)]
+        family: 3)]
     public class Autotune : IDeviceVariableExtension
     {
         private static readonly Logger Log = LogManager.GetCurrentClassLogger();

@@ -8,7 +8,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// </summary>
     [DeviceVariableMetadataAttributes(
         name: "VM_DC_VOLTAGE",
-        version: 3)]
+        family: 3)]
     public class DcVoltage : IDeviceVariableExtension
     {
         private static readonly Logger Log = LogManager.GetCurrentClassLogger();

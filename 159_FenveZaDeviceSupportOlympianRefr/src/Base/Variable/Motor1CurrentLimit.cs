@@ -14,7 +14,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// Range of the motor 1 current limit as a percentage. The lower end is fixed at 0 and the
     /// upper end is derived from live motor and drive ratings.
     /// </summary>
-    [DeviceVariableMetadataAttributes("VM_MOTOR_1_CURRENT_LIMIT", DeviceVariableMetadataLocation.Plugin)]
+    [DeviceVariableMetadataAttributes("VM_MOTOR_1_CURRENT_LIMIT", 3)]
     public class Motor1CurrentLimit : IDeviceVariableExtension
     {
         public decimal Minimum(IDevice device)

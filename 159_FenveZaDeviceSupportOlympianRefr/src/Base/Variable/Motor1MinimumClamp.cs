@@ -9,7 +9,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// Range of the motor 1 minimum reference clamp. The upper end depends on whether a negative
     /// clamp or bipolar reference is enabled.
     /// </summary>
-    [DeviceVariableMetadataAttributes("VM_MOTOR_1_MINIMUM_CLAMP", DeviceVariableMetadataLocation.Plugin)]
+    [DeviceVariableMetadataAttributes("VM_MOTOR_1_MINIMUM_CLAMP", 3)]
     public class Motor1MinimumClamp : IDeviceVariableExtension
     {
         /// <summary>

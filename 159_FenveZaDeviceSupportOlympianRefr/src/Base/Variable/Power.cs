@@ -13,7 +13,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// <summary>
     /// Range of output power, symmetric about zero.
     /// </summary>
-    [DeviceVariableMetadataAttributes("VM_POWER", DeviceVariableMetadataLocation.Plugin)]
+    [DeviceVariableMetadataAttributes("VM_POWER", 3)]
     public class Power : IDeviceVariableExtension
     {
         public decimal Minimum(IDevice device)

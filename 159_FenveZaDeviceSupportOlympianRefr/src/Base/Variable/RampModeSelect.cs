@@ -9,7 +9,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// Range of the ramp mode selection. It is 0 to 3, narrowed to 0 to 1 when ControlMode is above
     /// 7.
     /// </summary>
-    [DeviceVariableMetadataAttributes("VM_RAMP_MODE_SELECT", DeviceVariableMetadataLocation.Plugin)]
+    [DeviceVariableMetadataAttributes("VM_RAMP_MODE_SELECT", 3)]
     public class RampModeSelect : IDeviceVariableExtension
     {
         public decimal Minimum(IDevice device)

@@ -9,7 +9,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// <summary>
     /// Range of rated current, from 0 to the drive's MaxRatedCurrent.
     /// </summary>
-    [DeviceVariableMetadataAttributes("VM_RATED_CURRENT", DeviceVariableMetadataLocation.Plugin)]
+    [DeviceVariableMetadataAttributes("VM_RATED_CURRENT", 3)]
     public class RatedCurrent : IDeviceVariableExtension
     {
         public decimal Minimum(IDevice device)

@@ -11,7 +11,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// <summary>
     /// Range of the speed reference. It is symmetric, so the minimum is the negated maximum.
     /// </summary>
-    [DeviceVariableMetadataAttributes("VM_REFERENCE", DeviceVariableMetadataLocation.Plugin)]
+    [DeviceVariableMetadataAttributes("VM_REFERENCE", 3)]
     public class Reference : IDeviceVariableExtension
     {
         public decimal Minimum(IDevice device)

@@ -7,7 +7,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// <summary>
     /// Range of the supply loss level. The lower end depends on the model's voltage class.
     /// </summary>
-    [DeviceVariableMetadataAttributes("VM_SUPPLY_LOSS_LEVEL", DeviceVariableMetadataLocation.Plugin)]
+    [DeviceVariableMetadataAttributes("VM_SUPPLY_LOSS_LEVEL", 3)]
     public class SupplyLossLevel : IDeviceVariableExtension
     {
         /// <summary>

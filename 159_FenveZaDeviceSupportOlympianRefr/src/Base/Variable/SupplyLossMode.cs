@@ -8,7 +8,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// <summary>
     /// Range of the supply loss mode. It is 0 to 3, narrowed to 0 to 2 when ControlMode is above 6.
     /// </summary>
-    [DeviceVariableMetadataAttributes("VM_SUPPLY_LOSS_MODE", DeviceVariableMetadataLocation.Plugin)]
+    [DeviceVariableMetadataAttributes("VM_SUPPLY_LOSS_MODE", 3)]
     public class SupplyLossMode : IDeviceVariableExtension
     {
         public decimal Minimum(IDevice device)

@@ -7,7 +7,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// <summary>
     /// Fixed range of 2 to 7. The device is never read, so a null device is accepted.
     /// </summary>
-    [DeviceVariableMetadataAttributes("VM_SWITCHING_FREQUENCY", DeviceVariableMetadataLocation.Plugin)]
+    [DeviceVariableMetadataAttributes("VM_SWITCHING_FREQUENCY", 3)]
     public class SwitchingFrequency : IDeviceVariableExtension
     {
         public decimal Minimum(IDevice device)

@@ -7,7 +7,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// <summary>
     /// Range of torque current, symmetric about zero.
     /// </summary>
-    [DeviceVariableMetadataAttributes("VM_TORQUE_CURRENT", DeviceVariableMetadataLocation.Plugin)]
+    [DeviceVariableMetadataAttributes("VM_TORQUE_CURRENT", 3)]
     public class TorqueCurrent : IDeviceVariableExtension
     {
         public decimal Minimum(IDevice device)

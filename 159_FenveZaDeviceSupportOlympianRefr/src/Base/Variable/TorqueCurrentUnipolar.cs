@@ -7,7 +7,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// <summary>
     /// Range of torque current in one direction only.
     /// </summary>
-    [DeviceVariableMetadataAttributes("VM_TORQUE_CURRENT_UNIPOLAR", DeviceVariableMetadataLocation.Plugin)]
+    [DeviceVariableMetadataAttributes("VM_TORQUE_CURRENT_UNIPOLAR", 3)]
     public class TorqueCurrentUnipolar : IDeviceVariableExtension
     {
         public decimal Minimum(IDevice device)

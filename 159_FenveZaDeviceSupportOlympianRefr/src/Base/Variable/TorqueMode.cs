@@ -8,7 +8,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// <summary>
     /// Range of the torque mode selection. It is 0 to 5 for ControlMode 6 and below.
     /// </summary>
-    [DeviceVariableMetadataAttributes("VM_TORQUE_MODE", DeviceVariableMetadataLocation.Plugin)]
+    [DeviceVariableMetadataAttributes("VM_TORQUE_MODE", 3)]
     public class TorqueMode : IDeviceVariableExtension
     {
         public decimal Minimum(IDevice device)

@@ -9,7 +9,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// Range of the torque reference. It is symmetric while ControlMode is 7 or below, and 0 to 0
     /// above that.
     /// </summary>
-    [DeviceVariableMetadataAttributes("VM_TORQUE_REFERENCE", DeviceVariableMetadataLocation.Plugin)]
+    [DeviceVariableMetadataAttributes("VM_TORQUE_REFERENCE", 3)]
     public class TorqueReference : IDeviceVariableExtension
     {
         public decimal Minimum(IDevice device)

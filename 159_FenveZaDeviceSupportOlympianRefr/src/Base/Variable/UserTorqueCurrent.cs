@@ -9,7 +9,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
     /// <summary>
     /// Range of user torque current. It is symmetric, so the minimum is the negated maximum.
     /// </summary>
-    [DeviceVariableMetadataAttributes("VM_USER_TORQUE_CURRENT", DeviceVariableMetadataLocation.Plugin)]
+    [DeviceVariableMetadataAttributes("VM_USER_TORQUE_CURRENT", 3)]
     public class UserTorqueCurrent : IDeviceVariableExtension
     {
         public decimal Minimum(IDevice device)

@@ -10,8 +10,8 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.HS.Variable
     /// </summary>
     [DeviceVariableMetadataAttributes(
         name: "VM_MAXIMUM_CLAMP",
-        version: 3,
-        firmwareVersions: new int[] { 0x301 })] // HS Firmware version 3.01.00
+        family: 3,
+        products: new int[] { 0x301 })] // Commander HS30 PM (product 0x0301)
     public class MaximumClamp : IDeviceVariableExtension
     {
         private static readonly Logger Log = LogManager.GetCurrentClassLogger();

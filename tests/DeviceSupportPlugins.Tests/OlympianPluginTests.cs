@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using FenveZa.DeviceSupport;
+using FenveZa.Parameters;
+using FenveZa.Parameters.Values;
+using Xunit;
+
+namespace DeviceSupportPlugins.Tests
+{
+    public class OlympianPluginTests
+    {
+        // Values of menu 1 as a drive would give them; plain (not comms, not file) provider.
+        private sealed class Values : Dictionary<int, decimal>, IValueProvider
+        {
+            public bool State => true;
+            public PValue GetValue(int menuNumber, int parameterNumber) => new PValue(TryGetValue(menuNumber * 1000 + parameterNumber, out var v) ? v : 0m);
+            public ValueList GetValues(IEnumerable<ParameterNumber> parameters) => throw new NotSupportedException();
+            public bool RequestValue(int menuNumber, int parameterNumber) => true;
+            public bool RequestValues(IEnumerable<ParameterNumber> parameters) => true;
+            public ValueStatus SetValue(int menuNumber, int parameterNumber, PValue value) { this[menuNumber * 1000 + parameterNumber] = value.AsDecimal; return ValueStatus.Ok; }
+            public ValueStatusList SetValues(IDictionary<ParameterNumber, PValue> parametersAndValues) => throw new NotSupportedException();
+            public IValueProvider GetSlotValueProvider(int slotNumber) => null;
+            public event ParameterValueRequest ParameterValueReturn { add { } remove { } }
+            public event ParameterValuesRequest ParameterValuesReturn { add { } remove { } }
+        }
+
+        [Fact]
+        public async Task SpeedReferenceRange_IsSetByTheReferenceClampsThroughThePlugIn()
+        {
+            // Every plug-in assembly of the newer generation is composed; TestData/olympian.xdb is an Olympian (family 1) drive.
+            var options = new BuildOptions { AllowScanningForXdbs = true };
+            options.ScanPaths.Add(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData"));
+            options.Assemblies.Add(FenveZa.DeviceSupport.Olympian.AssemblyLookup.Assembly);
+            options.Assemblies.Add(FenveZa.DeviceSupport.Helium.AssemblyLookup.Assembly);
+            options.Assemblies.Add(FenveZa.DeviceSupport.Options.AssemblyLookup.Assembly);
+            options.Assemblies.Add(FenveZa.DeviceSupport.GT8.AssemblyLookup.Assembly);
+            options.Assemblies.Add(FenveZa.DeviceSupport.OlympianRefresh.AssemblyLookup.Assembly);
+            Assert.True(await DeviceSupportProvider.BuildAsync(options));
+            var device = DeviceSupportProvider.DeviceProvider.GetDevice(DeviceSupportProvider.DeviceProvider.GetClassifier(1, 3));
+            var values = new Values { [1006] = 300, [1007] = -400, [1008] = 1 };
+            device.OpenValueProvider(values);
+            IParameter preset = device.Parameter("Preset1");
+
+            // Negative clamp enabled: the larger clamp magnitude bounds both ends.
+            Assert.Equal(400m, preset.Maximum.AsDecimal);
+            Assert.Equal(-400m, preset.Minimum.AsDecimal);
+
+            // Disabled: the maximum clamp alone, held within the drive's 550.
+            values[1008] = 0;
+            values[1006] = 1200;
+            Assert.Equal(550m, preset.Maximum.AsDecimal);
+        }
+    }
+}
