@@ -11,7 +11,10 @@ namespace FenveZa.Comms.CMPInterop
     /// Each value is the matching server protocol code, so a value can be cast straight to the
     /// server enum.
     /// </summary>
-    CTNet = (int)enmKnProtocols.KN_PROTOCOL_CTNET, MD29MON = (int)enmKnProtocols.KN_PROTOCOL_MD29MON, ANSI = (int)enmKnProtocols.KN_PROTOCOL_ANSI, CTRTU = (int)enmKnProtocols.KN_PROTOCOL_CTMODBUS, CTMODTCP = (int)enmKnProtocols.KN_PROTOCOL_CTMODTCP
+    CTNet = (int)enmKnProtocols.KN_PROTOCOL_CTNET, MD29MON = (int)enmKnProtocols.KN_PROTOCOL_MD29MON, ANSI = (int)enmKnProtocols.KN_PROTOCOL_ANSI, CTRTU = (int)enmKnProtocols.KN_PROTOCOL_CTMODBUS, CTMODTCP = (int)enmKnProtocols.KN_PROTOCOL_CTMODTCP,
+    // Names the connection manager (041) uses: CMP over TCP/IP, the CT serial link (ANSI) and CAN,
+    // which this comms server has no code for.
+    NativeTcpIp = CTMODTCP, CTSL = ANSI, CANComm = 100
   }
 
   /// <summary>
@@ -139,6 +142,34 @@ namespace FenveZa.Comms.CMPInterop
     KN_ST_MB_SVR_BUSY = -19,
     KN_ST_MB_GW_PATH_ERR = -20,
     KN_ST_MB_GW_NO_RESP = -21,
-    KN_ST_NO_KN_SERVICE = -22
+    KN_ST_NO_KN_SERVICE = -22,
+    // Names the connection manager (041) uses. The first four match server statuses; the others
+    // are link-level faults of other CMP transports that this comms server does not report.
+    Ok = KN_ST_ACK,
+    NoSuchParameter = KN_ST_UNAVAILABLE,
+    ResponseTimeout = KN_ST_FAIL,
+    DataError = KN_ST_BAD_TYPE,
+    InvalidData = -121,
+    NoSuchMenu = -100,
+    TcpIpConnectOpenError = -101,
+    TcpIpConnectTimeoutError = -102,
+    TcpIpSocketError = -103,
+    TcpIpTimeout = -104,
+    ComChannelOpenError = -105,
+    ComChannelError = -106,
+    CannotCreateComThread = -107,
+    CannotEncodeData = -108,
+    CannotDecodeData = -109,
+    WrongHeadSignature = -110,
+    WrongDataChecksum = -111,
+    CannotDecodeResponse = -112,
+    WrongMessageSign = -113,
+    WrongMessageParameters = -114,
+    WrongMessageNumber = -115,
+    LowLevelCommunicationError = -116,
+    CommunicationProtocolError = -117,
+    DriveIoInProgress = -118,
+    SdCardAccessError = -119,
+    DriveBootExecuteError = -120
   }
 }

@@ -238,6 +238,11 @@ namespace FenveZa.Comms.CMPInterop
     {
       Accepted(state, state.Comms.UpLoad(state.CommsUser, _address, _deviceFile, _localFile));
     }
+
+    public override void HandleResponse(CommsState state, int wParam, int lParam)
+    {
+      state.Complete(this, new FileReadResponse(this, (StatusCodes)lParam));
+    }
   }
 
   /// <summary>
@@ -257,6 +262,11 @@ namespace FenveZa.Comms.CMPInterop
     public override void Run(CommsState state)
     {
       Accepted(state, state.Comms.DownLoad(state.CommsUser, _address, _localFile, _deviceFile));
+    }
+
+    public override void HandleResponse(CommsState state, int wParam, int lParam)
+    {
+      state.Complete(this, new FileWriteResponse(this, (StatusCodes)lParam));
     }
   }
 }

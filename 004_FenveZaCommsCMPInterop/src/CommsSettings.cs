@@ -16,6 +16,14 @@ namespace FenveZa.Comms.CMPInterop
     public int TcpIpPort { get; set; }
 
     /// <summary>
+    /// Settings for a protocol, with the standard CMP TCP/IP port (6160)
+    /// </summary>
+    public static CommsSettings Default(Protocol protocol)
+    {
+      return new CommsSettings { Protocol = protocol, TcpIpPort = 6160 };
+    }
+
+    /// <summary>
     /// The settings the comms server holds now
     /// </summary>
     public static CommsSettings Current()

@@ -22,6 +22,8 @@ namespace FenveZa.CommsServer
             BAUD_38400 = 7,
             [Description("19200")]
             BAUD_19200 = 8,
+            // Names the connection manager (041) uses.
+            BD_115200 = BAUD_115200, BD_57600 = BAUD_57600, BD_38400 = BAUD_38400,
         }
 
         /// <summary>

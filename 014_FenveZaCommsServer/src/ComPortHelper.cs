@@ -287,7 +287,16 @@ namespace FenveZa.CommsServer
             uint deviceIndex = 0;
             // Entries whose name has no COM# are skipped but do not end the enumeration; only an
             // empty name does.
-            string portName = EnumerateDevices(deviceIndex++, "Ports");
+            string portName;
+            try
+            {
+                portName = EnumerateDevices(deviceIndex++, "Ports");
+            }
+            catch (DllNotFoundException)
+            {
+                // No SetupAPI (not Windows, e.g. Mono): only the ports SerialPort reports below.
+                portName = null;
+            }
             // Enumerate devices
             while (!string.IsNullOrEmpty(portName))
             {

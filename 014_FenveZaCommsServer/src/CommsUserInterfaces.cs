@@ -94,6 +94,8 @@ namespace FenveZa.CommsServer
     /// <summary>An option module found in a drive's slot on a network scan.</summary>
     public interface IOptionNode : INode
     {
+        Protocol Protocol { get; }
+
         int SlotID { get; set; }
 
         int OptionID { get; set; }

@@ -37,6 +37,11 @@ namespace FenveZa.CommsServer
         FAILED_INVALID_REQUEST = -4,
         // Name part 123 uses.
         STATUS_SUCCESS = OK,
+        // Names the connection manager (041) uses.
+        STATUS_OK = OK,
+        RUN_OK = OK,
+        // Name the discovery parts (015 EthernetAddressUpdater, 047) use.
+        E_NO_ERROR = OK,
     }
 
     /// <summary>Outcome of one request/response exchange.</summary>
@@ -58,6 +63,16 @@ namespace FenveZa.CommsServer
         DeviceError = -13,
         NoData = -14,
         FileNotFound = -15,
+        // Name part 042 uses: a response came but is not the one asked for.
+        RESPONSE_RECEIVED_ERROR = FAILED_UNEXPECTED_RESPONSE,
+        // Names the connection manager (041) uses.
+        STATUS_OK = OK,
+        STATUS_ERROR_TIMEOUT = RESPONSE_TIMED_OUT,
+        RequestTimedOut = RESPONSE_TIMED_OUT,
+        ERR_RESPONSE_TIMEOUT = RESPONSE_TIMED_OUT,
+        STATUS_ERROR_RESPONSE = FAILED_UNEXPECTED_RESPONSE,
+        ERR_PROCESS_NOT_STARTED = FAILED_TO_TRANSMIT,
+        ERR_REQUEST_STRUCTURE = FAILED_INVALID_REQUEST,
         OK_CLOSED = 1,
         FAILED_TO_TRANSMIT = -1,
         RESPONSE_TIMED_OUT = -2,
@@ -71,6 +86,9 @@ namespace FenveZa.CommsServer
         FAILED_TO_DELETE_FILE = -10,
         FAILED_FILE_UNABLE_TO_READ_FROM_DISK = -11,
         FAILED_UNABLE_TO_WRITE_DISK_FILE = -12,
+        // Names 015's EthernetAddressUpdater uses: no answer (yet), and an answer still to come.
+        NO_RESPONSE = RESPONSE_TIMED_OUT,
+        PENDING_RESPONSE = 3,
     }
 
     /// <summary>Status of a parameter access, as a drive sends it (signed byte).</summary>
@@ -90,6 +108,10 @@ namespace FenveZa.CommsServer
         RESPONSE_NOT_READABLE_ERROR = -8,
         READONLY_ERROR = -9,
         OVERRANGE_ERROR = -10,
+        // Names the connection manager (041) uses.
+        GOOD = OK,
+        BAD_TIMEOUT = TIMEOUT,
+        BAD_ERROR_RESPONSE = FAIL_READ,
     }
 
     /// <summary>How a parameter is addressed in a read or write request.</summary>
@@ -182,6 +204,9 @@ namespace FenveZa.CommsServer
         MIN_VAL = MIN_VALUE,
         MAX_VAL = MAX_VALUE,
         CORE_DATABASE_VERSION = DATABASE_VERSION_INFO,
+        // Names the connection manager (041) uses.
+        DataBaseStatus = DATABASE_VERSION_INFO,
+        MENU_ATTRIBUTE_DATA = MENU_CUSTOMISATION_INFO,
     }
 
     public enum T_IDENTIFY_CATEGORY
@@ -190,6 +215,8 @@ namespace FenveZa.CommsServer
         Drive = DRIVE,
         OPTION_MODULE = 1,
         CANOPEN_PROFILE = 2,
+        // Name the connection manager (041) uses.
+        INFORMATION_CAT_OPTION = OPTION_MODULE,
     }
 
     public enum T_IDENTIFY_ATTRIBUTE
@@ -202,6 +229,16 @@ namespace FenveZa.CommsServer
         PRODUCT_MODEL = 5,
         DATE_CODE = 6,
         VERSION_SUMMARY = 7,
+        // Names the connection manager (041) asks for; it keeps DriveType as the manufacturer and OptionName as the name.
+        Serial_Num = SERIAL_NUMBER,
+        OptionName = DEVICE_NAME,
+        ProductName = PRODUCT_FAMILY,
+        DriveType = MANUFACTURERS_NAME,
+        Model = PRODUCT_MODEL,
+        UserAppDate = DATE_CODE,
+        Version = VERSION_SUMMARY,
+        // Name 015's EthernetAddressUpdater uses for the identify it pings a drive with.
+        ELECTRONIC_IDENTIFICATION_NUMBER = SERIAL_NUMBER,
     }
 
     public enum T_CYCLIC_LINK_MODE

@@ -23,5 +23,7 @@ namespace FenveZa.CommsServer
         // Options part 123 passes; this version of the comms user does not act on them.
         DoNotCreateEncrpytedVersion = 0x00000002,
         UseUnloggedDownload = 0x00000004,
+        // Option the connection manager (041) passes for one-parameter writes; this version of the comms user does not act on it.
+        UseOneParameterFileWrite = 0x00000008,
     }
 }

@@ -1,7 +1,6 @@
 using FenveZa.Connection;
 using FenveZa.Identification;
 using FenveZa.Parameters;
-using FenveZa.Parameters.CMPList;
 using System.ComponentModel.Composition;
 
 namespace FenveZa.Services.Connections.ConnectionManager

@@ -1,9 +1,6 @@
 using FenveZa.Connection;
 using FenveZa.Identification;
 using FenveZa.Parameters;
-using FenveZa.Parameters.FileConnection;
-using FenveZa.Parameters.NVConnection;
-using FenveZa.Parameters.ParamFile;
 using NLog;
 using System;
 using System.Collections.Generic;

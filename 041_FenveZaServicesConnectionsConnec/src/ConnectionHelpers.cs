@@ -22,7 +22,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
         /// </summary>
         /// <param name="settings">The <see cref="ConnectionSettings"/> to convert.</param>
         /// <returns>A valid Protocol object for the StandardProtocolID value</returns>
-        public static Protocol CreateProtocolObject(ConnectionSettings settings)
+        public static Protocol CreateProtocolObject(this ConnectionSettings settings)
         {
             Protocol protocol = null;
 
@@ -76,12 +76,21 @@ namespace FenveZa.Services.Connections.ConnectionManager
         }
 
         /// <summary>
+        /// The address of a node the comms server reports; a serial node's address takes the COM
+        /// port the server reached it on.
+        /// </summary>
+        public static CommsAddress CreateCommsAddressFromCommsServerObject(CommsAddress address, int comPort)
+        {
+            return address.Protocol == Connection.Protocol.RTU ? new CommsAddress(address.PrimaryAddressAsInteger, address.Slot, comPort) : address;
+        }
+
+        /// <summary>
         /// Convert from a CommsServer.ParameterWithType object to a PValue object.
         /// </summary>
         /// <param name="parameterValue">A CommsServer.ParameterWithType object to convert.</param>
         /// <param name="status">A ValueStatus object to pass into the new PValue object.</param>
         /// <returns>A valid PValue to represent the CommsServer.ParameterWithType object.</returns>
-        public static PValue CreatePValue(ParameterWithType parameterValue, ValueStatus status)
+        public static PValue CreatePValue(ParameterWithType parameterValue, T_PARAMETER_ACCESS_STATUS status)
         {
             // Decimal places come from the typed parameter and are passed on so the fixed-point
             // integer can be scaled back.
@@ -98,9 +107,10 @@ namespace FenveZa.Services.Connections.ConnectionManager
         /// <param name="dpos">An integer to indicate how many decimal points the value has.</param>
         /// <param name="status">A ValueStatus object to pass into the new PValue object.</param>
         /// <returns>A valid PValue to represent the CommsServer.ParameterValue object.</returns>
-        public static PValue CreatePValue(ParameterValue parameter, Int32 dpos, ValueStatus status)
+        public static PValue CreatePValue(ParameterValue parameter, Int32 dpos, T_PARAMETER_ACCESS_STATUS status)
         {
-            return ConvertFromParameterValue(parameter, dpos, status);
+            // ValueStatus keeps the comms server's parameter access status numbers.
+            return ConvertFromParameterValue(parameter, dpos, (ValueStatus)status);
         }
 
         /// <summary>
@@ -143,7 +153,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
                 case ValueDataType.FmtFPInt32:
                     newValue = new ParameterValue
                         {
-                            DataType = value.DataType,
+                            DataType = (ParameterValue.T_PARAMETER_ACCESS_DATA)value.DataType,
                             INTData = (int)fixedPoint
                         };
                     break;
@@ -154,7 +164,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
                 case ValueDataType.FmtFPUInt32:
                     newValue = new ParameterValue
                         {
-                            DataType = value.DataType,
+                            DataType = (ParameterValue.T_PARAMETER_ACCESS_DATA)value.DataType,
                             UINTData = (uint)fixedPointUnsigned
                         };
                     break;

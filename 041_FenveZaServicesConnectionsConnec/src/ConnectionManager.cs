@@ -5,8 +5,6 @@ using System.ComponentModel.Composition;
 using FenveZa.Identification;
 using NLog;
 using FenveZa.CommsServer;
-using FenveZa.CommsServer.SystemRequests;
-using FenveZa.Utils.Encoding;
 using System.Threading.Tasks;
 using FenveZa.UICommon.WPFCustomControls.BluetoothPairing;
 using FenveZa.ActivityShell.UI.Strings;

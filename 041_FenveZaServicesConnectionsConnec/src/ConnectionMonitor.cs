@@ -1,5 +1,4 @@
 using FenveZa.Connection;
-using FenveZa.Connection.Devices;
 using FenveZa.Identification;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
@@ -8,7 +7,6 @@ using System;
 using System.ComponentModel;
 using System.Threading;
 using FenveZa.CommsServer;
-using FenveZa.Parameters.CMPList;
 
 namespace FenveZa.Services.Connections.ConnectionManager
 {

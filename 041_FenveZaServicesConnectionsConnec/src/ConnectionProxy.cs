@@ -17,6 +17,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
     /// when the connection is started.
     /// </summary>
     class ConnectionProxy : ConnectionBase, 
+                            IConnection, 
                             ICommsValueProvider, 
                             IValueMonitorProvider, 
                             IDisposable, 

@@ -10,6 +10,7 @@ using NLog;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ParameterNumber = FenveZa.Parameters.ParameterNumber;
 
 namespace FenveZa.Services.Connections.ConnectionManager
 {
@@ -467,7 +468,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
             // Find option id of the module in this slot
             var results = _parentDeviceConnection.GetValues(new[] { new ParameterNumber(param, 1), new ParameterNumber(param, 2) });
             // An ID of 0 or below means the slot is empty, and both outputs stay 0.
-            if (results.OverallStatus == Parameters.Values.ValueStatus.Success && results[0].Value > 0)
+            if (results.OverallStatus == FenveZa.Parameters.Values.ValueStatus.Success && results[0].Value > 0)
             {
                 optionId = results[0].AsInt;
                 firmware = results[1].AsInt;

@@ -3,8 +3,6 @@ using FenveZa.Connection;
 using NLog;
 using System.Threading;
 using System.Threading.Tasks;
-using FenveZa.CommsServer.Packets;
-using CMPComms;
 using FenveZa.Services.Devices.Connections;
 using System.ComponentModel.Composition;
 using Protocol = FenveZa.CommsServer.Protocol;
@@ -230,6 +228,10 @@ namespace FenveZa.Services.Connections.ConnectionManager
 
             return taskToWait;
         }
+
+        (T_RESPONSE_STATUS retVal, ECMPUserResponse response) ISyncCommsTasks.GetRequestResponse(Protocol protocol, CommsAddress address, ECMPUserRequest request) => GetRequestResponse(protocol, address, request);
+
+        Task<(T_RESPONSE_STATUS retVal, ECMPUserResponse response)> ISyncCommsTasks.GetRequestResponseTask(Protocol protocol, CommsAddress address, ECMPUserRequest request) => GetRequestResponseTask(protocol, address, request).ContinueWith(t => ((T_RESPONSE_STATUS retVal, ECMPUserResponse response))t.Result);
 
         
     }

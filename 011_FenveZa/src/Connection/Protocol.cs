@@ -24,6 +24,9 @@ namespace FenveZa.Connection
         TcpIp = Ethernet,
         ADS = TwinCATADS,
         RS485ChannelHalfDuplex = RTU,
-        CANChannel = 8
+        CANChannel = 8,
+        // Names 081's Project uses.
+        Network = Ethernet,
+        TwinCatAds = TwinCATADS
     }
 }

@@ -167,6 +167,28 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
         public event ParameterValuesRequest ParameterValuesReturn;
 
         /// <summary>
+        /// Sets the value of a parameter, given its menu and index, and blocks until the write is
+        /// answered or times out (5 seconds).
+        /// </summary>
+        /// <param name="menuNumber">Menu</param>
+        /// <param name="parameterNumber">Parameter</param>
+        /// <param name="value">Value, sent as a fixed-point mantissa and decimal position</param>
+        /// <returns></returns>
+        public ValueStatus SetValue(int menuNumber, int parameterNumber, PValue value)
+        {
+            if (!IsOnline)
+            {
+                return ValueStatus.DeviceNotPresent;
+            }
+
+            FixedPointValue pValue = value.AsFixedPoint;
+            CommsResponse response = _cmpComms.WriteParameterSync(((object)Settings.Address).ToString(), menuNumber, parameterNumber, pValue.Value, pValue.Dpos);
+
+            // No answer within the wait (a null response) is reported as a timeout, as SetValues does.
+            return response == null ? ValueStatus.ResponseTimeout : CMPHelpers.ConvertValueStatus(response.Status);
+        }
+
+        /// <summary>
         /// Sets the parameter value a given drive.
         /// </summary>
         /// <param name="parametersAndValues"></param>

@@ -18,7 +18,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
                                                                   {SIAppsPlusTargetId, 304},
                                                                   {SIRegisterTargetId, 306}
                                                               };
-        internal static int TranslateTargetId(int targetId)
+        internal static int TranslateTargetId(this int targetId)
         {
             // Length counts every element of the two-column array, so half of it is the row count:
             // 4 elements give 2 rows.
@@ -36,7 +36,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
         /// Returns null for any protocol other than CAN, TCP/IP or half-duplex RS485, and callers
         /// pass the result on unchecked.
         /// </summary>
-        internal static CommsSettings ConvertConnectionSettings(ConnectionSettings settings)
+        internal static CommsSettings ConvertConnectionSettings(this ConnectionSettings settings)
         {
             CommsSettings cmpSettings = null;
             if (settings.Protocol == FenveZa.Connection.Protocol.CANChannel)

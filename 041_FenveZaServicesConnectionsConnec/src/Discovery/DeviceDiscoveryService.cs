@@ -196,7 +196,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.Discovery
 
                 // The baud value passed on is the plain number, for example 57600, not the
                 // explorer's enum value.
-                lookingForNode(this, new LookingForNodeEventArgs(args.Protocol.Value, address, args.Protocol.ComPort, baud));
+                lookingForNode(this, new LookingForNodeEventArgs(address.Protocol, address, args.Protocol.ComPort, baud));
             }
         }
     }

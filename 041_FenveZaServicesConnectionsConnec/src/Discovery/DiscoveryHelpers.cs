@@ -59,7 +59,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.Discovery
             // When no specific rate is requested, baudRate stays null on every port entry, leaving
             // the rate choice to the explorer.
             if (settings.RtuSettings.UseSpecificBaudRate)
-                baudRate = settings.RtuSettings.SpecificBaudRate;
+                baudRate = (BaudRate.T_BAUD_RATE)settings.RtuSettings.SpecificBaudRate;
 
             // A positive port number limits the scan to that one port; zero or a negative number
             // scans every port that ComPortHelper reports. If it reports none, the port list is
@@ -76,7 +76,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.Discovery
             // is not rejected here.
             return new NetworkExplorerArguments
             {
-                OnProtocol = settings.Protocol,
+                OnProtocol = settings.Protocol == DiscoveryProtocols.All ? NetworkExplorerArguments.T_EXPLORE.ALL : (NetworkExplorerArguments.T_EXPLORE)settings.Protocol,
                 RTUArguments = new NetworkExplorerRTUArguments {ComPorts =  ports, FromRTUNode = settings.RtuSettings.FromRtuNode, ToRTUNode = settings.RtuSettings.ToRtuNode}
             };
         }

@@ -10,6 +10,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.eCMP
     using FenveZa.Identification;
     using FenveZa.Parameters;
     using FenveZa.Parameters.Values;
+    using Protocol = FenveZa.CommsServer.Protocol;
 
     /// <summary>
     /// A class that represents a connection to a physical device using either the eCMP or TFIRT protocol

@@ -35,6 +35,8 @@ namespace FenveZa.Connection
       /// The name callers use for <see cref="Connect"/>.
       /// </summary>
       Connected = Connect,
+      // The name the setup device services (068) use.
+      Open = Connect,
       // Names the connection manager (041) uses. This version has no separate disconnect after
       // a request time-out, so that flag adds nothing to ConnectWhenActive.
       DoNothing = Disconnected,

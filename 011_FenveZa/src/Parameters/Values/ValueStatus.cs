@@ -104,6 +104,9 @@ namespace FenveZa.Parameters.Values
         ParameterNotFound = FailDoesNotExist,
         // Setup drive proxies (068): the device is not the one the proxy expects, kept apart from ParameterNotFound.
         InvalidParameterId = FailAddressType,
+        // Setup ECMP drive proxy (123).
+        StatusOk = Ok,
+        InvalidParameterNumber = FailAddressType,
         NotAccessible = FailAccessDenied,
         // Names device support (FenveZa.DeviceSupport) uses.
         VALUE_OK = Ok,
