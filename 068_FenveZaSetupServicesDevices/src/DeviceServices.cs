@@ -11,7 +11,7 @@ using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.PropertyCollection;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Services.Devices.Brake;
 using FenveZa.Setup.Services.Devices.Proxies;
 using FenveZa.Setup.Services.Devices.Proxies.AutoTune;

@@ -3,6 +3,7 @@ using FenveZa.CommsServer;
 using FenveZa.Connection;
 using FenveZa.Parameters.Values;
 using FenveZa.Setup.Parameters;
+using Protocol = FenveZa.CommsServer.Protocol;
 
 namespace FenveZa.Setup.Services.Communications.ECMP
 {

@@ -27,6 +27,8 @@ namespace FenveZa.Connection
         CANChannel = 8,
         // Names 081's Project uses.
         Network = Ethernet,
-        TwinCatAds = TwinCATADS
+        TwinCatAds = TwinCATADS,
+        // Name 162's new drive dialog uses for drives reached over Ethernet.
+        EthernetSerialTunnel = Ethernet
     }
 }

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using FenveZa.Diagnostics;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Monitoring;
 using FenveZa.Setup.Services.Devices.Monitors;
 using FenveZa.Setup.Services.Devices.Proxies;
@@ -20,7 +20,7 @@ namespace FenveZa.Setup.Services.Devices.Monitors
 
         public DriveActiveMonitor(FenveZa.Devices.IDevice device) : base(device)
         {
-            DriveProxy = DeviceServices.GetDeviceProxy<IDriveProxy>(device);
+            DriveProxy = Core.DeviceServices.GetDeviceProxy<IDriveProxy>(device);
 
             // Must run after the base constructor so Device is set; a missing parameter leaves the
             // field null and every later use checks for that.

@@ -2,7 +2,7 @@ using System.Linq;
 using FenveZa.Common.Devices;
 using FenveZa.Diagnostics;
 using FenveZa.Diagnostics.Alarms;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Monitoring;
 using FenveZa.Setup.Resources.Common.Strings;
 using FenveZa.Setup.Services.Devices.Properties;

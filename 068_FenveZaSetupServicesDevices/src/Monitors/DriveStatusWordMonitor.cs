@@ -1,5 +1,5 @@
 using FenveZa.Parameters;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Monitoring;
 using FenveZa.Setup.Services.Devices.Monitors;
 

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using FenveZa.Parameters;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Monitoring;
 using FenveZa.Setup.Telemetry;
 

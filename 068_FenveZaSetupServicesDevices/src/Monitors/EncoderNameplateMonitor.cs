@@ -4,6 +4,7 @@ using FenveZa.Common.Devices;
 using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
+using PValueStatus = FenveZa.Parameters.Values.ValueStatus;
 using FenveZa.Setup.Monitoring;
 
 namespace FenveZa.Setup.Services.Devices.Monitors

@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
 using FenveZa.Devices;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Monitoring;
 using FenveZa.Setup.Settings;
 using FenveZa.Slots;

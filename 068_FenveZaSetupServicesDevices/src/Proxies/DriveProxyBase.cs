@@ -2,6 +2,7 @@ using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.Setup.Parameters;
+using ParameterNumber = FenveZa.Setup.Parameters.ParameterNumber;
 using System.Collections.Generic;
 
 namespace FenveZa.Setup.Services.Devices.Proxies

@@ -1,3 +1,4 @@
+using FenveZa.Common.Devices;
 using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;

@@ -1,5 +1,6 @@
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
+using FenveZa.Common.Devices;
 using FenveZa.Devices;
 
 namespace FenveZa.Setup.Services.Devices.Proxies

@@ -1,7 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using FenveZa.Devices;
 using FenveZa.Parameters.Values;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Parameters;
 using NLog;
 

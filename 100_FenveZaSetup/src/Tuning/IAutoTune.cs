@@ -70,7 +70,13 @@ namespace FenveZa.Setup.Tuning {
     /// <summary>
     /// These are the tuning tests that are available.
     /// </summary>
-    public enum T_AUTOTUNE { STATIONARY = 1, ROTATING = 2, INERTIA_1 = 3, INERTIA_2 = 4, FULL_STATIONARY = 5 };
+    public enum T_AUTOTUNE { STATIONARY = 1, ROTATING = 2, INERTIA_1 = 3, INERTIA_2 = 4, FULL_STATIONARY = 5,
+        // The names the GT8 autotune proxy (068) uses; its autotune type list is Stationary, Rotating,
+        // Inertia (oscillating), Inertia (ramped), Full stationary, in the order of the numbers above.
+        STATIONARY_TUNE = STATIONARY, ROTATING_TUNE = ROTATING, OSCILLATING_LOAD_TUNE = INERTIA_1,
+        FULL_STATIONARY_TUNE = FULL_STATIONARY,
+        // Not in that list; its number is not known from the code.
+        SPIN_START_TUNE = 6 };
     /// <summary>
     /// Values follow declaration order starting at zero, so reordering or inserting entries changes
     /// every later value.
@@ -91,6 +97,21 @@ namespace FenveZa.Setup.Tuning {
         STAGE_WAITING_FOR_AUTOTUNE_TO_START,
         STAGE_WAITING_FOR_DRIVE_TO_BE_INACTIVE,
         STAGE_WAITING_FOR_DRIVE_HARDWARE_DISABLE,
-        STAGE_WAITING_FOR_RUN_PERMIT_ENABLE
+        STAGE_WAITING_FOR_RUN_PERMIT_ENABLE,
+        // Reported by the autotune proxies (068).
+        Failed,
+        DriveNotHealthy,
+        NotRequestingDriveControl,
+        WaitingForDriveDisable,
+        AutoTuneFailed,
+        ParameterReadFailed,
+        Complete,
+        FAILED,
+        STARTUP_FAILED,
+        STARTED,
+        RUNNING,
+        TARGET_REACHED,
+        WAITING_FOR_PHASE_TO_STOP,
+        WAITING_FOR_PHASING_TEST_TO_FINISH
     }
 }

@@ -49,7 +49,8 @@ namespace FenveZa.Setup.Services.Instances
         public TInstance GetInstance<TInstance>(string instanceName = "") 
             where TInstance : class
         {
-            return _cache.GetInstance<TInstance>(instanceName);
+            // Through the virtual lookup, so a scope also asks its parent.
+            return (TInstance)GetInstance(typeof(TInstance), instanceName);
         }
 
         /// <summary>

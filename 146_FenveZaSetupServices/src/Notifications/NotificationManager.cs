@@ -18,7 +18,7 @@ namespace FenveZa.Setup.Services.Notifications
         {
             // The Info, Success, Warn and Error helpers differ only in the NotificationType they
             // pass.
-            Notify(NotificationType.Information, message);
+            Notify(NotificationType.Info, message);
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.ViewModels;
 using NLog;
 

@@ -6,7 +6,7 @@ using FenveZa.Devices;
 using FenveZa.Parameters.Values;
 using FenveZa.Setup.Tuning;
 using FenveZa.Setup.Parameters;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 
 namespace FenveZa.Setup.Services.Devices.Proxies.AutoTune
 {

@@ -2,8 +2,9 @@ using FenveZa.Devices;
 using FenveZa.Diagnostics;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
-using FenveZa.Setup.Diagnostics;
+using Status = FenveZa.Parameters.Values.ValueStatus;
 using FenveZa.Setup.Parameters;
+using ParameterNumber = FenveZa.Setup.Parameters.ParameterNumber;
 using FenveZa.Setup.Resources.Common;
 using FenveZa.Setup.Services.Devices.Properties;
 using FenveZa.Setup.Tuning;
@@ -104,7 +105,7 @@ namespace FenveZa.Setup.Services.Devices.Proxies.AutoTune
                 if (ok && phasingTest.AsBool)
                 {
                     SendStatus(T_AUTOTUNE_STATUS.WAITING_FOR_PHASING_TEST_TO_FINISH);
-                    PValue activeparam = null;
+                    PValue activeparam = default;
                     do
                     {
                         if (Cancelled)

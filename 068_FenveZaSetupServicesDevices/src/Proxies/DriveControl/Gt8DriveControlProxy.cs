@@ -1,5 +1,5 @@
 using FenveZa.Devices;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 
 namespace FenveZa.Setup.Services.Devices.Proxies.DriveControl
 {
@@ -51,7 +51,7 @@ namespace FenveZa.Setup.Services.Devices.Proxies.DriveControl
 
 		public Gt8DriveControlProxy(IDevice device)
 		{
-			this.DriveProxy = DeviceServices.GetDeviceProxy<IDriveProxy>(device);
+			this.DriveProxy = Core.DeviceServices.GetDeviceProxy<IDriveProxy>(device);
 		}
 
 		/// <summary>

@@ -1,6 +1,6 @@
 using NLog;
 using FenveZa.Devices;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 
 namespace FenveZa.Setup.Services.Devices.Proxies.DriveControl
 {
@@ -52,7 +52,7 @@ namespace FenveZa.Setup.Services.Devices.Proxies.DriveControl
 
 		public OlympianDriveControlProxy(IDevice device)
 		{
-			this.DriveProxy = DeviceServices.GetDeviceProxy<IDriveProxy>(device);
+			this.DriveProxy = Core.DeviceServices.GetDeviceProxy<IDriveProxy>(device);
 		}
 
 		public virtual bool GetDriveControl(bool ok, bool? runPermit)

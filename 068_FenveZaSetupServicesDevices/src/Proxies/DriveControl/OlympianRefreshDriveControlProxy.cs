@@ -1,5 +1,5 @@
 using FenveZa.Devices;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 
 namespace FenveZa.Setup.Services.Devices.Proxies.DriveControl
 {
@@ -14,7 +14,7 @@ namespace FenveZa.Setup.Services.Devices.Proxies.DriveControl
 		public OlympianRefreshDriveControlProxy(IDevice device)
 			: base(device)
 		{
-			base.DriveProxy = DeviceServices.GetDeviceProxy<IDriveProxy>(device);
+			base.DriveProxy = Core.DeviceServices.GetDeviceProxy<IDriveProxy>(device);
 		}
 
 		public override bool GetDriveControl(bool ok, bool? runPermit)

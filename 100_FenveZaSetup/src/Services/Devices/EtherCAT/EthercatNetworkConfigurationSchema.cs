@@ -64,6 +64,12 @@ namespace FenveZa.Setup.Services.Devices.EtherCAT {
         
         /// <remarks/>
         rt,
+        
+        /// <remarks/>
+        T0,
+        
+        /// <remarks/>
+        T1,
     }
     
     /// <remarks/>
@@ -139,6 +145,9 @@ namespace FenveZa.Setup.Services.Devices.EtherCAT {
         
         /// <remarks/>
         rt,
+        
+        /// <remarks/>
+        T3,
     }
     
     /// <remarks/>

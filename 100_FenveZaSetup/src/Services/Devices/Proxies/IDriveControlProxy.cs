@@ -15,5 +15,9 @@ namespace FenveZa.Setup.Services.Devices.Proxies {
         /// </summary>
         bool GetDriveControl(bool ok, bool? runPermit);
         bool RelinquishDriveControl(bool controlWordEnable);
+        /// <summary>
+        /// Starts the autotune written to the drive, running forwards or in reverse.
+        /// </summary>
+        bool TriggerAutoTune(bool runForwards);
     }
 }
