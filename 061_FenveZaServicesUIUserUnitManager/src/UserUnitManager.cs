@@ -7,7 +7,6 @@ namespace FenveZa.Services.UI.UserUnitManager
 	using System.Linq;
 	using FenveZa.Devices;
 	using FenveZa.Parameters;
-	using FenveZa.Parameters.Collections;
 	using FenveZa.PropertyCollection;
 	using FenveZa.Services.UI.UserUnitManager.Storage;
 	using FenveZa.Services.UI.Views;

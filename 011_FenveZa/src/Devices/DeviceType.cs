@@ -29,6 +29,9 @@ namespace FenveZa.Devices
         /// <summary>The name the device manager (046) uses for a drive product.</summary>
         Product = Drive,
         /// <summary>The name 015's Ethernet address editor uses for a drive's inverter.</summary>
-        DefaultInverter = Inverter
+        DefaultInverter = Inverter,
+        // Names 091's compare helper uses.
+        drive = Drive,
+        option = Option
     }
 }

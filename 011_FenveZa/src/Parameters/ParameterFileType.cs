@@ -55,7 +55,9 @@ namespace FenveZa.Parameters
         // Names the parameter file service (FenveZa.Services.Parameters) uses: factory (full) files and
         // legacy difference-from-default files, both loaded over a defaulted device.
         Factory = Full,
-        Legacy = DifferenceFromDefault
+        Legacy = DifferenceFromDefault,
+        // 091's compare: the snapshot file a drive's values are uploaded into.
+        ExportFile = Snapshot
     }
 
 }

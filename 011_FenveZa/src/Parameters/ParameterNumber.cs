@@ -22,6 +22,19 @@ namespace FenveZa.Parameters
         {
         }
 
+        /// <summary>
+        /// From text such as "12.345" (menu.parameter) or "1.12.345" (slot.menu.parameter); the
+        /// format names the layout the text was written in.
+        /// </summary>
+        public ParameterNumber(string parameterNumber, ParameterNumberFormat format)
+        {
+            string[] parts = parameterNumber.Split('.');
+            int count = parts.Length;
+            Slot = count > 2 ? int.Parse(parts[count - 3], CultureInfo.InvariantCulture) : 0;
+            Menu = int.Parse(parts[count - 2], CultureInfo.InvariantCulture);
+            Parameter = int.Parse(parts[count - 1], CultureInfo.InvariantCulture);
+        }
+
         public ParameterNumber(int slot, int menu, int parameter)
         {
             Slot = slot;

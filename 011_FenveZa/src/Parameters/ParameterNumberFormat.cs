@@ -11,6 +11,8 @@ namespace FenveZa.Parameters
         TwoThree,
         ThreeTwo,
         /// <summary>Menu and parameter joined by a full stop (written as TwoTwo).</summary>
-        FullStop
+        FullStop,
+        /// <summary>Menu and parameter as the GT8 tool parameter keys give them (menu.ppp).</summary>
+        MMMMNN
     }
 }

@@ -24,5 +24,9 @@ namespace FenveZa.Parameters
         // numeric parameter, or one with the easy (reduced) keypad form.
         Full = Numeric,
         Easy = 4,
+        // Names the GT8 drive views (FenveZa.Virgo.UI.Views.GT8.DriveViewCommon) use.
+        Onoff = Bit,
+        Enumerated = Enum,
+        Enumeration = Enum,
     }
 }

@@ -13,5 +13,19 @@ namespace FenveZa.Parameters
         NotValid = 2,
         // Valid state is unavailable for this parameter
         Unavailable = 3,
+        // States the GT8 drive view tool parameters (FenveZa.Virgo.UI.Views.GT8.DriveViewCommon and its views) give.
+        // Not validated: the parameter was not found
+        Unvalidated = 4,
+        // Valid, but the user may not change it
+        ValidUnmodifiable = 5,
+        // Valid at manufacturer level
+        Manufacture = 6,
+        Invalid = NotValid,
+        // Not valid, but may still be edited
+        InvalidButEditable = 7,
+        // The value breaks the tool's rules
+        InvalidValue = 8,
+        Hidden = 9,
+        Disabled = 10,
     }
 }

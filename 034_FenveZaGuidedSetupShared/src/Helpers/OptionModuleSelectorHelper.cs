@@ -1,7 +1,6 @@
 using FenveZa.Devices;
 using FenveZa.Devices.Implementation;
 using FenveZa.GuidedSetup.Shared.Properties;
-using FenveZa.SDK.Extensions.Controls.GuidedSetup.Models.OptionModuleSelectors;
 
 namespace FenveZa.GuidedSetup.Shared.Helpers
 {

@@ -11,6 +11,8 @@ namespace FenveZa.Common.Devices
         Connected,
         AtComms,
         Online,
-        Disconnected
+        Disconnected,
+        // Name 091's compare commands use for a drive that is online and ready to upload from.
+        Ready = Online
     }
 }

@@ -151,5 +151,10 @@ namespace FenveZa.Parameters.Values
         ConnectionErrorResponseTypeMismatch = FailDataType,
         TypeMismatch = FailDataType,
         NVMReadOnlyAzDbuBit = FailNotWritable,
+        // Names the GT8 drive view tool parameters (FenveZa.Virgo.UI.Views.GT8.DriveViewCommon) use for a commit.
+        ChangesAccepted = Ok,
+        IncompletelyAccepted = OkConverted,
+        ChangesLimited = OkClamped,
+        NotParameterised = FailDoesNotExist,
     }
 }

@@ -31,10 +31,10 @@ namespace FenveZa.GuidedSetup.Shared.Mapper.Profiles
             // IContextHelpModel throws InvalidCastException here, so every IParameterModel passed
             // to this map must implement both interfaces.
             this.CreateMap<IParameterModel, IParameterViewModel>()
-                .ConvertUsing(ParameterModel_ViewModel);
+                .ConvertUsing(s => ParameterModel_ViewModel(s));
 
             this.CreateMap<IIoParameterModel, IIoParameterViewModel>()
-                .ConvertUsing(IoParameterModel_ViewModel);
+                .ConvertUsing(s => IoParameterModel_ViewModel(s));
 
             this.CreateMap<IParameterContentModel, ParameterContentViewModel.Builder>();
 

@@ -9,7 +9,6 @@ using FenveZa.GuidedSetup.Shared.Models.EncoderSlot;
 using FenveZa.GuidedSetup.Shared.Repositories;
 using FenveZa.GuidedSetup.Shared.Services.FeedbackService;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup;
-using FenveZa.SDK.Extensions.Controls.GuidedSetup.Extensions;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.Factories;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.Helpers;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.Models;
