@@ -89,6 +89,8 @@ namespace FenveZa.CommsServer
         // Names 015's EthernetAddressUpdater uses: no answer (yet), and an answer still to come.
         NO_RESPONSE = RESPONSE_TIMED_OUT,
         PENDING_RESPONSE = 3,
+        // Name the scope (039) uses: the link to the drive was lost (value chosen clear of the others).
+        RESPONSE_LOST_CONNECTION = -16,
     }
 
     /// <summary>Status of a parameter access, as a drive sends it (signed byte).</summary>
@@ -112,6 +114,11 @@ namespace FenveZa.CommsServer
         GOOD = OK,
         BAD_TIMEOUT = TIMEOUT,
         BAD_ERROR_RESPONSE = FAIL_READ,
+        // Names the scope (039) uses for a read's overall status; a drive gives the first
+        // parameter's status there. PARTIALLY_OK's value is chosen clear of the others.
+        ACCESS_OK = OK,
+        ACCESS_PARTIALLY_OK = 3,
+        ACCESS_NOT_OK = FAIL_DOES_NOT_EXIST,
     }
 
     /// <summary>How a parameter is addressed in a read or write request.</summary>

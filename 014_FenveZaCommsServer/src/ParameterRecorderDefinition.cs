@@ -18,12 +18,12 @@ namespace FenveZa.CommsServer
         /// Setting the data size below the size of the parameter to be recorded will result in losing the most significant bits
         /// of the recorded parameter.
         /// </summary>
-        public enum T_DATA_SIZE { SIZE1, SIZE8, SIZE16, SIZE32 }
+        public enum T_DATA_SIZE { SIZE1, SIZE8, SIZE16, SIZE32, ONE_BYTE = SIZE8 /* name the scope (039) uses */ }
 
         /// <summary>
         /// The rate to record
         /// </summary>
-        public enum T_RATE { EVERY_250US, EVERY_1MS, EVERY_4MS, BACKGROUND }
+        public enum T_RATE { EVERY_250US, EVERY_1MS, EVERY_4MS, BACKGROUND, RATE_250US = EVERY_250US, RATE_1MS = EVERY_1MS, RATE_4MS = EVERY_4MS /* names the scope (039) uses */ }
 
         #endregion
 

@@ -24,7 +24,11 @@ namespace FenveZa.CommsServer
             SIGNED_8_BIT,
             SIGNED_16_BIT,
             SIGNED_32_BIT,
-            SIGNED_32_BIT_COMPOSITE
+            SIGNED_32_BIT_COMPOSITE,
+            // Names the scope (039) uses.
+            NOT_ALLOCATED = DISABLED,
+            BYTE = SIGNED_8_BIT,
+            WORD = SIGNED_16_BIT,
         }
 
 #endregion

@@ -11,7 +11,7 @@ namespace FenveZa.Scope
     {
         public Tick[] Ticks { get; set; }
 
-        public void Regenerate(CoordinateRange range, Edge edge, PixelLength size, SKPaint paint, LabelStyle labelStyle)
+        public void Regenerate(CoordinateRange range, Edge edge, PixelLength size, Paint paint, LabelStyle labelStyle)
         {
             List<Tick> ticks = new List<Tick>();
 

@@ -1,6 +1,5 @@
 using NLog;
 using ScottPlot;
-using ScottPlot.Control;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -236,7 +235,7 @@ namespace FenveZa.Scope
                         {
                             Coordinates mouseLocation = this.Plot.GetCoordinates(mousePixel, line.Axes.XAxis, line.Axes.YAxis);
                             double searchRadius = 15;
-                            DataPoint point = line.Data.GetNearest(mouseLocation, this.Plot.LastRender, line.Axes.XAxis, line.Axes.YAxis, searchRadius);
+                            DataPoint point = line.GetNearest(mouseLocation, this.Plot.LastRender, (float)searchRadius);
 
                             if (point.IsReal)
                             {
@@ -719,7 +718,7 @@ namespace FenveZa.Scope
                     plotAttributes.SpanBeingDragged = null;
                     // Re-enables pan and zoom in case removal happens partway through a drag, when
                     // they were disabled.
-                    plotAttributes.Plot.PlotControl.Interaction.Enable();
+                    plotAttributes.Plot.PlotControl.UserInputProcessor.Enable();
                 }
             }
             _cursorsShown = false;
@@ -812,9 +811,10 @@ namespace FenveZa.Scope
             // Set up the Menu for this plot
 
             plot.Menu.Clear();
-            plot.Menu.Add(Properties.Resources.ResetZoomString, ResetZoomAndSyncSlider);
-            plot.Menu.Add(Properties.Resources.ExportToCSVString + " (.csv)", RequestCSVExport);
-            plot.Menu.Add(Properties.Resources.SaveConfigMenuString + " (.scp)", RequestSaveData);
+            Action<IPlotControl> requestCsvExport = RequestCSVExport, requestSaveData = RequestSaveData;
+            plot.Menu.Add(Properties.Resources.ResetZoomString, p => ResetZoomAndSyncSlider(plot));
+            plot.Menu.Add(Properties.Resources.ExportToCSVString + " (.csv)", p => requestCsvExport(plot));
+            plot.Menu.Add(Properties.Resources.SaveConfigMenuString + " (.scp)", p => requestSaveData(plot));
 
             plot.MouseLeftButtonDown -= Plot_MouseLeftButtonDown;
             plot.MouseLeftButtonDown += Plot_MouseLeftButtonDown;
@@ -1193,7 +1193,7 @@ namespace FenveZa.Scope
                     if (plotAttributes.SpanBeingDragged != null)
                     {
                         plotAttributes.SpanBeingDragged = null;
-                        plotAttributes.Plot.PlotControl.Interaction.Enable();
+                        plotAttributes.Plot.PlotControl.UserInputProcessor.Enable();
                     }
                 }
             }
@@ -1233,8 +1233,8 @@ namespace FenveZa.Scope
                             plotAttributes.SpanBeingDragged = GetSpanUnderMouse(plotAttributes.Plot, mouseX, mouseY);
                         }
 
-                        plotAttributes.Plot.PlotControl.Interaction.Disable(); // let the user drag the VA line without affecting the plot
-                        plotAttributes.Plot.PlotControl.Interaction.MouseUp(new Pixel(), ScottPlot.Control.MouseButton.Left);
+                        plotAttributes.Plot.PlotControl.UserInputProcessor.Disable(); // let the user drag the VA line without affecting the plot
+                        plotAttributes.Plot.PlotControl.UserInputProcessor.Process(new ScottPlot.Interactivity.UserActions.LeftMouseUp(new Pixel()));
                     }
 
                     this.FireCursorUpdated();

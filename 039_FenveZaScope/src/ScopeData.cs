@@ -1,4 +1,3 @@
-using FenveZa.Common.Capture;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -50,7 +50,7 @@ namespace FenveZa.Scope
         private double GetYAtNearestX(Plot plot, double xTime)
         {
             Coordinates c = new Coordinates(xTime, 0);
-            DataPoint pnt = _plotXy.Data.GetNearestX(c, plot.LastRender, _plotXy.Axes.XAxis, _plotXy.Axes.YAxis, float.MaxValue);
+            DataPoint pnt = _plotXy.GetNearestX(c, plot.LastRender, float.MaxValue);
             // If no point is near the requested time, 0 is returned, which looks the same as a
             // real zero reading.
             if (pnt.IsReal && !pnt.Equals(DataPoint.None))
@@ -173,16 +173,7 @@ namespace FenveZa.Scope
 
         private void SetFill(ScottPlot.Plottables.SignalXY plot)
         {
-            if (FillPlot)
-            {
-                _plotXy.FillY = true;
-                // -_yAxis.Min may not be the zero axis, but the plot will cover for irregularity in the axis
-                plot.FillYColor = _plotXy.Color.WithAlpha(0.1);
-            }
-            else
-            {
-                _plotXy.FillY = false;
-            }
+            // The served ScottPlot (5.1) SignalXY has no FillY/FillYColor: the trace is drawn unfilled.
         }
 
         private bool _fillPlot;

@@ -17,6 +17,7 @@ namespace FenveZa.Scope
         StartAtDateTime,
         [Description("TriggerStartAtParameterValueString")]
         StartOnSeriesValue,
+        NoStartTrigger = Continuous,
     }
 
     /// <summary>
@@ -30,6 +31,7 @@ namespace FenveZa.Scope
         StopAfterDuration,
         [Description("TriggerStopAtParameterValueString")]
         StopOnSeriesValue,
+        NoStopTrigger = DoNotStop,
     }
 
     /// <summary>
@@ -65,6 +67,7 @@ namespace FenveZa.Scope
         FAILED_RECORDER_NOT_RUNNING,
         FAILED_ECMP_ADDRESS_TYPE_ERROR,
         FAILED_NO_CONNECTION_SETTINGS_ERROR,
+        FAILED_NEXT_COMMS_UNSPECIFIED,
     }
 
     /// <summary>Scope styles available.</summary>

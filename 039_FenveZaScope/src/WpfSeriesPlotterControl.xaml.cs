@@ -105,7 +105,7 @@ namespace FenveZa.Scope
         private void SetMouseActions(WpfPlot plot)
         {
             // pan and zoom using the mouse
-            plot.Interaction.Enable();
+            plot.UserInputProcessor.Enable();
             // The default responses are cleared so that only the handlers below are active.
             plot.UserInputProcessor.UserActionResponses.Clear();
 
@@ -149,11 +149,11 @@ namespace FenveZa.Scope
             List<Plot> plots = new List<Plot>();
 
             // Each plot joins a shared layout engine over the plots added so far, so the stacked
-            // plots keep aligned data areas. The last plot's engine covers all four.
+            // plots keep aligned data areas: later plots match the first plot's data area.
             foreach (WpfPlot plot in _plots.WpfPlots)
             {
                 plots.Add(plot.Plot);
-                plot.Plot.Layout.LayoutEngine = new ScottPlot.LayoutEngines.Shared(plots);
+                if (plots.Count > 1) plot.Plot.Layout.LayoutEngine = new ScottPlot.LayoutEngines.MatchedDataRect(plots[0]);
 
                 if (plot.Visibility == Visibility.Visible)
                 {

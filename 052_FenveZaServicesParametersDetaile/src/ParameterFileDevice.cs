@@ -369,7 +369,7 @@ namespace FenveZa.Services.Parameters.DetailedParameterFile
             // Clears the filtered list and menus before the slot data, so the removal events
             // raised by the slot find nothing left to remove.
             _menuAccessor.Requery(this._parameters);
-            _slotData.Clear();
+            ((IFileValueProvider)_slotData).Clear();
         }
 
         public void AddMenu(FenveZa.Menus.IMenu menu)
@@ -502,6 +502,8 @@ namespace FenveZa.Services.Parameters.DetailedParameterFile
         {
             get { return _slotData.Type; }
         }
+
+        public string GetDiagnosticsIdentifier() => _slotData.GetDiagnosticsIdentifier();
 
 
 

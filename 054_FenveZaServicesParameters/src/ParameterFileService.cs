@@ -218,7 +218,7 @@ namespace FenveZa.Services.Parameters
       // other file needs a full classifier match unless the file property below says otherwise.
       MergeDeviceTypeRestriction typeRestriction = (file.FileType == ParameterFileType.Macro || loadOptions.HasFlag(ParameterFileLoadOptions.IgnoreDeviceClassifier))
                                                         ? MergeDeviceTypeRestriction.Family
-                                                        : MergeDeviceTypeRestriction.Full;
+                                                        : MergeDeviceTypeRestriction.FullMatch;
 
       // A "ClassifierCheck" property stored in the file overrides the restriction chosen above.
       // Any value other than "Family", "Full" or "None", or an absent property, keeps the
@@ -231,7 +231,7 @@ namespace FenveZa.Services.Parameters
           typeRestriction = MergeDeviceTypeRestriction.Family;
           break;
         case "Full":
-          typeRestriction = MergeDeviceTypeRestriction.Full;
+          typeRestriction = MergeDeviceTypeRestriction.FullMatch;
           break;
         case "None":
           typeRestriction = MergeDeviceTypeRestriction.None;
@@ -240,7 +240,7 @@ namespace FenveZa.Services.Parameters
 
       MergeResults mergeResult = deviceMergeManager.CanMerge(targetDevice, file, typeRestriction);
 
-      if (mergeResult == MergeResults.Compatible)
+      if (mergeResult == MergeResults.Ok)
       {
         // MergeOptions.None means the caller chose nothing. Factory files then load defaults and
         // set up slots, while other files merge only actual values. Both defaults allow devices
@@ -248,8 +248,8 @@ namespace FenveZa.Services.Parameters
         if (mergeOptions == MergeOptions.None)
         {
           mergeOptions = file.FileType == ParameterFileType.Factory
-                           ? MergeOptions.LoadDefaults | MergeOptions.AllowDevicesWithUserParameters | MergeOptions.SetupSlots
-                           : MergeOptions.OnlyActual | MergeOptions.AllowDevicesWithUserParameters;
+                           ? MergeOptions.DriveAndOptions
+                           : MergeOptions.DriveAndMatchingOptions;
         }
 
         // An explicit load confirmation takes the place of the slot-change prompt. When
@@ -263,7 +263,7 @@ namespace FenveZa.Services.Parameters
             return ParameterFileLoadResult.Cancelled;
           }
         }
-        else if (mergeOptions.HasFlag(MergeOptions.SetupSlots))
+        else if (mergeOptions.HasFlag(MergeOptions.DriveAndOptions))
         {
           // check whether any slots will be removed
           string slotremovalmessage = "";
@@ -333,7 +333,7 @@ namespace FenveZa.Services.Parameters
         string mergeOptionsParameterValue = ((PropertyCollection.IPropertyCollection) file).GetPropertyValue("MergeFlags", (string) null);
 
         MergeOptions parsedMergeOptions;
-        if (!string.IsNullOrEmpty(mergeOptionsParameterValue) && Enum.TryParse(mergeOptionsParameterValue, out parsedMergeOptions))
+        if (!string.IsNullOrEmpty(mergeOptionsParameterValue) && System.Enum.TryParse(mergeOptionsParameterValue, out parsedMergeOptions))
         {
           mergeOptions = parsedMergeOptions;
         }
@@ -341,7 +341,7 @@ namespace FenveZa.Services.Parameters
         // Clear any slot data that belongs to the master device family.
         foreach (var slot in file.Slots.Where((t) => t.Classifier.Family.Value == MasterDeviceFamily))
         {
-          slot.Clear();
+          ((IFileValueProvider)slot).Clear();
         }
 
         // Defaulting happens before the merge, so values from the file overwrite the defaults
@@ -368,17 +368,17 @@ namespace FenveZa.Services.Parameters
       // directly. After a merge, the merge's own result is mapped instead.
       switch (mergeResult)
       {
-        case MergeResults.Compatible:
+        case MergeResults.Ok:
           loadResult = ParameterFileLoadResult.Success;
           errorMessage = string.Empty;
           break;
-        case MergeResults.Incompatible:
+        case MergeResults.DeviceMismatch:
           // A missing classifier or product on either side is filled with the user-cancelled text
           // so the format call never receives a null argument.
           errorMessage = string.Format(Strings.SR.ParFileLoadIncompatibleTargetDevice, targetDevice.Classifier?.Product?.ToString() ?? Strings.SR.ParFileLoadUserCancelled, file.Classifier?.Product?.ToString() ?? Strings.SR.ParFileLoadUserCancelled);
           loadResult = ParameterFileLoadResult.IncompatibleTarget;
           break;
-        case MergeResults.Mismatch:
+        case MergeResults.SlotMismatch:
           errorMessage = string.Format(Strings.SR.ParFileLoadSlotMismatch);
           loadResult = ParameterFileLoadResult.SlotMismatch;
           break;

@@ -6,6 +6,7 @@ using FenveZa.Common;
 using FenveZa.Common.Devices;
 using FenveZa.Common.Weak;
 using FenveZa.Devices;
+using FenveZa.DeviceSupport;
 using FenveZa.Menus;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
@@ -320,6 +321,10 @@ namespace FenveZa.Services.Parameters.ParameterManager
         {
             get { return _dbDevice.OnlineState; }
         }
+
+        public bool IsOnline => _dbDevice.IsOnline;
+
+        public string GetDiagnosticsIdentifier() => _dbDevice.GetDiagnosticsIdentifier();
 
         public event OnlineStateChanged OnlineStateChanged;
         /// <summary>

@@ -2,7 +2,7 @@
 using System.ComponentModel.Composition;
 using System;
 using FenveZa.Parameters;
-using FenveZa.Parameters.ParameterFile;
+using FenveZa.Devices;
 
 using FenveZa.Services.Parameters.Legacy;
 using FenveZa.Services.Devices;
@@ -42,7 +42,7 @@ namespace FenveZa.Services.Parameters.SPParameterFileConverter
 
       // The output path is written straight into the field, so ConvertedParameterFile can see a
       // converted file even when this method later returns MatchingIssue.
-      ParameterFileStatus res = legacyParemterFileXml.ConvertLegacyFile(out  _convertedFile);
+      ParameterFileStatus res = legacyParemterFileXml.ConvertLegacyFile(out  _convertedFile, targetDrive);
       if (res != ParameterFileStatus.Ok)
       {
         return res;
@@ -53,7 +53,7 @@ namespace FenveZa.Services.Parameters.SPParameterFileConverter
       {
         DecimalSeparator = legacyParemterFileXml.DecimalSeparator, 
         OutputParfile = _convertedFile,
-          DriveType =legacyParemterFileXml.DriveType,
+          DriveType =legacyParemterFileXml.SourceDriveType,
           DriveMode = legacyParemterFileXml.DriveMode,
           DriveName = legacyParemterFileXml.DriveName,
           DriveRegion = legacyParemterFileXml.DriveRegion,

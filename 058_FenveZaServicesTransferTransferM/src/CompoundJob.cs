@@ -10,6 +10,7 @@ using FenveZa.Transfers;
 
 namespace FenveZa.Services.Transfer.TransferManager
 {
+    using Parameters = FenveZa.Parameters;
     /// <summary>
     /// A compound job; aggregates multiple transfer jobs together
     /// so that they execute sequentially.

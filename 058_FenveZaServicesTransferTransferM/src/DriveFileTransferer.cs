@@ -3,8 +3,8 @@ namespace FenveZa.Services.Transfer.TransferManager
     using System.ComponentModel.Composition;
     using System.IO;
     using FenveZa.Devices;
-    using FenveZa.Services.Devices.Connections;
-    using FenveZa.Services.Transfer.Contracts;
+    using FenveZa.Connection;
+    using FenveZa.Transfers;
     using NLog;
 
     #region Exports

@@ -5,10 +5,7 @@ using System.Linq;
 using FenveZa.Common.Utils;
 using FenveZa.Devices;
 using FenveZa.Parameters;
-using FenveZa.Services.Contracts;
-using FenveZa.Services.Devices.Connections;
-using FenveZa.Services.Transfer.Contracts;
-using FenveZa.Services.Devices.Contracts;
+using FenveZa.Transfers;
 
 namespace FenveZa.Services.Transfer.TransferManager
 {

@@ -5,13 +5,12 @@ using System.Collections.Generic;
 using FenveZa.Parameters.Values;
 using FenveZa.Connection;
 using FenveZa.Transfers;
-using FenveZa.TargetFirmware;
 using FenveZa.Devices;
 using FenveZa.Core;
-using FenveZa.Services.Common.Strings;
 
 namespace FenveZa.Services.Transfer.TransferManager
 {
+    using Parameters = FenveZa.Parameters;
     /// <summary>
     /// A job which writes a file from the PC to a device. (SingleJobTransfer).
     /// </summary>

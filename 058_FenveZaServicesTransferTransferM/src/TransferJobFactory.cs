@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 
 using FenveZa.Connection;
-using FenveZa.Core.Transfers;
 using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Transfers;

@@ -906,7 +906,7 @@ namespace FenveZa.Virgo.Project.Projects
                 else if (obj is VisualStructure)
                     drive = ((VisualStructure)obj).FindAncestor<IDrive>();
                 else if (obj is CTItem)
-                    drive = CTItem.RecursiveParentLookup<IDrive>(obj as CTItem);
+                    drive = CTItem.RecursiveParentLookup<IDrive>(obj as CTItem) as IDrive;
                 else if (obj is IParameter)
                     drive = FindDrive(((IParameter)obj).Owner, mustBeInProject);
                 else if (obj is IMenu)

@@ -14,6 +14,12 @@ namespace FenveZa.Virgo.ProjectActivity
         PromptUser = 0,
         Force = 1,
         Never = 2,
+        // Names callers use for the same choices (Save asks for the non-volatile save).
+        AskUser = PromptUser,
+        Save = Force,
+        None = Never,
+        DoNotSaveNVValues = Never,
+        DiscardChanges = Never,
     }
 
     /// <summary>
@@ -27,5 +33,11 @@ namespace FenveZa.Virgo.ProjectActivity
         /// </summary>
         Default = 0u,
         IgnoreFailures = 1u,
+        // Names callers use: None and PartialSuccess stand for Default and IgnoreFailures.
+        None = Default,
+        PartialSuccess = IgnoreFailures,
+        ForceShutdown = 2u,
+        NoRestartDrives = 4u,
+        WaitForCompletion = 8u,
     }
 }

@@ -11,6 +11,12 @@ namespace FenveZa.Virgo.ProjectActivity
         Default = 0,
         ForceProjectToMatch = 1 << 0,
         IgnoreFailures = 1 << 1,
-        DontValidate = 1 << 2
+        DontValidate = 1 << 2,
+        // Names Project.GoOnline uses: ConnectAll connects despite mismatches (the project is made to match),
+        // PartialSuccess goes on past failures, Warn asks the user about mismatches.
+        None = Default,
+        ConnectAll = ForceProjectToMatch,
+        PartialSuccess = IgnoreFailures,
+        Warn = 1 << 3
     }
 }

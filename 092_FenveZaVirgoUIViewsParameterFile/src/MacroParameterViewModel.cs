@@ -10,7 +10,6 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
     using FenveZa.Devices;
     using FenveZa.Menus;
     using FenveZa.Parameters;
-    using FenveZa.Parameters.ParameterFile;
     using FenveZa.Services.Devices.Parameters;
     using FenveZa.Slots;
     using FenveZa.Virgo.UI.Views.ParameterFileEditor.Properties;

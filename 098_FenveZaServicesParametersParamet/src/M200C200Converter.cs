@@ -1,6 +1,5 @@
 using QuaneniaSoftware.Windows.Controls;
 using FenveZa.Common.Utils.General;
-using FenveZa.Common.Validation;
 using FenveZa.Devices;
 using FenveZa.Devices.Implementation;
 using FenveZa.Parameters;
@@ -105,7 +104,7 @@ namespace FenveZa.Services.Parameters.ParameterFileConverters
             // reset the classifier.
             Classifier classifier = new Classifier
             {
-                DeviceType = DeviceType.CT_DRIVE,
+                DeviceType = DeviceType.Drive,
                 Family = new Family(OLYFamilyName, OLYFamilyCode),
                 Product = new Product(C200ProductName, IsM200 ? C200ProductCode : C300ProductCode),
                 DeviceName = IsM200 ? C200ProductName : C300ProductName,

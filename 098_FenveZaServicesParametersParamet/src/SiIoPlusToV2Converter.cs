@@ -419,7 +419,7 @@ namespace FenveZa.Services.Parameters.ParameterFileConverters
             int setupMenuNo = 0;
             foreach (IMenu menu in drive.Menus)
             {
-                if (menu.Type == MenuSubType.Option && menu.SlotNumber == slotNumber)
+                if (menu.Type == MenuSubType.OptionSetup && menu.SlotNumber == slotNumber)
                 {
                     setupMenuNo = menu.Number;
                     break;

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using FenveZa.Common.Utils.MVVM.Commands;
 using FenveZa.Core;
 using FenveZa.Devices;
+using FenveZa.Transfers;
 using FenveZa.Services.Transfer.Strings;
 
 using FenveZa.ActivityShell.Contracts.UI;
@@ -55,7 +56,7 @@ namespace FenveZa.Services.Transfer
 				throw new ArgumentException("Restore command requires an IDevice");
 			}
 			/*Store the user's selected save path*/
-			string userSelectedSavePath = FenveZa.Core.IoC.GetInstance<ITransferFileSaver>().GetUserSelectedSavePath(TransferType.ProgramTransfer);
+			string userSelectedSavePath = FenveZa.Core.IoC.GetInstance<ITransferFileSaver>().GetUserSelectedSavePath(TransferType.ProgramTransfer, string.Empty);
 			// An empty path means the user cancelled the save dialog, so no transfer starts.
 			if (!string.IsNullOrEmpty(userSelectedSavePath))
 			{

@@ -1,5 +1,6 @@
 using FenveZa.Devices;
-using FenveZa.Services.Devices.Connections;
+using FenveZa.Connection;
+using FenveZa.Transfers;
 
 namespace FenveZa.Services.Transfer
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 using FenveZa.Devices;
-using FenveZa.Services.Devices.Connections;
+using FenveZa.Transfers;
 using FenveZa.Parameters;
 
 namespace FenveZa.Services.Transfer

@@ -2,6 +2,7 @@ using System;
 
 using FenveZa.Devices;
 using FenveZa.Parameters;
+using FenveZa.Transfers;
 
 namespace FenveZa.Services.Transfer
 {

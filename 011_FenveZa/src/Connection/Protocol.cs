@@ -29,6 +29,10 @@ namespace FenveZa.Connection
         Network = Ethernet,
         TwinCatAds = TwinCATADS,
         // Name 162's new drive dialog uses for drives reached over Ethernet.
-        EthernetSerialTunnel = Ethernet
+        EthernetSerialTunnel = Ethernet,
+        // Names the scope (039) uses: ETHERNET, and a link whose protocol is registered for the
+        // address (014 CustomProtocolManager).
+        ETHERNET = Ethernet,
+        Custom = 9
     }
 }

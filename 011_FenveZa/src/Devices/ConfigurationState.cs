@@ -30,6 +30,10 @@ namespace FenveZa.Devices
         // only (model mode), set up offline through a parameter file, and edited as a project.
         ModelMode = 17,
         DriveConfiguringOffline = 18,
-        Authoring = 19
+        Authoring = 19,
+        // The name 090's reference guide view uses for a device whose configuration is in place.
+        Present = Configured,
+        // The device data is being loaded from the database (the block diagrams view, 087, re-reads the drive mode after it).
+        DatabaseLoad = 20
     }
 }

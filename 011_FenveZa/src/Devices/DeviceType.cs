@@ -24,6 +24,9 @@ namespace FenveZa.Devices
         // A PLC module (device support, FenveZa.DeviceSupport).
         Plc
         ,
+        // A virtual device (not in a slot); the parameter listings (FenveZa.Virgo.Common.DriveControls) give its parameters slot 0.
+        Virtual
+        ,
         // The name device support (FenveZa.DeviceSupport) uses for a drive.
         Device = Drive,
         /// <summary>The name the device manager (046) uses for a drive product.</summary>

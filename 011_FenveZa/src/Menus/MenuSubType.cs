@@ -77,6 +77,8 @@ namespace FenveZa.Menus
     ManagementMenu = Slot,
     MMP = Slot,
     // The drive control menu of a slot the autotune (FenveZa.SDK.Extensions.Controls) looks for.
-    Control = Module + 1
+    Control = Module + 1,
+    // A menu of IP address parameters (FenveZa.Virgo.Common.DriveControls lists them under slot 0).
+    IPAddress
   }
 }

@@ -526,7 +526,7 @@ namespace FenveZa.Comms.Discovery
 				rtuArguments.ComPorts = comPorts;
 
 				netExplorerArguments.RTUArguments = rtuArguments;
-				netExplorerArguments.WhichProtocols |= NetworkExplorerArguments.T_EXPLORE_FLAGS.ExploreRTUBus;
+				netExplorerArguments.WhichProtocols |= NetworkExplorerArguments.T_EXPLORE_FLAGS.RTU;
 			}
 
 			if (ScanEthernet)
@@ -552,7 +552,7 @@ namespace FenveZa.Comms.Discovery
 					ethernetArguments.SubnetMaskOrEndAddress = NetmaskOrEndAddress;
 				}
 				netExplorerArguments.EthernetArguments = ethernetArguments;
-				netExplorerArguments.WhichProtocols |= NetworkExplorerArguments.T_EXPLORE_FLAGS.ExploreEthernetBus;
+				netExplorerArguments.WhichProtocols |= NetworkExplorerArguments.T_EXPLORE_FLAGS.ETHERNET;
 			}
 			
 			if (this.ScanTwinCATADS)
@@ -563,13 +563,13 @@ namespace FenveZa.Comms.Discovery
 				if (twincatEngine != null)
 				{
 					netExplorerArguments.CustomArguments = new INetworkExplorerCustomArguments[] { twincatEngine.CreateNetworkArguments(this.TwinCATControllerAMSNetId) };
-					netExplorerArguments.WhichProtocols |= NetworkExplorerArguments.T_EXPLORE_FLAGS.ExploreCustomBus;
+					netExplorerArguments.WhichProtocols |= NetworkExplorerArguments.T_EXPLORE_FLAGS.CUSTOM;
 				}				
 			}
 
 			if (ScanBluetoothLE)
 			{
-				netExplorerArguments.WhichProtocols |= NetworkExplorerArguments.T_EXPLORE_FLAGS.ExploreBLEBus;
+				netExplorerArguments.WhichProtocols |= NetworkExplorerArguments.T_EXPLORE_FLAGS.BLE;
 			}
 
 			// These two flags are set whatever protocols are enabled.

@@ -106,7 +106,7 @@ namespace FenveZa.Comms.Discovery
         /// discovery protocol changes, so a UI can show progress.
         /// </summary>
         event CommsServer.NetworkExplorer.LookingForNodeHandler LookingForNode;
-        event EventHandler<LookingOnNetworkEventArgs> LookingOnNetwork;
+        event EventHandler<CommsServer.LookingOnNetworkEventArgs> LookingOnNetwork;
         event EventHandler<CommsServer.EventArguments.DiscoveryProtocolChangedEventArgs> DiscoveryProtocolChanged;
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using FenveZa.CommsServer;
+using CommsAddress = FenveZa.Connection.CommsAddress;
 using FenveZa.CommsServer.Utils;
 
 namespace FenveZa.Comms.Discovery

@@ -1,5 +1,4 @@
 using System.Windows.Media.Imaging;
-using FenveZa.Comms.ControlStandard;
 using FenveZa.Comms.Helpers;
 using FenveZa.CommsServer;
 using FenveZa.Connection;

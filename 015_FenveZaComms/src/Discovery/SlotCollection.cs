@@ -22,7 +22,7 @@ namespace FenveZa.Comms.Discovery
             // Go over the slots now
             for (var slotId = 1; slotId <= slots; slotId++)
             {
-                var type = slotId == drive.InternalSlotId ? SlotType.Internal : SlotType.Option;
+                var type = slotId == drive.InternalSlotId ? SlotType.Internal : SlotType.User;
                 Add(new NetworkScanSlot(drive, slotId, type));
             }
         }

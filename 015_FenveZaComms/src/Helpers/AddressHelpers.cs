@@ -5,7 +5,7 @@ namespace FenveZa.Comms.Helpers
 {
     public static class AddressHelpers
     {
-        public static CommsAddress Convert(FenveZa.CommsServer.CommsAddress address, int comport = 0, int tcpport = 0)
+        public static CommsAddress Convert(CommsAddress address, int comport = 0, int tcpport = 0)
         {
             CommsAddress newAddr;
             if (address.IsIPBased)
@@ -22,10 +22,10 @@ namespace FenveZa.Comms.Helpers
             return newAddr;
         }
 
-        public static FenveZa.CommsServer.CommsAddress Convert(CommsAddress address)
+        public static CommsAddress Convert(CommsAddress address)
         {
             // Round-trips through the string form.
-            return FenveZa.CommsServer.CommsAddress.Parse((string)address);
+            return CommsAddress.Parse((string)address);
         }
     }
 }

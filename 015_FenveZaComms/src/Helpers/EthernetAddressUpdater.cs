@@ -1,6 +1,8 @@
 using FenveZa.Comms.Discovery;
 using FenveZa.CommsServer;
 using FenveZa.Connection;
+using Network;
+using Protocol = FenveZa.CommsServer.Protocol;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -366,7 +368,7 @@ namespace FenveZa.Comms.Helpers
 
             // Wait for updated address result so it can be checked (if requested)
             if (result == AddressUpdateResult.Ok
-                && args.options != AddressUpdateOptions.UpdateAddress)
+                && args.options != AddressUpdateOptions.UpdateOnly)
             {
                 if (args.options == AddressUpdateOptions.UpdateAndWait)
                 {

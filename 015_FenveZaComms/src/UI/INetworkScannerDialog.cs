@@ -4,6 +4,7 @@ using System.Windows;
 using FenveZa.Comms.Discovery;
 using System.Windows.Media;
 using FenveZa.CommsServer;
+using CommsAddress = FenveZa.Connection.CommsAddress;
 
 namespace FenveZa.Comms.UI {
     /// <summary>

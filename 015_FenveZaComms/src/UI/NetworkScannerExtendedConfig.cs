@@ -1,5 +1,4 @@
 using System;
-using FenveZa.Comms.ControlStandard;
 using FenveZa.Comms.Discovery;
 
 namespace FenveZa.Comms.UI

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 
-using FenveZa.Services.Contracts.Ioc;
 using FenveZa.GuidedSetup.Shared.GuidedSetup;
 using Ninject;
 

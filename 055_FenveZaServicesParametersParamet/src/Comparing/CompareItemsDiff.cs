@@ -1,3 +1,4 @@
+using FenveZa.Parameters;
 using FenveZa.Services.Devices;
 using FenveZa.Services.Devices.Comparison;
 

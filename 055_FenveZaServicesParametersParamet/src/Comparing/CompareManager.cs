@@ -40,7 +40,7 @@ namespace FenveZa.Services.Parameters.ParameterManager.Comparing
             return FenveZa.Parameters.ParameterManager.CanCompare(source, target, typeRestriction);
         }
 
-        public CompareResults Compare(IDevice source, IDevice target, out List<CompareDifference> parameters, CompareOptions options = CompareOptions.Values, CompareRestrictions typeRestriction = CompareRestrictions.None)
+        public CompareResults Compare(IDevice source, IDevice target, out List<CompareDifference> parameters, CompareOptions options = CompareOptions.None, CompareRestrictions typeRestriction = CompareRestrictions.None)
         {
             return FenveZa.Parameters.ParameterManager.Compare(source, target, out parameters, options, typeRestriction);
         }

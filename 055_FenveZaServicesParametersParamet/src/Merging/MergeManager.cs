@@ -23,12 +23,12 @@ namespace FenveZa.Services.Parameters.ParameterManager.Merging
         /// The library call takes source before target, the reverse of this interface, so arguments
         /// are swapped on every forward here.
         /// </summary>
-        public MergeResults CanMerge(object target, object source, MergeDeviceTypeRestriction typeRestriction = MergeDeviceTypeRestriction.AllowSameSeries)
+        public MergeResults CanMerge(object target, object source, MergeDeviceTypeRestriction typeRestriction = MergeDeviceTypeRestriction.Family)
         {
             return FenveZa.Parameters.ParameterManager.CanMerge(source, target, typeRestriction);
         }
 
-        public MergeResults Merge(MergeOptions options, IDevice target, IDevice source, MergeDeviceTypeRestriction typeRestriction = MergeDeviceTypeRestriction.AllowSameSeries)
+        public MergeResults Merge(MergeOptions options, IDevice target, IDevice source, MergeDeviceTypeRestriction typeRestriction = MergeDeviceTypeRestriction.Family)
         {
             return FenveZa.Parameters.ParameterManager.Merge(source, target, options, typeRestriction, DeviceProvider);
         }
@@ -37,17 +37,17 @@ namespace FenveZa.Services.Parameters.ParameterManager.Merging
         /// Defaults to ignoring warnings, unlike the other overloads, which require explicit
         /// options.
         /// </summary>
-        public MergeResults Merge(IParameters target, IParameters source, MergeOptions options = MergeOptions.IgnoreWarnings)
+        public MergeResults Merge(IParameters target, IParameters source, MergeOptions options = MergeOptions.DriveOnly)
         {
             return FenveZa.Parameters.ParameterManager.Merge(source, target, options);
         }
 
-        public MergeResults Merge(MergeOptions options, IParameterFile target, IParameterFile source, MergeDeviceTypeRestriction typeRestriction = MergeDeviceTypeRestriction.AllowSameSeries)
+        public MergeResults Merge(MergeOptions options, IParameterFile target, IParameterFile source, MergeDeviceTypeRestriction typeRestriction = MergeDeviceTypeRestriction.Family)
         {
             return FenveZa.Parameters.ParameterManager.Merge(source, target, options, typeRestriction);
         }
 
-        public MergeResults Merge(MergeOptions options, IDevice target, IParameterFile source, MergeDeviceTypeRestriction typeRestriction = MergeDeviceTypeRestriction.AllowSameSeries)
+        public MergeResults Merge(MergeOptions options, IDevice target, IParameterFile source, MergeDeviceTypeRestriction typeRestriction = MergeDeviceTypeRestriction.Family)
         {
             return FenveZa.Parameters.ParameterManager.Merge(source, target, options, typeRestriction, DeviceProvider);
         }
@@ -60,12 +60,12 @@ namespace FenveZa.Services.Parameters.ParameterManager.Merging
         /// <summary>
         /// Custom menu merges default to including mismatched regions.
         /// </summary>
-        public MergeResults MergeCustomMenus(IDevice target, IFileValueProvider source, MergeOptions options = MergeOptions.IncludeMismatchedRegion)
+        public MergeResults MergeCustomMenus(IDevice target, IFileValueProvider source, MergeOptions options = MergeOptions.DriveAndOptions)
         {
             return FenveZa.Parameters.ParameterManager.MergeCustomMenus(source, target, options);
         }
 
-        public MergeResults MergeCustomMenus(IParameterFile target, IDevice source, MergeOptions options = MergeOptions.IncludeMismatchedRegion)
+        public MergeResults MergeCustomMenus(IParameterFile target, IDevice source, MergeOptions options = MergeOptions.DriveAndOptions)
         {
             return FenveZa.Parameters.ParameterManager.MergeCustomMenus(source, target, options);
         }

@@ -6,14 +6,11 @@ using System.IO;
 using System.Linq;
 using FenveZa.Common.Utils.MVVM.ViewModels;
 using FenveZa.Common.Utils.MVVM;
-using FenveZa.Common.Utils.Application;
-using FenveZa.Common.DynamicFilterRestGenerator.ViewModel;
 using FenveZa.Slots;
 using FenveZa.Devices.Implementation;
 using FenveZa.Devices;
 using FenveZa.Parameters.Values;
 using FenveZa.Parameters;
-using FenveZa.Parameters.ParameterInformation;
 
 namespace FenveZa.Services.Parameters.SPParameterFileConverter.ViewModel
 {

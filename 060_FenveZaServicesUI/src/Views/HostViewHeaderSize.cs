@@ -7,6 +7,8 @@ namespace FenveZa.Services.UI.Views
     {
         Normal,
         Compact,
-        None
+        None,
+        // Name 091's parameter compare view info uses.
+        Small = Compact
     }
 }

@@ -7,6 +7,11 @@ namespace FenveZa.Services.UI.Views
     {
         LiveOnly,
         OfflineOnly,
-        Both
+        Both,
+        // Names 091 (parameter compare) and 090 (parameter reference guide) view infos use.
+        Offline = OfflineOnly,
+        AssociatedObject = Both,
+        // The name the block diagrams view (087) uses: parameter data, live or offline.
+        Parameter = Both
     }
 }

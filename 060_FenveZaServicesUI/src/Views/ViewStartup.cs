@@ -7,6 +7,13 @@ namespace FenveZa.Services.UI.Views
     {
         Never,
         Always,
-        Optional
+        Optional,
+        /// <summary>The view a device opens first (086 InitialViewHelper).</summary>
+        InitialView,
+        // Names 091 (parameter compare, opened by its commands) and 090 (reference guide of a configured device) use.
+        OnDemand = Optional,
+        ConfiguredDevice = Optional,
+        // The name the block diagrams view (087) uses: opened by the user.
+        Manual = Optional
     }
 }

@@ -6,6 +6,9 @@ namespace FenveZa.Services.UI.Views
     public enum ViewTitleFormat
     {
         Default,
-        TitleOnly
+        TitleOnly,
+        // Names the block diagrams (087) and parameter listings (088) view infos use.
+        Auto = Default,
+        Generic = TitleOnly
     }
 }

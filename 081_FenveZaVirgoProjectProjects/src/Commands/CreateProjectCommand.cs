@@ -69,7 +69,7 @@ namespace FenveZa.Virgo.Project.Projects.Commands
                     return;
                 }
             }
-            NewProjectDialog newProject = new NewProjectDialog();
+            Dialogs.NewProjectDialog newProject = new Dialogs.NewProjectDialog();
 
             // ShowDialog returns bool?, so comparing with true treats a cancelled or null result
             // as no.

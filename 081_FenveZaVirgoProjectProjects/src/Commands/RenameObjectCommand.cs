@@ -98,7 +98,7 @@ namespace FenveZa.Virgo.Project.Projects.Commands
 			// warning.
 			if (true == renameDialog.ShowDialog())
 				if (false == selectedObject.Rename(renameDialog.NewName))
-					MessageDialog.Warning(SR.RenameObjectCommandFailed, Text, null, MessageBoxFlags.OK);
+					MessageDialog.Warning(SR.RenameObjectCommandFailed, Text, null, MessageBoxFlags.None);
 		}
 
 		#endregion

@@ -91,7 +91,7 @@ namespace FenveZa.Virgo.Project.Projects.Dialogs
                 // Falls back to a generic message when the object gives no reason; the dialog
                 // stays open.
                 MessageDialog.Warning(string.IsNullOrEmpty(message) ? SR.RenameDialogErrorDefault : message,
-                                      SR.RenameDialogErrorTitle, null, MessageBoxFlags.OK);
+                                      SR.RenameDialogErrorTitle, null, MessageBoxFlags.None);
                 return;
             }
 

@@ -3,7 +3,6 @@ using FenveZa.Core.Data;
 using FenveZa.Common.Devices;
 using FenveZa.Devices;
 using FenveZa.Slots;
-using FenveZa.Services.UI.ExtensionMethods;
 using FenveZa.Services.UI.Views;
 using FenveZa.Virgo.ProjectActivity;
 using FenveZa.Virgo.ProjectActivity.Drives.Management;

@@ -244,7 +244,7 @@ namespace FenveZa.Virgo.Project.Projects.Management
                 }
                 else
                 {
-                    MessageDialog.Warning(SR.ProjectCreationFailed, SR.ProjectCreationFailedTitle, null, MessageBoxFlags.OK);
+                    MessageDialog.Warning(SR.ProjectCreationFailed, SR.ProjectCreationFailedTitle, null, MessageBoxFlags.None);
                 }
             }
 

@@ -17,6 +17,10 @@ namespace FenveZa.Virgo.ProjectActivity.Archiving
         //! Indicates that a problem occurred when converting the DB
         ConversionFailure,
         //! Indicates that a problem occurred when extracting the DB from the archive
-        ExtractionFailure
+        ExtractionFailure,
+        // Names callers use for the same results.
+        NoError = Success,
+        Loaded = Success,
+        FatalError = LoadFail
     }
 }

@@ -7,6 +7,10 @@ namespace FenveZa.Virgo.ProjectActivity.Templates
     {
         Generic,
         CreateFromNetwork,
-        User
+        User,
+        // Names callers use: CreateProject is the blank project, Builtin and Online the network-scan templates.
+        CreateProject = Generic,
+        Builtin = CreateFromNetwork,
+        Online = CreateFromNetwork
     }
 }

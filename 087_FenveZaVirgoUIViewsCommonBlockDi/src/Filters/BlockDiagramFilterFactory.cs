@@ -7,7 +7,6 @@ using FenveZa.Devices;
 using FenveZa.Menus;
 using FenveZa.Services.Devices;
 using FenveZa.Slots;
-using FenveZa.Virgo.UI.Views.Common.BlockDiagrams.Properties;
 using FenveZa.Virgo.UI.Views.Common.BlockDiagrams.Strings;
 using FenveZa.Virgo.UI.Views.Common.BlockDiagrams.Views;
 

@@ -3,7 +3,6 @@ using FenveZa.ActivityShell.UI.Ribbon;
 using FenveZa.Common.Utils;
 using FenveZa.Common.Utils.MVVM.Commands;
 using FenveZa.Core;
-using FenveZa.Virgo.UI.Views.Common.BlockDiagrams.Properties;
 using FenveZa.Virgo.UI.Views.Common.BlockDiagrams.Strings;
 using FenveZa.Virgo.UI.Views.Common.BlockDiagrams.Views;
 

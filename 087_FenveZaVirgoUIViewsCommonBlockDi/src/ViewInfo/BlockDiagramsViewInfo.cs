@@ -4,7 +4,6 @@ using FenveZa.ActivityShell.UI.VisualStructure;
 using FenveZa.Common.Utils;
 using FenveZa.Devices;
 using FenveZa.Menus;
-using FenveZa.Services.UI.Resources;
 using FenveZa.Services.UI.Views;
 using FenveZa.Virgo.ProjectActivity.UI;
 using FenveZa.Virgo.UI.Views.Common.BlockDiagrams.Strings;

@@ -7,8 +7,6 @@ using FenveZa.ActivityShell.Application.Objects;
 using FenveZa.ActivityShell.UI.Ribbon;
 using FenveZa.ActivityShell.UI.VisualStructure;
 using FenveZa.Common.Utils.MVVM.ViewModels;
-using FenveZa.Core.Packages;
-using FenveZa.Core.Services;
 using FenveZa.Devices;
 using FenveZa.Menus;
 using FenveZa.Parameters;

@@ -563,7 +563,7 @@ namespace FenveZa.Virgo.UI.Views.Common.BlockDiagrams.Views
 
                         info.AddedToDataLoop = BlockDiagramWinFormsHost.VariantTrue;
                     }
-                    info.Type = p.Type;
+                    info.Type = p.Type == ParameterType.String ? enmParameterType.ParTypeString : (enmParameterType)p.Type;
                     info.Caption = p.Caption;
                     info.Description = p.Caption;
                     info.Units = p.UnitSymbol;

@@ -69,7 +69,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.TemplateSelectors
                     case ParameterType.Numerical:
                         // A numerical parameter shown in binary gets its own template. Every other
                         // display format uses the numeric one.
-                        if (parameter.DisplayFormat == DisplayFormat.Binary)
+                        if (parameter.DisplayFormat == (int)FenveZa.Parameters.Values.ParameterDisplayFormat.Binary)
                         {
                             return this.BinaryParameterDataTemplate;
                         }

@@ -4,6 +4,7 @@ using FenveZa.Connection;
 using System.Net;
 using System.Net.NetworkInformation;
 using FenveZa.CommsServer;
+using FenveZa.Comms.Discovery;
 
 namespace FenveZa.Services.Discovery
 {
@@ -155,7 +156,7 @@ namespace FenveZa.Services.Discovery
     /// <summary>
     /// Event handler for a discovery looking for node event
     /// </summary>
-    public delegate void LookingForNodeHandler(FenveZa.CommsServer.CommsAddress nodeAddress, FenveZa.CommsServer.Protocol protocol);
+    public delegate void LookingForNodeHandler(FenveZa.Connection.CommsAddress nodeAddress, FenveZa.CommsServer.Protocol protocol);
 
     /// <summary>
     /// Event handler for a discovery looking on network event

@@ -1,5 +1,6 @@
 using System;
 using FenveZa.CommsServer;
+using FenveZa.CommsServer.Utils;
 using FenveZa.Connection;
 
 namespace FenveZa.Services.Discovery

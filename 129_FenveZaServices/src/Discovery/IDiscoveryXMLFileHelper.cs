@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using FenveZa.Comms.Discovery;
 
 namespace FenveZa.Services.Discovery
 {

@@ -274,6 +274,12 @@ namespace FenveZa.Virgo.Project.Dialogs.Contexts
 
         public IDictionary<Int32, IClassifier> OptionModules { get; set; }
 
+        /// <summary>
+        /// Whether the new drive has a four-quadrant power stage (the drive factory then sets its power stage
+        /// identifier).
+        /// </summary>
+        public bool FourQuadrantPowerStage { get; set; }
+
         #endregion
 
         #region Methods

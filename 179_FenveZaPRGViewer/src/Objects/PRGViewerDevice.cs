@@ -1,4 +1,3 @@
-using FenveZa.Common.Network.Device;
 using FenveZa.Devices;
 
 namespace FenveZa.PRG_Viewer.Objects

@@ -54,6 +54,11 @@ namespace CefSharp
             return new ResourceHandler { Stream = stream, MimeType = mimeType };
         }
 
+        public static ResourceHandler FromStream(Stream stream, string mimeType, bool autoDisposeStream)
+        {
+            return FromStream(stream, mimeType);
+        }
+
         public static ResourceHandler ForErrorMessage(string html, HttpStatusCode statusCode)
         {
             return new ResourceHandler { MimeType = "text/html", StatusCode = statusCode };

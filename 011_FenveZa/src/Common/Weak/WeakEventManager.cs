@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace FenveZa.Common.Weak
 {
@@ -14,7 +15,7 @@ namespace FenveZa.Common.Weak
     {
         private readonly Dictionary<string, List<Subscription>> _handlers = new Dictionary<string, List<Subscription>>();
 
-        public void AddEventHandler(Delegate handler, string eventName)
+        public void AddEventHandler(Delegate handler, [CallerMemberName] string eventName = null)
         {
             if (handler == null)
             {
@@ -31,7 +32,7 @@ namespace FenveZa.Common.Weak
             }
         }
 
-        public void RemoveEventHandler(Delegate handler, string eventName)
+        public void RemoveEventHandler(Delegate handler, [CallerMemberName] string eventName = null)
         {
             if (handler == null)
             {

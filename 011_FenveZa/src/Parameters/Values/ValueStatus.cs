@@ -156,5 +156,10 @@ namespace FenveZa.Parameters.Values
         IncompletelyAccepted = OkConverted,
         ChangesLimited = OkClamped,
         NotParameterised = FailDoesNotExist,
+        // Names the block diagrams view (FenveZa.Virgo.UI.Views.Common.BlockDiagrams) maps to the diagram's write results.
+        CommsTimeout = FailTimeout,
+        OverRange = FailOverRange,
+        ReadOnly = FailNotWritable,
+        CommsNotImplemented = FailRequestInvalid,
     }
 }

@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using FenveZa.CommsServer;
 using FenveZa.Connection;
+using Protocol = FenveZa.CommsServer.Protocol;
 
 namespace FenveZa.Comms.UI.Controls
 {

@@ -14,7 +14,7 @@ namespace FenveZa.Comms.UI.Helpers
     /// IP addresses keep the option address and take the given TCP port; other addresses are
     /// rebuilt by parsing their text with the given COM port.
     /// </summary>
-    public static CommsAddress Convert(FenveZa.CommsServer.CommsAddress address, int comport = 0, int tcpport = 0)
+    public static CommsAddress Convert(CommsAddress address, int comport = 0, int tcpport = 0)
     { 
       CommsAddress newAddress;
       
@@ -26,11 +26,11 @@ namespace FenveZa.Comms.UI.Helpers
       return newAddress ;
     }
 
-    public static FenveZa.CommsServer.CommsAddress Convert(CommsAddress address)
+    public static CommsAddress Convert(CommsAddress address)
     {
       // The reverse conversion relies on the address's string cast producing text that the old
       // Parse accepts.
-      return FenveZa.CommsServer.CommsAddress.Parse((string)address);
+      return CommsAddress.Parse((string)address);
     }
   }
 }

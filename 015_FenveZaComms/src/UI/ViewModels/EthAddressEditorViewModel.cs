@@ -712,7 +712,7 @@ namespace FenveZa.Comms.UI.ViewModels
             this._updater.StatusChanged -= this.UpdaterOnStatusChanged;
             this._updater.Completed -= this.UpdaterOnCompleted;
 
-            if (addressUpdateCompletedEventArgs.Result == AddressUpdateResult.Success)
+            if (addressUpdateCompletedEventArgs.Result == AddressUpdateResult.Ok)
             {
                 DoNVSaveAction();
                 UpdateStatus = Strings.AddressUpdater.UpdateComplete;

@@ -1,5 +1,6 @@
 using System;
 using FenveZa.GuidedSetup.Shared.PageDescriptor;
+using FenveZa.GuidedSetup.Shared.ViewModels;
 
 namespace FenveZa.GuidedSetup.FastStart.PageViewModels.PageDescriptors
 {

@@ -117,5 +117,10 @@ namespace FenveZa.Virgo.ProjectActivity.Drives.Management
         /// The gateway address.
         /// </value>
         public IPAddress GatewayAddress { get; set; }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether the drive has a four-quadrant power stage.
+        /// </summary>
+        public bool FourQuadrantPowerStage { get; set; }
     }
 }

@@ -12,6 +12,11 @@ namespace FenveZa.Virgo.ProjectActivity.Drives.Online
         CopyUserModifiedParameters = 1 << 0,
         NVSave = 1 << 1,
 
-        Default = CopyUserModifiedParameters
+        Default = CopyUserModifiedParameters,
+        // Names callers use: SaveNonVolatile is the non-volatile save; SilentMode shows no dialogs;
+        // DisableOutput disables the drive's output before it goes offline.
+        SaveNonVolatile = NVSave,
+        SilentMode = 1 << 2,
+        DisableOutput = 1 << 3
     }
 }

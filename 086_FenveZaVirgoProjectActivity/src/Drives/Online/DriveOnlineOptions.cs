@@ -9,6 +9,10 @@ namespace FenveZa.Virgo.ProjectActivity.Drives.Online
         /// Setting the NoUI bit suppresses the prompts that Default mode may show.
         /// </summary>
         Default = 0, // get live user and synchronize params, choose SymData version or ask user if ambigous. Publish SymCode parameter values
-        NoUI = 1 << 0
+        NoUI = 1 << 0,
+        // Names callers use: no dialogs shown.
+        None = Default,
+        SilentMode = NoUI,
+        ShowNoDialogs = NoUI
     }
 }

@@ -24,7 +24,7 @@ namespace FenveZa.Virgo.ProjectActivity.Drives.Online
         /// Returns false if the drive did not go online. mismatchBehaviour decides how differences
         /// are handled.
         /// </summary>
-        bool SetDriveOnline(IDrive drive, MismatchBehaviour mismatchBehaviour, DriveOnlineOptions options);
+        bool SetDriveOnline(IDrive drive, MismatchBehaviour mismatchBehaviour = MismatchBehaviour.PromptUser, DriveOnlineOptions options = DriveOnlineOptions.Default);
 
         /// <summary>
         /// Takes mismatches found earlier, so they need not be computed again.

@@ -10,6 +10,11 @@ namespace FenveZa.Virgo.ProjectActivity.Drives.Online
         ForceTargetMatch,
         ForceProjectMatch,
         DontValidate,
-        DontGoOnline
+        DontGoOnline,
+        // Names Project.GoOnline uses: Prompt asks the user, Connect goes online with the project made to match
+        // the drive, Cancel does not go online.
+        Prompt = PromptUser,
+        Connect = ForceProjectMatch,
+        Cancel = DontGoOnline
     }
 }

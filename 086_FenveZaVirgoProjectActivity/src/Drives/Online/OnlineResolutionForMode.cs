@@ -7,6 +7,9 @@ namespace FenveZa.Virgo.ProjectActivity.Drives.Online
     {
         NoActionNeeded,
         ChangeOnline,
-        ChangeOffline
+        ChangeOffline,
+        // Names the online resolver dialog uses: keep the offline mode as it is, or update it from the drive.
+        KeepOffline = NoActionNeeded,
+        UpdateOffline = ChangeOffline
     }
 }

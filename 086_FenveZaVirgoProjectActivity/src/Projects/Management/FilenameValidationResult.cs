@@ -9,6 +9,16 @@ namespace FenveZa.Virgo.ProjectActivity.Projects.Management
         Empty,
         InvalidCharacters,
         AlreadyExists,
-        PathTooLong
+        PathTooLong,
+        // Names callers use for the same results.
+        Ok = Valid,
+        Successfull = Valid,
+        EmptyName = Empty,
+        HasInvalidCharacters = InvalidCharacters,
+        DirectoryExists = AlreadyExists,
+        AlreadyContainsProject = AlreadyExists,
+        NameTooLong = PathTooLong,
+        NewNameTooLong = PathTooLong,
+        TooLong = PathTooLong
     }
 }

@@ -9,7 +9,12 @@ namespace FenveZa.Virgo.ProjectActivity.Projects.Management
         /// The name matches an entry already present in the projects folder.
         /// </summary>
         AlreadyExists,
-        PathTooLong
+        PathTooLong,
+        // Names callers use for the same results.
+        ProjectNameIsValid = Valid,
+        NameIsEmpty = Empty,
+        InvalidName = InvalidCharacters,
+        InvalidNameOrPath = PathTooLong
     }
 
     /// <summary>

@@ -8,6 +8,11 @@ namespace FenveZa.Virgo.ProjectActivity.Projects.Management
         Valid,
         Empty,
         NotFound,
-        Readonly
+        Readonly,
+        // Names callers use for the same results.
+        IsNullOrEmpty = Empty,
+        NotExist = NotFound,
+        DoesNotExist = NotFound,
+        DoesNotHaveWritePermission = Readonly
     }
 }

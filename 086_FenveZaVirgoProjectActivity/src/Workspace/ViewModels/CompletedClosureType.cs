@@ -7,6 +7,9 @@ namespace FenveZa.Virgo.ProjectActivity.Workspace.ViewModels
     {
         Manual,
         Automatic,
-        ManualOnError
+        ManualOnError,
+        // Names the project tasks use: the overlay closes by itself when the project is created or opened.
+        Select = Automatic,
+        Close = Automatic
     }
 }

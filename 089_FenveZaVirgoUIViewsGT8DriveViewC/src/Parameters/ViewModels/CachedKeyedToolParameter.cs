@@ -5,6 +5,7 @@ using FenveZa.Parameters.Values;
 using NLog;
 using static NLog.LogManager;
 using static FenveZa.Parameters.Values.ValueStatus;
+using Enum = System.Enum;
 
 namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.ViewModels
 {

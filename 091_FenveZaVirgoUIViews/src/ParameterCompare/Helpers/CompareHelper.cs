@@ -22,7 +22,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterCompare.Helpers
             CTItem ctItem = parameter as CTItem;
             if (ctItem != null)
             {
-                return CTItem.RecursiveParentLookup<IDrive>(ctItem);
+                return CTItem.RecursiveParentLookup<IDrive>(ctItem) as IDrive;
             }
             return null;
         }

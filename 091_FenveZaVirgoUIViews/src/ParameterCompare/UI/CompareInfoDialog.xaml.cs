@@ -88,7 +88,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterCompare.UI
             else
             {
                 _userSettings.RegisterSetting(
-                    new SettingValue(DoNotShowAgainUserKey, DoNotShowAgain, defaultValue: false));
+                    new SettingValue(DoNotShowAgainUserKey, DoNotShowAgain, def: false));
             }
         }
 

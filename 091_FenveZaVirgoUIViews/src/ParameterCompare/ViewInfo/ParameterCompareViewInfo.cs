@@ -6,7 +6,6 @@ namespace FenveZa.Virgo.UI.Views.ParameterCompare.ViewInfo
     using FenveZa.ActivityShell.UI.VisualStructure;
     using FenveZa.Common.Devices;
     using FenveZa.Common.Utils;
-    using FenveZa.Core.Contracts;
     using FenveZa.Devices;
     using FenveZa.Services.UI.Views;
     using FenveZa.Virgo.UI.Views.ParameterCompare.Strings;
@@ -17,7 +16,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterCompare.ViewInfo
     /// </summary>
     [Export(typeof(IViewInfo))]
     [Export(typeof(IDeviceViewInfo))]
-    public class ParameterCompareViewInfo : VisualStructure, IDeviceViewInfo
+    public class ParameterCompareViewInfo : VisualStructure, IDeviceViewInfo, IViewInfo2
     {
         private IDevice _device;
         private string _disabledText;

@@ -1,5 +1,6 @@
 using System;
 using FenveZa.Connection;
+using FenveZa.Comms.Discovery;
 using FenveZa.Core;
 using System.Collections.Generic;
 

@@ -552,6 +552,16 @@ namespace FenveZa.Common.WPFUserControls.ViewModels
 
         public int BaudRate { get { return _baudRate; } set { _baudRate = value; RaisePropertyChanged("BaudRate"); } }
 
+        /// <summary>
+        /// Whether the address is an Ethernet address (162's new drive dialog sets it from the drive type): true
+        /// selects Ethernet, false RTU.
+        /// </summary>
+        public bool IsIPAddress
+        {
+            get { return Protocol == Protocols.Ethernet; }
+            set { Protocol = value ? Protocols.Ethernet : Protocols.RTU; }
+        }
+
         public Protocol SelectedAddressType
         {
             get { return CommsAddressType.ActiveAddressType; }

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using FenveZa.Common.Utils.MVVM.Commands;
 using FenveZa.Core;
 using FenveZa.Devices;
+using FenveZa.Transfers;
 using FenveZa.Services.Transfer;
 using FenveZa.Services.Transfer.Strings;
 
