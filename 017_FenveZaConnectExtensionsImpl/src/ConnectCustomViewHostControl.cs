@@ -1,9 +1,7 @@
 using FenveZa.ActivityShell.Application;
 using FenveZa.ActivityShell.Application.Objects;
 using FenveZa.ActivityShell.Application.Settings;
-using FenveZa.ActivityShell.Designer.Activities.Columns;
 using FenveZa.Common.Utils;
-using FenveZa.Common.Utils.PropertyCollection;
 using FenveZa.Connect.Extensions.Settings;
 using FenveZa.Core;
 using FenveZa.Devices;
@@ -20,7 +18,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Forms.Integration;
 using FenveZa.Connect.Extensions.Impl.Properties;
-using FenveZa.Devices.Extension;
 using FenveZa.Virgo.Common.DriveControls.Common;
 
 namespace FenveZa.Connect.Extensions.Impl

@@ -1,18 +1,14 @@
 using FenveZa.ActivityShell.Application;
-using FenveZa.ActivityShell.Common;
 using FenveZa.ActivityShell.UI.VisualStructure;
 using FenveZa.Common.Utils;
 using FenveZa.Core;
 using FenveZa.Devices;
-using FenveZa.Devices.Extension;
 using FenveZa.Virgo.ProjectActivity;
 using FenveZa.Virgo.ProjectActivity.UI;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using FenveZa.ActivityShell.Extensions;
-using FenveZa.Services.Devices.Extension;
 using FenveZa.Services.UI.Views;
 using DeviceModes = FenveZa.Services.UI.Views.DeviceModes;
 
@@ -52,7 +48,7 @@ namespace FenveZa.Connect.Extensions.Impl
             // A descriptor with no icon falls back to the default icon embedded in this assembly.
             this.ImageUri = vd.ImageUri ??
                             PackUriHelper.CreateAssemblyRelativeUri(@"Resources\defaultIcon_32x32.png");
-            this.DataMode = vd.DataMode;
+            this.DataMode = ToHostDataMode(vd.DataMode);
             this.CategoryIndex = vd.CategoryIndex;
 
             if (vd is INotifyPropertyChanged notifyPropertyChanged)
@@ -240,9 +236,24 @@ namespace FenveZa.Connect.Extensions.Impl
         /// <inheritdoc/>
         public IEnumerable<DeviceModes> CompatibleModes { get; internal set; }
 
-        public ViewDataMode DataMode { get; internal set; }
+        public Services.UI.Views.ViewDataMode DataMode { get; internal set; }
 
         #endregion
+
+        /// <summary>
+        /// The host knows live, offline or both: offline-only and online-only extension modes map
+        /// across, every other mode works on either.
+        /// </summary>
+        private static Services.UI.Views.ViewDataMode ToHostDataMode(ViewDataMode mode)
+        {
+            switch (mode)
+            {
+                case ViewDataMode.Offline: return Services.UI.Views.ViewDataMode.OfflineOnly;
+                case ViewDataMode.LiveOnly:
+                case ViewDataMode.RequiresOnlineDevice: return Services.UI.Views.ViewDataMode.LiveOnly;
+                default: return Services.UI.Views.ViewDataMode.Both;
+            }
+        }
 
         /// <summary>
         /// <see cref="IDeviceViewInfo.IsViewApplicableForDevice(IDevice)"/>

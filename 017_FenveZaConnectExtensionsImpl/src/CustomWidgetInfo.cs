@@ -1,5 +1,3 @@
-using FenveZa.ActivityShell.Common;
-using FenveZa.Parameters.Activity;
 using FenveZa.Services.UI.Views;
 
 

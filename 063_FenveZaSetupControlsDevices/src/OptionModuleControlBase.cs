@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using FenveZa.Common.Core.Utils;
 using FenveZa.Common.Utils.PropertyInfo;
 using FenveZa.Devices;
 

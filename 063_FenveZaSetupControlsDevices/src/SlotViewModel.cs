@@ -8,8 +8,7 @@ using FenveZa.Common.Devices;
 using FenveZa.Common.Utils.MVVM.Commands;
 using FenveZa.Devices;
 using FenveZa.Devices.Implementation;
-using FenveZa.Setup.Core;
-using FenveZa.Setup.Core.Utils;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.ViewModels;
 using FenveZa.Slots;
 
@@ -133,7 +132,7 @@ namespace FenveZa.Setup.Controls.Devices
             }
         }
 
-        public bool CanChange => Slot.SlotType == SlotType.Auto;
+        public bool CanChange => Slot.SlotType == SlotType.User;
 
         public bool CanRemove => CanChange && Slot.Device != null;
 

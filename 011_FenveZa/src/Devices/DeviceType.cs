@@ -35,6 +35,11 @@ namespace FenveZa.Devices
         DefaultInverter = Inverter,
         // Names 091's compare helper uses.
         drive = Drive,
-        option = Option
+        option = Option,
+        // Names the option homepages (FenveZa.Virgo.Views.Options.*) export under for the drive.
+        SERVO = Drive,
+        UnifiedDrive = Drive,
+        /// <summary>The name the project dashboard (093) gives a slot with no device.</summary>
+        Unspecified = Unknown
     }
 }

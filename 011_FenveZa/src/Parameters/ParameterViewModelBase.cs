@@ -25,6 +25,12 @@ namespace FenveZa.Parameters
             _device = device;
         }
 
+        /// <summary>Wraps parameter menu.parameter of the source; the device is the source when it is one.</summary>
+        protected ParameterViewModelBase(int menu, int parameter, IParameters source)
+            : this(source?.Parameter(menu, parameter), source as IDevice)
+        {
+        }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged([CallerMemberName] string propertyName = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

@@ -1,6 +1,5 @@
 using System;
 using FenveZa.CommsServer;
-using CommsAddress = FenveZa.Connection.CommsAddress;
 using FenveZa.CommsServer.Utils;
 
 namespace FenveZa.Comms.Discovery

@@ -5,7 +5,6 @@ using System.Windows;
 using FenveZa.Comms.Discovery;
 using FenveZa.Comms.UI.ViewModels;
 using FenveZa.CommsServer;
-using CommsAddress = FenveZa.Connection.CommsAddress;
 using System.Windows.Media;
 
 namespace FenveZa.Comms.UI {

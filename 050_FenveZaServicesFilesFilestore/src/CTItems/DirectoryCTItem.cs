@@ -366,7 +366,7 @@ namespace FenveZa.Services.Files.Filestore.CTItems
                     List<VisualStructure> visualStructures = new List<VisualStructure>();
                     // Entries are copied out first because the structure cannot be changed while
                     // it is being enumerated.
-                    foreach (var structure in _visualFolderStructure)
+                    foreach (VisualStructure structure in _visualFolderStructure)
                     {
                         if (!(structure.DataObject is FileStoreItem))
                         {

@@ -11,7 +11,6 @@ namespace FenveZa.Services.Files.Filestore.CTItems
     using System;
     using System.IO;
     using Common;
-    using Common.Enums;
     using Strings;
 
     /// <summary>

@@ -6,10 +6,19 @@ namespace FenveZa.Services.UI.Views
     public enum DeviceModes
     {
         All = -1,
+        // A view listing this is open in any mode (078's DeviceViewData).
+        NoMode = 0,
         OpenLoop = 1,
         RfcA = 2,
         RfcS = 3,
         Regen = 4,
-        Combined = 5
+        Combined = 5,
+        // Drive states the GT8 setup views (111, 166) list as compatible.
+        Stopped = 10,
+        Running = 11,
+        Tripped = 12,
+        Idle = 13,
+        Standby = 14,
+        Ready = 15
     }
 }

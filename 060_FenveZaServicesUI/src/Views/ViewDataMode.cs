@@ -12,6 +12,12 @@ namespace FenveZa.Services.UI.Views
         Offline = OfflineOnly,
         AssociatedObject = Both,
         // The name the block diagrams view (087) uses: parameter data, live or offline.
-        Parameter = Both
+        Parameter = Both,
+        // Names the option homepages (096) check widgets against: live only, and views on the
+        // operational cache that show in every online state.
+        Online = LiveOnly,
+        OperationalCache = Both,
+        // Edits go to cached parameter values (111 elevator machine view).
+        CachedOffline = Both
     }
 }

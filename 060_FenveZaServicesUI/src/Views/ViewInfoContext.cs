@@ -23,6 +23,11 @@ namespace FenveZa.Services.UI.Views
 
         public IDictionary<string, object> Arguments { get; private set; }
 
+        /// <summary>
+        /// Why the view cannot be opened for the object; set by the availability check (078's DeviceViewData).
+        /// </summary>
+        public ViewUnavailableReason UnavailableReason { get; set; }
+
         public ViewInfoContext(IViewInfo viewInfo, object data, IDictionary<string, object> arguments = null)
         {
             this.ViewInfo = viewInfo;

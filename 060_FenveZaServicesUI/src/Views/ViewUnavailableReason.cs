@@ -9,6 +9,9 @@ namespace FenveZa.Services.UI.Views
         OnlineOnly,
         OfflineOnly,
         IncompatibleMode,
-        IncompatibleDevice
+        IncompatibleDevice,
+        // Names 078's DeviceViewData sets: the mode does not fit; the drive's online state does not fit the view's data mode.
+        Incompatiable = IncompatibleMode,
+        Offline
     }
 }

@@ -11,7 +11,6 @@ using FenveZa.Core;
 using FenveZa.Devices;
 using FenveZa.Files;
 using FenveZa.Services.Devices;
-using FenveZa.ParameterFile;
 using FenveZa.Virgo.Project.Drives.Strings;
 using FenveZa.Virgo.ProjectActivity;
 using FenveZa.Virgo.ProjectActivity.Projects.Commands;

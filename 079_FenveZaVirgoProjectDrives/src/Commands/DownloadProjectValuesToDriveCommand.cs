@@ -8,7 +8,6 @@ using FenveZa.Common.Utils.General;
 using FenveZa.Core;
 using FenveZa.Devices;
 using FenveZa.Parameters;
-using FenveZa.Services.TransfersEx;
 using FenveZa.Transfers;
 using FenveZa.UICommon.WPFCustomControls;
 using FenveZa.Virgo.Project.Drives.Strings;

@@ -1,5 +1,4 @@
 using System.ComponentModel.Composition;
-using FenveZa.Services.Contracts;
 using FenveZa.Services.Discovery;
 using FenveZa.Virgo.Project.Drives.ImportSources;
 using FenveZa.Virgo.ProjectActivity.Drives.Discovery;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using FenveZa.Connection;
-using FenveZa.Core.Logging.Extensions;
 using FenveZa.Devices;
 using FenveZa.Services.Devices;
 using FenveZa.Virgo.ProjectActivity.Drives.Management;

@@ -1,11 +1,8 @@
 using FenveZa.Common.Utils.General;
 using FenveZa.Core;
-using FenveZa.Core.Attributes;
-using FenveZa.Core.Contracts;
 using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
-using FenveZa.Services.Connections;
 using FenveZa.Services.Devices;
 using FenveZa.Services.UI;
 using FenveZa.Slots;

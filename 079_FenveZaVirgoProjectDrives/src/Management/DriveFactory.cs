@@ -1,8 +1,6 @@
 using FenveZa.ActivityShell.Application.Services.Messages;
 using FenveZa.ActivityShell.Contracts.UI;
 using FenveZa.Comms.Discovery;
-using FenveZa.Common.Windows.WPFExtensions;
-using FenveZa.Comms.NetCommsServer;
 using FenveZa.CommsServer;
 using FenveZa.Connection;
 using FenveZa.Core;
@@ -20,12 +18,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
 using FenveZa.Services.Connections.TwinCATADSSupport;
-using FenveZa.Services.Connections.TwinCATADSSupport.Slots.Allocators;
-using FenveZa.Slots.Slots;
 using FenveZa.Devices.Implementation;
 using FenveZa.Slots;
 using FenveZa.Virgo.ProjectActivity.Drives.Management;
-using FenveZa.Virgo.ProjectActivity.Messages;
 using FenveZa.Virgo.ProjectActivity.Slots.Management;
 using FenveZa.Virgo.ProjectActivity.Workspace.ViewModels;
 using FenveZa.Virgo.Project.Drives.Strings;
@@ -34,8 +29,6 @@ using FenveZa.Virgo.ProjectActivity.Constants;
 using FenveZa.Services.Devices.Database;
 using FenveZa.Services.Devices;
 using FenveZa.Services.Devices.Parameters;
-using FenveZa.Services.Scheduling;
-using FenveZa.Services.Utility;
 using FenveZa.Common.Devices;
 using System.Net;
 using System.Windows.Threading;
@@ -881,6 +874,12 @@ namespace FenveZa.Virgo.Project.Drives.Management
             public bool SetMode(IEnum mode, IEnum region, DefaultScope scope)
             {
                 // Mode is set on the created drive, never on this configuration.
+                throw new NotSupportedException();
+            }
+
+            public string GetDiagnosticsIdentifier()
+            {
+                // As with the mode, only the created drive has one.
                 throw new NotSupportedException();
             }
 

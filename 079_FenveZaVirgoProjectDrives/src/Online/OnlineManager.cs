@@ -9,7 +9,6 @@ using FenveZa.Setup.Telemetry;
 using FenveZa.Virgo.Project.Drives.Tasks;
 using FenveZa.Virgo.ProjectActivity.Dialogs.Hosting;
 using FenveZa.Virgo.ProjectActivity.Dialogs.Services;
-using FenveZa.Virgo.ProjectActivity.Dialogs.Validation;
 using FenveZa.Virgo.ProjectActivity.Drives.Events;
 using FenveZa.Virgo.ProjectActivity.Drives.Online;
 using System.ComponentModel.Composition;
@@ -128,6 +127,25 @@ namespace FenveZa.Virgo.Project.Drives.Online
                 }
             }
             return true;
+        }
+
+        public DeviceDifferenceInfo GetMismatches(IDrive drive)
+        {
+            // The same checks as going online, without the transition; the differences found are the resolvable ones.
+            using (var validator = new OnlineValidator(drive))
+            {
+                validator.Validate();
+                var items = new List<DeviceDifferenceItem>();
+                if (validator.OnlineDrive != null && validator.Result == OnlineValidationResult.FailedToConnect)
+                    items.Add(new DeviceDifferenceItem { MismatchType = DeviceDifferenceType.Product, Device1Value = drive.Classifier?.DeviceName, Device2Value = validator.OnlineDrive.Classifier?.DeviceName });
+                if (validator.HasDifferentModel)
+                    items.Add(new DeviceDifferenceItem { MismatchType = DeviceDifferenceType.Model, Resolvable = true, CanMakeDevice1Match = true, Device1Value = drive.Model?.Name, Device2Value = validator.OnlineDrive.Model?.Name });
+                if (validator.HasDifferentMode)
+                    items.Add(new DeviceDifferenceItem { MismatchType = DeviceDifferenceType.Mode, Resolvable = true, CanMakeDevice1Match = true, CanMakeDevice2Match = true, Device1Value = drive.Mode?.Caption, Device2Value = validator.OnlineDrive.Mode?.Caption });
+                if (validator.HasDifferentVersion)
+                    items.Add(new DeviceDifferenceItem { MismatchType = DeviceDifferenceType.Firmware, Resolvable = true, CanMakeDevice1Match = true });
+                return new DeviceDifferenceInfo(drive, validator.OnlineDrive, items);
+            }
         }
 
         /// <summary>

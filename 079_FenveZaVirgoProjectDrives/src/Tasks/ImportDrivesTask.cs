@@ -7,7 +7,6 @@ using FenveZa.Virgo.ProjectActivity.Drives.Discovery;
 using FenveZa.Virgo.ProjectActivity.Drives.Management;
 using FenveZa.Virgo.ProjectActivity.Drives.Services;
 using FenveZa.Virgo.ProjectActivity.Tasks;
-using FenveZa.Virgo.ProjectActivity.Users;
 using FenveZa.Virgo.ProjectActivity.Workspace.ViewModels;
 using NLog;
 

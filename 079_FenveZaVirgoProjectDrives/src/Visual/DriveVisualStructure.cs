@@ -7,10 +7,8 @@ using FenveZa.Common.Utils;
 using FenveZa.Connection;
 using FenveZa.Core;
 using FenveZa.Core.Data;
-using FenveZa.Core.Logging.Extensions;
 using FenveZa.Devices;
 using FenveZa.Parameters;
-using FenveZa.ProtocolSettings;
 using FenveZa.Virgo.Project.Drives.Strings;
 using FenveZa.Virgo.Project.Drives.Visual.Hardware;
 using FenveZa.Virgo.Project.Drives.Visual.Tools;
@@ -345,7 +343,7 @@ namespace FenveZa.Virgo.Project.Drives.Visual
 			SetText();
 		}
 
-		private void OnSlotChanged(object sender, Services.Devices.SlotChangedEventArgs slotChangedEventArgs)
+		private void OnSlotChanged(object sender, FenveZa.Devices.SlotChangedEventArgs slotChangedEventArgs)
 		{
 			UpdateSafetyOption();
 		}

@@ -11,7 +11,6 @@ using FenveZa.Connection;
 using FenveZa.Core;
 using FenveZa.Core.Data;
 using FenveZa.Devices;
-using FenveZa.Parameters.Transactions;
 using FenveZa.Parameters;
 using FenveZa.Virgo.Project.Drives.Visual.Hardware;
 using FenveZa.Virgo.Project.Drives.Visual.Tools;

@@ -6,8 +6,8 @@ namespace FenveZa.Virgo.Views.Options.OptionViewCommon.Contracts
     using FenveZa.Properties;
     using FenveZa.Virgo.Views.Options.OptionViewCommon.Events;
 
-    using Parameters;
-    using Parameters.Values;
+    using FenveZa.Parameters;
+    using FenveZa.Parameters.Values;
 
     /// <summary>
     /// Keeps edits cached until Commit; UndoChanges discards them and RefreshCachedValue reloads
@@ -29,6 +29,11 @@ namespace FenveZa.Virgo.Views.Options.OptionViewCommon.Contracts
         void RefreshCachedValue();
 
         string ContextName { get; set; }
+
+        /// <summary>
+        /// The caption a parameter number caption shows with the identifier, "Caption (Identifier)".
+        /// </summary>
+        string AlternativeCaption { get; }
 
         UiValidStatus CheckParameterState(object checkObject);
 

@@ -1,7 +1,7 @@
 namespace FenveZa.Virgo.Views.Options.OptionViewCommon.Events
 {
     using System;
-    using Parameters.Values;
+    using FenveZa.Parameters.Values;
 
     /// <summary>
     /// Carries the value a cached parameter holds after a change, so handlers need not read it back

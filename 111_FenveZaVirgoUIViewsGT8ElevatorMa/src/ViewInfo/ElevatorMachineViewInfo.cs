@@ -31,7 +31,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.ElevatorMachine.ViewInfo
         public ElevatorMachineViewInfo()
         {
             ImageUri = PackUriHelper.CreateAssemblyRelativeUri("/Images/ElevatorMachineIcon.png");
-            Text = Strings.ToolTitle;
+            Text = Strings.SR.ToolTitle;
             ToolTip = Description;
             DataObject = this;
         }
@@ -61,7 +61,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.ElevatorMachine.ViewInfo
             }
         }
 
-        public string Description => Strings.ToolDescription;
+        public string Description => Strings.SR.ToolDescription;
 
         /// <summary>
         /// Applies only to devices whose classifier matches product 8 or 9.

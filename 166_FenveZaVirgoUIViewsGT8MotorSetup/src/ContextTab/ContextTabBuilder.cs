@@ -5,7 +5,6 @@ using FenveZa.ActivityShell.UI.Ribbon;
 using FenveZa.Common.Utils;
 using FenveZa.Common.Utils.MVVM.Commands;
 using FenveZa.Core;
-using FenveZa.Core.Contracts;
 using FenveZa.Devices;
 using FenveZa.Virgo.UI.Views.GT8.MotorSetup.MotorTypes;
 using FenveZa.Virgo.UI.Views.GT8.MotorSetup.Strings;

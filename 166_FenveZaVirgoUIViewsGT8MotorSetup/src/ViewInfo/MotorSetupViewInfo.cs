@@ -5,7 +5,6 @@ using FenveZa.Common.Utils;
 using FenveZa.Devices;
 using FenveZa.Services.UI.Views;
 using FenveZa.Virgo.ProjectActivity.UI;
-using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.ViewInfo;
 using FenveZa.Virgo.UI.Views.GT8.MotorSetup.Strings;
 
 namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.ViewInfo

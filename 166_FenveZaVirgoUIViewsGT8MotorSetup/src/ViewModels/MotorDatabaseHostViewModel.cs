@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using FenveZa.ActivityShell.Application.Systems;
 using FenveZa.ActivityShell.Contracts;
-using FenveZa.Common.Logging;
 using FenveZa.Common.Utils.MVVM.ViewModels;
 using FenveZa.Parameters;
 using FenveZa.Virgo.UI.Views.GT8.MotorSetup.MotorTypes;

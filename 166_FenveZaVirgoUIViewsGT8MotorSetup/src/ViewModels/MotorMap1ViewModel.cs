@@ -1,8 +1,6 @@
 using FenveZa.Common.Utils.MVVM.ViewModels;
 using FenveZa.Parameters;
-using FenveZa.Parameters.IModel;
 using FenveZa.Parameters.Values;
-using FenveZa.Parameters.Visitor;
 using FenveZa.Virgo.UI.Views.GT8.MotorSetup.MotorTypes;
 using FenveZa.Virgo.UI.Views.GT8.MotorSetup.Strings;
 

@@ -15,7 +15,6 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.ViewModels
     using Data;
     using Services.UI.Views;
     using NLog;
-    using Virgo.ProjectActivity.Parameters;
     using Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Contracts;
     using Virgo.UI.Views.GT8.MotorSetup.ContextTab;
     using Virgo.UI.Views.GT8.MotorSetup.MotorDatabase;

@@ -1,7 +1,6 @@
 using FenveZa.ActivityShell.Commands;
 using FenveZa.ActivityShell.Contracts.UI;
 using FenveZa.Common.Utils;
-using FenveZa.Common.Utils.Logging;
 using FenveZa.Core;
 using FenveZa.Core.Data;
 using FenveZa.Devices;
@@ -99,7 +98,7 @@ namespace FenveZa.Services.Files.Filestore.Commands.Files
                         {
                             // The editor runs in the owning device's context, so a folder not
                             // under a device is silently ignored.
-                            var device = CTItem.RecursiveParentLookup<IDevice>(filestoreDirectory);
+                            var device = CTItem.RecursiveParentLookup<IDevice>(filestoreDirectory) as IDevice;
                             if (device == null)
                             {
                                 return;

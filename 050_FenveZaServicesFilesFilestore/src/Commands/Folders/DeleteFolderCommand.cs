@@ -3,7 +3,6 @@ using System.IO;
 using FenveZa.ActivityShell.Commands;
 using FenveZa.ActivityShell.Contracts.UI;
 using FenveZa.Common.Utils;
-using FenveZa.Common.Utils.Logging;
 using FenveZa.Service.Files.Filestore.Commands;
 using FenveZa.Services.Files.Filestore.CTItems;
 using FenveZa.Services.Files.Filestore.Strings;

@@ -1,6 +1,5 @@
 using FenveZa.ActivityShell.UI.VisualStructure;
 using FenveZa.Devices;
-using FenveZa.Virgo.Project.Drives.Properties;
 using FenveZa.Virgo.Project.Drives.Strings;
 using NLog;
 

@@ -1,11 +1,8 @@
 using FenveZa.ActivityShell.UI.VisualStructure;
-using FenveZa.Common.ControlSystemLibrary.Drives;
 using FenveZa.Common.Utils;
 using FenveZa.Core;
 using FenveZa.Core.Data;
 using FenveZa.Devices;
-using FenveZa.ParameterManager;
-using FenveZa.Virgo.Project.Drives.Properties;
 using FenveZa.Virgo.Project.Drives.Strings;
 using FenveZa.Virgo.ProjectActivity.Slots.Management;
 using FenveZa.Virgo.ProjectActivity.Slots.Tools;

@@ -1,10 +1,6 @@
 using FenveZa.ActivityShell.UI.VisualStructure;
-using FenveZa.Common.ControlSystemLibrary;
-using FenveZa.Common.ControlSystemLibrary.Drives;
 using FenveZa.Common.Utils;
 using FenveZa.Devices;
-using FenveZa.ParameterFile.FileSupport;
-using FenveZa.Virgo.Project.Drives.Properties;
 using FenveZa.Virgo.Project.Drives.Strings;
 
 namespace FenveZa.Virgo.Project.Drives.Visual.Tools

@@ -23,8 +23,8 @@ namespace FenveZa.Virgo.ProjectActivity.UI.Ribbon
         /// Fills the menu from the given list, which means a parameter listing here and a block
         /// diagram in the next method.
         /// </summary>
-        void InitialiseAsParameterListing(IDevice device, IEnumerable<int> list);
+        void InitialiseAsParameterListing(IDevice device, IEnumerable<int> list = null);
 
-        void InitialiseAsBlockDiagram(IDevice device, IEnumerable<int> list);
+        void InitialiseAsBlockDiagram(IDevice device, IEnumerable<int> list = null);
     }
 }

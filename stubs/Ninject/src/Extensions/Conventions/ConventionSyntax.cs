@@ -25,7 +25,10 @@ namespace Ninject.Extensions.Conventions
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ConventionSyntax FromThisAssembly()
         {
-            _types = Assembly.GetCallingAssembly().GetExportedTypes();
+            var assembly = Assembly.GetCallingAssembly();
+            try { _types = assembly.GetExportedTypes(); }
+            // Mono cannot load WPF-typed classes; keep the public types that did load.
+            catch (ReflectionTypeLoadException e) { _types = e.Types.Where(t => t != null && t.IsPublic).ToArray(); }
             return this;
         }
 

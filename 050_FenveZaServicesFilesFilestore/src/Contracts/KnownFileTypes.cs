@@ -1,0 +1,16 @@
+namespace FenveZa.Services.Files
+{
+    /// <summary>
+    /// The kind of a file in a file store, guessed from its extension. Callers use two names for the
+    /// parameter and macro kinds; both stand for the same value.
+    /// </summary>
+    public enum KnownFileTypes
+    {
+        Unknown = 0,
+        ParameterFile = 1,
+        PrmDatFile = ParameterFile,
+        MacroParameterFile = 2,
+        MacroPrmFile = MacroParameterFile,
+        CustomListFile = 3
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+using System.ComponentModel.Composition;
+using System.Linq;
+
+namespace FenveZa.Services.UI.Views
+{
+    /// <summary>
+    /// Metadata of a dashboard view: the device family (an option family is a multiple of 100, see
+    /// FenveZa.Devices.Products) and the product numbers within it that the view is for.
+    /// </summary>
+    [MetadataAttribute]
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
+    public class SupportedDeviceAttribute : Attribute
+    {
+        public SupportedDeviceAttribute(int family, params int[] products)
+        {
+            this.Family = family;
+            this.Products = products;
+        }
+
+        public SupportedDeviceAttribute(DeviceGroup group, params int[] products)
+            : this((int)group, products)
+        {
+        }
+
+        public SupportedDeviceAttribute(ModelIdentity family, params ModelIdentity[] products)
+            : this((int)family, products.Select(p => (int)p).ToArray())
+        {
+        }
+
+        public int Family { get; private set; }
+
+        public int[] Products { get; private set; }
+    }
+
+    /// <summary>
+    /// Option families by name; the values are those of FenveZa.Devices.Products.
+    /// </summary>
+    public enum DeviceGroup
+    {
+        /// <summary>Applications options (MCi...), Products.ApplicationFamily.</summary>
+        Option = 300
+    }
+
+    /// <summary>
+    /// Option models by their type name: the fieldbus family and the product numbers in it.
+    /// </summary>
+    public enum ModelIdentity
+    {
+        /// <summary>UF707 fieldbus interface, Products.FieldBusFamily.</summary>
+        UF707EI01 = 400,
+        /// <summary>DeviceNet option module, Products.SiDeviceNet.</summary>
+        OM707DIN = 447
+    }
+}

@@ -1,0 +1,148 @@
+using System;
+using System.ComponentModel;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using FenveZa.Common.Devices;
+using FenveZa.Devices;
+using FenveZa.Setup.Settings;
+using NLog;
+
+namespace FenveZa.Setup.Controls.Devices
+{
+    /// <summary>
+    /// Base of the setup controls that show one device: follows the device's property, mode and
+    /// online-state changes and hands them to the virtual handlers derived controls override.
+    /// </summary>
+    public class DeviceControlBase : UserControl, INotifyPropertyChanged
+    {
+        protected static readonly Logger Logger = LogManager.GetCurrentClassLogger();
+
+        public static readonly DependencyProperty DeviceProperty =
+            DependencyProperty.Register("Device", typeof(IDevice), typeof(DeviceControlBase),
+                new PropertyMetadata(null, OnDevicePropChanged));
+
+        public static readonly DependencyProperty SettingsProviderProperty =
+            DependencyProperty.Register("SettingsProvider", typeof(ISettingsProvider), typeof(DeviceControlBase),
+                new PropertyMetadata(null, OnSettingsProviderPropChanged));
+
+        public static readonly DependencyProperty OverlayProperty =
+            DependencyProperty.Register("Overlay", typeof(CTOverlay), typeof(DeviceControlBase), new PropertyMetadata(null));
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public IDevice Device
+        {
+            get { return (IDevice)GetValue(DeviceProperty); }
+            set { SetValue(DeviceProperty, value); }
+        }
+
+        public ISettingsProvider SettingsProvider
+        {
+            get { return (ISettingsProvider)GetValue(SettingsProviderProperty); }
+            set { SetValue(SettingsProviderProperty, value); }
+        }
+
+        /// <summary>The overlay shown over the control while it cannot be used.</summary>
+        public CTOverlay Overlay
+        {
+            get { return (CTOverlay)GetValue(OverlayProperty); }
+            set { SetValue(OverlayProperty, value); }
+        }
+
+        protected void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        private static async void OnDevicePropChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var control = (DeviceControlBase)d;
+            var oldDevice = e.OldValue as IDevice;
+            var newDevice = e.NewValue as IDevice;
+            try
+            {
+                if (oldDevice != null)
+                {
+                    oldDevice.PropertyChanged -= control.DevicePropertyChanged;
+                    oldDevice.OnlineStateChanged -= control.DeviceOnlineStateChanged;
+                }
+                if (newDevice != null)
+                {
+                    newDevice.PropertyChanged += control.DevicePropertyChanged;
+                    newDevice.OnlineStateChanged += control.DeviceOnlineStateChanged;
+                }
+                control.OnPropertyChanged("Device");
+                await control.OnDeviceChanged(oldDevice, newDevice);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+            }
+        }
+
+        private static async void OnSettingsProviderPropChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            try
+            {
+                await ((DeviceControlBase)d).OnSettingsProviderChanged((ISettingsProvider)e.OldValue, (ISettingsProvider)e.NewValue);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+            }
+        }
+
+        private async void DevicePropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            try
+            {
+                await OnDevicePropertyChanged(sender, e);
+                if (e.PropertyName == "Mode")
+                    await OnDriveModeChanged();
+                else if (e.PropertyName == "Slots")
+                    await OnSlotDeviceChanged();
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+            }
+        }
+
+        private async void DeviceOnlineStateChanged(object sender, OnlineState state)
+        {
+            try
+            {
+                await OnOnlineStateChanged(sender, state);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+            }
+        }
+
+        protected virtual Task OnDeviceChanged(IDevice oldDevice, IDevice newDevice) => Task.CompletedTask;
+
+        protected virtual Task OnSettingsProviderChanged(ISettingsProvider oldProvider, ISettingsProvider newProvider) => Task.CompletedTask;
+
+        protected virtual Task OnDevicePropertyChanged(object sender, PropertyChangedEventArgs e) => Task.CompletedTask;
+
+        protected virtual Task OnOnlineStateChanged(object sender, OnlineState state) => Task.CompletedTask;
+
+        public virtual Task OnDriveModeChanged() => Task.CompletedTask;
+
+        public virtual Task OnSlotDeviceChanged() => Task.CompletedTask;
+
+        /// <summary>Called by the host when the control is shown.</summary>
+        public virtual void OnControlFocus() { }
+
+        /// <summary>Called by the host when the control is hidden.</summary>
+        public virtual void OnControlUnfocused() { }
+
+        /// <summary>Called by the host when the control is closed for good.</summary>
+        public virtual void OnControlClosed()
+        {
+            Device = null;
+        }
+    }
+}
