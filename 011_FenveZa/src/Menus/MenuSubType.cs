@@ -69,6 +69,8 @@ namespace FenveZa.Menus
     Module,
     // The same drive menu of a slot's module data (its SwVersion) under the name the safety plug-ins (FenveZa.DeviceSupport.Safety) use.
     ModuleData = Module,
+    // The same menu under the name the option status views (FenveZa.Virgo.Views.Options.MCiViews) look for.
+    Status = Module,
     // The option menus (those of the option in a slot) the database plug-ins (FenveZa.Database.*Plugins) look for.
     Op = Slot,
     MenuV2 = Slot,

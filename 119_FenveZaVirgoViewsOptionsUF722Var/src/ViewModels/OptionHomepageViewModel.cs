@@ -2,7 +2,6 @@ namespace FenveZa.Virgo.Views.Options.UF722VaranViews.ViewModels
 {
     using System.ComponentModel.Composition;
 
-    using FenveZa.Services.UI.Contracts;
     using FenveZa.Services.UI.Views;
     using FenveZa.Common;
     using FenveZa.Virgo.Views.Options.OptionViewCommon.ViewModels;
