@@ -85,7 +85,7 @@ namespace FenveZa.Setup.Controls.Parameters
             }
         }
 
-        private List<IMenu> MenusForDevice(Devices.IDevice device)
+        private List<IMenu> MenusForDevice(FenveZa.Devices.IDevice device)
         {
             List<IMenu> result = new List<IMenu>();
             if (device != null)
@@ -137,7 +137,7 @@ namespace FenveZa.Setup.Controls.Parameters
             return result;
         }
 
-        private void DisplayMenusForDevice(Devices.IDevice device)
+        private void DisplayMenusForDevice(FenveZa.Devices.IDevice device)
         {
             listMenus.Items.Clear();
             
@@ -252,7 +252,7 @@ namespace FenveZa.Setup.Controls.Parameters
             return result;
         }
 
-        private static string DeviceCaption(Devices.IDevice device)
+        private static string DeviceCaption(FenveZa.Devices.IDevice device)
         {
             string caption = "";
             if (device != null)
@@ -380,7 +380,7 @@ namespace FenveZa.Setup.Controls.Parameters
             }
         }
 
-        public event ParameterSelectionChangedHandler ParameterSelectionChanged;
+        public event SimpleParameterList.ParameterSelectionChangedHandler ParameterSelectionChanged;
 
         public FenveZa.Parameters.IParameter SelectedParameter()
         {

@@ -1,7 +1,7 @@
 using CommunityToolkit.Mvvm.Input;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using System.ComponentModel;
 using System.Windows.Input;
 

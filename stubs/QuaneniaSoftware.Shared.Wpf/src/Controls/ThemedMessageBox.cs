@@ -7,6 +7,10 @@ namespace QuaneniaSoftware.Windows.Controls {
 	/// <summary>A message box drawn in the application theme.</summary>
 	public static class ThemedMessageBox {
 
+		public static MessageBoxResult Show(string messageBoxText) {
+			return MessageBox.Show(messageBoxText);
+		}
+
 		public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon) {
 			return MessageBox.Show(messageBoxText, caption, button, icon);
 		}
