@@ -139,7 +139,7 @@ namespace FenveZa.Connect.Extensions.Impl
 
 		public ImageSource Image =>
 			// only drive images supported
-			_deviceDatabase?.GetImage(_device);
+			_deviceDatabase?.GetImage(_device, DeviceImageType.Render);
 
 		#endregion
 
@@ -850,8 +850,10 @@ namespace FenveZa.Connect.Extensions.Impl
 
 			var onlineManager = IoC.GetInstance<IOnlineManager>();
 
-			// this returs false in case of cancelling from external dialog or the drive is null
-			return onlineManager.SetDriveOffline(drv, action);
+			// this returs false in case of cancelling from external dialog or the drive is null.
+			// The OfflineAction asks the drive itself for no more than going offline, which the online
+			// manager does by default (user-modified parameters kept in the project).
+			return onlineManager.SetDriveOffline(drv, DriveOfflineOptions.Default);
 		}
 
 		public CopyResults Copy(CopySource source, CopySource dest, CopyItems whatToCopy = CopyItems.Parameters,

@@ -8,11 +8,10 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
     using System.Net.NetworkInformation;
     using System.Reflection;
 
-    using Common.Errors;
-    using Common.Hardware;
     using Common.Utils.MVVM.ViewModels;
     using FenveZa.CommsServer;
-    using FenveZa.Services.Discovery.Contracts;
+    using DiscoverySettings = FenveZa.Comms.Discovery.DiscoverySettings;
+    using NetworkInterfaceData = FenveZa.CommsServer.Utils.NetworkInterfaceData;
     using Devices;
     using Devices.Connections;
     using NLog;

@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using FenveZa.CommsServer;
+using CommsAddress = FenveZa.Connection.CommsAddress;
 
 
 namespace FenveZa.Services.Discovery.DeviceDiscoveryService

@@ -6,6 +6,7 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
     using System.Windows.Threading;
     using System.Xml.Linq;
     using FenveZa.CommsServer;
+    using FenveZa.CommsServer.Utils;
     using FenveZa.Common.Utils.MVVM.ViewModels;
     using FenveZa.Devices;
     using FenveZa.Services.Discovery.DeviceDiscoveryService.Strings;

@@ -6,6 +6,7 @@ using System.Xml;
 using System.Xml.Linq;
 
 using FenveZa.CommsServer;
+using FenveZa.Comms.Discovery;
 using FenveZa.Services.Discovery.DeviceDiscoveryService.Strings;
 using FenveZa.ActivityShell.Application.Systems;
 using FenveZa.Core;

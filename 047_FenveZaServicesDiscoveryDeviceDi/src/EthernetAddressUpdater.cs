@@ -77,6 +77,36 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
         }
 
 
+        /// <summary>
+        /// Reads the node's IP settings back from the device into its discovered record.
+        /// Returns false when the device cannot be read.
+        /// </summary>
+        public bool RefreshDiscoveredNodeAddress(IDiscoveredAndMonitoredDrive drive)
+        {
+            DiscoveredDrive node = drive.CommsDiscoveredDrive;
+            try
+            {
+                bool dhcpEnable, dhcpAcquired; IPAddress address, netmask, gateway; int groupId, nodeId;
+                _configurer.GetNodeConfiguration(
+                    new NetworkInterface[] { drive.PcNetworkInterface.Interface },
+                    PhysicalAddress.Parse(node.Address.MACAddress.Replace(":", "-").ToUpperInvariant()),
+                    out dhcpEnable, out dhcpAcquired, out address, out netmask, out gateway, out groupId, out nodeId);
+
+                var ca = FenveZa.Connection.CommsAddress.CreateIPAddressWithOption(address.ToString(), node.Address.OptionAddressAsInteger);
+                ca.DhcpAcquired = dhcpAcquired;
+                ca.DhcpEnabled = dhcpEnable;
+                ca.Netmask = netmask.ToString();
+                ca.Gateway = gateway.ToString();
+                ca.MACAddress = node.Address.MACAddress;
+                node.Address = ca;
+                drive.Refresh();
+                return true;
+            }
+            catch (NodeConfigurationException) { }
+            catch (NoNetworkException) { }
+            return false;
+        }
+
         public TimeSpan ReinitWaitTimeStatic { get; set; }
 
         public TimeSpan ReinitWaitTimeDhcp { get; set; }

@@ -7,7 +7,7 @@ using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.Setup.Controls.Devices;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Services.Devices.Brake;
 using FenveZa.Setup.Settings;
 

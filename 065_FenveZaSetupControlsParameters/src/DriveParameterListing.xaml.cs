@@ -77,9 +77,9 @@ namespace FenveZa.Setup.Controls.Parameters
         }
         private void SlotUpdated(object sender, PropertyChangedEventArgs e)
         {
-            // Only a change of the slot's Slot property rebuilds the lists; other slot property
+            // Only a change of the slot's Device (the module in it) rebuilds the lists; other slot property
             // changes are ignored.
-            if (sender is Slots.ISlot && e.PropertyName == nameof(Slots.ISlot.Slot))
+            if (sender is Slots.ISlot && e.PropertyName == nameof(Slots.ISlot.Device))
             {
                 PopulateMenusAndSlots();
             }
@@ -257,7 +257,7 @@ namespace FenveZa.Setup.Controls.Parameters
             string caption = "";
             if (device != null)
             {
-                if (device.Type == Devices.DeviceType.TopLevel)
+                if (device.Type == FenveZa.Devices.DeviceType.TopLevel)
                 {
                     caption = Properties.SR.Drive + " - " + device.Classifier.DeviceName;
                 }
@@ -277,7 +277,7 @@ namespace FenveZa.Setup.Controls.Parameters
             FenveZa.Devices.IDevice device = Device as FenveZa.Devices.IDevice;
             listDevices.Items.Clear();
 
-            if (device != null && device.Classifier.DeviceType == Devices.DeviceType.TopLevel)
+            if (device != null && device.Classifier.DeviceType == FenveZa.Devices.DeviceType.TopLevel)
             {
                 ListBoxItem listitem = new ListBoxItem()
                 {

@@ -1,5 +1,4 @@
 using FenveZa.Parameters;
-using FenveZa.Parameters.Exceptions;
 using FenveZa.Parameters.Values;
 using FenveZa.Setup.ViewModels;
 using System;

@@ -6,6 +6,7 @@ namespace RENLEZA.Motors
     public enum MotorType
     {
         Induction,
-        Servo
+        Servo,
+        SynchronousPermanentMagnet = Servo
     }
 }

@@ -95,6 +95,12 @@ namespace FenveZa.Parameters
         /// Shares bit 2 with DriveAndMatchingOptions, so HasFlag(DriveAndMatchingOptions) is also
         /// true for it.
         /// </summary>
-        DriveAndMatchingOrEmptyOptions = 0x4000 | DriveAndMatchingOptions
+        DriveAndMatchingOrEmptyOptions = 0x4000 | DriveAndMatchingOptions,
+
+        /// <summary>
+        /// Name the extensions' connect device (FenveZa.Connect.Extensions.Impl) uses: values of the drive and
+        /// matching options go into the parameters that exist; none are added.
+        /// </summary>
+        UpdateExistingParameters = DriveAndMatchingOptions | DontAddParameters
     }
 }

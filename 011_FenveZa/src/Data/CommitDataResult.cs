@@ -9,6 +9,8 @@ namespace FenveZa.Data
         DataSent,
         Success,
         Failed,
-        Exception
+        Exception,
+        // The name the extensions' view host (FenveZa.Connect.Extensions.Impl) uses.
+        Ok = Success
     }
 }

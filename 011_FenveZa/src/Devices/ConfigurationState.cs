@@ -34,6 +34,12 @@ namespace FenveZa.Devices
         // The name 090's reference guide view uses for a device whose configuration is in place.
         Present = Configured,
         // The device data is being loaded from the database (the block diagrams view, 087, re-reads the drive mode after it).
-        DatabaseLoad = 20
+        DatabaseLoad = 20,
+        // The name 065's parameter picker waits for before it reads a device's menus.
+        AccessOk = Complete,
+        // Names the extensions' connect device (FenveZa.Connect.Extensions.Impl) maps to its connection state:
+        // a configured device, and one still being configured after going online.
+        Ok = Configured,
+        AwaitingOnlineRefresh = Configuring
     }
 }

@@ -40,6 +40,10 @@ namespace FenveZa.Devices
         SERVO = Drive,
         UnifiedDrive = Drive,
         /// <summary>The name the project dashboard (093) gives a slot with no device.</summary>
-        Unspecified = Unknown
+        Unspecified = Unknown,
+        /// <summary>The name 065's parameter listing gives the drive itself (captioned "Drive").</summary>
+        TopLevel = Drive,
+        /// <summary>The name the UniM rename dialog (120) gives a drive it can name.</summary>
+        Local = Drive
     }
 }

@@ -27,6 +27,9 @@ namespace FenveZa.Identification
         NoResponse = Timeout,
         MatchError = Abnormal,
         NotRequired = NotIdentified,
-        VersionNotSupported = TargetCommsProtocolNotSupported
+        VersionNotSupported = TargetCommsProtocolNotSupported,
+        // Names the bus coupler deploy tool (075) switches on.
+        IdentificationComplete = Success,
+        IdentificationTimedOut = Timeout
     }
 }

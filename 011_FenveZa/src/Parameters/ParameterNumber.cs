@@ -49,6 +49,31 @@ namespace FenveZa.Parameters
         public int Parameter { get; }
 
         /// <summary>
+        /// Reads text such as "12.345" or "1.12.345"; on failure the number is left as it was.
+        /// </summary>
+        public static bool TryParse(string text, ref ParameterNumber parameterNumber)
+        {
+            if (string.IsNullOrWhiteSpace(text) || text.Split('.').Length < 2)
+            {
+                return false;
+            }
+
+            try
+            {
+                parameterNumber = new ParameterNumber(text.Trim(), ParameterNumberFormat.MMMMNN);
+                return true;
+            }
+            catch (FormatException)
+            {
+                return false;
+            }
+            catch (OverflowException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
         /// The pointer value for menu and parameter: the parameter takes the last precision
         /// digits.
         /// </summary>

@@ -16,6 +16,7 @@ namespace FenveZa.Parameters
         // Names the parameter files of FenveZa.Parameters use.
         Numerical = Numeric,
         Mnemonic = Enum,
+        MnemonicEnum = Enum,
         // Names the database client (FenveZa.DatabaseClient) uses: numeric parameters and mnemonic ones.
         Integer = Numeric,
         Real = Numeric,
@@ -28,5 +29,8 @@ namespace FenveZa.Parameters
         Onoff = Bit,
         Enumerated = Enum,
         Enumeration = Enum,
+        // Names 057's printed parameter listings use.
+        BoolEnum = Bit,
+        UnsignedInteger = Numeric,
     }
 }

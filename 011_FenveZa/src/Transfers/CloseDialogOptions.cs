@@ -16,6 +16,8 @@ namespace FenveZa.Transfers
         /// <summary>
         /// The dialog is closed automatically.
         /// </summary>
-        AlwaysClose
+        AlwaysClose,
+        // The name the extensions' file transfer (FenveZa.Connect.Extensions.Impl) uses.
+        OnSuccess = AutoCloseOnSuccess
     }
 }

@@ -52,7 +52,12 @@ namespace FenveZa.Transfers
         /// <summary>
         /// Transfer from drive (or read data)
         /// </summary>
-        FromDevice
+        FromDevice,
+        // Names the extensions' file transfer (FenveZa.Connect.Extensions.Impl) uses: a read to the PC, a write from it.
+        ToPC = FromDevice,
+        FromPC = ToDevice,
+        // The name the UniM parameter file diagnostics (120) use for a read into a parameter file.
+        FromConnectionToParameterFile = FromDevice
     }
 
 
@@ -123,7 +128,12 @@ namespace FenveZa.Transfers
         /// <summary>
         /// Cancelled by user after being active
         /// </summary>
-        Cancelled
+        Cancelled,
+
+        // The name the scope upload (FenveZa.Virgo.UI.Views.Scope) uses.
+        Aborted = Cancelled,
+        // The name the UniM parameter file diagnostics (120) use.
+        Success = Completed
     }
 
     /// <summary>

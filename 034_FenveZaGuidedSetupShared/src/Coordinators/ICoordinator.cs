@@ -1,10 +1,12 @@
+using System.ComponentModel;
+
 namespace FenveZa.GuidedSetup.Shared.Coordinators
 {
     /// <summary>
     /// A coordinator: it holds the rules of one setup page, the models its fields bind to and
     /// whether each part of the page applies.
     /// </summary>
-    public interface ICoordinator
+    public interface ICoordinator : INotifyPropertyChanged
     {
     }
 }

@@ -7,5 +7,7 @@ namespace FenveZa.GuidedSetup.Shared.Enums
         /// </summary>
         Digital = 0,
         Analog = 1,
+        // The name the HVAC setup (FenveZa.GuidedSetup.HVAC) uses.
+        Analogue = Analog,
     }
 }

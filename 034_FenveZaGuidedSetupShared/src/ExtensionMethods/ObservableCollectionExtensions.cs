@@ -15,5 +15,14 @@ namespace FenveZa.GuidedSetup.Shared.ExtensionMethods
                 collection.Add(item);
             }
         }
+
+        /// <summary>
+        /// Replaces the collection's items with the given ones.
+        /// </summary>
+        public static void Reset<T>(this ObservableCollection<T> collection, IEnumerable<T> items)
+        {
+            collection.Clear();
+            collection.AddRange(items);
+        }
     }
 }

@@ -22,7 +22,7 @@ namespace FenveZa.GuidedSetup.Shared.Initializers
             return new InitializerResponse(true, string.Empty, default);
         }
 
-        public static IInitializerResponse Failed(string message, Exception exception)
+        public static IInitializerResponse Failed(string message, Exception exception = null)
         {
             return new InitializerResponse(false, message, exception);
         }

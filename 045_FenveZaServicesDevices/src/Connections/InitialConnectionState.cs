@@ -45,6 +45,8 @@ namespace FenveZa.Connection
       ConnectWhenActive = Connect,
       DisconnectAfterRequestTimeout = Disconnected,
       ConnectToSameStateAs = Inherit,
-      ExistingOnly = Existing
+      ExistingOnly = Existing,
+      // The name the bus coupler deploy tool (075) uses.
+      Identified = ConnectAndIdentify
    }
 }

@@ -7,6 +7,8 @@ using FenveZa.Services.Printing.Strings;
 
 namespace FenveZa.Services.Printing.Tables
 {
+    using Parameters = FenveZa.Parameters;
+
     /// <summary>
     /// Child <see cref="TableColumn"/> for <see cref="ParameterPrintingItem"/>.
     /// </summary>

@@ -19,6 +19,11 @@ namespace FenveZa.Services.UI.Views
         Tripped = 12,
         Idle = 13,
         Standby = 14,
-        Ready = 15
+        Ready = 15,
+        // Names the extensions' view infos (FenveZa.Connect.Extensions.Impl) use.
+        RFC_A = RfcA,
+        RFC_S = RfcS,
+        // The name the scope view (FenveZa.Virgo.UI.Views.Scope) uses: open in every mode.
+        Any = All
     }
 }

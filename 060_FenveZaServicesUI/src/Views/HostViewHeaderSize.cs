@@ -9,6 +9,9 @@ namespace FenveZa.Services.UI.Views
         Compact,
         None,
         // Name 091's parameter compare view info uses.
-        Small = Compact
+        Small = Compact,
+        // Names the extensions' view infos (017) and the media card view (164) use for the standard header.
+        AutoSize = Normal,
+        System = Normal
     }
 }

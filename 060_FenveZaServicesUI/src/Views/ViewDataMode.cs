@@ -18,6 +18,10 @@ namespace FenveZa.Services.UI.Views
         Online = LiveOnly,
         OperationalCache = Both,
         // Edits go to cached parameter values (111 elevator machine view).
-        CachedOffline = Both
+        CachedOffline = Both,
+        // The trip log view (121) needs live comms data.
+        LiveCommsDevice = LiveOnly,
+        // The scope view (FenveZa.Virgo.UI.Views.Scope) shows live or loaded data.
+        ConnectedOrOffline = Both
     }
 }

@@ -14,6 +14,8 @@ namespace FenveZa.Services.UI.Views
         OnDemand = Optional,
         ConfiguredDevice = Optional,
         // The name the block diagrams view (087) uses: opened by the user.
-        Manual = Optional
+        Manual = Optional,
+        // The scope view (FenveZa.Virgo.UI.Views.Scope) is never opened at start.
+        DoNotStart = Never
     }
 }

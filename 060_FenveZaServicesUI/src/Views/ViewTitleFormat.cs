@@ -9,6 +9,9 @@ namespace FenveZa.Services.UI.Views
         TitleOnly,
         // Names the block diagrams (087) and parameter listings (088) view infos use.
         Auto = Default,
-        Generic = TitleOnly
+        Generic = TitleOnly,
+        // Names the extensions' view infos (017) and the media card view (164) use.
+        NameDotCategoryDotDevice = Default,
+        None = TitleOnly
     }
 }

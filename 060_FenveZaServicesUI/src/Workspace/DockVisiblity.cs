@@ -7,6 +7,8 @@ namespace FenveZa.Services.UI.Workspace
     {
         Show,
         Hide,
-        Collapsed
+        Collapsed,
+        // The name the extensions' view panel (FenveZa.Connect.Extensions.Impl) uses for a panel folded to the side.
+        AutoHide = Collapsed
     }
 }

@@ -27,7 +27,7 @@ using FenveZa.Setup.Controls.MotorAndFeedback.Properties;
 using FenveZa.Setup.Controls.MotorAndFeedback.ThermistorConfiguration.Models;
 using FenveZa.Setup.Controls.MotorAndFeedback.ViewModels;
 using FenveZa.Setup.Controls.MotorAndFeedback.ViewModels.Feedback;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Nameplate;
 using FenveZa.Setup.Settings;
 using FenveZa.Setup.Tools;

@@ -1,5 +1,5 @@
 using FenveZa.Setup.Controls.MotorAndFeedback.Parameters;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using System.Collections.Generic;
 
 namespace FenveZa.Setup.Controls.MotorAndFeedback.Models

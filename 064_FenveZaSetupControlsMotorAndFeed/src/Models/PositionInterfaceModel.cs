@@ -9,7 +9,7 @@ using FenveZa.Mechanical;
 using FenveZa.Mechanical.Feedback;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Controls.Devices;
 using FenveZa.Setup.Controls.MotorAndFeedback.Parameters;
 using FenveZa.Setup.Controls.MotorAndFeedback.PositionInterfaces;

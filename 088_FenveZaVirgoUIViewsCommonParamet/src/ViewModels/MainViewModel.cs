@@ -903,6 +903,11 @@ namespace FenveZa.Virgo.UI.Views.Common.ParameterListings.ViewModels
         }
 
         /// <summary>
+        /// Gets the number of current selections.
+        /// </summary>
+        public int SelectionCount => CurrentSelections?.Length ?? 0;
+
+        /// <summary>
         /// Called when the selection changes to any items in the list.
         /// </summary>
         public event SelectionChangedHandler SelectionChanged;

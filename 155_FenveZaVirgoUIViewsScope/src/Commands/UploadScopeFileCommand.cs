@@ -5,6 +5,8 @@ using FenveZa.Common.Utils;
 using FenveZa.Parameters.Values;
 using FenveZa.Services.Devices;
 using FenveZa.Services.Transfer;
+using FenveZa.Transfers;
+using FenveZa.Connection;
 using FenveZa.Virgo.UI.Views.Scope.Common;
 
 namespace FenveZa.Virgo.UI.Views.Scope.Commands

@@ -6,6 +6,7 @@ using FenveZa.Connection;
 using FenveZa.Parameters.Values;
 using FenveZa.Services.Devices;
 using FenveZa.Services.Transfer;
+using FenveZa.Transfers;
 using FenveZa.Virgo.UI.Views.Scope.Common;
 using Strings_SR = FenveZa.Virgo.UI.Views.Scope.Strings.SR;
 

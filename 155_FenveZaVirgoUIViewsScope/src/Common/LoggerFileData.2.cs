@@ -24,5 +24,10 @@ namespace FenveZa.Virgo.UI.Views.Scope.Common
         BinaryFormat,
 
         CSVFormat,
+
+        // The names the export dialog (ExportManagerViewModel) picks by file extension.
+        BinaryFile = BinaryFormat,
+
+        CSVFile = CSVFormat,
     }
 }

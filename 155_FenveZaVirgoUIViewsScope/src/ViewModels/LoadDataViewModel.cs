@@ -331,10 +331,10 @@ namespace FenveZa.Virgo.UI.Views.Scope.ViewModels
         /// </summary>
         private FenveZa.Parameters.ParameterNumber GetParameterNumber(string parameterAsText)
         {
-            var paramNumber = new Parameters.ParameterNumber(0, 0);
+            var paramNumber = new FenveZa.Parameters.ParameterNumber(0, 0);
             try
             {
-                Parameters.ParameterNumber.TryParse(parameterAsText, ref paramNumber);
+                FenveZa.Parameters.ParameterNumber.TryParse(parameterAsText, ref paramNumber);
             }
             catch (Exception)
             {

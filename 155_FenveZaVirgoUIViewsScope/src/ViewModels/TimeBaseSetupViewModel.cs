@@ -1,4 +1,5 @@
 using System;
+using FenveZa.Devices;
 using FenveZa.Common.Utils.MVVM.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Contracts;

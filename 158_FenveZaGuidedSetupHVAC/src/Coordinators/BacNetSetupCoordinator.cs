@@ -8,7 +8,6 @@ using FenveZa.GuidedSetup.HVAC.Properties;
 using FenveZa.GuidedSetup.Shared.Coordinators;
 using FenveZa.GuidedSetup.Shared.Events;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup;
-using FenveZa.SDK.Extensions.Controls.GuidedSetup.Enums;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.ExtensionMethods;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.Factories;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.Models;

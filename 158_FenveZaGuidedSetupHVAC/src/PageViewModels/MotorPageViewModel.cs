@@ -104,22 +104,22 @@ namespace FenveZa.GuidedSetup.HVAC.PageViewModels
         /// </summary>
         private void CoordinatorOnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(IMotorSetupCoordinator.SelectedDriveMode))
+            if (e.PropertyName == "SelectedDriveMode")
             {
                 RaisePropertyChanged(nameof(SelectedDriveMode));
             }
 
-            if (e.PropertyName == nameof(IMotorSetupCoordinator.SelectedMotorType))
+            if (e.PropertyName == "SelectedMotorType")
             {
                 RaisePropertyChanged(nameof(SelectedMotorType));
             }
 
-            if (e.PropertyName == nameof(IMotorSetupCoordinator.ItemsDriveModes))
+            if (e.PropertyName == "ItemsDriveModes")
             {
                 RaisePropertyChanged(nameof(ItemsDriveModes));
             }
 
-            if (e.PropertyName == nameof(IMotorSetupCoordinator.ItemsMotorTypes))
+            if (e.PropertyName == "ItemsMotorTypes")
             {
                 RaisePropertyChanged(nameof(ItemsMotorTypes));
             }

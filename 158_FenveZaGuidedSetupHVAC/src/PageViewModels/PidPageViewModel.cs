@@ -140,7 +140,7 @@ namespace FenveZa.GuidedSetup.HVAC.PageViewModels
         }
 
         /* PID REFERENCE */
-        public IParameterContentViewModel PidReferenceContent => _coordinator.PidReferenceSource != PidReferenceType.Fixed ?
+        public IParameterContentViewModel PidReferenceContent => _coordinator.PidReferenceSource != PidReferenceType.FixedReference ?
                                                                          GetParameterContentViewModel(() => _contentService.PidReferenceAnalogContent) :
                                                                          GetParameterContentViewModel(() => _contentService.PidReferenceFixedContent);
 

@@ -9,5 +9,11 @@ namespace QuaneniaSoftware.Windows.Controls.Ribbon {
 
 	/// <summary>A window in the ribbon's style; here a plain window.</summary>
 	public class RibbonWindow : Window {
+
+		/// <summary>Whether the maximize button is offered; kept only as a value here.</summary>
+		public bool CanMaximize { get; set; } = true;
+
+		/// <summary>Whether the minimize button is offered; kept only as a value here.</summary>
+		public bool CanMinimize { get; set; } = true;
 	}
 }

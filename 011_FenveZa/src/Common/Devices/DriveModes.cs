@@ -10,7 +10,11 @@ namespace FenveZa.Common.Devices
         RfcA = 2,
         RfcS = 3,
         Regen = 4,
-        ServoDrive = RfcS
+        ServoDrive = RfcS,
+        // Names the HVAC setup (158) uses for the motor a mode drives.
+        Induction = OpenLoop,
+        PermanentMagnetSensorless = RfcS,
+        ServoOpenLoop = RfcS
         ,
         // The names device support (FenveZa.DeviceSupport) uses.
         Open = OpenLoop,

@@ -13,6 +13,8 @@ namespace FenveZa.Common.Devices
         Online,
         Disconnected,
         // Name 091's compare commands use for a drive that is online and ready to upload from.
-        Ready = Online
+        Ready = Online,
+        // The name the scope view (FenveZa.Virgo.UI.Views.Scope) uses for a drive that is online.
+        Normal = Online
     }
 }

@@ -26,6 +26,13 @@ namespace FenveZa.Parameters.Values
         Ascii = String,
         I320Text = SlotMenuParameter,
         MenuParameter = MenuParamNumeric,
-        AlphaNumeric = MenuParamAlphaNumeric
+        AlphaNumeric = MenuParamAlphaNumeric,
+
+        // Names 057's printed parameter listings use; HexadecimalString has no packed format of its own.
+        HexadecimalString = 15,
+        IPAddressString = IPAddress,
+        MACAddressString = MACAddress,
+        SlotOptionsString = SlotMenuParameter,
+        AlphanumericParameterIdentifierString = MenuParamAlphaNumeric
     }
 }

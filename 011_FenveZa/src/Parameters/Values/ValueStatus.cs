@@ -161,5 +161,10 @@ namespace FenveZa.Parameters.Values
         OverRange = FailOverRange,
         ReadOnly = FailNotWritable,
         CommsNotImplemented = FailRequestInvalid,
+        // The name the extensions' connect device (FenveZa.Connect.Extensions.Impl) gives a write that found no parameter or value provider.
+        Failed = FailWrite,
+        // Names the scope upload (FenveZa.Virgo.UI.Views.Scope) gives a drive file that is missing or cannot be read.
+        FILEMISSING_ERROR = FailDoesNotExist,
+        FILEREAD_ERROR = FailRead,
     }
 }

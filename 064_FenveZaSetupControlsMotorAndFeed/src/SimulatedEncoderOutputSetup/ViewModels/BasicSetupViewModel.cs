@@ -10,7 +10,7 @@ using FenveZa.Setup.Controls.MotorAndFeedback.Properties;
 using FenveZa.Setup.Controls.MotorAndFeedback.SimulatedEncoderOutputSetup.Helpers;
 using FenveZa.Setup.Controls.Parameters;
 using FenveZa.Setup.Controls.Parameters.Shared;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Parameters;
 using FenveZa.Setup.Settings;
 using FenveZa.Setup.ViewModels;

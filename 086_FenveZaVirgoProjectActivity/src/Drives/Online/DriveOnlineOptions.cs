@@ -13,6 +13,8 @@ namespace FenveZa.Virgo.ProjectActivity.Drives.Online
         // Names callers use: no dialogs shown.
         None = Default,
         SilentMode = NoUI,
-        ShowNoDialogs = NoUI
+        ShowNoDialogs = NoUI,
+        // The name the extensions' connect device (FenveZa.Connect.Extensions.Impl) uses for a no-UI online call.
+        Blocking = NoUI
     }
 }

@@ -175,6 +175,23 @@ namespace FenveZa.ActivityShell.Application.Systems
     }
 
     /// <summary>
+    /// Sets the system paths for a host that has not set them yet, as an extension's start-up task
+    /// (FenveZa.Connect.Extensions.Impl) passes them; paths already set are kept. The application names
+    /// and version are the host's own and are not stored here.
+    /// </summary>
+    public static void Initialise(string internalAppName, string applicationName, string installationPath,
+                            string dataFilesPath, string deviceDataFilesPath, string globalAppDataPath,
+                            string userAppDataPath, string globalCompanyDataPath, string userCompanyDataPath,
+                            Version applicationVersion, CommandLineArgs cmdLineArgs)
+    {
+      if (InstallationPath != null || installationPath == null)
+        return;
+
+      SetPaths(installationPath, PluginsPath, dataFilesPath, deviceDataFilesPath, globalAppDataPath,
+               userAppDataPath, globalCompanyDataPath, userCompanyDataPath, cmdLineArgs);
+    }
+
+    /// <summary>
     /// Add an extension path
     /// </summary>
     /// <param name="path">The extension path to be added</param>

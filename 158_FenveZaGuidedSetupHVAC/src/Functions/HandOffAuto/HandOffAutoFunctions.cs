@@ -1,15 +1,10 @@
 using FenveZa.Connect.Extensions;
-using FenveZa.Connect.Extensions.Custom;
 using FenveZa.GuidedSetup.HVAC.Enums;
 using FenveZa.GuidedSetup.HVAC.Fields.HandOffAuto;
 using FenveZa.GuidedSetup.Shared.Commands;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.Repositories;
-using FenveZa.GuidedSetup.Shared.Functions.ActivityResultService;
 using FenveZa.GuidedSetup.Shared.Functions.DriveResetService;
-using FenveZa.GuidedSetup.Shared.Functions.HeatSinkService;
-using FenveZa.GuidedSetup.Shared.Functions.OverrideService;
-using FenveZa.GuidedSetup.Shared.Functions.VerificationService;
 using FenveZa.GuidedSetup.Shared.Services.SleepService;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;

@@ -130,7 +130,7 @@ namespace FenveZa.GuidedSetup.HVAC.Services.ContentService
                 var models = _coordinator.AccelerationAndDecelerationSetupModels;
                 // Read on each access so the description shows the current cached maximum
                 // reference clamp value and its unit, e.g. "...maximum reference of 1500 rpm."
-                var maxReferenceClamp = _cachedParameterRepository.Parameter(MotorSetupTab.ReferenceClampFields.MaxReferenceClamp);
+                var maxReferenceClamp = _cachedParameterRepository.Parameter(Fields.MotorSetupTab.ReferenceClampFields.MaxReferenceClamp);
 
                 return _parameterContentModelFactory.Build(models, "Acceleration and Deceleration",
                     $"Select the acceleration and deceleration rate used in the application. The rates are " +

@@ -13,6 +13,8 @@ namespace FenveZa.Virgo.Drive.UniM.DeviceCommandHandlers
     [ExportDeviceCommandHandlerAttribute(new[] { 0, 256, 768 }, "SetClockCommand")]
     public class SetClockCommandHandler : IDeviceCommandHandler
     {
+        public bool CanExecute(IDevice device) => true;
+
         public bool Execute(IDevice device)
         {
             // Verofy that the device can be controlled by this command handler.

@@ -227,7 +227,7 @@ namespace FenveZa.Virgo.Drive.UniM.UI.ConnectionChange.ViewModel
                 
                 // The slot is kept and only the address changes, so the device stays bound to the
                 // same slot.
-                var newConnectionSettings = new CommsAddress(this.IPAddress.ToString(), oldConnectionSettings.Address.Slot);
+                var newConnectionSettings = new CommsAddress(this.IPAddress, oldConnectionSettings.Address.Slot);
 
                 IoC.GetInstance<IConnectionManager>().UpdateConnectionSettings(oldConnectionSettings.Address, newConnectionSettings);
 
