@@ -14,10 +14,6 @@ namespace FenveZa.Transfers {
         ConnectionLost = 20,
         Cancelled = 30,
         CommsError = 100,
-        NullError = 255,
-        // Names the scope upload (FenveZa.Virgo.UI.Views.Scope) checks a file job's result against.
-        Completed = Success,
-        Failed = Error,
-        Aborted = Cancelled
+        NullError = 255
     }
 }
