@@ -42,6 +42,8 @@ namespace FenveZa.CommsServer
         RUN_OK = OK,
         // Name the discovery parts (015 EthernetAddressUpdater, 047) use.
         E_NO_ERROR = OK,
+        // Name the discovery service (047) starts a status with before a monitor is added.
+        STATUS_DATALOOP_USER_ERROR = -5,
     }
 
     /// <summary>Outcome of one request/response exchange.</summary>
@@ -91,6 +93,10 @@ namespace FenveZa.CommsServer
         PENDING_RESPONSE = 3,
         // Name the scope (039) uses: the link to the drive was lost (value chosen clear of the others).
         RESPONSE_LOST_CONNECTION = -16,
+        // Names the discovery service (047) uses.
+        rsSuccess = OK,
+        rsStatusTimeout = RESPONSE_TIMED_OUT,
+        E_NOT_CONNECTED = RESPONSE_LOST_CONNECTION,
     }
 
     /// <summary>Status of a parameter access, as a drive sends it (signed byte).</summary>
@@ -246,6 +252,9 @@ namespace FenveZa.CommsServer
         Version = VERSION_SUMMARY,
         // Name 015's EthernetAddressUpdater uses for the identify it pings a drive with.
         ELECTRONIC_IDENTIFICATION_NUMBER = SERIAL_NUMBER,
+        // Names the discovery service (047) uses: the drive name, and the unique id it pings with.
+        attTITLE = DEVICE_NAME,
+        tiaGetUniqueID = SERIAL_NUMBER,
     }
 
     public enum T_CYCLIC_LINK_MODE

@@ -19,6 +19,6 @@ namespace FenveZa.Services.Devices
 
         IConnection GetConnection(IDevice offlineDrive);
 
-        IConnection GetConnection(IDevice offlineDrive, InitialConnectionState initialState, ConnectionOptions connectionOptions);
+        IConnection GetConnection(IDevice offlineDrive, InitialConnectionState initialState, ConnectionOptions connectionOptions = ConnectionOptions.None);
     }
 }

@@ -10,6 +10,8 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
 
     using Common.Utils.MVVM.ViewModels;
     using FenveZa.CommsServer;
+    using CommsAddress = FenveZa.Connection.CommsAddress;
+    using IConnectionSettingsProvider = FenveZa.Connection.IConnectionSettingsProvider;
     using DiscoverySettings = FenveZa.Comms.Discovery.DiscoverySettings;
     using NetworkInterfaceData = FenveZa.CommsServer.Utils.NetworkInterfaceData;
     using Devices;

@@ -6,6 +6,8 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
     using System.Windows.Threading;
     using System.Xml.Linq;
     using FenveZa.CommsServer;
+    using CommsAddress = FenveZa.Connection.CommsAddress;
+    using IPAddressOptions = FenveZa.Connection.IPAddressOptions;
     using FenveZa.CommsServer.Utils;
     using FenveZa.Common.Utils.MVVM.ViewModels;
     using FenveZa.Devices;

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using NLog;
 using FenveZa.CommsServer;
+using CommsAddress = FenveZa.Connection.CommsAddress;
 using System.ComponentModel.Composition;
 
 using System.Windows.Threading;

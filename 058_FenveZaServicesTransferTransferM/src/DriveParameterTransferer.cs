@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using FenveZa.Common.Utils;
+using General = FenveZa.Common.Utils.General;
 using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Transfers;

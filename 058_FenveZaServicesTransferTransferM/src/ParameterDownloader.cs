@@ -873,7 +873,7 @@ namespace FenveZa.Services.Transfer.TransferManager
                         this.RaiseFileTransferProgressChanged(TransferProgressState.Failed);
                         var transferRes = new TransferResultItem(TransferResult.Failure, ValueStatus.ReadWriteTimeout, SR.TimeoutWritingParFile)
                         {
-                            DeviceAddress = _targetConnectionSettings.Address,
+                            DeviceAddress = _targetConnectionSettings.Address.ToString(),
                             DeviceIdentifier = _device != null && _device.Classifier != null ? _device.Classifier.DeviceName : null
                         };
                         TransferResultList.Add(transferRes);
@@ -1053,7 +1053,7 @@ namespace FenveZa.Services.Transfer.TransferManager
                                 {
                                     var transferRes = new TransferResultItem(TransferResult.Failure, result[i], String.Format(SR.ParameterWriteFail, parList[i].Menu, parList[i].Parameter, result[i]))
                                     {
-                                        DeviceAddress = _targetConnectionSettings.Address,
+                                        DeviceAddress = _targetConnectionSettings.Address.ToString(),
                                         DeviceIdentifier = _device != null && _device.Classifier != null ? _device.Classifier.DeviceName : null
                                     };
                                     TransferResultList.Add(transferRes);
@@ -1070,7 +1070,7 @@ namespace FenveZa.Services.Transfer.TransferManager
                             this.RaiseProgressChangedForParameterTransfer(0, TransferProgressState.Failed);
                             var transferRes = new TransferResultItem(TransferResult.Failure, ValueStatus.ReadWriteTimeout, SR.FailedTimeout)
                             {
-                                DeviceAddress = _targetConnectionSettings.Address,
+                                DeviceAddress = _targetConnectionSettings.Address.ToString(),
                                 DeviceIdentifier = _device != null && _device.Classifier != null ? _device.Classifier.DeviceName : null
                             };
                             TransferResultList.Add(transferRes);
@@ -1114,7 +1114,7 @@ namespace FenveZa.Services.Transfer.TransferManager
                 {
                     var res = new TransferResultItem(TransferResult.Cancelled, ValueStatus.Unknown, SR.TransferPartialDownloadWarning)
                     {
-                        DeviceAddress = _targetConnectionSettings.Address,
+                        DeviceAddress = _targetConnectionSettings.Address.ToString(),
                         DeviceIdentifier = _device != null && _device.Classifier != null ? _device.Classifier.DeviceName : null
                     };
                     TransferResultList.Add(res);
@@ -1341,7 +1341,7 @@ namespace FenveZa.Services.Transfer.TransferManager
             string deviceAddress = null;
             if (_device.ValueProvider is IConnection connection)
             {
-                deviceAddress = connection.Settings.Address;
+                deviceAddress = connection.Settings.Address.ToString();
             }
 
             TransferResultList.Add(new TransferResultItem(TransferResult.Success, ValueStatus.ReadOnly, SR.SafetyNotDownloaded)

@@ -61,6 +61,11 @@ namespace FenveZa.Services.Transfer.TransferManager
             this._targetConnectionSettings = connectionSettings;
         }
 
+        // The connection settings are taken from the device when the upload starts.
+        public ParameterUploader(IDevice device, IParameterFile parameterFile) : this(device, parameterFile, null)
+        {
+        }
+
         public ParameterUploader(IDevice device, string parameterFile, ConnectionSettings connectionSettings) : this()
         {
             _device = device;
@@ -347,7 +352,7 @@ namespace FenveZa.Services.Transfer.TransferManager
             {
                 // Adds a failure item with the target address. This assumes
                 // _targetConnectionSettings is non-null here.
-                this.TransferResultList.Add(new TransferResultItem(TransferResult.Fail, ValueStatus.SerialCommunicationError, SR.ConnectionFailed) { DeviceAddress = this._targetConnectionSettings.Address });
+                this.TransferResultList.Add(new TransferResultItem(TransferResult.Fail, ValueStatus.SerialCommunicationError, SR.ConnectionFailed) { DeviceAddress = this._targetConnectionSettings.Address.ToString() });
                 this.Result = TransferResult.Fail;
                 this.State = TransferState.Completed;
                 this.StatusCode = ValueStatus.OperationTimedOut;
@@ -402,7 +407,7 @@ namespace FenveZa.Services.Transfer.TransferManager
 
             if (!retValue)
             {
-                this.TransferResultList.Add(new TransferResultItem(TransferResult.Fail, ValueStatus.SerialCommunicationError, SR.FailedToStartTransfer) { DeviceAddress = this._targetConnectionSettings.Address });
+                this.TransferResultList.Add(new TransferResultItem(TransferResult.Fail, ValueStatus.SerialCommunicationError, SR.FailedToStartTransfer) { DeviceAddress = this._targetConnectionSettings.Address.ToString() });
                 this.Result = TransferResult.Fail;
                 this.State = TransferState.Completed;
             }
@@ -554,7 +559,7 @@ namespace FenveZa.Services.Transfer.TransferManager
                             ValueStatus.OperationTimedOut,
                             SR.TimeoutReadingParFile)
                         {
-                            DeviceAddress = this._targetConnectionSettings.Address, 
+                            DeviceAddress = this._targetConnectionSettings.Address.ToString(), 
                             DeviceIdentifier =
                                 _device != null && _device.Classifier != null
                                     ? _device.Classifier.DeviceName
@@ -744,7 +749,7 @@ namespace FenveZa.Services.Transfer.TransferManager
                 
                 // The slot is cleared first so a file loaded from disk keeps no stale values for
                 // this slot.
-                slot.Clear();
+                ((IModifiableParameterSet)slot).Clear();
                 slot.AddParameters(_parameters);
             }
 
@@ -788,7 +793,7 @@ namespace FenveZa.Services.Transfer.TransferManager
                             ValueStatus.OperationTimedOut,
                             String.Format(SR.TimeoutReadingParameters, parsString))
                                              {
-                                                 DeviceAddress = this._targetConnectionSettings.Address, 
+                                                 DeviceAddress = this._targetConnectionSettings.Address.ToString(), 
                                                  DeviceIdentifier = _device != null && _device.Classifier != null ? _device.Classifier.DeviceName : null
                                              };
 
@@ -830,7 +835,7 @@ namespace FenveZa.Services.Transfer.TransferManager
                                 item.Value.Status,
                                 String.Format(SR.ParameterReadFail, item.Key.Menu, item.Key.Parameter, item.Value.Status))
                                                  {
-                                                     DeviceAddress = this._targetConnectionSettings.Address, 
+                                                     DeviceAddress = this._targetConnectionSettings.Address.ToString(), 
                                                      DeviceIdentifier = _device != null && _device.Classifier != null ? _device.Classifier.DeviceName : null
                                                  }; // Failed to read parameter m.p
 
@@ -849,7 +854,7 @@ namespace FenveZa.Services.Transfer.TransferManager
                     ValueStatus.OperationTimedOut,
                     SR.FailedTimeout)
                                      {
-                                         DeviceAddress = this._targetConnectionSettings.Address, 
+                                         DeviceAddress = this._targetConnectionSettings.Address.ToString(), 
                                          DeviceIdentifier = _device != null && _device.Classifier != null ? _device.Classifier.DeviceName : null
                                      }; // Timeout (Failed to read parameters)
 
@@ -984,7 +989,7 @@ namespace FenveZa.Services.Transfer.TransferManager
             string connectionAddress = null;
             if (_device.ValueProvider is IConnection connection)
             {
-                connectionAddress = connection.Settings.Address;
+                connectionAddress = connection.Settings.Address.ToString();
             }
 
             // This is a Success item with NotSupported status, so Finish leaves the overall result

@@ -50,7 +50,7 @@ namespace FenveZa.Setup.Controls.Devices
             set { SetValue(OverlayProperty, value); }
         }
 
-        protected void OnPropertyChanged(string propertyName)
+        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
@@ -66,11 +66,15 @@ namespace FenveZa.Setup.Controls.Devices
                 {
                     oldDevice.PropertyChanged -= control.DevicePropertyChanged;
                     oldDevice.OnlineStateChanged -= control.DeviceOnlineStateChanged;
+                    if (oldDevice is IDeviceConfiguration oldConfiguration)
+                        oldConfiguration.ConfigurationStateChanged -= control.DeviceConfigurationStateChanged;
                 }
                 if (newDevice != null)
                 {
                     newDevice.PropertyChanged += control.DevicePropertyChanged;
                     newDevice.OnlineStateChanged += control.DeviceOnlineStateChanged;
+                    if (newDevice is IDeviceConfiguration newConfiguration)
+                        newConfiguration.ConfigurationStateChanged += control.DeviceConfigurationStateChanged;
                 }
                 control.OnPropertyChanged("Device");
                 await control.OnDeviceChanged(oldDevice, newDevice);
@@ -121,7 +125,21 @@ namespace FenveZa.Setup.Controls.Devices
             }
         }
 
+        private async void DeviceConfigurationStateChanged(ConfigurationState state)
+        {
+            try
+            {
+                await OnDeviceConfigurationStateChanged(state);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+            }
+        }
+
         protected virtual Task OnDeviceChanged(IDevice oldDevice, IDevice newDevice) => Task.CompletedTask;
+
+        protected virtual Task OnDeviceConfigurationStateChanged(ConfigurationState state) => Task.CompletedTask;
 
         protected virtual Task OnSettingsProviderChanged(ISettingsProvider oldProvider, ISettingsProvider newProvider) => Task.CompletedTask;
 

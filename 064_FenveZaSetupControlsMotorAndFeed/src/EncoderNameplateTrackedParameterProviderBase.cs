@@ -5,7 +5,7 @@ using FenveZa.Setup.Tools;
 using System.ComponentModel;
 using System.Linq;
 using Nameplate = FenveZa.Setup.Nameplate;
-using SystemInstances = FenveZa.Setup.Core.SystemInstances;
+using static FenveZa.Setup.Core;
 using ITrackedParameter = FenveZa.Setup.Parameters.ITrackedParameter;
 
 namespace FenveZa.Setup.Controls.MotorAndFeedback
@@ -14,7 +14,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
     /// Tracked parameter provider that takes values from a valid encoder nameplate when one is
     /// present and re-reads them whenever the nameplate changes.
     /// </summary>
-    public abstract class EncoderNameplateTrackedParameterProviderBase : Setup.Controls.MotorAndFeedback.TrackedParameterProviderBase
+    public abstract class EncoderNameplateTrackedParameterProviderBase : Setup.Controls.MotorAndFeedback.Parameters.TrackedParameterProviderBase
     {
         public Nameplate.INameplateManager NameplateManager { get; }
 

@@ -5,7 +5,7 @@ using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.Setup.Controls.Devices;
 using FenveZa.Setup.Controls.Devices.Overlays;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Parameters;
 using FenveZa.Setup.Services.Devices.Proxies;
 using FenveZa.Setup.Tools;

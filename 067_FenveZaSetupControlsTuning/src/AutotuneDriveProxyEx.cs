@@ -7,6 +7,7 @@ using FenveZa.Setup.Controls.Tuning.Properties;
 using FenveZa.Setup.Parameters;
 using FenveZa.Setup.Services.Devices.Proxies;
 using FenveZa.Setup.Tuning;
+using ParameterNumber = FenveZa.Setup.Parameters.ParameterNumber;
 
 
 namespace FenveZa.Setup.Controls.Tuning

@@ -15,6 +15,8 @@ namespace FenveZa.Parameters
         FullMatch,
 
         // Try to detect the type based on the device
-        AutoDetect
+        AutoDetect,
+        // The transfer manager's merge from a drive into its archive (FenveZa.Services.Transfer.TransferManager).
+        DriveToArchive
     }
 }

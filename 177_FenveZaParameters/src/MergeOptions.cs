@@ -101,6 +101,11 @@ namespace FenveZa.Parameters
         /// Name the extensions' connect device (FenveZa.Connect.Extensions.Impl) uses: values of the drive and
         /// matching options go into the parameters that exist; none are added.
         /// </summary>
-        UpdateExistingParameters = DriveAndMatchingOptions | DontAddParameters
+        UpdateExistingParameters = DriveAndMatchingOptions | DontAddParameters,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        DriveSelfOptions = DriveAndMatchingOptions,
+        DriveSlotIdentifiers = 0x8000,
+        SlotUserCaptionOverrides = 0x10000,
+        DriveUserCustomisedCustomMenusIfDefined = MergeUserCustomisedMenuDefinitions
     }
 }

@@ -15,6 +15,8 @@ namespace FenveZa.Parameters
 		SlotMismatch,
 
         // Plugin was unable to perform a comparison
-        Failed
+        Failed,
+        // The name the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        Success = Ok
     }
 }

@@ -20,6 +20,11 @@ namespace FenveZa.Connection
         // Name the connection manager's proxy uses.
         Ended = Terminated,
         // Name the device database (FenveZa.Services.Database.MarvinDeviceData) and the tuning controls use for an up connection.
-        Connected = Online
+        Connected = Online,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        Off = Inactive,
+        Failed = DeviceIdentifyFailed,
+        Error = CommsLoss,
+        MessageTimeout = NoResponse
     }
 }

@@ -14,6 +14,13 @@ namespace FenveZa.Connection
         FlashProtected = -3,
         SDCardAccessError = -4,
         DriveError = -5,
-        CouldNotReadFile = -6
+        CouldNotReadFile = -6,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses; the drive's
+        // warnings are the statuses above OkStart, up to 0x7F.
+        Successful = OkStart,
+        Read = OkStart,
+        WarningLowerLimit = 1,
+        WarningUpperLimit = 0x7F,
+        TooManyFilesOpened = -7
     }
 }

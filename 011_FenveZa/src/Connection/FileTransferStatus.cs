@@ -12,6 +12,14 @@ namespace FenveZa.Connection
         TimeoutRetryable,
         FileTransferError,
         DriveSpecificError,
-        Unknown
+        Unknown,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        Cancelled,
+        OperationCancelled = Cancelled,
+        Overrun,
+        Unread,
+        InputBufferTooLarge,
+        FailedInitialiseTransfer,
+        FileOpenError
     }
 }

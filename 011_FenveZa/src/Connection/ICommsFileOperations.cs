@@ -26,6 +26,11 @@ namespace FenveZa.Connection
         /// </summary>
         bool DeleteFile(string file);
 
+        /// <summary>
+        /// Starts reading a device file into a local file; false when it cannot be started.
+        /// </summary>
+        bool ReadFile(string sourceFile, string destinationFile, FileReadWriteOptions options);
+
         bool ReadFileBytes(string sourceFile, FileReadWriteOptions options);
 
         bool CancelTransfer();

@@ -11,6 +11,9 @@ namespace FenveZa.Data
         Failed,
         Exception,
         // The name the extensions' view host (FenveZa.Connect.Extensions.Impl) uses.
-        Ok = Success
+        Ok = Success,
+        // Names the GT8 ramps view (104) uses.
+        Succeeded = Success,
+        None = Unknown
     }
 }

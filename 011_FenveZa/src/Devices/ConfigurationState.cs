@@ -40,6 +40,8 @@ namespace FenveZa.Devices
         // Names the extensions' connect device (FenveZa.Connect.Extensions.Impl) maps to its connection state:
         // a configured device, and one still being configured after going online.
         Ok = Configured,
-        AwaitingOnlineRefresh = Configuring
+        AwaitingOnlineRefresh = Configuring,
+        // The name the transfer manager's reset job (FenveZa.Services.Transfer.TransferManager) uses for a running device.
+        Operational = Complete
     }
 }

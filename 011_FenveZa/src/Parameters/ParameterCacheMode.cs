@@ -23,6 +23,18 @@ namespace FenveZa.Parameters
 		/// which cached values need refreshing, call
 		/// RefreshCacheIfRequired to update all dirty ICachedParameters.
 		/// </summary>
-		RefreshManually
+		RefreshManually,
+
+		/// <summary>
+		/// Writes are held in the cache and reach the device only when
+		/// committed; reads give the held value while one is waiting.
+		/// </summary>
+		Deferred,
+
+		/// <summary>
+		/// The value is read once and kept until refreshed; writes go to the
+		/// device and update the kept value.
+		/// </summary>
+		Value
 	}
 }

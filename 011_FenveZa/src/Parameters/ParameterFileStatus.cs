@@ -66,6 +66,9 @@ namespace FenveZa.Parameters
         MatchingIssue = UserCancelled,
         FileReadError = MalformedFile,
         ConvertFileUnSupportException = GeneralFail,
-        ERR_MISSING_PARAMETER_NO = -22
+        ERR_MISSING_PARAMETER_NO = -22,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        Failed = GeneralFail,
+        ConversionError = -23
     }
 }

@@ -57,7 +57,20 @@ namespace FenveZa.Parameters
         Factory = Full,
         Legacy = DifferenceFromDefault,
         // 091's compare: the snapshot file a drive's values are uploaded into.
-        ExportFile = Snapshot
+        ExportFile = Snapshot,
+        // Files the parameter listings (088) send chosen parameters to: macro and custom list files.
+        ModifiedParameters = 104,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses: a whole parameter file,
+        // a drive's binary (USB flash) file, a single drive-tool file, and the file an advanced upload fills.
+        AllParameters = Full,
+        Binary = 105,
+        SingleFile = 106,
+        CommissioningFile = 107,
+        // Drive modes a media card parameter file header names (FenveZa.Services.MediaCard.MediaCardFileInfo).
+        Application = 108,
+        AnyDevice = 109,
+        DeviceData = 110,
+        TypedDevice = 111
     }
 
 }

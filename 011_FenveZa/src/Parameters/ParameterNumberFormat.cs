@@ -13,6 +13,8 @@ namespace FenveZa.Parameters
         /// <summary>Menu and parameter joined by a full stop (written as TwoTwo).</summary>
         FullStop,
         /// <summary>Menu and parameter as the GT8 tool parameter keys give them (menu.ppp).</summary>
-        MMMMNN
+        MMMMNN,
+        // The name the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        MenuDotParameter = FullStop
     }
 }

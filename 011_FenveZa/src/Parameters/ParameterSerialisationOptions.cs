@@ -64,6 +64,9 @@ namespace FenveZa.Parameters
         /// <summary>Set on the custom-menu parameter file a parameter database builds.</summary>
         OmitDefaults = 0x20000,
         // The name the custom menu extractor (FenveZa.Services.Parameters.ParameterManager) uses.
-        MenuParameterRelays = DefinitionsForUserCustomisedMenus
+        MenuParameterRelays = DefinitionsForUserCustomisedMenus,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        IgnoreParameters = 0x40000,
+        AllMenus = WriteAllMenuFields
     }
 }

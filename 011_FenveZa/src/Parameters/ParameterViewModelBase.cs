@@ -33,6 +33,9 @@ namespace FenveZa.Parameters
 
         public event PropertyChangedEventHandler PropertyChanged;
 
+        /// <summary>The wrapped parameter, or null when the source has none (GT8 ramps, 104).</summary>
+        protected IParameter GetParameter() => _baseParameter;
+
         protected void RaisePropertyChanged([CallerMemberName] string propertyName = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
         /// <summary>True when a parameter is wrapped.</summary>

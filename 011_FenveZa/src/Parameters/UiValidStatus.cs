@@ -27,5 +27,11 @@ namespace FenveZa.Parameters
         InvalidValue = 8,
         Hidden = 9,
         Disabled = 10,
+        // The parameter exists and is visible (motor and feedback setup's cached parameters, 064)
+        Logical = 11,
+        // Names the GT8 ramps view (104) uses.
+        IsValid = Valid,
+        IsInvalid = NotValid,
+        AwaitingData = Unvalidated
     }
 }

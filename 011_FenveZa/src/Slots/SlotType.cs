@@ -16,6 +16,8 @@ namespace FenveZa.Slots
         CompactSlot = 3,
         IsengardOptionModule = 4,
         // A slot with no hardware behind it (the parameter file service leaves such slots alone).
-        Software = 5
+        Software = 5,
+        // A slot holding an expansion module with its own processor (088 counts these for menus 15 up).
+        ExpansionCoprocessors = 6
     };
 }

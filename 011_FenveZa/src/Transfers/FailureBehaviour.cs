@@ -12,6 +12,9 @@ namespace FenveZa.Transfers
         /// <summary>Fail the operation immediately on any group failure (e.g. when writing parameters to drive)</summary>
         FailImmediately,
         /// <summary>Fail the operation if a group failure occurs repeatedly more than a given number of times consecutively</summary>
-        FailOnConsecutive
+        FailOnConsecutive,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        Abort = FailImmediately,
+        StepThroughEachParameter
     }
 }

@@ -37,7 +37,13 @@ namespace FenveZa.Transfers
         /// <summary>
         /// Finalise job
         /// </summary>
-        Finalisation
+        Finalisation,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        Parameters = ParameterTransfer,
+        ParameterUpload = ParameterTransfer,
+        Single = ParameterTransfer,
+        CustomMenuDownload = FileTransfer,
+        Merge
     }
 
     /// <summary>
@@ -57,7 +63,14 @@ namespace FenveZa.Transfers
         ToPC = FromDevice,
         FromPC = ToDevice,
         // The name the UniM parameter file diagnostics (120) use for a read into a parameter file.
-        FromConnectionToParameterFile = FromDevice
+        FromConnectionToParameterFile = FromDevice,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        Download = ToDevice,
+        To = ToDevice,
+        Upload = FromDevice,
+        Receive = FromDevice,
+        DriveToPc = FromDevice,
+        DeviceToLocal = FromDevice
     }
 
 
@@ -101,7 +114,24 @@ namespace FenveZa.Transfers
         /// <summary>
         /// Job was skipped
         /// </summary>
-        Skipped
+        Skipped,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses for a job waiting to run,
+        // running, and done.
+        Ready = Pending,
+        Queued = Pending,
+        NotStarted = Pending,
+        Idle = Pending,
+        AwaitingStart = Pending,
+        Stopped = Pending,
+        Running = Active,
+        InProgress = Active,
+        Complete = Completed,
+        Finished = Completed,
+        Aborted = Cancelled,
+        // A running compound job that finishes its current step and then stops; a job that is starting; a job that failed.
+        FinishRunning,
+        Initialising,
+        Failed
     }
 
     /// <summary>
@@ -133,7 +163,18 @@ namespace FenveZa.Transfers
         // The name the scope upload (FenveZa.Virgo.UI.Views.Scope) uses.
         Aborted = Cancelled,
         // The name the UniM parameter file diagnostics (120) use.
-        Success = Completed
+        Success = Completed,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        Failure = Failed,
+        Fail = Failed,
+        HardwareFailure = Failed,
+        Warning = CompletedWithWarnings,
+        Warnings = CompletedWithWarnings,
+        Succeeded = Completed,
+        Unknown = None,
+        Pending = None,
+        // The result of a job the user declined or cancelled mid-file: its outcome on the device is not known.
+        Uncertain
     }
 
     /// <summary>
@@ -156,7 +197,11 @@ namespace FenveZa.Transfers
         /// <summary>
         /// Send/receive each parameter separately
         /// </summary>
-        SingleParameters
+        SingleParameters,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        Auto = Default,
+        Preferred = Default,
+        BinaryFileOnly
     }
 
     /// <summary>
@@ -199,7 +244,15 @@ namespace FenveZa.Transfers
         /// <summary>
         /// Operation was cancelled
         /// </summary>
-        Cancelled
+        Cancelled,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        Applied = Ok,
+        NotApplied = NoPreview,
+        TransferFileNotSet = NoParameterFile,
+        DriveDataCorrupt = InvalidParameterFile,
+        ProductDifferent = DriveDerivativeMismatch,
+        DriveMustBeDisabled = DriveActive,
+        DriveNotInHostMode
     }
 
     /// <summary>
@@ -222,7 +275,14 @@ namespace FenveZa.Transfers
         /// <summary>
         /// Full file but filters the values to just the ones that differ from the defaults
         /// </summary>
-        DifferenceFromDefault
+        DifferenceFromDefault,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        Automatic = AutoDetect,
+        MacroParameters = Macro,
+        DifferenceFromDefaults = DifferenceFromDefault,
+        WholeDifferences,
+        DriveTool,
+        UsbFlash
     }
 
     /// <summary>
@@ -246,7 +306,10 @@ namespace FenveZa.Transfers
         /// Paused for some reason, e.g. transferring groups but when the target was
         /// reset without a kick, we stop transferring groups but resume the current group.
         /// </summary>
-        Paused
+        Paused,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        Idle = Inactive,
+        Running = Processing
     }
 
     /// <summary>
@@ -270,7 +333,11 @@ namespace FenveZa.Transfers
         /// <summary>
         /// Resets the drive, the options and saves drive/options parameters to store.
         /// </summary>
-        SaveAndResetDrive = 0x1+0x4
+        SaveAndResetDrive = 0x1+0x4,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        ResetAfterDownload = ResetDrive,
+        ResetFieldbusses = ResetOptions,
+        SaveDrive = 0x4
     }
 
     /// <summary>

@@ -13,6 +13,14 @@ namespace FenveZa.Transfers {
         }
 
         /// <summary>
+        /// An item for a drive file status (the transfer manager's file warnings): the value status is
+        /// Ok when the file status is not below OkStart, otherwise FailWrite.
+        /// </summary>
+        public TransferResultItem(TransferResult result, FenveZa.Connection.FileStatus fileStatus, string text = "")
+            : this(result, fileStatus >= FenveZa.Connection.FileStatus.OkStart ? ValueStatus.Ok : ValueStatus.FailWrite, text) {
+        }
+
+        /// <summary>
         /// Protected setters let derived items change these after construction, while other callers
         /// can only read them.
         /// </summary>

@@ -580,6 +580,22 @@ namespace FenveZa.Comms.Discovery
 		}
 
 		/// <summary>
+		/// Name the discovery service (047) uses: with save, the same as <see cref="UpdateDefaults"/>;
+		/// without, the defaults become a clone of the settings and nothing is saved.
+		/// </summary>
+		public static void SetDefaults(DiscoverySettings settings, bool updateOnlyEnabledProtocols, bool save)
+		{
+			if (save)
+			{
+				UpdateDefaults(settings, updateOnlyEnabledProtocols);
+			}
+			else
+			{
+				_defaultSettings = settings.Clone();
+			}
+		}
+
+		/// <summary>
 		/// Updates the defaults
 		/// </summary>
 		/// <param name="settings">The new settings to use for the default</param>

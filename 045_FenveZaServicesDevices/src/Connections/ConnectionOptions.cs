@@ -14,6 +14,10 @@ namespace FenveZa.Connection
         /// </summary>
         NoMonitor = 0x0001,
         // Name the connection manager (041) uses.
-        SuppressMonitor = NoMonitor
+        SuppressMonitor = NoMonitor,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        SkipIoAndMosiDataCollection = 0x0002,
+        TransactionallySafe = 0x0004,
+        UseConnectionSettingsParAccessRetries = 0x0008
     }
 }

@@ -47,6 +47,11 @@ namespace FenveZa.Connection
       ConnectToSameStateAs = Inherit,
       ExistingOnly = Existing,
       // The name the bus coupler deploy tool (075) uses.
-      Identified = ConnectAndIdentify
-   }
+      Identified = ConnectAndIdentify,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        Started = Connect,
+        Online = Connect,
+        OnlineLocked = ConnectAndIdentify,
+        AppControlMode = Connect
+    }
 }

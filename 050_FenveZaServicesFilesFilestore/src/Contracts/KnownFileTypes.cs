@@ -11,6 +11,9 @@ namespace FenveZa.Services.Files
         PrmDatFile = ParameterFile,
         MacroParameterFile = 2,
         MacroPrmFile = MacroParameterFile,
-        CustomListFile = 3
+        CustomListFile = 3,
+        // Names the parameter listings view (088) uses for a custom list (an XML listing of parameters).
+        XmlListing = CustomListFile,
+        DriveFilter = CustomListFile
     }
 }

@@ -195,7 +195,7 @@ namespace FenveZa.Services.MediaCard
 						Log.Debug("Creating temporary device to fixup raw parameter values for drive.");
 						// The temporary device exists only to convert raw values and is disposed
 						// straight after.
-						using (var device = DeviceManager.CreateBasicDevice(file))
+						using (var device = DeviceManager.CreateBasicDevice((IDeviceConfiguration)file))
 						{						
 							if (device != null)
 							{

@@ -309,14 +309,14 @@ namespace FenveZa.Services.MediaCardSupport
 				if (includeOptions)
 				{
 					dataFile = RawParameterFile.CreateFromParameterFileWithOptions(parFile,
-						macroFile ? RawParameterFileType.Data : RawParameterFileType.Parameters,
-						ParameterFilter.RunTime | ParameterFilter.NonRunTime);
+						macroFile ? RawParameterFileType.Macro : RawParameterFileType.Normal,
+						ParameterFilter.None);
 				}
 				else
 				{
 					dataFile = RawParameterFile.CreateFromParameterFile(parFile,
-						macroFile ? RawParameterFileType.Data : RawParameterFileType.Parameters
-						, 0, ParameterFilter.RunTime | ParameterFilter.NonRunTime, -1);
+						macroFile ? RawParameterFileType.Macro : RawParameterFileType.Normal
+						, 0, ParameterFilter.None, -1);
 				}
 
 				return WriteParameterFile(n, dataFile);
@@ -330,8 +330,8 @@ namespace FenveZa.Services.MediaCardSupport
 		/// </summary>
 		public bool WriteParameterFile(int n, RawParameterFile file)
 		{
-			// User-type raw files are refused. User programs go through WriteUserProgramFile.
-			if (!IsValid || n < 1 || n > 999 || file == null || file.FileType == RawParameterFileType.User)
+			// User programs go through WriteUserProgramFile.
+			if (!IsValid || n < 1 || n > 999 || file == null)
 			{
 				return false;
 			}

@@ -134,7 +134,7 @@ namespace FenveZa.Services.Transfer.TransferManager.Advanced
                 Model = onlineDevice.Model,
                 Region = onlineDevice.Region, 
                 Mode = onlineDevice.Mode,
-                FileType = ParameterFileType.CommissioningFile
+                FileType = FenveZa.Parameters.ParameterFileType.CommissioningFile
             };
 
             // The flag is added to the existing options rather than replacing them.

@@ -170,7 +170,7 @@ namespace FenveZa.Services.Transfer.TransferManager.Advanced
     {
       if (device is IConnectionSettingsProvider connectionSettingsProvider)
       {
-        return connectionSettingsProvider.Settings.Address;
+        return connectionSettingsProvider.Settings.Address.ToString();
       }
 
       // A device without connection settings, or a null device, gets an empty address instead of

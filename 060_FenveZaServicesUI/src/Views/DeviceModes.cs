@@ -24,6 +24,15 @@ namespace FenveZa.Services.UI.Views
         RFC_A = RfcA,
         RFC_S = RfcS,
         // The name the scope view (FenveZa.Virgo.UI.Views.Scope) uses: open in every mode.
-        Any = All
+        Any = All,
+        // Connection states the GT8 ramps (104), threshold detector (110) and motorised pot (131) view
+        // infos list: they are not drive modes, so the view opens in any mode.
+        AllCDFCTask = NoMode,
+        OnLineLink = NoMode,
+        Offline = NoMode,
+        RunningLocal = NoMode,
+        RunningRemote = NoMode,
+        NoDevice = NoMode,
+        Online = NoMode
     }
 }

@@ -12,6 +12,8 @@ namespace FenveZa.Services.UI.Views
         Small = Compact,
         // Names the extensions' view infos (017) and the media card view (164) use for the standard header.
         AutoSize = Normal,
-        System = Normal
+        System = Normal,
+        // The parameter listings view (088).
+        Default = Normal
     }
 }

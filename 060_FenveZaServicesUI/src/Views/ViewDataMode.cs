@@ -22,6 +22,13 @@ namespace FenveZa.Services.UI.Views
         // The trip log view (121) needs live comms data.
         LiveCommsDevice = LiveOnly,
         // The scope view (FenveZa.Virgo.UI.Views.Scope) shows live or loaded data.
-        ConnectedOrOffline = Both
+        ConnectedOrOffline = Both,
+        // The GT8 ramps (104) edit project-library or device data; the motorised pot (131) edits cached values.
+        ProjectLibraryAndDevice = Both,
+        Cache = Both,
+        // The GT8 threshold detector (110) edits its settings with or without a connection.
+        Toolbox = Both,
+        // The GT8 input/output view (144) needs the drive online with read/write parameter access.
+        DeviceOnlineAndParameterReadWrite = LiveOnly
     }
 }

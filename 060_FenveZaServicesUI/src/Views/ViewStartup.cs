@@ -16,6 +16,14 @@ namespace FenveZa.Services.UI.Views
         // The name the block diagrams view (087) uses: opened by the user.
         Manual = Optional,
         // The scope view (FenveZa.Virgo.UI.Views.Scope) is never opened at start.
-        DoNotStart = Never
+        DoNotStart = Never,
+        // The parameter listings view (088) opens with its device.
+        Automatic = Always,
+        // Names the GT8 ramps (104), threshold detector (110) and motorised pot (131) views use: not opened at start.
+        DoNotShow = Never,
+        PreventAutoStartup = Never,
+        Off = Never,
+        // The GT8 input/output view (144) takes the usual choice: opened by the user.
+        Default = Optional
     }
 }

@@ -9,7 +9,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
     using FenveZa.Setup.Controls.Devices;
     using FenveZa.Setup.Controls.MotorAndFeedback.ViewModels;
     using FenveZa.Setup.Controls.MotorAndFeedback.Properties;
-    using FenveZa.Setup.Core;
+    using static FenveZa.Setup.Core;
     using FenveZa.Setup.Settings;
 
     /// <summary>

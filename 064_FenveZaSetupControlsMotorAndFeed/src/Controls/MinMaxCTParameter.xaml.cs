@@ -6,7 +6,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
     using System.ComponentModel;
 
     using FenveZa.Setup.Controls.Devices;
-    using FenveZa.Setup.Core;
+    using static FenveZa.Setup.Core;
     using FenveZa.Parameters;
     using FenveZa.Devices;
 

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using FenveZa.Common.WPFCustomControls;
+using FenveZa.UICommon.WPFCustomControls;
 using FenveZa.Devices;
 using FenveZa.Setup.Controls.Devices;
 using FenveZa.Setup.Controls.MotorAndFeedback.Models;

@@ -23,8 +23,8 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Converters
 				{
 					// The resource key is the enum's Description followed by the shared tooltip
 					// suffix; a missing resource yields null.
-					string infoTipResourceKey = infoTipKey.Description + Resources.ToolTipKey;
-					return Resources.ResourceManager.GetString(infoTipResourceKey);
+					string infoTipResourceKey = infoTipKey.Description + Properties.Resources.ToolTipKey;
+					return Properties.Resources.ResourceManager.GetString(infoTipResourceKey);
 				}
 			}
 

@@ -53,7 +53,7 @@ public class EnumToStringResourceConverter : IValueConverter
     
     private object GetResource(string description)
     {
-        return Resources.ResourceManager.GetString(description);
+        return Properties.Resources.ResourceManager.GetString(description);
     }
 }
 }

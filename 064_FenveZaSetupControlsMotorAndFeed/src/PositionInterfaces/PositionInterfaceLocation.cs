@@ -84,7 +84,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.PositionInterfaces
             {
                 throw new ArgumentOutOfRangeException(
                     "slotNumber",
-                    string.Format(Resources.SlotOutOfRangeException, localSlotCount));
+                    string.Format(Properties.Resources.SlotOutOfRangeException, localSlotCount));
             }
 
             // Each slot has exactly two interfaces, numbered 1 and 2.
@@ -92,7 +92,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.PositionInterfaces
             {
                 throw new ArgumentOutOfRangeException(
                     "interfaceNumber",
-                    Resources.InterfaceOutOfRangeException);
+                    Properties.Resources.InterfaceOutOfRangeException);
             }
 
             this.SlotNumber = slotNumber;

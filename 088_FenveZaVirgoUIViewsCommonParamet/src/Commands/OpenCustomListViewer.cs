@@ -77,7 +77,7 @@ namespace FenveZa.Virgo.UI.Views.Common.ParameterListings.Commands
                         { ParameterListingsViewIdentifiers.CustomList, file }
                     };
                     var viewContext = new ViewInfoContext(new ParameterListingsViewInfo(), device, extendedProps);
-                    Command launch = device.GetViewLaunchCommand();
+                    var launch = device.GetViewLaunchCommand();
                     // A device with no launch command does nothing.
                     launch?.Execute(viewContext);
                 }

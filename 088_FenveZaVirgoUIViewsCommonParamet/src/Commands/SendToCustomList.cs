@@ -5,6 +5,7 @@ namespace FenveZa.Virgo.UI.Views.Common.ParameterListings.Commands
 	using Core.Data;
 	using Devices;
 	using Files;
+	using FenveZa.Files;
 	using Services.Files.Filestore;
 	using Strings;
 

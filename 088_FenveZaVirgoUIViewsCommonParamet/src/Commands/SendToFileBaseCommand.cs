@@ -9,6 +9,7 @@ namespace FenveZa.Virgo.UI.Views.Common.ParameterListings.Commands
 	using Core;
 	using Devices;
 	using Files;
+	using FenveZa.Files;
 	using Microsoft.Win32;
 	using Parameters;
 	using Parameters.Values;

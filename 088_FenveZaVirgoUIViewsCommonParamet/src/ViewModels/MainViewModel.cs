@@ -1,12 +1,9 @@
 using FenveZa.ActivityShell.Application.Activities;
 using FenveZa.ActivityShell.Application.Objects;
-using FenveZa.ActivityShell.UI.DockTabs;
 using FenveZa.ActivityShell.UI.Ribbon;
 using FenveZa.ActivityShell.UI.VisualStructure;
-using FenveZa.Common.Utils.Extensions;
 using FenveZa.Common.Utils.MVVM.ViewModels;
 using FenveZa.Devices;
-using FenveZa.Devices.MVVM;
 using FenveZa.Menus;
 using FenveZa.Services.Devices;
 using FenveZa.Services.Devices.Parameters;

@@ -37,7 +37,7 @@ namespace FenveZa.Setup.Parameters
         /// <summary>
         /// Sets the value and content pair together, so TrackerContent always matches TrackedValue.
         /// </summary>
-        void TrackValue(PValue trackedValue, object trackerContent);
+        void TrackValue(PValue trackedValue, object trackerContent = null);
 
         /// <summary>
         /// Forces the tracked state on or off.

@@ -6,6 +6,11 @@ namespace FenveZa.Setup.Settings {
     public enum SettingContext {
         Application,
         Project,
-        Device
+        Device,
+        // The contexts motor and feedback setup (064) keeps its settings in.
+        User,
+        Group,
+        Persistent,
+        Feature
     }
 }

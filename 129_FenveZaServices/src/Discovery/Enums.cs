@@ -21,6 +21,10 @@ namespace FenveZa.Services.Discovery
         /// </summary>
         KeepLastDevicesEvenIfNotFound = 2,
 
+        /// <summary>Names used by the discovery service for the same flags.</summary>
+        Append = UseLastResults,
+        RetainUndiscovered = KeepLastDevicesEvenIfNotFound,
+
     }
 
 
@@ -53,7 +57,17 @@ namespace FenveZa.Services.Discovery
         /// <summary>
         /// Mask to monitor the device Presence, Name and Status.
         /// </summary>
-        MonitorAll = MonitorDevicePresence | MonitorDeviceName | MonitorDeviceStatus
+        MonitorAll = MonitorDevicePresence | MonitorDeviceName | MonitorDeviceStatus,
+
+        /// <summary>Names used by the discovery service.</summary>
+        Disabled = NoMonitor,
+        DriveNameMonitoringEnabled = MonitorDeviceName,
+        DeviceStatusMonitoringEnabled = MonitorDeviceStatus,
+        DeviceStatusOneShotEnabled = InitialReadStatus,
+        /// <summary>Monitors the device status until it is first read, then stops.</summary>
+        DeviceStatusOnceMonitoringEnabled = 16 + MonitorDevicePresence,
+        /// <summary>Reads the status words once when a drive is discovered.</summary>
+        OneShotStatusWordsUpdate = 32
     }
 
     /// <summary>
@@ -69,7 +83,8 @@ namespace FenveZa.Services.Discovery
         /// <summary>
         /// The device was found while still waiting to get an address from DHCP.
         /// </summary>
-        DeviceAquiringDhcp
+        DeviceAquiringDhcp,
+        DhcpBeingAcquired = DeviceAquiringDhcp
     }
 
     /// <summary>
@@ -96,7 +111,27 @@ namespace FenveZa.Services.Discovery
         /// <summary>
         /// An indication that the device is unconfigured. Unconfigured devices can only be found during ethernet discovery.
         /// </summary>
-        Unconfigured
+        Unconfigured,
+        /// <summary>
+        /// Same as Discovered: found by a full discovery.
+        /// </summary>
+        StandardDiscovery = Discovered,
+        /// <summary>
+        /// Kept from a previous discovery, waiting to be found again by this run.
+        /// </summary>
+        AutoDiscoverResume,
+        /// <summary>
+        /// The device answers.
+        /// </summary>
+        Reachable,
+        /// <summary>
+        /// The device does not answer.
+        /// </summary>
+        Unreachable,
+        /// <summary>
+        /// Devices were found by the discovery run.
+        /// </summary>
+        DevicesFound
     }
 
     /// <summary>
@@ -138,7 +173,39 @@ namespace FenveZa.Services.Discovery
         Hand,
         Auto,
         Heat,
-        UnderVoltage          // Added for Swift, SK gives this error
+        UnderVoltage,          // Added for Swift, SK gives this error
+
+        /// <summary>
+        /// Names used by the discovery service; Unknown is the state before the first read.
+        /// </summary>
+        DeviceStatus_Unknown = -4,
+        DeviceStatus_Unsupported = Unsupported,
+        DeviceStatus_NoComms = NoComms,
+        DeviceStatus_Inhibited = Inhibited,
+        DeviceStatus_Ready = Ready,
+        DeviceStatus_Stop = Stop,
+        DeviceStatus_Scan = Scan,
+        DeviceStatus_Run = Run,
+        DeviceStatus_SupplyLoss = SupplyLoss,
+        DeviceStatus_Deceleration = Deceleration,
+        DeviceStatus_DcInjection = DcInjection,
+        DeviceStatus_Position = Position,
+        DeviceStatus_Tripped = Trip,
+        DeviceStatus_Active = Active,
+        DeviceStatus_Off = Off,
+        DeviceStatus_Hand = Hand,
+        DeviceStatus_Auto = Auto,
+        DeviceStatus_Heat = Heat,
+        DeviceStatus_UnderVoltage = UnderVoltage
+    }
+
+    /// <summary>
+    /// Discovery states shown in place of a drive status; below every <see cref="DeviceStatus"/> value.
+    /// </summary>
+    public enum DiscoveredStatusCode
+    {
+        NotConfigured = -10,
+        DerivativeNotContainedInOEM = -11
     }
 
     /// <summary>
@@ -149,7 +216,9 @@ namespace FenveZa.Services.Discovery
     {
         UpdateOnly = 0,
         UpdateAndWait = UpdateOnly + 1,
-        UpdateAndCheck = UpdateOnly + 2
+        UpdateAndCheck = UpdateOnly + 2,
+        DontChangePcIpAddress = UpdateOnly + 3,
+        DontRestorePcIpAddress = UpdateOnly + 4
     }
 
     public enum AddressUpdateStatus
@@ -157,13 +226,18 @@ namespace FenveZa.Services.Discovery
         Idle = 0,
         Updating = Idle + 1,
         Waiting = Idle + 2,
-        Checking = Idle + 3
+        Checking = Idle + 3,
+        Starting = Updating,
+        WaitingForReinit = Waiting,
+        WaitingForReinitAndResponse = Checking
     }
 
     public enum AddressUpdateResult
     {
         Ok = 0,
         RequestFailed = 1,
-        TimedOut = 2
+        TimedOut = 2,
+        Success = Ok,
+        FailedTimeout = TimedOut
     }
 }

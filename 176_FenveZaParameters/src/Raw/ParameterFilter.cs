@@ -51,6 +51,11 @@ namespace FenveZa.Parameters.Raw
         /// <summary>
         /// Bit 0x0200; no documented meaning beyond its name.
         /// </summary>
-        IncludeNonZeroReadOnly = 0x0200
+        IncludeNonZeroReadOnly = 0x0200,
+        // Names the transfer manager's parameter download (FenveZa.Services.Transfer.TransferManager) uses;
+        // this version's filter does not act on No_0_59x and No_Common.
+        Default = Cloneable,
+        No_0_59x = 0x0400,
+        No_Common = 0x0800
     }
 }

@@ -12,6 +12,11 @@ namespace FenveZa.Parameters.Raw
         Optimised = 4,
 
         // .rpf specific enums
-        RPF = 1
+        RPF = 1,
+        // Names the transfer manager's parameter download (FenveZa.Services.Transfer.TransferManager) uses:
+        // slot 0 of a difference file, the other slots, and a macro file.
+        IntelHex = DifferenceFromDefault,
+        ParFile = Normal,
+        MacroIntelHex = Macro
     }
 }

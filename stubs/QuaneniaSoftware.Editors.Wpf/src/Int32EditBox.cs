@@ -22,6 +22,19 @@ namespace QuaneniaSoftware.Windows.Controls.Editors
 			set { SetValue(ValueProperty, value); }
 		}
 
+		public int? Minimum { get; set; }
+
+		public int? Maximum { get; set; }
+
+		protected override void OnLostFocus(RoutedEventArgs e)
+		{
+			base.OnLostFocus(e);
+			if (Value.HasValue)
+			{
+				Value = System.Math.Min(System.Math.Max(Value.Value, Minimum ?? int.MinValue), Maximum ?? int.MaxValue);
+			}
+		}
+
 		protected override void OnTextChanged(TextChangedEventArgs e)
 		{
 			base.OnTextChanged(e);

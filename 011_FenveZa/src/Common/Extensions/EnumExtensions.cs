@@ -27,5 +27,14 @@ namespace FenveZa.Common.Extensions
             var bits = Convert.ToUInt64(value);
             return bits != 0 && (bits & (bits - 1)) == 0;
         }
+
+        /// <summary>
+        /// The value's first attribute of type T, or null when the value has none (or is no single named member).
+        /// </summary>
+        public static T GetAttributeOfType<T>(this Enum value) where T : Attribute
+        {
+            var field = value.GetType().GetField(value.ToString());
+            return field?.GetCustomAttribute<T>(false);
+        }
     }
 }

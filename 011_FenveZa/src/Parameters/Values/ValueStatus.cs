@@ -166,5 +166,34 @@ namespace FenveZa.Parameters.Values
         // Names the scope upload (FenveZa.Virgo.UI.Views.Scope) gives a drive file that is missing or cannot be read.
         FILEMISSING_ERROR = FailDoesNotExist,
         FILEREAD_ERROR = FailRead,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
+        Correct = Ok,
+        Suspicious = OkConverted,
+        ReadWriteTimeout = FailTimeout,
+        OperationTimedOut = FailTimeout,
+        ResponseTimeoutError = FailTimeout,
+        ConnectionFailed = FailRead,
+        SerialCommunicationError = FailRead,
+        WriteToFileError = FailWrite,
+        TooLarge = FailResponseToBig,
+        ProtectedParameter = FailAccessDenied,
+        NotSupported = FailRequestInvalid,
+        NotImplemented = FailRequestInvalid,
+        NotDefined = FailDoesNotExist,
+        ConnectionActive = -0x20,
+        ClassificationError = -0x21,
+        TransferStateError = -0x22,
+        TransferFailedUnread = -0x23,
+        TransferFailedOverrun = -0x24,
+        LoadFileTransferFailed = -0x25,
+        NotInitialised = -0x26,
+        Idle = 0x10,
+        TransferStarted = 0x11,
+        OperationInProgress = 0x12,
+        // Names the GT8 ramps view (104) uses for a commit: not written, written with a changed
+        // (clamped) value, written.
+        ErrorWritingToParameter = FailWrite,
+        ParameterWarning = OkClamped,
+        ParameterWrittenToDevice = Ok
     }
 }

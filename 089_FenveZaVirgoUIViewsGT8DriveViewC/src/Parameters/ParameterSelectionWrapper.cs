@@ -9,10 +9,10 @@ using FenveZa.Parameters.Values;
 using FenveZa.Virgo.Common.DriveControls.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Contracts;
 
-namespace FenveZa.Virgo.UI.Views.Scope.Parameters
+namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters
 {
     /// <summary>
-    /// Keeps a <see cref="ParameterSelection"/> and a scope source pointer parameter in step.
+    /// Keeps a <see cref="ParameterSelection"/> and a pointer parameter in step.
     /// </summary>
     [Export]
     [PartCreationPolicy(CreationPolicy.NonShared)]
@@ -27,6 +27,11 @@ namespace FenveZa.Virgo.UI.Views.Scope.Parameters
         /// Occurs when whether a target is selected changes.
         /// </summary>
         public event EventHandler IsTargetSelectedChanged;
+
+        /// <summary>
+        /// Occurs when the target parameter changes.
+        /// </summary>
+        public event EventHandler TargetParameterChanged;
 
         /// <summary>
         /// Gets the pointer parameter.
@@ -63,7 +68,15 @@ namespace FenveZa.Virgo.UI.Views.Scope.Parameters
         public IParameter TargetParameter
         {
             get { return _targetParameter; }
-            private set { _targetParameter = value; RaisePropertyChanged(() => TargetParameter); }
+            private set
+            {
+                if (!ReferenceEquals(_targetParameter, value))
+                {
+                    _targetParameter = value;
+                    RaisePropertyChanged(() => TargetParameter);
+                    TargetParameterChanged?.Invoke(this, EventArgs.Empty);
+                }
+            }
         }
 
         /// <summary>
