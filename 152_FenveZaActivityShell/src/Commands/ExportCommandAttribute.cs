@@ -29,7 +29,21 @@ namespace FenveZa.ActivityShell.Commands
             ActivityNames = activityNames;
         }
 
+        /// <summary>
+        /// The older export form (context, group, enabled, order, device model category, context
+        /// object type, module type). Only the context has a counterpart in this attribute's metadata:
+        /// a Shell command belongs to the shell as a whole, so it applies in every activity
+        /// (ActivitySupport.All). The other arguments have none here and are not kept.
+        /// </summary>
+        public ExportCommandAttribute(FenveZa.ActivityShell.Composition.ContextualServices.ContextType contextType, string group, bool enabled, int order,
+            FenveZa.Devices.DeviceModelCategory deviceModelCategory, Type contextObjectType, Type moduleType)
+            : this()
+        {
+        }
+
         public string[] ActivityNames { get; private set; }
+
+        public string Description { get; set; }
 
         public ActivitySupport ActivitySupport { get; set; }
     }
