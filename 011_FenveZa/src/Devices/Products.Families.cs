@@ -14,6 +14,8 @@ namespace FenveZa.Devices
 		// Product lines that are not of this suite; their ids are not known here, so, as with
 		// Unidrive_SP, no classifier matches them.
 		public const int Mentor = -1;
+		// The Mentor MP the GT8 elevator tuning view (122) names.
+		public const int Mentor_MP = -1;
 		public const int Commander = -1;
 		public const int UnidriveEco = -1;
 		public const int DTxxx = -1;

@@ -33,6 +33,15 @@ namespace FenveZa.Services.UI.Views
         RunningLocal = NoMode,
         RunningRemote = NoMode,
         NoDevice = NoMode,
-        Online = NoMode
+        // Names the GT8 elevator tuning view info (122) lists: the drive and debugging states are
+        // not drive modes, so the view opens in any mode; a regen drive is in Regen mode.
+        Drive = NoMode,
+        Debugging = NoMode,
+        RegenDrive = Regen,
+        Online = NoMode,
+        // Names 101 (LogicFunction) uses.
+        Configuration = NoMode,
+        Monitoring = NoMode,
+        Commissioning = NoMode
     }
 }

@@ -29,6 +29,10 @@ namespace FenveZa.Services.UI.Views
         // The GT8 threshold detector (110) edits its settings with or without a connection.
         Toolbox = Both,
         // The GT8 input/output view (144) needs the drive online with read/write parameter access.
-        DeviceOnlineAndParameterReadWrite = LiveOnly
+        // The GT8 elevator tuning view (122) edits project data, live or offline.
+        Project = Both,
+        DeviceOnlineAndParameterReadWrite = LiveOnly,
+        // Names 101 (LogicFunction) uses.
+        CurrentSettingsEnteringCurrentSetting = Both
     }
 }

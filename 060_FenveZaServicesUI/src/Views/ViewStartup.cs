@@ -24,6 +24,10 @@ namespace FenveZa.Services.UI.Views
         PreventAutoStartup = Never,
         Off = Never,
         // The GT8 input/output view (144) takes the usual choice: opened by the user.
-        Default = Optional
+        // The GT8 elevator tuning view (122) is not opened at start.
+        DoNotAutoStart = Never,
+        Default = Optional,
+        // Names 101 (LogicFunction) uses.
+        StartOnViewSelection = Optional
     }
 }

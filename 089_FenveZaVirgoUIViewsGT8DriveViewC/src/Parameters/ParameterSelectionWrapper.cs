@@ -22,6 +22,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters
         private ParameterSelection _parameterSelection;
         private bool _isTargetSelected;
         private IParameter _targetParameter;
+        private bool _isTargetParameterValid;
 
         /// <summary>
         /// Occurs when whether a target is selected changes.
@@ -96,7 +97,24 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters
             }
         }
 
-        public void Initialise(IDevice drive, IToolParameter pointerParameter, ObservableCollection<IParameter> favoriteParameters)
+        /// <summary>
+        /// Gets or sets whether the selected target is valid (the logic function view (101) checks all
+        /// its selections before committing).
+        /// </summary>
+        public bool IsTargetParameterValid
+        {
+            get { return _isTargetParameterValid; }
+            set
+            {
+                if (_isTargetParameterValid != value)
+                {
+                    _isTargetParameterValid = value;
+                    RaisePropertyChanged(() => IsTargetParameterValid);
+                }
+            }
+        }
+
+        public void Initialise(IDevice drive, IToolParameter pointerParameter, ObservableCollection<IParameter> favoriteParameters = null)
         {
             FavoriteParameters = favoriteParameters;
             if (drive != null && pointerParameter != null)

@@ -10,6 +10,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.LogicFunction.ViewModels
     using FenveZa.Core;
     using FenveZa.Devices;
     using FenveZa.Parameters.Values;
+    using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters;
     using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Contracts;
     using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Events;
     using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Tools;
