@@ -1,11 +1,11 @@
 using System;
 using System.IO;
+using FenveZa.Common.Utils;
 
 namespace FenveZa.KeypadSupport.StringDatabase
 {
     /// <summary>
-    /// CRC-32 (reflected polynomial 0xEDB88320, start 0xFFFFFFFF, final inversion) of a stretch
-    /// of a stream; "123456789" gives 0xCBF43926.
+    /// The core CRC-32 (FenveZa.Common.Utils.CRC32) of a stretch of a stream.
     /// </summary>
     internal class Crc32
     {
@@ -19,19 +19,15 @@ namespace FenveZa.KeypadSupport.StringDatabase
             if (stream == null) throw new ArgumentNullException("stream");
 
             stream.Seek(start, SeekOrigin.Begin);
-            uint crc = 0xFFFFFFFF;
+            uint crc = CRC32.InitialiseCrcValue();
             for (int i = 0; i < count; i++)
             {
                 int b = stream.ReadByte();
                 if (b < 0) throw new EndOfStreamException();
 
-                crc ^= (uint)b;
-                for (int bit = 0; bit < 8; bit++)
-                {
-                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-                }
+                crc = CRC32.FeedByteIntoCrc(crc, (byte)b);
             }
-            Crc = ~crc;
+            Crc = CRC32.FinaliseCrcCalculation(crc);
         }
     }
 }
