@@ -7,7 +7,7 @@ using FenveZa.Common.Utils;
 using FenveZa.Virgo.Drive.FirmwareTransfer.Strings;
 using FenveZa.Virgo.Drive.FirmwareTransfer.Common;
 using FenveZa.Virgo.Drive.FirmwareTransfer.Options;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Devices;
 using System.Threading;
 using System.Windows;

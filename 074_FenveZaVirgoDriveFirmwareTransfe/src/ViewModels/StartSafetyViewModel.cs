@@ -10,7 +10,7 @@ using NLog;
 namespace FenveZa.Virgo.Drive.FirmwareTransfer.ViewModels
 {
     /// <summary>Defines the <see cref="StartSafetyViewModel" /></summary>
-    public class StartSafetyViewModel : Common.Utils.MVVM.ViewModels.ViewModelBase
+    public class StartSafetyViewModel : FenveZa.Common.Utils.MVVM.ViewModels.ViewModelBase
     {
         private const int SafetyDatabaseV16 = 1060000;
 

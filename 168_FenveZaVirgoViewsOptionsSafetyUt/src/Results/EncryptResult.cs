@@ -9,6 +9,8 @@ namespace FenveZa.Virgo.Views.Options.SafetyUtilities.Results
         /// Specifies that there were no errors.
         /// </summary>
         NoErrors = 0x00000000,
+        // Name 037's SafetyComponent checks the result against.
+        Success = NoErrors,
 
         /// <summary>
         /// Specifies that the native method returned an invalid pointer.
