@@ -28,6 +28,10 @@ namespace FenveZa.Services.Devices
     // The names the device database (FenveZa.Services.Database.MarvinDeviceData) tests the same flags by.
     MaintainName = KeepName,
     NoRenameFolder = DontChangeDirectory,
-    RemoveProperties = KeepProperties
+    RemoveProperties = KeepProperties,
+    // The media card manager (FenveZa.Connect.Views.MediaCard) asks for a backup when defaulting.
+    BackUp = 0x0008,
+    // Keep the drive's comms settings (FenveZa.Virgo.Project.Drives defaults a drive it adds from the network).
+    KeepCommsSettings = 0x0010
   }
 }

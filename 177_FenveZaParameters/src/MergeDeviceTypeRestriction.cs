@@ -17,6 +17,10 @@ namespace FenveZa.Parameters
         // Try to detect the type based on the device
         AutoDetect,
         // The transfer manager's merge from a drive into its archive (FenveZa.Services.Transfer.TransferManager).
-        DriveToArchive
+        DriveToArchive,
+        // The media card manager (FenveZa.Connect.Views.MediaCard): a file into a drive; checked as FullMatch is.
+        DriveOnly,
+        // The name the drive upload command (FenveZa.Virgo.Project.Drives) uses.
+        MustBeSameType = FullMatch
     }
 }

@@ -106,6 +106,20 @@ namespace FenveZa.Parameters
         DriveSelfOptions = DriveAndMatchingOptions,
         DriveSlotIdentifiers = 0x8000,
         SlotUserCaptionOverrides = 0x10000,
-        DriveUserCustomisedCustomMenusIfDefined = MergeUserCustomisedMenuDefinitions
+        DriveUserCustomisedCustomMenusIfDefined = MergeUserCustomisedMenuDefinitions,
+        // Names the media card manager (FenveZa.Connect.Views.MediaCard) uses: a file with its configuration, values only.
+        All = DriveAndOptions,
+        Psm = DriveAndMatchingOptions,
+        // Names the drive upload and load-file commands and the online resolver (FenveZa.Virgo.Project.Drives) use.
+        MergeAll = DriveAndOptions,
+        Values = DriveAndOptions,
+        Preset = CopyProperties,
+        Project = IncludeNoCloneProperties,
+        MergeOfflineValuesOnly = DriveAndOptions | DontCopyConfiguration,
+        MergeViewCustomMenus = DriveAndOptions,
+        MergeDefs = MergeUserCustomisedMenuDefinitions,
+        UpdateCustomMenusOnly = DriveAndOptions | DontAddParameters,
+        // The custom menus keep the foreign keys and sources their file gives them.
+        UseFileMenuForeignKeysAndSources = 0x20000
     }
 }

@@ -17,6 +17,8 @@ namespace FenveZa.Parameters
         // Plugin was unable to perform a comparison
         Failed,
         // The name the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
-        Success = Ok
+        Success = Ok,
+        // The media card manager's name (FenveZa.Connect.Views.MediaCard).
+        IncompatibleParameterFile = DeviceMismatch
     }
 }

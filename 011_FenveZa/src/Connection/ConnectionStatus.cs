@@ -25,6 +25,12 @@ namespace FenveZa.Connection
         Off = Inactive,
         Failed = DeviceIdentifyFailed,
         Error = CommsLoss,
-        MessageTimeout = NoResponse
+        MessageTimeout = NoResponse,
+        // Name the auto-tune control (FenveZa.Setup.Controls.Tuning) uses for a lost link the connection retries.
+        ReConnecting = CommsLoss,
+        // The name the drive online manager (FenveZa.Virgo.Project.Drives) uses.
+        Lost = CommsLoss,
+        // Name the test moves (FenveZa.Setup.Controls.Scope) use for a drive that stops answering.
+        Timeout = NoResponse
     }
 }

@@ -33,6 +33,20 @@ namespace FenveZa.Connection
         // Names the scope (039) uses: ETHERNET, and a link whose protocol is registered for the
         // address (014 CustomProtocolManager).
         ETHERNET = Ethernet,
-        Custom = 9
+        Custom = 9,
+        // Names the drive comms helpers and commands (FenveZa.Virgo.Project.Drives) use; NetCommsServer is a drive
+        // reached through a comms server on the network.
+        Rtu = RTU,
+        EIA485 = RTU,
+        Modbus = RTU,
+        IPAddress = Ethernet,
+        BluetoothProtocol = BluetoothLE,
+        TwinCATAds = TwinCATADS,
+        NetCommsServer = 10,
+        // Names the test moves (FenveZa.Setup.Controls.Scope) use: no protocol chosen, and one the address's custom protocol gives.
+        NotSet = None,
+        Unknown = Custom,
+        // The project overview's name (FenveZa.Connect.Views.ProjectOverview).
+        Ble = BluetoothLE
     }
 }

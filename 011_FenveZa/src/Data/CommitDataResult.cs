@@ -14,6 +14,8 @@ namespace FenveZa.Data
         Ok = Success,
         // Names the GT8 ramps view (104) uses.
         Succeeded = Success,
-        None = Unknown
+        None = Unknown,
+        // The GT8 motor setup view (166): the data is sent, its outcome follows in DataCommitted.
+        Pending = DataSent
     }
 }

@@ -42,6 +42,13 @@ namespace FenveZa.Devices
         Ok = Configured,
         AwaitingOnlineRefresh = Configuring,
         // The name the transfer manager's reset job (FenveZa.Services.Transfer.TransferManager) uses for a running device.
-        Operational = Complete
+        Operational = Complete,
+        // The name the safety view host (FenveZa.Virgo.UI.Views.Common.DriveViewHost) shows its comms failure overlay on.
+        TimedOut = CommsLost,
+        // Names the drive online activator and tree item (FenveZa.Virgo.Project.Drives) use.
+        FailedIdentification = Failed,
+        CommsError = CommunicationsError,
+        // The name the scope's device helpers (FenveZa.Setup.Controls.Scope) use for a device without communications.
+        NoComms = CommsLost
     }
 }

@@ -32,6 +32,8 @@ namespace FenveZa.Devices
         Everything = All,
         // OlympianRefresh plug-ins: Default loads without the option menus; Current is the cleared pending scope.
         Default = ExceptOptions,
-        Current = None
+        Current = None,
+        // The media card manager (FenveZa.Connect.Views.MediaCard): the whole drive, before loading a full file.
+        System = All
     }
 }

@@ -27,6 +27,9 @@ namespace FenveZa.Devices
         // A virtual device (not in a slot); the parameter listings (FenveZa.Virgo.Common.DriveControls) give its parameters slot 0.
         Virtual
         ,
+        // A motor (the media card manager view, FenveZa.Connect.Views.MediaCard, is not offered for one).
+        Motor
+        ,
         // The name device support (FenveZa.DeviceSupport) uses for a drive.
         Device = Drive,
         /// <summary>The name the device manager (046) uses for a drive product.</summary>
@@ -44,6 +47,18 @@ namespace FenveZa.Devices
         /// <summary>The name 065's parameter listing gives the drive itself (captioned "Drive").</summary>
         TopLevel = Drive,
         /// <summary>The name the UniM rename dialog (120) gives a drive it can name.</summary>
-        Local = Drive
+        Local = Drive,
+        // Names the drive name validator and Ethernet dialog (FenveZa.Virgo.Project.Drives) use.
+        DEVICE_DRIVE = Drive,
+        ESP = 15,
+        // Names the drive dashboards (094) give the drive tab and a slot tab.
+        DRIVE = Drive,
+        UnknownDevice = Unknown,
+        // Names the drive homepages (FenveZa.Virgo.Views.GT8.ProjectHomepage) export under and give their SupportedDevice
+        // family as: a GT8 drive, the Helium family (Products.HeliumFamily = 2), and a composite device.
+        Gt8 = Drive,
+        Helium = 2,
+        Undefined = Unknown,
+        Compositor = 20
     }
 }

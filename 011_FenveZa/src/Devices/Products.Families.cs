@@ -41,5 +41,31 @@ namespace FenveZa.Devices
 		public const int UD763 = -1;
 		public const int UD764 = -1;
 		public const int UD765 = -1;
+
+		// The GT8 simulated encoder output view (140) serves the axis-1 drives, the GT8 family, and
+		// not these product lines, whose ids are not known here.
+		public const int IdvdAxis1 = GT8;
+		public const int Hdus = -1;
+		public const int IMPulse = -1;
+		public const int IMPulseViPC = -1;
+		public const int IMPulseAderis = -1;
+		public const int IMotionDocumentStart = -1;
+		public const int IMPulseEtherCAT = -1;
+
+		// The GT8 motor setup view (166) serves the Unidrive G (GT8) drives and not these models or
+		// product lines, whose ids are not known here; nor does the GT8 feedback view (107) serve
+		// the Commander SK/SE.
+		public const int Unidrive_G = GT8;
+		public const int Unidrive_Mx250 = -1;
+		public const int Unidrive_Mx400 = -1;
+		public const int GTMinilinear = -1;
+		public const int GTMinilinearQuorumRail = -1;
+		public const int MDrive = -1;
+		public const int CommanderSK = -1;
+		public const int CommanderSE = -1;
+
+		// The Unidrive drives before product variants that the project overview's reset (019) writes a
+		// different parameter for; their ids are not known here.
+		public const int UnidrivePrevariants = -1;
 	}
 }

@@ -11,6 +11,10 @@ namespace FenveZa.Identification
         CMP,
         eCMP,
         ASCII,
-        Option
+        Option,
+        // The drive's own (not an option module's) comms, as the connected-drive finder (FenveZa.Virgo.Project.Drives) asks for.
+        Onboard = 7,
+        // The protocol the project overview (FenveZa.Connect.Views.ProjectOverview) forces on its own connection to each drive.
+        ServiceNetwork = 8
     }
 }

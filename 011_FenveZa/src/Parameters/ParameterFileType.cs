@@ -70,7 +70,12 @@ namespace FenveZa.Parameters
         Application = 108,
         AnyDevice = 109,
         DeviceData = 110,
-        TypedDevice = 111
+        TypedDevice = 111,
+        // The media card manager's name (FenveZa.Connect.Views.MediaCard) for a full parameter file.
+        Parameter = Full,
+        // Names the drive factory (FenveZa.Virgo.Project.Drives) uses for a file that holds only part of a drive's values.
+        Partial = Macro,
+        Default = DifferenceFromDefault
     }
 
 }

@@ -65,6 +65,10 @@ namespace FenveZa.Parameters
     // What a file made from a device takes from it (device support, FenveZa.DeviceSupport).
     IncludeConfiguration = 4096,
     IncludeGroups = 8192,
-    IncludeParameters = 16384
+    IncludeParameters = 16384,
+    // Names the drive factory (FenveZa.Virgo.Project.Drives) uses to fill a partial file from a drive.
+    OnlyUpdateParametersInFile = UpdateExistingValues,
+    MarkAsNonDefault = 32768,
+    DontUpdateValueReferences = 65536
   }
 }

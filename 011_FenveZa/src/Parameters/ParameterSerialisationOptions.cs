@@ -67,6 +67,10 @@ namespace FenveZa.Parameters
         MenuParameterRelays = DefinitionsForUserCustomisedMenus,
         // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
         IgnoreParameters = 0x40000,
-        AllMenus = WriteAllMenuFields
+        AllMenus = WriteAllMenuFields,
+        // Written with a drive added to a project (FenveZa.Virgo.Project.Drives): its identity and its TwinCAT map and value references.
+        Identity = 0x80000,
+        TwinCATMap = 0x100000,
+        TwincatValueReferences = 0x200000
     }
 }

@@ -32,5 +32,14 @@ namespace FenveZa.Parameters
         // Names 057's printed parameter listings use.
         BoolEnum = Bit,
         UnsignedInteger = Numeric,
+        // Names the solar pump setup (167) gives parameters shown with an overridden caption list.
+        List = Enum,
+        ListInt = Enum,
+        Menu = Enum,
+        // Names the GT8 motor setup view (166) uses: numeric parameters, and raw (open) ones whose
+        // value is a step index.
+        Number = Numeric,
+        Raw = 5,
+        Open = Raw,
     }
 }

@@ -47,6 +47,12 @@ namespace FenveZa.Parameters
 
         public abstract string LogicErrorText { get; protected set; }
 
+        /// <summary>Checks the parameter against its current state (no check object).</summary>
+        public UiValidStatus CheckParameterState() => CheckParameterState(null);
+
+        /// <summary>The wrapped parameter.</summary>
+        public IParameter BaseParameter => _baseParameter;
+
         public IEnumerable<IProperty> Properties => _baseParameter.Properties;
         public IProperty Property(string name) => _baseParameter.Property(name);
         public string Name => _baseParameter.Name;

@@ -29,6 +29,9 @@ namespace FenveZa.Parameters
         Disabled = 10,
         // The parameter exists and is visible (motor and feedback setup's cached parameters, 064)
         Logical = 11,
+        // States the feedback setup (070) gives: the selected encoder or axis does not suit the parameter; the parameter is missing
+        MinValueTooHigh = 12,
+        MaxValueTooLow = 13,
         // Names the GT8 ramps view (104) uses.
         IsValid = Valid,
         IsInvalid = NotValid,

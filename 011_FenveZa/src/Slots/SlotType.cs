@@ -18,6 +18,21 @@ namespace FenveZa.Slots
         // A slot with no hardware behind it (the parameter file service leaves such slots alone).
         Software = 5,
         // A slot holding an expansion module with its own processor (088 counts these for menus 15 up).
-        ExpansionCoprocessors = 6
+        ExpansionCoprocessors = 6,
+        // Names the drive factory and Ethernet context (FenveZa.Virgo.Project.Drives) use.
+        Unavailable = Disabled,
+        Onboard = Internal,
+        Connected = 7,
+        Required = 8,
+        // An option module slot and a motor slot (the drive dashboards, 094, caption option slots and give
+        // motor slots no menu).
+        Option = 9,
+        Motor = 10,
+        // Names the project overview (FenveZa.Connect.Views.ProjectOverview) uses: a slot built into the drive, an
+        // option slot, no slot, and a module slot (never shown).
+        BuiltIn = Internal,
+        Compatible = Option,
+        Empty = Disabled,
+        Module = 11
     };
 }

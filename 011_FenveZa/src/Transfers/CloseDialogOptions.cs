@@ -18,6 +18,9 @@ namespace FenveZa.Transfers
         /// </summary>
         AlwaysClose,
         // The name the extensions' file transfer (FenveZa.Connect.Extensions.Impl) uses.
-        OnSuccess = AutoCloseOnSuccess
+        OnSuccess = AutoCloseOnSuccess,
+        // Names the drive commands and online resolver (FenveZa.Virgo.Project.Drives) use.
+        CloseOnSuccess = AutoCloseOnSuccess,
+        AutoCloseOnTransferSuccess = AutoCloseOnSuccess
     }
 }

@@ -70,7 +70,9 @@ namespace FenveZa.Transfers
         Upload = FromDevice,
         Receive = FromDevice,
         DriveToPc = FromDevice,
-        DeviceToLocal = FromDevice
+        DeviceToLocal = FromDevice,
+        // The name the drive download command (FenveZa.Virgo.Project.Drives) uses.
+        Write = ToDevice
     }
 
 
@@ -174,7 +176,10 @@ namespace FenveZa.Transfers
         Unknown = None,
         Pending = None,
         // The result of a job the user declined or cancelled mid-file: its outcome on the device is not known.
-        Uncertain
+        Uncertain,
+        // Names the drive upload command and online resolver (FenveZa.Virgo.Project.Drives) use.
+        Received = Completed,
+        Cancel = Cancelled
     }
 
     /// <summary>

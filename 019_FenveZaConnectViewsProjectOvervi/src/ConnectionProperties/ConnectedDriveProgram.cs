@@ -3,6 +3,7 @@ using FenveZa.Connect.Views.ProjectOverview.Segments.Values;
 using FenveZa.Connect.Views.ProjectOverview.Strings;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
+using FenveZa.Devices;
 using FenveZa.Services.Devices;
 
 namespace FenveZa.Connect.Views.ProjectOverview.ConnectionProperties

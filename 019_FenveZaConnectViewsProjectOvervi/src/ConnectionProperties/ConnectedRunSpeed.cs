@@ -2,6 +2,7 @@ using FenveZa.Connect.Views.ProjectOverview.ConnectionProperties.Base;
 using FenveZa.Connect.Views.ProjectOverview.Extensions;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
+using FenveZa.Devices;
 using FenveZa.Services.Devices;
 using NLog;
 

@@ -3,6 +3,7 @@ using System.Linq;
 using FenveZa.Connect.Views.ProjectOverview.ConnectionProperties.Base;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
+using FenveZa.Devices;
 using FenveZa.Services.Devices;
 
 namespace FenveZa.Connect.Views.ProjectOverview.ConnectionProperties

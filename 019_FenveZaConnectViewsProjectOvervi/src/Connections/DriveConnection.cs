@@ -138,6 +138,14 @@ namespace FenveZa.Connect.Views.ProjectOverview.Connections
                 slotConnection.Dispose();
             }
 
+            Deactivate();
+        }
+
+        /// <summary>
+        /// Drops the monitor and the connection (until the next Initialise), keeping the slots.
+        /// </summary>
+        internal void Deactivate()
+        {
             if (_valueMonitor != null)
             {
                 _valueMonitor.ParameterValueReturn -= OnValueMonitor_ParameterValueReturn;
@@ -245,7 +253,8 @@ namespace FenveZa.Connect.Views.ProjectOverview.Connections
         /// Identified properties are re-read from the connection before their events are raised;
         /// monitored properties only report the values they already hold.
         /// </summary>
-        internal void RaiseConnectedPropertyChangedEvents()
+        /// <param name="refreshAll">Asks for every property's event; this version always raises them all.</param>
+        internal void RaiseConnectedPropertyChangedEvents(bool refreshAll = false)
         {
             foreach (var identifiedProperty in _connectedProperties.OfType<IIdentifiedProperty>())
             {

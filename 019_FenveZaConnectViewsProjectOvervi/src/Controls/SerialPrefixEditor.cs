@@ -227,7 +227,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.Controls
                     textbox.MaxLength = 3;
                     // Matches the part text box width from the base class, so serial and Ethernet
                     // editors line up.
-                    textbox.Width = Controls.AddressPrefixEditor.TextBoxWidth;
+                    textbox.Width = TextBoxWidth;
 
                     // Subscribe to text entered.
                     textbox.PreviewTextInput += OnTextBox_PreviewTextInput;

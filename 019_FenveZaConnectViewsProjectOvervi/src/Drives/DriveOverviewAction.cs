@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FenveZa.Common.Utils.ExtensionMethods;
 using FenveZa.Common.Utils.MVVM.ViewModels;
 using FenveZa.Connect.Views.ProjectOverview.Enums;
 using FenveZa.Connect.Views.ProjectOverview.Events;
 using FenveZa.Connect.Views.ProjectOverview.Status;
 using FenveZa.DeviceSupport;
-using FenveZa.DeviceSupport.Common;
 using System.Windows.Media;
 
 namespace FenveZa.Connect.Views.ProjectOverview.Drives

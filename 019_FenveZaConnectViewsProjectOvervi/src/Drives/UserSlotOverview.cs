@@ -3,6 +3,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.Drives
     using System.Linq;
     using ProjectOverview.Connections;
     using ProjectOverview.Enums;
+    using FenveZa.Devices;
     using FenveZa.Services.Devices;
     using FenveZa.Slots;
 

@@ -20,6 +20,9 @@ namespace FenveZa.Connect.Views.ProjectOverview.Enums
         /// <summary>
         /// Slot shows a known option and the option firmware version if it can get it.
         /// </summary>
-        Occupied = 2
+        Occupied = 2,
+
+        // The name the slot overview uses for an occupied slot.
+        Device = Occupied
     }
 }

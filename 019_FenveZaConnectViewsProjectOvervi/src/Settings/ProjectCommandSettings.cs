@@ -21,8 +21,8 @@ public class ProjectCommandSettings
     {
         Settings = new List<IProjectCommandSetting>
         {
-            new ProjectCommandSetting(Resources.StopOnFailureDisplayName,
-                                      Resources.StopOnFailureSettings,
+            new ProjectCommandSetting(Properties.Resources.StopOnFailureDisplayName,
+                                      Properties.Resources.StopOnFailureSettings,
                                       isCheckbox: true)
         };
     }

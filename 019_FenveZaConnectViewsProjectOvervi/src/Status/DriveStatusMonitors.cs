@@ -3,7 +3,6 @@ using System.Timers;
 using FenveZa.Connect.Views.ProjectOverview.Drives;
 using FenveZa.Connect.Views.ProjectOverview.Events;
 using FenveZa.Connect.Views.ProjectOverview.Status;
-using FenveZa.DeviceSupport.DeviceInterfaces;
 using System.Windows.Media;
 
 namespace FenveZa.Connect.Views.ProjectOverview.Status

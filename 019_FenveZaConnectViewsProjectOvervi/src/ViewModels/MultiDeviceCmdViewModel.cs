@@ -40,7 +40,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.ViewModels
         /// A missing settings object or an unset value counts as "don't stop", so failures pause
         /// instead.
         /// </summary>
-        private bool ShouldStopOnFailure => (bool?)_commandSettings?.GetSettingValue(Resources.StopOnFailureSettings) == true;
+        private bool ShouldStopOnFailure => (bool?)_commandSettings?.GetSettingValue(Properties.Resources.StopOnFailureSettings) == true;
 
         public IEnumerable<DriveOverview> SelectedDriveOverviews { get; }
         public ObservableCollection<DriveOverviewAction> SelectedDrives { get; }
@@ -375,7 +375,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.ViewModels
             {
                 if (count % 2 == 0)
                 {
-                    Application.Current.Dispatcher.Invoke(() => ActioningDrive.UpdateActionStatus(ActionStatus.AwaitingComms, string.Format("{0}", count / 2), detailsIsResource: true));
+                    Application.Current.Dispatcher.Invoke(() => ActioningDrive.UpdateActionStatus(ActionStatus.AwaitingComms, string.Format("{0}", count / 2), showDetailInStatus: true));
                 }
 
                 await Task.Delay(500);

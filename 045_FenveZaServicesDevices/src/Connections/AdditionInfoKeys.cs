@@ -19,5 +19,18 @@ namespace FenveZa.Services.Devices.Connections
                 info.AdditionalInfo[NetworkNodeName] = name;
             }
         }
+
+        /// <summary>
+        /// The name kept by SetNetworkNodeName; empty when the connection keeps none.
+        /// </summary>
+        public static string GetNetworkNodeName(IConnection connection)
+        {
+            return GetNetworkNodeName(connection as IConnectionAdditionalInfo);
+        }
+
+        public static string GetNetworkNodeName(IConnectionAdditionalInfo info)
+        {
+            return info != null && info.AdditionalInfo.TryGetValue(NetworkNodeName, out var name) ? name : string.Empty;
+        }
     }
 }

@@ -18,6 +18,10 @@ namespace FenveZa.Connection
         // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
         SkipIoAndMosiDataCollection = 0x0002,
         TransactionallySafe = 0x0004,
-        UseConnectionSettingsParAccessRetries = 0x0008
+        UseConnectionSettingsParAccessRetries = 0x0008,
+        // Asked for by the project overview (FenveZa.Connect.Views.ProjectOverview); this version polls as usual.
+        PollConditionally = 0x0010,
+        // The name the connected-drive finder (FenveZa.Virgo.Project.Drives) uses.
+        Default = None
     }
 }

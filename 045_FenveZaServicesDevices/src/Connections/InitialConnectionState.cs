@@ -52,6 +52,8 @@ namespace FenveZa.Connection
         Started = Connect,
         Online = Connect,
         OnlineLocked = ConnectAndIdentify,
-        AppControlMode = Connect
+        AppControlMode = Connect,
+        // The project overview's name (FenveZa.Connect.Views.ProjectOverview).
+        Established = Connect
     }
 }

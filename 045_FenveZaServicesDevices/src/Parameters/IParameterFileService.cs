@@ -70,6 +70,9 @@ namespace FenveZa.Services.Devices.Parameters
         IgnoreDeviceClassifier = RelaxDerivativeCheck,
         LoadDefaultsAfterLoading = DefaultDevice,
         LoadDefaultsAfterLoadingIfFactoryFile = DefaultDeviceIfFullOrDfdFile,
+        // Names the load-file command (FenveZa.Virgo.Project.Drives) uses: results shown, values loaded over a defaulted drive.
+        DialogDisplayMode = ShowResultDialog,
+        MergeWithEmptyDrive = DefaultDevice,
     }
 
     /// <summary>

@@ -19,6 +19,13 @@ namespace FenveZa.Services.Files
         public object Parent { get; }
 
         public KnownFileTypes FileTypeHint { get; }
+
+        // Set by the media card manager (FenveZa.Connect.Views.MediaCard) for a temporary copy of a card file.
+        public bool IsReadOnly { get; set; }
+
+        public bool IsTemporary { get; set; }
+
+        public string DisplayName { get; set; }
     }
 
     public static class FileObjectExtensions

@@ -14,6 +14,9 @@ namespace FenveZa.Services.Files
         CustomListFile = 3,
         // Names the parameter listings view (088) uses for a custom list (an XML listing of parameters).
         XmlListing = CustomListFile,
-        DriveFilter = CustomListFile
+        DriveFilter = CustomListFile,
+        // Names the media card manager (FenveZa.Connect.Views.MediaCard) uses.
+        Parameter = ParameterFile,
+        MacroParameter = MacroParameterFile
     }
 }

@@ -210,7 +210,11 @@ namespace FenveZa.Virgo.ProjectActivity.Commands
         {
             Ok,
             FailedDriveConfig,
-            FailedOptionConfig
+            FailedOptionConfig,
+            // Names the upload command (FenveZa.Virgo.Project.Drives) uses.
+            MergeOk = Ok,
+            ModeModelMismatch = FailedDriveConfig,
+            OptionMismatch = FailedOptionConfig
         }
 
         protected CanMergeStatus CanSilentMerge(IDevice onlineDevice, IDevice projectDevice)

@@ -512,10 +512,8 @@ namespace FenveZa.Connect.Views.MediaCard.ViewModels
                     : KnownFileTypes.Parameter;
                 // Marked read-only and temporary, and shown under the card file's name rather than
                 // the temp file's name.
-                var file = new FileObject(SelectedDrive, path)
+                var file = new FileObject(SelectedDrive, path, fileType)
                 {
-                    FilePath = path,
-                    FileTypeHint = fileType,
                     IsReadOnly = true,
                     IsTemporary = true,
                     DisplayName = SelectedFile.Name
@@ -613,7 +611,7 @@ namespace FenveZa.Connect.Views.MediaCard.ViewModels
 
                         // The temporary device is needed only to build the raw file, and it is
                         // disposed straight after.
-                        IDevice tmpDrive = DeviceManager.CreateBasicDevice(pf);
+                        IDevice tmpDrive = DeviceManager.CreateBasicDevice((IDeviceConfiguration)pf);
 
                         rpf = RawParameterFile.CreateFromParameterFileWithOptions(pf,
                             macroFile ? RawParameterFileType.Macro : RawParameterFileType.Parameter,
@@ -818,7 +816,7 @@ namespace FenveZa.Connect.Views.MediaCard.ViewModels
                     // before the drive is created from it.
                     foreach (var communicationsSlotData in opened.Slots.Where(t => t.Classifier.Family.Value == 500))
                     {
-                        communicationsSlotData.Clear();
+                        ((IModifiableParameterSet)communicationsSlotData).Clear();
                     }
                     opened.Save();
                     // TryGetInstance may return null, but factory is used without a check.
@@ -1012,7 +1010,7 @@ namespace FenveZa.Connect.Views.MediaCard.ViewModels
                 // We don't want the comms module data to be loaded on offline drives.
                 foreach (var communicationsSlotData in pFile.Slots.Where(t => t.Classifier.Family.Value == 500))
                 {
-                    communicationsSlotData.Clear();
+                    ((IModifiableParameterSet)communicationsSlotData).Clear();
                 }
 
                 MergeResults result;

@@ -56,6 +56,9 @@ namespace FenveZa.Parameters.Raw
         // this version's filter does not act on No_0_59x and No_Common.
         Default = Cloneable,
         No_0_59x = 0x0400,
-        No_Common = 0x0800
+        No_Common = 0x0800,
+        // Names the media card manager (FenveZa.Connect.Views.MediaCard) uses; this version's filter does not act on them.
+        SystemParameters = 0x1000,
+        StandardSettableParameters = 0x2000
     }
 }

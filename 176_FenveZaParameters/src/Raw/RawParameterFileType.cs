@@ -17,6 +17,10 @@ namespace FenveZa.Parameters.Raw
         // slot 0 of a difference file, the other slots, and a macro file.
         IntelHex = DifferenceFromDefault,
         ParFile = Normal,
-        MacroIntelHex = Macro
+        MacroIntelHex = Macro,
+        // The media card manager's name (FenveZa.Connect.Views.MediaCard) for a parameter file.
+        Parameter = Normal,
+        // The name the add-drives command (FenveZa.Virgo.Project.Drives) uses for a file whose header names the drive.
+        ClassifierFile = Normal
     }
 }

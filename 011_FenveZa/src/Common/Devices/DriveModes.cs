@@ -19,6 +19,15 @@ namespace FenveZa.Common.Devices
         // The names device support (FenveZa.DeviceSupport) uses.
         Open = OpenLoop,
         RotaryInductionMotor = OpenLoop,
-        RotaryInductionMotorUsingRFC = RfcA
+        RotaryInductionMotorUsingRFC = RfcA,
+        // The names the auto-tune control (FenveZa.Setup.Controls.Tuning) uses.
+        RFCA = RfcA,
+        RFCS = RfcS,
+        // The names the solar pump setup (167) uses: RFC for induction (RFC-A) and PM (RFC-S) motors,
+        // no mode known, and the Commander C300PM's mode, which sets its motor control in ControlMode.
+        RfcInduction = RfcA,
+        RfcPmac = RfcS,
+        Unknown = None,
+        DynamicV2 = 5
     }
 }

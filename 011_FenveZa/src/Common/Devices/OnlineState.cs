@@ -15,6 +15,11 @@ namespace FenveZa.Common.Devices
         // Name 091's compare commands use for a drive that is online and ready to upload from.
         Ready = Online,
         // The name the scope view (FenveZa.Virgo.UI.Views.Scope) uses for a drive that is online.
-        Normal = Online
+        Normal = Online,
+        // Names the drive commands (FenveZa.Virgo.Project.Drives) use; Online_Reference is a change of the online
+        // reference drive only, which the drive's tree item ignores.
+        IsOnline = Online,
+        Logged = Online,
+        Online_Reference = 7
     }
 }

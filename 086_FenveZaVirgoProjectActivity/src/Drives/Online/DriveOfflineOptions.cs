@@ -17,6 +17,15 @@ namespace FenveZa.Virgo.ProjectActivity.Drives.Online
         // DisableOutput disables the drive's output before it goes offline.
         SaveNonVolatile = NVSave,
         SilentMode = 1 << 2,
-        DisableOutput = 1 << 3
+        DisableOutput = 1 << 3,
+        // Names the drive commands and online manager (FenveZa.Virgo.Project.Drives) use: the offline copy takes the
+        // online values first (the user's own go-offline), or, when comms timed out, the online drive's unsaved
+        // changes are saved before it is detached.
+        ResolveOfflineFirst = 1 << 4,
+        SaveOnlineValuesBeforeGoingOffline = 1 << 5,
+        PromptUser = ResolveOfflineFirst,
+        DriveCommsTimeOutCondition = SaveOnlineValuesBeforeGoingOffline,
+        // The name the safety view host (FenveZa.Virgo.UI.Views.Common.DriveViewHost) uses.
+        Silent = SilentMode
     }
 }

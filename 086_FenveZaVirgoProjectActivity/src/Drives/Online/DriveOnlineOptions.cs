@@ -15,6 +15,8 @@ namespace FenveZa.Virgo.ProjectActivity.Drives.Online
         SilentMode = NoUI,
         ShowNoDialogs = NoUI,
         // The name the extensions' connect device (FenveZa.Connect.Extensions.Impl) uses for a no-UI online call.
-        Blocking = NoUI
+        Blocking = NoUI,
+        // The name the add-drives command (FenveZa.Virgo.Project.Drives) passes for a drive just found on the network.
+        UpdateHardwareVersion = 1 << 1
     }
 }

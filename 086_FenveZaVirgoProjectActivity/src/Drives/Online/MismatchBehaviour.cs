@@ -15,6 +15,14 @@ namespace FenveZa.Virgo.ProjectActivity.Drives.Online
         // the drive, Cancel does not go online.
         Prompt = PromptUser,
         Connect = ForceProjectMatch,
-        Cancel = DontGoOnline
+        Cancel = DontGoOnline,
+        // Names the drive commands and online manager (FenveZa.Virgo.Project.Drives) use; ResolveAutomatically takes a
+        // resolvable drive online without the resolver dialog.
+        DoNotValidate = DontValidate,
+        DoNotCheckForMismatch = DontValidate,
+        UseOnlineAlwaysAsk = PromptUser,
+        ResolveAutomatically = 5,
+        // The name the safety view host (FenveZa.Virgo.UI.Views.Common.DriveViewHost) uses: the usual behaviour.
+        Default = PromptUser
     }
 }

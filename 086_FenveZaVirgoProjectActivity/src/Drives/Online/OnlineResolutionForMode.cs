@@ -10,6 +10,11 @@ namespace FenveZa.Virgo.ProjectActivity.Drives.Online
         ChangeOffline,
         // Names the online resolver dialog uses: keep the offline mode as it is, or update it from the drive.
         KeepOffline = NoActionNeeded,
-        UpdateOffline = ChangeOffline
+        UpdateOffline = ChangeOffline,
+        // Names the drive online resolver (FenveZa.Virgo.Project.Drives) uses: the offline file is sent to the drive,
+        // or the drive is read into the offline file.
+        UpdateOnlineModeWithOfflineMode = ChangeOnline,
+        UploadSingleCategory = ChangeOnline,
+        FullUpload = ChangeOffline
     }
 }

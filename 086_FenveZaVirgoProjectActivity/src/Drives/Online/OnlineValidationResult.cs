@@ -9,6 +9,17 @@ namespace FenveZa.Virgo.ProjectActivity.Drives.Online
         Cancelled,
         Prohibited,
         Allowed,
-        Resolvable
+        Resolvable,
+        // Names the drive online validator, manager and validation task (FenveZa.Virgo.Project.Drives) use.
+        Uninitialized = Unknown,
+        NotValidated = Unknown,
+        FailedToConnect = Prohibited,
+        Failed = Prohibited,
+        AbortError = Prohibited,
+        DataIncompatibleError = Prohibited,
+        DifferentResolvableDrive = Resolvable,
+        MissingParameters = Resolvable,
+        ConnectedToIdenticalDrive = Allowed,
+        Passed = Allowed
     }
 }

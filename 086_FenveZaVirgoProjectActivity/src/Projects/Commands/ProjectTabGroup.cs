@@ -9,6 +9,15 @@ namespace FenveZa.Virgo.ProjectActivity.Projects.Commands
         Devices,
         Transfer,
         Views,
-        Device
+        Device,
+        // Names the drive commands (FenveZa.Virgo.Project.Drives) use; they all sit in the Devices group.
+        Normal = Devices,
+        Insert = Devices,
+        Add = Devices,
+        TuningAndAdjustment = Devices,
+        // The project overview's command (FenveZa.Connect.Views.ProjectOverview) sits in the Project group.
+        ProjectOverview = Project,
+        // The project landing page (FenveZa.Virgo.Project.ProjectLandingView) lists the drive commands.
+        Drive = Devices
     }
 }

@@ -10,6 +10,10 @@ namespace FenveZa.Virgo.ProjectActivity.Workspace.ViewModels
         ManualOnError,
         // Names the project tasks use: the overlay closes by itself when the project is created or opened.
         Select = Automatic,
-        Close = Automatic
+        Close = Automatic,
+        // Names the drive tasks (FenveZa.Virgo.Project.Drives) use.
+        Stay = Manual,
+        CompletedCanClose = Manual,
+        CompletedFocusable = ManualOnError
     }
 }
