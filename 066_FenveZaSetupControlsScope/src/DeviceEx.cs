@@ -1,6 +1,6 @@
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Services.Devices.Proxies;
 using NLog;
 using System;

@@ -21,6 +21,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using Alert = FenveZa.Setup.Controls.Alert;
+using ParameterNumber = FenveZa.Setup.Parameters.ParameterNumber;
 
 namespace FenveZa.Setup.Controls.Tuning;
 
@@ -793,7 +794,7 @@ public partial class AutoTuneControl : DeviceControlBase
             _driveStatus = deviceProxy.GetDriveState();
             // Monitoring is registered with this control as owner. StopStatusMonitoring releases
             // it with the same owner.
-            _driveStatus.SetMonitoring(this, valueOnly: true);
+            _driveStatus.SetMonitoring(this, monitoringOn: true);
             _driveStatus.PropertyChanged += DriveStatus_PropertyChanged;
         }
     }
@@ -822,7 +823,7 @@ public partial class AutoTuneControl : DeviceControlBase
     {
         if (_driveStatus != null)
         {
-            _driveStatus.SetMonitoring(this, valueOnly: false);
+            _driveStatus.SetMonitoring(this, monitoringOn: false);
             _driveStatus.PropertyChanged -= DriveStatus_PropertyChanged;
         }
     }

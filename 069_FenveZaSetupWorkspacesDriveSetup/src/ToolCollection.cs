@@ -28,6 +28,21 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools
         }
 
         /// <summary>
+        /// Builds the top-level tools from the factories of this kind that the drive supports, in tool order.
+        /// </summary>
+        public void PopulateTools<TToolFactory>() where TToolFactory : IToolFactory
+        {
+            Clear();
+
+            var tools = ToolManager.Instance.GetToolFactories<TToolFactory>()
+                .Where(f => f.IsToolSupported(WorkspaceDrive.Device))
+                .Select(f => f.CreateToolInfo(WorkspaceDrive))
+                .Where(t => t != null);
+
+            foreach (var tool in tools.OrderBy(t => t.Index)) { Add(tool); }
+        }
+
+        /// <summary>
         /// Gets the sections.
         /// </summary>
         /// <param name="requestingToolGuid">The requesting tool unique identifier.</param>

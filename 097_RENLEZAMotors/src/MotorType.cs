@@ -7,6 +7,9 @@ namespace RENLEZA.Motors
     {
         Induction,
         Servo,
-        SynchronousPermanentMagnet = Servo
+        SynchronousPermanentMagnet = Servo,
+        // Names the AOI guided setup (145) uses.
+        MotorInduction = Induction,
+        MotorServo = Servo
     }
 }

@@ -65,7 +65,7 @@ namespace FenveZa.GuidedSetup.SolarPump
             {
                 // Menu 42 (Custom) data is saved inside of the xdpp as resources
                 // 1. Create device custom menus from embedded xdpp Solution file
-                string solutionString = System.Text.Encoding.UTF8.GetString(Resources.SolarPumpSolution);
+                string solutionString = System.Text.Encoding.UTF8.GetString(Properties.Resources.SolarPumpSolution);
                 // Decoding bytes that begin with a byte-order mark leaves it as a leading
                 // character, which would come before the XML declaration and break parsing, so it
                 // is stripped first.
@@ -123,7 +123,7 @@ namespace FenveZa.GuidedSetup.SolarPump
 
                 // Change the normal non-solution parameters that are explicitly stated in StandardParameters file
                 // 2. Apply captions from embedded StandardParameters file
-                string standardParamsString = System.Text.Encoding.UTF8.GetString(Resources.StandardParameters);
+                string standardParamsString = System.Text.Encoding.UTF8.GetString(Properties.Resources.StandardParameters);
                 string standardParamsString2 = System.Text.Encoding.UTF8.GetString(System.Text.Encoding.UTF8.GetPreamble());
 
                 if (standardParamsString.StartsWith(standardParamsString2, StringComparison.Ordinal))
@@ -177,7 +177,7 @@ namespace FenveZa.GuidedSetup.SolarPump
                 if (split != null && split.Length == 2 && int.TryParse(split[0], out var menu) && int.TryParse(split[1], out var number))
                 {
                     var datatype = parameterElement.Attribute("datatype")?.Value;
-                    if (datatype != null && Enum.TryParse(datatype, true, out ValueDataType dataType))
+                    if (datatype != null && System.Enum.TryParse(datatype, true, out ValueDataType dataType))
                     {
                         // A missing default or dpos becomes 0; an unparsable one also becomes 0,
                         // since the TryParse result is ignored.

@@ -286,7 +286,7 @@ namespace FenveZa.GuidedSetup.SolarPump
             {
                 // When offline, the transfer runs from the callback once the connection succeeds;
                 // a mismatch warns the user first.
-                this._device.GoOnline(OnlineMismatchAction.WarnUser, true, callback: this.DownloadFirmwareToDrive);
+                this._device.GoOnline(OnlineMismatchAction.WarnUser, true, onlineTransitionComplete: this.DownloadFirmwareToDrive);
             }
             
         }

@@ -23,6 +23,8 @@ namespace FenveZa.Connect.Extensions
         ParameterFiileDirectory,
         MacroFileDirectory,
         DriveCustomListDirectory,
+        // The name the AOI guided setup (145) uses for the macro file folder.
+        LocalMacroFiles = MacroFileDirectory
     }
 
     /// <summary>

@@ -20,6 +20,8 @@ namespace FenveZa.Connection
         Unread,
         InputBufferTooLarge,
         FailedInitialiseTransfer,
-        FileOpenError
+        FileOpenError,
+        // The name the encoder nameplate upload (FenveZa.Setup.Controls.MotorAndFeedback) retries on.
+        OpenFailed = FileOpenError
     }
 }

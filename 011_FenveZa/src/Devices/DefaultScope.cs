@@ -34,6 +34,8 @@ namespace FenveZa.Devices
         Default = ExceptOptions,
         Current = None,
         // The media card manager (FenveZa.Connect.Views.MediaCard): the whole drive, before loading a full file.
-        System = All
+        System = All,
+        // The AOI guided setup (145) keeps the drive's own parameters when it changes the drive mode.
+        SaveFixedParameters = Drive
     }
 }

@@ -59,6 +59,8 @@ namespace FenveZa.Devices
         Gt8 = Drive,
         Helium = 2,
         Undefined = Unknown,
-        Compositor = 20
+        Compositor = 20,
+        // The name the AOI guided setup (145) uses for a module in a slot.
+        OptionModule = Option
     }
 }

@@ -75,7 +75,9 @@ namespace FenveZa.Parameters
         Parameter = Full,
         // Names the drive factory (FenveZa.Virgo.Project.Drives) uses for a file that holds only part of a drive's values.
         Partial = Macro,
-        Default = DifferenceFromDefault
+        Default = DifferenceFromDefault,
+        // The name the AOI guided setup (145) uses for a macro file.
+        MacroParameterFile = Macro
     }
 
 }

@@ -41,5 +41,12 @@ namespace FenveZa.Parameters
         Number = Numeric,
         Raw = 5,
         Open = Raw,
+        // Names the AOI guided setup (145) gives overridden types: mnemonic lists and on/off choices, and unsigned and floating point numbers, told apart from signed ones.
+        MnemonicList = Enum,
+        MultipleChoice = Enum,
+        MnemonicParameter = Enum,
+        Boolean = Bit,
+        Unsigned = 6,
+        FloatingPoint = 7
     }
 }

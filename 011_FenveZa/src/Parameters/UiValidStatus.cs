@@ -35,6 +35,12 @@ namespace FenveZa.Parameters
         // Names the GT8 ramps view (104) uses.
         IsValid = Valid,
         IsInvalid = NotValid,
-        AwaitingData = Unvalidated
+        AwaitingData = Unvalidated,
+        // Names the GT8 feedback view (107) uses: the drive parameter is missing, or it does not
+        // apply to the encoder selected on its position interface (still shown, marked).
+        ParameterFailed = Unavailable,
+        ParameterMigrationFailed = 14,
+        // The AOI guided setup (145) shows a parameter it cannot check as blank.
+        Blank = Unavailable
     }
 }

@@ -33,6 +33,12 @@ namespace FenveZa.Slots
         BuiltIn = Internal,
         Compatible = Option,
         Empty = Disabled,
-        Module = 11
+        Module = 11,
+        // The name the drive setup tools (FenveZa.Setup.Workspaces.DriveSetup) use for an option slot the user can fill.
+        Standard = User,
+        // Names the AOI guided setup (145) uses: the user option slots (A) and the internal slot (B) that may hold the PLC communication module, and a slot with no hardware.
+        A = User,
+        B = Internal,
+        Missing = Disabled
     };
 }

@@ -8,5 +8,8 @@ namespace FenveZa.Comms.Discovery
         Valid = 0,
         Unsupported,
         Discard,
+        // Names the discovery filter (FenveZa.Virgo.Project.Drives) uses.
+        Invalid = Discard,
+        NotSupported = Unsupported
     }
 }

@@ -9,6 +9,8 @@ namespace FenveZa.Comms.Helpers
         UpdateOnly,
         UpdateAndWait,
         UpdateAndCheck,
+        // The name the Ethernet dialog (FenveZa.Virgo.Project.Drives) uses.
+        SetIPAddress = UpdateOnly,
     }
 
     /// <summary>
@@ -20,6 +22,8 @@ namespace FenveZa.Comms.Helpers
         RequestFailed,
         TimedOut,
         DhcpNotAcquired,
+        // The name the Ethernet dialog (FenveZa.Virgo.Project.Drives) uses.
+        Success = Ok,
     }
 
     /// <summary>

@@ -8,6 +8,8 @@ namespace FenveZa.Comms.UI
     {
         DontSave,
         SaveEnabledProtocolsOnly,
-        SaveAll
+        SaveAll,
+        // The name the scan-and-add command (FenveZa.Virgo.Project.Drives) uses: the protocol choices, not the ports.
+        SaveNonPortSettings = SaveEnabledProtocolsOnly
     }
 }

@@ -10,6 +10,8 @@ namespace FenveZa.Comms.UI
         /// </summary>
         NoClose,           // Don't close after discovery completes
         CloseOnSuccess,    // Only close if discovery found something
-        CloseOnSuccessAndWarnings    // Only close if discovery found something with no warnings
+        CloseOnSuccessAndWarnings,    // Only close if discovery found something with no warnings
+        // The name the scan-and-add command (FenveZa.Virgo.Project.Drives) uses.
+        None = NoClose
     }
 }

@@ -10,6 +10,8 @@ namespace FenveZa.Comms.UI
         /// </summary>
         None,
         Single,
-        Multi
+        Multi,
+        // The name the scan-and-add command (FenveZa.Virgo.Project.Drives) uses.
+        MultiFromNetwork = Multi
     }
 }

@@ -5,7 +5,6 @@ namespace FenveZa.Comms.UI.ConnectionHelpers
 	using System.ComponentModel;
 	using System.Linq;
 	using FenveZa.CommsServer;
-	using CTECMPCommsPort;
 
     public class RtuSettings : ICloneable, IDataErrorInfo, INotifyPropertyChanged
 	{

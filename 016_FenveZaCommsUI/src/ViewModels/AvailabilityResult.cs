@@ -3,8 +3,6 @@ using System.Windows;
 
 using FenveZa.Comms.UI.Helpers;
 using FenveZa.Common.Utils;
-using FenveZa.Comms.UI.Constants;
-using FenveZa.Services.Contracts;
 
 namespace FenveZa.Comms.UI.ViewModels
 {

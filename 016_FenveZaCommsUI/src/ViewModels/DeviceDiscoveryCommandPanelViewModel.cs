@@ -10,6 +10,7 @@ using FenveZa.CommsServer;
 using FenveZa.Core;
 using FenveZa.Services.Discovery;
 using SR = FenveZa.Comms.UI.Strings.SR;
+using CommsAddress = FenveZa.Connection.CommsAddress;
 
 namespace FenveZa.Comms.UI.ViewModels
 {

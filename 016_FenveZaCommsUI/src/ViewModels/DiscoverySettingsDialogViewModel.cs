@@ -7,6 +7,7 @@ using FenveZa.ActivityShell.Application.Settings;
 using FenveZa.Common.Utils;
 using FenveZa.Common.Utils.MVVM.ViewModels;
 using FenveZa.Core;
+using FenveZa.Comms.Discovery;
 using FenveZa.Services.Discovery;
 
 namespace FenveZa.Comms.UI.ViewModels

@@ -13,6 +13,7 @@ using FenveZa.Common.Utils.MVVM.ViewModels;
 using FenveZa.Comms.UI.Strings;
 using FenveZa.Connection;
 using FenveZa.Core;
+using FenveZa.CommsServer.Utils;
 using FenveZa.Services.Discovery;
 using FenveZa.Services.Discovery.UI;
 

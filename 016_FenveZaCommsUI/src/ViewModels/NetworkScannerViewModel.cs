@@ -14,9 +14,11 @@ using FenveZa.Comms.UI.Views;
 using FenveZa.Connection;
 using FenveZa.CommsServer;
 using FenveZa.Services.Devices;
+using FenveZa.Comms.Discovery;
 using FenveZa.Services.Discovery;
 using FenveZa.Services.Discovery.UI;
 using NLog;
+using Protocol = FenveZa.CommsServer.Protocol;
 
 namespace FenveZa.Comms.UI.ViewModels
 {
@@ -38,9 +40,9 @@ namespace FenveZa.Comms.UI.ViewModels
 	/// UiMode = Default (Default), ProgressAndCountToolTipOnly
 	/// </para>
 	/// </summary>
-	[Export(typeof(INetworkScannerDialog))]
+	[Export(typeof(FenveZa.Services.Discovery.UI.INetworkScannerDialog))]
 	[PartCreationPolicy(CreationPolicy.NonShared)]
-	public sealed class NetworkScannerViewModel : ViewModelBase, INetworkScannerDialog, IDisposable
+	public sealed class NetworkScannerViewModel : ViewModelBase, FenveZa.Services.Discovery.UI.INetworkScannerDialog, IDisposable
 	{
 		#region Fields
 
@@ -713,7 +715,7 @@ namespace FenveZa.Comms.UI.ViewModels
 			}
 		}
 
-		private void DiscoveryOnLookingForNode(CommsServer.CommsAddress nodeAddress, Protocol protocol)
+		private void DiscoveryOnLookingForNode(CommsAddress nodeAddress, Protocol protocol)
 		{
 			// Same task switching as for Ethernet, keyed on the protocol value. Only RTU progress
 			// updates the action text, with port, baud and node.

@@ -1,6 +1,5 @@
 using FenveZa.Common.Utils;
 using FenveZa.Comms.UI.DriveModels;
-using FenveZa.Comms.UI.Constants;
 
 namespace FenveZa.Comms.UI.ViewModels
 {

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
+using FenveZa.Comms.Discovery;
 using FenveZa.Services.Discovery;
 using FenveZa.Comms.UI.ViewModels;
 

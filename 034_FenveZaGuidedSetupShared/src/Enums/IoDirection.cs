@@ -17,6 +17,9 @@ namespace FenveZa.GuidedSetup.Shared.Enums
         /// AllInput is 0b0101, matching both plain inputs and I/O configured as inputs.
         /// </summary>
         AllInput = Input | IoInput,
-        AllOutput = Output | IoOutput
+        AllOutput = Output | IoOutput,
+        // Names the solar pump setup (167) uses for input terminals (and I/O configured as inputs).
+        Destination = AllInput,
+        In = AllInput
     }
 }

@@ -42,6 +42,10 @@ namespace FenveZa.Services.UI.Views
         // Names 101 (LogicFunction) uses.
         Configuration = NoMode,
         Monitoring = NoMode,
-        Commissioning = NoMode
+        Commissioning = NoMode,
+        // Connection states the drive dashboards (094) list: not drive modes, so the view opens in any mode.
+        Watching = NoMode,
+        Connected = NoMode,
+        Disconnected = NoMode
     }
 }

@@ -17,6 +17,11 @@ namespace FenveZa.Services.UI.Views
         private string _title;
         private IDevice _viewDevice;
 
+        /// <summary>
+        /// The log the device views (the drive setup view, the dashboards) write to.
+        /// </summary>
+        protected readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
+
         protected DriveViewModelBase()
         {
             ViewParameters = new ObservableCollection<IParameter>();
@@ -97,6 +102,14 @@ namespace FenveZa.Services.UI.Views
         public virtual bool IsOpenFor(object associatedObject, IDictionary<string, object> arguments)
         {
             return AssociatedObject == associatedObject;
+        }
+
+        /// <summary>
+        /// True when the view device is one of the elevator drives.
+        /// </summary>
+        public bool IsElevator()
+        {
+            return ViewDevice != null && ViewDevice.Classifier.IsOneOf(Products.ElevatorDrives);
         }
 
         public virtual void OnViewActivated()

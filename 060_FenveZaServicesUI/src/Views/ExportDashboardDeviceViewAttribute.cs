@@ -22,5 +22,10 @@ namespace FenveZa.Services.UI.Views
         public string Activities { get; private set; }
 
         public DeviceType DeviceType { get; private set; }
+
+        /// <summary>
+        /// The metadata name the dashboards' view finder (FenveZa.Virgo.Views.Common.SharedDashboard ViewCreator) reads.
+        /// </summary>
+        public string SupportedActivities => this.Activities;
     }
 }

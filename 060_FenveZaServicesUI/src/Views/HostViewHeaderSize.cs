@@ -14,6 +14,8 @@ namespace FenveZa.Services.UI.Views
         AutoSize = Normal,
         System = Normal,
         // The parameter listings view (088).
-        Default = Normal
+        Default = Normal,
+        // The drive dashboards (094) show their own tabs, so the host shows no header.
+        NonTabbed = None
     }
 }

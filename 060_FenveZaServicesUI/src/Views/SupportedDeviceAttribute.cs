@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;
+using FenveZa.Devices;
 
 namespace FenveZa.Services.UI.Views
 {
@@ -23,6 +24,20 @@ namespace FenveZa.Services.UI.Views
         {
         }
 
+        /// <summary>
+        /// The drive homepages (FenveZa.Virgo.Views.GT8.ProjectHomepage) name the family by a device type whose
+        /// value is the family number (DeviceType.Drive / Gt8 = 0, the GT8 family; DeviceType.Helium = 2).
+        /// </summary>
+        public SupportedDeviceAttribute(DeviceType family, params int[] products)
+            : this((int)family, products)
+        {
+        }
+
+        public SupportedDeviceAttribute(ProductFamily family, params int[] products)
+            : this((int)family, products)
+        {
+        }
+
         public SupportedDeviceAttribute(ModelIdentity family, params ModelIdentity[] products)
             : this((int)family, products.Select(p => (int)p).ToArray())
         {
@@ -31,6 +46,14 @@ namespace FenveZa.Services.UI.Views
         public int Family { get; private set; }
 
         public int[] Products { get; private set; }
+
+        /// <summary>
+        /// The metadata names the dashboards' view finder (FenveZa.Virgo.Views.Common.SharedDashboard ViewCreator) reads;
+        /// MEF gathers them from every SupportedDevice attribute of a view into arrays (int[] and int[][]).
+        /// </summary>
+        public int SupportedFamilyId => this.Family;
+
+        public int[] SupportedProductIds => this.Products;
     }
 
     /// <summary>
@@ -40,6 +63,15 @@ namespace FenveZa.Services.UI.Views
     {
         /// <summary>Applications options (MCi...), Products.ApplicationFamily.</summary>
         Option = 300
+    }
+
+    /// <summary>
+    /// Drive families by name; the values are those of FenveZa.Devices.Products.
+    /// </summary>
+    public enum ProductFamily
+    {
+        /// <summary>Products.GT8Family.</summary>
+        Unidrive = 0
     }
 
     /// <summary>

@@ -26,6 +26,10 @@ namespace FenveZa.Services.UI.Views
         // The GT8 ramps (104) edit project-library or device data; the motorised pot (131) edits cached values.
         ProjectLibraryAndDevice = Both,
         Cache = Both,
+        // The GT8 motor setup view (166) edits parameters, live or offline.
+        ParameterControl = Both,
+        // The GT8 feedback view (107) works on parameter data, live or offline.
+        Parameters = Both,
         // The GT8 threshold detector (110) edits its settings with or without a connection.
         Toolbox = Both,
         // The GT8 input/output view (144) needs the drive online with read/write parameter access.
@@ -33,6 +37,10 @@ namespace FenveZa.Services.UI.Views
         Project = Both,
         DeviceOnlineAndParameterReadWrite = LiveOnly,
         // Names 101 (LogicFunction) uses.
-        CurrentSettingsEnteringCurrentSetting = Both
+        CurrentSettingsEnteringCurrentSetting = Both,
+        // The drive dashboards (094) leave the data to the views on their tabs.
+        Deferred = Both,
+        // The drive tools tree (FenveZa.Virgo.Project.Drives) hides views that need a live drive.
+        OnlineOnly = LiveOnly
     }
 }

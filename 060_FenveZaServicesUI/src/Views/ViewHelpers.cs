@@ -1,3 +1,5 @@
+using FenveZa.ActivityShell.UI.Ribbon;
+using FenveZa.Core;
 using FenveZa.Devices;
 
 namespace FenveZa.Services.UI.Views
@@ -13,6 +15,26 @@ namespace FenveZa.Services.UI.Views
         public static bool IsValidViewForDevice(this IDeviceViewInfo viewInfo, IDevice device)
         {
             return viewInfo != null && viewInfo.IsViewApplicableForDevice(device);
+        }
+
+        /// <summary>
+        /// A ribbon button (the shell's IRibbonButtonControl export) showing the view's text, image and tooltip
+        /// (a ViewToolTip, which the homepages tie to the button when it loads); the view context is its command
+        /// parameter, and callers give it the device's view launch command.
+        /// </summary>
+        public static IRibbonButtonControl CreateViewButton(ViewInfoContext context)
+        {
+            var button = IoC.GetInstance<IRibbonButtonControl>();
+            button.Label = context.ViewInfo.Text;
+            button.ToolTip = new ViewToolTip { Content = context.ViewInfo.ToolTip };
+            button.ImageUri = context.ViewInfo.ImageUri;
+            button.CommandParameter = context;
+            return button;
+        }
+
+        public static IRibbonButtonControl CreateViewButton(IViewInfo viewInfo)
+        {
+            return CreateViewButton(new ViewInfoContext(viewInfo, null));
         }
     }
 }

@@ -28,6 +28,17 @@ namespace FenveZa.Services.UI.Views
         DoNotAutoStart = Never,
         Default = Optional,
         // Names 101 (LogicFunction) uses.
-        StartOnViewSelection = Optional
+        StartOnViewSelection = Optional,
+        // The GT8 simulated encoder output view (140) opens in a tab when the user asks for it.
+        Tab = Optional,
+        // The GT8 motor setup view (166) is not opened at start.
+        DoNotOpen = Never,
+        // The GT8 feedback view (107) is opened by the user.
+        NotRequired = Optional,
+        // The project workspace (083) opens the whole-project views marked VISIBLE or CURSOR (opened and focused)
+        // when it starts; the project landing page (080) is one, opened before any project is saved.
+        VISIBLE = Always,
+        CURSOR = InitialView,
+        UnsavedDocument = Always
     }
 }

@@ -12,6 +12,8 @@ namespace FenveZa.Services.UI.Views
         Generic = TitleOnly,
         // Names the extensions' view infos (017) and the media card view (164) use.
         NameDotCategoryDotDevice = Default,
-        None = TitleOnly
+        None = TitleOnly,
+        // The drive dashboards (094).
+        Full = Default
     }
 }

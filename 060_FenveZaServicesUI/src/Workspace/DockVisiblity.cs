@@ -9,6 +9,9 @@ namespace FenveZa.Services.UI.Workspace
         Hide,
         Collapsed,
         // The name the extensions' view panel (FenveZa.Connect.Extensions.Impl) uses for a panel folded to the side.
-        AutoHide = Collapsed
+        AutoHide = Collapsed,
+        // Names the project tree panel (082) and the properties panel (077) use: shown, and not shown at start.
+        Visible = Show,
+        None = Hide
     }
 }

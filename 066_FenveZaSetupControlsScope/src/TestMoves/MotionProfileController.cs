@@ -7,6 +7,8 @@ using FenveZa.Setup.Telemetry;
 using System;
 using System.Collections.Generic;
 using System.Timers;
+using Protocol = FenveZa.CommsServer.Protocol;
+using ParameterID = FenveZa.Setup.Services.Communications.ECMP.ParameterID;
 
 namespace FenveZa.Setup.Controls.Scope.TestMoves
 {

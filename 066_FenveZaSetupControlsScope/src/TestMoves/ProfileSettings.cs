@@ -2,7 +2,7 @@ namespace FenveZa.Setup.Controls.Scope.TestMoves
 {
     using FenveZa.Devices;
     using FenveZa.Parameters;
-    using FenveZa.Setup.Core;
+    using static FenveZa.Setup.Core;
     using FenveZa.Setup.Settings;
     using FenveZa.Setup.ViewModels;
     using System;

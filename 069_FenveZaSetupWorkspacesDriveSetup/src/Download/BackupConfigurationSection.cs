@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using FenveZa.Setup.Commands;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Tools;
 using FenveZa.Setup.Workspaces.DriveSetup.Properties;
 

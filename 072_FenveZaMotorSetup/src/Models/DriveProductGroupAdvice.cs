@@ -1,5 +1,3 @@
-using FenveZa.Classifiers;
-using FenveZa.DeviceSupport.Classifiers;
 using FenveZa.Devices;
 
 namespace FenveZa.MotorSetup.Models

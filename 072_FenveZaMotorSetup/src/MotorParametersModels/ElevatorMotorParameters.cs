@@ -1,4 +1,3 @@
-using FenveZa.Classifiers;
 using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Mechanical;

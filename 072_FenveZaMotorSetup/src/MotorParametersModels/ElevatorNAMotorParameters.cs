@@ -1,6 +1,5 @@
 using FenveZa.MotorSetup.MotorParameterMacros;
 using FenveZa.MotorSetup.Strings;
-using FenveZa.Classifiers;
 using FenveZa.Mechanical;
 using FenveZa.Devices;
 using FenveZa.Parameters;

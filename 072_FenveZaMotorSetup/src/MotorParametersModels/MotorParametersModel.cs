@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
-using FenveZa.Common.Validation;
-using FenveZa.DeviceSelectionControls.Common;
 using FenveZa.DeviceSelectionControls.ViewModels;
 using FenveZa.DeviceSupport.Mechanical;
 using FenveZa.Mechanical;

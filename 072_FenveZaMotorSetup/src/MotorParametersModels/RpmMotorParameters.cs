@@ -1,4 +1,3 @@
-using FenveZa.Classifiers;
 using FenveZa.Mechanical;
 using FenveZa.MotorSetup.MotorParameterMacros;
 using FenveZa.MotorSetup.Strings;

@@ -1,11 +1,8 @@
-using FenveZa.Common.Validation;
 using FenveZa.Mechanical;
-using FenveZa.Classifiers;
 using FenveZa.MotorSetup.MotorParameterMacros;
 using FenveZa.MotorSetup.Strings;
 using FenveZa.Devices;
 using FenveZa.Parameters;
-using FenveZa.Mechanical.Params;
 
 namespace FenveZa.MotorSetup.MotorParametersModels
 {

@@ -76,7 +76,7 @@ namespace FenveZa.MotorSetup.ViewModels
         {
             // Thresholds are re-raised on a change to the type's Value; other property changes are
             // ignored.
-            if (e.PropertyName == nameof(IProxyParameter.Value))
+            if (e.PropertyName == nameof(IParameter.Value))
             {
                 RaisePropertyChanged(nameof(ResetThreshold));
                 RaisePropertyChanged(nameof(TripThreshold));

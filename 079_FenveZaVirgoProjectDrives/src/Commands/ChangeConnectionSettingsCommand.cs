@@ -5,6 +5,7 @@ using FenveZa.ActivityShell.Commands;
 using FenveZa.Common.Devices;
 using FenveZa.Common.Utils;
 using FenveZa.Common.WPFUserControls.ViewModels;
+using FenveZa.Common.WPFUserControls.Views;
 using FenveZa.Connection;
 using FenveZa.Core;
 using FenveZa.Services.Devices;

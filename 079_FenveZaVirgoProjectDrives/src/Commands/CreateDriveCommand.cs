@@ -14,6 +14,7 @@ using System;
 using System.ComponentModel.Composition;
 using FenveZa.ActivityShell.Commands;
 using FenveZa.Common.Utils;
+using CreateDriveTask = FenveZa.Virgo.Project.Drives.Tasks.CreateDriveTask;
 
 namespace FenveZa.Virgo.Project.Drives.Commands
 {
@@ -79,6 +80,9 @@ namespace FenveZa.Virgo.Project.Drives.Commands
 
 		/// <inheritdoc />
 		public ProjectTabGroup ProjectTabGroup => ProjectTabGroup.Insert;
+
+		/// <summary>The firmware classifier of the drive last created.</summary>
+		public IClassifier DeviceInfo { get; private set; }
 
 		/// <inheritdoc />
 		public string GroupName => "Project.Add";

@@ -9,6 +9,7 @@ using FenveZa.Core;
 using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Transfers;
+using FenveZa.Services.TransfersEx;
 using FenveZa.UICommon.WPFCustomControls;
 using FenveZa.Virgo.Project.Drives.Strings;
 using FenveZa.Virgo.ProjectActivity.Commands;

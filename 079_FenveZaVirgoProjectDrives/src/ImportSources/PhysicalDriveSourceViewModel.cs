@@ -1,5 +1,5 @@
 using FenveZa.CommsServer;
-using FenveZa.CommsServer.Protocol;
+using static FenveZa.CommsServer.Protocol;
 using FenveZa.Services.Discovery;
 using FenveZa.Virgo.ProjectActivity.Drives.Discovery;
 using FenveZa.Virgo.ProjectActivity.Drives.ImportSources;
@@ -48,7 +48,7 @@ namespace FenveZa.Virgo.Project.Drives.ImportSources
                         // Serial rows append the COM port, so two drives on different ports can be
                         // told apart.
                         return Strings.SR.RTUConnection + ((DiscoveredNode)DiscoveredPhysicalDrive.Drive.CommsDiscoveredDrive).Protocol.ComPort;
-                    case T_PROTOCOL.ENET:
+                    case T_PROTOCOL.ETHERNET:
                         return Strings.SR.EthernetConnection;
                     default:
                         return Strings.SR.UnknownString;

@@ -9,6 +9,7 @@ namespace FenveZa.Virgo.Project.Drives.Management
     using FenveZa.Parameters.Values;
     using FenveZa.Virgo.ProjectActivity.Drives.Management;
     using Strings;
+    using Protocol = FenveZa.Connection.Protocol;
 
     /// <summary>
     /// The implementation of an <see cref="ICommsAddressDescriber"/>.

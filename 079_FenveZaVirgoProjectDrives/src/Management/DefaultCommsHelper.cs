@@ -277,7 +277,7 @@ namespace FenveZa.Virgo.Project.Drives.Management
                 availableProtocols.Add(Protocol.Modbus);
 
                 // Bluetooth is offered for every family except Digitax.
-                if (!Products.Is(device.Classifier, Families.Digitax))
+                if (!Products.IsOneOf(device.Classifier, Products.DigitaxHDDrives))
                 {
                     availableProtocols.Add(Protocol.BluetoothProtocol);
                 }

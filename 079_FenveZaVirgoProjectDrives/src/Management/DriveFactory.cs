@@ -20,6 +20,7 @@ using System.Windows.Threading;
 using FenveZa.Services.Connections.TwinCATADSSupport;
 using FenveZa.Devices.Implementation;
 using FenveZa.Slots;
+using SlotType = FenveZa.Slots.SlotType;
 using FenveZa.Virgo.ProjectActivity.Drives.Management;
 using FenveZa.Virgo.ProjectActivity.Slots.Management;
 using FenveZa.Virgo.ProjectActivity.Workspace.ViewModels;

@@ -57,5 +57,11 @@ namespace FenveZa.Virgo.Project.Drives.Management
 
             return DefaultDriveName;
         }
+
+        public string GetNonEmptyDriveName(IDevice drive)
+        {
+            var name = GetAdjustedDriveName(drive);
+            return string.IsNullOrEmpty(name) ? Strings.SR.UnnamedDrive : name;
+        }
     }
 }

@@ -35,7 +35,7 @@ namespace FenveZa.Virgo.Project.Drives.Online
 
         public OnlineActivator(IDrive drive)
         {
-            drive.NotNull("drive");
+            Requires.NotNull(drive, "drive");
 
             // Must run before the connection manager is used; the import is filled here, not by
             // the constructor arguments.
@@ -117,7 +117,7 @@ namespace FenveZa.Virgo.Project.Drives.Online
 
                 Logger.Debug("Creating online connection");
 
-                IConnection connection = _connectionManager.GetConnection(_drive.Settings, InitialConnectionState.Online, ConnectionOptions.None);
+                IConnection connection = _connectionManager.GetConnection(((IConnectionSettingsProvider)_drive).Settings, InitialConnectionState.Online, ConnectionOptions.None);
 
                 try
                 {

@@ -395,7 +395,7 @@ namespace FenveZa.Virgo.Project.Drives.Online
             // Gives a text placeholder instead of throwing when there is no device or no comms
             // settings, so log lines still format.
             if (device is not IConnectionSettingsProvider csp) return "NoCommsSettings";
-            return csp.Settings.Address;
+            return (string)csp.Settings.Address;
         }
     }
 }

@@ -7,6 +7,7 @@ using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.Services.Devices;
 using FenveZa.Slots;
+using FenveZa.UICommon.WPFCustomControls.Converters;
 using FenveZa.Virgo.ProjectActivity;
 using FenveZa.Virgo.ProjectActivity.Drives.Management;
 using FenveZa.Virgo.ProjectActivity.Drives.Online;

@@ -12,6 +12,7 @@ using FenveZa.Core;
 using FenveZa.Core.Data;
 using FenveZa.Devices;
 using FenveZa.Parameters;
+using FenveZa.Parameters.Transactions;
 using FenveZa.Virgo.Project.Drives.Visual.Hardware;
 using FenveZa.Virgo.Project.Drives.Visual.Tools;
 using FenveZa.Virgo.ProjectActivity.Drives.Management;

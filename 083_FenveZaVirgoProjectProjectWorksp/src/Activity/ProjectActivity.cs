@@ -12,7 +12,6 @@ using FenveZa.Services.UI.Views;
 using FenveZa.Services.UI.Workspace;
 using FenveZa.Virgo.Project.ProjectWorkspace.Ribbon;
 using FenveZa.Virgo.Project.ProjectWorkspace.Strings;
-using FenveZa.Virgo.Project.ProjectWorkspace.UI;
 using FenveZa.Virgo.ProjectActivity;
 using FenveZa.Virgo.ProjectActivity.Projects.Events;
 using FenveZa.Virgo.ProjectActivity.Projects.Listeners;

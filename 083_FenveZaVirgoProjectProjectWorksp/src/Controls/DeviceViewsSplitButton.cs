@@ -5,6 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using QuaneniaSoftware.Windows.Controls.Ribbon.Controls;
 using FenveZa.ActivityShell.UI.Ribbon;
+using FenveZa.Common.Devices;
 using FenveZa.Core;
 using FenveZa.Devices;
 using FenveZa.Services.UI.Views;

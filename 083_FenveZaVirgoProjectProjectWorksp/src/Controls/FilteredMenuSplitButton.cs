@@ -9,6 +9,7 @@ using FenveZa.ActivityShell.UI.Ribbon;
 using FenveZa.Core;
 using FenveZa.Devices;
 using FenveZa.Menus;
+using FenveZa.Common.Devices;
 using FenveZa.Services.Devices;
 using FenveZa.Services.Devices.Extension;
 using FenveZa.Services.UI.Views;

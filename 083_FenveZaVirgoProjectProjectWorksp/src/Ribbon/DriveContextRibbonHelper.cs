@@ -8,24 +8,16 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using QuaneniaSoftware.Windows.Controls.Ribbon.Input;
 using FenveZa.ActivityShell.Commands;
-using FenveZa.ActivityShell.Services.UI.Commands;
 using FenveZa.ActivityShell.UI.Ribbon;
 using FenveZa.Common.Utils;
 using FenveZa.Common.Utils.General;
 using FenveZa.Common.Utils.MVVM.Commands;
 using FenveZa.Connection;
-using FenveZa.Connection.Configuration;
 using FenveZa.Devices;
-using FenveZa.Services.Core;
 using FenveZa.Services.Devices;
-using FenveZa.Virgo.Project.ProjectWorkspace.Behaviours;
-using FenveZa.Virgo.Project.ProjectWorkspace.Commands;
 using FenveZa.Virgo.Project.ProjectWorkspace.Controls;
 using FenveZa.Virgo.Project.ProjectWorkspace.Strings;
 using FenveZa.Virgo.ProjectActivity;
-using FenveZa.Virgo.ProjectActivity.Devices.Commands;
-using FenveZa.Virgo.ProjectActivity.Drives.Commands;
-using FenveZa.Virgo.ProjectActivity.Drives.Configuration;
 using FenveZa.Virgo.ProjectActivity.Drives.Events;
 using FenveZa.Virgo.ProjectActivity.Projects.Commands;
 using FenveZa.Virgo.ProjectActivity.Projects.Events;
@@ -35,7 +27,6 @@ using FenveZa.Virgo.ProjectActivity.UI;
 using FenveZa.Virgo.ProjectActivity.UI.Ribbon;
 using FenveZa.Virgo.ProjectActivity.Workspace;
 using FenveZa.Virgo.ProjectActivity.Workspace.Commands;
-using FenveZa.Virgo.ProjectActivity.Workspace.UI;
 
 namespace FenveZa.Virgo.Project.ProjectWorkspace.Ribbon
 {

@@ -127,6 +127,19 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters
             }
         }
 
+        /// <summary>
+        /// Points the pointer parameter at the drive parameter of the given name; an unknown name
+        /// leaves the pointer unchanged.
+        /// </summary>
+        public void SelectTargetParameter(string parameterName)
+        {
+            IParameter target = (_drive as IDeviceParameterAccessor)?.Parameter(parameterName);
+            if (target != null)
+            {
+                PointerParameter.Value = ParameterNumber.CreatePValue(target.MenuNumber, target.Number, 3);
+            }
+        }
+
         private void OnPointerParameterPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "Value")

@@ -185,7 +185,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters
         public int UnitId => GetParameter()?.UnitId ?? 0;
         public string UnitSymbol => GetParameter()?.UnitSymbol;
         public string UnitToolTip => GetParameter()?.UnitToolTip;
-        public IEnumerable<IEnum> MnemonicCaptionList => GetParameter()?.MnemonicCaptionList;
+        public virtual IEnumerable<IEnum> MnemonicCaptionList => GetParameter()?.MnemonicCaptionList;
         public IEnumerable<IEnum> MnemonicToolTipList => GetParameter()?.MnemonicToolTipList;
         public IEnumerable<IEnum> MnemonicHelpList => GetParameter()?.MnemonicHelpList;
         public void SetMonitoring(object user, bool monitoringOn) => GetParameter()?.SetMonitoring(user, monitoringOn);

@@ -2,7 +2,6 @@ namespace FenveZa.Virgo.Views.Common.SharedDashboard.ViewInfo
 {
     using System.Collections.Generic;
     using System.ComponentModel.Composition;
-    using FenveZa.ActivityShell.Application.Commands;
     using FenveZa.ActivityShell.Contracts;
     using FenveZa.ActivityShell.UI.Ribbon;
     using FenveZa.ActivityShell.UI.VisualStructure;
@@ -17,7 +16,7 @@ namespace FenveZa.Virgo.Views.Common.SharedDashboard.ViewInfo
     [InheritedExport(typeof(IViewInfo))]
     [InheritedExport(typeof(IDeviceViewInfo))]
     [InheritedExport(typeof(IRibbonControl))]
-    public abstract class DashboardViewInfo : VisualStructure, IViewInfo2
+    public abstract class DashboardViewInfo : VisualStructure, IViewInfo2, IDeviceViewInfo, IRibbonControl
     {
         private IDevice _device;
         private string _disabledText;
@@ -134,5 +133,11 @@ namespace FenveZa.Virgo.Views.Common.SharedDashboard.ViewInfo
             get { return _device; }
             set { _device = value; }
         }
+
+        // The ribbon button members (it is exported as an IRibbonControl).
+        public System.Windows.Input.ICommand Command { get; set; }
+        public object CommandParameter { get; set; }
+        public Margin Margin { get; set; }
+        public string Label { get; set; }
     }
 }

@@ -6,11 +6,6 @@ namespace FenveZa.Virgo.Views.Common.SharedDashboard.ViewModels
     using System.Windows.Input;
     using FenveZa.ActivityShell.Application.Objects;
     using FenveZa.Common.Utils.MVVM.ViewModels;
-    using FenveZa.Common.WPFCustomControls.CommandButtonHost.Commands;
-    using FenveZa.Common.WPFCustomControls.ToolbarDropdownContent;
-    using FenveZa.Common.WPFCustomControls.ToolbarDropdownContent.MenuItems;
-    using FenveZa.Common.WPFCustomControls.ToolbarDropdownContent.MenuItems.Impl;
-    using FenveZa.Common.WPFCustomControls.ToolbarDropdownContent.Settings;
     using FenveZa.Core;
     using FenveZa.Devices;
     using FenveZa.Services.UI.Views;

@@ -3,9 +3,6 @@ namespace FenveZa.Virgo.Views.Common.SharedDashboard.ViewModels
     using System;
     using System.Collections.Generic;
     using System.Windows.Input;
-    using FenveZa.Common.WPFCustomControls.ToolbarDropdownContent;
-    using FenveZa.Common.WPFCustomControls.ToolbarDropdownContent.MenuItems;
-    using FenveZa.Common.WPFCustomControls.ToolbarDropdownContent.Settings;
     using FenveZa.Devices;
     using FenveZa.Services.UI.Views;
     using FenveZa.Virgo.Views.Common.SharedDashboard.Strings;

@@ -17,10 +17,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using Strings = FenveZa.Virgo.Views.GT8.ProjectHomepage.Strings.SR;
 
 namespace FenveZa.Virgo.Views.GT8.ProjectHomepage.ViewModels
 {
+  using Strings = FenveZa.Virgo.Views.GT8.ProjectHomepage.Strings.SR;
   /// <summary>
   /// Exported as the Project dashboard view for drives; each use gets a new instance, so cached
   /// ribbon items are never shared between views.

@@ -20,6 +20,15 @@ namespace FenveZa.Setup.Nameplate
         NotSupported,
         ManualLoad,
         Cancelled,
+        // The names the drive setup's nameplate manager (FenveZa.Setup.Workspaces.DriveSetup) uses: none read yet (it
+        // uploads when the drive comes online), uploading, loaded by the drive, on file but to be loaded by hand, not
+        // supported, and the feature switched off.
+        NotPresent = Unknown,
+        Uploading = Busy,
+        Present = AutoLoaded,
+        NotSupportedByDevice = ManualLoad,
+        Unsupported = NotSupported,
+        Disabled = 6,
     }
 
     /// <summary>
@@ -32,6 +41,11 @@ namespace FenveZa.Setup.Nameplate
         NoNameplate,
         Sync,
         Mismatch,
+        // The names the drive setup's nameplate manager (FenveZa.Setup.Workspaces.DriveSetup) uses.
+        NotActive = Unknown,
+        NotApplicable = NoNameplate,
+        InSync = Sync,
+        OutOfSync = Mismatch,
     }
 
     /// <summary>

@@ -3,7 +3,30 @@ namespace FenveZa.Setup.Tools {
 		LogicalOnly,
 		Setup,
 		Transfer,
-		Diagnostics
+		Diagnostics,
+		// The names the drive setup tools (FenveZa.Setup.Workspaces.DriveSetup) use. A container node: the drive setup
+		// view treats None as a folder and the tool list leaves Node entries out but keeps their children.
+		None = LogicalOnly,
+		Node = LogicalOnly,
+		Logical = LogicalOnly,
+		// Kinds only the tools themselves name; no reader tells them apart.
+		Document,
+		Listing,
+		Maintenance,
+		Slot,
+		Docking,
+		Dockable,
+		DockableHeaderless,
+		Tool,
+		Root,
+		Configuration,
+		WorkspaceToolInfo,
+		Standalone,
+		Supplementary,
+		FlyoutLeft,
+		Workspace,
+		// The drive setup view (FenveZa.Connect.Views.Drive.General) leaves browser tools out of its tool list.
+		Browser
 	}
 
 	/// <summary>
@@ -15,7 +38,15 @@ namespace FenveZa.Setup.Tools {
 
 		OfflineOnly,
 
-		OnlineOnly
+		OnlineOnly,
+
+		// The names the drive setup tools (FenveZa.Setup.Workspaces.DriveSetup) use.
+		Both = Combined,
+		Offline = OfflineOnly,
+		RequireConnection = OnlineOnly,
+		// Named by the EtherCAT object viewer and the MCi programs tools; their meaning is not known from the code.
+		Mode1 = 3,
+		Mode3 = 4
 	}
 
 	public enum ToolLocation {

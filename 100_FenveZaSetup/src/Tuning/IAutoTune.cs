@@ -76,7 +76,15 @@ namespace FenveZa.Setup.Tuning {
         STATIONARY_TUNE = STATIONARY, ROTATING_TUNE = ROTATING, OSCILLATING_LOAD_TUNE = INERTIA_1,
         FULL_STATIONARY_TUNE = FULL_STATIONARY,
         // Not in that list; its number is not known from the code.
-        SPIN_START_TUNE = 6 };
+        SPIN_START_TUNE = 6,
+        // The names the auto-tune control (067) uses. It takes a type's place in the proxy's list as its number
+        // (0 when none is chosen), and its preselection indices and inertia filter follow that list.
+        NOT_SPECIFIED = 0, T_AUTO_STATIONARY_VECTORS_tABCBD510 = STATIONARY, T_AUTO_ROTATING_VECTORS_tABCBD510 = ROTATING,
+        ROTATING_STATOR_RESISTANCE = STATIONARY, STATIONARY_NORMAL = ROTATING, STATIONARY_REDUCED = FULL_STATIONARY,
+        T_ALT_INERTIA_3 = INERTIA_1, T_ALT_INERTIA_4_5 = INERTIA_2, INERTIA_LOAD_MOMENT_OF_INERTIA = INERTIA_1,
+        INERTIA_INERTIA_ESTIMATE = INERTIA_2, MechanicalLoad = INERTIA_1, Combined = INERTIA_2,
+        // The moving-shaft phasing test: not in the GT8 list; its number is not known from the code.
+        MovementPhasing = 7, T_ALT_MOV_SHAFT_3 = MovementPhasing };
     /// <summary>
     /// Values follow declaration order starting at zero, so reordering or inserting entries changes
     /// every later value.
@@ -112,6 +120,17 @@ namespace FenveZa.Setup.Tuning {
         RUNNING,
         TARGET_REACHED,
         WAITING_FOR_PHASE_TO_STOP,
-        WAITING_FOR_PHASING_TEST_TO_FINISH
+        WAITING_FOR_PHASING_TEST_TO_FINISH,
+        // The auto-tune control (067) names the stages above in its own words.
+        E_INVALID_INPUT_ARGUMENT = ERROR_CONSTRUCTION_OBJECTS_NULL, E_TIMEOUT = ERROR_DRIVE_MUST_BE_HEALTHY_TO_AUTOTUNE,
+        E_UPDATING = STAGE_AUTOTUNE_INITIATED, E_COMMS_FAILURE = ERROR_UNABLE_TO_COMMUNICATE_WITH_DRIVE,
+        E_UNABLE_TO_COMPLETE_FIXED_BOOST = ERROR_UNABLE_TO_GET_CONTROL_OF_DRIVE, E_STOP_USER_PROGRAM = ERROR_UNABLE_TO_STOP_USER_PROGRAM,
+        E_READING_AUTOTUNE_VALUES = ERROR_UNABLE_TO_READ_AUTOTUNE_VALUES, E_COMPLETE_SUCCESS = STAGE_AUTOTUNE_COMPLETE,
+        E_COMPLETE_FAIL = STAGE_AUTOTUNE_FAILED, E_IN_PROGRESS = STAGE_AUTOTUNE_IN_PROGRESS, E_CANCELLED = STAGE_AUTOTUNE_CANCELLED,
+        Cancelled = STAGE_AUTOTUNE_CANCELLED, E_STOPPING_USER_PROGRAM = STAGE_WAITING_FOR_AUTOTUNE_TO_START,
+        E_DRIVE_DISABLE = STAGE_WAITING_FOR_DRIVE_TO_BE_INACTIVE, E_DRIVE_ENABLE = STAGE_WAITING_FOR_DRIVE_HARDWARE_DISABLE,
+        E_RUN_ENABLE = STAGE_WAITING_FOR_RUN_PERMIT_ENABLE,
+        // Sent by the auto-tune control (067) when the connection drops during a tune.
+        Cancelling = WAITING_FOR_PHASING_TEST_TO_FINISH + 1
     }
 }

@@ -1,7 +1,6 @@
 using System.Linq;
 using FenveZa.Parameters;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters;
-using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Hooks;
 using FenveZa.Virgo.UI.Views.GT8.Feedback.Encoders;
 using FenveZa.Virgo.UI.Views.GT8.Feedback.ViewModels;
 

@@ -6,6 +6,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Feedback.PositionInterfaces
     using System.IO;
     using System.Linq;
     using FenveZa.Devices;
+    using FenveZa.Parameters;
     using FenveZa.Slots;
     using FenveZa.Virgo.UI.Views.GT8.Feedback.PositionInterfaces;
     using FenveZa.Virgo.UI.Views.GT8.Feedback.Strings;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.ComponentModel.Composition;
 using System.Windows.Markup;
-using FenveZa.Common.Controls;
 
 namespace FenveZa.Virgo.UI.Views.GT8.Feedback.Resources
 {

@@ -153,9 +153,9 @@ namespace FenveZa.Virgo.UI.Views.GT8.Feedback.ViewInfo
         /// <returns>true if elevator drive</returns>
         protected bool IsElevatorDrive(IDevice device)
         {
-            // An elevator drive is one that matches either elevator product family; subclasses use
-            // this to include or exclude those drives.
-            return Products.IsOneOf(device.Classifier, Products.Elevator) || Products.IsOneOf(device.Classifier, Products.ElevatorM);
+            // An elevator drive is one of the elevator products; subclasses use this to include or
+            // exclude those drives.
+            return Products.IsOneOf(device.Classifier, Products.ElevatorDrives);
         }
 
         /// <summary>

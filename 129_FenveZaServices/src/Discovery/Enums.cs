@@ -131,7 +131,9 @@ namespace FenveZa.Services.Discovery
         /// <summary>
         /// Devices were found by the discovery run.
         /// </summary>
-        DevicesFound
+        DevicesFound,
+        // The name the drive import list (FenveZa.Virgo.Project.Drives) uses for a drive the discovery found.
+        Active = Discovered
     }
 
     /// <summary>
@@ -144,7 +146,9 @@ namespace FenveZa.Services.Discovery
         /// </summary>
         GT8,
 
-        Olympian
+        Olympian,
+        // The name the drive import list (FenveZa.Virgo.Project.Drives) uses: the Unidrive M drives are the GT8 family.
+        Unidrive_M = GT8
     }
 
     /// <summary>
@@ -196,7 +200,9 @@ namespace FenveZa.Services.Discovery
         DeviceStatus_Hand = Hand,
         DeviceStatus_Auto = Auto,
         DeviceStatus_Heat = Heat,
-        DeviceStatus_UnderVoltage = UnderVoltage
+        DeviceStatus_UnderVoltage = UnderVoltage,
+        // The name the drive import list (FenveZa.Virgo.Project.Drives) uses for a drive that does not answer.
+        Offline = NoComms
     }
 
     /// <summary>

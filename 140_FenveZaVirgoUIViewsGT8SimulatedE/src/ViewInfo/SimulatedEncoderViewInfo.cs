@@ -4,7 +4,6 @@ using System.Windows;
 using FenveZa.ActivityShell.UI.VisualStructure;
 using FenveZa.Common.Utils;
 using FenveZa.Devices;
-using FenveZa.Services.Devices.Extension;
 using FenveZa.Services.UI.Views;
 using FenveZa.Virgo.ProjectActivity.UI;
 using FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.Strings;

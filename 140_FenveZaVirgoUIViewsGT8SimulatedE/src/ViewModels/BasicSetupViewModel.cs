@@ -4,10 +4,10 @@ using FenveZa.Core;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Main.ViewModels;
+using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Contracts;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Tools;
 using FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.Parameters;
-using Strings = FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.Strings.SR;
 using FenveZa.Services.UI.Views;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -19,6 +19,7 @@ using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Events;
 
 namespace FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.ViewModels
 {
+    using Strings = FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.Strings.SR;
     /// <summary>
     /// Basic setup view model.
     /// </summary>

@@ -1,13 +1,13 @@
 using FenveZa.Common.Utils.MVVM.ViewModels;
 using FenveZa.Services.UI.Views;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Contracts;
-using Strings = FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.Strings.SR;
 using FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.Parameters;
 using System;
 using System.Windows;
 
 namespace FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.ViewModels
 {
+    using Strings = FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.Strings.SR;
     /// <summary>
     /// View model for the hardware divider and marker lock settings. Both parameters stay null
     /// until Initialise runs, so the tooltip and divider value getters must not be read before

@@ -2,10 +2,10 @@ using System.Windows;
 using FenveZa.Common.Utils.MVVM.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Contracts;
 using FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.Parameters;
-using Strings = FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.Strings.SR;
 
 namespace FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.ViewModels
 {
+    using Strings = FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.Strings.SR;
     /// <summary>
     /// The view model for the lines per revolution simulation.
     /// </summary>

@@ -4,11 +4,11 @@ using FenveZa.Core;
 using FenveZa.Parameters;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Contracts;
 using FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.Parameters;
-using Strings = FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.Strings.SR;
 using FenveZa.Parameters.Values;
 
 namespace FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.ViewModels
 {
+    using Strings = FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.Strings.SR;
     /// <summary>
     /// Shows the simulated output availability text and its colour. These come from the status
     /// parameter and the encoder type held by the basic setup view model.

@@ -12,6 +12,8 @@ namespace RENLEZA.Aoi.Constants
         Slot2P1 = 4,
         Slot2P2 = 5,
         Slot3P1 = 6,
-        Slot3P2 = 7
+        Slot3P2 = 7,
+        Unavailable = -1,
+        FirstEncoderDrivePort = DriveP1
     }
 }

@@ -8,7 +8,7 @@ namespace RENLEZA.Aoi.ExtensionMethods
         /// Cuts toward zero at places, which must be 0 to 28. For example, 2.567 with 2 places
         /// rounds to 2.57, overshoots and returns 2.56.
         /// </summary>
-        public static decimal Truncate(decimal d, int places)
+        public static decimal Truncate(this decimal d, int places)
         {
             var rounded = Math.Round(d, places);
 

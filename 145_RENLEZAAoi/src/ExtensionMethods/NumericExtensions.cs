@@ -12,6 +12,11 @@ namespace RENLEZA.Aoi.ExtensionMethods
         private const int MaxDoublePrecisionDigits = 308;
 
         /// <summary>
+        /// The value as a parameter value, for writing to a parameter.
+        /// </summary>
+        internal static FenveZa.Parameters.Values.PValue AsPValue(this decimal value) => new FenveZa.Parameters.Values.PValue(value);
+
+        /// <summary>
         /// Rounds half away from zero at up to 28 places. Anything below one unit in the last
         /// place, zero and negatives included, comes back as that unit. For example, with 3
         /// decimals 0 gives 0.001 and 1.2345 gives 1.235.

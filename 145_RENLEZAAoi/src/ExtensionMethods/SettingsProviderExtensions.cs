@@ -23,7 +23,7 @@ namespace RENLEZA.Aoi.ExtensionMethods
             var numericValue = System.Convert.ToInt64(value);
             settingsProvider.WriteSetting(settingName, numericValue.ToStringInvariant(), SettingContext.Device);
         }
-        internal static T ReadDeviceSetting<T>(this ISettingsProvider settingsProvider, string settingName, T defaultValue)
+        internal static T ReadDeviceSetting<T>(this ISettingsProvider settingsProvider, string settingName, T defaultValue = default)
             => settingsProvider.ReadSetting(settingName, defaultValue, SettingContext.Device);
         
         internal static T ReadDeviceSettingEnum<T>(this ISettingsProvider settingsProvider, string settingName, T defaultValue)

@@ -9,6 +9,7 @@ namespace RENLEZA.Aoi.GuidedSetup
         PlcCm,
         F600,
         H300,
-        S100
+        S100,
+        Newage
     }
 }

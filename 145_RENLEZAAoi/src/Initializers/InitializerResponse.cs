@@ -30,7 +30,7 @@ namespace RENLEZA.Aoi.Initializers
             return new InitializerResponse(true, string.Empty, null);
         }
 
-        public static IInitializerResponse Failed(string message, Exception exception)
+        public static IInitializerResponse Failed(string message, Exception exception = null)
         {
             return new InitializerResponse(false, message, exception);
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
+using Enum = System.Enum;
 
 namespace RENLEZA.Aoi.Repositories
 {

@@ -64,6 +64,11 @@ namespace RENLEZA.Aoi.Services
             return results;
         }
 
+        /// <summary>
+        /// A single error for the key, replacing its earlier errors.
+        /// </summary>
+        public void Add(ErrorServiceKey key, IErrorMessageModel error) => Add(key, new[] { error });
+
         public void Add(ErrorServiceKey key, IEnumerable<IErrorMessageModel> errors)
         {
             // The input is enumerated once here; an empty sequence leaves any existing errors for

@@ -19,6 +19,8 @@ namespace RENLEZA.Aoi.Services
         /// Adds the given messages under the key.
         /// </summary>
         void Add(ErrorServiceKey key, IEnumerable<IErrorMessageModel> errors);
+
+        void Add(ErrorServiceKey key, IErrorMessageModel error);
         void Remove(ErrorServiceKey key);
         void Clear();
         /// <summary>

@@ -7,6 +7,7 @@ using AutoMapper;
 using FenveZa.Common.WPFUserControls.Parameters;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
+using Enum = System.Enum;
 using RENLEZA.Aoi.Constants;
 using RENLEZA.Aoi.ContextHelp;
 using RENLEZA.Aoi.DataModel;
@@ -260,7 +261,7 @@ namespace RENLEZA.Aoi.Services
         private void PositionFeedbackResolution_OnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Null event args are treated as a value change and force a recalculation.
-            if (e == null || e.PropertyName.Equals(nameof(IXValueParameter.Value), StringComparison.OrdinalIgnoreCase))
+            if (e == null || e.PropertyName.Equals(nameof(IParameter.Value), StringComparison.OrdinalIgnoreCase))
             {
                 Calculate();
             }
@@ -268,7 +269,7 @@ namespace RENLEZA.Aoi.Services
 
         private void SpeedFeedbackResolution_OnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e == null || e.PropertyName.Equals(nameof(IXValueParameter.Value), StringComparison.OrdinalIgnoreCase))
+            if (e == null || e.PropertyName.Equals(nameof(IParameter.Value), StringComparison.OrdinalIgnoreCase))
             {
                 Calculate();
             }

@@ -1,5 +1,7 @@
 using System;
 using System.ComponentModel;
+using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
 using RENLEZA.Aoi.Events;
 
 namespace RENLEZA.Aoi.ViewModels
@@ -49,12 +51,27 @@ namespace RENLEZA.Aoi.ViewModels
             return !eventObject.Cancel;
         }
 
-        protected void RaisePropertyChanged(string propertyName)
+        protected void RaisePropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChangedEventArgs eventArgs = new PropertyChangedEventArgs(propertyName);
             // Local copy keeps the null check and invoke on the same delegate.
             var handler = PropertyChanged;
             handler?.Invoke(this, eventArgs);
         }
+
+        protected bool SetProperty<T>(ref T storage, T value, [CallerMemberName] string propertyName = null)
+            => SetProperty(ref storage, value, propertyName, null, null);
+
+        protected bool SetProperty<T>(ref T storage, T value, Action onChanged, [CallerMemberName] string propertyName = null)
+            => SetProperty(ref storage, value, propertyName, onChanged, null);
+
+        protected bool SetProperty<T>(ref T storage, T value, Expression<Func<T>> propertyExpression, Action onChanged = null)
+            => SetProperty(ref storage, value, PropertyName(propertyExpression), onChanged, null);
+
+        protected void RaisePropertyChanged<T>(Expression<Func<T>> propertyExpression)
+            => RaisePropertyChanged(PropertyName(propertyExpression));
+
+        private static string PropertyName<T>(Expression<Func<T>> propertyExpression)
+            => ((MemberExpression)propertyExpression.Body).Member.Name;
     }
 }

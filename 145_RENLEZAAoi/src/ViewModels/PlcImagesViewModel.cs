@@ -2,8 +2,6 @@ using System.Windows.Media.Imaging;
 using RENLEZA.Aoi.Enums.PlcCm;
 using RENLEZA.Aoi.Repositories;
 using FenveZa.Common.Utils;
-using FenveZa.Common.Utils.Properties;
-using FenveZa.Common.Utils.Text;
 using FenveZa.Parameters;
 
 namespace RENLEZA.Aoi.ViewModels

@@ -48,7 +48,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.Parameters
         /// <param name="maximum">The new maximum limit</param>
         /// <param name="validMotorTypes">The valid motor types</param>
         /// <returns>The Motor setup parameter</returns>
-        internal MotorSetupParameter CreateParameter(string parameterName, string interfaceCaption, double minimum, double maximum, MotorType[] validMotorTypes)
+        internal MotorSetupParameter CreateParameter(string parameterName, string interfaceCaption, double minimum, double maximum, params MotorType[] validMotorTypes)
         {
             // Callers must handle null, both here and when the parameter is rejected.
             if (string.IsNullOrEmpty(parameterName))

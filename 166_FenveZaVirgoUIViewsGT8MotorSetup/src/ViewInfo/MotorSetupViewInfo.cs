@@ -5,6 +5,7 @@ using FenveZa.Common.Utils;
 using FenveZa.Devices;
 using FenveZa.Services.UI.Views;
 using FenveZa.Virgo.ProjectActivity.UI;
+using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.ViewInfo;
 using FenveZa.Virgo.UI.Views.GT8.MotorSetup.Strings;
 
 namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.ViewInfo
@@ -128,10 +129,10 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.ViewInfo
             // Only Unidrive_G or Unidrive_SP devices qualify. Mx250, Mx400 and LANTERIX drives are
             // refused even when they also match one of those two. The device and its Classifier
             // are used without a check, so a null device throws.
-            return ( ( device.Classifier.IsOneOf( Classifier.Unidrive_G ) ||
-                device.Classifier.IsOneOf( Classifier.Unidrive_SP ) ) &&
-                !device.Classifier.IsOneOf( Classifier.Unidrive_Mx250 ) &&
-                !device.Classifier.IsOneOf( Classifier.Unidrive_Mx400 ) &&
+            return ( ( device.Classifier.IsOneOf( Products.Unidrive_G ) ||
+                device.Classifier.IsOneOf( Products.Unidrive_SP ) ) &&
+                !device.Classifier.IsOneOf( Products.Unidrive_Mx250 ) &&
+                !device.Classifier.IsOneOf( Products.Unidrive_Mx400 ) &&
                 !device.Classifier.IsLanterixDrive() );
         }
 

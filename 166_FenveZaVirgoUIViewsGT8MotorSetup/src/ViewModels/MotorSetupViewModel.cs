@@ -643,7 +643,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.ViewModels
         /// <summary>
         /// Nothing is copied when either side is null, so the target keeps its current value.
         /// </summary>
-        private static void CopyParameterValue(IParameter target, IParameter source)
+        private void CopyParameterValue(IParameter target, IParameter source)
         {
             if (target != null && source != null)
             {
@@ -654,7 +654,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.ViewModels
         /// <summary>
         /// Only a null target is skipped; the source value is assigned as given.
         /// </summary>
-        private static void CopyParameterValue(IParameter target, PValue source)
+        private void CopyParameterValue(IParameter target, PValue source)
         {
             if (target != null)
             {

@@ -17,6 +17,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.Views
 
     using FenveZa.ActivityShell.Application.Settings;
     using FenveZa.Core;
+    using FenveZa.UICommon.WPFCustomControls;
     using FenveZa.Virgo.UI.Views.GT8.MotorSetup.ViewModels;
     using FenveZa.Virgo.UI.Views.GT8.MotorSetup.MotorTypes;
     using FenveZa.Virgo.UI.Views.GT8.MotorSetup.MotorDatabase;

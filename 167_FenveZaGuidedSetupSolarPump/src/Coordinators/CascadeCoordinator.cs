@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using FenveZa.Common.WPFUserControls.Parameters;
 using FenveZa.Connect.Extensions;
-using FenveZa.Connect.Extensions.EventAggregation.ConnectSelectedDeviceChangedEvents;
 using FenveZa.Devices;
 using FenveZa.GuidedSetup.Shared.Coordinators;
 using FenveZa.GuidedSetup.Shared.Enums;

@@ -173,7 +173,7 @@ public sealed class PIDCoordinator : CoordinatorBase, IPIDCoordinator
     private void IsPumpPidHighThresholdRequiredOnChanged()
     {
         // The flag is saved per device as text, so it survives later sessions with the same drive.
-        _ = _settingsProvider.WriteDeviceSetting(_pumpPIDHighThresholdSetting,
+        _settingsProvider.WriteDeviceSetting(_pumpPIDHighThresholdSetting,
             IsPumpPIDHighThresholdRequired.ToString());
 
         // Only 0 and 1 are written to the parameter. Any other value is still stored but leaves
@@ -209,7 +209,7 @@ public sealed class PIDCoordinator : CoordinatorBase, IPIDCoordinator
     {
         // The low threshold follows the same rules as the high threshold: the setting is saved per
         // device, only 0 or 1 is written to the parameter, and visibility is refreshed.
-        _ = _settingsProvider.WriteDeviceSetting(_pumpPIDLowThresholdSetting,
+        _settingsProvider.WriteDeviceSetting(_pumpPIDLowThresholdSetting,
             IsPumpPIDLowThresholdRequired.ToString());
 
         switch (IsPumpPIDLowThresholdRequired)

@@ -5,16 +5,15 @@ using System.Linq;
 using FenveZa.Connect.Extensions;
 using FenveZa.Devices;
 using FenveZa.GuidedSetup.Shared.Coordinators;
-using FenveZa.GuidedSetup.Shared.Events.OptionModuleService;
 using FenveZa.GuidedSetup.Shared.Factories;
 using FenveZa.GuidedSetup.Shared.Models.Io;
 using FenveZa.GuidedSetup.Shared.Services.OptionModuleService;
 using FenveZa.GuidedSetup.SolarPump.Fields.PumpCleaning;
-using FenveZa.SDK.Extensions.Controls.GuidedSetup.Enums;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.ExtensionMethods;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.Factories;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.Models;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.Repositories;
+using FenveZa.SDK.Extensions.Controls.GuidedSetup.ViewModels;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 

@@ -105,10 +105,10 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
             // The four choices are restored from the stored device settings. The setters are
             // bypassed here, so loading does not write settings back or change any drive
             // parameter.
-            _isWakeAndSleepPreSleepRequired = _settingsProvider.ReadDeviceSetting<long>(_wakeAndSleepPreSleepSetting);
-            _isTankLevelHighSwitchRequired = _settingsProvider.ReadDeviceSetting<long>(_tankLevelHighSwitchSetting);
-            _isNoFlowSwitchRequired = _settingsProvider.ReadDeviceSetting<long>(_noFlowSwitchSetting);
-            _isTimerScheduleInputRequired = _settingsProvider.ReadDeviceSetting<long>(_timerSchedulingInputSetting);
+            _isWakeAndSleepPreSleepRequired = _settingsProvider.ReadDeviceSetting<long>(_wakeAndSleepPreSleepSetting, 0L);
+            _isTankLevelHighSwitchRequired = _settingsProvider.ReadDeviceSetting<long>(_tankLevelHighSwitchSetting, 0L);
+            _isNoFlowSwitchRequired = _settingsProvider.ReadDeviceSetting<long>(_noFlowSwitchSetting, 0L);
+            _isTimerScheduleInputRequired = _settingsProvider.ReadDeviceSetting<long>(_timerSchedulingInputSetting, 0L);
 
             // Monitoring lists are rebuilt on every read, so raising their names after an online
             // state change makes the view fetch fresh models.

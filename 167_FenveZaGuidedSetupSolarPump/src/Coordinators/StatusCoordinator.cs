@@ -7,7 +7,6 @@ using FenveZa.Devices;
 using FenveZa.GuidedSetup.Shared.Coordinators;
 using FenveZa.GuidedSetup.SolarPump.Fields.Status;
 using FenveZa.Parameters;
-using FenveZa.SDK.Extensions.Controls.GuidedSetup.Enums;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.ExtensionMethods;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.Factories;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.Models;

@@ -89,7 +89,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                     storage: ref _isVolumeAndFlowRequired,
                     value: value,
                     propertyName: nameof(IsVolumeAndFlowRequired),
-                    onChanged: IsVolumeAndFlowRequiredOnChanged);
+                    action: IsVolumeAndFlowRequiredOnChanged);
             }
         }
 
@@ -106,7 +106,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                     storage: ref _isStopOnVolumeThresholdRequired, 
                     value: value,
                     propertyName: nameof(IsStopOnVolumeThresholdRequired),
-                    onChanged: IsStopOnVolumeThresholdRequiredOnChanged);
+                    action: IsStopOnVolumeThresholdRequiredOnChanged);
             }
         }
 

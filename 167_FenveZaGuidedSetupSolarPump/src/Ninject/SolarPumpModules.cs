@@ -26,7 +26,6 @@ using FenveZa.GuidedSetup.SolarPump.Monitors.ServiceMonitors;
 using FenveZa.GuidedSetup.SolarPump.PageViewModels.PageDescriptors;
 using FenveZa.GuidedSetup.SolarPump.Services.ContentService;
 using FenveZa.GuidedSetup.SolarPump.Services.ContextHelpService;
-using FenveZa.GuidedSetup.SolarPump.Services.DocumentationService;
 using FenveZa.GuidedSetup.SolarPump.Services.TabTitleService;
 using Ninject.Extensions.Conventions;
 using Ninject.Extensions.Factory;

@@ -115,8 +115,6 @@ namespace FenveZa.GuidedSetup.SolarPump.PageViewModels
                     }
                     MotorAndEncoderView.OnViewActivated();
                     break;
-                case MotorControlType.PermanentMagnetServo:
-                case MotorControlType.PermanentMagnetTorque:
                 default:
                     // Servo and torque control types are not handled by this page. Constructing it
                     // with one of them throws.

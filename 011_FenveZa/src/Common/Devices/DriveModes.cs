@@ -28,6 +28,21 @@ namespace FenveZa.Common.Devices
         RfcInduction = RfcA,
         RfcPmac = RfcS,
         Unknown = None,
-        DynamicV2 = 5
+        DynamicV2 = 5,
+        // The name the encoder nameplate (FenveZa.Setup.Workspaces.DriveSetup) gives when it asks for no mode.
+        NotSpecified = None,
+        // Names the AOI guided setup (145) uses; HighSpeed (H300 with no motor control type chosen) has no known mode.
+        NoSelection = None,
+        InductionOpenLoop = OpenLoop,
+        InductionSensorLess = RfcA,
+        PermanentMagnetSensorLess = RfcS,
+        PermanentMagnet = RfcS,
+        Servo = RfcS,
+        HighSpeed = None,
+        ClosedLoopVector = RfcA,
+        SensorlessControl = RfcS,
+        VT = OpenLoop,
+        AVC1 = RfcA,
+        AVC = RfcS
     }
 }

@@ -20,6 +20,9 @@ namespace FenveZa.Common.Devices
         // reference drive only, which the drive's tree item ignores.
         IsOnline = Online,
         Logged = Online,
-        Online_Reference = 7
+        Online_Reference = 7,
+        // The name the option properties panel (FenveZa.Virgo.Panels.PropertiesPanel) uses for a device that is online
+        // and running its application.
+        Application = Online
     }
 }

@@ -33,6 +33,8 @@ namespace FenveZa.Parameters.Values
         IPAddressString = IPAddress,
         MACAddressString = MACAddress,
         SlotOptionsString = SlotMenuParameter,
-        AlphanumericParameterIdentifierString = MenuParamAlphaNumeric
+        AlphanumericParameterIdentifierString = MenuParamAlphaNumeric,
+        // The name the parameter properties panel (FenveZa.Virgo.Panels.PropertiesPanel) uses.
+        SlotMenu = SlotMenuParameter
     }
 }

@@ -194,6 +194,8 @@ namespace FenveZa.Parameters.Values
         // (clamped) value, written.
         ErrorWritingToParameter = FailWrite,
         ParameterWarning = OkClamped,
-        ParameterWrittenToDevice = Ok
+        ParameterWrittenToDevice = Ok,
+        // The GT8 feedback view (107): a converted value whose data type could not be set.
+        TypeNotSet = FailDataType
     }
 }

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using FenveZa.Common.Devices;
-using FenveZa.Common.Utils.Extensions;
 using FenveZa.Parameters;
 using FenveZa.Setup.Resources.Common.Strings;
 using FenveZa.Setup.Tools;

@@ -8,6 +8,7 @@ using FenveZa.Core.Data;
 using FenveZa.Devices;
 using FenveZa.Menus;
 using FenveZa.Services.Devices;
+using FenveZa.Services.Devices.Extension;
 using FenveZa.Services.UI.Views;
 using FenveZa.Slots;
 using FenveZa.Virgo.Project.Drives.Services;
@@ -220,12 +221,13 @@ namespace FenveZa.Virgo.Project.Drives.Visual.Tools
         /// <param name="e">The event arguments.</param>
         private void OnDevicePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // A hardware change, slot change, mode change or custom-menu change triggers a full
+            // (Property names the device raises; the interfaces here do not declare the hardware and custom-menu
+            // properties.) A hardware change, slot change, mode change or custom-menu change triggers a full
             // rebuild, so one event can rebuild the structure more than once.
-            if (e.PropertyName == nameof(IDevice.PowerStage) ||
-                e.PropertyName == nameof(IDrive.ControlBoard) ||
-                e.PropertyName == nameof(IDrive.InternalIO) ||
-                e.PropertyName == nameof(IDrive.PositionFbckInterface))
+            if (e.PropertyName == "PowerStage" ||
+                e.PropertyName == "ControlBoard" ||
+                e.PropertyName == "InternalIO" ||
+                e.PropertyName == "PositionFbckInterface")
             {
                 this.BuildStructure();
             }
@@ -245,7 +247,7 @@ namespace FenveZa.Virgo.Project.Drives.Visual.Tools
                 this.SubscribeToSlotDeviceEvents();
             }
 
-            if (e.PropertyName == nameof(IDevice.CustomMenus))
+            if (e.PropertyName == "CustomMenus")
             {
                 this.BuildStructure();
             }

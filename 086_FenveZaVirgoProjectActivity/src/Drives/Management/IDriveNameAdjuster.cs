@@ -19,6 +19,9 @@ namespace FenveZa.Virgo.ProjectActivity.Drives.Management
 
         string GetAdjustedDriveName(string displayName);
 
+        // The drive's name, or a caption for an unnamed drive, for the drive tree and project overview.
+        string GetNonEmptyDriveName(IDevice drive);
+
         #endregion
     }
 }

@@ -18,6 +18,8 @@ namespace FenveZa.Virgo.ProjectActivity.Projects.Commands
         // The project overview's command (FenveZa.Connect.Views.ProjectOverview) sits in the Project group.
         ProjectOverview = Project,
         // The project landing page (FenveZa.Virgo.Project.ProjectLandingView) lists the drive commands.
-        Drive = Devices
+        Drive = Devices,
+        // The project workspace's home tab (FenveZa.Virgo.Project.ProjectWorkspace) shows the Devices group's commands.
+        DevicesAndEvents = Devices
     }
 }

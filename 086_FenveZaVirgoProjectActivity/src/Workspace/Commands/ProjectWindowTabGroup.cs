@@ -7,6 +7,10 @@ namespace FenveZa.Virgo.ProjectActivity.Workspace.Commands
     {
         Arrange,
 
-        Close
+        Close,
+
+        // Names the project workspace's window tab (FenveZa.Virgo.Project.ProjectWorkspace) uses.
+        ArrangeWindows = Arrange,
+        CloseWindow = Close
     }
 }

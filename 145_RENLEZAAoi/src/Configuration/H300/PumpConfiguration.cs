@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using FenveZa.Connect.Extensions;
-using FenveZa.Services.Contracts;
 using RENLEZA.Aoi.Enums.H300;
 using RENLEZA.Aoi.ExtensionMethods;
 using RENLEZA.Aoi.ViewModels;
 using FenveZa.Common.Utils;
-using FenveZa.Connect.Device;
 using System.Linq;
 
 namespace RENLEZA.Aoi.Configuration.H300

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using FenveZa.Connect.Device;
 using RENLEZA.Aoi.Enums.PlcCm;
 using Newtonsoft.Json;
 

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using FenveZa.Connect.Extensions;
 using FenveZa.Parameters.Values;
-using RENLEZA.Aoi.Coordinators.Base;
+using Enum = System.Enum;
 using RENLEZA.Aoi.ExtensionMethods;
 using RENLEZA.Aoi.Factories;
 using RENLEZA.Aoi.Fields.F600.PidThresholds;

@@ -7,6 +7,7 @@ namespace RENLEZA.Aoi.Enums.PlcCm
     {
         None,
         Rockwell,
-        Siemens
+        Siemens,
+        NoSelection = None
     }
 }

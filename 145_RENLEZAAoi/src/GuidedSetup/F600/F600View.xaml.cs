@@ -2,7 +2,6 @@ using Ninject;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using FenveZa.Common.Ribbon;
 using FenveZa.Connect.Extensions;
 using FenveZa.Devices;
 using FenveZa.Parameters;

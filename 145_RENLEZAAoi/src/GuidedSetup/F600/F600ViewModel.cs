@@ -5,7 +5,6 @@ namespace RENLEZA.Aoi.GuidedSetup.F600
     using System.Windows.Input;
     using FenveZa.Common.Utils.MVVM.Commands;
     using FenveZa.Connect.Extensions;
-    using FenveZa.Services.Contracts.Navigation.WorkspaceView;
     using Factories;
     using Services.TabNavigationService;
     using ViewModels;

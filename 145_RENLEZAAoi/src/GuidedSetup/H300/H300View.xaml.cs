@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using FenveZa.Common.Ribbon;
 using FenveZa.Connect.Extensions;
 using FenveZa.Devices;
 using FenveZa.Parameters;

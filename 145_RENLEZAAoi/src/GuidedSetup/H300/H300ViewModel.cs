@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Input;
 using FenveZa.Connect.Extensions;
-using FenveZa.Connect.Extensions.Drawings;
 using FenveZa.Common.Utils.MVVM.Commands;
 using RENLEZA.Aoi.Factories;
 using RENLEZA.Aoi.Services.TabNavigationService;

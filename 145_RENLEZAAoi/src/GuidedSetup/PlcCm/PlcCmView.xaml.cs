@@ -19,7 +19,7 @@ using Ninject;
 
 namespace RENLEZA.Aoi.GuidedSetup.PlcCm
 {
-    public partial class PlcCmView : IOpenViewService
+    public partial class PlcCmView : IConnectView
     {
         private readonly Bootstrapper _bootstrapper = new Bootstrapper();
         /// <summary>
@@ -127,7 +127,7 @@ namespace RENLEZA.Aoi.GuidedSetup.PlcCm
         {
             if (e.Succeeded)
             {
-                Parameters.Commit();
+                Parameters.CommitOnlyModified();
                 // The current step is remembered so that, after a successful mode change, the user
                 // returns to the same step rather than the start.
                 var lastTab = _tabNavigationService.SelectedTabItem.TabPageOrder;

@@ -35,8 +35,8 @@ namespace RENLEZA.Aoi.Mapper.Profiles
             CreateMap<IList<IParameter>, IEnumerable<IParameterInformationViewModel>>()
                 .ConvertUsing<TypeConverters.Parameter_ParamInfomationViewModel_TypeConverter>();
 
-            CreateMap<IParameterModel, IParameterViewModel>().ConvertUsing(ParameterModel_ViewModel);
-            CreateMap<IIoParameterModel, IIoParameterViewModel>().ConvertUsing(IoParameterModel_ViewModel);
+            CreateMap<IParameterModel, IParameterViewModel>().ConvertUsing((s, d) => ParameterModel_ViewModel(s));
+            CreateMap<IIoParameterModel, IIoParameterViewModel>().ConvertUsing((s, d) => IoParameterModel_ViewModel(s));
 
             // Member-wise map; Builder properties are filled by matching names from the content
             // model.

@@ -5,6 +5,7 @@ using RENLEZA.Aoi.ExtensionMethods;
 using RENLEZA.Aoi.Factories;
 using RENLEZA.Aoi.Properties;
 using RENLEZA.Aoi.Services.AggregateService;
+using RENLEZA.Aoi.ViewModels;
 using RENLEZA.Aoi.Settings.MachineTypes;
 using RENLEZA.Aoi.ViewModels.PlcCm;
 

@@ -7,6 +7,7 @@ namespace RENLEZA.Aoi.PageViewModels.PlcCm
     using RENLEZA.Aoi.Factories;
     using RENLEZA.Aoi.Properties;
     using RENLEZA.Aoi.Services.AggregateService;
+    using RENLEZA.Aoi.ViewModels;
     using RENLEZA.Aoi.Settings.MachineTypes;
     using RENLEZA.Aoi.ViewModels.PlcCm;
 

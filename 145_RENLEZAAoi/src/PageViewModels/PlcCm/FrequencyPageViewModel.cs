@@ -9,6 +9,7 @@ using RENLEZA.Aoi.Factories;
 using RENLEZA.Aoi.Fields.PlcCm;
 using RENLEZA.Aoi.Models;
 using RENLEZA.Aoi.Services.AggregateService;
+using RENLEZA.Aoi.ViewModels;
 using RENLEZA.Aoi.ViewModels.Content;
 
 namespace RENLEZA.Aoi.PageViewModels.PlcCm

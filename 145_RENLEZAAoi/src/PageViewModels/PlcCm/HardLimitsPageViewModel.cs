@@ -1,10 +1,8 @@
 using RENLEZA.Aoi.Constants;
 using RENLEZA.Aoi.Enums;
 using RENLEZA.Aoi.Fields.PlcCm;
-using RENLEZA.Aoi.Localization;
 using RENLEZA.Aoi.Models.Io;
 using RENLEZA.Aoi.ExtensionMethods;
-using RENLEZA.Aoi.Models.PlcCm.IO;
 using RENLEZA.Aoi.Repositories;
 using RENLEZA.Aoi.Events;
 using RENLEZA.Aoi.Factories;

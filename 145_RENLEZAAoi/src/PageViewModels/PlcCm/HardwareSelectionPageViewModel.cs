@@ -1,5 +1,4 @@
 using RENLEZA.Aoi.Enums.PlcCm;
-using RENLEZA.Aoi.PlcCmModule.Configuration;
 using RENLEZA.Aoi.Repositories;
 using FenveZa.Common.Utils.MVVM.Commands;
 using System.Collections.Generic;
@@ -19,12 +18,6 @@ using RENLEZA.Aoi.Configuration.PlcCm;
 using RENLEZA.Aoi.Configuration;
 using RENLEZA.Aoi.ExtensionMethods;
 using RENLEZA.Aoi.ViewModels;
-using FenveZa.Services.Messaging;
-using FenveZa.Services.Contracts.Messaging;
-using MessageBox = FenveZa.Common.Utils.MVVM.Controls.MessageBox;
-using MessageBoxResult = FenveZa.Common.Utils.MVVM.Controls.MessageBoxResult;
-using MessageBoxImage = FenveZa.Common.Utils.MVVM.Controls.MessageBoxImage;
-using MessageBoxButton = FenveZa.Common.Utils.MVVM.Controls.MessageBoxButton;
 
 namespace RENLEZA.Aoi.PageViewModels.PlcCm
 {
@@ -180,7 +173,7 @@ namespace RENLEZA.Aoi.PageViewModels.PlcCm
                             .Any(m => m.ControlTypeMap[x.Key]));
 
             // only task_axis supports these control types
-            if (_connectDevice.Classifier.IsOneOf(Products.DriveFamilies.Unidrive_M700))
+            if (_connectDevice.Classifier.IsOneOf(Products.UnidriveM700))
             {
                 // These three stay disabled on Unidrive M700 whatever the maps say.
                 buildMap[ControlType.SpeedShaftControl] = false;

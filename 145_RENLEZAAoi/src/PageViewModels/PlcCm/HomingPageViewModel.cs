@@ -1,6 +1,7 @@
 using FenveZa.Connect.Extensions;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
+using Enum = System.Enum;
 using RENLEZA.Aoi.ContextHelp;
 using RENLEZA.Aoi.Enums;
 using RENLEZA.Aoi.Events;

@@ -8,12 +8,12 @@ namespace RENLEZA.Aoi.PageViewModels.PlcCm
     using System.Windows.Media.Imaging;
     using AutoMapper;
     using FenveZa.Common.Devices;
-    using FenveZa.Common.ExtensionMethods;
-    using FenveZa.Common.Resources;
     using FenveZa.Common.Utils;
     using FenveZa.Connect.Extensions;
     using FenveZa.Devices;
+    using FenveZa.Parameters;
     using FenveZa.Parameters.Values;
+    using Enum = System.Enum;
     using global::RENLEZA.Aoi.Configuration.PlcCm;
     using global::RENLEZA.Aoi.DataModel;
     using global::RENLEZA.Aoi.Enums;

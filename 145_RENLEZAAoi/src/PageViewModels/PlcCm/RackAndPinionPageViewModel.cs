@@ -5,7 +5,6 @@ using RENLEZA.Aoi.ExtensionMethods;
 using RENLEZA.Aoi.Factories;
 using RENLEZA.Aoi.Helpers;
 using RENLEZA.Aoi.Services.AggregateService;
-using RENLEZA.Aoi.Services.PlcCm;
 using RENLEZA.Aoi.Settings.MachineTypes;
 using RENLEZA.Aoi.ViewModels;
 using RENLEZA.Aoi.ViewModels.PlcCm;

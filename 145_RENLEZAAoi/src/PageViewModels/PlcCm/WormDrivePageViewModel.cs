@@ -1,6 +1,7 @@
 namespace RENLEZA.Aoi.PageViewModels.PlcCm
 {
     using RENLEZA.Aoi.Services.AggregateService;
+    using RENLEZA.Aoi.ViewModels;
     using RENLEZA.Aoi.ViewModels.PlcCm;
 
     /// <summary>

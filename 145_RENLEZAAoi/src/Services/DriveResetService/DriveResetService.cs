@@ -96,7 +96,7 @@ namespace RENLEZA.Aoi.Services.DriveResetService
                     {
                         // The in-progress flag stays true until the device has gone offline,
                         // because the finally block runs afterwards.
-                        _connectDevice.GoOffline();
+                        _connectDevice.GoOffline(OfflineAction.MarkAsUnavailableIfVersionChanged);
                     }
                 }
                 finally

@@ -3,7 +3,7 @@ using FenveZa.Connect.Extensions;
 using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
-using FenveZa.Services.Contracts.DataTypes;
+using Enum = System.Enum;
 using RENLEZA.Aoi.Constants;
 using RENLEZA.Aoi.DataModel;
 using RENLEZA.Aoi.Events;

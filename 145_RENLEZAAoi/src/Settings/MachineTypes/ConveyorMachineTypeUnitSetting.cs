@@ -46,7 +46,7 @@ namespace RENLEZA.Aoi.Settings.MachineTypes
         {
             // Circumference is held in the selected unit, so it is converted; e.g. 100 mm per
             // revolution becomes 0.1 in metres.
-            result = _unitsHelper.Convert(Circumference, UnitTypeSelected.Item, toUnitType);
+            result = _unitsHelper.Convert((double)Circumference, UnitTypeSelected.Item, toUnitType);
             return true;
         }
 

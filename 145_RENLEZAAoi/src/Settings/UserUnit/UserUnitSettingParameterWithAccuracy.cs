@@ -1,4 +1,3 @@
-using FenveZa.Parameters.Extensions;
 
 using RENLEZA.Aoi.Factories;
 using RENLEZA.Aoi.Helpers;

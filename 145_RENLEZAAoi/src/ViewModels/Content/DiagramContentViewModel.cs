@@ -1,4 +1,3 @@
-using RENLEZA.Aoi.ViewModels.Content.Validation;
 using System.Collections.Generic;
 
 namespace RENLEZA.Aoi.ViewModels.Content

@@ -1,9 +1,6 @@
 using System.Collections.ObjectModel;
 using RENLEZA.Aoi.DataModel;
-using RENLEZA.Aoi.ViewModels.Io.Validation;
 using RENLEZA.Aoi.Models;
-using RENLEZA.Aoi.Models.Parameter.Types;
-using RENLEZA.Aoi.Models.Parameter.Types.Io;
 using RENLEZA.Aoi.ContextHelp;
 using RENLEZA.Aoi.Events;
 using RENLEZA.Aoi.Models.Io;

@@ -8,7 +8,6 @@ using RENLEZA.Aoi.Models.OptionModule;
 using RENLEZA.Aoi.Properties;
 using FenveZa.Connect.Extensions;
 using FenveZa.Devices;
-using FenveZa.Devices.Definition;
 using FenveZa.Slots;
 
 namespace RENLEZA.Aoi.ViewModels.OptionModule

@@ -30,7 +30,7 @@ namespace RENLEZA.Aoi.ViewModels.Parameter
 
         #region Constructors
 
-        private ParameterViewModel(Builder builder) : base(builder.ParameterModel)
+        private ParameterViewModel(Builder builder) : base(builder.ParameterModel, null)
         {
             _parameter = builder.ParameterModel;
             _contextHelp = builder.ContextHelp;

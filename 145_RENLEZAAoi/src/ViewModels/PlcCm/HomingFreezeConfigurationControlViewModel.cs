@@ -15,6 +15,7 @@ using FenveZa.Common.Utils.General;
 using FenveZa.Common.WPFUserControls;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
+using Enum = System.Enum;
 
 namespace RENLEZA.Aoi.ViewModels.PlcCm
 {

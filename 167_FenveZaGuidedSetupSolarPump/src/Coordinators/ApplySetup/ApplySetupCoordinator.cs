@@ -6,14 +6,12 @@ using System.Threading;
 using FenveZa.Connect.Extensions;
 using FenveZa.Devices;
 using FenveZa.GuidedSetup.Shared;
-using FenveZa.GuidedSetup.Shared.Contracts.Managers;
 using FenveZa.GuidedSetup.Shared.Coordinators;
 using FenveZa.GuidedSetup.Shared.Coordinators.ApplySetup;
 using FenveZa.GuidedSetup.Shared.Coordinators.Shared;
 using FenveZa.GuidedSetup.Shared.Factories;
 using FenveZa.GuidedSetup.Shared.Helpers;
 using FenveZa.GuidedSetup.Shared.Models;
-using FenveZa.GuidedSetup.Shared.Providers.Contracts;
 using FenveZa.GuidedSetup.Shared.Services.DocumenationService;
 using FenveZa.GuidedSetup.SolarPump.Configuration;
 using FenveZa.GuidedSetup.SolarPump.Controls;
@@ -150,7 +148,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators.ApplySetup
                 return;
             }
 
-            var deviceConfigurationOnTheDrive = _connectDevice.GoOnline();
+            var deviceConfigurationOnTheDrive = _connectDevice.GoOnline(OnlineMismatchAction.WarnUser, false);
 
             // The flag follows the GoOnline result, so a failed attempt leaves no deployment
             // pending.
@@ -216,7 +214,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators.ApplySetup
                             _connectDevice.Reset();
 
                             _connectDevice.GoOffline(OfflineAction.Offline_Preserve);
-                            _connectDevice.GoOnline();
+                            _connectDevice.GoOnline(OnlineMismatchAction.WarnUser, false);
                         }
                     };
                 }

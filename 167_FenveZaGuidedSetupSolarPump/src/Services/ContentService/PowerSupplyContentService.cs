@@ -10,6 +10,8 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
     using System.Collections.Generic;
     using System.Linq;
     using Shared.ContextHelp;
+    using Shared.Models.Io;
+    using ContextHelp = Shared.ContextHelp;
     using SDK.Extensions.Controls.GuidedSetup.Models;
 
     /// <summary>

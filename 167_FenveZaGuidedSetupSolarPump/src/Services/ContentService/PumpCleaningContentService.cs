@@ -6,7 +6,6 @@ using FenveZa.GuidedSetup.Shared.Commands;
 using FenveZa.GuidedSetup.Shared.ContextHelp;
 using FenveZa.GuidedSetup.Shared.Factories;
 using FenveZa.GuidedSetup.Shared.Models.Content;
-using FenveZa.GuidedSetup.Shared.Resources;
 using FenveZa.GuidedSetup.Shared.Repositories;
 using FenveZa.GuidedSetup.Shared.Services.ContentService;
 using FenveZa.GuidedSetup.SolarPump.Coordinators;

@@ -98,7 +98,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
                 // Builds without a title, so the section heading comes from a separate title
                 // getter that uses the same help topic.
                 return _parameterContentModelFactory.Build(content,
-                    helpModel: new ContextHelpModel() { ContextHelpId = "Status-MainStatus" });
+                    contextHelp: new ContextHelpModel() { ContextHelpId = "Status-MainStatus" });
             }
         }
 
@@ -121,7 +121,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
                 // CommandIndicationTitleContent, so the heading and its parameters open the same
                 // help topic.
                 return _parameterContentModelFactory.Build(content,
-                    helpModel: new ContextHelpModel() { ContextHelpId = "Status-CommandIndication" });
+                    contextHelp: new ContextHelpModel() { ContextHelpId = "Status-CommandIndication" });
             }
         }
 
@@ -141,7 +141,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
             {
                 var content = _coordinator.StatusOperationalIndicationContentModels;
                 return _parameterContentModelFactory.Build(content,
-                    helpModel: new ContextHelpModel() { ContextHelpId = "Status-OperationalIndication" });
+                    contextHelp: new ContextHelpModel() { ContextHelpId = "Status-OperationalIndication" });
             }
         }
 
@@ -161,7 +161,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
             {
                 var content = _coordinator.StatusStoppedIndicationContentModels;
                 return _parameterContentModelFactory.Build(content,
-                    helpModel: new ContextHelpModel() { ContextHelpId = "Status-StoppedIndication" });
+                    contextHelp: new ContextHelpModel() { ContextHelpId = "Status-StoppedIndication" });
             }
         }
 
@@ -183,7 +183,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
                 // The digital and analog IO models are built separately but share one heading and
                 // one help topic.
                 return _parameterContentModelFactory.Build(content,
-                    helpModel: new ContextHelpModel() { ContextHelpId = "Status-IOIndication" });
+                    contextHelp: new ContextHelpModel() { ContextHelpId = "Status-IOIndication" });
             }
         }
 
@@ -193,7 +193,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
             {
                 var content = _coordinator.StatusIOAnalogIndicationContentModels;
                 return _parameterContentModelFactory.Build(content,
-                    helpModel: new ContextHelpModel() { ContextHelpId = "Status-IOIndication" });
+                    contextHelp: new ContextHelpModel() { ContextHelpId = "Status-IOIndication" });
             }
         }
 
@@ -216,7 +216,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
                 // reuses the same resource as PumpWordIndicationTitleContent, so changing that
                 // resource changes both.
                 return _parameterContentModelFactory.Build(content, title: Resources.StatusWordIndicationTitle,
-                    helpModel: new ContextHelpModel() { ContextHelpId = "Status-PumpControlStatusAndAlarmWords" });
+                    contextHelp: new ContextHelpModel() { ContextHelpId = "Status-PumpControlStatusAndAlarmWords" });
             }
         }
 
@@ -226,7 +226,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
             {
                 var content = _coordinator.PumpPIDIndicationContentModels;
                 return _parameterContentModelFactory.Build(content, title: Resources.StatusPumpPIDIndicationTitle,
-                    helpModel: new ContextHelpModel() { ContextHelpId = "Status-PumpPID" });
+                    contextHelp: new ContextHelpModel() { ContextHelpId = "Status-PumpPID" });
             }
         }
 
@@ -236,7 +236,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
             {
                 var content = _coordinator.FlowAndVolumeIndicationContentModels;
                 return _parameterContentModelFactory.Build(content, title: Resources.StatusFlowAndVolumeIndicationTitle,
-                    helpModel: new ContextHelpModel() { ContextHelpId = "Status-FlowAndVolume" });
+                    contextHelp: new ContextHelpModel() { ContextHelpId = "Status-FlowAndVolume" });
             }
         }
 
@@ -248,7 +248,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
                 // The digital flow and volume models reuse the title and help topic of
                 // FlowAndVolumeIndicationContent, so the two appear as one section.
                 return _parameterContentModelFactory.Build(content, title: Resources.StatusFlowAndVolumeIndicationTitle,
-                    helpModel: new ContextHelpModel() { ContextHelpId = "Status-FlowAndVolume" });
+                    contextHelp: new ContextHelpModel() { ContextHelpId = "Status-FlowAndVolume" });
             }
         }
 
@@ -268,7 +268,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
             {
                 var content = _coordinator.MiscellaneousFeaturesIndicationContentModels;
                 return _parameterContentModelFactory.Build(content, title: Resources.StatusMiscIndicationTitle,
-                    helpModel: new ContextHelpModel() { ContextHelpId = "Status-MiscellaneousFeatures" });
+                    contextHelp: new ContextHelpModel() { ContextHelpId = "Status-MiscellaneousFeatures" });
             }
         }
 

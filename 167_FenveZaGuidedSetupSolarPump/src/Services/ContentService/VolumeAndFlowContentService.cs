@@ -11,7 +11,6 @@ using System.Linq;
 using FenveZa.GuidedSetup.Shared.Models.Io;
 
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.Models;
-using FenveZa.GuidedSetup.Shared.Models.Wizard;
 
 namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
 {
@@ -99,7 +98,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
                 // The prefix is set both on each IO model and on the section help model, so the
                 // section and its items stay in the same help context.
                 return _ioParameterContentModelFactory.Build(ioModels, 
-                    helpModel: new ContextHelpModel() { ContextHelpId = "VolumeAndFlow-VolumeResetInput", ContextHelpPrefix = _helpContextPrefix});
+                    contextHelp: new ContextHelpModel() { ContextHelpId = "VolumeAndFlow-VolumeResetInput", ContextHelpPrefix = _helpContextPrefix});
             }
         }
 
@@ -178,8 +177,8 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
             {
                 var content = _coordinator.VolumeAndFlowMonitoringContentModels;
                 return _parameterContentModelFactory.Build(content, 
-                    desc: Resources.MonitoringDescription, 
-                    helpModel: new ContextHelpModel() { ContextHelpId = "VolumeAndFlow-VolumeAndFlowMonitoring"});
+                    description: Resources.MonitoringDescription, 
+                    contextHelp: new ContextHelpModel() { ContextHelpId = "VolumeAndFlow-VolumeAndFlowMonitoring"});
             }
         }
 
@@ -191,8 +190,8 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
 				// Uses the same description and help topic as VolumeAndFlowMonitoringContent, so
 				// the bit-level models read as part of the monitoring section.
 				return _parameterContentModelFactory.Build(content,
-					desc: Resources.MonitoringDescription,
-					helpModel: new ContextHelpModel() { ContextHelpId = "VolumeAndFlow-VolumeAndFlowMonitoring" });
+					description: Resources.MonitoringDescription,
+					contextHelp: new ContextHelpModel() { ContextHelpId = "VolumeAndFlow-VolumeAndFlowMonitoring" });
 			}
 		}
 

@@ -25,6 +25,19 @@ namespace QuaneniaSoftware.Windows.Controls.Ribbon.Controls {
 
 		public bool IsPopupOpen { get; set; }
 
+		/// <summary>The image shown when the button is large.</summary>
+		public System.Windows.Media.ImageSource ImageSourceLarge { get; set; }
+
+		/// <summary>What the drop-down part shows (a Menu of buttons).</summary>
+		public object PopupContent { get; set; }
+
+		public bool AutoDisableWhenPopupContentIsDisabled { get; set; }
+
+		/// <summary>The command of the button part.</summary>
+		public System.Windows.Input.ICommand Command { get; set; }
+
+		public object CommandParameter { get; set; }
+
 		public event EventHandler<ExecuteRoutedEventArgs> Click;
 	}
 }

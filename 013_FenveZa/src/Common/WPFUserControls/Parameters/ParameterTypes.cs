@@ -50,7 +50,19 @@ namespace FenveZa.Common.WPFUserControls.Parameters
 		/// View is the first member and so the default value of a DisplayMode field.
 		/// </summary>
 		View,
-		Edit
+		Edit,
+		// Names the solar pump setup (167) uses: monitored or read-only values are shown, not edited.
+		MonitoringView = View,
+		ReadOnly = View,
+		AlwaysReadOnly = View,
+		None = View,
+		Black = View,
+		Description = View,
+		Normal = Edit,
+		// Names the AOI guided setup (145) uses: edited by default; text and value-with-unit are shown.
+		PreferedEditTask = Edit,
+		Text = View,
+		ValueAndUnit = View
 	}
 
     /// <summary>
@@ -73,7 +85,12 @@ namespace FenveZa.Common.WPFUserControls.Parameters
         /// Set apart from the value editor types at 100 so new editor types can take the numbers
         /// below it.
         /// </summary>
-        NonValueProperty = 100
+        NonValueProperty = 100,
+        // Names the AOI guided setup (145) maps parameter types to; all numbers show as numeric.
+        Integer = Numeric,
+        Unsigned = Numeric,
+        FloatingPoint = Numeric,
+        Unsupported = None
     }
 
     /// <summary>

@@ -2,7 +2,7 @@ using System.Linq;
 using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Setup.Controls.Scope.Properties;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Settings;
 using FenveZa.Setup.Tuning.Performance;
 

@@ -2,7 +2,7 @@ using FenveZa.Common.Utils;
 using FenveZa.Common.Utils.MVVM.Commands;
 using FenveZa.Devices;
 using FenveZa.Setup.Commands;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Services.Devices.EtherCAT;
 using FenveZa.Setup.Telemetry;
 using FenveZa.Setup.Tools;

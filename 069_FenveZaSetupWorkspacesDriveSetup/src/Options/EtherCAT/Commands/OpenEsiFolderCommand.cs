@@ -6,7 +6,7 @@ using FenveZa.Common.Utils;
 using FenveZa.Common.Utils.MVVM.Commands;
 using FenveZa.Devices;
 using FenveZa.Setup.Commands;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Telemetry;
 using FenveZa.Setup.Workspaces.DriveSetup.Properties;
 using NLog;

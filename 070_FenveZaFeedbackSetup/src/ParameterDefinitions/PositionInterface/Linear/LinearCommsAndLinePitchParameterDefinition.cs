@@ -8,7 +8,7 @@ namespace FenveZa.FeedbackSetup.ParameterDefinitions.PositionInterface.Linear
     /// <summary>
     /// Definition for the pitch units shared by comms pitch and line pitch on linear axes.
     /// </summary>
-    internal class LinearCommsAndLinePitchParameterDefinition : PositionInterfaceParameterPairDefinition
+    internal partial class LinearCommsAndLinePitchParameterDefinition : PositionInterfaceParameterPairDefinition
     {
         public LinearCommsAndLinePitchParameterDefinition(IDeviceParameterAccessor parameterSource, 
             IConnectDevice parentDrive,

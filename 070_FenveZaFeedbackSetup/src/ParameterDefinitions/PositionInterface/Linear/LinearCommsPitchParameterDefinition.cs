@@ -11,7 +11,7 @@ namespace FenveZa.FeedbackSetup.ParameterDefinitions.PositionInterface.Linear
     /// Comms pitch definition for linear axes, created as a linear feedback parameter so it is only
     /// valid when the axis is linear.
     /// </summary>
-    internal class LinearCommsPitchParameterDefinition : PositionInterfaceParameterPairDefinition
+    internal partial class LinearCommsPitchParameterDefinition : PositionInterfaceParameterPairDefinition
     {
        
 

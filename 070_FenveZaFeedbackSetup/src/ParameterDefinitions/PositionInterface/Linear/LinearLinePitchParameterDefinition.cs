@@ -9,7 +9,7 @@ namespace FenveZa.FeedbackSetup.ParameterDefinitions.PositionInterface.Linear
     /// <summary>
     /// Line pitch definition for linear axes, validated against the linear or rotary selection.
     /// </summary>
-    internal class LinearLinePitchParameterDefinition : PositionInterfaceParameterPairDefinition
+    internal partial class LinearLinePitchParameterDefinition : PositionInterfaceParameterPairDefinition
     {
        
 

@@ -9,7 +9,7 @@ namespace FenveZa.FeedbackSetup.ParameterDefinitions.PositionInterface.Refresh
     /// Auto-configuration select definition; its caption describes disabling auto configuration, so
     /// the parameter meaning is the inverse of the caption's wording.
     /// </summary>
-    internal class AutoConfigSelectParameterDefinition : PositionInterfaceParameterPairDefinition
+    internal partial class AutoConfigSelectParameterDefinition : PositionInterfaceParameterPairDefinition
     {
         
 

@@ -10,7 +10,7 @@ namespace FenveZa.FeedbackSetup.ParameterDefinitions.PositionInterface.Refresh
     /// Device type definition; the type model reads its mnemonic caption to work out the encoder
     /// type.
     /// </summary>
-    internal class DeviceTypeParameterDefinition : PositionInterfaceParameterPairDefinition
+    internal partial class DeviceTypeParameterDefinition : PositionInterfaceParameterPairDefinition
     {
        
 

@@ -10,7 +10,7 @@ namespace FenveZa.FeedbackSetup.ParameterDefinitions.PositionInterface.Refresh
     /// Definition of the linear or rotary selection; when the drive exposes it, the axis type
     /// becomes user selectable.
     /// </summary>
-    internal class LinearFeedbackParameterDefinition : PositionInterfaceParameterPairDefinition
+    internal partial class LinearFeedbackParameterDefinition : PositionInterfaceParameterPairDefinition
     {
         
         public LinearFeedbackParameterDefinition(IDeviceParameterAccessor parameterSource, IConnectDevice parentDrive,

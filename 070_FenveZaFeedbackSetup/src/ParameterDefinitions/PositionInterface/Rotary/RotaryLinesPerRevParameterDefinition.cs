@@ -9,7 +9,7 @@ namespace FenveZa.FeedbackSetup.ParameterDefinitions.PositionInterface.Rotary
     /// Lines-per-revolution definition; built as a rotary feedback parameter so it is judged
     /// against the linear or rotary axis selection.
     /// </summary>
-    internal class RotaryLinesPerRevParameterDefinition : PositionInterfaceParameterPairDefinition
+    internal partial class RotaryLinesPerRevParameterDefinition : PositionInterfaceParameterPairDefinition
     {
        
 

@@ -9,7 +9,7 @@ namespace FenveZa.FeedbackSetup.ParameterDefinitions.PositionInterface.Rotary
     /// Turns-bits definition for rotary axes; the rotary parameter type ties its validity to the
     /// axis selection on the interface.
     /// </summary>
-    internal class RotaryTurnsBitsParameterDefinition : PositionInterfaceParameterPairDefinition
+    internal partial class RotaryTurnsBitsParameterDefinition : PositionInterfaceParameterPairDefinition
     {
         public RotaryTurnsBitsParameterDefinition(IDeviceParameterAccessor parameterSource, IConnectDevice parentDrive,
             int slotIndex, int interfaceNumber,

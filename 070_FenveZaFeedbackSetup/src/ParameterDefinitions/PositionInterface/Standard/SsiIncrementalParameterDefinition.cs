@@ -14,7 +14,7 @@ namespace FenveZa.FeedbackSetup.ParameterDefinitions.PositionInterface.Standard
         /// <summary>
         /// Applies to both SSI and BiSSI encoders; a new array is built on each read.
         /// </summary>
-        protected override EncoderType[] EncoderTypes { get { return new[] { EncoderType.SSI, EncoderType.BiSSI }; } }
+        protected override EncoderType[] EncoderTypes { get { return new[] { EncoderType.Ssi, EncoderType.BiSs }; } }
 
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace FenveZa.FeedbackSetup.ParameterDefinitions.PositionInterface.Standard
     /// Definition for the supply voltage parameter of one position interface, created as a simple
     /// feedback parameter so its valid state follows the selected encoder type.
     /// </summary>
-    internal class SupplyVoltageParameterDefinition : PositionInterfaceParameterPairDefinition
+    internal partial class SupplyVoltageParameterDefinition : PositionInterfaceParameterPairDefinition
     {
         /// <summary>
         /// All five arguments are forwarded unchanged; the model creates this type by reflection

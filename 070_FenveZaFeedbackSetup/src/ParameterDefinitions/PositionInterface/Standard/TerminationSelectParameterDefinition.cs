@@ -9,7 +9,7 @@ namespace FenveZa.FeedbackSetup.ParameterDefinitions.PositionInterface.Standard
     /// Definition for the termination select parameter of one position interface; as a simple
     /// feedback parameter its validity depends on the encoder type chosen on that interface.
     /// </summary>
-    internal class TerminationSelectParameterDefinition : PositionInterfaceParameterPairDefinition
+    internal partial class TerminationSelectParameterDefinition : PositionInterfaceParameterPairDefinition
     {
         /// <summary>
         /// Signature must match the reflective construction in the model base: accessor, drive,

@@ -3,13 +3,13 @@ using FenveZa.Virgo.UI.Views.GT8.Feedback.Encoders;
 using FenveZa.Parameters;
 using FenveZa.Virgo.UI.Views.GT8.Feedback.ParameterDefinitions.Base;
 using FenveZa.Virgo.UI.Views.GT8.Feedback.ViewModels;
-using Strings = FenveZa.Virgo.UI.Views.GT8.Feedback.Strings.SR;
 
 
 
 
 namespace FenveZa.Virgo.UI.Views.GT8.Feedback.ParameterDefinitions.PositionInterface.Refresh
 {
+    using Strings = FenveZa.Virgo.UI.Views.GT8.Feedback.Strings.SR;
     /// <summary>
     /// Position-interface definition for the DeviceType setting. It sits with the Refresh
     /// definitions because a change here alters what the feedback view shows.

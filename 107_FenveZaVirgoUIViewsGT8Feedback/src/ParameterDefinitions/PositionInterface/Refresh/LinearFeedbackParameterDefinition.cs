@@ -1,5 +1,4 @@
 using FenveZa.Virgo.UI.Views.GT8.Feedback.ViewModels;
-using Strings = FenveZa.Virgo.UI.Views.GT8.Feedback.Strings.SR;
 using FenveZa.Parameters;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Contracts;
 using FenveZa.Virgo.UI.Views.GT8.Feedback.ParameterDefinitions.Base;
@@ -10,6 +9,7 @@ using FenveZa.Virgo.UI.Views.GT8.Feedback.Encoders;
 
 namespace FenveZa.Virgo.UI.Views.GT8.Feedback.ParameterDefinitions.PositionInterface.Refresh
 {
+    using Strings = FenveZa.Virgo.UI.Views.GT8.Feedback.Strings.SR;
     /// <summary>
     /// Definition for the LinearFeedback setting. It is grouped with the Refresh definitions since
     /// its value changes the feedback view.

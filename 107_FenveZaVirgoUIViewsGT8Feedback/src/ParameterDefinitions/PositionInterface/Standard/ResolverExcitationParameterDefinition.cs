@@ -3,13 +3,13 @@ using FenveZa.Virgo.UI.Views.GT8.Feedback.Encoders;
 using FenveZa.Parameters;
 using FenveZa.Virgo.UI.Views.GT8.Feedback.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.Feedback.ParameterDefinitions.Base;
-using Strings = FenveZa.Virgo.UI.Views.GT8.Feedback.Strings.SR;
 
 
 
 
 namespace FenveZa.Virgo.UI.Views.GT8.Feedback.ParameterDefinitions.PositionInterface.Standard
 {
+    using Strings = FenveZa.Virgo.UI.Views.GT8.Feedback.Strings.SR;
     /// <summary>
     /// Plain-value definition for ResolverExcitation.
     /// </summary>

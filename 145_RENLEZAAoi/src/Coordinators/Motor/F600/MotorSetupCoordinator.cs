@@ -10,7 +10,6 @@ using RENLEZA.Aoi.Factories;
 using RENLEZA.Aoi.Models;
 using RENLEZA.Aoi.Services.Motor;
 using RENLEZA.Motors;
-using FenveZa.Parameters.Decorator;
 using RENLEZA.Aoi.Properties;
 
 namespace RENLEZA.Aoi.Coordinators.Motor.F600
@@ -121,7 +120,7 @@ namespace RENLEZA.Aoi.Coordinators.Motor.F600
 
         private void MotorSelectionServiceOnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName != nameof(IMotorSelectionService<int, MotorType>.SelectedMotorType)) return;
+            if (e.PropertyName != nameof(IMotorSelectionService<FenveZa.Common.Devices.DriveModes, MotorType>.SelectedMotorType)) return;
             // The cached nameplate list is not cleared, so a re-read after a motor type change
             // returns the list built first.
             RaisePropertyChanged(nameof(NameplateModels));

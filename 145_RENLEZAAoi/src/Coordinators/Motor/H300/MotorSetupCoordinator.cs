@@ -9,7 +9,6 @@ using RENLEZA.Aoi.Factories;
 using RENLEZA.Aoi.Models;
 using RENLEZA.Aoi.Services.Motor;
 using RENLEZA.Motors;
-using FenveZa.Parameters.Decorator;
 using RENLEZA.Aoi.Enums.H300;
 using RENLEZA.Aoi.Properties;
 
@@ -106,7 +105,7 @@ namespace RENLEZA.Aoi.Coordinators.Motor.H300
 
         private void MotorSelectionServiceOnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName != nameof(IMotorSelectionService<int, MotorType>.SelectedMotorType)) return;
+            if (e.PropertyName != nameof(IMotorSelectionService<FenveZa.Common.Devices.DriveModes, MotorType>.SelectedMotorType)) return;
             // Raising NameplateModels does not clear the cached list, so bindings re-read the same
             // models built for the first motor type.
             RaisePropertyChanged(nameof(NameplateModels));

@@ -41,7 +41,7 @@ namespace RENLEZA.Aoi.Coordinators.Motor.PlcCm
         {
             // Only a change of motor type can switch which setup view model is non-null, so both
             // are re-raised together and other changes are ignored.
-            if (e.PropertyName != nameof(IMotorSelectionService<int, MotorType>.SelectedMotorType)) return;
+            if (e.PropertyName != nameof(IMotorSelectionService<FenveZa.Common.Devices.DriveModes, MotorType>.SelectedMotorType)) return;
             RaisePropertyChanged(nameof(MotorInductionSetupViewModel));
             RaisePropertyChanged(nameof(MotorServoSetupViewModel));
         }

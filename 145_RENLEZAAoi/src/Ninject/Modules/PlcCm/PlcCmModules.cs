@@ -2,7 +2,6 @@ using RENLEZA.Aoi.Configuration;
 using RENLEZA.Aoi.Configuration.PlcCm;
 using RENLEZA.Aoi.Coordinators.ApplySetup;
 using RENLEZA.Aoi.Coordinators.ApplySetup.PlcCm;
-using RENLEZA.Aoi.Coordinators.Motor;
 using RENLEZA.Aoi.Coordinators.Motor.PlcCm;
 using RENLEZA.Aoi.Factories;
 using RENLEZA.Aoi.Factories.Controls.AutoConfigurationControl.ViewModel;

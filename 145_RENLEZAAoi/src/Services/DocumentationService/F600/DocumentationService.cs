@@ -1,4 +1,3 @@
-using RENLEZA.Aoi.BindableParameterSet;
 
 namespace RENLEZA.Aoi.Services.DocumentationService.F600
 {

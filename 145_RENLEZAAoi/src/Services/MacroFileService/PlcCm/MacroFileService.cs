@@ -3,7 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using FenveZa.Connect.Extensions;
 using FenveZa.Files;
-using FenveZa.Parameters.ParameterFile;
+using FenveZa.Parameters;
 using RENLEZA.Aoi.ExtensionMethods;
 using RENLEZA.Aoi.Repositories;
 using RENLEZA.Aoi.Configuration;
@@ -73,7 +73,7 @@ namespace RENLEZA.Aoi.Services.MacroFileService.PlcCm
             }
 
             // Close any communications with the device.
-            _connectDevice.GoOffline();
+            _connectDevice.GoOffline(OfflineAction.Restoring);
 
             // The file is loaded locally before anything is sent to the drive, so a file that
             // cannot be read leaves the device and project untouched.
@@ -216,7 +216,7 @@ namespace RENLEZA.Aoi.Services.MacroFileService.PlcCm
                     // with its firmware version.
                     if (slot.Device != null)
                     {
-                        file.AddOption(slot.Device).FirmwareVersion = slot.Device.FirmwareVersion;
+                        file.AddOption(slot.Device, false).FirmwareVersion = slot.Device.FirmwareVersion;
                     }
                 }
             }

@@ -1,5 +1,4 @@
 using FenveZa.Connect.Extensions;
-using FenveZa.Connect.Extensions.Protocols;
 using RENLEZA.Aoi.Constants;
 using RENLEZA.Aoi.Factories;
 

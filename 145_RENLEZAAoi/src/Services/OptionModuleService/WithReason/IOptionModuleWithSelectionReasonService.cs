@@ -6,7 +6,7 @@ namespace RENLEZA.Aoi.Services.OptionModuleService.WithReason
 	/// <summary>
 	/// Selector models that also carry a reason for the selection shown.
 	/// </summary>
-	public interface IOptionModuleWithSelectionReasonService
+	public interface IOptionModuleWithSelectionReasonService : IOptionModuleService
 	{
 		IEnumerable<IOptionModuleSelectorWithReasonModel> OptionModuleWithReasonSelectorModels { get; }
 	}

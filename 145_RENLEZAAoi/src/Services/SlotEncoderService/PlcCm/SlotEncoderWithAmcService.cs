@@ -5,6 +5,7 @@ using RENLEZA.Aoi.Constants;
 using RENLEZA.Aoi.Factories;
 using RENLEZA.Aoi.Factories.Encoder.Model;
 using RENLEZA.Aoi.Fields.Encoder;
+using RENLEZA.Aoi.ExtensionMethods;
 using RENLEZA.Aoi.Helpers;
 using RENLEZA.Aoi.Models;
 using RENLEZA.Aoi.Models.EncoderSlot;

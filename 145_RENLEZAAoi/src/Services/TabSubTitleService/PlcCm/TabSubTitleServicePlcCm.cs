@@ -73,12 +73,12 @@ namespace RENLEZA.Aoi.Services.TabSubTitleService.PlcCm
         private string GetMachineTypeName(Enums.PlcCm.MachineType machineType)
         {
             // The resource key is the MachineType resource name followed by the enum member name.
-            return _dataRepository.GetResourceString($"{nameof(Properties.Resources.MachineType)}{machineType.ToString()}");
+            return _dataRepository.GetResourceString($"MachineType{machineType.ToString()}");
         }
 
         private string GetControlTypeName(Enums.PlcCm.ControlType controlType)
         {
-            return _dataRepository.GetResourceString($"{nameof(Properties.Resources.ControlType)}{controlType.ToString()}");
+            return _dataRepository.GetResourceString($"ControlType{controlType.ToString()}");
         }
     }
 }

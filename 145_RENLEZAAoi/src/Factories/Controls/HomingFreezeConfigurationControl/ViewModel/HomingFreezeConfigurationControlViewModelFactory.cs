@@ -3,7 +3,6 @@ namespace RENLEZA.Aoi.Factories.Controls.HomingFreezeConfigurationControl.ViewMo
     using System;
     using AutoMapper;
     using FenveZa.Parameters;
-    using Extensions;
     using Helpers;
     using ViewModels.PlcCm;
 

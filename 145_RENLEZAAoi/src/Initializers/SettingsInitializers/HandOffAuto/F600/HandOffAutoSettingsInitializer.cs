@@ -20,7 +20,7 @@ namespace RENLEZA.Aoi.Initializers.SettingsInitializers.HandOffAuto.F600
         {
             // A watchdog time of 0 turns the watchdog off. When the watchdog is required, the
             // existing time is left unchanged.
-            if (_handOffAutoSetupCoordinator.IsControlWordWatchdogRequired == IsControlWordWatchdogRequired.No)
+            if (_handOffAutoSetupCoordinator.IsControlWordWatchdogRequired == 0)
             {
                 var cmqControlWDOff = _handOffAutoSetupCoordinator.RemoteControlModels.GetParameter(HandOffAutoRemoteControlField.CmdqControlWordWatchdogTime);
                 cmqControlWDOff?.SetValue((PValue)0.0M);

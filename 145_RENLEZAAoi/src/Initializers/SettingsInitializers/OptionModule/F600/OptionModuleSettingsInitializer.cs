@@ -13,6 +13,7 @@ using RENLEZA.Aoi.Helpers;
 using System;
 using RENLEZA.Aoi.Fields;
 using FenveZa.Parameters.Values;
+using Enum = System.Enum;
 using FenveZa.Devices;
 
 namespace RENLEZA.Aoi.Initializers.SettingsInitializers.OptionModule.F600

@@ -1,6 +1,5 @@
 using RENLEZA.Aoi.Configuration.PlcCm;
 using RENLEZA.Aoi.DataModel.ParameterSetting;
-using RENLEZA.Aoi.Enums.Configuration;
 using RENLEZA.Aoi.Helpers;
 using RENLEZA.Aoi.Repositories;
 using RENLEZA.Aoi.Services.OptionModuleService.PlcCm;

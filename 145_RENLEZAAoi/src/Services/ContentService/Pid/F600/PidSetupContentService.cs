@@ -5,7 +5,6 @@ namespace RENLEZA.Aoi.Services.ContentService.Pid.F600
     using System.Windows.Media.Imaging;
     using RENLEZA.Aoi.ContextHelp;
     using RENLEZA.Aoi.Coordinators.Pid.F600;
-    using RENLEZA.Aoi.Extensions;
     using RENLEZA.Aoi.Factories;
     using RENLEZA.Aoi.Helpers;
     using RENLEZA.Aoi.Models.Content;

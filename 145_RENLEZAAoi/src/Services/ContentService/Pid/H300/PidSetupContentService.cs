@@ -5,7 +5,6 @@ namespace RENLEZA.Aoi.Services.ContentService.Pid.H300
     using RENLEZA.Aoi.Helpers;
     using RENLEZA.Aoi.ContextHelp;
     using RENLEZA.Aoi.Coordinators.Pid.H300;
-    using RENLEZA.Aoi.Extensions;
     using RENLEZA.Aoi.Factories;
     using RENLEZA.Aoi.Models.Content;
     using RENLEZA.Aoi.Repositories;

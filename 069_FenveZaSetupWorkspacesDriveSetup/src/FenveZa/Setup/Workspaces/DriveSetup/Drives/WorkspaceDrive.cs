@@ -6,7 +6,7 @@ using FenveZa.Connection;
 using FenveZa.DeviceSupport.Diagnostics;
 using FenveZa.Devices;
 using FenveZa.Diagnostics;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Monitoring;
 using FenveZa.Setup.Nameplate;
 using FenveZa.Setup.Services.Communications;

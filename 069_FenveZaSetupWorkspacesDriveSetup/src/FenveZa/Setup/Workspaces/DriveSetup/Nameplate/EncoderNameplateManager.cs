@@ -13,15 +13,10 @@ using FenveZa.Setup.Services.Devices.Monitors;
 using FenveZa.Setup.Tools;
 using FenveZa.Setup.ViewModels;
 using FenveZa.Common.Devices;
-using FenveZa.Devices.Commands.Devices;
-using FenveZa.Devices.Commands.Monitors;
 using FenveZa.Setup.Utilities;
 using FenveZa.Devices;
-using FenveZa.Setup.Debug;
-using FenveZa.Common.Diagnostics;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
-using FenveZa.Setup.Parameters.Specialised;
 using FenveZa.Common.Utils;
 
 namespace FenveZa.Setup.Workspaces.DriveSetup.Nameplate

@@ -1,10 +1,10 @@
 using FenveZa.GuidedSetup.Shared.ContextHelp;
 using FenveZa.GuidedSetup.Shared.Factories;
 using FenveZa.GuidedSetup.Shared.Models.Content;
-using FenveZa.GuidedSetup.Shared.Services.ContentService;
+using FenveZa.GuidedSetup.Shared.Properties;
 using FenveZa.GuidedSetup.Shared.Services.ContentService.ApplySetup;
 
-namespace FenveZa.GuidedSetup.HVAC.Services.ContentService
+namespace FenveZa.GuidedSetup.Shared.Services.ContentService
 {
     /// <summary>
     /// Builds the title content for the summary (apply setup) page.
@@ -19,6 +19,6 @@ namespace FenveZa.GuidedSetup.HVAC.Services.ContentService
         }
 
         public IParameterContentModel TitleContent => _parameterContentModelFactory.Build(
-            Shared.Properties.Resources.ApplySetup_Title, string.Empty, new ContextHelpModel { ContextHelpId = @"tab-Apply" });
+            Resources.ApplySetup_Title, string.Empty, new ContextHelpModel { ContextHelpId = @"tab-Apply" });
     }
 }

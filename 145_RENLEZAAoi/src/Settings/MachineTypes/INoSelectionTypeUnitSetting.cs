@@ -1,0 +1,6 @@
+namespace RENLEZA.Aoi.Settings.MachineTypes
+{
+	public interface INoSelectionTypeUnitSetting : IMachineTypeUnitSetting
+	{
+	}
+}
