@@ -22,10 +22,6 @@ namespace FenveZa.CommsServer
             BAUD_38400 = 7,
             [Description("19200")]
             BAUD_19200 = 8,
-            // Names the connection manager (041) uses.
-            BD_115200 = BAUD_115200, BD_57600 = BAUD_57600, BD_38400 = BAUD_38400,
-            // Names the discovery service (047) uses.
-            BR_115K2 = BAUD_115200, BR_57K6 = BAUD_57600, BR_38K4 = BAUD_38400, BR_19K2 = BAUD_19200,
         }
 
         /// <summary>

@@ -25,8 +25,6 @@ namespace FenveZa.CommsServer
             ETHERNET = 1,
             BLUETOOTH_LE = 2,
             CUSTOM = 3,
-            // Names the discovery service (047) uses.
-            protRTU = RTU, protETHERNET = ETHERNET, T_PROTOCOL_0 = RTU, T_PROTOCOL_1 = ETHERNET,
         };
 
         /// <summary>

@@ -9,5 +9,13 @@ namespace FenveZa.Devices
         {
             return (device as IDrive)?.DisplayNameWithAddress;
         }
+
+        /// <summary>
+        /// The device's display name, or its comms address when it has no name (the parameter file editor's title).
+        /// </summary>
+        public static string GetDisplayNameOrAddress(this IDevice device)
+        {
+            return string.IsNullOrEmpty(device.DisplayName) ? (device as IDeviceBase)?.ConnectionSettings?.Address?.ToString() : device.DisplayName;
+        }
     }
 }

@@ -422,7 +422,7 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
                     {
                         // Only add favourite drive if user allows discoverey of the drive comms type...
                         // Serial protocols are currently SimpleDSL and ModbusRTU
-                        if (drive.Protocol.Value == Protocol.T_PROTOCOL.T_PROTOCOL_0 && this._defaultSettings.ScanRTU)
+                        if (drive.Protocol.Value == Protocol.T_PROTOCOL.RTU && this._defaultSettings.ScanRTU)
                         {
 
                             // Additionally move through serial ports to make sure supporting the correct RTU protocol...
@@ -443,7 +443,7 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
                                 }
                             }
                         }
-                        else if (drive.Protocol.Value == Protocol.T_PROTOCOL.T_PROTOCOL_1 && this._defaultSettings.ScanEthernet)
+                        else if (drive.Protocol.Value == Protocol.T_PROTOCOL.ETHERNET && this._defaultSettings.ScanEthernet)
                         {
                             // Ethernet favourites are added whenever Ethernet scanning is enabled,
                             // with no address range check.
@@ -558,7 +558,7 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
 
                 // Only Ethernet drives are tied to the interface currently being scanned; serial
                 // drives keep no interface.
-                if (this._currentNetworkInterface != null && drive.CommsDiscoveredDrive.Protocol.Value == Protocol.T_PROTOCOL.T_PROTOCOL_1)
+                if (this._currentNetworkInterface != null && drive.CommsDiscoveredDrive.Protocol.Value == Protocol.T_PROTOCOL.ETHERNET)
                 {
                     drive.PcNetworkInterface = this._currentNetworkInterface;
                 }

@@ -112,20 +112,20 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
             {
                 // Non-RTU protocols and unrecognised baud rates both fall back to 19200, the
                 // latter after logging an error.
-                if (this.CommsDiscoveredDrive.Protocol.Value == Protocol.T_PROTOCOL.protRTU)
+                if (this.CommsDiscoveredDrive.Protocol.Value == Protocol.T_PROTOCOL.RTU)
                 {
                     switch (this.CommsDiscoveredDrive.Protocol.BaudRate)
                     {
-                        case FenveZa.CommsServer.BaudRate.T_BAUD_RATE.BR_19K2:
+                        case FenveZa.CommsServer.BaudRate.T_BAUD_RATE.BAUD_19200:
                             return 19200;
 
-                        case FenveZa.CommsServer.BaudRate.T_BAUD_RATE.BR_38K4:
+                        case FenveZa.CommsServer.BaudRate.T_BAUD_RATE.BAUD_38400:
                             return 38400;
 
-                        case FenveZa.CommsServer.BaudRate.T_BAUD_RATE.BR_57K6:
+                        case FenveZa.CommsServer.BaudRate.T_BAUD_RATE.BAUD_57600:
                             return 57600;
 
-                        case FenveZa.CommsServer.BaudRate.T_BAUD_RATE.BR_115K2:
+                        case FenveZa.CommsServer.BaudRate.T_BAUD_RATE.BAUD_115200:
                             return 115200;
 
                         default:
@@ -422,14 +422,14 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
             // address alone.
             if (discoveredDrive.Protocol.Value == this.CommsDiscoveredDrive.Protocol.Value)
             {
-                if (discoveredDrive.Protocol.Value == Protocol.T_PROTOCOL.protRTU
+                if (discoveredDrive.Protocol.Value == Protocol.T_PROTOCOL.RTU
                     && discoveredDrive.Address.PrimaryAddressAsString == this.CommsDiscoveredDrive.Address.PrimaryAddressAsString
                     && discoveredDrive.Protocol.BaudRate == this.CommsDiscoveredDrive.Protocol.BaudRate
                     && discoveredDrive.Protocol.ComPort == this.CommsDiscoveredDrive.Protocol.ComPort)
                 {
                     match = true;
                 }
-                else if (discoveredDrive.Protocol.Value == Protocol.T_PROTOCOL.protETHERNET
+                else if (discoveredDrive.Protocol.Value == Protocol.T_PROTOCOL.ETHERNET
                     && discoveredDrive.Address.PrimaryAddressAsString == this.CommsDiscoveredDrive.Address.PrimaryAddressAsString)
                 {
                     match = true;

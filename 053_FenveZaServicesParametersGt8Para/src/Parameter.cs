@@ -21,7 +21,7 @@ namespace FenveZa.Services.Parameters.Gt8ParameterFile
         /// </summary>
         public Parameter()
         {
-            this.Type = FenveZa.Parameters.ParameterType.Integer;
+            this.Type = FenveZa.Parameters.ParameterType.Numeric;
             this.Writeable = true;
         }
 

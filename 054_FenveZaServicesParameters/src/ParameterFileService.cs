@@ -247,7 +247,7 @@ namespace FenveZa.Services.Parameters
         // that already hold user parameters.
         if (mergeOptions == MergeOptions.None)
         {
-          mergeOptions = file.FileType == ParameterFileType.Factory
+          mergeOptions = file.FileType == ParameterFileType.Full
                            ? MergeOptions.DriveAndOptions
                            : MergeOptions.DriveAndMatchingOptions;
         }
@@ -353,7 +353,7 @@ namespace FenveZa.Services.Parameters
         }
         else if (loadOptions.HasFlag(ParameterFileLoadOptions.LoadDefaultsAfterLoadingIfFactoryFile))
         {
-          if (file.FileType == ParameterFileType.Factory || file.FileType == ParameterFileType.Legacy)
+          if (file.FileType == ParameterFileType.Full || file.FileType == ParameterFileType.DifferenceFromDefault)
           {
             targetDevice.Default(targetDevice.Region);
           }

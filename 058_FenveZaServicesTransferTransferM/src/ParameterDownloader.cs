@@ -698,7 +698,7 @@ namespace FenveZa.Services.Transfer.TransferManager
                     {
                         parFileType = ParameterFileType.MacroParameters;
                     }
-                    else if (_parameterFile.FileType == FenveZa.Parameters.ParameterFileType.AllParameters)
+                    else if (_parameterFile.FileType == FenveZa.Parameters.ParameterFileType.Full)
                     {
                         parFileType = ParameterFileType.WholeDifferences;
 

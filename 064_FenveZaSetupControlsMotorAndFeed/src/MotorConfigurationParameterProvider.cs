@@ -98,9 +98,9 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
             // Device.Mode is compared as an int because its enum type differs from DriveModes.
             if ((int)Device.Mode.Value == (int)DriveModes.Asynchronous || (int)Device.Mode.Value == (int)DriveModes.OpenLoop)
             {
-                if (MotorType != MechanicalDeviceType.Asynchronous)
+                if (MotorType != MechanicalDeviceType.AsynchronousMotors)
                 {
-                    MotorType = MechanicalDeviceType.Asynchronous;
+                    MotorType = MechanicalDeviceType.AsynchronousMotors;
                 }
             }
             else if (!_servoTypes.Contains(MotorType))

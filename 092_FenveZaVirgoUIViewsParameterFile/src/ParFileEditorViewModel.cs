@@ -19,7 +19,6 @@ using FenveZa.Common.Devices;
 using FenveZa.Common.Utils.MVVM.Commands;
 using FenveZa.Core;
 using FenveZa.Core.Data;
-using FenveZa.Core.Nlog.Common;
 using FenveZa.Devices;
 using FenveZa.Files;
 using FenveZa.Parameters;
@@ -150,7 +149,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
                 _viewModel = null;
 
                 // Specific setup of UI for custom list & macro files
-                _isMacroFile = _parFile.FileType == ParameterFileType.MacroFile;
+                _isMacroFile = _parFile.FileType == ParameterFileType.ModifiedParameters;
                 if (_isMacroFile)
                 {
                     _isCustomList = CustomListHelpers.IsCustomList(_parFile);
@@ -254,7 +253,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
         {
             get
             {
-                if (ParFile == null || ParFile.FileType != ParameterFileType.MacroFile)
+                if (ParFile == null || ParFile.FileType != ParameterFileType.ModifiedParameters)
                     return null;
                 return _macroParameterViewModel ?? (_macroParameterViewModel = _isCustomList
                     ? new CustomListNavigationViewModel(this, ParFile)
@@ -630,7 +629,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
                 // Prepare the file save dialog based on the loaded file information
                 var saveFileDlg = new SaveFileDialog
                 {
-                    Filter = ParFile.FileType == ParameterFileType.MacroFile
+                    Filter = ParFile.FileType == ParameterFileType.ModifiedParameters
                         ? ParameterFileExtensions.MacroParameterFileFilterText
                         : ParameterFileExtensions.ParameterFileFilterText
                 };
@@ -643,7 +642,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
                 Guid fileStoreId = Guid.Empty;
                 // This choice picks both the dialog's start folder and the filestore told about
                 // the saved file. Macro files that are not custom lists fall to the macro store.
-                if (ParFile.FileType == ParameterFileType.ParameterFile)
+                if (ParFile.FileType == ParameterFileType.Full)
                 {
                     fileStoreId = FileStoreIdentifiers.ParameterFileStore;
                 }
@@ -930,13 +929,13 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
             if (result == MessageBoxResult.Yes)
             {
                 // Clear the drive Parameter File
-                ParFile.Clear();
+                ((IModifiableParameterSet)ParFile).Clear();
 
                 // For each slot found in the parameter file
                 foreach (var slot in ParFile.Slots)
                 {
                     // Clear it's parameters
-                    slot.Clear();
+                    ((IModifiableParameterSet)slot).Clear();
                 }
 
                 if (_viewModel != null)
@@ -960,7 +959,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
             {
                 // Delete removes parameters only from macro files and custom lists, and never
                 // while a cell is being edited. The key is marked handled only in that case.
-                if (ParFile != null && ParFile.FileType != ParameterFileType.ParameterFile && !_viewModel.Editing)
+                if (ParFile != null && ParFile.FileType != ParameterFileType.Full && !_viewModel.Editing)
                 {
                     OnDeleteParameterFromMacroFile();
                     e.Handled = true;
@@ -1436,7 +1435,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
         public override void OnViewActivated()
         {
             // Check if file is already edited or if file was modified in another program
-            if (ParFile != null && ParFile.FileType != ParameterFileType.ParameterFile)
+            if (ParFile != null && ParFile.FileType != ParameterFileType.Full)
             {
                 // Posted so the prompt appears after activation has finished. ParFile is read
                 // again inside, since the view may close in between.

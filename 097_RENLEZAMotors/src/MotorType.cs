@@ -10,6 +10,9 @@ namespace RENLEZA.Motors
         SynchronousPermanentMagnet = Servo,
         // Names the AOI guided setup (145) uses.
         MotorInduction = Induction,
-        MotorServo = Servo
+        MotorServo = Servo,
+        // Names the PLC controlled motion guided setup (033) uses.
+        Asynchronous = Induction,
+        Permanent = Servo
     }
 }

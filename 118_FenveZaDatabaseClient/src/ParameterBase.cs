@@ -879,12 +879,12 @@ namespace FenveZa.DatabaseClient
                 {
                     // Type code 1 means Integer. Any other code, or no Type property, means Bitmap
                     // for mnemonic parameters and Real otherwise.
-                    var parameterType = ((IConstantValueProperty)p).Value.AsInt == 1 ? ParameterType.Integer : (this.Mnemonic ? ParameterType.Bitmap : ParameterType.Real);
+                    var parameterType = ((IConstantValueProperty)p).Value.AsInt == 1 ? ParameterType.Numeric : (this.Mnemonic ? ParameterType.Enum : ParameterType.Numeric);
                     return parameterType;
                 }
                 else
                 {
-                    var parameterType = (this.Mnemonic ? ParameterType.Bitmap : ParameterType.Real);
+                    var parameterType = (this.Mnemonic ? ParameterType.Enum : ParameterType.Numeric);
                     return parameterType;
                 }
             }

@@ -221,7 +221,7 @@ namespace FenveZa.DatabaseClient
                 int setupMenu = 0;
                 foreach (IMenu menu in ThisDevice.Menus)
                 {
-                    if (menu.SlotNumber == Number && menu.Type == MenuSubType.Setup)
+                    if (menu.SlotNumber == Number && menu.Type == MenuSubType.OptionSetup)
                     {
                         setupMenu = menu.Number;
                         break;

@@ -115,7 +115,7 @@ namespace FenveZa.Parameters
             // The identifier is fixed here from the arguments. Later changes to MenuNumber or
             // Number do not update it.
             this.Identifier = ParameterNumber.Format(menu, param, ParameterNumberFormat.FullStop);
-            this.Type = ParameterType.Numerical;
+            this.Type = ParameterType.Numeric;
             this.Readable = true;
             this.Writeable = true;
             this.Visible = true;
@@ -228,7 +228,7 @@ namespace FenveZa.Parameters
             
             // Mnemonic captions are only carried over for mnemonic-typed parameters. The list
             // reference is shared with the source rather than rebuilt.
-            if (this.Type == ParameterType.Mnemonic)
+            if (this.Type == ParameterType.Enum)
             {
                 this.MnemonicCaptionList = p.MnemonicCaptionList;
             }

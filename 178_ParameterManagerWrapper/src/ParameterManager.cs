@@ -221,7 +221,7 @@ namespace ParameterManagerWrapper
                 parameterFileParameter.Default = new PValue(parameterInfo.Default, parameterInfo.DecimalPlaces);
                 parameterFileParameter.Size = parameterInfo.Size;
                 // A size of 1 maps to Integer. Any other size, including 0, maps to Long.
-                parameterFileParameter.Type = parameterInfo.Size == 1 ? ParameterType.Integer : ParameterType.Long;
+                parameterFileParameter.Type = parameterInfo.Size == 1 ? ParameterType.Numeric : ParameterType.Long;
                 parameterFileParameter.Minimum = new PValue(parameterInfo.Min, parameterInfo.DecimalPlaces);
                 parameterFileParameter.Maximum = new PValue(parameterInfo.Max, parameterInfo.DecimalPlaces);
                 parameterFileParameter.Precision = parameterInfo.DecimalPlaces;

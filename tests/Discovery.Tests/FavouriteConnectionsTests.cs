@@ -24,6 +24,9 @@ namespace Discovery.Tests
 
             var saved = new XElement("FavouriteDevice", drives.Select(DiscoveredAndMonitoredDrive.SaveDrivesToXmlElement));
             var loaded = DiscoveredAndMonitoredDrive.LoadDrivesFromXElements(XElement.Parse(saved.ToString()));
+            // Written by name, as the loader and older files spell them.
+            Assert.Equal(new[] { "ETHERNET", "RTU" }, saved.Elements().Select(e => (string)e.Attribute("Protocol")));
+            Assert.Equal("BAUD_57600", (string)saved.Elements().Last().Attribute("BaudRate"));
 
             System.Func<DiscoveredDrive, string> key = d => $"{d.Protocol.Value}|{d.Protocol.BaudRate}|{d.Protocol.ComPort}|{d.Address.WholeAddressAsString}|{d.DriveName}";
             Assert.Equal(drives.Select(key), loaded.Select(key));

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Xml.Linq;
 using FenveZa.Parameters;
 using Xunit;
 
@@ -35,6 +36,19 @@ namespace Parameters.Tests
             loaded.UpdateFromDevice(device, 0);
             Assert.Equal(12m, loaded[2, 5].Value.Value);
             Assert.Equal(7m, loaded[1, 1].Value.Value);
+        }
+
+        // The file type is written by name; it must be the type's own name, not an alias sharing its value.
+        [Theory]
+        [InlineData(ParameterFileType.Full, "Full")]
+        [InlineData(ParameterFileType.DifferenceFromDefault, "DifferenceFromDefault")]
+        [InlineData(ParameterFileType.Macro, "Macro")]
+        public void SaveAs_WritesTheFileTypeName(ParameterFileType type, string name)
+        {
+            var file = new ParameterFile(new TestDevice((1, 1, 50m, 0m))) { FileType = type };
+            string path = TempFile(name + ".parfile");
+            Assert.Equal(ParameterFileStatus.Ok, file.SaveAs(path));
+            Assert.Equal(name, (string)XDocument.Load(path).Root.Attribute("type"));
         }
 
         [Fact]

@@ -21,6 +21,8 @@ namespace FenveZa.Connection
         Read = OkStart,
         WarningLowerLimit = 1,
         WarningUpperLimit = 0x7F,
-        TooManyFilesOpened = -7
+        TooManyFilesOpened = -7,
+        // The name the simple transfer dialog (FenveZa.Services.TransferManager.UI) uses.
+        FileProtected = FlashProtected
     }
 }

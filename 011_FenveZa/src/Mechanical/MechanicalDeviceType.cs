@@ -87,20 +87,6 @@ namespace FenveZa.Mechanical
 		/// All encoders for all motors. Derived set.
 		/// </summary>
 		[Description("All Feedback")]
-		AllFeedback = PositionFeedback | TempFeedback,
-
-		// The names the motor setup (FenveZa.MotorSetup, 072) uses for the motor types.
-		[Description("Asynchronous")]
-		Asynchronous = AsynchronousMotors,
-		[Description("Permanent Magnet Servo")]
-		Servo = PMServoMotors,
-		[Description("Permanent Magnet Process")]
-		Rpm = PMProcessMotors,
-		[Description("Elevator")]
-		Elevator = ElevatorMotors,
-		[Description("Elevator NA")]
-		ElevatorNA = ElevatorMotorsNA,
-		[Description("Hybrid Process")]
-		Hybrid = HybridProcessMotors
+		AllFeedback = PositionFeedback | TempFeedback
 	}
 }

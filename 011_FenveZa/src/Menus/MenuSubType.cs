@@ -45,10 +45,6 @@ namespace FenveZa.Menus
     /// </summary>
     Administrator,
 
-    // Names the database client (FenveZa.DatabaseClient) uses.
-    Normal = Core,
-    Setup = OptionSetup
-    ,
     // The menu kinds device support (FenveZa.DeviceSupport) lays out non-volatile storage and
     // keypad files by.
     Basic = 8,

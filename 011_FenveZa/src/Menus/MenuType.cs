@@ -17,10 +17,5 @@ namespace FenveZa.Menus
     /// A custom menu defined by the user
     /// </summary>
     Custom = 2
-    ,
-    // The names device support (FenveZa.DeviceSupport) writes into keypad menu maps.
-    Normal = Standard,
-    Extended = Option,
-    User = Custom
   }
 }

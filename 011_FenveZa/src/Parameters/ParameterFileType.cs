@@ -52,17 +52,9 @@ namespace FenveZa.Parameters
         Project = 101,
         Snapshot = 102,
         System = 103,
-        // Names the parameter file service (FenveZa.Services.Parameters) uses: factory (full) files and
-        // legacy difference-from-default files, both loaded over a defaulted device.
-        Factory = Full,
-        Legacy = DifferenceFromDefault,
-        // 091's compare: the snapshot file a drive's values are uploaded into.
-        ExportFile = Snapshot,
         // Files the parameter listings (088) send chosen parameters to: macro and custom list files.
         ModifiedParameters = 104,
-        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses: a whole parameter file,
-        // a drive's binary (USB flash) file, a single drive-tool file, and the file an advanced upload fills.
-        AllParameters = Full,
+        // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses: a drive's binary (USB flash) file, a single drive-tool file, and the file an advanced upload fills.
         Binary = 105,
         SingleFile = 106,
         CommissioningFile = 107,
@@ -71,13 +63,8 @@ namespace FenveZa.Parameters
         AnyDevice = 109,
         DeviceData = 110,
         TypedDevice = 111,
-        // The media card manager's name (FenveZa.Connect.Views.MediaCard) for a full parameter file.
-        Parameter = Full,
-        // Names the drive factory (FenveZa.Virgo.Project.Drives) uses for a file that holds only part of a drive's values.
-        Partial = Macro,
-        Default = DifferenceFromDefault,
-        // The name the AOI guided setup (145) uses for a macro file.
-        MacroParameterFile = Macro
+        // The list file the parameter file editor (FenveZa.Virgo.UI.Views.ParameterFileEditor) shows as one all-parameters page.
+        List = 112
     }
 
 }

@@ -71,6 +71,8 @@ namespace FenveZa.Parameters
         // Written with a drive added to a project (FenveZa.Virgo.Project.Drives): its identity and its TwinCAT map and value references.
         Identity = 0x80000,
         TwinCATMap = 0x100000,
-        TwincatValueReferences = 0x200000
+        TwincatValueReferences = 0x200000,
+        // The parameter file editor (FenveZa.Virgo.UI.Views.ParameterFileEditor): option modules are saved under their own slot numbers.
+        MatchSlotForOptionModules = 0x400000
     }
 }

@@ -39,6 +39,9 @@ namespace FenveZa.Slots
         // Names the AOI guided setup (145) uses: the user option slots (A) and the internal slot (B) that may hold the PLC communication module, and a slot with no hardware.
         A = User,
         B = Internal,
-        Missing = Disabled
+        Missing = Disabled,
+        // Slots the parameter file editor (FenveZa.Virgo.UI.Views.ParameterFileEditor) shows only when something is required in them.
+        SafetyFixed = 12,
+        Primary = 13
     };
 }

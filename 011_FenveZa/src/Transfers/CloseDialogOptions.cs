@@ -21,6 +21,10 @@ namespace FenveZa.Transfers
         OnSuccess = AutoCloseOnSuccess,
         // Names the drive commands and online resolver (FenveZa.Virgo.Project.Drives) use.
         CloseOnSuccess = AutoCloseOnSuccess,
-        AutoCloseOnTransferSuccess = AutoCloseOnSuccess
+        AutoCloseOnTransferSuccess = AutoCloseOnSuccess,
+        // Names the simple transfer dialog (FenveZa.Services.TransferManager.UI) uses.
+        Standard = UserClose,
+        Always = AlwaysClose,
+        Close = AlwaysClose
     }
 }

@@ -43,7 +43,18 @@ namespace FenveZa.Transfers
         ParameterUpload = ParameterTransfer,
         Single = ParameterTransfer,
         CustomMenuDownload = FileTransfer,
-        Merge
+        Merge,
+        // Names the simple transfer dialog and file opener (FenveZa.Services.TransferManager.UI) use.
+        Parameter = ParameterTransfer,
+        File = FileTransfer,
+        UserProgram = ProgramTransfer,
+        BootApp = UserBootApplication,
+        WebpagesImage = WebpagesDeployment,
+        GarsmBin = WebpagesDeployment,
+        FPGAFirmware = FirmwareTransfer,
+        Ezquickstart = Finalisation + 1,
+        // The file-to-drive command (FenveZa.Services.TransferManager.UI) picks a parameter file with it.
+        FileToPhysicalDevice = ParameterTransfer
     }
 
     /// <summary>
@@ -72,7 +83,9 @@ namespace FenveZa.Transfers
         DriveToPc = FromDevice,
         DeviceToLocal = FromDevice,
         // The name the drive download command (FenveZa.Virgo.Project.Drives) uses.
-        Write = ToDevice
+        Write = ToDevice,
+        // The name the file-to-drive command (FenveZa.Services.TransferManager.UI) uses.
+        FileToPhysicalDevice = ToDevice
     }
 
 
@@ -179,7 +192,10 @@ namespace FenveZa.Transfers
         Uncertain,
         // Names the drive upload command and online resolver (FenveZa.Virgo.Project.Drives) use.
         Received = Completed,
-        Cancel = Cancelled
+        Cancel = Cancelled,
+        // Names the simple transfer dialog (FenveZa.Services.TransferManager.UI) uses.
+        SuccessWithWarnings = CompletedWithWarnings,
+        Error = Failed
     }
 
     /// <summary>
@@ -206,7 +222,9 @@ namespace FenveZa.Transfers
         // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
         Auto = Default,
         Preferred = Default,
-        BinaryFileOnly
+        BinaryFileOnly,
+        // The name the simple transfer dialog (FenveZa.Services.TransferManager.UI) uses.
+        Individual = SingleParameters
     }
 
     /// <summary>

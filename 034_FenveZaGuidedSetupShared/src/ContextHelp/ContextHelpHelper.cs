@@ -8,6 +8,11 @@ namespace FenveZa.GuidedSetup.Shared.ContextHelp
     /// </summary>
     public static class ContextHelpHelper
     {
+        public static void SetContextHelpPrefix(this IContextHelpModel model, string prefix)
+        {
+            SetContextHelpPrefix(new[] { model }, prefix);
+        }
+
         public static void SetContextHelpPrefix(this IEnumerable<IContextHelpModel> models, string prefix)
         {
             foreach (var model in models)

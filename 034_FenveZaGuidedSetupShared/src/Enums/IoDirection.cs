@@ -20,6 +20,8 @@ namespace FenveZa.GuidedSetup.Shared.Enums
         AllOutput = Output | IoOutput,
         // Names the solar pump setup (167) uses for input terminals (and I/O configured as inputs).
         Destination = AllInput,
-        In = AllInput
+        In = AllInput,
+        // Inputs and outputs alike (the pump and flow setup, FenveZa.GuidedSetup.PumpAndFlow).
+        Both = AllInput | AllOutput
     }
 }

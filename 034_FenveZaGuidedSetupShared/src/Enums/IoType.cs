@@ -9,5 +9,7 @@ namespace FenveZa.GuidedSetup.Shared.Enums
         Analog = 1,
         // The name the HVAC setup (FenveZa.GuidedSetup.HVAC) uses.
         Analogue = Analog,
+        // Digital and analog terminals together (the pump and flow setup, FenveZa.GuidedSetup.PumpAndFlow).
+        All = 2,
     }
 }

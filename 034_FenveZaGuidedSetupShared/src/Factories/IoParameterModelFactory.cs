@@ -47,6 +47,10 @@ namespace FenveZa.GuidedSetup.Shared.Factories
             var ioParameters = ioType == IoType.Analog
                 ? _ioParameterHelper.ListAnalogIoParameters(_cachedParameterRepository, _connectDevice, _cachedParameterRepository.Parameter)
                 : _ioParameterHelper.ListDigitalIoParameters(_cachedParameterRepository, _connectDevice, _cachedParameterRepository.Parameter);
+            if (ioType == IoType.All)
+            {
+                ioParameters = ioParameters.Concat(_ioParameterHelper.ListAnalogIoParameters(_cachedParameterRepository, _connectDevice, _cachedParameterRepository.Parameter));
+            }
 
             var model = new IoParameterModel(
                 targetParameter,

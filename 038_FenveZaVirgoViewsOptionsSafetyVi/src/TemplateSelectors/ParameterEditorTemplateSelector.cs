@@ -156,7 +156,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.TemplateSelectors
                                 return EnumParameterEditorDataTemplate;
                             }
 
-                    case FenveZa.Parameters.ParameterType.Integer:
+                    case FenveZa.Parameters.ParameterType.Numeric:
 
                             // DisplayFormat is checked before Writeable, so a read-only integer
                             // with format 5 still gets the IP address editor.

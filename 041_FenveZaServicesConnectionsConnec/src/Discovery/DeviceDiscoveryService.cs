@@ -187,11 +187,11 @@ namespace FenveZa.Services.Connections.ConnectionManager.Discovery
                 // Any rate other than the three matched below is reported as 19200, including
                 // rates that are not 19200.
                 var baud = 19200;
-                if (args.Protocol.BaudRate == CommsServer.BaudRate.T_BAUD_RATE.BD_115200)
+                if (args.Protocol.BaudRate == CommsServer.BaudRate.T_BAUD_RATE.BAUD_115200)
                     baud = 115200;
-                else if (args.Protocol.BaudRate == CommsServer.BaudRate.T_BAUD_RATE.BD_57600)
+                else if (args.Protocol.BaudRate == CommsServer.BaudRate.T_BAUD_RATE.BAUD_57600)
                     baud = 57600;
-                else if (args.Protocol.BaudRate == CommsServer.BaudRate.T_BAUD_RATE.BD_38400)
+                else if (args.Protocol.BaudRate == CommsServer.BaudRate.T_BAUD_RATE.BAUD_38400)
                     baud = 38400;
 
                 // The baud value passed on is the plain number, for example 57600, not the

@@ -23,5 +23,13 @@ namespace FenveZa.Services.Devices.Extension
         {
             return menu.Parameters != null && menu.Parameters.Any(p => p != null && p.Visible);
         }
+
+        /// <summary>
+        /// True for menu 0 (the parameter file editor lists it only when asked to).
+        /// </summary>
+        public static bool IsMenuZero(this IMenu menu)
+        {
+            return menu.Number == 0;
+        }
     }
 }

@@ -17,6 +17,9 @@ namespace FenveZa.Services.Files
         DriveFilter = CustomListFile,
         // Names the media card manager (FenveZa.Connect.Views.MediaCard) uses.
         Parameter = ParameterFile,
-        MacroParameter = MacroParameterFile
+        MacroParameter = MacroParameterFile,
+        // Names the transfer commands (FenveZa.Services.TransferManager.UI) use for the files a drive takes.
+        TypeP = ParameterFile,
+        TypeF = MacroParameterFile
     }
 }

@@ -348,18 +348,18 @@ namespace FenveZa.Services.Printing.Tables
             string result;
             switch (parameter.Type)
             {
-                case ParameterType.BoolEnum:
+                case ParameterType.Bit:
                     result = _boolToOnOffConverter.Convert(System.Convert.ToBoolean(_parameterValueToBoolConverter.Convert(parameter.Value, null, null, System.Globalization.CultureInfo.InvariantCulture)), null,
                                                            null,
                                                            System.Globalization.CultureInfo.InvariantCulture).ToString();
                     break;
 
-                case ParameterType.Mnemonic:
+                case ParameterType.Enum:
                     string mnemonicCaption = parameter.MnemonicCaption;
                     result = mnemonicCaption;
                     break;
 
-                case ParameterType.UnsignedInteger:
+                case ParameterType.Numeric:
 
                     switch ((Parameters.Values.ParameterDisplayFormat)parameter.DisplayFormat)
                     {

@@ -41,7 +41,7 @@ namespace FenveZa.Services.Transfer.TransferManager.Models
         {
             // A parameter made with any constructor starts as a writeable integer whose value is
             // zero, because every other constructor chains to this one.
-            Type = ParameterType.Integer;
+            Type = ParameterType.Numeric;
             Writeable = true;
         }
 

@@ -29,8 +29,8 @@ namespace FenveZa.Services.TransferManager.UI.Commands
             // *** The download command should not be applicable to the root node as it doesn't seem
             //     to make sense.
             if (commandContext != null && commandContext.Parameter != null
-                && commandContext.Parameter is FenveZa.Services.Transfer.ITransferableItem
-                && !((FenveZa.Services.Transfer.ITransferableItem)commandContext.Parameter).HasTransferableChildren)
+                && commandContext.Parameter is FenveZa.Transfers.ITransferableItem
+                && !((FenveZa.Transfers.ITransferableItem)commandContext.Parameter).HasTransferableChildren)
                 return true;
             
             // Items with transferable children, and anything else, get the general file and drive

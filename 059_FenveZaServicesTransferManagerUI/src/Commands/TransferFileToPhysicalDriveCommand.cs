@@ -7,7 +7,6 @@ using FenveZa.ActivityShell.Application.Systems;
 using FenveZa.ActivityShell.Commands;
 using FenveZa.ActivityShell.Contracts.UI;
 using FenveZa.Common.Devices;
-using FenveZa.Common.IoC;
 using FenveZa.Common.Utils.General;
 using FenveZa.Core;
 using FenveZa.Core.Data;
@@ -17,14 +16,12 @@ using FenveZa.JetBrains.Annotations;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.Services.Devices;
-using FenveZa.Services.Devices.Contracts.Parameters;
 using FenveZa.Services.Devices.Parameters;
 using FenveZa.Services.Files;
 using FenveZa.Services.Files.Filestore;
 using FenveZa.Services.TransferManager.UI.Strings;
 using FenveZa.Slots;
 using FenveZa.Transfers;
-using FenveZa.UICommon.DeviceTools.ParameterSlotUI.ViewModel;
 using FenveZa.UICommon.WPFCustomControls;
 
 namespace FenveZa.Services.TransferManager.UI.Commands
@@ -115,7 +112,7 @@ namespace FenveZa.Services.TransferManager.UI.Commands
 			{
 				// The file's owning device is found by walking up its parents; with no device
 				// above it, nothing is loaded and the error below is logged.
-				source = FileObject.RecursiveParentLookup<IDevice>(fileObject);
+				source = fileObject.RecursiveParentLookup<IDevice>();
 
 				if ( source != null )
 				{

@@ -7,7 +7,6 @@ namespace FenveZa.Services.TransferManager.UI.Dialogs
     using FenveZa.Common.Utils.General;
     using FenveZa.Common.Utils.MVVM.Commands;
     using FenveZa.Connection;
-    using FenveZa.Connection.Interfaces;
     using FenveZa.Devices;
     using FenveZa.Parameters;
     using FenveZa.Parameters.Values;
@@ -15,7 +14,6 @@ namespace FenveZa.Services.TransferManager.UI.Dialogs
     using FenveZa.Services.TransfersEx;
     using FenveZa.Slots;
     using FenveZa.Transfers;
-    using FenveZa.Transfers.Jobs;
     using System;
     using System.ComponentModel;
     using System.ComponentModel.Composition;
@@ -1107,11 +1105,11 @@ namespace FenveZa.Services.TransferManager.UI.Dialogs
                     case TransferDirection.Upload:
                         // Upload writes the PC file at _path to the device path; Download reads
                         // the device path into _path.
-                        job = this._jobFactory.CreateWriteFileJob(this._device, this._path, path);
+                        job = this._jobFactory.CreateWriteFileJob(this._device, this._path, path, FileTransferOptions.Default);
                         break;
 
                     case TransferDirection.Download:
-                        job = this._jobFactory.CreateReadFileJob(this._device, path, this._path);
+                        job = this._jobFactory.CreateReadFileJob(this._device, path, this._path, FileTransferOptions.Default);
                         break;
                 }
             }

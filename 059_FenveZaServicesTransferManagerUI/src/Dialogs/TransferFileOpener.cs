@@ -7,7 +7,6 @@ using FenveZa.ActivityShell.Contracts.UI;
 using FenveZa.Core.Data;
 using FenveZa.Files;
 using FenveZa.Services.Files.Filestore;
-using FenveZa.Services.Services;
 using FenveZa.Services.TransferManager.UI.Strings;
 using FenveZa.ActivityShell.UI.VisualStructure;
 using FenveZa.Transfers;

@@ -5,7 +5,6 @@ using FenveZa.ActivityShell.UI.VisualStructure;
 using System.ComponentModel.Composition;
 using FenveZa.Files;
 using FenveZa.Devices;
-using FenveZa.Services.Services;
 using FenveZa.Services.TransferManager.UI.Strings;
 using FenveZa.Transfers;
 using Microsoft.Win32;

@@ -20,6 +20,11 @@ namespace FenveZa.Services.UI.Views
         {
         }
 
+        public ViewInfoAndCommand(IViewInfo viewInfo, object associatedObject)
+            : this(new ViewInfoContext(viewInfo, associatedObject))
+        {
+        }
+
         public IViewInfo ViewInfo => this.Context.ViewInfo;
 
         public ViewInfoContext Context { get; private set; }

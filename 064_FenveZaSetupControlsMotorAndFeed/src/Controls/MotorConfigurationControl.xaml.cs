@@ -48,7 +48,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
         /// </summary>
         private readonly Dictionary<MechanicalDeviceType, string> _supportedMotorTypes = new Dictionary<MechanicalDeviceType, string>
         {
-                { MechanicalDeviceType.Asynchronous, Properties.Resources.AsynchronousLabel },
+                { MechanicalDeviceType.AsynchronousMotors, Properties.Resources.AsynchronousLabel },
                 { MechanicalDeviceType.HybridProcess, Properties.Resources.HybridProcessLabel },
                 { MechanicalDeviceType.PMProcess, Properties.Resources.PMProcessLabel },
                 { MechanicalDeviceType.PMServo, Properties.Resources.PMServoLabel }
@@ -346,7 +346,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
             {
                 modeChange = false;
             }
-            else if (proposed == MechanicalDeviceType.Asynchronous)
+            else if (proposed == MechanicalDeviceType.AsynchronousMotors)
             {
                 // Asynchronous always asks for a mode choice, even when the current mode is
                 // already valid.

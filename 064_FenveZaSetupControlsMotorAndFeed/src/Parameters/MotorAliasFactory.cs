@@ -18,7 +18,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Parameters
 
             switch (motorType)
             {
-                case MechanicalDeviceType.Asynchronous:
+                case MechanicalDeviceType.AsynchronousMotors:
                     return new AsynchronousMotorAlias(drive);
                 // Synchronous reluctance motors use the hybrid parameter set.
                 case MechanicalDeviceType.SynchronousReluctant:

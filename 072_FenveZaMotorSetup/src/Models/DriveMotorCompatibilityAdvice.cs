@@ -16,8 +16,8 @@ namespace FenveZa.MotorSetup.Models
         /// </summary>
         private static readonly MechanicalDeviceType[] ElevatorMotorTypes =
         {
-            MechanicalDeviceType.Elevator,
-            MechanicalDeviceType.ElevatorNA,
+            MechanicalDeviceType.ElevatorMotors,
+            MechanicalDeviceType.ElevatorMotorsNA,
         };
 
         private static readonly Dictionary<DriveModes, MechanicalDeviceType[]> ModeMotorCompatibilityMap = new Dictionary<DriveModes, MechanicalDeviceType[]>
@@ -25,34 +25,34 @@ namespace FenveZa.MotorSetup.Models
             {
                 DriveModes.OpenLoop, new[]
                 {
-                    MechanicalDeviceType.Asynchronous
+                    MechanicalDeviceType.AsynchronousMotors
                 }
             },
             {
                 DriveModes.OpenLoopRfc, new[]
                 {
-                    MechanicalDeviceType.Asynchronous,
-                    MechanicalDeviceType.Rpm,
-                    MechanicalDeviceType.Servo,
-                    MechanicalDeviceType.Hybrid
+                    MechanicalDeviceType.AsynchronousMotors,
+                    MechanicalDeviceType.PMProcessMotors,
+                    MechanicalDeviceType.PMServoMotors,
+                    MechanicalDeviceType.HybridProcessMotors
                 }
             },
             {
                 DriveModes.OpenLoopPmac, new[]
                 {
-                    MechanicalDeviceType.Asynchronous,
-                    MechanicalDeviceType.Rpm,
-                    MechanicalDeviceType.Servo,
-                    MechanicalDeviceType.Hybrid
+                    MechanicalDeviceType.AsynchronousMotors,
+                    MechanicalDeviceType.PMProcessMotors,
+                    MechanicalDeviceType.PMServoMotors,
+                    MechanicalDeviceType.HybridProcessMotors
                 }
             },
             {
                 DriveModes.User, new[]
                 {
-                    MechanicalDeviceType.Asynchronous,
-                    MechanicalDeviceType.Rpm,
-                    MechanicalDeviceType.Servo,
-                    MechanicalDeviceType.Hybrid
+                    MechanicalDeviceType.AsynchronousMotors,
+                    MechanicalDeviceType.PMProcessMotors,
+                    MechanicalDeviceType.PMServoMotors,
+                    MechanicalDeviceType.HybridProcessMotors
                 }
             }
         };
@@ -81,16 +81,16 @@ namespace FenveZa.MotorSetup.Models
             }
             else
             {
-                motorTypes.Add(MechanicalDeviceType.Asynchronous);
+                motorTypes.Add(MechanicalDeviceType.AsynchronousMotors);
 
                 var rfcDriveModes = new[] { DriveModes.OpenLoopPmac, DriveModes.User };
                 // Rpm, Servo and Hybrid are offered only when the drive lists OpenLoopPmac or User
                 // among its modes.
                 if (device.Modes?.Any(m => rfcDriveModes.Contains((DriveModes)(int)m.Value)) == true)
                 {
-                    motorTypes.Add(MechanicalDeviceType.Rpm);
-                    motorTypes.Add(MechanicalDeviceType.Servo);
-                    motorTypes.Add(MechanicalDeviceType.Hybrid);
+                    motorTypes.Add(MechanicalDeviceType.PMProcessMotors);
+                    motorTypes.Add(MechanicalDeviceType.PMServoMotors);
+                    motorTypes.Add(MechanicalDeviceType.HybridProcessMotors);
                 }
             }
 

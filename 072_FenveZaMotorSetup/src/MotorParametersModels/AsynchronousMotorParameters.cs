@@ -34,7 +34,7 @@ namespace FenveZa.MotorSetup.MotorParametersModels
 
         public override MechanicalDeviceType MotorType
         {
-            get { return MechanicalDeviceType.Asynchronous; }
+            get { return MechanicalDeviceType.AsynchronousMotors; }
         }
 
         public override string Title

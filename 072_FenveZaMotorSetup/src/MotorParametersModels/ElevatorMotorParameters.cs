@@ -29,7 +29,7 @@ namespace FenveZa.MotorSetup.MotorParametersModels
 
         public override MechanicalDeviceType MotorType
         {
-            get { return MechanicalDeviceType.Elevator; }
+            get { return MechanicalDeviceType.ElevatorMotors; }
         }
 
         public override string Title

@@ -29,7 +29,7 @@ namespace FenveZa.MotorSetup.MotorParametersModels
 
         public override MechanicalDeviceType MotorType
         {
-            get { return MechanicalDeviceType.ElevatorNA; }
+            get { return MechanicalDeviceType.ElevatorMotorsNA; }
         }
 
         public override string Title

@@ -8,7 +8,7 @@ namespace FenveZa.MotorSetup.MotorParametersModels
 {
 	public sealed class HybridMotorParameters : MotorParametersModel
 	{
-		public override MechanicalDeviceType MotorType => MechanicalDeviceType.Hybrid;
+		public override MechanicalDeviceType MotorType => MechanicalDeviceType.HybridProcessMotors;
 
 		public override string Title => MotorTypes.HybridTitle;
 

@@ -38,17 +38,17 @@ namespace FenveZa.MotorSetup.MotorParametersModels
             {
                 switch (motorType)
                 {
-                    case MechanicalDeviceType.Asynchronous:
+                    case MechanicalDeviceType.AsynchronousMotors:
                         return new AsynchronousMotorParameters(device, parameterSource, parameterMacros);
-                    case MechanicalDeviceType.ElevatorNA:
+                    case MechanicalDeviceType.ElevatorMotorsNA:
                         return new ElevatorNAMotorParameters(device, parameterSource, parameterMacros);
-                    case MechanicalDeviceType.Elevator:
+                    case MechanicalDeviceType.ElevatorMotors:
                         return new ElevatorMotorParameters(device, parameterSource, parameterMacros);
-                    case MechanicalDeviceType.Rpm:
+                    case MechanicalDeviceType.PMProcessMotors:
                         return new RpmMotorParameters(device, parameterSource, parameterMacros);
-                    case MechanicalDeviceType.Hybrid:
+                    case MechanicalDeviceType.HybridProcessMotors:
                         return new HybridMotorParameters(device, parameterSource, parameterMacros);
-                    case MechanicalDeviceType.Servo:
+                    case MechanicalDeviceType.PMServoMotors:
                         return new ServoMotorParameters(device, parameterSource, parameterMacros);
                     default:
                         break;

@@ -31,7 +31,7 @@ namespace FenveZa.MotorSetup.MotorParametersModels
 
         public override MechanicalDeviceType MotorType
         {
-            get { return MechanicalDeviceType.Rpm; }
+            get { return MechanicalDeviceType.PMProcessMotors; }
         }
 
         public override string Title

@@ -29,7 +29,7 @@ namespace FenveZa.MotorSetup.MotorParametersModels
 
         public override MechanicalDeviceType MotorType
         {
-            get { return MechanicalDeviceType.Servo; }
+            get { return MechanicalDeviceType.PMServoMotors; }
         }
 
         public override string Title

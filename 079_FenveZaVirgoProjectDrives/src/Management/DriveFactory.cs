@@ -680,8 +680,8 @@ namespace FenveZa.Virgo.Project.Drives.Management
                     // Partial and default files are filled in from the drive, but only for
                     // parameters the file already lists, and marked non-default so that the next
                     // save writes them in full. Read-only files are never changed.
-                    if (parameterFile.FileType == ParameterFileType.Partial ||
-                        parameterFile.FileType == ParameterFileType.Default)
+                    if (parameterFile.FileType == ParameterFileType.Macro ||
+                        parameterFile.FileType == ParameterFileType.DifferenceFromDefault)
                     {
                         // Update the in-memory parameter file to be a one rather than a partial
                         // whilst we have a drive around.

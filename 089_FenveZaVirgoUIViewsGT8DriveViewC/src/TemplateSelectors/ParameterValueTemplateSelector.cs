@@ -64,9 +64,9 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.TemplateSelectors
                 {
                     case ParameterType.Bit:
                         return this.BitParameterDataTemplate;
-                    case ParameterType.Enumeration:
+                    case ParameterType.Enum:
                         return this.EnumParameterDataTemplate;
-                    case ParameterType.Numerical:
+                    case ParameterType.Numeric:
                         // A numerical parameter shown in binary gets its own template. Every other
                         // display format uses the numeric one.
                         if (parameter.DisplayFormat == (int)FenveZa.Parameters.Values.ParameterDisplayFormat.Binary)

@@ -45,7 +45,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.ToolTips
             AddValueAsString("Default: {0}", _parameter.Default);
 
             // An on/off parameter has no meaningful range, so only its default is shown.
-            if (_parameter.Type != ParameterType.Onoff)
+            if (_parameter.Type != ParameterType.Bit)
             {
                 AddValueAsString("Minimum: {0}", _parameter.Minimum);
                 AddValueAsString("Maximum: {0}", _parameter.Maximum);
@@ -73,7 +73,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.ToolTips
         {
             switch (_parameter.Type)
             {
-                case ParameterType.Onoff:
+                case ParameterType.Bit:
                     return value.AsBool.ToString();
 
                 case ParameterType.Numeric:
@@ -82,7 +82,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.ToolTips
                     var format = "N" + _parameter.Precision;
                     return value.AsDecimal.ToString(format);
 
-                case ParameterType.Enumerated:
+                case ParameterType.Enum:
                     return GetMnemonicCaption(value);
             }
 

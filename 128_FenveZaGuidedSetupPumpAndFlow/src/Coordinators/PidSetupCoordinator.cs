@@ -315,7 +315,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Coordinators
                 {
                     pid1EnableModel.Caption = Resources.PidSetup_FixedSpeedApplication_Caption;
 
-                    pid1EnableModel.OverrideType(ParameterType.Mnemonic);
+                    pid1EnableModel.OverrideType(ParameterType.Enum);
 
                     // The drive parameter is PID enable, but the question asks whether the
                     // application runs at fixed speed, so 1 (PID on) is shown as No and 0 (PID

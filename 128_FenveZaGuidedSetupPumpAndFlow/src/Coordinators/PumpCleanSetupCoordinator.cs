@@ -72,8 +72,8 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Coordinators
             _parameterModelFactory = parameterModelFactory;
             // Both answers are restored from the device settings when the coordinator is created,
             // so the step reopens with the last stored choices.
-            _isPumpCleaningRequired = this._settingsProvider.ReadDeviceSetting<long>(_pumpCleaningRequiredSelectionSetting);
-            _canThePumpRunBackwards = this._settingsProvider.ReadDeviceSetting<long>(_pumpRunsBackwardsOkSelectionSetting);
+            _isPumpCleaningRequired = this._settingsProvider.ReadDeviceSetting<long>(_pumpCleaningRequiredSelectionSetting, 0L);
+            _canThePumpRunBackwards = this._settingsProvider.ReadDeviceSetting<long>(_pumpRunsBackwardsOkSelectionSetting, 0L);
             // Only the manual clean IO list is dropped when another option-module device is
             // selected, so the next read rebuilds it for that device. The other cached model lists
             // are kept.

@@ -1,3 +1,4 @@
+using FenveZa.SDK.Extensions.Controls.GuidedSetup.ExtensionMethods;
 namespace FenveZa.GuidedSetup.PumpAndFlow.Coordinators
 {
     using System.Collections.Generic;

@@ -171,7 +171,8 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Ninject
 
             // Bind Initializers
             Bind<IProjectInitializer>().To<AnalogInputOutputProjectInitializer>().InSingletonScope();
-            Bind<IProjectInitializer>().To<PidDefaultUnitProjectInitializer>().InSingletonScope();
+            // PidDefaultUnitProjectInitializer is left out of the build (README): its Fan default and
+            // percent unit codes are given nowhere in the tree.
 
             Bind<ISettingsInitializer>().To<OptionModuleSettingsInitializer>().InSingletonScope();
             Bind<ISettingsInitializer>().To<PidSetupSettingsInitializer>().InSingletonScope();

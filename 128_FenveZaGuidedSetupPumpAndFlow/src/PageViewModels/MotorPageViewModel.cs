@@ -122,22 +122,22 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.PageViewModels
 		/// </summary>
 		private void CoordinatorOnPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			if (e.PropertyName == nameof(IMotorSetupCoordinator.SelectedDriveMode))
+			if (e.PropertyName == nameof(IMotorSelectionService<DriveModes, MotorType>.SelectedDriveMode))
 			{
 				RaisePropertyChanged(nameof(SelectedDriveMode));
 			}
 
-			if (e.PropertyName == nameof(IMotorSetupCoordinator.SelectedMotorType))
+			if (e.PropertyName == nameof(IMotorSelectionService<DriveModes, MotorType>.SelectedMotorType))
 			{
 				RaisePropertyChanged(nameof(SelectedMotorType));
 			}
 
-			if (e.PropertyName == nameof(IMotorSetupCoordinator.ItemsDriveModes))
+			if (e.PropertyName == nameof(IMotorSelectionService<DriveModes, MotorType>.ItemsDriveModes))
 			{
 				RaisePropertyChanged(nameof(ItemsDriveModes));
 			}
 
-			if (e.PropertyName == nameof(IMotorSetupCoordinator.ItemsMotorTypes))
+			if (e.PropertyName == nameof(IMotorSelectionService<DriveModes, MotorType>.ItemsMotorTypes))
 			{
 				RaisePropertyChanged(nameof(ItemsMotorTypes));
 			}

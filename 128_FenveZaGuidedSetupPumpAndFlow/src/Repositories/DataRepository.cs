@@ -16,10 +16,10 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Repositories
 		/// by the enum member name.
 		/// </summary>
 		public IEnumerable<EnumComboItemDataModel<VolumeScalingUnitType>> VolumeScalingUnits => EnumHelper
-			.GetEnumReferences<VolumeScalingUnitType>().Select(x => x.CreateEnumComboItemDataModel(GetResourceString($"VolumeScalingUnit{x}")));
+			.GetEnumReferences<VolumeScalingUnitType>().Select(x => DataTypeHelper.CreateEnumComboItemDataModel(x, GetResourceString($"VolumeScalingUnit{x}")));
 
 		public IEnumerable<EnumComboItemDataModel<FlowScalingUnitType>> FlowScalingUnits => EnumHelper
-			.GetEnumReferences<FlowScalingUnitType>().Select(x => x.CreateEnumComboItemDataModel(GetResourceString($"FlowScalingUnit{x}")));
+			.GetEnumReferences<FlowScalingUnitType>().Select(x => DataTypeHelper.CreateEnumComboItemDataModel(x, GetResourceString($"FlowScalingUnit{x}")));
 
 		/// <summary>
 		/// Keys are the enum values cast to long; symbols come from "VolumeScalingUnitSymbol" plus

@@ -1,11 +1,6 @@
-using FenveZa.GuidedSetup.PumpAndFlow.CommandQuery.Application;
-using FenveZa.GuidedSetup.PumpAndFlow.Data.Providers;
 using FenveZa.GuidedSetup.PumpAndFlow.Enums;
 using FenveZa.GuidedSetup.Shared.DataModel;
-using FenveZa.GuidedSetup.Shared.Extensions;
-using FenveZa.GuidedSetup.Shared.FieldSetup;
 using FenveZa.GuidedSetup.Shared.Services;
-using FenveZa.GuidedSetup.Shared.Services.SlotTracking.Applications;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.ViewModels;
 using System.Collections.Generic;
 

@@ -576,7 +576,7 @@ namespace FenveZa.Parameters.ParameterFile
             this.MenuNumber = menu;
             this.Number = param;
             this.Identifier = ParameterNumber.Format(menu, param, ParameterNumberFormat.UiFormat);
-            this.Type = ParameterType.Number;
+            this.Type = ParameterType.Numeric;
             this.Readable = true;
             this.Writeable = true;
             this.Visible = true;
@@ -660,7 +660,7 @@ namespace FenveZa.Parameters.ParameterFile
             this.Writeable = p.Writeable;
 
             // The mnemonic caption list is copied only for Mnemonic parameters.
-            if (this.Type == ParameterType.Mnemonic)
+            if (this.Type == ParameterType.Enum)
             {
                 this.MnemonicCaptionList = p.MnemonicCaptionList;
             }

@@ -13,7 +13,6 @@ namespace RENLEZA.Aoi.Constants
         Slot2P2 = 5,
         Slot3P1 = 6,
         Slot3P2 = 7,
-        Unavailable = -1,
-        FirstEncoderDrivePort = DriveP1
+        Unavailable = -1
     }
 }

@@ -152,7 +152,7 @@ namespace RENLEZA.Aoi.Models
             {
                 switch (Type)
                 {
-                    case ParameterType.Integer:
+                    case ParameterType.Numeric:
                         return DisplayType.Integer;
                     case ParameterType.Unsigned:
                         return DisplayType.Unsigned;

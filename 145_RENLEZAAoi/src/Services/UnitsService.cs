@@ -936,7 +936,7 @@ namespace RENLEZA.Aoi.Services
             {
                 normalization.PropertyChanged += PositionFeedbackResolution_OnPropertyChanged;
                 normalization.OverrideMnemonicCaptionList(SpeedFeedbackNormalizationTurns.ToList());
-                normalization.OverrideType(ParameterType.Menu);
+                normalization.OverrideType(ParameterType.Enum);
                 normalization.Caption = Resources.AMCSlavePositionFeedbackResolution;
                 normalization.UnitSymbol = Resources.UnitsConfigCountsPerRevolution;
             }

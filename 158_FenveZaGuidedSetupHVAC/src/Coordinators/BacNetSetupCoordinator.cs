@@ -78,7 +78,7 @@ namespace FenveZa.GuidedSetup.HVAC.Coordinators
 				var parameterModels = _parameterModelFactory.Build<CommunicationsProtocolField>().ToList();
 				var commsLostAction = parameterModels.GetParameter(CommunicationsProtocolField.CommsLostAction);
 				// Overrides are skipped if the field is absent from the built models.
-				commsLostAction?.OverrideType(ParameterType.MnemonicEnum);
+				commsLostAction?.OverrideType(ParameterType.Enum);
 				commsLostAction?.OverrideMnemonicCaptionList(new List<NullableKeyValuePair<long, string>>
 				{
 					new NullableKeyValuePair<long, string>(

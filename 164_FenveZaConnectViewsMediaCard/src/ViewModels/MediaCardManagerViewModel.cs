@@ -1000,7 +1000,7 @@ namespace FenveZa.Connect.Views.MediaCard.ViewModels
                 // For full parameter files with a region, the drive is first defaulted to that
                 // region with a backup, so values the file does not set start from that region's
                 // defaults.
-                if (pFile.FileType == ParameterFileType.Parameter && pFile.Region != null)
+                if (pFile.FileType == ParameterFileType.Full && pFile.Region != null)
                 {
                     Log.Info("Defaulting drive to region {0}", pFile.Region.Value);
                     drv.Default(pFile.Region, DefaultScope.System, DefaultOptions.BackUp);

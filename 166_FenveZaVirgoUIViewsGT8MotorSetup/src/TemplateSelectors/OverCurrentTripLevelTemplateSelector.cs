@@ -47,7 +47,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.TemplateSelectors
                 {
                     case ParameterType.Enum:
                         return EnumDataTemplate;
-                    case ParameterType.Number:
+                    case ParameterType.Numeric:
                         return NumericDataTemplate;
                     default:
                         return null;

@@ -619,7 +619,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.ViewModels
                     // subtract 1, and truncate. For example, 150 gives 14 and 155 gives 14.5,
                     // which becomes 14. Other parameter types take the percentage as a whole
                     // number.
-                    if (this.OverCurrentTripLevelParameter.Type.Equals(ParameterType.Open))
+                    if (this.OverCurrentTripLevelParameter.Type.Equals(ParameterType.Raw))
                     {
                         this.OverCurrentTripLevelParameter.Value = (int)((rpmMotor.PctOverCurrTrip / 10) - 1);
                     }

@@ -251,7 +251,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                         };
 
                 parameter.OverrideMnemonicCaptionList(controlModeStrings);
-                parameter.OverrideType(ParameterType.List);
+                parameter.OverrideType(ParameterType.Enum);
                 return new IParameterModel[] { parameter };
             }
         }
@@ -288,7 +288,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
 
                         model.OverrideMnemonicCaptionList(selectStrings);
                     }
-                    model.OverrideType(ParameterType.List);
+                    model.OverrideType(ParameterType.Enum);
                 }
 
                 return models;
@@ -360,7 +360,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                         };
 
                 parameter.OverrideMnemonicCaptionList(autoModeSelectStrings);
-                parameter.OverrideType(ParameterType.List);
+                parameter.OverrideType(ParameterType.Enum);
                 return new IParameterModel[] { parameter };
             }
         }
@@ -420,7 +420,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                         };
 
                 parameter.OverrideMnemonicCaptionList(manualModeSelectStrings);
-                parameter.OverrideType(ParameterType.List);
+                parameter.OverrideType(ParameterType.Enum);
                 return new IParameterModel[] { parameter };
             }
         }

@@ -175,7 +175,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
 
                                 };
                         pm.OverrideMnemonicCaptionList(captionList);
-                        pm.OverrideType(ParameterType.Mnemonic);
+                        pm.OverrideType(ParameterType.Enum);
                     }
                 }
 

@@ -209,7 +209,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                     new NullableKeyValuePair<long, string>(4, "Stop with user restart (4)")
                 };
                 model.OverrideMnemonicCaptionList(captionList);
-                model.OverrideType(ParameterType.Mnemonic);
+                model.OverrideType(ParameterType.Enum);
                 return new[] { model };
             }
         }

@@ -268,7 +268,7 @@ public sealed class PIDCoordinator : CoordinatorBase, IPIDCoordinator
                 };
 
                 model.OverrideMnemonicCaptionList(mnemonicList);
-                model.OverrideType(ParameterType.Menu);
+                model.OverrideType(ParameterType.Enum);
             }
 
             return pumpPIDFeedbackSetupModelsList;
@@ -321,7 +321,7 @@ public sealed class PIDCoordinator : CoordinatorBase, IPIDCoordinator
                 };
 
                 model.OverrideMnemonicCaptionList(mnemonicList);
-                model.OverrideType(ParameterType.Menu);
+                model.OverrideType(ParameterType.Enum);
             }
 
             return pumpPIDErrorResponseList;

@@ -317,7 +317,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                         };
 
                         parameterModel.OverrideMnemonicCaptionList(mphId31enums);
-                        parameterModel.OverrideType(ParameterType.ListInt);
+                        parameterModel.OverrideType(ParameterType.Enum);
                     }
                 }
 
@@ -363,7 +363,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                         };
 
                         parameterModel.OverrideMnemonicCaptionList(irrSensorMode);
-                        parameterModel.OverrideType(ParameterType.ListInt);
+                        parameterModel.OverrideType(ParameterType.Enum);
                     }
                 }
 
@@ -396,7 +396,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                         };
 
                         parameterModel.OverrideMnemonicCaptionList(irrSensorMode);
-                        parameterModel.OverrideType(ParameterType.ListInt);
+                        parameterModel.OverrideType(ParameterType.Enum);
                     }
                 }
 

@@ -253,7 +253,7 @@ public sealed class PumpCleaningCoordinator : CoordinatorBase, IPumpCleaningCoor
                         new(7, "End of cleaning cycle (7)")
                     };
                     m.OverrideMnemonicCaptionList(entries);
-                    m.OverrideType(ParameterType.Enumeration);
+                    m.OverrideType(ParameterType.Enum);
                 }
             }
 

@@ -361,7 +361,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                             new NullableKeyValuePair<long, string>(2, "Fill to flow switch (2)")
                         };
                         parameterModel.OverrideMnemonicCaptionList(nullableKeyValuePairs);
-                        parameterModel.OverrideType(ParameterType.Mnemonic);
+                        parameterModel.OverrideType(ParameterType.Enum);
                     }
 
                     // Parameter 1.27 gets a caption specific to this step.
@@ -429,7 +429,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                             new NullableKeyValuePair<long, string>(7, "Cleaning (7)")
                         };
                         parameterModel.OverrideMnemonicCaptionList(nullableKeyValuePairs);
-                        parameterModel.OverrideType(ParameterType.Mnemonic);
+                        parameterModel.OverrideType(ParameterType.Enum);
                     }
                 }
 

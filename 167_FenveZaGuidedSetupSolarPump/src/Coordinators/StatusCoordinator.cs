@@ -66,7 +66,7 @@ public sealed class StatusCoordinator : CoordinatorBase, IStatusCoordinator, IDi
                         new(7, "Cleaning (7)")
                     };
                     m.OverrideMnemonicCaptionList(entries);
-                    m.OverrideType(ParameterType.Enumeration);
+                    m.OverrideType(ParameterType.Enum);
                 }
             }
 

@@ -638,14 +638,14 @@ namespace FenveZa.DeviceSupport.Devices
                 case MenuSubType.Internal:
                 case MenuSubType.UserSingle:
                 case MenuSubType.UserMultiple:
-                    return MenuType.User;
+                    return MenuType.Custom;
 
                 case MenuSubType.WpSlot:
                 case MenuSubType.Slot:
-                    return MenuType.Extended;
+                    return MenuType.Option;
 
                 default:
-                    return MenuType.Normal;
+                    return MenuType.Standard;
             }
         }
 

@@ -182,7 +182,7 @@ namespace FenveZa.DeviceSupport.Devices
                 // Normal and Administrator menus on a slotted device get the slot number as a
                 // prefix. With slot 2 and a stored "05", the result is "2.05". Slot 0 or other
                 // menu types return the stored identifier unchanged.
-                if (Device!=null && Device.SlotNumber > 0 && (Type == MenuSubType.Normal || Type == MenuSubType.Administrator))
+                if (Device!=null && Device.SlotNumber > 0 && (Type == MenuSubType.Core || Type == MenuSubType.Administrator))
                 {
                     return string.Format("{0}.{1}",Device.SlotNumber, _identifier);
                 }

@@ -631,8 +631,8 @@ namespace FenveZa.DeviceSupport.Devices
                 // A Type of 1 means Easy even for mnemonic parameters. Any other value, or no
                 // property at all, gives Mnemonic or Full.
                 return property != null
-                ? (((IConstantValueProperty)property).Value.AsInt == 1 ? ParameterType.Easy : (Mnemonic ? ParameterType.Mnemonic : ParameterType.Full))
-                : (Mnemonic ? ParameterType.Mnemonic : ParameterType.Full);
+                ? (((IConstantValueProperty)property).Value.AsInt == 1 ? ParameterType.Easy : (Mnemonic ? ParameterType.Enum : ParameterType.Numeric))
+                : (Mnemonic ? ParameterType.Enum : ParameterType.Numeric);
             }
         }
 

@@ -172,7 +172,7 @@ namespace FenveZa.DeviceSupport.Devices
                 foreach (IMenu menu in ThisDevice.Menus)
                 {
                     if ((menu.SlotNumber == Number) &&
-                        (menu.Type == MenuSubType.Setup))
+                        (menu.Type == MenuSubType.OptionSetup))
                     {
                         number = menu.Number;
                         break;

@@ -52,7 +52,7 @@ namespace FenveZa.Parameters.Serializer
             var parameter = new Parameter(menuNumber, parameterNumber, defaultValue)
             {
                 Size = bitSize,
-                Type = bitSize == 1 ? ParameterType.Bit : (format.StringParameter ? ParameterType.Mnemonic : ParameterType.Numerical)
+                Type = bitSize == 1 ? ParameterType.Bit : (format.StringParameter ? ParameterType.Enum : ParameterType.Numeric)
             };
 
             ParameterInformationTableItemFormat.UpdateParameter(parameter, format);

@@ -10,9 +10,6 @@ namespace FenveZa.Parameters.Memory
         // User save RAM
         UserSave,
         // Power-down save RAM
-        PowerDownSave,
-        // Names NvParameterData (174) uses for the two non-volatile areas
-        NVRamUserSave = UserSave,
-        NVRamPowerDown = PowerDownSave
+        PowerDownSave
     }
 }

@@ -196,6 +196,8 @@ namespace FenveZa.Parameters.Values
         ParameterWarning = OkClamped,
         ParameterWrittenToDevice = Ok,
         // The GT8 feedback view (107): a converted value whose data type could not be set.
-        TypeNotSet = FailDataType
+        TypeNotSet = FailDataType,
+        // The name the simple transfer dialog (FenveZa.Services.TransferManager.UI) uses.
+        AccessDenied = FailAccessDenied
     }
 }

@@ -215,7 +215,7 @@ namespace FenveZa.MotorSetup.MotorParametersModels.Functions
             // For a mnemonic parameter the current is stepped in tens with an offset of one: 150
             // gives 14 and 100 gives 9. Integer division drops the remainder, so 155 also gives
             // 14, and values below 10 give -1.
-            return destinationParameterType.Equals(ParameterType.Mnemonic) ? (motorValue / 10) - 1 : motorValue;
+            return destinationParameterType.Equals(ParameterType.Enum) ? (motorValue / 10) - 1 : motorValue;
         }
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace FenveZa.MotorSetup.MotorParametersModels.Functions
         private static int OverCurrentTripLevelValueFromParameter(int value, ParameterType paramType)
         {
             int returnValue;
-            if (paramType.Equals(ParameterType.Mnemonic))
+            if (paramType.Equals(ParameterType.Enum))
             {
                 // Reverses the mnemonic mapping: 14 gives 150. A current that was not a multiple
                 // of ten does not come back unchanged, so 155 returns as 150.

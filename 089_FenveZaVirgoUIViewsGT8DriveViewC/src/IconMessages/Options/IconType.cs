@@ -10,6 +10,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.IconMessages.Options
         Information,
         Tick,
         Warning,
-        Task 
+        Task,
+        InformationCircle
     }
 }

@@ -205,7 +205,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterCompare.Commands
         {
             var file = new ParameterFile();
             file.Create(OnlineSnapshotLocation);
-            file.FileType = ParameterFileType.ExportFile;
+            file.FileType = ParameterFileType.Snapshot;
             file.Classifier = drv.Classifier;
             file.Mode = drv.Mode;
             file.Model = drv.Model;

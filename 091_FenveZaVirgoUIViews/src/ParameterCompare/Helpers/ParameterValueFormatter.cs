@@ -34,7 +34,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterCompare.Helpers
 
             // Shows the raw value and then its caption. For example, value 3 with caption "Ramp"
             // gives "3 : Ramp".
-            if (parameter.Type == ParameterType.Enumerated)
+            if (parameter.Type == ParameterType.Enum)
             {
                 return string.Format("{0} : {1}", parameter.Value, parameter.MnemonicCaption);
             }

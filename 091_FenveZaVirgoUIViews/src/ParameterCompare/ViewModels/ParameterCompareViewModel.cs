@@ -277,7 +277,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterCompare.ViewModels
                 return SR.NotDefined;
             }
 
-            return !rawValue && parameter.Type == ParameterType.Enumerated
+            return !rawValue && parameter.Type == ParameterType.Enum
                 ? string.Format("{0} : {1}", parameter.Value, parameter.MnemonicCaption)
                 : parameter.Value.ToString();
         }

@@ -4,7 +4,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.ConfigPage.Questions
     using System.Linq;
     using System.Linq.Expressions;
 
-    using Common.Utils.MVVM.ViewModels;
+    using FenveZa.Common.Utils.MVVM.ViewModels;
     using DriveViewCommon.Enums;
 
     /// <summary>

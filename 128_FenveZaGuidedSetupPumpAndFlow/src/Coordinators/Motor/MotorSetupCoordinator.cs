@@ -70,11 +70,9 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Coordinators.Motor
                             CatchSpinningMotorField>().ToList();
                         break;
                     case MotorControlType.InductionWithFeedback:
-                        // With feedback, only the regulator feedforward entry is taken from the
-                        // control configuration fields. Union also drops any entry equal to one
-                        // already present.
+                        // The regulator feedforward entry is left out: no parameter of that name
+                        // is given in the tree, so only the reference clamp fields are listed.
                         parameterModels = _parameterModelFactory.Build<ReferenceClampFields>()
-                            .Union(_parameterModelFactory.Build<MotorControlConfigurationField>(MotorControlConfigurationField.RegulatorFeedforward))
                             .ToList();
                         break;
                     case MotorControlType.PermanentMagnetWithFeedback:
@@ -106,7 +104,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Coordinators.Motor
 
                 // Only the pole-count entry gets its unit replaced; the match is by name, so the
                 // change applies to whichever list was built, induction or servo.
-                foreach (var viewModel in fields.Where(viewModel => viewModel.Name == nameof(PmacParameters.NumberOfMotorPoles)))
+                foreach (var viewModel in fields.Where(viewModel => viewModel.Name == nameof(MotorServoField.NumberOfMotorPoles)))
                 {
                     viewModel.UnitSymbol = Resources.MotorParameter_NumberOfMotorPoles_Unit;
                 }
@@ -125,10 +123,10 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Coordinators.Motor
                 // default captions.
                 switch (viewModel.Name)
                 {
-                    case nameof(PmacParameters.TorquePerAmpRfcs):
+                    case nameof(MotorServoField.TorquePerAmpRfcs):
                         viewModel.Caption = Resources.ParameterCaption_Torque_Per_Amp_Kt;
                         break;
-                    case nameof(PmacParameters.Ke):
+                    case nameof(MotorServoField.Ke):
                         viewModel.Caption = Resources.ParameterCaption_Volts_Per_1000rpm_Ke;
                         break;
                 }

@@ -1,4 +1,5 @@
 using FenveZa.GuidedSetup.Shared.Attributes;
+using FenveZa.GuidedSetup.PumpAndFlow.Enums;
 
 namespace FenveZa.GuidedSetup.PumpAndFlow.Fields.PumpingMode
 {

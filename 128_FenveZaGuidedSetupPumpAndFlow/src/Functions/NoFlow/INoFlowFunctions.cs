@@ -1,5 +1,3 @@
-using FenveZa.GuidedSetup.PumpAndFlow.Factories.NoFlow.ViewModel.NoFlow;
-using FenveZa.GuidedSetup.Shared.Services.Logging;
 
 namespace FenveZa.GuidedSetup.PumpAndFlow.Functions.NoFlow
 {

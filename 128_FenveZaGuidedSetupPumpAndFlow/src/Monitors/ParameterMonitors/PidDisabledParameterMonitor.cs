@@ -1,3 +1,4 @@
+using FenveZa.SDK.Extensions.Controls.GuidedSetup.ExtensionMethods;
 using FenveZa.GuidedSetup.Shared.ExtensionMethods;
 using FenveZa.GuidedSetup.Shared.Monitors.ParameterMonitors;
 using FenveZa.GuidedSetup.PumpAndFlow.Coordinators;

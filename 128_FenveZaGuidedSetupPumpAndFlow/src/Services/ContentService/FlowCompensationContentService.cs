@@ -61,7 +61,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.ContentService
         /// Gets the title content.
         /// </summary>
         /// <value>The title content.</value>
-        public IParameterContentModel TitleContent => _parameterContentModelFactory.Build(PumpAndFlow.FlowCompensation_Title, PumpAndFlow.FlowCompensation_Description, new ContextHelpModel {ContextHelpId = "flowcompensation_FlowCompensation"});
+        public IParameterContentModel TitleContent => _parameterContentModelFactory.Build(Properties.Resources.FlowCompensation_Title, Properties.Resources.FlowCompensation_Description, new ContextHelpModel {ContextHelpId = "flowcompensation_FlowCompensation"});
 
         /// <summary>
         /// Gets the image content.

@@ -7,7 +7,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.ContentService
     /// <summary>
     /// Supplies the content for each section of the cascade page.
     /// </summary>
-    public interface ICascadeContentService : IContentService
+    public interface ICascadeContentService : IContentService, System.ComponentModel.INotifyPropertyChanged
     {
         IImageContentModel TitleContent { get; }
         IParameterContentModel AssistControlContent { get; }

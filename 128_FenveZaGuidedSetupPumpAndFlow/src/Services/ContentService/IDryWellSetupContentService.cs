@@ -7,7 +7,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.ContentService
     /// <summary>
     /// Supplies the title, the question and the parameter content for the dry-well page.
     /// </summary>
-    public interface IDryWellSetupContentService : IContentService
+    public interface IDryWellSetupContentService : IContentService, System.ComponentModel.INotifyPropertyChanged
     {
         IParameterContentModel TitleContent { get; }
         IMultipleChoiceQuestionModel DryWellRequiredQuestion { get; }

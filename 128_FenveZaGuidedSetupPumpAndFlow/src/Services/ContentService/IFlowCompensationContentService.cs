@@ -8,7 +8,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.ContentService
     /// Supplies content for the flow compensation page, including the diagram driven by
     /// FlowCompensationDiagram fields.
     /// </summary>
-    public interface IFlowCompensationContentService : IContentService
+    public interface IFlowCompensationContentService : IContentService, System.ComponentModel.INotifyPropertyChanged
 	{
         IParameterContentModel TitleContent { get; }
         IImageContentModel ImageContent { get; }

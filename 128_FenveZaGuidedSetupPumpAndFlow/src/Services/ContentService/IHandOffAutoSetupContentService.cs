@@ -8,7 +8,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.ContentService
     /// Supplies the content for the hand-off-auto page, where each question decides which of the
     /// sections that follow apply.
     /// </summary>
-    public interface IHandOffAutoSetupContentService : IContentService
+    public interface IHandOffAutoSetupContentService : IContentService, System.ComponentModel.INotifyPropertyChanged
     {
         IParameterContentModel TitleContent { get; }
         IParameterContentModel SwitchingSelection { get; }

@@ -8,7 +8,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.ContentService
     /// Supplies the text and questions for the feedback-loop thresholds page, covering the high
     /// trip limit, high sleep and low threshold.
     /// </summary>
-    public interface IPidThresholdsContentService : IContentService
+    public interface IPidThresholdsContentService : IContentService, System.ComponentModel.INotifyPropertyChanged
     {
         IParameterContentModel TitleContent { get; }
 

@@ -8,7 +8,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.ContentService
     /// Supplies the content for the pump cleaning page, from whether cleaning is needed through the
     /// cleaning phases and monitoring.
     /// </summary>
-    public interface IPumpCleanSetupContentService : IContentService
+    public interface IPumpCleanSetupContentService : IContentService, System.ComponentModel.INotifyPropertyChanged
     {
         IMultipleChoiceQuestionModel PumpCleaningRequiredQuestion { get; }
 

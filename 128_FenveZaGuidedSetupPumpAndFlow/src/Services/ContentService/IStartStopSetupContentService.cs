@@ -8,7 +8,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.ContentService
     /// Supplies the content for the start, stop and sleep page, including pipe filling, level
     /// switches and over-cycle settings.
     /// </summary>
-    public interface IStartStopSetupContentService : IContentService
+    public interface IStartStopSetupContentService : IContentService, System.ComponentModel.INotifyPropertyChanged
     {
         IParameterContentModel TitleContent { get; }
 

@@ -9,7 +9,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.ContentService
     /// Supplies the content for the flow and volume metering page, from whether a flow meter is
     /// fitted through scaling units and low-flow stop.
     /// </summary>
-    public interface IVolumeAndFlowSetupContentService : IContentService
+    public interface IVolumeAndFlowSetupContentService : IContentService, System.ComponentModel.INotifyPropertyChanged
     {
         IParameterContentModel TitleContent { get; }
 

@@ -149,7 +149,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.ContentService
                 {
                     // The parameter is forced to an unsigned type so its value can be matched
                     // against the keys of the yes/no pairs set on the next line.
-                    parameter.OverrideType(ParameterType.UnsignedLong);
+                    parameter.OverrideType(ParameterType.Unsigned);
                     // ToList takes a separate list for each parameter, so the caption list is not
                     // the repository's own sequence object.
                     parameter.OverrideMnemonicCaptionList(_contentRepository.YesNoQuestionsKeyValuePairs.ToList());

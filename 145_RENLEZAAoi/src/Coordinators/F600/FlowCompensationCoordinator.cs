@@ -142,7 +142,7 @@ namespace RENLEZA.Aoi.Coordinators.F600
                 }
 
                 tempParameter.OverrideMnemonicCaptionList(pumpRange);
-                tempParameter.OverrideType(ParameterType.MnemonicList);
+                tempParameter.OverrideType(ParameterType.Enum);
 
                 // The range is fixed when first built; a later pump type change does not rebuild
                 // this list.

@@ -80,7 +80,7 @@ namespace RENLEZA.Aoi.Coordinators.H300
                 {
                     // The type is switched to a mnemonic list so the three captions below replace
                     // the raw numeric entry.
-                    commsLostActionParameter.OverrideType(ParameterType.MnemonicList);
+                    commsLostActionParameter.OverrideType(ParameterType.Enum);
                     commsLostActionParameter.OverrideMnemonicCaptionList(new List<NullableKeyValuePair<long, string>>
                     {
                         new NullableKeyValuePair<long, string>(0, Resources.BacNetSetup_CommsLostAction_0_Mnemonic),

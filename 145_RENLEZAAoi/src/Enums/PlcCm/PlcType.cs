@@ -7,7 +7,6 @@ namespace RENLEZA.Aoi.Enums.PlcCm
     {
         None,
         Rockwell,
-        Siemens,
-        NoSelection = None
+        Siemens
     }
 }

@@ -130,7 +130,7 @@ public sealed class HomingPageViewModel : PageViewModelBase
                 // The captions are replaced before the type is changed to List, so the list shows
                 // these texts rather than the parameter's own.
                 parameterModel.OverrideMnemonicCaptionList(positiveValues);
-                parameterModel.OverrideType(ParameterType.List);
+                parameterModel.OverrideType(ParameterType.Enum);
             }
 
             var negativeModel = models.Parameters.GetParameter(HomingSetupViewHomeLimitField
@@ -145,7 +145,7 @@ public sealed class HomingPageViewModel : PageViewModelBase
                 };
 
                 negativeModel.OverrideMnemonicCaptionList(negativeValues);
-                negativeModel.OverrideType(ParameterType.List);
+                negativeModel.OverrideType(ParameterType.Enum);
             }
 
             return ParametersFactory(() => models);

@@ -229,7 +229,7 @@ namespace RENLEZA.Aoi.PageViewModels.PlcCm
 
             // The switch is forced to the enumerated type so that it shows the two captions above
             // and no longer shows a raw number.
-            brakeControlSwitch.OverrideType(FenveZa.Parameters.ParameterType.Enumerated);
+            brakeControlSwitch.OverrideType(FenveZa.Parameters.ParameterType.Enum);
             brakeControlSwitch.Caption = Resources.MechanicalBrakeControlEnableText;
         }
 
@@ -273,7 +273,7 @@ namespace RENLEZA.Aoi.PageViewModels.PlcCm
                     new NullableKeyValuePair<long, string>(1L, Resources.MechanicalBrakeControlSetupViewForcingRelease)
                 };
                 firstOrDefault.OverrideMnemonicCaptionList(mnemonicsKVPairs);
-                firstOrDefault.OverrideType(FenveZa.Parameters.ParameterType.Enumerated);
+                firstOrDefault.OverrideType(FenveZa.Parameters.ParameterType.Enum);
 
                 firstOrDefault.Caption = Resources.MechanicalBrakeControlSetupViewForcingCaption;
                 firstOrDefault.Description = Resources.MechanicalBrakeControlSetupViewForcingDescription;

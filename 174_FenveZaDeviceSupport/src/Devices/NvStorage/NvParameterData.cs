@@ -520,7 +520,7 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
                 // indexed by location within the file
                 for (var offset = 0; offset < PowerDownSave.Data1Bit.Length; offset++)
                 {
-                    IParameter par = rl.GetParameter(RAMType.NVRamPowerDown, 1, offset);
+                    IParameter par = rl.GetParameter(RAMType.PowerDownSave, 1, offset);
                     if (par != null)
                     {
                         par.Value = PowerDownSave.Data1Bit[offset];
@@ -534,7 +534,7 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
                 // indexed by location within the file
                 for (var offset = 0; offset < PowerDownSave.Data8Bit.Length; offset++)
                 {
-                    IParameter par = rl.GetParameter(RAMType.NVRamPowerDown, 8, offset);
+                    IParameter par = rl.GetParameter(RAMType.PowerDownSave, 8, offset);
                     if (par != null)
                     {
                         // The raw stored value is interpreted using the live parameter's precision
@@ -550,7 +550,7 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
                 // indexed by location within the file
                 for (var offset = 0; offset < PowerDownSave.Data16Bit.Length; offset++)
                 {
-                    IParameter par = rl.GetParameter(RAMType.NVRamPowerDown, 16, offset);
+                    IParameter par = rl.GetParameter(RAMType.PowerDownSave, 16, offset);
                     if (par != null)
                     {
                         par.Value = PValue.FromFixedPoint(PowerDownSave.Data16Bit[offset], par.Precision, par.Signed);
@@ -564,7 +564,7 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
                 // indexed by location within the file
                 for (var offset = 0; offset < PowerDownSave.Data32Bit.Length; offset++)
                 {
-                    IParameter par = rl.GetParameter(RAMType.NVRamPowerDown, 32, offset);
+                    IParameter par = rl.GetParameter(RAMType.PowerDownSave, 32, offset);
                     if (par != null)
                     {
                         par.Value = PValue.FromFixedPoint(PowerDownSave.Data32Bit[offset], par.Precision, par.Signed);
@@ -580,7 +580,7 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
                 // indexed by location within the file
                 for (var offset = 0; offset < UserSave.Data1Bit.Length; offset++)
                 {
-                    IParameter par = rl.GetParameter(RAMType.NVRamUserSave, 1, offset);
+                    IParameter par = rl.GetParameter(RAMType.UserSave, 1, offset);
                     if (par != null)
                     {
                         par.Value = UserSave.Data1Bit[offset];
@@ -594,7 +594,7 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
                 // indexed by location within the file
                 for (var offset = 0; offset < UserSave.Data8Bit.Length; offset++)
                 {
-                    IParameter par = rl.GetParameter(RAMType.NVRamUserSave, 8, offset);
+                    IParameter par = rl.GetParameter(RAMType.UserSave, 8, offset);
                     if (par != null)
                     {
                         par.Value = PValue.FromFixedPoint(UserSave.Data8Bit[offset], par.Precision, par.Signed);
@@ -608,7 +608,7 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
                 // indexed by location within the file
                 for (var offset = 0; offset < UserSave.Data16Bit.Length; offset++)
                 {
-                    IParameter par = rl.GetParameter(RAMType.NVRamUserSave, 16, offset);
+                    IParameter par = rl.GetParameter(RAMType.UserSave, 16, offset);
                     if (par != null)
                     {
                         par.Value = PValue.FromFixedPoint(UserSave.Data16Bit[offset], par.Precision, par.Signed);
@@ -622,7 +622,7 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
                 // indexed by location within the file
                 for (var offset = 0; offset < UserSave.Data32Bit.Length; offset++)
                 {
-                    IParameter par = rl.GetParameter(RAMType.NVRamUserSave, 32, offset);
+                    IParameter par = rl.GetParameter(RAMType.UserSave, 32, offset);
                     if (par != null)
                     {
                         par.Value = PValue.FromFixedPoint(UserSave.Data32Bit[offset], par.Precision, par.Signed);
@@ -834,10 +834,10 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
 
                     switch ((RAMType)rt)
                     {
-                        case RAMType.NVRamUserSave:
+                        case RAMType.UserSave:
                             UserSave.Write(effectivePar.Size, loc, parVal.UnsignedFixedPointValue);
                             break;
-                        case RAMType.NVRamPowerDown:
+                        case RAMType.PowerDownSave:
                             PowerDownSave.Write(effectivePar.Size, loc, parVal.UnsignedFixedPointValue);
                             break;
                     }
@@ -871,10 +871,10 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
             uint rawVal;
             switch ((RAMType)rt)
             {
-                case RAMType.NVRamUserSave:
+                case RAMType.UserSave:
                     rawVal = UserSave.Read(p.Size, loc);
                     break;
-                case RAMType.NVRamPowerDown:
+                case RAMType.PowerDownSave:
                     rawVal = PowerDownSave.Read(p.Size, loc);
                     break;
                 default:
@@ -922,10 +922,10 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
 
             switch ((RAMType)rt)
             {
-                case RAMType.NVRamUserSave:
+                case RAMType.UserSave:
                     UserSave.Write(p.Size, loc, value.UnsignedFixedPointValue);
                     break;
-                case RAMType.NVRamPowerDown:
+                case RAMType.PowerDownSave:
                     PowerDownSave.Write(p.Size, loc, value.UnsignedFixedPointValue);
                     break;
                 default:
@@ -1054,13 +1054,13 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
         /// </summary>
         /// <param name="source">Source object to copy from</param>
         /// <param name="type">Copy user or power down saves?</param>
-        public void CopyData(NvParameterData source, RAMType type = RAMType.NVRamPowerDown)
+        public void CopyData(NvParameterData source, RAMType type = RAMType.PowerDownSave)
         {
-            if (type == RAMType.NVRamPowerDown)
+            if (type == RAMType.PowerDownSave)
             {
                 PowerDownSave.Clone(source.PowerDownSave);
             }
-            else if (type == RAMType.NVRamUserSave)
+            else if (type == RAMType.UserSave)
             {
                 UserSave.Clone(source.UserSave);
             }
@@ -1073,7 +1073,7 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
         /// <param name="refDevice">Optional reference device - if specified, initialise all values to their minimum</param>
         public void ClearData(RAMType type, IDevice refDevice)
         {
-            if (type == RAMType.NVRamPowerDown)
+            if (type == RAMType.PowerDownSave)
             {
                 // create new power down saves
                 PowerDownSave = new NvRamData();
@@ -1082,7 +1082,7 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
                     InitialisePowerDownSaveRamArrays(refDevice);
                 }
             }
-            else if (type == RAMType.NVRamUserSave)
+            else if (type == RAMType.UserSave)
             {
                 // create new user saves
                 UserSave = new NvRamData();
@@ -1146,13 +1146,13 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
                     uint rawVal;
                     switch ((RAMType)rt)
                     {
-                        case RAMType.NVRamUserSave:
+                        case RAMType.UserSave:
                             rawVal = source.UserSave.Read(par.Size, loc);
                             // The raw bits are copied unchanged, with no rescaling, so both sides
                             // must share the same layout.
                             UserSave.Write(par.Size, loc, rawVal);
                             break;
-                        case RAMType.NVRamPowerDown:
+                        case RAMType.PowerDownSave:
                             rawVal = source.PowerDownSave.Read(par.Size, loc);
                             PowerDownSave.Write(par.Size, loc, rawVal);
                             break;
@@ -1346,7 +1346,7 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
         /// <param name="dev">Device to use to create data layout</param>
         private void InitialisePowerDownSaveRamArrays(IDevice dev)
         {
-            var subArraySizes = NvRamLocations.GetSubArraySizes(dev, RAMType.NVRamPowerDown);
+            var subArraySizes = NvRamLocations.GetSubArraySizes(dev, RAMType.PowerDownSave);
 
             // Each slot array is sized to the total of its sub-array sizes. A size of zero leaves
             // the array null, so a file of that width will not be written.
@@ -1381,7 +1381,7 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
         /// <param name="dev">Device to use to create data layout</param>
         private void InitialiseUserSaveRamArrays(IDevice dev)
         {
-            var subArraySizes = NvRamLocations.GetSubArraySizes(dev, RAMType.NVRamUserSave);
+            var subArraySizes = NvRamLocations.GetSubArraySizes(dev, RAMType.UserSave);
 
             var bitSizes = subArraySizes[1].Sum(kvp => kvp.Value);
             if (bitSizes > 0)

@@ -1,3 +1,4 @@
+using FenveZa.SDK.Extensions.Controls.GuidedSetup.ExtensionMethods;
 using FenveZa.GuidedSetup.PumpAndFlow.Coordinators;
 using FenveZa.GuidedSetup.PumpAndFlow.Fields.HandOffAuto;
 using FenveZa.GuidedSetup.Shared.ExtensionMethods;

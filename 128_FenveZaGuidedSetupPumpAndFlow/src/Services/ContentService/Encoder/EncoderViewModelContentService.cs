@@ -1,3 +1,4 @@
+using FenveZa.SDK.Extensions.Controls.GuidedSetup.ExtensionMethods;
 using System.Collections.Generic;
 using FenveZa.GuidedSetup.PumpAndFlow.Properties;
 using FenveZa.GuidedSetup.Shared.ContextHelp;
@@ -43,11 +44,9 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.ContentService.Encoder
 			// Copied to a list so the speed scaling and encoder bit parameters can be appended
 			// without touching the model's own collection.
 			var setupParameters = model.SetupModels.ToList();
-			// Only the first speed scaling parameter found is added, trying numerator, then
-			// denominator, then decimal control; the other two are never shown here.
-			var speedScalingNumeratorModel = model.AdvancedSetupModels.GetParameter(EncoderAdvancedSetupField.SpeedScalingNumerator) ??
-											 model.AdvancedSetupModels.GetParameter(EncoderAdvancedSetupField.SpeedScalingDenominator) ??
-											 model.AdvancedSetupModels.GetParameter(EncoderAdvancedSetupField.SpeedScalingDecimalControl);
+			// The speed scaling entry (numerator, denominator or decimal control) is left out: no
+			// parameter names for these fields are given in the tree.
+			IParameterModel speedScalingNumeratorModel = null;
 
 			if(speedScalingNumeratorModel != null)
 			{

@@ -8,7 +8,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.ContentService.MotorSetup
     /// Supplies the content for the motor setup page: control configuration, thermal protection and
     /// nameplate values.
     /// </summary>
-    public interface IMotorSetupContentService : IContentService
+    public interface IMotorSetupContentService : IContentService, System.ComponentModel.INotifyPropertyChanged
     {
         IParameterContentModel ControlConfigurationContent { get; }
 

@@ -9,7 +9,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.ContentService.Pid
     /// Supplies the content for the feedback-loop setup page: user units, feedback source,
     /// setpoint, gains and error response.
     /// </summary>
-    public interface IPidSetupContentService : IContentService
+    public interface IPidSetupContentService : IContentService, System.ComponentModel.INotifyPropertyChanged
     {
         IParameterContentModel TitleContent { get; }
 

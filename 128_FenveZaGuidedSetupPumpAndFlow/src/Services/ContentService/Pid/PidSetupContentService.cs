@@ -8,7 +8,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.ContentService.Pid
     using FenveZa.GuidedSetup.Shared.Models.Content;
     using FenveZa.GuidedSetup.Shared.Models.Io;
     using FenveZa.GuidedSetup.Shared.Models.Units;
-    using Ninject.Extensions.Factory;
+    using global::Ninject.Extensions.Factory;
     using Parameters;
     using FenveZa.GuidedSetup.Shared.Repositories;
     using FenveZa.GuidedSetup.Shared.Services.ContentService;

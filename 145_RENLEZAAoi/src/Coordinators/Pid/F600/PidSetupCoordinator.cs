@@ -298,7 +298,7 @@ namespace RENLEZA.Aoi.Coordinators.Pid.F600
                 if (enableModel != null)
                 {
                     enableModel.Caption = Resources.PidSetup_FixedSpeedApplication_Caption;
-                    enableModel.OverrideType(ParameterType.MultipleChoice);
+                    enableModel.OverrideType(ParameterType.Enum);
                     // The keys are reversed on purpose. Answering "Yes" to a fixed speed
                     // application writes 0 to the PID 1 enable parameter, and "No" writes 1.
                     // IsFixedFrequencyOrSpeedApplication follows the same rule: a parameter value

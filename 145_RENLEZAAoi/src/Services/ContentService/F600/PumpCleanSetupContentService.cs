@@ -132,7 +132,7 @@ namespace RENLEZA.Aoi.Services.ContentService.F600
                 // added to AutoCleaningModeModels will also show as yes/no.
                 foreach (var asd in result.Parameters)
                 {
-                    asd.OverrideType(ParameterType.MnemonicParameter);
+                    asd.OverrideType(ParameterType.Enum);
                     // ToList makes a new list for each parameter on every read, so no two
                     // parameters share one caption list instance.
                     asd.OverrideMnemonicCaptionList(_contentRepository.YesNoQuestionsKeyValuePairs.ToList());

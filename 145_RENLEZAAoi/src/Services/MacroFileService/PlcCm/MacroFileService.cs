@@ -154,7 +154,7 @@ namespace RENLEZA.Aoi.Services.MacroFileService.PlcCm
         public IMacroFileServiceResponse Export()
         {
             // The FileType is set again after Create below, in case Create resets it.
-            var file = new ParameterFile { FileType = ParameterFileType.MacroParameterFile };
+            var file = new ParameterFile { FileType = ParameterFileType.Macro };
 
             // The name is a default suggestion built from local time to the minute, e.g. "Macro
             // 2024-03-05 1407" plus the extension. Two exports in the same minute suggest the same
@@ -191,7 +191,7 @@ namespace RENLEZA.Aoi.Services.MacroFileService.PlcCm
 
             try
             {
-                file.FileType = ParameterFileType.MacroParameterFile;
+                file.FileType = ParameterFileType.Macro;
                 // Create runs before the header fields and contents are set, so those values go
                 // into the newly created file.
                 file.Create();

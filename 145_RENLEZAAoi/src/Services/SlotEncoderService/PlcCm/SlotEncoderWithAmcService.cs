@@ -130,7 +130,7 @@ public class SlotEncoderWithAmcService : SlotEncoderServiceBase, ISlotEncoderWit
         };
 
         multiTurnAlreadyConnected.OverrideMnemonicCaptionList(overrideMultiTurnAlreadyConnected);
-        multiTurnAlreadyConnected.OverrideType(ParameterType.Boolean);
+        multiTurnAlreadyConnected.OverrideType(ParameterType.Bit);
         // A fresh list is built on every rebuild and its handler is attached each time; earlier
         // lists are not unsubscribed.
         multiTurnAlreadyConnected.PropertyChanged += UpdateParamP1AbsoluteTurnsRecoveryEnable_OnPropertyChanged;

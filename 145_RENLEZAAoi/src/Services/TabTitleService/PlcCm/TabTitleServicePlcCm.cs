@@ -92,7 +92,7 @@ namespace RENLEZA.Aoi.Services.TabTitleService.PlcCm
             // by the placeholder text while unset.
             var subTitles = new List<string>
                             {
-                                _axisConfiguration.CurrentPlcType == PlcType.NoSelection ?
+                                _axisConfiguration.CurrentPlcType == PlcType.None ?
                                     Properties.Resources.AoiTabSubTitleNoValue :
                                     _axisConfiguration.CurrentPlcType.ToString(),
                                 _axisConfiguration.CurrentControlType == ControlType.NoSelection ?

@@ -36,7 +36,7 @@ namespace RENLEZA.Aoi.Services.TabVisibilityService.PlcCm
         public bool IsVisible(PageOrder tabPageOrder)
         {
             // Nothing is visible while PlcType, ControlType or MachineType is still NoSelection.
-            if (_axisConfiguration.CurrentPlcType == PlcType.NoSelection ||
+            if (_axisConfiguration.CurrentPlcType == PlcType.None ||
                 _axisConfiguration.CurrentControlType == ControlType.NoSelection ||
                 _axisConfiguration.CurrentMachineType == MachineType.NoSelection)
             {

@@ -47,7 +47,7 @@ namespace RENLEZA.Aoi.ViewModels.Encoder.PlcCm
 
             // Homing and freeze configuration is built only for the first drive port; on other
             // ports the property stays null.
-            if (encoderModel.EncoderDrivePortOrder == EncoderDrivePortOrder.FirstEncoderDrivePort)
+            if (encoderModel.EncoderDrivePortOrder == EncoderDrivePortOrder.DriveP1)
                     HomingFreezeConfigurationControlViewModel = homingFreezeConfigurationControlViewModelFactory.Build(encoderModel.FindParameterByNameFunc);
         }
 

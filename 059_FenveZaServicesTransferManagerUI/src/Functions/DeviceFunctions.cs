@@ -1,0 +1,20 @@
+using FenveZa.Devices;
+
+namespace FenveZa.Services.TransferManager.UI.Functions
+{
+    /// <summary>
+    /// Device checks the transfer dialogs use.
+    /// </summary>
+    public static class DeviceFunctions
+    {
+        /// <summary>
+        /// True when the control board identifier (Pr 11.067) ends in a digit 5-9, the ARM board, as the
+        /// firmware transfer reads it; an unread identifier counts as not ARM.
+        /// </summary>
+        public static bool IsARMProcessor(this IDevice device)
+        {
+            var parameter = device?.Parameter(11, 67);
+            return parameter != null && parameter.Value.AsUInt % 10 >= 5;
+        }
+    }
+}
