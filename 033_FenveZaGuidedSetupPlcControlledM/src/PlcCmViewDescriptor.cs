@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using FenveZa.Common.Utils;
-using FenveZa.Components.ChangeSlot.View;
 using FenveZa.Connect.Extensions;
 using FenveZa.Devices;
 using FenveZa.GuidedSetup.PlcControlledMotion.Properties;

@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Xml.Serialization;
-using FenveZa.Components.ChangeSlot.View;
-using FenveZa.Common.Products.ModuleConfiguration;
 using FenveZa.Common.Utils;
 using FenveZa.Common.Utils.MVVM.Commands;
 using FenveZa.Connect.Extensions;
@@ -15,14 +13,11 @@ using FenveZa.GuidedSetup.Shared.Services.MacroFileService;
 using FenveZa.GuidedSetup.Shared.Services.TabNavigationService;
 using FenveZa.GuidedSetup.Shared.ViewModels;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup;
-using FenveZa.Tools.ConfigService.Contracts.Objects.AppInfo;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.IO.IsolatedStorage;
 using System.Windows.Input;
-using FenveZa.Motors.Ninject.Modules;
 using FenveZa.Services.Help;
-using AlarmParameterModule = FenveZa.GuidedSetup.Shared.Modules.AlarmParameterModule;
 using FenveZa.ActivityShell.Application;
 
 namespace FenveZa.GuidedSetup.PlcControlledMotion

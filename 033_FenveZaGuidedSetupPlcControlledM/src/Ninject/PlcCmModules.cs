@@ -7,7 +7,6 @@ using FenveZa.GuidedSetup.PlcControlledMotion.Factories.Controls;
 using FenveZa.GuidedSetup.PlcControlledMotion.Factories.Encoder;
 using FenveZa.GuidedSetup.PlcControlledMotion.Factories.Encoder.Model;
 using FenveZa.GuidedSetup.PlcControlledMotion.Functions.DriveResetService;
-using FenveZa.GuidedSetup.PlcControlledMotion.Functions.EncoderSlot;
 using FenveZa.GuidedSetup.PlcControlledMotion.Helpers;
 using FenveZa.GuidedSetup.PlcControlledMotion.Initializers.ProjectInitializers.BrakeControl;
 using FenveZa.GuidedSetup.PlcControlledMotion.Initializers.ProjectInitializers.MotorControl;
@@ -97,11 +96,11 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Ninject
             // ITabTitleService gets its own instance, and that instance's lifetime follows the
             // object.
             this.Bind<ITabTitleService>().To<TabTitleService>().InParentScope();
-            this.Bind<IDriveModeService>().To<DriveModeService>().InSingletonScope();
+            this.Bind<IDriveModeService>().To<Services.DriveModeService.DriveModeService>().InSingletonScope();
             this.Bind<IDriveResetService>().To<DriveResetService>().InSingletonScope();
             // One SlotEncoderWithAmcService instance serves both interfaces.
             this.Bind<ISlotEncoderWithAmcService, ISlotEncoderService>().To<SlotEncoderWithAmcService>().InSingletonScope();
-            this.Bind<IFeedbackCoreService>().To<FeedbackCoreService>().InSingletonScope();
+            this.Bind<IFeedbackCoreService>().To<Services.FeedbackService.FeedbackCoreService>().InSingletonScope();
             this.Bind<IRtmoeService>().To<RtmoeService>().InSingletonScope();
             // Consumers must request this interface closed over exactly DriveModes and MotorType;
             // other type arguments have no binding.
@@ -109,7 +108,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Ninject
             // The qualified name selects the class in this project's Services.ContextHelpService
             // namespace.
             this.Bind<IContextHelpService>().To<Services.ContextHelpService.ContextHelpService>().InSingletonScope();
-            this.Bind<IDocumentationService>().To<DocumentationService>().InSingletonScope();
+            this.Bind<IDocumentationService>().To<Services.DocumentationService.DocumentationService>().InSingletonScope();
             this.Bind<IUnitsService>().To<UnitsService>().InSingletonScope();
             this.Bind<IEncoderPageContentService>().To<EncoderPageContentService>().InSingletonScope();
             this.Bind<IEncoderViewModelContentService>().To<EncoderViewModelContentService>().InSingletonScope();

@@ -1,5 +1,6 @@
 using AutoMapper;
 using FenveZa.Connect.Extensions;
+using SlotChangedEventArgs = FenveZa.Connect.Extensions.SlotChangedEventArgs;
 using FenveZa.Devices;
 using FenveZa.GuidedSetup.PlcControlledMotion.Configuration;
 using FenveZa.GuidedSetup.PlcControlledMotion.DataModel;

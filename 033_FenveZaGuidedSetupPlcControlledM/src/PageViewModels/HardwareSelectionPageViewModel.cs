@@ -96,26 +96,18 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
 
         private void InitializePlcTypes()
         {
-            var rockwellDataModel = new PlcSelectionDataModel(PlcType.Rockwell)
-            {
-                CommandChecked = new DelegateCommand(() => PlcChecked(rockwellDataModel)),
-                CommandUnchecked = new DelegateCommand(() => PlcUnchecked(rockwellDataModel))
-            };
-            var siemensDataModel = new PlcSelectionDataModel(PlcType.Siemens)
-            {
-                CommandChecked = new DelegateCommand(() => PlcChecked(siemensDataModel)),
-                CommandUnchecked = new DelegateCommand(() => PlcUnchecked(siemensDataModel))
-            };
-            var codesysEipDataModel = new PlcSelectionDataModel(PlcType.CodesysEip)
-            {
-                CommandChecked = new DelegateCommand(() => PlcChecked(codesysEipDataModel)),
-                CommandUnchecked = new DelegateCommand(() => PlcUnchecked(codesysEipDataModel))
-            };
-            var codesysEcatDataModel = new PlcSelectionDataModel(PlcType.CodesysEcat)
-            {
-                CommandChecked = new DelegateCommand(() => PlcChecked(codesysEcatDataModel)),
-                CommandUnchecked = new DelegateCommand(() => PlcUnchecked(codesysEcatDataModel))
-            };
+            var rockwellDataModel = new PlcSelectionDataModel(PlcType.Rockwell);
+            rockwellDataModel.CommandChecked = new DelegateCommand(() => PlcChecked(rockwellDataModel));
+            rockwellDataModel.CommandUnchecked = new DelegateCommand(() => PlcUnchecked(rockwellDataModel));
+            var siemensDataModel = new PlcSelectionDataModel(PlcType.Siemens);
+            siemensDataModel.CommandChecked = new DelegateCommand(() => PlcChecked(siemensDataModel));
+            siemensDataModel.CommandUnchecked = new DelegateCommand(() => PlcUnchecked(siemensDataModel));
+            var codesysEipDataModel = new PlcSelectionDataModel(PlcType.CodesysEip);
+            codesysEipDataModel.CommandChecked = new DelegateCommand(() => PlcChecked(codesysEipDataModel));
+            codesysEipDataModel.CommandUnchecked = new DelegateCommand(() => PlcUnchecked(codesysEipDataModel));
+            var codesysEcatDataModel = new PlcSelectionDataModel(PlcType.CodesysEcat);
+            codesysEcatDataModel.CommandChecked = new DelegateCommand(() => PlcChecked(codesysEcatDataModel));
+            codesysEcatDataModel.CommandUnchecked = new DelegateCommand(() => PlcUnchecked(codesysEcatDataModel));
 
             PlcSelectionDataModels.Reset(new List<PlcSelectionDataModel>
             {

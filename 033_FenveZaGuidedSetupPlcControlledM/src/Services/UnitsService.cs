@@ -32,7 +32,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services
     using FenveZa.SDK.Extensions.Controls.GuidedSetup.ViewModels;
     using ExtensionMethods;
     using static Helpers.CalculationHelper;
-    using static FenveZa.GuidedSetup.Shared.ExtensionMethods.ParameterModelEnumerableExtensions;
+    using FenveZa.SDK.Extensions.Controls.GuidedSetup.ExtensionMethods;
     using static FenveZa.GuidedSetup.PlcControlledMotion.ExtensionMethods.PlcControlledMotionPageBaseExtensions;
     using IParameterModel = FenveZa.SDK.Extensions.Controls.GuidedSetup.Models.IParameterModel;
 

@@ -18,6 +18,7 @@ using FenveZa.GuidedSetup.Shared.Services.DriveResetService;
 using FenveZa.GuidedSetup.Shared.Services.SleepService;
 using FenveZa.Parameters;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup;
+using FenveZa.SDK.Extensions.Controls.GuidedSetup.ExtensionMethods;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.Models;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.ViewModels;
 

@@ -1,5 +1,6 @@
 using System;
 using FenveZa.Connect.Extensions;
+using SlotChangedEventArgs = FenveZa.Connect.Extensions.SlotChangedEventArgs;
 using FenveZa.Devices;
 using FenveZa.GuidedSetup.PlcControlledMotion.Properties;
 using FenveZa.GuidedSetup.PlcControlledMotion.Services.OptionModulesService;

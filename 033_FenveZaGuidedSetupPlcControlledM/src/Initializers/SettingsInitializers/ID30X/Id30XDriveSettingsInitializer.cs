@@ -4,6 +4,7 @@ using FenveZa.GuidedSetup.Shared.Initializers;
 using FenveZa.GuidedSetup.Shared.Initializers.SettingsInitializers;
 using FenveZa.GuidedSetup.Shared.StaticWrappers;
 using System;
+using Enum = System.Enum;
 using FenveZa.Parameters.Values;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.Repositories;
 
