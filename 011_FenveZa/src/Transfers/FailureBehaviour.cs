@@ -15,6 +15,6 @@ namespace FenveZa.Transfers
         FailOnConsecutive,
         // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
         Abort = FailImmediately,
-        StepThroughEachParameter
+        StepThroughEachParameter = 4
     }
 }

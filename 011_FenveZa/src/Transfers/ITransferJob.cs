@@ -43,7 +43,7 @@ namespace FenveZa.Transfers
         ParameterUpload = ParameterTransfer,
         Single = ParameterTransfer,
         CustomMenuDownload = FileTransfer,
-        Merge,
+        Merge = 8,
         // Names the simple transfer dialog and file opener (FenveZa.Services.TransferManager.UI) use.
         Parameter = ParameterTransfer,
         File = FileTransfer,
@@ -144,9 +144,9 @@ namespace FenveZa.Transfers
         Finished = Completed,
         Aborted = Cancelled,
         // A running compound job that finishes its current step and then stops; a job that is starting; a job that failed.
-        FinishRunning,
-        Initialising,
-        Failed
+        FinishRunning = 9,
+        Initialising = 10,
+        Failed = 11
     }
 
     /// <summary>
@@ -189,7 +189,7 @@ namespace FenveZa.Transfers
         Unknown = None,
         Pending = None,
         // The result of a job the user declined or cancelled mid-file: its outcome on the device is not known.
-        Uncertain,
+        Uncertain = 5,
         // Names the drive upload command and online resolver (FenveZa.Virgo.Project.Drives) use.
         Received = Completed,
         Cancel = Cancelled,
@@ -222,7 +222,7 @@ namespace FenveZa.Transfers
         // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
         Auto = Default,
         Preferred = Default,
-        BinaryFileOnly,
+        BinaryFileOnly = 4,
         // The name the simple transfer dialog (FenveZa.Services.TransferManager.UI) uses.
         Individual = SingleParameters
     }
@@ -275,7 +275,7 @@ namespace FenveZa.Transfers
         DriveDataCorrupt = InvalidParameterFile,
         ProductDifferent = DriveDerivativeMismatch,
         DriveMustBeDisabled = DriveActive,
-        DriveNotInHostMode
+        DriveNotInHostMode = 9
     }
 
     /// <summary>

@@ -96,7 +96,7 @@ namespace FenveZa.Comms.UI.ConnectionHelpers
             // OnProtocol is not assigned here.
             if (EthernetSettings.SelectedProtocol && RtuSettings.SelectedProtocol)
             {
-                networkExplorerArg.OnProtocol = NetworkExplorerArguments.T_EXPLORE.BOTH;
+                networkExplorerArg.OnProtocol = NetworkExplorerArguments.T_EXPLORE.RTU_ETHERNET;
             }
             else
             {
@@ -153,7 +153,7 @@ namespace FenveZa.Comms.UI.ConnectionHelpers
             networkExplorerArg.RTUArguments = nerArg;
             if (EthernetSettings.SelectedProtocol && RtuSettings.SelectedProtocol)
             {
-                networkExplorerArg.OnProtocol = NetworkExplorerArguments.T_EXPLORE.BOTH;
+                networkExplorerArg.OnProtocol = NetworkExplorerArguments.T_EXPLORE.RTU_ETHERNET;
             }
             else
             {

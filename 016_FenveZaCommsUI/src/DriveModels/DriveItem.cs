@@ -38,13 +38,13 @@ namespace FenveZa.Comms.UI.DriveModels
 
                 switch (deviceStatus)
                 {
-                    case DeviceStatus.NotSupported:
+                    case DeviceStatus.Unsupported:
                         return PackUriHelper.CreateAssemblyRelativeUri("/Images/drive-state-unsupported-64.png");
                     case DeviceStatus.BootLoader:
                         return PackUriHelper.CreateAssemblyRelativeUri("/Images/drive-NoState.png");
                     case DeviceStatus.NoComms:
                         return PackUriHelper.CreateAssemblyRelativeUri("/Images/drive-state-nocomms-64.png");
-                    case DeviceStatus.InhibitRed:
+                    case DeviceStatus.Inhibited:
                         return PackUriHelper.CreateAssemblyRelativeUri("/Images/drive-state-inhibit-red-64.png");
                     case DeviceStatus.Ready:
                         return PackUriHelper.CreateAssemblyRelativeUri("/Images/drive-state-ready.png");
@@ -56,23 +56,23 @@ namespace FenveZa.Comms.UI.DriveModels
                         return PackUriHelper.CreateAssemblyRelativeUri("/Images/drive-state-run-64.png");
                     case DeviceStatus.SupplyLoss:
                         return PackUriHelper.CreateAssemblyRelativeUri("/Images/drive-state-supply-loss-64.png");
-                    case DeviceStatus.Decelerating:
+                    case DeviceStatus.Deceleration:
                         return PackUriHelper.CreateAssemblyRelativeUri("/Images/drive-state-deceleration-64.png");
-                    case DeviceStatus.DCInjection:
+                    case DeviceStatus.DcInjection:
                         return PackUriHelper.CreateAssemblyRelativeUri("/Images/drive-state-dcInjection-64.png");
-                    case DeviceStatus.PositionLock:
+                    case DeviceStatus.Position:
                         return PackUriHelper.CreateAssemblyRelativeUri("/Images/drive-state-position-64.png");
-                    case DeviceStatus.Tripped:
+                    case DeviceStatus.Trip:
                         return PackUriHelper.CreateAssemblyRelativeUri("/Images/drive-state-trip-64.png");
-                    case DeviceStatus.Disabled:
+                    case DeviceStatus.Off:
                         return PackUriHelper.CreateAssemblyRelativeUri("/Images/drive-state-off-64.png");
-                    case DeviceStatus.HandMode:
+                    case DeviceStatus.Hand:
                         return PackUriHelper.CreateAssemblyRelativeUri("/Images/drive-state-hand-64.png");
-                    case DeviceStatus.AutoMode:
+                    case DeviceStatus.Auto:
                         return PackUriHelper.CreateAssemblyRelativeUri("/Images/drive-state-auto-64.png");
-                    case DeviceStatus.HeatMode:
+                    case DeviceStatus.Heat:
                         return PackUriHelper.CreateAssemblyRelativeUri("/Images/drive-state-heat-64.png");
-                    case DeviceStatus.Undervoltage:
+                    case DeviceStatus.UnderVoltage:
                         return PackUriHelper.CreateAssemblyRelativeUri("/Images/drive-state-under-voltage-64.png");
                     default:
                         return PackUriHelper.CreateAssemblyRelativeUri("/Images/drive-state-ready.png");
@@ -119,7 +119,7 @@ namespace FenveZa.Comms.UI.DriveModels
                 {
                     case SortBy.Protocol:
 
-                        if ((((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Protocol.Value) == Protocol.T_PROTOCOL.E_RTU)
+                        if ((((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Protocol.Value) == Protocol.T_PROTOCOL.RTU)
                         {
 
                             // The COM port is part of the title, so each port forms its own group.
@@ -127,7 +127,7 @@ namespace FenveZa.Comms.UI.DriveModels
                             
                         }
 
-                        if ((((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Protocol.Value) == Protocol.T_PROTOCOL.E_MODBUS_RTU)
+                        if ((((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Protocol.Value) == Protocol.T_PROTOCOL.ETHERNET)
                         {
                             return Strings.SR.EthernetString;
                         }
@@ -157,13 +157,13 @@ namespace FenveZa.Comms.UI.DriveModels
                 // Protocols other than the two below give an empty address.
                 var address = "";
 
-                if ((((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Protocol.Value) == Protocol.T_PROTOCOL.E_RTU)
+                if ((((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Protocol.Value) == Protocol.T_PROTOCOL.RTU)
                 {
                     address = String.Format(Strings.SR.COMString,
                         ((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Protocol.ComPort,
                         ((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Address.PrimaryAddressAsString);
                 }
-                else if ((((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Protocol.Value) == Protocol.T_PROTOCOL.E_MODBUS_RTU)
+                else if ((((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Protocol.Value) == Protocol.T_PROTOCOL.ETHERNET)
                 {
                     address = ((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Address.PrimaryAddressAsString;  
                 }

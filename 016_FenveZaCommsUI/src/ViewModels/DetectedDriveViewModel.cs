@@ -32,7 +32,7 @@ namespace FenveZa.Comms.UI.ViewModels {
                     case Protocol.T_PROTOCOL.RTU: {
                         return "COM" + Drive.CommsDiscoveredDrive.Protocol.ComPort + ":" + Drive.CommsDiscoveredDrive.Address.PrimaryAddressAsString;
                     }
-                    case Protocol.T_PROTOCOL.EoIP: {
+                    case Protocol.T_PROTOCOL.ETHERNET: {
                         return CommsAddress.IPAddress;
                     }
                     default: {

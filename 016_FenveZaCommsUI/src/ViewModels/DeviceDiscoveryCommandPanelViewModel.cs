@@ -101,7 +101,7 @@ namespace FenveZa.Comms.UI.ViewModels
             string description;
             // Serial lines show their port and baud rate. Any other protocol is labelled as
             // Ethernet.
-            if (protocol.Value == Protocol.T_PROTOCOL.PROTOCOL_COMMS)
+            if (protocol.Value == Protocol.T_PROTOCOL.RTU)
             {
                 description = string.Format(SR.Discovery_scanProtocol, protocol.ComPort, protocol.BaudRate);
             }
@@ -190,7 +190,7 @@ namespace FenveZa.Comms.UI.ViewModels
         private void RunDiscovery()
         {
             DiscoverySearchText = "Running...";
-            _deviceDiscovery.StartDiscovery(null, DiscoveryOptions.Passive, DeviceMonitoringOptions.PollForStateChange | DeviceMonitoringOptions.ListenForNetworkEvents);
+            _deviceDiscovery.StartDiscovery(null, DiscoveryOptions.UseLastResults, DeviceMonitoringOptions.MonitorDeviceStatus | DeviceMonitoringOptions.MonitorDevicePresence);
         }
 
         #endregion // Commands Helper Methods

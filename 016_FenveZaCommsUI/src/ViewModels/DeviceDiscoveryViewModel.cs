@@ -226,10 +226,10 @@ namespace FenveZa.Comms.UI.ViewModels
             {
                 // Only drives with status DiscoveredUnconfigured are counted. Discovery starts
                 // only when that count is zero, the setting is on and no scan is running.
-                if (_deviceDiscovery.DiscoveredDrives.Count(x => x.DriveDiscoveredStatus == DriveDiscoveryStatus.DiscoveredUnconfigured) == 0 && ScanOnStart)
+                if (_deviceDiscovery.DiscoveredDrives.Count(x => x.DriveDiscoveredStatus == DriveDiscoveryStatus.Unconfigured) == 0 && ScanOnStart)
                 {
                     _deviceDiscovery.StartDiscovery(null,
-                    DiscoveryOptions.BuiltIn, DeviceMonitoringOptions.All);
+                    DiscoveryOptions.Default, DeviceMonitoringOptions.MonitorAll);
                 }
 
             }
@@ -341,7 +341,7 @@ namespace FenveZa.Comms.UI.ViewModels
             SelectedDrive = currentNavDrive;
 
             //Check to see if drive is favourited, i.e. not unconfigured, if it is then mark as favourite - gives precendence to configured drives
-            if (currentNavDrive.DiscoveredAndMonitoredDrive.DriveDiscoveredStatus == DriveDiscoveryStatus.DiscoveredConfigured)
+            if (currentNavDrive.DiscoveredAndMonitoredDrive.DriveDiscoveredStatus == DriveDiscoveryStatus.Discovered)
             {
                 // Cleared first so that SetAsFavouriteExecute always starts from a non-favourite
                 // state.
@@ -399,7 +399,7 @@ namespace FenveZa.Comms.UI.ViewModels
             {
                 navDrive.SortByType = SelectedSortByOption.SortBy;
                 // Configured drives start as favourites, and unconfigured ones do not.
-                navDrive.IsFavourite = discoveredAndMonitoredDrive.DriveDiscoveredStatus == DriveDiscoveryStatus.DiscoveredConfigured;
+                navDrive.IsFavourite = discoveredAndMonitoredDrive.DriveDiscoveredStatus == DriveDiscoveryStatus.Discovered;
 
                 //Unregister and register
                 navDrive.NavigationDriveUpdated -= OnNavigationDriveUpdated;

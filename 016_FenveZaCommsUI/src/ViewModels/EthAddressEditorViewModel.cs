@@ -176,7 +176,7 @@ namespace FenveZa.Comms.UI.ViewModels
             _deferredPing = DeferredAction.Create(PingCheck);
             Warnings = new ObservableCollection<string>();
 
-            FenveZa.CommsServer.CommsAddress address = _drive.CommsDiscoveredDrive.Address;
+            FenveZa.Connection.CommsAddress address = _drive.CommsDiscoveredDrive.Address;
             MACAddress = address.MACAddress;
 
             // IP Address
@@ -185,7 +185,7 @@ namespace FenveZa.Comms.UI.ViewModels
             // current address is outside the PC's subnet; otherwise the current address is kept.
             if (!PcInterface.DhcpEnabled && !PcInterface.IsOnSameSubnet(CurrentIpAddress)) {
                 // Find a address that works
-                CommsAddress usableAddress = SuggestedAddress != null && PcInterface.IsOnSameSubnet(SuggestedAddress) ? new CommsAddress(SuggestedAddress) : new CommsAddress(PcInterface.LowestUsableNetworkAddress); //default to lowest if nothing suggested
+                CommsAddress usableAddress = SuggestedAddress != null && PcInterface.IsOnSameSubnet(SuggestedAddress) ? new CommsAddress(SuggestedAddress, 0) : new CommsAddress(PcInterface.LowestUsableNetworkAddress, 0); //default to lowest if nothing suggested
                 // Each rejected candidate may cost a ping, so the search is limited to five
                 // seconds.
                 DateTime addressTimeout = DateTime.Now.AddSeconds(5);
@@ -322,7 +322,7 @@ namespace FenveZa.Comms.UI.ViewModels
                     _updater.StatusChanged += UpdaterOnStatusChanged;
                     _updater.Completed += UpdaterOnCompleted;
                     Working = true;
-                    _updater.UpdateAddress(AddressUpdateOptions.Permanent, _drive.PcNetworkInterface.Interface, macAddress, DhcpEnabled, IpAddress, Netmask, Gateway);
+                    _updater.UpdateAddress(AddressUpdateOptions.UpdateAndCheck, _drive.PcNetworkInterface.Interface, macAddress, DhcpEnabled, IpAddress, Netmask, Gateway);
                 }
                 catch (Exception)
                 {
@@ -353,12 +353,12 @@ namespace FenveZa.Comms.UI.ViewModels
 
         private void UpdaterOnStatusChanged(object sender, AddressUpdateStatusChangedEventArgs addressUpdateStatusChangedEventArgs) {
             switch (addressUpdateStatusChangedEventArgs.Status) {
-                case AddressUpdateStatus.DeletingObsolete: {
+                case AddressUpdateStatus.Starting: {
                     UpdateStatus = AddressUpdater.Updating;
                     break;
                 }
-                case AddressUpdateStatus.UploadingFile: 
-                case AddressUpdateStatus.UploadingFileFailed: 
+                case AddressUpdateStatus.WaitingForReinit: 
+                case AddressUpdateStatus.WaitingForReinitAndResponse: 
                 {
                     UpdateStatus = AddressUpdater.Updating;
                     break;
@@ -388,7 +388,7 @@ namespace FenveZa.Comms.UI.ViewModels
                     JobDone(this, EventArgs.Empty);
                 }
 
-            } else if (addressUpdateCompletedEventArgs.Result == AddressUpdateResult.UploadSuccessButNoResponse)
+            } else if (addressUpdateCompletedEventArgs.Result == AddressUpdateResult.FailedTimeout)
             {
                 UpdateStatus = AddressUpdater.UpdateNoResponse;
                 // Must follow UpdateStatus, whose setter hides the button.
@@ -464,7 +464,7 @@ namespace FenveZa.Comms.UI.ViewModels
                 _log.Warn("Failed to get node config from device, falling back to assumed settings.");
 
                 FenveZa.CommsServer.DiscoveredDrive driveToUpdate = _drive.CommsDiscoveredDrive;
-                var newAddress = FenveZa.CommsServer.CommsAddress.CreateIPAddressWithOption(IpAddress.ToString(), 0);
+                var newAddress = FenveZa.Connection.CommsAddress.CreateIPAddressWithOption(IpAddress.ToString(), 0);
                 newAddress.DhcpEnabled = DhcpEnabled;
                 newAddress.DhcpAcquired = DhcpEnabled;
                 newAddress.Netmask = Netmask.ToString();

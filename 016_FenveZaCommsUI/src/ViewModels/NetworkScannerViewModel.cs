@@ -31,10 +31,10 @@ namespace FenveZa.Comms.UI.ViewModels
 	/// </para>
 	/// <para>
 	/// AutoClose
-	/// WhenAllNodesFound = Close automatically after all unconfigured nodes have been found.
+	/// CloseOnSuccess (WhenAllNodesFound) = Close automatically after all unconfigured nodes have been found.
 	///								Closing will not occur if there are unreachable nodes.
-	/// AfterScanCompletes = Close automatically after the scan completes.
-	/// Manual = Dialog will not be closed automatically.
+	/// CloseOnSuccessAndWarnings (AfterScanCompletes) = Close automatically after the scan completes.
+	/// NoClose (Manual) = Dialog will not be closed automatically.
 	/// </para>
 	/// <para>
 	/// UiMode = Default (Default), ProgressAndCountToolTipOnly
@@ -370,7 +370,7 @@ namespace FenveZa.Comms.UI.ViewModels
 					// Early accept works by cancelling the scan. DiscoveryOnDiscoveryCompleted
 					// calls OnOk again once the scan ends, but only when AllowSelectionOfDevices
 					// is false.
-					AutoClose = NetworkScannerAutoCloseMode.AfterScanCompletes;
+					AutoClose = FenveZa.Services.Discovery.UI.NetworkScannerAutoCloseMode.CloseOnSuccessAndWarnings;
 					_earlyAcceptWanted = true;
 					Stop();
 				}
@@ -412,7 +412,7 @@ namespace FenveZa.Comms.UI.ViewModels
 		private void EditSettings()
 		{
 			// Opening the settings turns auto-close off, so the dialog stays open after a rescan.
-			AutoClose = NetworkScannerAutoCloseMode.Manual;
+			AutoClose = FenveZa.Services.Discovery.UI.NetworkScannerAutoCloseMode.NoClose;
 			var settingsDialog = new DiscoverySettingsDialog(DiscoverySettings);
 			settingsDialog.ShowApplyAndScanForDrivesButton = false;
 			if (settingsDialog.ShowDialog() == true)
@@ -480,7 +480,7 @@ namespace FenveZa.Comms.UI.ViewModels
 		{
 			if (e.ChangedButton == MouseButton.Left && e.ButtonState == MouseButtonState.Pressed)
 			{
-				AutoClose = NetworkScannerAutoCloseMode.Manual;
+				AutoClose = FenveZa.Services.Discovery.UI.NetworkScannerAutoCloseMode.NoClose;
 			}
 
 			// Only Ctrl plus a double right-click enables selection. The property has no change
@@ -492,7 +492,7 @@ namespace FenveZa.Comms.UI.ViewModels
 			}
 
 			AllowSelectionOfDevices = true;
-			AutoClose = NetworkScannerAutoCloseMode.Manual;
+			AutoClose = FenveZa.Services.Discovery.UI.NetworkScannerAutoCloseMode.NoClose;
 			RaisePropertyChanged("AllowSelectionOfDevices");
 		}
 
@@ -539,7 +539,7 @@ namespace FenveZa.Comms.UI.ViewModels
 				scanTask.Reset();
 			}
 
-			bool started = _discovery.StartDiscovery(DiscoverySettings, DiscoveryOptions.None, DeviceMonitoringOptions.None);
+			bool started = _discovery.StartDiscovery(DiscoverySettings, FenveZa.Services.Discovery.DiscoveryOptions.Default, FenveZa.Services.Discovery.DeviceMonitoringOptions.NoMonitor);
 			if (!started)
 			{
 				// On a failed start, no completion event is expected, so the state shows the error
@@ -605,11 +605,11 @@ namespace FenveZa.Comms.UI.ViewModels
 			{
 				// Configuration selection changes are NOT allowed and
 				// the scan was completed fully OR the results were accepted early - close the dialog
-				if (AutoClose == NetworkScannerAutoCloseMode.AfterScanCompletes)
+				if (AutoClose == FenveZa.Services.Discovery.UI.NetworkScannerAutoCloseMode.CloseOnSuccessAndWarnings)
 				{
 					OnOk();
 				}
-				else if (AutoClose == NetworkScannerAutoCloseMode.WhenAllNodesFound)
+				else if (AutoClose == FenveZa.Services.Discovery.UI.NetworkScannerAutoCloseMode.CloseOnSuccess)
 				{
 					// Scan completed - found at least 1 unconfigured drive and no unreachable nodes
 					if (Drives.Any() && !UnreachableDrives.Any())
@@ -620,13 +620,13 @@ namespace FenveZa.Comms.UI.ViewModels
 
 				// Reset after the checks above so that later scans in the same dialog never close
 				// it on their own.
-				AutoClose = NetworkScannerAutoCloseMode.Manual;	// Always do this after the code above
+				AutoClose = FenveZa.Services.Discovery.UI.NetworkScannerAutoCloseMode.NoClose;	// Always do this after the code above
 			}
 			else if (_discovery.WasDiscoveryCancelled)
 			{
 				// A scan the user cancelled turns off auto-close for the rest of the dialog's
 				// life.
-				AutoClose = NetworkScannerAutoCloseMode.Manual;
+				AutoClose = FenveZa.Services.Discovery.UI.NetworkScannerAutoCloseMode.NoClose;
 			}
 
 			// Command states depend on the discovery service, so the UI is asked to re-query
@@ -878,13 +878,13 @@ namespace FenveZa.Comms.UI.ViewModels
 		/// Gets or sets a value indicating whether to close scanning dialog automatically
 		/// when all nodes have been found, or the scan has completed.
 		/// </summary>
-		public NetworkScannerAutoCloseMode AutoClose { get; set; }
+		public FenveZa.Services.Discovery.UI.NetworkScannerAutoCloseMode AutoClose { get; set; }
 
 		/// <summary>
 		/// Gets or sets initial UI mode
 		/// Default = Default.
 		/// </summary>
-		public NetworkScannerUiMode UiMode { get; set; }
+		public FenveZa.Services.Discovery.UI.NetworkScannerUiMode UiMode { get; set; }
 
 		/// <summary>
 		/// Gets or sets the discovery settings to use for scanning.

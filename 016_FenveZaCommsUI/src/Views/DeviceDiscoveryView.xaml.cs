@@ -89,9 +89,9 @@ namespace FenveZa.Comms.UI.Views
                         // Do not procceed with showing the right hand side of the screen
                         // if the drive is STND in Bootload mode or in AutoConfig mode
                         if (driveItem.DiscoveredAndMonitoredDrive.DeviceStatus ==
-                            StatusText.Status.LimitedStatusStandardDriveInBootloaderMode ||
+                            FenveZa.Services.Discovery.DeviceStatus.BootLoader ||
                             driveItem.DiscoveredAndMonitoredDrive.DeviceStatus ==
-                            StatusText.Status.LimitedStatusDriveInAutoConfigMode)
+                            FenveZa.Services.Discovery.DeviceStatus.AutoConfig)
                         {
                             return;
                         }

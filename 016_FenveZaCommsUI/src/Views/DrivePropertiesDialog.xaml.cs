@@ -19,6 +19,7 @@ namespace FenveZa.Comms.UI.Views
 
     using T_BAUD_RATE = FenveZa.CommsServer.BaudRate.T_BAUD_RATE;
     using T_PROTOCOL = FenveZa.CommsServer.Protocol.T_PROTOCOL;
+    using CommsAddress = FenveZa.Connection.CommsAddress;
 
     #region Public Classes and Structures
 
@@ -674,7 +675,7 @@ namespace FenveZa.Comms.UI.Views
                     // was used.
                     if (this.ScanForDrives)
                     {
-                        this._deviceDiscovery.StartDiscovery(null, DiscoveryOptions.QuickDiscoveryOfDrive, DeviceMonitoringOptions.Normal);
+                        this._deviceDiscovery.StartDiscovery(null, DiscoveryOptions.UseLastResults, DeviceMonitoringOptions.MonitorDeviceStatus);
                     }
                 }
                 else

@@ -12,6 +12,6 @@ namespace FenveZa.Services.UI.Views
         IncompatibleDevice,
         // Names 078's DeviceViewData sets: the mode does not fit; the drive's online state does not fit the view's data mode.
         Incompatiable = IncompatibleMode,
-        Offline
+        Offline = 5
     }
 }

@@ -10,9 +10,9 @@ namespace FenveZa.Setup.Tools {
 		Node = LogicalOnly,
 		Logical = LogicalOnly,
 		// Kinds only the tools themselves name; no reader tells them apart.
-		Document,
-		Listing,
-		Maintenance,
+		Document = 17,
+		Listing = 18,
+		Maintenance = 19,
 		Slot,
 		Docking,
 		Dockable,

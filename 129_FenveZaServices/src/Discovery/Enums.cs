@@ -119,21 +119,29 @@ namespace FenveZa.Services.Discovery
         /// <summary>
         /// Kept from a previous discovery, waiting to be found again by this run.
         /// </summary>
-        AutoDiscoverResume,
+        AutoDiscoverResume = 10,
         /// <summary>
         /// The device answers.
         /// </summary>
-        Reachable,
+        Reachable = 11,
         /// <summary>
         /// The device does not answer.
         /// </summary>
-        Unreachable,
+        Unreachable = 12,
         /// <summary>
         /// Devices were found by the discovery run.
         /// </summary>
-        DevicesFound,
+        DevicesFound = 13,
         // The name the drive import list (FenveZa.Virgo.Project.Drives) uses for a drive the discovery found.
-        Active = Discovered
+        Active = Discovered,
+        /// <summary>
+        /// A drive the user took off the favourites in the device discovery view (FenveZa.Comms.UI).
+        /// </summary>
+        Ignore = 20,
+        /// <summary>
+        /// The PC has not tested its connection to the drive yet; the drive can still be identified (FenveZa.Comms.UI).
+        /// </summary>
+        HostNotTestedOn = 21
     }
 
     /// <summary>
@@ -202,7 +210,12 @@ namespace FenveZa.Services.Discovery
         DeviceStatus_Heat = Heat,
         DeviceStatus_UnderVoltage = UnderVoltage,
         // The name the drive import list (FenveZa.Virgo.Project.Drives) uses for a drive that does not answer.
-        Offline = NoComms
+        Offline = NoComms,
+        /// <summary>
+        /// Limited states the device discovery view (FenveZa.Comms.UI) shows no details for: drive in boot-loader mode, drive in auto-configuration mode.
+        /// </summary>
+        BootLoader = -5,
+        AutoConfig = -6
     }
 
     /// <summary>
