@@ -157,7 +157,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion
             {
                 // Parameters are committed before Reload. The page is captured first because
                 // Reload moves to the start tab, and GoToTab returns to it afterwards.
-                Parameters.Commit();
+                Parameters.CommitOnlyModified();
                 IPageDescriptor currentPage = _tabNavigationService.SelectedTabItem.TabPageOrder;
                 Reload();
                 _tabNavigationService.SetTabVisibility();

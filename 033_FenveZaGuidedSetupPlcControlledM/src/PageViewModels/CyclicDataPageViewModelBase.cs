@@ -1,4 +1,5 @@
 using AutoMapper;
+using FenveZa.ActivityShell.Application.Systems;
 using FenveZa.Connect.Extensions;
 using SlotChangedEventArgs = FenveZa.Connect.Extensions.SlotChangedEventArgs;
 using FenveZa.Devices;
@@ -11,7 +12,6 @@ using FenveZa.GuidedSetup.PlcControlledMotion.Services.OptionModulesService;
 using FenveZa.GuidedSetup.Shared.DataModel;
 using FenveZa.GuidedSetup.Shared.Enums;
 using FenveZa.GuidedSetup.Shared.Events;
-using FenveZa.GuidedSetup.Shared.Extensions;
 using FenveZa.GuidedSetup.Shared.Factories;
 using FenveZa.GuidedSetup.Shared.Models;
 using FenveZa.GuidedSetup.Shared.Models.Content;
@@ -70,7 +70,7 @@ public abstract partial class CyclicDataPageViewModelBase : PageViewModelBase
         _errorService = errorService;
         _dataRepository = dataRepository;
         NonEditingParametersModel = new ObservableCollection<CyclicDataModel>();
-        _errorServiceKey = ErrorServiceKey.OptionModuleDevicesGuidedSetupErrorService;
+        _errorServiceKey = ErrorServiceKey.MissingSelectedEthernetDevice;
         ErrorDisplayViewModel = errorDisplayViewModelFactory.CreateErrorDisplayViewModel();
         ErrorDisplayViewModel.Initialize(_errorServiceKey);
         // Null when no primary option module is selected or the selected one has no slot device.

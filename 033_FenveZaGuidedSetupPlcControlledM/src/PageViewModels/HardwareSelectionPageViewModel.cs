@@ -18,7 +18,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
-using static FenveZa.GuidedSetup.Shared.ExtensionMethods.DevicesExtensions;
 
 namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
 {

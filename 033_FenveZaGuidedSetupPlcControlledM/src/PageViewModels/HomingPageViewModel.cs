@@ -26,8 +26,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System;
-using FenveZa.GuidedSetup.PlcControlledMotion.Factories.ViewModels.Content.Io;
-using FenveZa.GuidedSetup.Shared.Models.Io.Side;
+using Enum = System.Enum;
 
 namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
 {
@@ -130,7 +129,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
                     new(1, Resources.HomingLimitSourceSelectionHardStopDetector),
                     new(2, Resources.HomingLimitSourceSelectionPositiveHardwareLimit)
                 });
-                positiveLimitSelectorParameter?.OverrideType(ParameterType.Select);
+                positiveLimitSelectorParameter?.OverrideType(ParameterType.Enum);
 
                 IParameterModel negativeLimitSelectorParameter =
                     parameterContentModel.Parameters.GetParameter(HomingSetupViewHomeLimitField
@@ -141,7 +140,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
                     new(1, Resources.HomingLimitSourceSelectionHardStopDetector),
                     new(2, Resources.HomingLimitSourceSelectionNegativeHardwareLimit)
                 });
-                negativeLimitSelectorParameter?.OverrideType(ParameterType.Select);
+                negativeLimitSelectorParameter?.OverrideType(ParameterType.Enum);
 
                 return ProcessParameters(() => parameterContentModel);
             }

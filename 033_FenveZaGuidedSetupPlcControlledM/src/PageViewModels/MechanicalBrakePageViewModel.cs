@@ -271,8 +271,8 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
                     case DriveModes.OpenLoop:
                         return new BitmapImage(PackUriHelper.CreateAssemblyRelativeUri("/Assets/BrakeDiagramOpenLoop.png"));
 
-                    case DriveModes.ClosedLoop:
-                    case DriveModes.Regenerative:
+                    case DriveModes.RfcA:
+                    case DriveModes.Regen:
                         return new BitmapImage(PackUriHelper.CreateAssemblyRelativeUri("/Assets/BrakeDiagramClosedLoop.png"));
                 }
 
@@ -380,7 +380,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
         {
             var modelParameters = _parameterModelFactory.Build<T>().ToList();
             // Groups are built with empty title and description and no help model.
-            var contentModel = _parameterContentModelFactory.Build(modelParameters, "", "", helpModel: default);
+            var contentModel = _parameterContentModelFactory.Build(modelParameters, "", "", contextHelp: default);
 
             return contentModel;
         }
@@ -428,7 +428,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
                 }
                 else
                 {
-                    var contentModel = _parameterContentModelFactory.Build(new[] { modelParameter }, "", "", helpModel: default);
+                    var contentModel = _parameterContentModelFactory.Build(new[] { modelParameter }, "", "", contextHelp: default);
                     var contentViewModel = _mapper.Map<IParameterContentViewModel>(contentModel);
 
                     modelsOut.Add(new()

@@ -2,7 +2,6 @@ using FenveZa.GuidedSetup.PlcControlledMotion.Configuration;
 using FenveZa.GuidedSetup.PlcControlledMotion.Properties;
 using FenveZa.GuidedSetup.PlcControlledMotion.Services;
 using FenveZa.GuidedSetup.Shared.Enums;
-using FenveZa.GuidedSetup.Shared.ObjectModel.Mvvm;
 using FenveZa.GuidedSetup.Shared.Services.AggregateService;
 using FenveZa.GuidedSetup.Shared.Services.FeedbackService;
 using FenveZa.GuidedSetup.Shared.Settings;
@@ -16,7 +15,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using FenveZa.GuidedSetup.PlcControlledMotion.Factories;
-using FenveZa.GuidedSetup.Shared.Services.ValidationService;
 
 namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
 {

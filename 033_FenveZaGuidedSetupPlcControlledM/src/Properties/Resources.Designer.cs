@@ -706,5 +706,47 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Properties {
                 return ResourceManager.GetString("ViewToolTip", resourceCulture);
             }
         }
+        
+        public static string UnitsConfigUserUnits {
+            get {
+                return ResourceManager.GetString("UnitsConfigUserUnits", resourceCulture);
+            }
+        }
+        
+        public static string EgbAmcMasterInvertCaption {
+            get {
+                return ResourceManager.GetString("EgbAmcMasterInvertCaption", resourceCulture);
+            }
+        }
+        
+        public static string ErrorGearboxRatio {
+            get {
+                return ResourceManager.GetString("ErrorGearboxRatio", resourceCulture);
+            }
+        }
+        
+        public static string EgbSetupViewRigidLockTitle {
+            get {
+                return ResourceManager.GetString("EgbSetupViewRigidLockTitle", resourceCulture);
+            }
+        }
+        
+        public static string EgbSetupViewNonRigidTitle {
+            get {
+                return ResourceManager.GetString("EgbSetupViewNonRigidTitle", resourceCulture);
+            }
+        }
+        
+        public static string RtmoeSetupViewLinkNumberAutomaticText {
+            get {
+                return ResourceManager.GetString("RtmoeSetupViewLinkNumberAutomaticText", resourceCulture);
+            }
+        }
+        
+        public static string RtmoeSetupViewModel_CheckForErrors_ModeErrorText {
+            get {
+                return ResourceManager.GetString("RtmoeSetupViewModel_CheckForErrors_ModeErrorText", resourceCulture);
+            }
+        }
     }
 }

@@ -33,8 +33,8 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services
     using ExtensionMethods;
     using static Helpers.CalculationHelper;
     using FenveZa.SDK.Extensions.Controls.GuidedSetup.ExtensionMethods;
-    using static FenveZa.GuidedSetup.PlcControlledMotion.ExtensionMethods.PlcControlledMotionPageBaseExtensions;
     using IParameterModel = FenveZa.SDK.Extensions.Controls.GuidedSetup.Models.IParameterModel;
+    using ParameterType = FenveZa.Parameters.ParameterType;
 
     /// <summary>
     /// Defines the <see cref="UnitsService" />.
@@ -262,11 +262,11 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services
         private void EncoderServiceOnEncoderConfigurationChanged(object sender, EncoderModelParameterChangedEventArgs e)
         {
             // Only these encoder properties affect counts per rev. All other changes are ignored.
-            if (Equals(e.PropertyName, EncoderParameter.PrimaryFeedbackInterfaceSelect.ToString()) ||
-                Equals(e.PropertyName, EncoderParameter.EncoderTypeSelect.ToString()) ||
-                Equals(e.PropertyName, EncoderSetupField.LinearEncoderPitch.ToString()) ||
-                Equals(e.PropertyName, EncoderSetupField.RotaryEncoderPulsesPerRev.ToString()) ||
-                Equals(e.PropertyName, EncoderSetupField.DustCover.ToString()))
+            if (Equals(e.PropertyName, EncoderParameter.P1DeviceType.ToString()) ||
+                Equals(e.PropertyName, EncoderParameter.P2DeviceType.ToString()) ||
+                Equals(e.PropertyName, EncoderSetupField.P1LinearCommsPitch.ToString()) ||
+                Equals(e.PropertyName, EncoderSetupField.P1LinearLinePitch.ToString()) ||
+                Equals(e.PropertyName, EncoderSetupField.P1LinearCommsAndLinePitchUnits.ToString()))
             {
                 Calculate();
             }
@@ -327,7 +327,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services
                         break;
                 }
 
-                item.DisplayMode = DisplayMode.Visible;
+                item.DisplayMode = DisplayMode.ValueAndUnit;
             }
 
             // This runs after the loop so that the dual linear symbols are not overwritten by the
@@ -710,7 +710,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services
             // is missing. For example, 16 turns gives 65536 and 12 turns gives 1048576.
             var speedNormalizationTurns = _feedbackService.IsDualEncoder
                 ? SpeedFeedbackNormalizationTurnsParameter?.Value.AsInt ?? 16
-                : _cachedParameterRepository.Parameter(EncoderNormalisationTurnsField.P1)?.Value.AsInt ?? 16;
+                : _cachedParameterRepository.Parameter(EncoderNormalisationTurnsField.P1NormalisationTurns)?.Value.AsInt ?? 16;
             var countPerRev = Math.Pow(2, 32 - speedNormalizationTurns);
             return countPerRev;
         }
@@ -786,10 +786,10 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services
         private void CalculateLinear()
         {
             var cpr = CalculateCpr();
-            // The counts figure is converted into the selected unit type before scaling. The
+            // The figure, in micrometres, is converted into the selected unit type before scaling. The
             // numerator is then cpr × 10^p with a denominator fixed at 1, so the feedback ratio
             // equals the numerator.
-            cpr = _unitsHelper.Convert(cpr, UnitType.CountsPerRev, SystemUnitSetting.UnitTypeSelected.Item);
+            cpr = _unitsHelper.Convert(cpr, UnitType.Micrometre, SystemUnitSetting.UnitTypeSelected.Item);
             var userUnitsResolution = 1d / Math.Pow(10, (int)SystemUnitSetting.UnitPrecisionSelected.Item);
 
             ValueCalculatedNumerator = cpr / userUnitsResolution;
@@ -1042,7 +1042,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services
                 // On rotary axes the counts per rev follow the P1 turns, but the result is never
                 // below 65536. So 12 turns gives 1048576, while 20 turns (4096) is raised to
                 // 65536.
-                var p1NormalizationTurns = _cachedParameterRepository.Parameter(EncoderNormalisationTurnsField.P1)?.Value ?? 16;
+                var p1NormalizationTurns = _cachedParameterRepository.Parameter(EncoderNormalisationTurnsField.P1NormalisationTurns)?.Value ?? 16;
                 var cprUsingP1NormalizationTurns = Math.Pow(2, 32 - (double)p1NormalizationTurns);
                 cpr = Math.Max(65536, cprUsingP1NormalizationTurns);
             }
@@ -1062,29 +1062,29 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services
             decimal? cpr = null;
             var rotaryEncoderPulseCount =
                 _slotEncoderService.EncoderModelSlot0Port1.SetupModels
-                    ?.SingleOrDefault(x => x.Name == EncoderSetupField.RotaryEncoderPulsesPerRev.ToString());
+                    ?.SingleOrDefault(x => x.Name == EncoderSetupField.P1LinearLinePitch.ToString());
 
             switch (calculationTypeMap.CprCalculationType)
             {
-                case CprCalculationType.RotaryResolution4:
-                    // Pulses per rev are divided by 4 or by 1024 according to the map entry. A
-                    // missing pulses model gives null.
+                case CprCalculationType.P1LinearLinePitchDivideBy4:
+                    // The line pitch is divided by 4 or by 1024 according to the map entry. A
+                    // missing line pitch model gives null.
                     cpr = rotaryEncoderPulseCount?.Value.Value / resolution1;
                     break;
-                case CprCalculationType.RotaryResolution1024:
+                case CprCalculationType.P1LinearLinePitchDivideBy1024:
                     cpr = rotaryEncoderPulseCount?.Value.Value / resolution2;
                     break;
-                case CprCalculationType.Linear:
+                case CprCalculationType.P1LinearCommsPitch:
                     var linearEncoderPitch =
                         _slotEncoderService.EncoderModelSlot0Port1.SetupModels
-                            ?.SingleOrDefault(x => x.Name == EncoderSetupField.LinearEncoderPitch.ToString());
+                            ?.SingleOrDefault(x => x.Name == EncoderSetupField.P1LinearCommsPitch.ToString());
                     cpr = linearEncoderPitch?.Value.Value;
                     break;
                 default:
                     // Only values outside the enum range throw. An in-range value without a case
                     // leaves cpr null, which CalculateCpr turns into 1.
                     if (calculationTypeMap.CprCalculationType < 0 ||
-                        calculationTypeMap.CprCalculationType > CprCalculationType.Linear)
+                        calculationTypeMap.CprCalculationType > CprCalculationType.P1LinearCommsPitch)
                     {
                         throw new ArgumentOutOfRangeException();
                     }
@@ -1100,8 +1100,8 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services
 
             var dustCover =
                 _slotEncoderService.EncoderModelSlot0Port1.SetupModels
-                    ?.SingleOrDefault(x => x.Name == EncoderSetupField.DustCover.ToString());
-            // A dust cover value of 0 scales the count by 1000. A null count stays null.
+                    ?.SingleOrDefault(x => x.Name == EncoderSetupField.P1LinearCommsAndLinePitchUnits.ToString());
+            // A pitch units value of 0 (micrometres) scales the count by 1000. A null count stays null.
             if (dustCover != null && dustCover.Value.Value == 0)
             {
                 return tempCpr * 1000;
@@ -1138,24 +1138,24 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services
         /// </summary>
         private void InitializePositionFeedbackResolutionInformation()
         {
-            // The keys fix the display order: pulses (0) or pitch (1) first, then the dust cover
-            // (2). Only the three listed ICF types show the pitch.
+            // The keys fix the display order: line pitch (0) or comms pitch (1) first, then the pitch units
+            // (2). Only the three listed encoder types show the comms pitch.
             Dictionary<int, Enum> dictionary = new Dictionary<int, Enum>
             {
-                { 2, EncoderSetupField.DustCover }
+                { 2, EncoderSetupField.P1LinearCommsAndLinePitchUnits }
             };
             // If the encoder type parameter is missing, the value is null and falls to the default
-            // case, which shows pulses per rev.
+            // case, which shows the line pitch.
             var serialEncoderTypeMappingParameter = GetParameterContentModel<EncoderViewEncoderTypeField>()?.Parameters.FirstOrDefault()?.Value.AsInt;
             switch (serialEncoderTypeMappingParameter)
             {
-                case (int)SerialEncoderType.EndatIcf:
-                case (int)SerialEncoderType.NoneIcf:
-                case (int)SerialEncoderType.LinearIcf:
-                    dictionary.Add(1, EncoderSetupField.LinearEncoderPitch);
+                case (int)EncoderType.BiSs:
+                case (int)EncoderType.BiSSAlt:
+                case (int)EncoderType.EnDat:
+                    dictionary.Add(1, EncoderSetupField.P1LinearCommsPitch);
                     break;
                 default:
-                    dictionary.Add(0, EncoderSetupField.RotaryEncoderPulsesPerRev);
+                    dictionary.Add(0, EncoderSetupField.P1LinearLinePitch);
                     break;
             }
 
@@ -1164,7 +1164,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services
             var encoderParameterContentModel = _parameterContentModelFactory.Build(models);
             foreach (var model in encoderParameterContentModel.Parameters)
             {
-                model.DisplayMode = DisplayMode.Visible;
+                model.DisplayMode = DisplayMode.ValueAndUnit;
             }
 
             PositionFeedbackResolutionInformationParameters = _mapper.Map<IParameterContentViewModel>(encoderParameterContentModel);
@@ -1196,15 +1196,15 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services
             {
                 names = new List<string>
                 {
-                    EncoderNormalisationTurnsField.P3.ToString(),
-                    EncoderNormalisationTurnsField.P1.ToString()
+                    EncoderNormalisationTurnsField.NormalisationTurns.ToString(),
+                    EncoderNormalisationTurnsField.P1NormalisationTurns.ToString()
                 };
             }
             else
             {
                 names = new List<string>
                 {
-                    EncoderNormalisationTurnsField.P2.ToString()
+                    EncoderNormalisationTurnsField.P2NormalisationTurns.ToString()
                 };
             }
 

@@ -1,6 +1,5 @@
 using System.Windows.Media.Imaging;
 using FenveZa.Common.Utils;
-using FenveZa.GuidedSetup.PlcControlledMotion.Enums.Extensions;
 using FenveZa.GuidedSetup.PlcControlledMotion.Repositories;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup;
 

@@ -14,5 +14,8 @@ namespace FenveZa.GuidedSetup.Shared.Enums
         /// </summary>
         EgbLockingSpeedBandParameter = 4,
         UnitScalingRatioOutsideLimits = 5,
+        // The unit configuration errors the PLC controlled motion units page (033) shows; codes not known, so clear of the others.
+        ParametersUnitConfig = 100,
+        ParametersUnitConfigLimits = 101,
     }
 }

@@ -11,5 +11,8 @@ namespace FenveZa.GuidedSetup.Shared.Enums
         Analogue = Analog,
         // Digital and analog terminals together (the pump and flow setup, FenveZa.GuidedSetup.PumpAndFlow).
         All = 2,
+        // The I/O the PLC controlled motion setup (033) offers for its hardware limit switches; its value is not known,
+        // so clear of the others. The I/O factory lists the digital I/O for it.
+        RemoteKeypad = 3,
     }
 }

@@ -43,7 +43,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services.MacroFileService
             var openFileDialog = new OpenFileDialog
             {
                 Filter = filter,
-                InitialDirectory = _connectDevice.GetDirectoryPath(SpecialDirectory.ProjectFolder)
+                InitialDirectory = _connectDevice.GetDirectoryPath(SpecialDirectory.ProjectDirectory)
             };
 
             bool? result;
@@ -109,7 +109,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services.MacroFileService
 
         public IMacroFileServiceResponse Export()
         {
-            var macroParameterFile = new ParameterFile { FileType = ParameterFileType.Options };
+            var macroParameterFile = new ParameterFile { FileType = ParameterFileType.Macro };
 
             // Default name is "Macro " plus local time as yyyy-MM-dd HHmm and the macro extension;
             // the time has no colon, which Windows file names forbid.
@@ -119,7 +119,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services.MacroFileService
             {
                 Filter = filter,
                 FileName = filename,
-                InitialDirectory = _connectDevice.GetDirectoryPath(SpecialDirectory.ProjectFolder)
+                InitialDirectory = _connectDevice.GetDirectoryPath(SpecialDirectory.ProjectDirectory)
             };
 
             bool? result;
@@ -140,7 +140,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services.MacroFileService
 
                 try
                 {
-                    macroParameterFile.FileType = ParameterFileType.Options;
+                    macroParameterFile.FileType = ParameterFileType.Macro;
                     macroParameterFile.Create();
                     // The header copies the underlying device's classifier, mode, model, region
                     // and firmware version.
@@ -152,7 +152,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services.MacroFileService
 
                     macroParameterFile.AddParameters(_cachedParameterRepository.ViewParameters);
 
-                    foreach (var setting in _settingsProvider.GetSettings())
+                    foreach (var setting in _settingsProvider.Export())
                     {
                         // Every setting is stored as a string property; a null value stays null.
                         macroParameterFile.SetProperty(setting.Key, setting.Value?.ToString());
@@ -164,7 +164,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services.MacroFileService
                     {
                         if (slot.Device != null)
                         {
-                            var slotDevice = macroParameterFile.AddOption(slot.Device);
+                            var slotDevice = macroParameterFile.AddOption(slot.Device, false);
                             slotDevice.FirmwareVersion = slot.Device.FirmwareVersion;
                         }
                     }

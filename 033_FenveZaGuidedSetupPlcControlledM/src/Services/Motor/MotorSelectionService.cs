@@ -76,10 +76,10 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services.Motor
 
             ItemsMotorTypes.AddRange(motorTypes.Select(x => DataTypeHelper.CreateEnumComboItemDataModel(x)));
 
-            // Prefers Asynchronous in OpenLoopModular mode, otherwise Permanent; First throws
+            // Prefers Asynchronous in open loop mode, otherwise Permanent; First throws
             // unless a Permanent entry is offered.
             SelectedMotorType = ItemsMotorTypes.FirstOrDefault(
-                                    x => x.Item == (_connectDevice.Mode.Value == (long)DriveOperatingModes.OpenLoopModular
+                                    x => x.Item == (_connectDevice.Mode.Value == (long)DriveModes.OpenLoop
                                         ? MotorType.Asynchronous
                                         : MotorType.Permanent)) ??
                                 ItemsMotorTypes.First(x => x.Item == MotorType.Permanent);

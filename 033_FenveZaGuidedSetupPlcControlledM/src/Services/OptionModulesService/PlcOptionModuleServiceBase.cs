@@ -15,7 +15,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services.OptionModulesService
     /// The option module slots of the drive, one of which can be the primary module that talks
     /// to the PLC; at most one is primary at a time.
     /// </summary>
-    public abstract class PlcOptionModuleServiceBase : IOptionModuleWithPrimarySelectionService, IPrimaryOptionModuleSelectorService
+    public abstract class PlcOptionModuleServiceBase : IOptionModuleWithPrimarySelectionService, IPrimaryOptionModuleSelectorService, IPrimaryOptionModuleService, IHandleAppSettings
     {
         private readonly List<IOptionModuleWithPrimarySelectionSelectorModel> _models = new List<IOptionModuleWithPrimarySelectionSelectorModel>();
         private readonly IPrimaryOptionModuleValidityService _optionModuleValidityService;

@@ -10,7 +10,6 @@ using FenveZa.Connect.Extensions;
 using FenveZa.GuidedSetup.PlcControlledMotion.Properties;
 using FenveZa.GuidedSetup.Shared.Commands;
 using FenveZa.GuidedSetup.Shared.ExtensionMethods;
-using FenveZa.GuidedSetup.Shared.Factory;
 using FenveZa.GuidedSetup.Shared.Fields.Encoder;
 using FenveZa.GuidedSetup.Shared.Models.EncoderSlot;
 using FenveZa.GuidedSetup.Shared.Services.ContextHelpService;
@@ -89,12 +88,12 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.ViewModels.Encoder
             {
                 // Alternative field names are tried in order, and the first one present wins.
                 RotaryTurnsBitsParameter =
-                    encoderBitsModels.GetParameter(EncoderBitsSetupField.RotaryTurnsBitsSelection) ??
-                    encoderBitsModels.GetParameter(EncoderBitsSetupField.AbsTurnsBits) ??
-                    encoderBitsModels.GetParameter(EncoderBitsSetupField.AbsTurnsBitsSelection);
+                    encoderBitsModels.GetParameter(EncoderBitsSetupField.TurnsBits) ??
+                    encoderBitsModels.GetParameter(EncoderBitsSetupField.P1RotaryTurnsBits) ??
+                    encoderBitsModels.GetParameter(EncoderBitsSetupField.P2RotaryTurnsBits);
 
-                CommsBitsParameter = encoderBitsModels.GetParameter(EncoderBitsSetupField.CommsBitsSelection) ??
-                                     encoderBitsModels.GetParameter(EncoderBitsSetupField.CommsBits);
+                CommsBitsParameter = encoderBitsModels.GetParameter(EncoderBitsSetupField.P1CommsBits) ??
+                                     encoderBitsModels.GetParameter(EncoderBitsSetupField.P2CommsBits);
 
                 // If the comms bits are zero, reset the turns bits and default the comms bits
                 if (RotaryTurnsBitsParameter != null)
@@ -107,8 +106,8 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.ViewModels.Encoder
                     }
 
                 _rotaryLinesPerRevParameter = encoderBitsModels.GetParameter(EncoderBitsSetupField.LinesPerRev) ??
-                                              encoderBitsModels.GetParameter(EncoderBitsSetupField.IncrLinesSelection) ??
-                                              encoderBitsModels.GetParameter(EncoderBitsSetupField.AbsLinesSelection);
+                                              encoderBitsModels.GetParameter(EncoderBitsSetupField.P1RotaryLinesPerRev) ??
+                                              encoderBitsModels.GetParameter(EncoderBitsSetupField.P2RotaryLinesPerRev);
 
                 // Without a lines-per-rev parameter, the remaining-parameters view model is never
                 // set and stays null.

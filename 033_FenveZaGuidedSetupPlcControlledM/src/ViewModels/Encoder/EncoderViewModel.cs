@@ -6,7 +6,6 @@ using FenveZa.Common.TraceUtils;
 using FenveZa.GuidedSetup.PlcControlledMotion.Factories.Controls;
 using FenveZa.GuidedSetup.PlcControlledMotion.Services.ContentService;
 using FenveZa.GuidedSetup.Shared.Constants;
-using FenveZa.GuidedSetup.Shared.Factory;
 using FenveZa.GuidedSetup.Shared.Models.Content;
 using FenveZa.GuidedSetup.Shared.Models.EncoderSlot;
 using FenveZa.GuidedSetup.Shared.Services.ContextHelpService;
@@ -37,8 +36,8 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.ViewModels.Encoder
         #region Public methods and constructors
 
         /// <summary>
-        /// The homing freeze control is built only here and only for slot one. It stays null for
-        /// other slots and is not rebuilt if the port order changes later.
+        /// The homing freeze control is built only here and only for the drive's first port (P1). It stays null for
+        /// other ports and is not rebuilt if the port order changes later.
         /// </summary>
         public EncoderViewModel(
             IEncoderWithAmcModel encoderModel,
@@ -58,7 +57,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.ViewModels.Encoder
             _encoderViewModelContentService = encoderViewModelContentService;
             encoderModel.PropertyChanged += EncoderModelOnPropertyChanged;
 
-            if (encoderModel.EncoderDrivePortOrder == EncoderDrivePortOrder.SlotOne)
+            if (encoderModel.EncoderDrivePortOrder == EncoderDrivePortOrder.DriveP1)
                 HomingFreezeConfigurationControlViewModel =
                     homingFreezeConfigurationControlViewModelFactory.Build(encoderModel.FindParameterByNameFunc);
         }

@@ -53,7 +53,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.ViewModels.Motor
             {
                 // Only the pole-count parameter gets its unit symbol from resources. The other
                 // parameters keep what the factory gave them.
-                if (parameterModel.Name == Shared.Models.MotorParameter.NumberOfMotorPoles.ToString())
+                if (parameterModel.Name == nameof(MotorViewModelBase.NumberOfMotorPoles))
                 {
                     parameterModel.UnitSymbol = Resources.MotorParameter_NumberOfMotorPoles_Unit;
                 }

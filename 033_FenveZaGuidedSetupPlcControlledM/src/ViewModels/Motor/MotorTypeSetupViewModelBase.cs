@@ -110,7 +110,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.ViewModels.Motor
                 {
                     // A matched property must be decimal, or the unboxing cast throws. Catalogue
                     // poles are halved, so 8 poles becomes 4.
-                    decimal value = pModel.Name == nameof(Shared.Models.MotorParameter.NumberOfMotorPoles)
+                    decimal value = pModel.Name == nameof(MotorViewModelBase.NumberOfMotorPoles)
                                         ? (decimal)(pv.GetValue(motorInductionViewModel)) / 2
                                         : (decimal)(pv.GetValue(motorInductionViewModel));
                     // The value is clamped into the parameter's range: with 0..100, a value of 150
