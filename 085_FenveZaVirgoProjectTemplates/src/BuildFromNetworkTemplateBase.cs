@@ -104,14 +104,14 @@ namespace FenveZa.Virgo.Project.Templates
             var viewModel = new NetworkScannerConfiguration
             {
                 Title = Strings.SR.ScannerDialogTitle,
-                SelectionMode = NetworkScannerSelectionMode.MultipleWithinDeviceCount,
+                SelectionMode = NetworkScannerSelectionMode.Multi,
                 AllowSettingsToBeChanged = true,
                 AllowAcceptBeforeDiscoveryEnds = true,
                 AllowAddressConfigAlways = true,
                 DiscoverySettings = discoverySettings,
-                AutoClose = NetworkScannerAutoCloseMode.AutoCloseNoErrors,
+                AutoClose = NetworkScannerAutoCloseMode.CloseOnSuccess,
                 AutoStart = true,
-                UpdateDefaultDiscoverySettingsMode = DiscoverySettingsSaveMode.Save,
+                UpdateDefaultDiscoverySettingsMode = DiscoverySettingsSaveMode.SaveAll,
                 ShowSettingsDialogOnOpen = ShowSettingsDialogOnStart,
             };
 
@@ -253,7 +253,7 @@ namespace FenveZa.Virgo.Project.Templates
 
             void OnLookingOnNetworkHandler(object o, LookingOnNetworkEventArgs e)
             {
-                Logger.Info("Looking on network " + e.PhysicalAddress?.ToString());
+                Logger.Info("Looking on network " + e.NetworkInterface?.GetPhysicalAddress()?.ToString());
             }
 
             void OnDeviceDiscovered(object o, DeviceDiscoveredEventArgs e)
@@ -285,8 +285,8 @@ namespace FenveZa.Virgo.Project.Templates
                 // stays unchanged.
                 if (!discoveryService.Start(
                         settings,
-                        DiscoveryOptions.None,
-                        DeviceMonitoringOptions.None))
+                        DiscoveryOptions.Default,
+                        DeviceMonitoringOptions.NoMonitor))
                 {
                     Logger.Error("Failed to start network scanner.");
                     return false;

@@ -64,6 +64,16 @@ namespace FenveZa.Comms.Discovery
 
         public string VersionSummaryString { get; protected set; }
 
+        /// <summary>
+        /// The scanner's identify command for this device (set while it is listed).
+        /// </summary>
+        public System.Windows.Input.ICommand IdentifyCommand { get; set; }
+
+        /// <summary>
+        /// Set by the host to run its address editor for this device.
+        /// </summary>
+        public System.Windows.Input.ICommand ConfigureAddressCommand { get; set; }
+
         public string StatusText
         {
             get { return _statusText; }

@@ -52,11 +52,6 @@ namespace FenveZa.Comms.Discovery
             DeviceDataHelper.GetInternalSlotId(CommsDiscoveredDrive.DriveType, CommsDiscoveredDrive.Derivative);
 
         /// <summary>
-        /// Set by the host to run its address editor for this drive.
-        /// </summary>
-        public ICommand ConfigureAddressCommand { get; set; }
-
-        /// <summary>
         /// Runs the host's address editor; false when there is none or it cannot run for this drive.
         /// </summary>
         public bool ConfigureAddress()

@@ -46,6 +46,15 @@ namespace FenveZa.Comms.UI.Strings {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Drive Ident.
+        /// </summary>
+        internal static string DefaultScannerDialogTitle {
+            get {
+                return ResourceManager.GetString("DefaultScannerDialogTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Please enter a COM port number between 1 and 255..
         /// </summary>
         internal static string InvalidComPort {
