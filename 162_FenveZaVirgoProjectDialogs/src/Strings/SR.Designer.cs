@@ -80,5 +80,65 @@ namespace FenveZa.Virgo.Project.Dialogs.Strings
         {
             get { return ResourceManager.GetString("NewDriveValidator_NoRegion", resourceCulture); }
         }
+
+        internal static string Dialog_OkLabel
+        {
+            get { return ResourceManager.GetString("Dialog_OkLabel", resourceCulture); }
+        }
+
+        internal static string Dialog_CancelLabel
+        {
+            get { return ResourceManager.GetString("Dialog_CancelLabel", resourceCulture); }
+        }
+
+        internal static string Dialog_CancelToolTip
+        {
+            get { return ResourceManager.GetString("Dialog_CancelToolTip", resourceCulture); }
+        }
+
+        internal static string NewDriveDialog_Title
+        {
+            get { return ResourceManager.GetString("NewDriveDialog_Title", resourceCulture); }
+        }
+
+        internal static string NewDriveDialog_OkLabel
+        {
+            get { return ResourceManager.GetString("NewDriveDialog_OkLabel", resourceCulture); }
+        }
+
+        internal static string NewDriveDialog_OkToolTip
+        {
+            get { return ResourceManager.GetString("NewDriveDialog_OkToolTip", resourceCulture); }
+        }
+
+        internal static string DriveModelPickerDialog_Title
+        {
+            get { return ResourceManager.GetString("DriveModelPickerDialog_Title", resourceCulture); }
+        }
+
+        internal static string DriveModelPickerDialog_OkToolTip
+        {
+            get { return ResourceManager.GetString("DriveModelPickerDialog_OkToolTip", resourceCulture); }
+        }
+
+        internal static string OnlineResolverDialog_Title
+        {
+            get { return ResourceManager.GetString("OnlineResolverDialog_Title", resourceCulture); }
+        }
+
+        internal static string OnlineResolverDialog_OkLabel
+        {
+            get { return ResourceManager.GetString("OnlineResolverDialog_OkLabel", resourceCulture); }
+        }
+
+        internal static string OnlineResolverDialog_OkToolTip
+        {
+            get { return ResourceManager.GetString("OnlineResolverDialog_OkToolTip", resourceCulture); }
+        }
+
+        internal static string OnlineResolverDialog_CancelToolTip
+        {
+            get { return ResourceManager.GetString("OnlineResolverDialog_CancelToolTip", resourceCulture); }
+        }
     }
 }

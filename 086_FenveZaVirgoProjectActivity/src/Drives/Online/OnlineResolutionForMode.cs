@@ -8,8 +8,8 @@ namespace FenveZa.Virgo.ProjectActivity.Drives.Online
         NoActionNeeded,
         ChangeOnline,
         ChangeOffline,
-        // Names the online resolver dialog uses: keep the offline mode as it is, or update it from the drive.
-        KeepOffline = NoActionNeeded,
+        // Names the online resolver dialog uses: keep the offline mode (the drive takes it), or update it from the drive.
+        KeepOffline = ChangeOnline,
         UpdateOffline = ChangeOffline,
         // Names the drive online resolver (FenveZa.Virgo.Project.Drives) uses: the offline file is sent to the drive,
         // or the drive is read into the offline file.

@@ -11,6 +11,11 @@ namespace FenveZa.Virgo.ProjectActivity.Workspace.Commands
 
         // Names the project workspace's window tab (FenveZa.Virgo.Project.ProjectWorkspace) uses.
         ArrangeWindows = Arrange,
-        CloseWindow = Close
+        CloseWindow = Close,
+
+        // Names the project workspace's tab commands use: the arrange commands sit in no group, reset layout in
+        // the workspace group.
+        None,
+        Workspace
     }
 }
