@@ -8,7 +8,6 @@ using FenveZa.Diagnostics;
 using FenveZa.Devices;
 using FenveZa.Services.Devices.Connections;
 using FenveZa.Setup.Tools;
-using FenveZa.Virgo.Project.Drives.Visual.Areas;
 using FenveZa.Virgo.Project.Drives.Visual.Hardware;
 using FenveZa.Virgo.Project.Drives.Visual.Tools;
 using FenveZa.Virgo.ProjectActivity.Drives.Management;
@@ -18,7 +17,6 @@ using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
-using FenveZa.Windows.ResourceDictionaries;
 using FenveZa.Connect.Views.Drive.General.DriveSetup.Properties;
 using NLog;
 
@@ -261,7 +259,7 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup
             {
                 if (Device.ValueProvider is IConnection connection)
                 {
-                    var networkNodeName = connection.GetNetworkNodeName();
+                    var networkNodeName = AdditionInfoKeys.GetNetworkNodeName(connection);
                     if (!string.IsNullOrEmpty(networkNodeName))
                     {
                         // The network node name is appended only while the drive is online and

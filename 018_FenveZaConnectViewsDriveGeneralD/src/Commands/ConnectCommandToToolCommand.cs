@@ -2,7 +2,6 @@ using System.Windows.Input;
 using FenveZa.ActivityShell.Commands;
 using FenveZa.Setup.Commands;
 using System;
-using FenveZa.ActivityShell.Views;
 
 namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Commands
 {

@@ -4,7 +4,6 @@ using FenveZa.Devices;
 using FenveZa.Services.UI.Views;
 using FenveZa.Setup.Commands;
 using FenveZa.Common.Utils.MVVM.Commands;
-using FenveZa.Setup.Services.Devices.Common;
 
 namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Commands
 {

@@ -1,7 +1,7 @@
 using FenveZa.ActivityShell.Commands;
 using FenveZa.Core;
 using FenveZa.Setup.Commands;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 
 namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Commands
 {

@@ -8,7 +8,7 @@ using FenveZa.Setup.Services.Devices.Monitors;
 using FenveZa.Setup.Tools;
 using FenveZa.Setup.Workspaces.DriveSetup.Drives;
 using FenveZa.Setup.Workspaces.DriveSetup.Tools;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Transfers;
 using FenveZa.Virgo.ProjectActivity.Workspace;
 using DriveSetupPanel = FenveZa.Connect.Views.Drive.General.DriveSetup.Panels.DriveSetupPanel;

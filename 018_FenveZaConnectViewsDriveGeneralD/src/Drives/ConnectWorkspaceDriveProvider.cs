@@ -1,6 +1,6 @@
 using FenveZa.Core.Data;
 using FenveZa.Devices;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Tools;
 
 namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Drives

@@ -7,11 +7,11 @@ using System.Text.RegularExpressions;
 using FenveZa.ActivityShell.Application.Settings;
 using FenveZa.Core;
 using FenveZa.Core.Data;
-using FenveZa.Core.Extensions;
 using FenveZa.Devices;
 using FenveZa.PropertyCollection;
 using FenveZa.Setup.Settings;
 using FenveZa.Virgo.ProjectActivity;
+using ISettingsProvider = FenveZa.Setup.Settings.ISettingsProvider;
 
 namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Settings
 {
@@ -117,6 +117,55 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Settings
       }
 
       return defaultValue;
+    }
+
+    /// <summary>
+    /// Written in the same three places ReadSetting reads from; a Drive value is kept as an
+    /// invariant-culture string, which ReadSetting converts back.
+    /// </summary>
+    public bool WriteSetting<T>(string name, T value, SettingContext context = SettingContext.Local)
+    {
+      FenveZa.Common.Utils.General.Requires.NotNullOrEmpty(name, "name");
+      string fullName = GetFullyQualifiedSettingName(name);
+      bool written = false;
+
+      switch (context)
+      {
+        case SettingContext.Drive:
+          var pc = _device as IPropertyCollection;
+          if (pc != null)
+          {
+            pc.SetProperty(fullName, Convert.ToString(value, CultureInfo.InvariantCulture));
+            written = true;
+          }
+          break;
+
+        case SettingContext.Project:
+          _project.Meta[fullName] = value;
+          written = true;
+          break;
+
+        case SettingContext.Local:
+          SettingValue setting = _appSettings.GetSetting(fullName);
+          if (setting == null)
+          {
+            written = value != null && _appSettings.RegisterSetting(new SettingValue(fullName, value));
+          }
+          else
+          {
+            setting.Type = typeof(T);
+            setting.Value = value;
+            written = true;
+          }
+          break;
+      }
+
+      if (written)
+      {
+        WriteSettingSuccessfullyCompleted?.Invoke(this, new SettingsProviderEventArgs(name, context));
+      }
+
+      return written;
     }
 
     public IDictionary<string, object> GetSettings(string filter, SettingContext context = SettingContext.Local)

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using FenveZa.Devices;
-using FenveZa.Setup.Core;
+using static FenveZa.Setup.Core;
 using FenveZa.Setup.Workspaces.DriveSetup.Tools.Motor;
 using FenveZa.Setup.Workspaces.DriveSetup.Tools.References;
 using FenveZa.Setup.Workspaces.DriveSetup.Tools.Terminal;

@@ -11,6 +11,10 @@ namespace FenveZa.Setup.Settings {
         User,
         Group,
         Persistent,
-        Feature
+        Feature,
+        // The names the drive setup view's settings provider (018) uses: the application's
+        // "UserSettings" store and the drive's property collection.
+        Local = Application,
+        Drive = Device
     }
 }
