@@ -104,5 +104,10 @@ namespace FenveZa.Setup.Services.Instances
             return new ScopedInstanceManager ( this );
         }
 
+        /// <summary>
+        /// The device data folder passed to Core.Initialise together with this manager.
+        /// </summary>
+        public string ProgramFilesDeviceDataFolder => Core.ProgramFilesDeviceDataFolder;
+
     }
 }

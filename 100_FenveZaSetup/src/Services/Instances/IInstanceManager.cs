@@ -22,5 +22,9 @@ namespace FenveZa.Setup.Services.Instances {
         TInstance GetRequiredInstance<TInstance>() where TInstance : class;
         IEnumerable<TInstance> GetInstances<TInstance>();
         IInstanceManager CreateScoped();
+        /// <summary>
+        /// The program files device data folder the core was initialised with.
+        /// </summary>
+        string ProgramFilesDeviceDataFolder { get; }
     }
 }

@@ -8,9 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using FenveZa.Common.Utils.MVVM.Commands;
-using FenveZa.Common.WPFCustomControls.StyleSelector;
-using FenveZa.Setup.Core.ViewModels;
-using FenveZa.Setup.Core.Workspaces.ViewModels;
 using FenveZa.Setup.Tools;
 
 namespace FenveZa.Setup.Workspaces.DriveSetup
