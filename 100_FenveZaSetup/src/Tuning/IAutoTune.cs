@@ -106,21 +106,21 @@ namespace FenveZa.Setup.Tuning {
         STAGE_WAITING_FOR_DRIVE_TO_BE_INACTIVE,
         STAGE_WAITING_FOR_DRIVE_HARDWARE_DISABLE,
         STAGE_WAITING_FOR_RUN_PERMIT_ENABLE,
-        // Reported by the autotune proxies (068).
-        Failed,
-        DriveNotHealthy,
-        NotRequestingDriveControl,
-        WaitingForDriveDisable,
-        AutoTuneFailed,
-        ParameterReadFailed,
-        Complete,
-        FAILED,
-        STARTUP_FAILED,
-        STARTED,
-        RUNNING,
-        TARGET_REACHED,
-        WAITING_FOR_PHASE_TO_STOP,
-        WAITING_FOR_PHASING_TEST_TO_FINISH,
+        // The names the autotune proxies (068) report the stages above under.
+        Failed = STAGE_AUTOTUNE_FAILED,
+        DriveNotHealthy = ERROR_DRIVE_MUST_BE_HEALTHY_TO_AUTOTUNE,
+        NotRequestingDriveControl = ERROR_UNABLE_TO_GET_CONTROL_OF_DRIVE,
+        WaitingForDriveDisable = STAGE_WAITING_FOR_DRIVE_HARDWARE_DISABLE,
+        AutoTuneFailed = STAGE_AUTOTUNE_FAILED,
+        ParameterReadFailed = ERROR_UNABLE_TO_READ_AUTOTUNE_VALUES,
+        Complete = STAGE_AUTOTUNE_COMPLETE,
+        FAILED = STAGE_AUTOTUNE_FAILED,
+        STARTUP_FAILED = STAGE_AUTOTUNE_FAILED,
+        STARTED = STAGE_AUTOTUNE_INITIATED,
+        RUNNING = STAGE_AUTOTUNE_IN_PROGRESS,
+        TARGET_REACHED = STAGE_AUTOTUNE_IN_PROGRESS,
+        WAITING_FOR_PHASE_TO_STOP = STAGE_WAITING_FOR_DRIVE_TO_BE_INACTIVE,
+        WAITING_FOR_PHASING_TEST_TO_FINISH = STAGE_AUTOTUNE_IN_PROGRESS,
         // The auto-tune control (067) names the stages above in its own words.
         E_INVALID_INPUT_ARGUMENT = ERROR_CONSTRUCTION_OBJECTS_NULL, E_TIMEOUT = ERROR_DRIVE_MUST_BE_HEALTHY_TO_AUTOTUNE,
         E_UPDATING = STAGE_AUTOTUNE_INITIATED, E_COMMS_FAILURE = ERROR_UNABLE_TO_COMMUNICATE_WITH_DRIVE,
@@ -131,6 +131,6 @@ namespace FenveZa.Setup.Tuning {
         E_DRIVE_DISABLE = STAGE_WAITING_FOR_DRIVE_TO_BE_INACTIVE, E_DRIVE_ENABLE = STAGE_WAITING_FOR_DRIVE_HARDWARE_DISABLE,
         E_RUN_ENABLE = STAGE_WAITING_FOR_RUN_PERMIT_ENABLE,
         // Sent by the auto-tune control (067) when the connection drops during a tune.
-        Cancelling = WAITING_FOR_PHASING_TEST_TO_FINISH + 1
+        Cancelling = STAGE_WAITING_FOR_RUN_PERMIT_ENABLE + 1
     }
 }
