@@ -50,19 +50,24 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Settings.MachineTypes
         }
     }
 
-    public sealed class BallScrewLinearSlideMachineTypeUnitSetting : RatioTypeMachineTypeUnitSetting, IBallScrewLinearSlideMachineTypeUnitSetting
+    /// <summary>
+    /// Unit setting of a machine that moves a stored turn pitch, in the selected unit, per motor revolution; the
+    /// machine type gives the names its values are stored under.
+    /// </summary>
+    public abstract class TurnPitchMachineTypeUnitSetting : RatioTypeMachineTypeUnitSetting
     {
         private readonly IUnitsHelper _unitsHelper;
 
-        public BallScrewLinearSlideMachineTypeUnitSetting(ISettingsProvider settingsProvider, IUnitDataRepository dataRepository, IUnitsHelper unitsHelper)
+        protected TurnPitchMachineTypeUnitSetting(ISettingsProvider settingsProvider, IUnitDataRepository dataRepository, IUnitsHelper unitsHelper,
+            string turnPitchName, string ratioInputName, string ratioOutputName, string ratioTypeName, string unitTypeName)
             : base(settingsProvider, dataRepository)
         {
             _unitsHelper = unitsHelper;
-            TurnPitchSettingName = DeviceSettingNames.BallScrewLinearSlideMachineTypeTurnPitch;
-            RatioInputSettingName = DeviceSettingNames.BallScrewLinearSlideMachineTypeRatioInput;
-            RatioOutputSettingName = DeviceSettingNames.BallScrewLinearSlideMachineTypeRatioOutput;
-            RatioTypeSelectedSettingName = DeviceSettingNames.BallScrewLinearSlideMachineTypeRatioType;
-            UnitTypeSelectedSettingName = DeviceSettingNames.BallScrewLinearSlideMachineTypeSelectedMeasurementUnit;
+            TurnPitchSettingName = turnPitchName;
+            RatioInputSettingName = ratioInputName;
+            RatioOutputSettingName = ratioOutputName;
+            RatioTypeSelectedSettingName = ratioTypeName;
+            UnitTypeSelectedSettingName = unitTypeName;
             RestoreTurnPitch(1);
             RestoreInput(1);
             RestoreOutput(1);
@@ -77,30 +82,29 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Settings.MachineTypes
         }
     }
 
-    public sealed class RackAndPinionMachineTypeUnitSetting : RatioTypeMachineTypeUnitSetting, IRackAndPinionMachineTypeUnitSetting
+    public sealed class BallScrewLinearSlideMachineTypeUnitSetting : TurnPitchMachineTypeUnitSetting, IBallScrewLinearSlideMachineTypeUnitSetting
     {
-        private readonly IUnitsHelper _unitsHelper;
-
-        public RackAndPinionMachineTypeUnitSetting(ISettingsProvider settingsProvider, IUnitDataRepository dataRepository, IUnitsHelper unitsHelper)
-            : base(settingsProvider, dataRepository)
+        public BallScrewLinearSlideMachineTypeUnitSetting(ISettingsProvider settingsProvider, IUnitDataRepository dataRepository, IUnitsHelper unitsHelper)
+            : base(settingsProvider, dataRepository, unitsHelper,
+                DeviceSettingNames.BallScrewLinearSlideMachineTypeTurnPitch,
+                DeviceSettingNames.BallScrewLinearSlideMachineTypeRatioInput,
+                DeviceSettingNames.BallScrewLinearSlideMachineTypeRatioOutput,
+                DeviceSettingNames.BallScrewLinearSlideMachineTypeRatioType,
+                DeviceSettingNames.BallScrewLinearSlideMachineTypeSelectedMeasurementUnit)
         {
-            _unitsHelper = unitsHelper;
-            TurnPitchSettingName = DeviceSettingNames.RackAndPinionMachineTypeTurnPitch;
-            RatioInputSettingName = DeviceSettingNames.RackAndPinionMachineTypeRatioInput;
-            RatioOutputSettingName = DeviceSettingNames.RackAndPinionMachineTypeRatioOutput;
-            RatioTypeSelectedSettingName = DeviceSettingNames.RackAndPinionMachineTypeRatioType;
-            UnitTypeSelectedSettingName = DeviceSettingNames.RackAndPinionMachineTypeSelectedMeasurementUnit;
-            RestoreTurnPitch(1);
-            RestoreInput(1);
-            RestoreOutput(1);
-            RestoreRatioType();
-            RestoreUnitType(() => dataRepository.GetMeasurementUnits(false, true), UnitType.Millimetre);
         }
+    }
 
-        public bool TryGetUserUnitsPerRevolution(UnitType toUnitType, out double result)
+    public sealed class RackAndPinionMachineTypeUnitSetting : TurnPitchMachineTypeUnitSetting, IRackAndPinionMachineTypeUnitSetting
+    {
+        public RackAndPinionMachineTypeUnitSetting(ISettingsProvider settingsProvider, IUnitDataRepository dataRepository, IUnitsHelper unitsHelper)
+            : base(settingsProvider, dataRepository, unitsHelper,
+                DeviceSettingNames.RackAndPinionMachineTypeTurnPitch,
+                DeviceSettingNames.RackAndPinionMachineTypeRatioInput,
+                DeviceSettingNames.RackAndPinionMachineTypeRatioOutput,
+                DeviceSettingNames.RackAndPinionMachineTypeRatioType,
+                DeviceSettingNames.RackAndPinionMachineTypeSelectedMeasurementUnit)
         {
-            result = _unitsHelper.Convert(TurnPitch, UnitTypeSelected.Item, toUnitType);
-            return true;
         }
     }
 
