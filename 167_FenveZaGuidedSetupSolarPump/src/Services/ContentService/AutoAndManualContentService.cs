@@ -1,9 +1,5 @@
-using System.Collections.Generic;
-using System.Linq;
-using FenveZa.GuidedSetup.Shared.ContextHelp;
 using FenveZa.GuidedSetup.Shared.Factories;
 using FenveZa.GuidedSetup.Shared.Models.Content;
-using FenveZa.GuidedSetup.Shared.Models.Io;
 using FenveZa.GuidedSetup.Shared.Repositories;
 using FenveZa.GuidedSetup.Shared.Services.ContentService;
 using FenveZa.GuidedSetup.SolarPump.Coordinators;
@@ -16,28 +12,22 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
     /// Builds the auto and manual page's content from the coordinator's parameter models and the resource
     /// texts; every property builds a new model on each read.
     /// </summary>
-    public sealed class AutoAndManualContentService : ContentServiceBase, IAutoAndManualContentService
+    public sealed class AutoAndManualContentService : PageContentServiceBase, IAutoAndManualContentService
     {
-        private readonly IParameterContentModelFactory _parameterContentModelFactory;
-        private readonly IIoParameterContentModelFactory _ioParameterContentModelFactory;
         private readonly IAutoAndManualCoordinator _coordinator;
-        private readonly IContentRepository _contentRepository;
-        private readonly string _helpContextPrefix = "tab-AutoAndManual";
 
         public AutoAndManualContentService(IAutoAndManualCoordinator coordinator,
             IParameterContentModelFactory parameterContentModelFactory,
             IIoParameterContentModelFactory ioParameterContentModelFactory,
             IContentRepository contentRepository)
+            : base("tab-AutoAndManual", parameterContentModelFactory, ioParameterContentModelFactory, contentRepository)
         {
             _coordinator = coordinator;
-            _parameterContentModelFactory = parameterContentModelFactory;
-            _ioParameterContentModelFactory = ioParameterContentModelFactory;
-            _contentRepository = contentRepository;
         }
 
-        public IParameterContentModel MonitoringTitleContent => _parameterContentModelFactory.Build(Resources.MonitoringTitle, null, Help());
+        public IParameterContentModel MonitoringTitleContent => ParameterContentModelFactory.Build(Resources.MonitoringTitle, null, Help());
 
-        public IParameterContentModel TitleContent => _parameterContentModelFactory.Build(Resources.AutoAndManualMainTitle, Resources.AutoAndManualMainDescription, Help());
+        public IParameterContentModel TitleContent => ParameterContentModelFactory.Build(Resources.AutoAndManualMainTitle, Resources.AutoAndManualMainDescription, Help());
         public IParameterContentModel ControlInputModeContent => Build(_coordinator.ControlInputModeModels, Resources.ControlInputModeTitle, Resources.ControlInputModeIntro);
         public IParameterContentModel KeypadConfigurationContent => Build(_coordinator.KeypadConfigurationModels, Resources.KeypadConfigurationTitle, Resources.KeypadConfigurationDescription);
         public IIoParameterContentModel AutoAndManualTerminalIoContent => BuildIo(_coordinator.AutoAndManualTerminalIoModels, Resources.AutoAndManualTerminalConfigurationTitle, Resources.AutoAndManualTerminalConfigurationDescription);
@@ -56,31 +46,5 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
         public IParameterContentModel AutoAndManualBoolMonitoringContent => Build(_coordinator.AutoAndManualBoolMonitoringModels, null, Resources.MonitoringDescription);
         public IParameterContentModel AutoAndManualValueMonitoringContent => Build(_coordinator.AutoAndManualValueMonitoringModels, null, Resources.MonitoringDescription);
         public IParameterContentModel AutoAndManualWordMonitoringContent => Build(_coordinator.AutoAndManualWordMonitoringModels, null, Resources.MonitoringDescription);
-
-        private IParameterContentModel Build(IEnumerable<IParameterModel> models, string title = "", string description = "")
-        {
-            var parameterModels = models.ToList();
-            ContextHelpHelper.SetContextHelpPrefix(parameterModels, _helpContextPrefix);
-            return _parameterContentModelFactory.Build(parameterModels, title, description, Help());
-        }
-
-        private IIoParameterContentModel BuildIo(IEnumerable<IIoParameterModel> models, string title = "", string description = "")
-        {
-            var ioModels = models.ToList();
-            ContextHelpHelper.SetContextHelpPrefix(ioModels, _helpContextPrefix);
-            return _ioParameterContentModelFactory.Build(ioModels, title, description, Help());
-        }
-
-        private IMultipleChoiceQuestionModel Question(string question, string title = "", string description = "") => new MultipleChoiceQuestionModel
-        {
-            Title = title,
-            Description = description,
-            Question = question,
-            Items = _contentRepository.YesNoQuestionsKeyValuePairs,
-            TitleContextHelp = Help(),
-            QuestionContextHelp = Help()
-        };
-
-        private ContextHelpModel Help() => new ContextHelpModel { ContextHelpId = _helpContextPrefix };
     }
 }

@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
-using FenveZa.GuidedSetup.Shared.ContextHelp;
 using FenveZa.GuidedSetup.Shared.Factories;
 using FenveZa.GuidedSetup.Shared.Models.Content;
 using FenveZa.GuidedSetup.Shared.Repositories;
@@ -15,26 +12,20 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
     /// Builds the dry-well page's content from the coordinator's parameter models and the
     /// resource texts; every property builds a new model on each read.
     /// </summary>
-    public sealed class DryWellContentService : ContentServiceBase, IDryWellContentService
+    public sealed class DryWellContentService : PageContentServiceBase, IDryWellContentService
     {
-        private readonly IParameterContentModelFactory _parameterContentModelFactory;
-        private readonly IIoParameterContentModelFactory _ioParameterContentModelFactory;
         private readonly IDryWellCoordinator _coordinator;
-        private readonly IContentRepository _contentRepository;
-        private readonly string _helpContextPrefix = "tab-DryWell";
 
         public DryWellContentService(IDryWellCoordinator coordinator,
             IParameterContentModelFactory parameterContentModelFactory,
             IIoParameterContentModelFactory ioParameterContentModelFactory,
             IContentRepository contentRepository)
+            : base("tab-DryWell", parameterContentModelFactory, ioParameterContentModelFactory, contentRepository)
         {
             _coordinator = coordinator;
-            _parameterContentModelFactory = parameterContentModelFactory;
-            _ioParameterContentModelFactory = ioParameterContentModelFactory;
-            _contentRepository = contentRepository;
         }
 
-        public IParameterContentModel TitleContent => _parameterContentModelFactory.Build(
+        public IParameterContentModel TitleContent => ParameterContentModelFactory.Build(
             Resources.DryWellMainTitle, Resources.DryWellMainDescription, Help());
 
         public IParameterContentModel DryWellModeSetupContent => Build(_coordinator.DryWellModeSetupContentModels);
@@ -48,47 +39,20 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
         /// </summary>
         public IImageContentModel DryWellLoadDetectionImageContent => null;
 
-        public IIoParameterContentModel DryWellSwitchIoDetectionContent
-        {
-            get
-            {
-                var ioModels = _coordinator.DryWellSwitchIoDetectionContentModels.ToList();
-                ContextHelpHelper.SetContextHelpPrefix(ioModels, _helpContextPrefix);
-                return _ioParameterContentModelFactory.Build(ioModels, string.Empty, string.Empty, Help());
-            }
-        }
+        public IIoParameterContentModel DryWellSwitchIoDetectionContent => BuildIo(_coordinator.DryWellSwitchIoDetectionContentModels);
 
         public IMultipleChoiceQuestionModel DryWellSwitchDetectionRequiredQuestion => Question(Resources.DryWellIoQuestion);
 
         public IParameterContentModel DryWellDelaySetupContent => Build(_coordinator.DryWellDelaySetupContentModels);
 
-        public IParameterContentModel MonitoringTitleContent => _parameterContentModelFactory.Build(Resources.MonitoringTitle, null, Help());
+        public IParameterContentModel MonitoringTitleContent => ParameterContentModelFactory.Build(Resources.MonitoringTitle, null, Help());
 
-        public IParameterContentModel MonitoringNotRequiredContent => _parameterContentModelFactory.Build(null, Resources.MonitoringNotRequiredMessage, Help());
+        public IParameterContentModel MonitoringNotRequiredContent => ParameterContentModelFactory.Build(null, Resources.MonitoringNotRequiredMessage, Help());
 
-        public IParameterContentModel DryWellMonitoringContent => _parameterContentModelFactory.Build(
+        public IParameterContentModel DryWellMonitoringContent => ParameterContentModelFactory.Build(
             _coordinator.DryWellMonitoringContentModels, null, Resources.MonitoringDescription, Help());
 
-        public IParameterContentModel DryWellMonitoringBitsContent => _parameterContentModelFactory.Build(
+        public IParameterContentModel DryWellMonitoringBitsContent => ParameterContentModelFactory.Build(
             _coordinator.DryWellMonitoringBitsContentModels, null, Resources.MonitoringDescription, Help());
-
-        private IParameterContentModel Build(IEnumerable<IParameterModel> models)
-        {
-            var parameterModels = models.ToList();
-            ContextHelpHelper.SetContextHelpPrefix(parameterModels, _helpContextPrefix);
-            return _parameterContentModelFactory.Build(parameterModels, string.Empty, string.Empty, Help());
-        }
-
-        private IMultipleChoiceQuestionModel Question(string question) => new MultipleChoiceQuestionModel
-        {
-            Title = string.Empty,
-            Description = string.Empty,
-            Question = question,
-            Items = _contentRepository.YesNoQuestionsKeyValuePairs,
-            TitleContextHelp = Help(),
-            QuestionContextHelp = Help()
-        };
-
-        private ContextHelpModel Help() => new ContextHelpModel { ContextHelpId = _helpContextPrefix };
     }
 }

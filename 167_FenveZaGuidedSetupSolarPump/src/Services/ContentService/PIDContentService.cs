@@ -1,9 +1,5 @@
-using System.Collections.Generic;
-using System.Linq;
-using FenveZa.GuidedSetup.Shared.ContextHelp;
 using FenveZa.GuidedSetup.Shared.Factories;
 using FenveZa.GuidedSetup.Shared.Models.Content;
-using FenveZa.GuidedSetup.Shared.Models.Io;
 using FenveZa.GuidedSetup.Shared.Repositories;
 using FenveZa.GuidedSetup.Shared.Services.ContentService;
 using FenveZa.GuidedSetup.SolarPump.Coordinators;
@@ -16,29 +12,23 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
     /// Builds the PID page's content from the coordinator's parameter models and the resource
     /// texts; every property builds a new model on each read.
     /// </summary>
-    public sealed class PIDContentService : ContentServiceBase, IPIDContentService
+    public sealed class PIDContentService : PageContentServiceBase, IPIDContentService
     {
-        private readonly IParameterContentModelFactory _parameterContentModelFactory;
-        private readonly IIoParameterContentModelFactory _ioParameterContentModelFactory;
         private readonly IPIDCoordinator _coordinator;
-        private readonly IContentRepository _contentRepository;
-        private readonly string _helpContextPrefix = "tab-PID";
 
         public PIDContentService(IPIDCoordinator coordinator,
             IParameterContentModelFactory parameterContentModelFactory,
             IIoParameterContentModelFactory ioParameterContentModelFactory,
             IContentRepository contentRepository)
+            : base("tab-PID", parameterContentModelFactory, ioParameterContentModelFactory, contentRepository)
         {
             _coordinator = coordinator;
-            _parameterContentModelFactory = parameterContentModelFactory;
-            _ioParameterContentModelFactory = ioParameterContentModelFactory;
-            _contentRepository = contentRepository;
         }
 
-        public IParameterContentModel MonitoringTitleContent => _parameterContentModelFactory.Build(Resources.MonitoringTitle, null, Help());
-        public IParameterContentModel MonitoringNotRequiredContent => _parameterContentModelFactory.Build(null, Resources.MonitoringNotRequiredMessage, Help());
+        public IParameterContentModel MonitoringTitleContent => ParameterContentModelFactory.Build(Resources.MonitoringTitle, null, Help());
+        public IParameterContentModel MonitoringNotRequiredContent => ParameterContentModelFactory.Build(null, Resources.MonitoringNotRequiredMessage, Help());
 
-        public IParameterContentModel TitleContent => _parameterContentModelFactory.Build(Resources.PumpPIDMainTitle, Resources.PumpPIDMainDescription, Help());
+        public IParameterContentModel TitleContent => ParameterContentModelFactory.Build(Resources.PumpPIDMainTitle, Resources.PumpPIDMainDescription, Help());
         public IIoParameterContentModel PumpPIDAnalogFeedbackContent => BuildIo(_coordinator.PumpPIDAnalogFeedbackContentModels);
         public IParameterContentModel PumpPIDFeedbackSetupContent => Build(_coordinator.PumpPIDFeedbackSetupModels, Resources.PumpPIDFeedbackSetupTitle, Resources.PumpPIDFeedbackSetupDescription);
         public IParameterContentModel PumpPIDFeedbackLossSpeedContent => Build(_coordinator.PumpPIDFeedbackLossSpeedModels);
@@ -50,31 +40,5 @@ namespace FenveZa.GuidedSetup.SolarPump.Services.ContentService
         public IParameterContentModel PumpPIDLowThresholdContent => Build(_coordinator.PumpPIDLowThresholdContentModels);
         public IMultipleChoiceQuestionModel PumpPIDLowThresholdRequiredQuestion => Question(Resources.PumpPIDLowThresholdQuestion, Resources.PumpPIDThresholdLowTitle, Resources.PumpPIDThresholdLowDescription);
         public IParameterContentModel PumpPIDMonitoringContent => Build(_coordinator.PumpPIDMonitoringContentModels, null, Resources.MonitoringDescription);
-
-        private IParameterContentModel Build(IEnumerable<IParameterModel> models, string title = "", string description = "")
-        {
-            var parameterModels = models.ToList();
-            ContextHelpHelper.SetContextHelpPrefix(parameterModels, _helpContextPrefix);
-            return _parameterContentModelFactory.Build(parameterModels, title, description, Help());
-        }
-
-        private IIoParameterContentModel BuildIo(IEnumerable<IIoParameterModel> models, string title = "", string description = "")
-        {
-            var ioModels = models.ToList();
-            ContextHelpHelper.SetContextHelpPrefix(ioModels, _helpContextPrefix);
-            return _ioParameterContentModelFactory.Build(ioModels, title, description, Help());
-        }
-
-        private IMultipleChoiceQuestionModel Question(string question, string title = "", string description = "") => new MultipleChoiceQuestionModel
-        {
-            Title = title,
-            Description = description,
-            Question = question,
-            Items = _contentRepository.YesNoQuestionsKeyValuePairs,
-            TitleContextHelp = Help(),
-            QuestionContextHelp = Help()
-        };
-
-        private ContextHelpModel Help() => new ContextHelpModel { ContextHelpId = _helpContextPrefix };
     }
 }
