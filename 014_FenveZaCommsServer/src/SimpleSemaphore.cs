@@ -4,8 +4,9 @@ using System.Threading;
 namespace FenveZa.CommsServer
 {
     /// <summary>
-    /// Wraps a Semaphore with maximum count 1. Release sets Count to 1 and Wait decrements it. The
-    /// semaphore is released only when Count was zero or below.
+    /// Wraps a Semaphore with maximum count 1. Count is 1 while a release waits for its Wait and
+    /// below zero while a Wait is blocked; the semaphore is released only for a blocked Wait, so a
+    /// Release that comes before its Wait is not lost.
     /// </summary>
     internal class SimpleSemaphore
     {
@@ -20,7 +21,7 @@ namespace FenveZa.CommsServer
             lock (_syncObject)
             {
                 Count--;
-                requireWait = (Count <= 0);
+                requireWait = (Count < 0);
             }
 
             if (requireWait == true)
@@ -44,8 +45,8 @@ namespace FenveZa.CommsServer
             bool releaseRequired = true;
             lock (_syncObject)
             {
-                releaseRequired = (Count <= 0);
-                Count = 1;
+                releaseRequired = (Count < 0);
+                Count = releaseRequired ? Count + 1 : 1;
             }
 
             if (releaseRequired)
