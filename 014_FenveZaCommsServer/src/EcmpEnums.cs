@@ -97,6 +97,9 @@ namespace FenveZa.CommsServer
         rsSuccess = OK,
         rsStatusTimeout = RESPONSE_TIMED_OUT,
         E_NOT_CONNECTED = RESPONSE_LOST_CONNECTION,
+        // File failures the firmware transfer (FenveZa.Virgo.Drive.FirmwareTransfer) tells apart (values chosen).
+        STATUS_WRONG_DATA_TYPE = -17,
+        STATUS_FILE_WRONG_FILTER = -18,
     }
 
     /// <summary>Status of a parameter access, as a drive sends it (signed byte).</summary>
@@ -255,6 +258,8 @@ namespace FenveZa.CommsServer
         // Names the discovery service (047) uses: the drive name, and the unique id it pings with.
         attTITLE = DEVICE_NAME,
         tiaGetUniqueID = SERIAL_NUMBER,
+        // The attribute the firmware transfer (FenveZa.Virgo.Drive.FirmwareTransfer) asks for to check a drive answers (value chosen).
+        IDENTIFY_ATTRIBUTE_TYPE = 8,
     }
 
     public enum T_CYCLIC_LINK_MODE

@@ -25,5 +25,7 @@ namespace FenveZa.CommsServer
         UseUnloggedDownload = 0x00000004,
         // Option the connection manager (041) passes for one-parameter writes; this version of the comms user does not act on it.
         UseOneParameterFileWrite = 0x00000008,
+        // Option the firmware transfer (FenveZa.Virgo.Drive.FirmwareTransfer) passes for an Olympian composite image; this version of the comms user does not act on it.
+        FileCreate = 0x00000010,
     }
 }

@@ -113,11 +113,11 @@ namespace FenveZa.Setup.Controls.Scope
 
         public static ParameterRecorderDefinition.T_RATE RateFromString(string rateStr)
         {
-            ParameterRecorderDefinition.T_RATE rate = ParameterRecorderDefinition.T_RATE.RATE_ONE_MS;
+            ParameterRecorderDefinition.T_RATE rate = ParameterRecorderDefinition.T_RATE.EVERY_1MS;
             // Any rate text containing "250" selects quarter-millisecond; everything else,
             // including null or empty, gives one millisecond.
             if (!string.IsNullOrEmpty(rateStr) && rateStr.Contains("250"))
-                rate = ParameterRecorderDefinition.T_RATE.RATE_QUARTER_MS;
+                rate = ParameterRecorderDefinition.T_RATE.EVERY_250US;
             return rate;
         }
         /// <summary>
@@ -125,17 +125,17 @@ namespace FenveZa.Setup.Controls.Scope
         /// </summary>
         public static ParameterRecorderDefinition.T_DATA_SIZE SizeFromBits(int bits)
         {
-            ParameterRecorderDefinition.T_DATA_SIZE dataSize = ParameterRecorderDefinition.T_DATA_SIZE.DATA_32BIT;
+            ParameterRecorderDefinition.T_DATA_SIZE dataSize = ParameterRecorderDefinition.T_DATA_SIZE.SIZE32;
             switch (bits)
             {
                 case 1:
-                    dataSize = ParameterRecorderDefinition.T_DATA_SIZE.DATA_1BIT;
+                    dataSize = ParameterRecorderDefinition.T_DATA_SIZE.SIZE1;
                     break;
                 case 8:
-                    dataSize = ParameterRecorderDefinition.T_DATA_SIZE.DATA_8BIT;
+                    dataSize = ParameterRecorderDefinition.T_DATA_SIZE.SIZE8;
                     break;
                 case 16:
-                    dataSize = ParameterRecorderDefinition.T_DATA_SIZE.DATA_16BIT;
+                    dataSize = ParameterRecorderDefinition.T_DATA_SIZE.SIZE16;
                     break;
             }
             return dataSize;

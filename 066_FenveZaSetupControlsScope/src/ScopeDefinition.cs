@@ -3,16 +3,11 @@ using System.Collections.Generic;
 using System.IO.Compression;
 using System.Linq;
 using FenveZa.Common;
-using FenveZa.Common.Types;
-using FenveZa.Common.Types.Wrappers;
 using FenveZa.Common.Utils;
 using FenveZa.Connection;
 using FenveZa.Devices;
-using FenveZa.Logic;
 using FenveZa.Parameters;
-using FenveZa.Products;
 using FenveZa.Scope;
-using FenveZa.Setup.Controls.Devices.Workspace.Drive;
 using FenveZa.Slots;
 
 namespace FenveZa.Setup.Controls.Scope
@@ -508,7 +503,7 @@ namespace FenveZa.Setup.Controls.Scope
                 {
                     switch (setting.Protocol)
                     {
-                        case Protocol.ModbusRTU:
+                        case Protocol.RTU:
                             if (setting.BaudRate < 115200)
                                 return 9; // 40ms
                             else
@@ -897,9 +892,9 @@ namespace FenveZa.Setup.Controls.Scope
             }
             // A series trigger without a resolvable series cannot fire, so it falls back to
             // starting immediately.
-            if (StartTrigger.TriggerMode == StartTriggerMode.StartOnSeries && StartTrigger.StartOnSeriesDataId == null)
+            if (StartTrigger.TriggerMode == StartTriggerMode.StartOnSeriesValue && StartTrigger.StartOnSeriesDataId == null)
             {
-                StartTrigger.TriggerMode = StartTriggerMode.Immediately;
+                StartTrigger.TriggerMode = StartTriggerMode.Continuous;
             }
         }
 
@@ -922,10 +917,10 @@ namespace FenveZa.Setup.Controls.Scope
             {
                 StopTrigger.StopOnSeriesDataID = channel.SeriesDefinitionFromChannel()?.DataId;
             }
-            // Same fallback as the start trigger: no resolvable series means stop immediately.
-            if (StopTrigger.TriggerMode == StopTriggerMode.StopOnSeries && StopTrigger.StopOnSeriesDataID == null)
+            // Same fallback as the start trigger: no resolvable series means no stop trigger.
+            if (StopTrigger.TriggerMode == StopTriggerMode.StopOnSeriesValue && StopTrigger.StopOnSeriesDataID == null)
             {
-                StopTrigger.TriggerMode = StopTriggerMode.Immediately;
+                StopTrigger.TriggerMode = StopTriggerMode.DoNotStop;
             }
         }
 

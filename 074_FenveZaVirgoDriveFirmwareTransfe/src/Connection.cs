@@ -9,10 +9,8 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using FenveZa.Common;
-using FenveZa.Common.Threading;
 using FenveZa.Connection;
 using FenveZa.CommsServer;
-using FenveZa.CommsServer.Parameters;
 using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Services.Connections.TwinCATADSSupport;
@@ -27,7 +25,6 @@ using FenveZa.Virgo.Drive.FirmwareTransfer.Utilities;
 using FenveZa.Common.Extensions;
 using FenveZa.ActivityShell.Application.Services.Messages;
 using FenveZa.ActivityShell.Contracts.UI;
-using FenveZa.ActivityShell.Services;
 using FenveZa.Core;
 using NLog;
 using Protocol = FenveZa.Connection.Protocol;
@@ -253,7 +250,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                         if (FileType == FileHeaderKey.DERIVATIVE_IMAGE) // HACK - no other way to make the change take effect
                         {
                             var pval = _previouslyLoadedDefaults;
-                            pval.DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_INT16;
+                            pval.DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.INT16_TYPE;
                             // A stored value of zero is replaced with 1233 before writing. Any
                             // non-zero value is written back unchanged.
                             pval.INTData = _previouslyLoadedDefaults.INTData == 0 ? 1233 : _previouslyLoadedDefaults.INTData;
@@ -320,7 +317,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
 
         private void ACUResponse(ASynchronousCommsUser user, object theResponseData, T_RESPONSE_STATUS status)
         {
-            if (status == T_RESPONSE_STATUS.STATUS_CORE_TIMEOUT)
+            if (status == T_RESPONSE_STATUS.RESPONSE_TIMED_OUT)
             {
                 // With no Timeout subscriber, core timeouts are ignored completely. This includes
                 // the retry logic below, so a transfer that times out is never retried or failed
@@ -395,7 +392,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                     }
                 }
             }
-            else if (status == T_RESPONSE_STATUS.STATUS_FILE_FAILED && !_fileTransferAwaitingSecondReset)
+            else if (status == T_RESPONSE_STATUS.FAILED_FILE_ERROR_RESPONSE && !_fileTransferAwaitingSecondReset)
             {
                 // This blocks for 20 s before the reset, so pending notifications can arrive
                 // first.
@@ -404,7 +401,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                 var req = new ECMPResetRequest(ResetType.PowerFixedOptionsValue);
                 _acu.Reset(_commsAddress, req);
             }
-            else if (status == T_RESPONSE_STATUS.STATUS_SUCCESS)
+            else if (status == T_RESPONSE_STATUS.OK)
             {
                 if (theResponseData is ECMPReadResponse param)
                 {
@@ -452,7 +449,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                     return;
                 }
 
-                if (status == T_RESPONSE_STATUS.STATUS_FILE_NOT_OPEN)
+                if (status == T_RESPONSE_STATUS.FAILED_FILE_NOT_OPENED)
                 {
                     Trace.WriteLine("DM Connection::ACUResponse.. " + "STATUS_FILE_NOT_OPEN(5)");
                     _acu.FileTransferProgressChanged -= ACUParameterFileTransferProgressChanged;
@@ -469,7 +466,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                 {
                     _acu.FileTransferProgressChanged -= ACUParameterFileTransferProgressChanged;
                 }
-                else if (status == T_RESPONSE_STATUS.STATUS_FILE_FAILED)
+                else if (status == T_RESPONSE_STATUS.FAILED_FILE_ERROR_RESPONSE)
                 {
                     Trace.WriteLine("DM Connection::ACUResponse.. " + "STATUS_FILE_FAILED");
                 }
@@ -685,7 +682,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                 rr = _syncCommsTasks.GetRequestResponse(_protocol, _commsAddress, req);
             }
 
-            return rr.status == T_RESPONSE_STATUS.STATUS_SUCCESS;
+            return rr.status == T_RESPONSE_STATUS.OK;
         }
 
         public bool SynchronousReadParameter(int slot, int menu, int parameter, out ParameterValue value)
@@ -718,13 +715,13 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                 var resp = _syncCommsTasks.GetRequestResponse(_protocol, address, req);
                 // A success status with no values in the response still returns true, with the
                 // default ParameterValue.
-                if (resp.status == T_RESPONSE_STATUS.STATUS_SUCCESS && resp.response is ECMPReadResponse readResp && readResp.ParameterValues.Count > 0)
+                if (resp.retVal == T_RESPONSE_STATUS.OK && resp.response is ECMPReadResponse readResp && readResp.ParameterValues.Count > 0)
                 {
                     res = readResp.ParameterValues[0].Value;
                 }
 
                 value = res;
-                return resp.status == T_RESPONSE_STATUS.STATUS_SUCCESS;
+                return resp.retVal == T_RESPONSE_STATUS.OK;
             }
             else
             {
@@ -783,7 +780,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
             // When this is written the derivative is automatically checked and deleted if it's different or not appropriate
             var req = new ECMPWriteRequest();
             value.BOOLEANData = true;
-            value.DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_BOOLEAN;
+            value.DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.BOOLEAN_TYPE;
             // 0x62 is menu 98. Writing true here makes the drive check the derivative and delete
             // it if it differs or does not apply.
             var parmIdDps = new ParameterIDAndValueAndDPs(new ParameterID(0x62, 41), value, 0);
@@ -996,7 +993,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
             var addressToUse = address ?? _commsAddress;
             var req = new ECMPResetRequest((ResetType)resetType);
             var resp = _syncCommsTasks.GetRequestResponse(_protocol, addressToUse, req);
-            return resp.status == T_RESPONSE_STATUS.STATUS_SUCCESS;
+            return resp.retVal == T_RESPONSE_STATUS.OK;
         }
 
         public bool TransferOlympianDriveFirmware()
@@ -1209,12 +1206,12 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                 // below is skipped.
                 if (isElevator)
                 {
-                    pVal = new ParameterValue {UINTData = 100, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_UINT16};
+                    pVal = new ParameterValue {UINTData = 100, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.UINT16_TYPE};
                     SynchronousWriteParameter(0, 11, 81, pVal);
                 }
                 else if(!isAllianceProductFamily && !isGt8Arm)   //Only write for non ELD and non Alliance (older FW) 
                 {
-                    pVal = new ParameterValue { UINTData = 100, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_UINT16 };
+                    pVal = new ParameterValue { UINTData = 100, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.UINT16_TYPE };
                     SynchronousWriteParameter(0, 10, 38, pVal);
                 }
                 
@@ -1249,7 +1246,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                     {
                         hwid++; // Just change it if it's already the value (bit of a hack but we don't know what the hwid will be)
                     }
-                    pVal = new ParameterValue { UINTData = (uint)hwid, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_UINT16 };
+                    pVal = new ParameterValue { UINTData = (uint)hwid, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.UINT16_TYPE };
                     SynchronousWriteParameter(0, 11, 0, pVal);
                 }
                
@@ -1263,12 +1260,12 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                 {
                     if (isElevator)
                     {
-                        pVal = new ParameterValue { UINTData = 100, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_UINT16 };
+                        pVal = new ParameterValue { UINTData = 100, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.UINT16_TYPE };
                         SynchronousWriteParameter(0, 11, 81, pVal);
                     }
                     else
                     {
-                        pVal = new ParameterValue { UINTData = 100, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_UINT16 };
+                        pVal = new ParameterValue { UINTData = 100, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.UINT16_TYPE };
                         SynchronousWriteParameter(0, 10, 38, pVal);
                     }
 
@@ -1320,7 +1317,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
         }
         private bool Connect(ConnectionSettings settings, int selectedSlot = NoSlotNumber)
         {
-            var status = T_STATUS.STATUS_FAIL;
+            var status = T_STATUS.FAILED;
             IsConnected = false;
 
             if (settings == null)
@@ -1336,23 +1333,23 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
 
                         // Only 115200, 38400 and 57600 change the protocol rate. Every other
                         // setting, including 9600, opens the port at 19200.
-                        BaudRate.T_BAUD_RATE rtuBaudRate = BaudRate.T_BAUD_RATE.BAUD_RATE_19200;
+                        BaudRate.T_BAUD_RATE rtuBaudRate = BaudRate.T_BAUD_RATE.BAUD_19200;
 
                         if (settings.BaudRate == 115200)
                         {
-                            rtuBaudRate = BaudRate.T_BAUD_RATE.BAUD_RATE_115200;
+                            rtuBaudRate = BaudRate.T_BAUD_RATE.BAUD_115200;
                         }
                         else if (settings.BaudRate == 19200)
                         {
-                            rtuBaudRate = BaudRate.T_BAUD_RATE.BAUD_RATE_19200;
+                            rtuBaudRate = BaudRate.T_BAUD_RATE.BAUD_19200;
                         }
                         else if (settings.BaudRate == 38400)
                         {
-                            rtuBaudRate = BaudRate.T_BAUD_RATE.BAUD_RATE_38400;
+                            rtuBaudRate = BaudRate.T_BAUD_RATE.BAUD_38400;
                         }
                         else if (settings.BaudRate == 57600)
                         {
-                            rtuBaudRate = BaudRate.T_BAUD_RATE.BAUD_RATE_57600;
+                            rtuBaudRate = BaudRate.T_BAUD_RATE.BAUD_57600;
                         }
                         
                         _protocol = CommsProtocol.RTUProtocol(settings.ComPort, rtuBaudRate);
@@ -1432,7 +1429,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                 case Protocol.BluetoothLE:
                     {
                         _protocol = CommsProtocol.BluetoothLEProtocol();
-                        _commsAddress = CommsAddress.CreateBluetoothAddress(settings.Address, selectedSlot);
+                        _commsAddress = CommsAddress.CreateBluetoothAddress(settings.Address.PrimaryAddress, selectedSlot);
 
                         status = _acu.Go(_protocol);
                         if (status != T_STATUS.STATUS_SUCCESS)
@@ -1493,7 +1490,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                 {
                     DateTime testStartTime = DateTime.Now;
                     bool dhcpCleared = false;
-                    var dhcpVal = new ParameterValue { UINTData = 0, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_UINT16 };
+                    var dhcpVal = new ParameterValue { UINTData = 0, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.UINT16_TYPE };
 
                     SynchronousReadParameter(connectedSlotNumber, 2, 5, out var readVal);
                     var sb = new StringBuilder();
@@ -1686,7 +1683,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
             var resp = _syncCommsTasks.GetRequestResponse(_protocol, address, req);
 
             // Only a success status counts; any answer with another status gives false.
-            return resp.status == T_RESPONSE_STATUS.STATUS_SUCCESS;
+            return resp.retVal == T_RESPONSE_STATUS.OK;
         }
 
         private bool RestoreOriginalRtuCommsSettings(int selectedSlot)
@@ -1696,19 +1693,19 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
             var baudRateParameterValue = GetRTUBaudRateParameterValueFromComms(pcSettings);
             if (DeviceUtilities.IsHelium(Device))
             {
-                var value = new ParameterValue { UINTData = (uint)pcSettings.Address.PrimaryAddressAsInteger, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_UINT8 };
+                var value = new ParameterValue { UINTData = (uint)pcSettings.Address.PrimaryAddressAsInteger, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.UINT8_TYPE };
                 if (!SynchronousWriteParameter(0, 4, 3, value))
                 {
                     Logger.Warn("Unable to set project node address");
                 }
 
-                value = new ParameterValue { UINTData = 0, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_UINT8 };
+                value = new ParameterValue { UINTData = 0, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.UINT8_TYPE };
                 if (!SynchronousWriteParameter(0, 4, 4, value))
                 {
                     Logger.Warn("Unable to set project serial mode");
                 }
 
-                value = new ParameterValue { UINTData = baudRateParameterValue, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_UINT8 };
+                value = new ParameterValue { UINTData = baudRateParameterValue, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.UINT8_TYPE };
                 if (!SynchronousWriteParameter(0, 4, 5, value))
                 {
                     Logger.Warn("Unable to set project baud rate");
@@ -1716,19 +1713,19 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
             }
             else if (DeviceUtilities.IsOlympianRefresh(Device))
             {
-                var value = new ParameterValue { UINTData = (uint)pcSettings.Address.PrimaryAddressAsInteger, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_UINT8 };
+                var value = new ParameterValue { UINTData = (uint)pcSettings.Address.PrimaryAddressAsInteger, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.UINT8_TYPE };
                 if (!SynchronousWriteParameter(0, 11, 23, value))
                 {
                     Logger.Warn("Unable to set project node address");
                 }
 
-                value = new ParameterValue { UINTData = 0, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_UINT8 };
+                value = new ParameterValue { UINTData = 0, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.UINT8_TYPE };
                 if (!SynchronousWriteParameter(0, 11, 24, value))
                 {
                     Logger.Warn("Unable to set project serial mode");
                 }
 
-                value = new ParameterValue { UINTData = baudRateParameterValue, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_UINT8 };
+                value = new ParameterValue { UINTData = baudRateParameterValue, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.UINT8_TYPE };
                 if (!SynchronousWriteParameter(0, 11, 25, value))
                 {
                     Logger.Warn("Unable to set project baud rate");
@@ -1736,7 +1733,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
             }
             else if (DeviceUtilities.IsElevator(Device))
             {
-                var value = new ParameterValue { UINTData = (uint)pcSettings.Address.PrimaryAddressAsInteger, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_UINT8 };
+                var value = new ParameterValue { UINTData = (uint)pcSettings.Address.PrimaryAddressAsInteger, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.UINT8_TYPE };
                 if (!SynchronousWriteParameter(0, 12, 1, value))
                 {
                     Logger.Warn("Unable to set project node address");
@@ -1747,18 +1744,18 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                     Logger.Warn("Unable to set keypad node address");
                 }
 
-                value = new ParameterValue { UINTData = baudRateParameterValue, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_UINT8 };
+                value = new ParameterValue { UINTData = baudRateParameterValue, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.UINT8_TYPE };
                 if (!SynchronousWriteParameter(0, 12, 3, value))
                 {
                     Logger.Warn("Unable to set project baud rate");
                 }
 
-                value = new ParameterValue { BOOLEANData = true, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_BOOLEAN };
+                value = new ParameterValue { BOOLEANData = true, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.BOOLEAN_TYPE };
                 SynchronousWriteParameter(0, 12, 6, value); // Opto on
             }
             else
             {
-                var value = new ParameterValue { UINTData = (uint)pcSettings.Address.PrimaryAddressAsInteger, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_UINT8 };
+                var value = new ParameterValue { UINTData = (uint)pcSettings.Address.PrimaryAddressAsInteger, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.UINT8_TYPE };
                 if (!SynchronousWriteParameter(0, 11, 23, value))
                 {
                     Logger.Warn("Unable to set project node address");
@@ -1768,13 +1765,13 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                     Logger.Warn("Unable to set keypad node address");
                 }
 
-                value = new ParameterValue { UINTData = baudRateParameterValue, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_UINT8 };
+                value = new ParameterValue { UINTData = baudRateParameterValue, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.UINT8_TYPE };
                 if (!SynchronousWriteParameter(0, 11, 25, value))
                 {
                     Logger.Warn("Unable to set project baud rate");
                 }
 
-                value = new ParameterValue { BOOLEANData = true, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.DATA_TYPE_BOOLEAN };
+                value = new ParameterValue { BOOLEANData = true, DataType = ParameterValue.T_PARAMETER_ACCESS_DATA.BOOLEAN_TYPE };
                 SynchronousWriteParameter(0, 11, 20, value); // Opto on
             }
 

@@ -127,7 +127,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
             _hardwareFirmwareMismatch = false;
             txtFirmwareMismatch.Text = " ";
 
-            if (Products.IsOneOf(Device.Classifier, ControlBoardType.SP))
+            if (Products.IsOneOf(Device.Classifier, (int)ControlBoardType.SP))
             {
                 if (SelectedModuleType == ProductCodes.DriveBase || SelectedModuleType == ProductCodes.DrivePrem || SelectedModuleType == ProductCodes.DriveStd)
                 {
@@ -136,7 +136,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                         if ((int)SlotSelection == 0)
                         {
                             //These major versions indicating that the user control project differed between variants
-                            byte minorFirmwareMatchingVersion = Products.IsOneOf(Device.Classifier, ControlBoardType.KipsIP) ? (byte)2 : (byte)1;
+                            byte minorFirmwareMatchingVersion = Products.IsOneOf(Device.Classifier, (int)ControlBoardType.KipsIP) ? (byte)2 : (byte)1;
                             var minDriveFirmware = new SemanticVersion(minorFirmwareMatchingVersion, 10, 0, 0);
                             var minPowerFirmware = new SemanticVersion(minorFirmwareMatchingVersion, 11, 0, 0);
 
@@ -303,9 +303,9 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                     }
 
                     bool isV2File = fileVersion >=
-                                    new SemanticVersion("V02.20.00.00");
+                                    new Common.SemanticVersion("V02.20.00.00");
                     bool fileMandatesOptionHardware2_1 = fileVersion >=
-                                    new SemanticVersion("V02.21.00.00");
+                                    new Common.SemanticVersion("V02.21.00.00");
 
                     if (hardwareVersion != null)
                     {
@@ -361,9 +361,9 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                     var hardwareVersion = Device.Parameter(setupMenu, OptionHardwareVersionParNumber)?.GetValue();
 
                     bool isV2File = fileVersion >=
-                                    new SemanticVersion("V02.20.00.00");
+                                    new Common.SemanticVersion("V02.20.00.00");
                     bool fileMandatesOptionHardware2_1 = fileVersion >= 
-                                    new SemanticVersion("V02.21.00.00");
+                                    new Common.SemanticVersion("V02.21.00.00");
 
                     if (hardwareVersion != null)
                     {
@@ -892,7 +892,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
             {
                 foreach (IMenu menu in drive.Menus)
                 {
-                    if (menu.Type == MenuSubType.SlotSetup && menu.SlotNumber == optionslotNumber)
+                    if (menu.Type == MenuSubType.OptionSetup && menu.SlotNumber == optionslotNumber)
                     {
                         optionSetupMenu = menu.Number;
                         break;
@@ -943,7 +943,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                     UserFileFirmwareVersion = version;
                     if (OEMInfo.InternalAppName == VelviTorVariantName)
                     {
-                        txtFileDetails.Text = SR.MITATIXStdDriveFirmware + " " + version;
+                        txtFileDetails.Text = SR.KBGStdDriveFirmware + " " + version;
                     }
                     else
                     {
@@ -1163,7 +1163,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                     PowerFileFirmwareVersion = version;
                     if (OEMInfo.InternalAppName == VelviTorVariantName)
                     {
-                        txtPowerFileDetails.Text = SR.MITATIXPowerFirmware + " " + version;
+                        txtPowerFileDetails.Text = SR.KBGPowerFirmware + " " + version;
                     }
                     else
                     {

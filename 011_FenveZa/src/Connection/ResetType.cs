@@ -18,5 +18,13 @@ namespace FenveZa.Connection
         FullReset = Full,
         // The reset 015's EthernetAddressUpdater sends after the NV save.
         ProductReset = Full,
+        // The resets the firmware transfer (FenveZa.Virgo.Drive.FirmwareTransfer) sends after an image
+        // (option modules, the Olympian and 503 bootloaders, an RTU network); their codes are not known
+        // here, so values distinct from the others are chosen.
+        PowerFixedOptionsValue = 1,
+        PowerOlympianValue = 2,
+        Power503Value = 3,
+        PowerOptionsValue = 4,
+        NetworkRtuValue = 5,
     }
 }

@@ -49,6 +49,8 @@ namespace FenveZa.Devices
         FailedIdentification = Failed,
         CommsError = CommunicationsError,
         // The name the scope's device helpers (FenveZa.Setup.Controls.Scope) use for a device without communications.
-        NoComms = CommsLost
+        NoComms = CommsLost,
+        // The scope's tuning tabs (FenveZa.Setup.Controls.Scope) rebuild their models when the device's configuration model has been updated.
+        ConfigModelUpdated = 21
     }
 }

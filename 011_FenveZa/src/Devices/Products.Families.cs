@@ -67,5 +67,9 @@ namespace FenveZa.Devices
 		// The Unidrive drives before product variants that the project overview's reset (019) writes a
 		// different parameter for; their ids are not known here.
 		public const int UnidrivePrevariants = -1;
+
+		// The GT8 drive the firmware transfer (FenveZa.Virgo.Drive.FirmwareTransfer) tells control
+		// boards apart on; its id is not known here.
+		public const int GT8B = -1;
 	}
 }

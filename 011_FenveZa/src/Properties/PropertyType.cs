@@ -93,6 +93,9 @@ namespace FenveZa.Properties
         Blob = TranslatableString,
         Enumeration = MnemonicList,
         BinaryData = File,
-        PString = String
+        PString = String,
+        // The type the firmware transfer's (FenveZa.Virgo.Drive.FirmwareTransfer) plain parameters give
+        // each of their properties (value chosen).
+        Device = 11
     }
 }

@@ -42,6 +42,9 @@ namespace FenveZa.Slots
         Missing = Disabled,
         // Slots the parameter file editor (FenveZa.Virgo.UI.Views.ParameterFileEditor) shows only when something is required in them.
         SafetyFixed = 12,
-        Primary = 13
+        Primary = 13,
+        // The slot of the drive's onboard Ethernet the firmware transfer (FenveZa.Virgo.Drive.FirmwareTransfer)
+        // sends an Ethernet image to (value chosen).
+        Ethernet = 14
     };
 }

@@ -1,8 +1,5 @@
 using System.Windows.Controls;
-using FenveZa.Common.WPFCustomControls;
 using FenveZa.Parameters;
-using FenveZa.PlcEditor.Common;
-using FenveZa.Setup.Common;
 using System.Windows;
 
 namespace FenveZa.Setup.Controls.Scope.Tabs

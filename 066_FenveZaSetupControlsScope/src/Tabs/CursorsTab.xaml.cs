@@ -1,11 +1,8 @@
-using FenveZa.Common.Utilities;
 using FenveZa.Scope;
-using FenveZa.Setup.Common;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using static FenveZa.Setup.Controls.Common.DialogueBox.Dialogues;
 
 namespace FenveZa.Setup.Controls.Scope.Tabs
 {

@@ -1,6 +1,4 @@
 using System.Windows.Controls;
-using FenveZa.Setup.Common;
-using FenveZa.Common.WPFCustomControls;
 using System.Windows;
 
 namespace FenveZa.Setup.Controls.Scope.Tabs

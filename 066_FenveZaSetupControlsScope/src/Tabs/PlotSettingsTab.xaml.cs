@@ -181,7 +181,7 @@ namespace FenveZa.Setup.Controls.Scope.Tabs
 
                     this.LimitedProtocolWarning = this.LimitedProtocolWarning + ": " + protocol.ToString();
                     // The baud rate is appended only for serial RTU and only when it is positive.
-                    if (protocol == FenveZa.Connection.Protocol.SerialRTU && baud > 0)
+                    if (protocol == FenveZa.Connection.Protocol.RTU && baud > 0)
                     {
                         this.LimitedProtocolWarning = this.LimitedProtocolWarning + " " + baud.ToString()  + "Hz";
                     }

@@ -310,7 +310,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Scope
 
         private void StopScope()
         {
-            if (ScopeControl != null && ScopeControl.IsRecording) ScopeControl.StopRecording(StopRecordingReason.UserStopped);
+            if (ScopeControl != null && ScopeControl.IsRecording) ScopeControl.StopRecording(StopRecordingReason.USER_INITIATED);
         }
 
         private void SelectTestMovesTab()

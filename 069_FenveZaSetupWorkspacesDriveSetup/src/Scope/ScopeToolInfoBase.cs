@@ -14,7 +14,8 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Scope
 	using FenveZa.Parameters;
 	using FenveZa.Scope;
 	using FenveZa.Setup.Controls.Scope;
-	using FenveZa.Setup.Core;
+	using FenveZa.Setup.Controls.Scope.TestMoves;
+	using static FenveZa.Setup.Core;
 	using FenveZa.Setup.Tools;
 	using FenveZa.Setup.Workspaces.DriveSetup.Properties;
 	using FenveZa.Setup.Workspaces.DriveSetup.Tools.Scope.Files;

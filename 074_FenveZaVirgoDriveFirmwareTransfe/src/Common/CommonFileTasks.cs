@@ -5,7 +5,6 @@ using System.Linq;
 using FenveZa.Utils;
 using FenveZa.Virgo.Drive.FirmwareTransfer.Options;
 using FenveZa.Virgo.Drive.FirmwareTransfer.Strings;
-using FenveZa.Virgo.Drive.FirmwareTransfer.ViewModel;
 using FenveZa.Virgo.ProjectActivity;
 using Ionic.Zip;
 using Microsoft.Win32;

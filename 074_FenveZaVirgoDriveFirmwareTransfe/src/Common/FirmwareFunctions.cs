@@ -14,7 +14,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer.Common
             // The cast throws InvalidCastException if the device does not implement
             // IDeviceConfiguration; a null device throws too.
             if (((IDeviceConfiguration)device).Classifier.IsOneOf(Products.GT8B) &&
-                (controlBoardType == ControlBoardType.SH || controlBoardType == ControlBoardType.UNKNOWN) &&
+                (controlBoardType == ControlBoardType.SH || controlBoardType == ControlBoardType.Unidentified) &&
                 slotSelection == SlotNumbers.Drive)
                 return true;
             return false;

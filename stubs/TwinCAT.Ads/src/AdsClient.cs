@@ -21,6 +21,14 @@ namespace TwinCAT.Ads
             throw new InvalidOperationException("No TwinCAT ADS router is available to connect to " + address + ".");
         }
 
+        public void Connect(AmsNetId netId, int port)
+        {
+            Connect(netId.ToString(), port);
+        }
+
+        /// <summary>Nothing is ever connected, so there is nothing to drop.</summary>
+        public bool Disconnect() => false;
+
         public AdsErrorCode TryReadState(out StateInfo state)
         {
             state = default(StateInfo);
@@ -41,6 +49,9 @@ namespace TwinCAT.Ads
 
         public Task<ResultRead> ReadAsync(uint indexGroup, uint indexOffset, Memory<byte> readBuffer, CancellationToken cancel)
             => Task.FromResult(new ResultRead(AdsErrorCode.ClientPortNotOpen, 0));
+
+        public Task<ResultWrite> WriteAsync(uint indexGroup, uint indexOffset, ReadOnlyMemory<byte> writeBuffer, CancellationToken cancel)
+            => Task.FromResult(new ResultWrite(AdsErrorCode.ClientPortNotOpen));
 
         public Task<ResultReadWrite> ReadWriteAsync(uint indexGroup, uint indexOffset, Memory<byte> readBuffer, ReadOnlyMemory<byte> writeBuffer, CancellationToken cancel)
             => Task.FromResult(new ResultReadWrite(AdsErrorCode.ClientPortNotOpen, 0));

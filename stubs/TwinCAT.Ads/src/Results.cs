@@ -26,6 +26,14 @@ namespace TwinCAT.Ads
         public bool Failed => !Succeeded;
     }
 
+    public class ResultWrite : ResultAds
+    {
+        public ResultWrite(AdsErrorCode errorCode)
+            : base(errorCode)
+        {
+        }
+    }
+
     public class ResultRead : ResultAds
     {
         public ResultRead(AdsErrorCode errorCode, int readBytes)

@@ -198,6 +198,9 @@ namespace FenveZa.Parameters.Values
         // The GT8 feedback view (107): a converted value whose data type could not be set.
         TypeNotSet = FailDataType,
         // The name the simple transfer dialog (FenveZa.Services.TransferManager.UI) uses.
-        AccessDenied = FailAccessDenied
+        AccessDenied = FailAccessDenied,
+        // The status the firmware transfer's (FenveZa.Virgo.Drive.FirmwareTransfer) plain parameters
+        // report on a set (value chosen).
+        Read = 0x13
     }
 }

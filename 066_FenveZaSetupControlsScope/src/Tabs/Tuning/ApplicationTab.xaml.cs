@@ -1,11 +1,13 @@
-using Parameters = FenveZa.Parameters;
-using Common = FenveZa.Common;
 using System.ComponentModel;
 using FenveZa.Setup.Controls.Scope.Tabs.Tuning.Models;
 using FenveZa.Setup.Controls.Scope.Properties;
 
 namespace FenveZa.Setup.Controls.Scope.Tabs.Tuning
 {
+    using Parameters = FenveZa.Parameters;
+    using Common = FenveZa.Common;
+    using Devices = FenveZa.Devices;
+
     /// <summary>
     /// Interaction logic for ApplicationTab.xaml
     /// </summary>

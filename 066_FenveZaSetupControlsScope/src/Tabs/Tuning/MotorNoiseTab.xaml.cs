@@ -3,6 +3,8 @@ using FenveZa.Setup.Controls.Scope.Properties;
 
 namespace FenveZa.Setup.Controls.Scope.Tabs.Tuning
 {
+    using Devices = FenveZa.Devices;
+
     /// <summary>
     /// Interaction logic for MotorNoiseTab.xaml
     /// </summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using FenveZa.Common.Utils.Log;
 using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;

@@ -1,8 +1,9 @@
 using System.Windows;
-using Devices = FenveZa.Devices;
 
 namespace FenveZa.Setup.Controls.Scope.Tabs.Tuning
 {
+    using Devices = FenveZa.Devices;
+
     public abstract class TuningTabBase: ScopeTab
     {
         static TuningTabBase()
