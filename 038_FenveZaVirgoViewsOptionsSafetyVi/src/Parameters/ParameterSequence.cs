@@ -19,7 +19,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters
     /// Presents several safety parameters as one entry. Only Identifier, Caption and HexValue are
     /// filled here; the other members keep their default values.
     /// </summary>
-    public class ParameterSequence
+    public partial class ParameterSequence
         : ISafetyParameter, ICachedToolParameter, INotifyPropertyChanged, IDocumentationLine
     {
         /// <summary>

@@ -1,3 +1,4 @@
+using FenveZa.Common.Devices;
 using FenveZa.Devices;
 using FenveZa.Setup.Controls.Devices;
 using FenveZa.Setup.Tools;
@@ -17,10 +18,20 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Controls
         /// </summary>
         public virtual bool EnforceDriveDisabled => true;
 
+        /// <summary>
+        /// Whether the tool's device is connected.
+        /// </summary>
+        public bool IsOnline => Device != null && Device.OnlineState == OnlineState.Online;
+
         protected ToolUserControl(IToolInfo toolInfo, IDevice option)
         {
             ToolInfo = toolInfo;
             Device = option ?? toolInfo?.WorkspaceDrive?.Device;
+        }
+
+        /// <summary>A tool on the workspace drive's own device.</summary>
+        protected ToolUserControl(IToolInfo toolInfo) : this(toolInfo, null)
+        {
         }
 
         public virtual void OnControlInitialised() { }

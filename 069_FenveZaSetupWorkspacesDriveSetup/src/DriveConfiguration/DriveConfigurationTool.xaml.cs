@@ -14,7 +14,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.DriveConfiguration
     /// <summary>
     /// Interaction logic for DriveConfigurationTool.xaml
     /// </summary>
-    public partial class DriveConfigurationTool
+    public partial class DriveConfigurationTool : ToolUserControl
 	{
         #region Private Fields
 

@@ -3,7 +3,6 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.DriveConfiguration
     using System;
 
     using Common.Utils;
-    using Common.Windows;
     
 	using FenveZa.Setup.Tools;
 	using FenveZa.Setup.Workspaces.DriveSetup.Properties;

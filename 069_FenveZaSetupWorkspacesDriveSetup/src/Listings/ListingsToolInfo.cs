@@ -2,9 +2,6 @@ using FenveZa.Common.Utils;
 
 namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Listings
 {
-	using Common.Windows;
-	using Common.WPF;
-	using Common.WPF.Utils;
 
     using Setup.Tools;
     using System;

@@ -1,9 +1,7 @@
 using FenveZa.Setup.Controls.Devices;
-using FenveZa.Setup.Services.Services;
 using FenveZa.Setup.Tools;
 using FenveZa.Setup.Utilities;
 using FenveZa.Setup.Workspaces.DriveSetup.Controls;
-using FenveZa.Setup.Workspaces.DriveSetup.Tools.Optimisation;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -1,7 +1,6 @@
 namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.References
 {
     using Common.Utils;
-    using Common.Windows;
     
     using FenveZa.Parameters;
 	using FenveZa.Setup.Tools;

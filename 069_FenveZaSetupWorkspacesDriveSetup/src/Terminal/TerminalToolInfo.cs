@@ -1,13 +1,10 @@
 using System;
-using FenveZa.Common.Utils.Extensions;
 using FenveZa.Common.Utils.MVVM.Commands;
-using FenveZa.Common.Utils.Mvvm.Input;
 using FenveZa.DeviceSupport.Diagnostics;
 using FenveZa.Parameters;
 using FenveZa.Setup.Controls.Devices.Overview;
 using FenveZa.Setup.Tools;
 using FenveZa.Setup.Workspaces.DriveSetup.Properties;
-using Drives;
 using ICommand = System.Windows.Input.ICommand;
 
 namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Terminal

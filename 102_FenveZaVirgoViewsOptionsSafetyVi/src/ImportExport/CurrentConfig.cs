@@ -1,3 +1,4 @@
+using FenveZa.Devices;
 using FenveZa.Connection;
 using FenveZa.Services.Devices;
 using FenveZa.Slots;

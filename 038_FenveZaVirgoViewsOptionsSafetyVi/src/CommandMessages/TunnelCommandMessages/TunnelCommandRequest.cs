@@ -38,7 +38,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.CommandMessages.TunnelCommandM
 
             var result = sc.Command(commandCode, commandData, out cidWrapper, null, null);
 
-            if (result != SafetyUtilities.Results.CommandResult.Success)
+            if (result != SafetyUtilities.Results.CommandResult.NoErrors)
             {
                 Logger.Warn("Failed to create command because {0}", result);
                 return null;
@@ -57,7 +57,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.CommandMessages.TunnelCommandM
 
             var result = sc.Command(commandCode, out cidWrapper, lidWrapper, commandData);
 
-            if (result != SafetyUtilities.Results.CommandResult.Success)
+            if (result != SafetyUtilities.Results.CommandResult.NoErrors)
             {
                 Logger.Warn("Failed to create command because {0}", result);
                 return null;
@@ -83,7 +83,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.CommandMessages.TunnelCommandM
 
             var result = sc.Command(commandCode, commandData, out cidWrapper, null, null);
 
-            if (result != SafetyUtilities.Results.CommandResult.Success)
+            if (result != SafetyUtilities.Results.CommandResult.NoErrors)
             {
                 Logger.Warn("Failed to create command because {0}", result);
                 return null;

@@ -71,7 +71,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.CommandMessages.TunnelCommandM
                 // byte of exactly 0x80 is not extended.
                 var result = (CommandMessageResult) (((bytes[0] > 0x80) ? 0xFF << 24 : 0x00) + (frameResponse.Bytes[0] << 16) + (frameResponse.Bytes[1] << 8) + frameResponse.Bytes[2]);
 
-                if (commandCode == TunnelCommandCode.GetSafetyConfigurationCrc)
+                if (commandCode == TunnelCommandCode.GetConfigurationChecksum)
                 {
                     // The checksum command needs the full 12 bytes, and a 4-byte reply to it is
                     // rejected.

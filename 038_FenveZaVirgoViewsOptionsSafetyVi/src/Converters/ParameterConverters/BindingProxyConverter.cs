@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using FenveZa.UICommon.WPFCustomControls.Utils;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.Converters.ParameterConverters
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Windows.Data;
 using FenveZa.Services.UI.Views;
-using FenveZa.UICommon.WPFCustomControls.Utils;
 using NLog;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.Converters.ParameterConverters

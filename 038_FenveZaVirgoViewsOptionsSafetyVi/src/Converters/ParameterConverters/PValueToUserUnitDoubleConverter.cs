@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Windows.Data;
 using FenveZa.Parameters.Values;
 using FenveZa.Services.UI.Views;
-using FenveZa.UICommon.WPFCustomControls.Utils;
 using NLog;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.Converters.ParameterConverters

@@ -63,7 +63,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
 
             // Only None counts as success; the new settings keep the wrapper filled in by
             // InitialiseAccess.
-            if (sc.InitialiseAccess(ref lidWrapper, newBasicLogin) == SafetyUtilities.Results.InitialiseAccessResult.None)
+            if (sc.InitialiseAccess(ref lidWrapper, newBasicLogin) == SafetyUtilities.Results.InitialiseAccessResult.NoErrors)
             {
                 return new LoginSettings(lidWrapper, newBasicLogin.Username);
             }

@@ -28,7 +28,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
             var basicLogin = CreateBasicLogin();
 
             // Only None counts as authenticated; every other result sets the local login warning.
-            bool authenticated = sc.AccessControl(lidWrapper, basicLogin) == SafetyUtilities.Results.AccessControlResult.None;
+            bool authenticated = sc.AccessControl(lidWrapper, basicLogin) == SafetyUtilities.Results.AccessControlResult.NoErrors;
             WarningMessage = authenticated ? null : SR.WarningMessage_IncorrectLocalLoginId;
             return authenticated;
         }

@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using FenveZa.Virgo.Common;
-using FenveZa.Virgo.Contracts;
 using FenveZa.Virgo.Views.Options.SafetyViews.Controls;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup;

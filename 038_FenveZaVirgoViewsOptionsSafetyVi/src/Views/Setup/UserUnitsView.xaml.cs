@@ -1,4 +1,3 @@
-using FenveZa.Virgo.Common;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using FenveZa.Virgo.SafetySetup.Interfaces;
 using FenveZa.Virgo.Views.Options.SafetyViews.Controls;
 using System.Windows.Controls;
 

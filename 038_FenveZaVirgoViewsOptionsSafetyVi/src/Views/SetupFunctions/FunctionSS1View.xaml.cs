@@ -1,5 +1,3 @@
-using FenveZa.Virgo.IPM;
-using FenveZa.Virgo.SafetySetup.Interfaces;
 using FenveZa.Virgo.Views.Options.SafetyViews.Controls;
 using System.Windows;
 using System.Windows.Controls;

@@ -2,7 +2,7 @@
 namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Backup
 {
 	using System.Windows.Input;
-	using FenveZa.Parameters.ParameterFile;
+	using FenveZa.Parameters;
 
 	/// <summary>
 	/// Pairs a loaded backup file with the shared delete command so each list row can bind to it.

@@ -11,7 +11,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Backup
 	using FenveZa.Common.Utils.MVVM.Commands;
 	using FenveZa.Common.Utils.MVVM.ViewModels;
 	using FenveZa.Parameters;
-	using FenveZa.Parameters.ParameterFile;
+	using FenveZa.Devices;
 	using FenveZa.Services.Devices;
 	using NLog;
 

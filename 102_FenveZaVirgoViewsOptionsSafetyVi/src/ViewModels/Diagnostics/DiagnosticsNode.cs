@@ -7,7 +7,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Diagnostics
     /// A named diagnostics entry with an image path and the safety parameters shown under it. All
     /// values are set once in the constructor.
     /// </summary>
-    public class DiagnosticsNode : IDiagnosticsNode
+    public partial class DiagnosticsNode : IDiagnosticsNode
     {
         public DiagnosticsNode(string name, string imagePath, IEnumerable<ISafetyParameter> parameters)
         {

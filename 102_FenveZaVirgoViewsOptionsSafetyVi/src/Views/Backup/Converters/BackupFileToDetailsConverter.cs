@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.IO;
 using System.Windows.Data;
-using FenveZa.Parameters.ParameterFile;
+using FenveZa.Parameters;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Backup;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.Views.Backup.Converters
