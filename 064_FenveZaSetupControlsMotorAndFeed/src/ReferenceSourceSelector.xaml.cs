@@ -11,6 +11,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using DevicesProducts = FenveZa.Devices.Products;
+using Enum = System.Enum;
 
 namespace FenveZa.Setup.Controls.MotorAndFeedback
 {
