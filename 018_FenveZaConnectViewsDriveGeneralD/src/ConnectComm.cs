@@ -272,7 +272,7 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup
             var tempFile = new ParameterFile();
             // The dialog closes itself when done, and the upload fills a fresh parameter file that
             // only the callback receives.
-            var transferResult = IoC.GetInstance<ISimpleTransferDialog>().TransferParameterFile(TransferDirection.UploadFromDevice, tempFile, device, CloseDialogOptions.AutoClose);
+            var transferResult = IoC.GetInstance<ISimpleTransferDialog>().TransferParameterFile(TransferDirection.FromDevice, tempFile, device, CloseDialogOptions.AlwaysClose);
 
             if (onComplete != null)
             {

@@ -171,7 +171,7 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup
         {
             //                                      // PRQA S 1066 ++
             // Hardware:
-            InsertChild(new HardwareVisualStructure(Device, convertVisuals: true) { Index = 10 });
+            InsertChild(new HardwareVisualStructure(Device) { Index = 10 });
 
             // The tools in the Workspace:
             // We don't loop over the drives, and the tools, because it is more optimial to do it
@@ -186,7 +186,7 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup
                 InsertChild(torsaRexToolsFolder);
             }
 
-            var listingAndBlockDiagramsFolder = new ListingAndBlockDiagramsVisualStructure(Device) { Index = 8000 };
+            var listingAndBlockDiagramsFolder = new ListingAndBlockDiagramsVisualStructure(Device, false) { Index = 8000 };
 
             if (listingAndBlockDiagramsFolder.Any())
             {
@@ -372,8 +372,8 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup
 
         private void OnDeviceOnlineStateChanged(object sender, OnlineState state)
         {
-            // Undefined is ignored, so Active and the text keep their last known state.
-            if (state != OnlineState.Undefined)
+            // Unknown is ignored, so Active and the text keep their last known state.
+            if (state != OnlineState.Unknown)
             {
                 Logger.Trace($"Online state changed to {state}");
                 Active = state == OnlineState.Online;
@@ -384,8 +384,8 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup
 
         private void OnDeviceConfigurationStateChanged(ConfigurationState state)
         {
-            // Any state other than LostComms clears the lost-communication flag.
-            CommsLost = state == ConfigurationState.LostComms;
+            // Any state other than CommsLost clears the lost-communication flag.
+            CommsLost = state == ConfigurationState.CommsLost;
         }
 
         /// <summary>

@@ -182,7 +182,7 @@ namespace FenveZa.Setup.Services.Devices.EtherCAT
 				var shouldUseRawFile = false;
 				foreach (var slot in offlineDriveClone.Slots.Where(s => s.Device != null))
 				{
-					if (slot.Device.Type == DeviceType.Application &&
+					if (slot.Device.Type == FenveZa.Devices.DeviceType.Option &&
 						(slot.Device.Classifier.Product.Value == Products.GetProduct(65967) ||
 						slot.Device.Classifier.Product.Value == Products.GetProduct(65971)))
 					{
@@ -247,7 +247,7 @@ namespace FenveZa.Setup.Services.Devices.EtherCAT
 
 					writer.WriteStartElement("Comment");
 					writer.WriteCData(
-						$"{parameter.Caption} (S00.M{parameter.MenuNumber:D2}.P{parameter.Number:D3}) = {parameter.Value.ToString(parameter.DisplayFormat)}");
+						$"{parameter.Caption} (S00.M{parameter.MenuNumber:D2}.P{parameter.Number:D3}) = {parameter.Value.ToString((ParameterDisplayFormat)parameter.DisplayFormat)}");
 					writer.WriteEndElement();
 
 					writer.WriteStartElement("Timeout");
@@ -315,7 +315,7 @@ namespace FenveZa.Setup.Services.Devices.EtherCAT
 				writer.WriteStartElement("InitCmds");
 
 				// Generate the raw file
-				var rawFile = RawParameterFileHeader.FromDevice(device, RawParameterFileType.Csv);
+				var rawFile = RawParameterFileHeader.FromDevice(device, RawParameterFileType.DifferenceFromDefault);
 				byte[] rawHeader;
 				using (var rawFileStream = new MemoryStream())
 				using (var rawFileBinaryWriter = new BinaryWriter(rawFileStream))
@@ -405,7 +405,7 @@ namespace FenveZa.Setup.Services.Devices.EtherCAT
 							productValue != Products.GetProduct(65844))
 						{
 							var slotDevice = parameterList.First().ParentMenu.ParentDevice;
-							var resetParam = device.Menus.FirstOrDefault(m => m.Type == MenuSubType.Resettable && m.SlotNumber == slotDevice.SlotNumber)?.Parameter("ModuleReset");
+							var resetParam = device.Menus.FirstOrDefault(m => m.Type == MenuSubType.Module && m.SlotNumber == slotDevice.SlotNumber)?.Parameter("ModuleReset");
 							if (resetParam != null)
 							{
 								WriteSlotResetInStartupList(writer, slot, resetParam.Number);
@@ -516,7 +516,7 @@ namespace FenveZa.Setup.Services.Devices.EtherCAT
 			writer.WriteEndElement();
 
 			writer.WriteStartElement("Comment");
-			writer.WriteCData($"{parameter.Caption} (S{slotNumber:D2}.M{parameter.MenuNumber:D1}.P{parameter.Number:D3}) = {parameter.Value.ToString(parameter.DisplayFormat)}");
+			writer.WriteCData($"{parameter.Caption} (S{slotNumber:D2}.M{parameter.MenuNumber:D1}.P{parameter.Number:D3}) = {parameter.Value.ToString((ParameterDisplayFormat)parameter.DisplayFormat)}");
 			writer.WriteEndElement();
 
 			writer.WriteStartElement("Timeout");
@@ -667,7 +667,7 @@ namespace FenveZa.Setup.Services.Devices.EtherCAT
 			var filteredDifferences = differences.ToList();
 
 			// Later filters depend on this one: only menu mapping differences are kept.
-			filteredDifferences.RemoveAll(c => c.Category != CompareCategory.MenuMapping); // Remove any "non-mapping" parameters
+			filteredDifferences.RemoveAll(c => c.Category != CompareCategory.Value); // Remove any "non-mapping" parameters
 			filteredDifferences.RemoveAll(c => c.SourceValue is IParameter p && !p.Writeable); // Remove any read-only parameters
 			// Drive menu zero is never exported.
 			filteredDifferences.RemoveAll(c => c.SourceValue is IParameter p && p.ParentMenu.ParentDevice.SlotNumber == 0 && p.MenuNumber == 0); // Filter drive menu zero

@@ -27,7 +27,13 @@ namespace FenveZa.Parameters
         /// <summary>
         /// Adds default-based value checks and also implies skipping menu 0 and non-parameter data.
         /// </summary>
-        CompareToDefaults = 0x0010
+        CompareToDefaults = 0x0010,
+
+        /// <summary>
+        /// Keeps read-only parameters in the comparison (the EtherCAT startup list export asks for it). The compare engine
+        /// never leaves read-only parameters out, so this adds nothing to what it reports.
+        /// </summary>
+        IncludeReadonlyParameters = 0x0020
 
     }
 }

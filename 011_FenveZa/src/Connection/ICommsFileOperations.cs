@@ -34,5 +34,15 @@ namespace FenveZa.Connection
         bool ReadFileBytes(string sourceFile, FileReadWriteOptions options);
 
         bool CancelTransfer();
+
+        /// <summary>
+        /// Whether the file exists on the device.
+        /// </summary>
+        bool FileExists(string file);
+
+        /// <summary>
+        /// Whether the file on the device can only be written, not read back.
+        /// </summary>
+        bool IsFileWriteOnly(string file);
     }
 }

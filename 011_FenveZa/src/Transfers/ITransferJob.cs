@@ -195,7 +195,9 @@ namespace FenveZa.Transfers
         Cancel = Cancelled,
         // Names the simple transfer dialog (FenveZa.Services.TransferManager.UI) uses.
         SuccessWithWarnings = CompletedWithWarnings,
-        Error = Failed
+        Error = Failed,
+        // The drive setup view's comms (FenveZa.Connect.Views.Drive.General.DriveSetup) take a transfer that avoided its prompt as done.
+        PromptAvoided = 6
     }
 
     /// <summary>

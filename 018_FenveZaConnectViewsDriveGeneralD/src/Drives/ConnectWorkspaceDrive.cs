@@ -92,13 +92,13 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Drives
             {
                 switch (toolInfo.ToolLocation)
                 {
-                    case ToolLocation.Main:
+                    case ToolLocation.Workspace:
                         if (!ProjectWorkspace.OpenView(viewInfo, toolInfo.Context))
                         {
                             Logger.Error($"Failed to open tool {toolInfo.Header}");
                         }
                         break;
-                    case ToolLocation.KnowledgeBase:
+                    case ToolLocation.Panel:
                         // The knowledge-base tool is shown in the drive setup panel and not as a
                         // separate view.
                         _panel.SetToolInfo(toolInfo);
@@ -121,12 +121,12 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Drives
         {
             switch (toolInfo.ToolLocation)
             {
-                case ToolLocation.Main:
+                case ToolLocation.Workspace:
                     // The view is matched by reference to this exact tool info, not by equal
                     // value.
                     var driveSetupVM = ProjectWorkspace.Views.OfType<ViewModels.DriveSetupViewModel>().FirstOrDefault(v => ReferenceEquals(v.ActiveTool, toolInfo));
                     return driveSetupVM != null && ProjectWorkspace.CloseView(driveSetupVM.UniqueId);
-                case ToolLocation.KnowledgeBase:
+                case ToolLocation.Panel:
                     // Returns false even though the panel is cleared.
                     _panel.SetToolInfo(null);
                     break;

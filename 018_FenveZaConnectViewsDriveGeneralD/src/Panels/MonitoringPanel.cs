@@ -24,7 +24,7 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Panels
         /// </summary>
         public DockLocation DefaultDockLocation => DockLocation.Embedded;
 
-        public DockVisiblity DockVisibility => DockVisiblity.Hidden;
+        public DockVisiblity DockVisibility => DockVisiblity.Hide;
 
         public Uri ImageUri { get; } = PackUriHelper.CreateAssemblyRelativeUri("Images/monitoring.png");
 

@@ -41,6 +41,8 @@ namespace FenveZa.Services.UI.Views
         // The drive dashboards (094) leave the data to the views on their tabs.
         Deferred = Both,
         // The drive tools tree (FenveZa.Virgo.Project.Drives) hides views that need a live drive.
-        OnlineOnly = LiveOnly
+        OnlineOnly = LiveOnly,
+        // The drive setup view (FenveZa.Connect.Views.Drive.General.DriveSetup), a folder of tools, prefers no data mode.
+        None = 3
     }
 }

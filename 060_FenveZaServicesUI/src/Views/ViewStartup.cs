@@ -39,6 +39,8 @@ namespace FenveZa.Services.UI.Views
         // when it starts; the project landing page (080) is one, opened before any project is saved.
         VISIBLE = Always,
         CURSOR = InitialView,
-        UnsavedDocument = Always
+        UnsavedDocument = Always,
+        // The drive setup view (FenveZa.Connect.Views.Drive.General.DriveSetup) restores its tool views only conditionally.
+        Conditional = 4
     }
 }

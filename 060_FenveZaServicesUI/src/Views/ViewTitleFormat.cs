@@ -14,6 +14,8 @@ namespace FenveZa.Services.UI.Views
         NameDotCategoryDotDevice = Default,
         None = TitleOnly,
         // The drive dashboards (094).
-        Full = Default
+        Full = Default,
+        // The drive setup view (FenveZa.Connect.Views.Drive.General.DriveSetup).
+        DeviceName = 2
     }
 }

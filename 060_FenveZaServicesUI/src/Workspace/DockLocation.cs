@@ -9,6 +9,8 @@ namespace FenveZa.Services.UI.Workspace
         Left,
         Right,
         Bottom,
-        Floating
+        Floating,
+        // Where the drive setup view's monitoring panel (FenveZa.Connect.Views.Drive.General.DriveSetup) docks.
+        Embedded = 5
     }
 }

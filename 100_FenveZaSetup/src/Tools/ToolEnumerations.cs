@@ -52,6 +52,8 @@ namespace FenveZa.Setup.Tools {
 	public enum ToolLocation {
 		Workspace,
 		Panel,
-		Modal
+		Modal,
+		// A tool the drive setup view (FenveZa.Connect.Views.Drive.General.DriveSetup) neither opens nor closes.
+		None = 3
 	}
 }

@@ -26,6 +26,8 @@ namespace FenveZa.Virgo.ProjectActivity.Drives.Online
         PromptUser = ResolveOfflineFirst,
         DriveCommsTimeOutCondition = SaveOnlineValuesBeforeGoingOffline,
         // The name the safety view host (FenveZa.Virgo.UI.Views.Common.DriveViewHost) uses.
-        Silent = SilentMode
+        Silent = SilentMode,
+        // The name the drive setup view's comms (FenveZa.Connect.Views.Drive.General.DriveSetup) uses when it takes a drive offline.
+        ShowData = 1 << 6
     }
 }
