@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.ComponentModel.Composition.Hosting;
+using FenveZa.DeviceSelectionControls;
 using FenveZa.DeviceSelectionControls.ViewModels;
 using FenveZa.ExtendedMotorDatabase.Enums;
+using FenveZa.ExtendedMotorDatabase;
 using FenveZa.ExtendedMotorDatabase.Models.Database;
 using Xunit;
 
@@ -35,6 +38,22 @@ namespace DatabasePlugins.Tests
             var found = selection.DoSearch("generic \"4p 3kw\"", 10, null).Cast<MotorVm>().ToList();
 
             Assert.Equal("Generic AM 4P 3kW", Assert.Single(found).ManufacturerAndModel);
+        }
+
+        // As the host composes the motor database selection: its dependency bag imports the database and the
+        // custom-entry builders, and the builders make editable (custom) entries.
+        [Fact]
+        public void DependencyBagComposesWithTheDatabaseAndBuildsCustomEntries()
+        {
+            var container = new CompositionContainer(new TypeCatalog(typeof(DependencyBag), typeof(ExtendedMotorDatabase), typeof(CustomDatabaseEntryBuilderFactory)));
+            container.GetExportedValue<DependencyBag>();
+
+            var builder = DependencyBag.Instance.CustomDatabaseEntryBuilderFactory.CreateBuilder(DatabaseEntryType.AsynchronousMotors);
+            builder.Manufacturer = "Generic";
+            builder.Model = "AM 4P 3kW";
+
+            Assert.Same(container.GetExportedValue<FenveZa.ExtendedMotorDatabase.Repositories.IExtendedMotorDatabase>(), DependencyBag.Instance.MotorDatabase);
+            Assert.True(builder.Build().IsCustom);
         }
     }
 }

@@ -33,6 +33,9 @@ namespace FenveZa.ActivityShell.UI
         [Import(AllowDefault = true)]
         private Lazy<ISplashScreen> _splashScreen;
 
+        [Import]
+        private IRibbonManager _ribbonManager;
+
         private IActivity _currentActivity;
         private EventHandler _loaded;
 
@@ -61,6 +64,7 @@ namespace FenveZa.ActivityShell.UI
         /// </summary>
         public void Initialise()
         {
+            _ribbonManager.Initialise(_ribbon);
             foreach (var activity in _activityManager.Activities)
             {
                 var button = new Button { Content = activity.Title, Tag = activity.ActivityId };
@@ -110,6 +114,7 @@ namespace FenveZa.ActivityShell.UI
             if (_currentActivity != null)
             {
                 _currentActivity.TitleChanged -= OnActivityTitleChanged;
+                _ribbonManager.RemoveObjectTabs(_currentActivity);
                 (_currentActivity as IActivityActivationEvents)?.OnDeactivation();
             }
 
@@ -143,19 +148,13 @@ namespace FenveZa.ActivityShell.UI
             }
         }
 
+        /// <summary>
+        /// The activity's tabs (its tab collection, or its single tab) go on the ribbon through the
+        /// ribbon manager, the first of them selected; the previous activity's tabs were removed.
+        /// </summary>
         private void ShowRibbonTabs(IActivity activity)
         {
-            _ribbon.Tabs.Clear();
-            var tabs = (activity as IRibbonTabCollectionProvider)?.RibbonTabCollection?.Tabs
-                ?? new[] { (activity as IRibbonTabProvider)?.Tab }.Where(t => t != null);
-            foreach (var tab in tabs)
-            {
-                _ribbon.Tabs.Add(tab);
-            }
-            if (_ribbon.Tabs.Count > 0)
-            {
-                _ribbon.SelectedIndex = 0;
-            }
+            _ribbonManager.AddObjectTabs(activity, true);
         }
 
         private void OnActivityTitleChanged(object sender, EventArgs e)

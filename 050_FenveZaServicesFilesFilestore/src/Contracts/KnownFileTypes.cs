@@ -20,6 +20,8 @@ namespace FenveZa.Services.Files
         MacroParameter = MacroParameterFile,
         // Names the transfer commands (FenveZa.Services.TransferManager.UI) use for the files a drive takes.
         TypeP = ParameterFile,
-        TypeF = MacroParameterFile
+        TypeF = MacroParameterFile,
+        // Name the basic project features (FenveZa.Virgo.Project.BasicFeatures) use for a file they open in the parameter file editor.
+        ParFile = ParameterFile
     }
 }

@@ -48,11 +48,29 @@ namespace FenveZa.Virgo.Project.BasicFeatures.Strings {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Custom Lists.
+        /// </summary>
+        internal static string CustomLists {
+            get {
+                return ResourceManager.GetString("CustomLists", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Drive Tools.
         /// </summary>
         internal static string DriveToolsRibbonTabText {
             get {
                 return ResourceManager.GetString("DriveToolsRibbonTabText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Macro Files.
+        /// </summary>
+        internal static string MacroFiles {
+            get {
+                return ResourceManager.GetString("MacroFiles", resourceCulture);
             }
         }
         
@@ -71,6 +89,15 @@ namespace FenveZa.Virgo.Project.BasicFeatures.Strings {
         internal static string OpenView {
             get {
                 return ResourceManager.GetString("OpenView", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parameter Files.
+        /// </summary>
+        internal static string ParameterFiles {
+            get {
+                return ResourceManager.GetString("ParameterFiles", resourceCulture);
             }
         }
         

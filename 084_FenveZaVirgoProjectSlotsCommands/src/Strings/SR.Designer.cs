@@ -80,5 +80,13 @@ namespace FenveZa.Virgo.Project.Slots.Strings
         {
             get { return ResourceManager.GetString("RemoveOptionModuleFailed", resourceCulture); }
         }
+
+        /// <summary>
+        /// Looks up a localized string similar to Slot {0}.
+        /// </summary>
+        internal static string SlotNumberFormat
+        {
+            get { return ResourceManager.GetString("SlotNumberFormat", resourceCulture); }
+        }
     }
 }

@@ -8,5 +8,8 @@ namespace QuaneniaSoftware.Windows.Controls.Ribbon {
 	public class Ribbon : TabControl {
 
 		public ItemCollection Tabs => Items;
+
+		/// <summary>Whether the ribbon is shown minimised; kept only as a value here.</summary>
+		public bool IsMinimized { get; set; }
 	}
 }

@@ -1,0 +1,35 @@
+// Stand-in for the vendor's ribbon library (QuaneniaSoftware.Ribbon.Wpf), which cannot be had: a ribbon button
+// that drops down its popup content, shown as a plain WPF button with its label and a WPF popup below it.
+using System.Windows;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media;
+
+namespace QuaneniaSoftware.Windows.Controls.Ribbon.Controls {
+
+	/// <summary>A button whose click opens its popup content.</summary>
+	public class PopupButton : Primitives.ButtonBase {
+
+		private readonly Popup _popup = new Popup { StaysOpen = false, Placement = PlacementMode.Bottom };
+		private object _popupContent;
+
+		public PopupButton() {
+			Template = CreateTemplate(typeof(System.Windows.Controls.Button));
+			_popup.PlacementTarget = this;
+		}
+
+		public ImageSource ImageSourceLarge { get; set; }
+
+		/// <summary>What the popup shows (a Menu of buttons); only an element is shown.</summary>
+		public object PopupContent {
+			get { return _popupContent; }
+			set {
+				_popupContent = value;
+				_popup.Child = value as UIElement;
+			}
+		}
+
+		protected override void OnClick() {
+			_popup.IsOpen = _popup.Child != null;
+		}
+	}
+}
