@@ -25,6 +25,7 @@ namespace FenveZa.Virgo.Project.ProjectLandingView.ViewModels
     /// them; NonShared gives each opened view its own instance.
     /// </summary>
     [Export("Virgo.UI.Views.ProjectWorkspace.Landing", typeof(IProjectWorkspaceView))]
+    [Export("Virgo.UI.Views.ProjectWorkspace.Landing", typeof(IView))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class MainViewModel : ViewModelBase, IProjectWorkspaceView, IPartImportsSatisfiedNotification
     {

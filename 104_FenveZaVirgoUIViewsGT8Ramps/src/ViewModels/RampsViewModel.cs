@@ -17,7 +17,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.ViewModels
 	/// <summary>
 	/// Provides HMI view with services to display and control GT8 ramps.
 	/// </summary>
-	[Export("Virgo.UI.Views.GT8.Ramps")]
+	[ExportDriveView("Virgo.UI.Views.GT8.Ramps")]
 	[PartCreationPolicy(CreationPolicy.NonShared)]
 	public class RampsViewModel : DriveViewModelBase, Data.ICommitData
 	{
