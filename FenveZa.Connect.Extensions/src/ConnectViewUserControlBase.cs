@@ -44,6 +44,7 @@ namespace FenveZa.Connect.Extensions
 
                 var old = _device;
                 _device = value;
+                Parameters = new ParameterList(value?.UnderlyingDevice, ParameterListOptions.CreateCachedParameters);
                 OnDeviceChanged(old, value);
                 OnPropertyChanged(nameof(Device));
             }
@@ -57,9 +58,10 @@ namespace FenveZa.Connect.Extensions
         public bool IsOnline => Device?.IsOnline ?? false;
 
         /// <summary>
-        /// The parameters the view works on; the host commits the cached ones.
+        /// The parameters the view works on: cached copies of the device's parameters, whose writes the host (or
+        /// the view) commits.
         /// </summary>
-        public ParameterList Parameters { get; } = new ParameterList();
+        public ParameterList Parameters { get; private set; } = new ParameterList();
 
         public ParameterList CachedParameters => Parameters;
 

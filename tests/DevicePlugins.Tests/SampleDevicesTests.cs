@@ -119,5 +119,31 @@ namespace DevicePlugins.Tests
             Assert.Same(drive, module.Slot(1).Device);
             Assert.Equal(1020300, module.FirmwareVersion);
         }
+
+        // A Connect view's cached parameters (FenveZa.Connect.Extensions' view base builds them so): writes are held
+        // until committed or undone, and the original value stays across an update (an autotune's snapshot).
+        [Fact]
+        public async Task CachedParameterList_HoldsWritesUntilCommitted_AndKeepsTheOriginalAcrossAnUpdate()
+        {
+            var drive = await Device(5, 2, 1010000);
+            var list = new FenveZa.Parameters.ParameterList(drive, FenveZa.Parameters.ParameterListOptions.CreateCachedParameters);
+            var cached = (FenveZa.Parameters.ICachedParameter2)list.Parameter("MaxSpeed");
+
+            cached.SetValue(1200);
+            Assert.Equal(1500, drive.Parameter("MaxSpeed").Value.AsInt);
+            Assert.True(list.ModifiedByUser);
+            list.CommitOnlyModified();
+            Assert.Equal(1200, drive.Parameter("MaxSpeed").Value.AsInt);
+            Assert.Equal(1200, cached.OriginalValue.AsInt);
+
+            cached.SetValue(1000);
+            list.UndoCachedParameters();
+            Assert.Equal(1200, cached.Value.AsInt);
+
+            drive.Parameter("MaxSpeed").SetValue(900);
+            cached.Update();
+            Assert.Equal(900, cached.Value.AsInt);
+            Assert.Equal(1200, cached.OriginalValue.AsInt);
+        }
     }
 }

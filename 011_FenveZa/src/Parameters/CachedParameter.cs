@@ -8,8 +8,9 @@ namespace FenveZa.Parameters
     /// A parameter whose value is held here rather than read from the device each time: with
     /// <see cref="ParameterCacheMode.Value"/> a snapshot taken when created (or refreshed), with
     /// <see cref="ParameterCacheMode.Deferred"/> the writes not yet committed to the device.
+    /// <see cref="OriginalValue"/> is the device value when the cache was last taken or committed.
     /// </summary>
-    public class CachedParameter : ParameterViewModelBase, IParameter
+    public class CachedParameter : ParameterViewModelBase, IParameter, ICachedParameter2
     {
         private PValue _cachedValue;
         private bool _hasCachedValue;
@@ -23,6 +24,15 @@ namespace FenveZa.Parameters
         }
 
         public ParameterCacheMode Mode { get; }
+
+        public PValue OriginalValue { get; private set; }
+
+        /// <summary>Deferred mode: true while a write is held; otherwise the wrapped parameter's flag.</summary>
+        bool IParameter.ModifiedByUser
+        {
+            get => Mode == ParameterCacheMode.Deferred ? _hasCachedValue : _baseParameter.ModifiedByUser;
+            set => _baseParameter.ModifiedByUser = value;
+        }
 
         public override string LogicErrorText { get; protected set; }
 
@@ -58,6 +68,7 @@ namespace FenveZa.Parameters
         /// </summary>
         public void Refresh()
         {
+            OriginalValue = _baseParameter.Value;
             if (Mode == ParameterCacheMode.Value)
             {
                 _cachedValue = _baseParameter.Value;
@@ -70,15 +81,35 @@ namespace FenveZa.Parameters
             RaisePropertyChanged(nameof(Value));
         }
 
-        /// <summary>Writes a held (deferred) value to the device; with refresh the held value is then dropped.</summary>
-        public ValueStatus Commit(bool refresh)
+        public ValueStatus Commit() => Commit(false);
+
+        /// <summary>
+        /// Writes a held (deferred) value to the device, with force the shown value even when none is held; once
+        /// written the cache is taken again.
+        /// </summary>
+        public ValueStatus Commit(bool force)
         {
             var status = ValueStatus.Ok;
-            if (Mode == ParameterCacheMode.Deferred && _hasCachedValue)
-                status = _baseParameter.SetValue(_cachedValue);
-            if (refresh)
+            if (Mode == ParameterCacheMode.Deferred && (_hasCachedValue || force))
+                status = _baseParameter.SetValue(Value);
+            if (PValue.IsValueStatusOk(status))
                 Refresh();
             return status;
+        }
+
+        /// <summary>Drops the held write, so the device value shows again.</summary>
+        public void Undo() => Refresh();
+
+        /// <summary>
+        /// Reads the device value into the cache (a held write is dropped); <see cref="OriginalValue"/> is kept, so
+        /// it still holds the value from before, e.g. before an autotune.
+        /// </summary>
+        public void Update()
+        {
+            _baseParameter.GetValue();
+            _cachedValue = _baseParameter.Value;
+            _hasCachedValue = Mode == ParameterCacheMode.Value;
+            RaisePropertyChanged(nameof(Value));
         }
 
         private void OnBaseParameterPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using FenveZa.Devices;
 using FenveZa.Parameters.Values;
 
 namespace FenveZa.Parameters
@@ -16,6 +17,17 @@ namespace FenveZa.Parameters
         }
 
         public ParameterList(IEnumerable<IParameter> parameters) : base(parameters)
+        {
+        }
+
+        /// <summary>
+        /// The parameters of the device; with <see cref="ParameterListOptions.CreateCachedParameters"/> each is a
+        /// <see cref="CachedParameter"/> that holds its writes until committed. None when there is no device.
+        /// </summary>
+        public ParameterList(IDevice device, ParameterListOptions options)
+            : base(device?.Parameters.Select(p => (options & ParameterListOptions.CreateCachedParameters) != 0
+                ? new CachedParameter(p, device, ParameterCacheMode.Deferred)
+                : p) ?? Enumerable.Empty<IParameter>())
         {
         }
 
