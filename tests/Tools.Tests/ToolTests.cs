@@ -38,7 +38,16 @@ public class ToolTests
     {
         var psi = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\" " + string.Join(" ", args)) { UseShellExecute = false };
         if (env != null) psi.EnvironmentVariables["MONO_REGISTRY_PATH"] = env;
-        using (var p = Process.Start(psi)) { p.WaitForExit(); return p.ExitCode; }
+        // Mono's Environment.Exit now and then deadlocks with the timer that flushes its registry emulation (about one
+        // run in forty, before the registry is written): such a run is killed and started again.
+        for (int attempt = 1; ; attempt++)
+        {
+            using (var p = Process.Start(psi))
+            {
+                if (p.WaitForExit(30000) || attempt == 3) { p.WaitForExit(); return p.ExitCode; }
+                p.Kill();
+            }
+        }
     }
 
     [Fact]

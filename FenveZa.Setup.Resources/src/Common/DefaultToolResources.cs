@@ -1,11 +1,14 @@
+using System.Windows;
 using System.Windows.Media;
 
 namespace FenveZa.Setup.Resources.Common
 {
     /// <summary>
     /// Brushes the drive setup tools share: one for a condition being monitored as active, one for an inactive one.
+    /// The Connect start-up merges the dictionary into the application's resources; its XAML is in no part, so it
+    /// holds no entries.
     /// </summary>
-    public static class DefaultToolResources
+    public class DefaultToolResources : ResourceDictionary
     {
         public static Brush ToolMonitoringBrush { get; } = Brushes.LimeGreen;
 
