@@ -16,7 +16,7 @@ namespace DriveViews.Tests
     // edits of its cached parameters until it commits them to the drive.
     public class CachedViewTests
     {
-        private static readonly Lazy<Task<bool>> Build = new Lazy<Task<bool>>(() =>
+        internal static readonly Lazy<Task<bool>> Build = new Lazy<Task<bool>>(() =>
         {
             var folder = Path.Combine(Path.GetTempPath(), "DriveViews.Tests", "DeviceSupport");
             Directory.CreateDirectory(folder);

@@ -113,7 +113,10 @@ namespace Packages.Tests
         public async Task WrongPasswordAndEntriesOutsideTheFolderAreRefused()
         {
             var wrongPassword = new PackageProcessor(Package(DriveCompat, Delay, "other"), Drive().Object);
-            await Assert.ThrowsAsync<BadPasswordException>(() => wrongPassword.ProcessPackage());
+            // ZipCrypto checks a password against one byte, so about one wrong password in 256 passes that check and
+            // the entry then fails to inflate or fails its checksum instead.
+            var refused = await Assert.ThrowsAnyAsync<Exception>(() => wrongPassword.ProcessPackage());
+            Assert.True(refused is Ionic.Zip.ZipException || refused is Ionic.Zlib.ZlibException, refused.ToString());
             Assert.Equal(Status.Failed, wrongPassword.OverallStatus);
 
             var escaping = new PackageProcessor(Package(DriveCompat, Delay, extraEntry: "../escape.bin"), Drive().Object);

@@ -380,7 +380,7 @@ namespace FenveZa.Virgo.UI.Views.Common.DriveViewHost.ViewModels
                     Logger.Warn("Closing safety view as part of reloading drive.");
                 }
 
-                var result = MessageDialog.Show(string.Format(SR.UnsavedViewMessageText, SelectSourceString()),
+                var result = MessageDialog.Show(string.Format(SR.UnsavedViewMessageText, SelectSourceString(), Title),
                     SR.UnsavedViewMessageHeader,
                     MessageBoxButton.YesNoCancel,
                     MessageBoxImage.Asterisk,

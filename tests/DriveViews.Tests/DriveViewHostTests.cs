@@ -1,0 +1,51 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using FenveZa.DeviceSupport;
+using FenveZa.Parameters.Values;
+using FenveZa.Virgo.UI.Views.Common.DriveViewHost.ViewModels;
+using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Main.ViewModels;
+using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters;
+using Xunit;
+
+namespace DriveViews.Tests
+{
+    // The plain drive view host (125) as the workspace opens a device view in it (083 WorkspaceViewHandler):
+    // the host hands its device, title and commit state through from the hosted view.
+    public class DriveViewHostTests
+    {
+        private class SpeedView : CachedMainViewModel
+        {
+            protected override void InitialiseMain()
+            {
+                AddValidParameter(new CachedToolParameter(ViewDevice.Parameter(1, 6).Name, ViewDevice));
+            }
+        }
+
+        [Fact]
+        public async Task HostedDeviceView_GetsDeviceAndPassesTitleAndUncommittedDataThrough()
+        {
+            Assert.True(await CachedViewTests.Build.Value);
+            var provider = DeviceSupportProvider.DeviceProvider;
+            var drive = provider.GetDevice(provider.GetClassifier(5, 2));
+            var view = new SpeedView { Title = "Speed" };
+            var host = new DriveViewHostViewModel { HostedView = view };
+            host.AssociatedObject = drive;
+            host.EnableCommsLossOverlay = true;
+            host.Initialise();
+
+            Assert.Same(drive, host.ViewDevice);
+            Assert.True(host.IsOpenFor(drive, null));
+            int titleChanges = 0;
+            host.TitleChanged += (s, e) => titleChanges++;
+            view.Title = "Speed 2";
+            Assert.Equal(("Speed 2", 1), (host.Title, titleChanges));
+
+            Assert.True(host.HasDataBeenCommitted && host.CommitButtonVisible);
+            var speed = (CachedToolParameter)view.ViewParameters.Single();
+            speed.Value = new PValue(drive.Parameter(1, 6).Value.AsDecimal - 1);
+            Assert.False(host.HasDataBeenCommitted);
+            Assert.False(host.IsOverlayVisible);
+        }
+    }
+}
