@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Windows.Controls;
 using FenveZa.Data;
@@ -44,6 +45,11 @@ namespace FenveZa.Connect.Extensions
 
                 var old = _device;
                 _device = value;
+                // The old device's cached copies stop listening to its parameters.
+                foreach (var cached in Parameters.OfType<IDisposable>())
+                {
+                    cached.Dispose();
+                }
                 Parameters = new ParameterList(value?.UnderlyingDevice, ParameterListOptions.CreateCachedParameters);
                 OnDeviceChanged(old, value);
                 OnPropertyChanged(nameof(Device));

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using FenveZa.Devices;
 using FenveZa.Parameters.Values;
@@ -10,7 +11,7 @@ namespace FenveZa.Parameters
     /// <see cref="ParameterCacheMode.Deferred"/> the writes not yet committed to the device.
     /// <see cref="OriginalValue"/> is the device value when the cache was last taken or committed.
     /// </summary>
-    public class CachedParameter : ParameterViewModelBase, IParameter, ICachedParameter2
+    public class CachedParameter : ParameterViewModelBase, IParameter, ICachedParameter2, IDisposable
     {
         private PValue _cachedValue;
         private bool _hasCachedValue;
@@ -110,6 +111,13 @@ namespace FenveZa.Parameters
             _cachedValue = _baseParameter.Value;
             _hasCachedValue = Mode == ParameterCacheMode.Value;
             RaisePropertyChanged(nameof(Value));
+        }
+
+        /// <summary>Stops following the wrapped parameter (a deferred copy listens to its value changes).</summary>
+        public void Dispose()
+        {
+            if (Mode == ParameterCacheMode.Deferred)
+                _baseParameter.PropertyChanged -= OnBaseParameterPropertyChanged;
         }
 
         private void OnBaseParameterPropertyChanged(object sender, PropertyChangedEventArgs e)
