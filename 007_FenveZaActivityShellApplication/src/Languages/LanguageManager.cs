@@ -53,10 +53,10 @@ namespace FenveZa.ActivityShell.Application.Languages
     public void Initialise()
     {
       _languages = new List<ILanguageCultureData> { new LanguageCultureData(CultureInfo.GetCultureInfo("en")) };
+      var cultures = CultureInfo.GetCultures(CultureTypes.AllCultures).Where(c => c.Name.Length > 0).ToList();
       foreach (var folder in Directory.GetDirectories(AppDomain.CurrentDomain.BaseDirectory))
       {
-        var culture = CultureInfo.GetCultures(CultureTypes.AllCultures)
-          .FirstOrDefault(c => c.Name.Length > 0 && string.Equals(c.Name, Path.GetFileName(folder), StringComparison.OrdinalIgnoreCase));
+        var culture = cultures.FirstOrDefault(c => string.Equals(c.Name, Path.GetFileName(folder), StringComparison.OrdinalIgnoreCase));
         if (culture != null && Directory.GetFiles(folder, "*.resources.dll").Length > 0)
         {
           _languages.Add(new LanguageCultureData(culture));
