@@ -6,6 +6,7 @@ using System.Linq;
 using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Services.Devices;
+using FenveZa.Services.Files;
 using FenveZa.Virgo.UI.Views.ParameterCompare.ViewModels;
 using Xunit;
 
@@ -55,6 +56,28 @@ namespace ParameterViews.Tests
             Assert.Equal(2, lines.Length);
             Assert.Equal("Parameter,Units,Value 1,Value 2".Replace(",", CsvListSeparator), lines[0]);
             Assert.EndsWith("50" + CsvListSeparator + "60", lines[1]);
+        }
+
+        [Fact]
+        public void CompareFileWithDrive_ReadsTheFileObjectChosenInTheProjectTree()
+        {
+            // CompareParameterFileWithDriveCommand hands the view the tree's IFileObject, not a path.
+            var drive = new Parameters.Tests.TestDevice((1, 1, 50m, 0m));
+            var path = SampleDevices.TempFile("tree.parfile");
+            Assert.Equal(ParameterFileStatus.Ok, new ParameterFile(new Parameters.Tests.TestDevice((1, 1, 60m, 0m))).SaveAs(path));
+
+            var viewModel = new ParameterCompareViewModel
+            {
+                AssociatedObject = drive,
+                Arguments = new Dictionary<string, object> { { "FileToDriveValuesArgument", new FileObject(null, path, KnownFileTypes.ParameterFile) } }
+            };
+            var container = new CompositionContainer();
+            container.ComposeExportedValue<IDeviceCompareManager>(new CompareManager());
+            container.SatisfyImportsOnce(viewModel);
+            viewModel.Initialise();
+
+            var difference = Assert.Single(viewModel.Differences, d => d.Category == CompareCategory.Value);
+            Assert.Equal(60m, ((IParameter)difference.SourceValue).Value.Value);
         }
 
         private static string CsvListSeparator => System.Globalization.CultureInfo.CurrentUICulture.TextInfo.ListSeparator;

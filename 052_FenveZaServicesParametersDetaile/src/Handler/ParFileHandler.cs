@@ -28,7 +28,7 @@ namespace FenveZa.Services.Parameters.DetailedParameterFile.Handler
             switch (projectArchiveLoadResult)
             {
                 case ProjectArchiveLoadResult.Loaded:
-                    _projectManager.OpenProject(_projectArchiver.Project.ProjectFileName, showCustomisationAlert: true);
+                    _projectManager.OpenProject(_projectArchiver.Project.ProjectFileName, makeActive: true);
                     break;
             }
         }

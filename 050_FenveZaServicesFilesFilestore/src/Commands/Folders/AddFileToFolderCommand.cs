@@ -4,7 +4,6 @@ using Microsoft.Win32;
 using FenveZa.ActivityShell.Commands;
 using FenveZa.ActivityShell.Contracts.UI;
 using FenveZa.Common.Utils;
-using FenveZa.Common.Utils.Logging;
 using FenveZa.Service.Files.Filestore.Commands;
 using FenveZa.Services.Files;
 using FenveZa.Services.Files.Filestore.CTItems;

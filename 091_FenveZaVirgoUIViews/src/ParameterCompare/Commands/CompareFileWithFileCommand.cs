@@ -114,12 +114,12 @@ namespace FenveZa.Virgo.UI.Views.ParameterCompare.Commands
                 // Backup lookup location
                 var initialPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 
-                if (file1.FileTypeHint == KnownFileTypes.Macro)
+                if (file1.FileTypeHint == KnownFileTypes.MacroParameterFile)
                 {
                     ext = ParameterFileExtensions.MacroParameterFileFilterText;
                     fsId = FileStoreIdentifiers.MacroFileStore;
                 }
-                else if (file1.FileTypeHint != KnownFileTypes.Parameters)
+                else if (file1.FileTypeHint != KnownFileTypes.ParameterFile)
                 {
                     // Other file types are only logged, and they still go on to use the full
                     // parameter filter.

@@ -45,19 +45,19 @@ namespace FenveZa.Virgo.UI.Views.ParameterCompare.Helpers
                 // types, fall through to Value.ToString().
                 switch ((ParameterDisplayFormat)parameter.DisplayFormat)
                 {
-                    case ParameterDisplayFormat.IpAddress:
+                    case ParameterDisplayFormat.IPAddress:
                         return CreateFormattedValue(_parameterValueToIPAddressConverter, parameter.Value);
 
                     case ParameterDisplayFormat.SlotMenu:
                         return CreateFormattedValue(_parameterValueToSlotMenuParameterStringConverter, parameter.Value);
 
-                    case ParameterDisplayFormat.AlphanumericParameterIdentifier:
+                    case ParameterDisplayFormat.MenuParamAlphaNumeric:
                         return CreateFormattedValue(_parameterValueToAlphanumericParameterIdentifierConverter, parameter.Value);
 
-                    case ParameterDisplayFormat.Str:
+                    case ParameterDisplayFormat.String:
                         return CreateFormattedValue(_parameterValueToStringConverter, parameter.Value);
 
-                    case ParameterDisplayFormat.LeadZero:
+                    case ParameterDisplayFormat.LeadZeroPad:
                         // Lead-zero padding needs the parameter maximum as well, so both values go
                         // in as a multi-value array. The "as" cast yields null instead of throwing
                         // for a non-string result.

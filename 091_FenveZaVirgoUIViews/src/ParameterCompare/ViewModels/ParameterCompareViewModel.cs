@@ -13,6 +13,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterCompare.ViewModels
     using FenveZa.Devices;
     using FenveZa.Parameters;
     using FenveZa.Services.Devices;
+    using FenveZa.Services.Files;
     using FenveZa.Services.UI.Views;
     using FenveZa.Virgo.UI.Views.ParameterCompare.Dialogs;
     using FenveZa.Virgo.UI.Views.ParameterCompare.Helpers;
@@ -221,7 +222,9 @@ namespace FenveZa.Virgo.UI.Views.ParameterCompare.ViewModels
 
         private IParameterFile GetFile(object argument)
         {
-            return argument as IParameterFile ?? (argument is string path ? LoadFile(path) : null);
+            // The file commands pass the selected IFileObject, the drive commands a path.
+            return argument as IParameterFile ?? (argument is string path ? LoadFile(path)
+                : argument is IFileObject fileObject ? LoadFile(fileObject.FilePath) : null);
         }
 
         private IParameterFile LoadFile(string path)
