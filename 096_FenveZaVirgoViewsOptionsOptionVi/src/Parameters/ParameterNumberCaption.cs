@@ -35,7 +35,7 @@ namespace FenveZa.Virgo.Views.Options.OptionViewCommon.Parameters
             this.Parameter = p;
         }
 
-        public ParameterNumberCaption(Views.Options.OptionViewCommon.Contracts.ICachedToolParameter parameter)
+        public ParameterNumberCaption(Contracts.ICachedToolParameter parameter)
         {
             // With a null parameter the caption stays null and both numbers stay 0.
             if(parameter != null)
