@@ -262,7 +262,7 @@ namespace FenveZa.Virgo.Common.DriveControls.Views {
             if (_viewModel.IsCustom) {
                 if (sender is DataGrid dataGrid) {
                     if ((dataGrid.CurrentColumn as DataGridTemplateColumn)?.CellEditingTemplateSelector
-                        is ParameterCaptionTemplateSelector) {
+                        is CaptionEditingTemplateSelector) {
                         Logger.Debug("Cancelling the edit of a parameter caption in a custom list");
                         e.Cancel = true;
                         return;
@@ -309,7 +309,7 @@ namespace FenveZa.Virgo.Common.DriveControls.Views {
                     if (selectedVm != null) {
                         // Only writable Bool parameters are toggled. Otherwise Space is left
                         // unhandled for the grid.
-                        if (selectedVm.Parameter.Type == ParameterType.Bool && selectedVm.Parameter.Writeable) {
+                        if (selectedVm.Parameter.Type == ParameterType.Bit && selectedVm.Parameter.Writeable) {
                             selectedVm.Parameter.Value = (UICommonPValue)!(bool)selectedVm.Parameter.Value;
                             e.Handled = true;
                         }
