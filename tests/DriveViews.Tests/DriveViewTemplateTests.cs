@@ -16,6 +16,8 @@ namespace DriveViews.Tests
         [InlineData("FenveZa.Virgo.UI.Views.GT8.Feedback")]
         [InlineData("FenveZa.Virgo.UI.Views.GT8.ElevatorTuning")]
         [InlineData("FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup")]
+        [InlineData("FenveZa.Virgo.UI.Views.GT8.TripLogView")]
+        [InlineData("FenveZa.Virgo.UI.Views.Scope")]
         public void ExportedDictionaryHasATemplateForTheExportedDriveView(string assemblyName)
         {
             var assembly = Assembly.Load(assemblyName);

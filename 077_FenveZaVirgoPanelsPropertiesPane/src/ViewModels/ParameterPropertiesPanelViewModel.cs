@@ -122,6 +122,7 @@ namespace FenveZa.Virgo.Panels.PropertiesPanel.ViewModels
 
                 var helpAvailable = _helpService != null
                                     && _helpService.IsHelpAvailableForObject(_parameter);
+                ShowParameterHelpCommand = new DelegateCommand(DoShowParameterHelp, () => helpAvailable);
 
                 if (_parameter != null)
                 {

@@ -6,6 +6,7 @@ using System.Windows.Input;
 using FenveZa.ActivityShell.Commands;
 using FenveZa.Common.Utils.MVVM.Commands;
 using FenveZa.Parameters.Values;
+using FenveZa.Services.UI.Views;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Main.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Contracts;
 using FenveZa.Virgo.UI.Views.GT8.TripLogView.Parameters;
@@ -17,7 +18,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.TripLogView.ViewModels
 	/// <summary>
 	/// View Model to display the drive's trip log.
 	/// </summary>
-	[Export("Virgo.UI.Views.GT8.TripLogView")]
+	[ExportDriveView("Virgo.UI.Views.GT8.TripLogView")]
 	[PartCreationPolicy(CreationPolicy.NonShared)]
 	[SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
 	public class TripLogViewModel : LiveMainViewModel

@@ -9,6 +9,7 @@ using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.Services.Transfer;
+using FenveZa.Services.UI.Views;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Main.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Contracts;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Events;
@@ -26,7 +27,7 @@ namespace FenveZa.Virgo.UI.Views.Scope.ViewModels
     /// Exported under a named contract and NonShared, so each import gets its own instance with its
     /// own parameters and event subscriptions.
     /// </summary>
-    [Export("Virgo.UI.Views.GT8.Scope"), PartCreationPolicy(CreationPolicy.NonShared)]
+    [ExportDriveView("Virgo.UI.Views.GT8.Scope"), PartCreationPolicy(CreationPolicy.NonShared)]
     public class MainViewModel : LiveMainViewModel
     {
         #region Private Fields - to be removed when free
