@@ -18,6 +18,9 @@ namespace DriveViews.Tests
         [InlineData("FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup")]
         [InlineData("FenveZa.Virgo.UI.Views.GT8.TripLogView")]
         [InlineData("FenveZa.Virgo.UI.Views.Scope")]
+        [InlineData("FenveZa.Virgo.UI.Views.Common.ParameterListings")]
+        [InlineData("FenveZa.Virgo.UI.Views.GT8.ElevatorMachine")]
+        [InlineData("FenveZa.Virgo.UI.Views.GT8.SpeedReferences")]
         public void ExportedDictionaryHasATemplateForTheExportedDriveView(string assemblyName)
         {
             var assembly = Assembly.Load(assemblyName);
