@@ -14,8 +14,8 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorisedPot.Views
         /// </summary>
         public MotorisedPotMainView()
         {
-            // InitializeComponent creates the named panels and arrow images; the XAML declares no
-            // bindings or content for them.
+            // InitializeComponent creates the named panels and arrow images; the setup and
+            // scaling panels show the view model's parts.
             InitializeComponent();
         }
 
