@@ -1,8 +1,11 @@
 using System;
+using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using FenveZa.Services.UI.Views;
 using FenveZa.Virgo.Project.ProjectLandingView.ViewInfo;
 using FenveZa.Virgo.Project.ProjectLandingView.ViewModels;
+using FenveZa.Virgo.Project.ProjectWorkspace.ViewModels;
+using FenveZa.Virgo.ProjectActivity.Workspace;
 using Xunit;
 
 namespace DriveViews.Tests
@@ -29,6 +32,17 @@ namespace DriveViews.Tests
 
             Assert.Equal("MEFViewProvider", info.ProviderName);
             Assert.Single(container.GetExports<IView>(info.ViewId));
+        }
+
+        // A drive view chosen in the project tree (078) and the first views of a new drive or project (079, 081) are
+        // opened by the project workspace, which they look up as IProjectWorkspace: it is the one workspace part.
+        [Fact]
+        public void ProjectWorkspaceIsExportedAsTheProjectWorkspace()
+        {
+            // Its fields are WPF types, which Mono cannot load, so the part's export attributes are read directly.
+            var exports = typeof(ProjectWorkspaceViewModel).GetCustomAttributes(typeof(ExportAttribute), false);
+
+            Assert.Contains(exports, e => ((ExportAttribute)e).ContractType == typeof(IProjectWorkspace) && ((ExportAttribute)e).ContractName == null);
         }
     }
 }

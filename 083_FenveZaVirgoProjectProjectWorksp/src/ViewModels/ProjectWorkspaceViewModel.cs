@@ -21,6 +21,7 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
     /// </summary>
     [Export("Virgo.Activity.Project.WorkspaceManager", typeof(IWorkspaceManager))]
     [Export(typeof(ProjectWorkspaceViewModel))]
+    [Export(typeof(IProjectWorkspace))]
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class ProjectWorkspaceViewModel : ViewModelBase, IProjectWorkspace
     {
