@@ -18,9 +18,7 @@ namespace ConnectExtensions.Tests
         [Fact]
         public void DriveStoresLieUnderTheDriveFolderAndFollowIt()
         {
-            // WPF registers the pack: scheme on Windows; under Mono the test does it.
-            if (!UriParser.IsKnownScheme("pack"))
-                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
+            PackScheme.Register();
             string root = Path.Combine(Path.GetTempPath(), "fsf" + Guid.NewGuid().ToString("N"));
             try
             {

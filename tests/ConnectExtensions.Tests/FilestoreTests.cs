@@ -12,11 +12,9 @@ namespace ConnectExtensions.Tests
 {
     public class FilestoreTests
     {
-        // WPF registers the pack: scheme on Windows; under Mono the tests do it.
         static FilestoreTests()
         {
-            if (!UriParser.IsKnownScheme("pack"))
-                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
+            PackScheme.Register();
         }
 
         [Fact]
