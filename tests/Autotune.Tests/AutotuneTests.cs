@@ -12,6 +12,7 @@ using FenveZa.Virgo.UI.Views.GT8.Autotune.Parameters;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.ResultsPage.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.Sequencer;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Options;
+using ParameterViews.Tests;
 using Xunit;
 
 namespace Autotune.Tests
@@ -19,20 +20,9 @@ namespace Autotune.Tests
     // The Autotune tool over the sample drive (SD200, from the sample device-data plug-in).
     public class AutotuneTests
     {
-        private static readonly Lazy<Task<bool>> Build = new Lazy<Task<bool>>(() =>
-        {
-            var folder = Path.Combine(Path.GetTempPath(), "Autotune.Tests", "DeviceSupport");
-            Directory.CreateDirectory(folder);
-            const string dll = "FenveZa.DeviceSupport.SampleDevices.dll";
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(folder, dll), true);
-            var options = BuildOptions.DefaultSecurity;
-            options.ScanPaths.Add(folder);
-            return DeviceSupportProvider.BuildAsync(options);
-        });
-
         private static async Task<IDevice> Drive()
         {
-            Assert.True(await Build.Value);
+            Assert.True(await SampleDevices.Built);
             var provider = DeviceSupportProvider.DeviceProvider;
             return provider.GetDevice(provider.GetClassifier(5, 2));
         }

@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
-using System.Reflection;
-using System.Reflection.Emit;
 using System.Threading.Tasks;
 using FenveZa.Connect.Extensions;
 using FenveZa.Connect.Extensions.Impl;
@@ -20,6 +18,7 @@ using FenveZa.Services.Parameters.ParameterManager.Merging;
 using FenveZa.Setup.Telemetry;
 using FenveZa.Virgo.Project.Slots.Management;
 using Moq;
+using ParameterViews.Tests;
 using Xunit;
 
 namespace ConnectExtensions.Tests
@@ -28,42 +27,14 @@ namespace ConnectExtensions.Tests
     // written by number and by name, saved to a parameter file and loaded back through the parameter file service.
     public class ConnectDeviceTests
     {
-        // Mono has no WPF: the device's Image property, its command lookup and the file service's message dialogs are
-        // typed ImageSource, RoutedCommand and MessageBox enums, so one runtime stand-in of each WPF assembly with those
-        // empty types is handed to every assembly that asks.
-        private static readonly Lazy<Assembly> PresentationCore = new Lazy<Assembly>(() =>
-            Wpf("PresentationCore", "System.Windows.Media.ImageSource", "System.Windows.Input.RoutedCommand"));
-        private static readonly Lazy<Assembly> PresentationFramework = new Lazy<Assembly>(() =>
-            Wpf("PresentationFramework", "System.Windows.MessageBoxResult", "System.Windows.MessageBoxButton", "System.Windows.MessageBoxImage"));
-
-        private static Assembly Wpf(string name, params string[] types)
-        {
-            var ab = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName(name + ", Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35"), AssemblyBuilderAccess.Run);
-            var module = ab.DefineDynamicModule(name);
-            foreach (var type in types)
-            {
-                if (type.StartsWith("System.Windows.MessageBox")) module.DefineEnum(type, TypeAttributes.Public, typeof(int)).CreateType();
-                else module.DefineType(type, TypeAttributes.Public).CreateType();
-            }
-            return ab;
-        }
-
-        static ConnectDeviceTests()
-        {
-            AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
-                e.Name.StartsWith("PresentationCore,") ? PresentationCore.Value : e.Name.StartsWith("PresentationFramework,") ? PresentationFramework.Value : null;
-        }
+        // The device's Image property, its command lookup and the file service's message dialogs name WPF types.
+        static ConnectDeviceTests() => Wpf.StandIn("PresentationCore:System.Windows.Media.ImageSource", "PresentationCore:System.Windows.Input.RoutedCommand",
+            "PresentationFramework:enum System.Windows.MessageBoxResult", "PresentationFramework:enum System.Windows.MessageBoxButton", "PresentationFramework:enum System.Windows.MessageBoxImage");
 
         [Fact]
         public async Task ParametersWrittenAndRead_SavedToFileAndLoadedBack()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "ConnectExtensions.Tests", "DeviceSupport");
-            Directory.CreateDirectory(folder);
-            const string dll = "FenveZa.DeviceSupport.SampleDevices.dll";
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(folder, dll), true);
-            var options = BuildOptions.DefaultSecurity;
-            options.ScanPaths.Add(folder);
-            Assert.True(await DeviceSupportProvider.BuildAsync(options));
+            await SampleDevices.Catalogue();
             var container = new CompositionContainer(new TypeCatalog(typeof(MarvinDeviceDatabase), typeof(SlotInspector), typeof(ParameterFileService), typeof(MergeManager)));
             var database = container.GetExportedValue<IDeviceDatabase>();
             var devices = new Mock<IDeviceManager>();

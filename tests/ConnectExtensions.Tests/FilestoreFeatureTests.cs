@@ -18,7 +18,7 @@ namespace ConnectExtensions.Tests
         [Fact]
         public void DriveStoresLieUnderTheDriveFolderAndFollowIt()
         {
-            PackScheme.Register();
+            Wpf.RegisterPackScheme();
             string root = Path.Combine(Path.GetTempPath(), "fsf" + Guid.NewGuid().ToString("N"));
             try
             {

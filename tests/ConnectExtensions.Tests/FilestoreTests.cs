@@ -14,7 +14,7 @@ namespace ConnectExtensions.Tests
     {
         static FilestoreTests()
         {
-            PackScheme.Register();
+            Wpf.RegisterPackScheme();
         }
 
         [Fact]

@@ -12,6 +12,7 @@ using FenveZa.Services.Database.MarvinDeviceData;
 using FenveZa.Services.UI.Views;
 using FenveZa.Slots;
 using FenveZa.Virgo.Views.Common.SharedDashboard.Tools;
+using ParameterViews.Tests;
 using Xunit;
 
 namespace Dashboards.Tests
@@ -44,12 +45,7 @@ namespace Dashboards.Tests
     {
         private static async Task<IDrive> Drive()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "Dashboards.Tests", "DeviceSupport");
-            Directory.CreateDirectory(folder);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FenveZa.DeviceSupport.SampleDevices.dll"), Path.Combine(folder, "FenveZa.DeviceSupport.SampleDevices.dll"), true);
-            var options = BuildOptions.DefaultSecurity;
-            options.ScanPaths.Add(folder);
-            Assert.True(await DeviceSupportProvider.BuildAsync(options));
+            Assert.True(await SampleDevices.Built);
             // As MarvinDeviceDatabase.CreateFullDrive builds it (that class names WPF image types Mono cannot load).
             var drive = (IDrive)Activator.CreateInstance(typeof(MarvinDeviceDatabase).Assembly.GetType("FenveZa.Services.Database.MarvinDeviceData.Drive"));
             drive.GetType().GetMethod("Initialise", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(IClassifier) }, null)

@@ -33,15 +33,7 @@ namespace DatabaseClient.Tests
             Directory.CreateDirectory(_directory);
             for (int i = 0; i < files.Length; i++)
                 File.WriteAllText(Path.Combine(_directory, "Device" + i + ".xml"), files[i]);
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var address = "http://127.0.0.1:" + port + "/Database";
-            _host = new ServiceHost(new Database(_directory));
-            _host.AddServiceEndpoint(typeof(IDatabase), new BasicHttpBinding(), address);
-            _host.Open();
-            return new ChannelFactory<IDatabase>(new BasicHttpBinding(), address).CreateChannel();
+            return LocalDatabase.Open(_directory, out _host);
         }
 
         public void Dispose()

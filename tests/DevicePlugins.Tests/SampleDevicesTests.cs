@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using FenveZa.Devices;
 using FenveZa.DeviceSupport;
 using FenveZa.Services.Database.MarvinDeviceData.UI;
+using ParameterViews.Tests;
 using Xunit;
 
 namespace DevicePlugins.Tests
@@ -13,22 +14,9 @@ namespace DevicePlugins.Tests
     // the sample device-data plug-in and the safety plug-ins, and the tests of this class run one after another.
     public class SampleDevicesTests
     {
-        private static readonly Lazy<Task<bool>> Build = new Lazy<Task<bool>>(() =>
-        {
-            var folder = Path.Combine(Path.GetTempPath(), "DevicePlugins.Tests", "DeviceSupport");
-            Directory.CreateDirectory(folder);
-            foreach (var dll in new[] { "FenveZa.DeviceSupport.SampleDevices.dll", "FenveZa.DeviceSupport.Safety.dll" })
-            {
-                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(folder, dll), true);
-            }
-            var options = BuildOptions.DefaultSecurity;
-            options.ScanPaths.Add(folder);
-            return DeviceSupportProvider.BuildAsync(options);
-        });
-
         private static async Task<IDevice> Device(int family, int product, int version = 0)
         {
-            Assert.True(await Build.Value);
+            Assert.True(await SampleDevices.Built);
             var provider = DeviceSupportProvider.DeviceProvider;
             return provider.GetDevice(provider.GetClassifier(family, product, version));
         }
@@ -36,7 +24,7 @@ namespace DevicePlugins.Tests
         [Fact]
         public async Task BuildAsync_OverPlugInFolder_BuildsCatalogue()
         {
-            Assert.True(await Build.Value);
+            Assert.True(await SampleDevices.Built);
             var provider = DeviceSupportProvider.DeviceProvider;
 
             Assert.Contains("sd.xdb", DeviceSupportProvider.LoadedXdbs);

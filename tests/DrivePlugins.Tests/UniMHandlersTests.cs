@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading.Tasks;
 using FenveZa.DeviceSupport;
 using FenveZa.Virgo.Drive.UniM.DeviceCommandHandlers;
+using ParameterViews.Tests;
 using Xunit;
 
 namespace DrivePlugins.Tests
@@ -14,13 +15,7 @@ namespace DrivePlugins.Tests
         [Fact]
         public async Task SetClock_DeviceWithoutClockParameters_IsRejected()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "DrivePlugins.Tests", "DeviceSupport");
-            Directory.CreateDirectory(folder);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FenveZa.DeviceSupport.SampleDevices.dll"),
-                Path.Combine(folder, "FenveZa.DeviceSupport.SampleDevices.dll"), true);
-            var options = BuildOptions.DefaultSecurity;
-            options.ScanPaths.Add(folder);
-            Assert.True(await DeviceSupportProvider.BuildAsync(options));
+            Assert.True(await SampleDevices.Built);
             var provider = DeviceSupportProvider.DeviceProvider;
             var drive = provider.GetDevice(provider.GetClassifier(5, 2, 1010000));
             var before = drive.Parameter(1, 6).GetValue();

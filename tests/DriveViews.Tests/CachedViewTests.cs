@@ -8,6 +8,7 @@ using FenveZa.DeviceSupport;
 using FenveZa.Parameters.Values;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Main.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters;
+using ParameterViews.Tests;
 using Xunit;
 
 namespace DriveViews.Tests
@@ -16,17 +17,6 @@ namespace DriveViews.Tests
     // edits of its cached parameters until it commits them to the drive.
     public class CachedViewTests
     {
-        internal static readonly Lazy<Task<bool>> Build = new Lazy<Task<bool>>(() =>
-        {
-            var folder = Path.Combine(Path.GetTempPath(), "DriveViews.Tests", "DeviceSupport");
-            Directory.CreateDirectory(folder);
-            const string dll = "FenveZa.DeviceSupport.SampleDevices.dll";
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(folder, dll), true);
-            var options = BuildOptions.DefaultSecurity;
-            options.ScanPaths.Add(folder);
-            return DeviceSupportProvider.BuildAsync(options);
-        });
-
         private class SpeedView : CachedMainViewModel
         {
             protected override void InitialiseMain()
@@ -37,7 +27,7 @@ namespace DriveViews.Tests
 
         private static async Task<(IDevice drive, SpeedView view, CachedToolParameter speed)> OpenView()
         {
-            Assert.True(await Build.Value);
+            Assert.True(await SampleDevices.Built);
             var provider = DeviceSupportProvider.DeviceProvider;
             var drive = provider.GetDevice(provider.GetClassifier(5, 2));
             var view = new SpeedView { AssociatedObject = drive };

@@ -6,6 +6,7 @@ using FenveZa.Parameters.Values;
 using FenveZa.Virgo.UI.Views.Common.DriveViewHost.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Main.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters;
+using ParameterViews.Tests;
 using Xunit;
 
 namespace DriveViews.Tests
@@ -25,7 +26,7 @@ namespace DriveViews.Tests
         [Fact]
         public async Task HostedDeviceView_GetsDeviceAndPassesTitleAndUncommittedDataThrough()
         {
-            Assert.True(await CachedViewTests.Build.Value);
+            Assert.True(await SampleDevices.Built);
             var provider = DeviceSupportProvider.DeviceProvider;
             var drive = provider.GetDevice(provider.GetClassifier(5, 2));
             var view = new SpeedView { Title = "Speed" };

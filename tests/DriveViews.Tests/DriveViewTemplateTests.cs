@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using System.Reflection;
 using System.Resources;
@@ -24,6 +25,12 @@ namespace DriveViews.Tests
         [InlineData("FenveZa.Virgo.UI.Views.GT8.ElevatorMachine", 1)]
         [InlineData("FenveZa.Virgo.UI.Views.GT8.SpeedReferences", 1)]
         [InlineData("FenveZa.Virgo.Views.GT8.ProjectHomepage", 4)]
+        [InlineData("FenveZa.Virgo.UI.Views.GT8.Ramps", 1)]
+        [InlineData("FenveZa.Virgo.UI.Views.GT8.LogicFunction", 1)]
+        [InlineData("FenveZa.Virgo.UI.Views.GT8.ThresholdDetector", 1)]
+        [InlineData("FenveZa.Virgo.UI.Views.GT8.MotorisedPot", 1)]
+        [InlineData("FenveZa.Virgo.UI.Views.GT8.InputOutput", 1)]
+        [InlineData("FenveZa.Virgo.UI.Views.GT8.ParameterReferenceGuide", 1)]
         public void ExportedDictionaryHasATemplateForEachExportedView(string assemblyName, int exportedViews)
         {
             var assembly = Assembly.Load(assemblyName);
@@ -50,7 +57,8 @@ namespace DriveViews.Tests
         {
             using (var reader = new ResourceReader(assembly.GetManifestResourceStream(assembly.GetName().Name + ".g.resources")))
             {
-                reader.GetResourceData("src/resources/exportedresources.baml", out _, out byte[] baml);
+                var name = reader.Cast<DictionaryEntry>().Select(e => (string)e.Key).Single(k => k.EndsWith("resources/exportedresources.baml"));
+                reader.GetResourceData(name, out _, out byte[] baml);
                 return Encoding.UTF8.GetString(baml);
             }
         }

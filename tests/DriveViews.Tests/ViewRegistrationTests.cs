@@ -6,20 +6,15 @@ using FenveZa.Virgo.Project.ProjectLandingView.ViewInfo;
 using FenveZa.Virgo.Project.ProjectLandingView.ViewModels;
 using FenveZa.Virgo.Project.ProjectWorkspace.ViewModels;
 using FenveZa.Virgo.ProjectActivity.Workspace;
+using ConnectExtensions.Tests;
 using Xunit;
 
 namespace DriveViews.Tests
 {
     public class ViewRegistrationTests
     {
-        static ViewRegistrationTests()
-        {
-            // WPF registers the pack scheme the view infos' image URIs use; without WPF (Mono) it is registered here.
-            if (!UriParser.IsKnownScheme("pack"))
-            {
-                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
-            }
-        }
+        // WPF registers the pack scheme the view infos' image URIs use; without WPF (Mono) it is registered here.
+        static ViewRegistrationTests() => Wpf.RegisterPackScheme();
 
         // The MEF view provider (062) creates a view by asking the container for one IView under the view info's id;
         // the project workspace opens the landing page so at its start.

@@ -8,34 +8,19 @@ using FenveZa.DeviceSupport;
 using FenveZa.DeviceSupport.Devices;
 using FenveZa.Services.Database.MarvinDeviceData;
 using FenveZa.Virgo.Views.Options.MCiViews.ViewModels;
+using ParameterViews.Tests;
 using Xunit;
 
 namespace OptionViews.Tests
 {
     public class OptionStatusTests
     {
-        // The device catalogue is built the way the program builds it, over the sample device data (a drive with
-        // the SafetyIO module for slot 1) and the safety plug-ins.
-        private static async Task<DeviceProvider> Provider()
-        {
-            var folder = Path.Combine(Path.GetTempPath(), "OptionViews.Tests", "DeviceSupport");
-            Directory.CreateDirectory(folder);
-            foreach (var dll in new[] { "FenveZa.DeviceSupport.SampleDevices.dll", "FenveZa.DeviceSupport.Safety.dll" })
-            {
-                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(folder, dll), true);
-            }
-            var options = BuildOptions.DefaultSecurity;
-            options.ScanPaths.Add(folder);
-            Assert.True(await DeviceSupportProvider.BuildAsync(options));
-            return DeviceSupportProvider.DeviceProvider;
-        }
-
         // The option's status panel reads the module's software version from the drive's status (module) menu
         // of the option's slot.
         [Fact]
         public async Task StatusOfOptionInSlot_ReadsSoftwareVersionFromDriveMenuOfItsSlot()
         {
-            var provider = await Provider();
+            var provider = await SampleDevices.Catalogue();
             // As MarvinDeviceDatabase.CreateFullDrive builds it (that class names WPF image types Mono cannot load).
             var drive = (IDrive)Activator.CreateInstance(typeof(MarvinDeviceDatabase).Assembly.GetType("FenveZa.Services.Database.MarvinDeviceData.Drive"));
             drive.GetType().GetMethod("Initialise", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(IClassifier) }, null)

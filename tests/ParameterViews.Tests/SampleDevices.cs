@@ -1,20 +1,28 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading.Tasks;
 using FenveZa.DeviceSupport;
+using FenveZa.DeviceSupport.Devices;
+using Xunit;
 
 namespace ParameterViews.Tests
 {
     // DeviceSupportProvider is static: built once, as the program builds it, over a folder holding the sample
-    // device-data plug-in.
+    // device-data plug-in (drive family 5: 1 = SD100, 2 = SD200; the SafetyIO option module) and, where the test
+    // assembly has them beside it, the safety plug-ins.
     internal static class SampleDevices
     {
+        private static readonly string Folder = Path.Combine(Path.GetTempPath(), Assembly.GetExecutingAssembly().GetName().Name);
+
         private static readonly Lazy<Task<bool>> Build = new Lazy<Task<bool>>(() =>
         {
-            var folder = Path.Combine(Path.GetTempPath(), "ParameterViews.Tests", "DeviceSupport");
-            Directory.CreateDirectory(folder);
-            const string dll = "FenveZa.DeviceSupport.SampleDevices.dll";
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(folder, dll), true);
+            var folder = Directory.CreateDirectory(Path.Combine(Folder, "DeviceSupport")).FullName;
+            foreach (var dll in new[] { "FenveZa.DeviceSupport.SampleDevices.dll", "FenveZa.DeviceSupport.Safety.dll" })
+            {
+                var built = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll);
+                if (File.Exists(built)) File.Copy(built, Path.Combine(folder, dll), true);
+            }
             var options = BuildOptions.DefaultSecurity;
             options.ScanPaths.Add(folder);
             return DeviceSupportProvider.BuildAsync(options);
@@ -22,6 +30,12 @@ namespace ParameterViews.Tests
 
         internal static Task<bool> Built => Build.Value;
 
-        internal static string TempFile(string name) => Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ParameterViews.Tests")).FullName, name);
+        internal static async Task<DeviceProvider> Catalogue()
+        {
+            Assert.True(await Built);
+            return DeviceSupportProvider.DeviceProvider;
+        }
+
+        internal static string TempFile(string name) => Path.Combine(Directory.CreateDirectory(Folder).FullName, name);
     }
 }

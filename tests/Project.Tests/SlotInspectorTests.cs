@@ -1,14 +1,12 @@
-using System;
 using System.ComponentModel.Composition.Hosting;
-using System.IO;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
 using FenveZa.Devices;
-using FenveZa.DeviceSupport;
 using FenveZa.Slots;
 using FenveZa.Virgo.Project.Slots.Management;
 using FenveZa.Virgo.ProjectActivity.Slots.Management;
+using ParameterViews.Tests;
 using Xunit;
 
 namespace Project.Tests
@@ -39,13 +37,7 @@ namespace Project.Tests
         [Fact]
         public async Task UserSlotsAreShownAndEditable_InternalOnesShownWithAModule_DriveAndDisabledSlotsHidden()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "Project.Tests", "DeviceSupport");
-            Directory.CreateDirectory(folder);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FenveZa.DeviceSupport.SampleDevices.dll"), Path.Combine(folder, "FenveZa.DeviceSupport.SampleDevices.dll"), true);
-            var options = BuildOptions.DefaultSecurity;
-            options.ScanPaths.Add(folder);
-            Assert.True(await DeviceSupportProvider.BuildAsync(options));
-            var provider = DeviceSupportProvider.DeviceProvider;
+            var provider = await SampleDevices.Catalogue();
             var drive = provider.GetDevice(provider.GetClassifier(5, 2));
             var module = provider.GetDevice(provider.GetClassifier(Products.SafetyFamily, 502));
             var inspector = new CompositionContainer(new TypeCatalog(typeof(SlotInspector))).GetExportedValue<ISlotInspector>();

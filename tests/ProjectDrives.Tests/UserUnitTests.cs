@@ -15,6 +15,7 @@ using FenveZa.Virgo.ProjectActivity;
 using FenveZa.Virgo.ProjectActivity.Projects.Events;
 using FenveZa.Virgo.ProjectActivity.Projects.Management;
 using Moq;
+using ParameterViews.Tests;
 using Xunit;
 
 namespace ProjectDrives.Tests
@@ -26,13 +27,7 @@ namespace ProjectDrives.Tests
         [Fact]
         public async Task UnitsSavedOnADrive_LoadWithItsProject_AndApplyToTheParametersTheirListsAllow()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "ProjectDrives.Tests", "DeviceSupport");
-            Directory.CreateDirectory(folder);
-            const string dll = "FenveZa.DeviceSupport.SampleDevices.dll";
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(folder, dll), true);
-            var options = BuildOptions.DefaultSecurity;
-            options.ScanPaths.Add(folder);
-            Assert.True(await DeviceSupportProvider.BuildAsync(options));
+            Assert.True(await SampleDevices.Built);
             // As MarvinDeviceDatabase.CreateFullDrive builds it (that class names WPF image types Mono cannot load).
             var drive = (IDrive)Activator.CreateInstance(typeof(MarvinDeviceDatabase).Assembly.GetType("FenveZa.Services.Database.MarvinDeviceData.Drive"));
             drive.GetType().GetMethod("Initialise", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(IClassifier) }, null)

@@ -5,6 +5,7 @@ using FenveZa.Virgo.Project.Templates;
 using FenveZa.Virgo.ProjectActivity;
 using FenveZa.Virgo.ProjectActivity.Projects.Management;
 using Moq;
+using ConnectExtensions.Tests;
 using Xunit;
 
 namespace ProjectTemplates.Tests
@@ -13,13 +14,7 @@ namespace ProjectTemplates.Tests
     public class BuildFromNetworkTests
     {
         // WPF registers the pack: scheme the templates' icons use; there is no WPF under Mono.
-        static BuildFromNetworkTests()
-        {
-            if (!UriParser.IsKnownScheme("pack"))
-            {
-                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
-            }
-        }
+        static BuildFromNetworkTests() => Wpf.RegisterPackScheme();
 
         // Without a scan result no project is made, and without a project there is nothing to fill or cancel.
         [Fact]

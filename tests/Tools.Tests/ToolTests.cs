@@ -3,28 +3,17 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
-using System.Reflection.Emit;
 using System.Text;
 using System.Threading;
 using FenveZa.Launchpad.Common;
 using FenveZa.Web;
+using ConnectExtensions.Tests;
 using Xunit;
 
 public class ToolTests
 {
-    // Mono has no WPF: WebLink's BitmapImage field needs PresentationCore to load, so an empty
-    // runtime stand-in of that type is handed over when the real assembly is missing.
-    static ToolTests()
-    {
-        AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
-        {
-            if (!e.Name.StartsWith("PresentationCore,")) return null;
-            var ab = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName(e.Name), AssemblyBuilderAccess.Run);
-            ab.DefineDynamicModule("PresentationCore").DefineType("System.Windows.Media.Imaging.BitmapImage", TypeAttributes.Public).CreateType();
-            return ab;
-        };
-    }
+    // Mono has no WPF: WebLink's BitmapImage field needs PresentationCore to load.
+    static ToolTests() => Wpf.StandIn("PresentationCore:System.Windows.Media.Imaging.BitmapImage");
 
     static string Temp()
     {

@@ -118,7 +118,7 @@ namespace FenveZa.Setup.Services.Devices.Monitors
                     Logger.Warn("Failed to write Control Word Override Enable");
                 }
                 IParameter param = Device.Parameter(DriveEnableMacro);
-                if (param != null && param.SetValue(true) == ValueStatus.Success)
+                if (param != null && param.SetValue(true) != ValueStatus.Success)
                 {
                     Logger.Warn("Failed to write DriveEnable");
                 }

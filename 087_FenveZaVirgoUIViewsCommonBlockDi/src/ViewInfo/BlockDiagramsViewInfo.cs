@@ -17,7 +17,7 @@ namespace FenveZa.Virgo.UI.Views.Common.BlockDiagrams.ViewInfo
 	[Export(typeof(IDeviceViewInfo))]
 	[Export(typeof(IProjectActivityView))]
 	[Export(typeof(IProjectTreeView))]
-	public class BlockDiagramsViewInfo : VisualStructure, IDeviceViewInfo, IProjectTreeView
+	public class BlockDiagramsViewInfo : VisualStructure, IDeviceViewInfo, IProjectTreeView, IProjectActivityView, IViewInfo2, IViewInfoContextualData
 	{
 		private IDevice _device;
 		private string _disabledText;
