@@ -19,7 +19,7 @@ namespace FenveZa.Virgo.UI.Views.Common.ParameterListings.ViewInfo
 	[Export(typeof(IDeviceViewInfo))]
 	[Export(typeof(IProjectActivityView))]
 	[Export(typeof(IProjectTreeView))]
-	public class ParameterListingsViewInfo : ActivityShell.UI.VisualStructure.VisualStructure, IDeviceViewInfo, IProjectTreeView, IViewInfoContextualData
+	public class ParameterListingsViewInfo : ActivityShell.UI.VisualStructure.VisualStructure, IDeviceViewInfo, IProjectTreeView, IViewInfoContextualData, IProjectActivityView, IViewInfo2
 	{
 		private Devices.IDevice _device;
 		private string _disabledText;

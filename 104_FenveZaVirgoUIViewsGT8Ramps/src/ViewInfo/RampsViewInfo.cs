@@ -22,7 +22,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.ViewInfo
     [Export(typeof(IProjectActivityView))]
     [Export(typeof(IProjectRibbonView))]
     [Export(typeof(IProjectTreeView))]
-    public class RampsViewInfo : VisualStructure, IDeviceViewInfo
+    public class RampsViewInfo : VisualStructure, IDeviceViewInfo, IProjectActivityView, IProjectRibbonView, IProjectTreeView
     {
         private string _disabledText;
 

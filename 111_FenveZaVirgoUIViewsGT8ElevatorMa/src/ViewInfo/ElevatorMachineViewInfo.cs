@@ -21,7 +21,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.ElevatorMachine.ViewInfo
     [Export(typeof(IProjectActivityView))]
     [Export(typeof(IProjectRibbonView))]
     [Export(typeof(IProjectTreeView))]
-    public class ElevatorMachineViewInfo : VisualStructure, IDeviceViewInfo, IProjectRibbonView
+    public class ElevatorMachineViewInfo : VisualStructure, IDeviceViewInfo, IProjectRibbonView, IProjectActivityView, IProjectTreeView
     {
         private string _disabledText;
 

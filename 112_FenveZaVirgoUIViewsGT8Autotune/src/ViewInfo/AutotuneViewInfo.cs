@@ -17,7 +17,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.ViewInfo
     [Export(typeof(IProjectRibbonView))]
     [Export(typeof(IProjectTreeView))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class AutotuneViewInfo : VisualStructure, IDeviceViewInfo, IProjectRibbonView
+    public class AutotuneViewInfo : VisualStructure, IDeviceViewInfo, IProjectRibbonView, IProjectActivityView, IProjectTreeView
     {
         private string _disabledText;
 

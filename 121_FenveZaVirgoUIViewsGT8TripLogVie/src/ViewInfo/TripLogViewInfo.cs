@@ -18,7 +18,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.TripLogView.ViewInfo
 	[Export(typeof(IProjectRibbonView))]
 	[Export(typeof(IProjectTreeView))]
 	[PartCreationPolicy(CreationPolicy.NonShared)]
-	public partial class TripLogViewInfo : VisualStructure, IDeviceViewInfo
+	public partial class TripLogViewInfo : VisualStructure, IDeviceViewInfo, IProjectActivityView, IProjectTreeView
 	{
 		/// <summary>
 		/// The text to display when the view is disabled.

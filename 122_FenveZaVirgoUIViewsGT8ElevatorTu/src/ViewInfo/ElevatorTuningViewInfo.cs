@@ -22,7 +22,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.ElevatorTuning.ViewInfo
     [Export(typeof(IProjectTreeView))]
 
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class ElevatorTuningViewInfo : VisualStructure, IDeviceViewInfo
+    public class ElevatorTuningViewInfo : VisualStructure, IDeviceViewInfo, IProjectActivityView, IProjectRibbonView, IProjectTreeView
     {
         #region Private Fields ...
 

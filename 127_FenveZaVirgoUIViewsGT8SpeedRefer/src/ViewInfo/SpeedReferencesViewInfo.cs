@@ -21,7 +21,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.SpeedReferences.ViewInfo
     [Export(typeof (IProjectRibbonView))]
     [Export(typeof (IProjectTreeView))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class SpeedReferencesViewInfo : VisualStructure, IDeviceViewInfo
+    public class SpeedReferencesViewInfo : VisualStructure, IDeviceViewInfo, IProjectActivityView, IProjectRibbonView, IProjectTreeView
     {
         private string _disabledText;
 

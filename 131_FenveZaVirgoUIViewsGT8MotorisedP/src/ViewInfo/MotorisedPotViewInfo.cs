@@ -21,7 +21,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorisedPot.ViewInfo
     [Export(typeof (IProjectRibbonView))]
     [Export(typeof (IProjectTreeView))]    
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class MotorisedPotViewInfo : VisualStructure, IDeviceViewInfo
+    public class MotorisedPotViewInfo : VisualStructure, IDeviceViewInfo, IProjectActivityView, IProjectRibbonView, IProjectTreeView
     {
         private string _disabledText;
 

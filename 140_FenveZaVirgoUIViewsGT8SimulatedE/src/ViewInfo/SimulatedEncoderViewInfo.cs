@@ -20,7 +20,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.ViewInfo
     [Export(typeof(IProjectRibbonView))]
     [Export(typeof(IProjectTreeView))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class SimulatedEncoderViewInfo : VisualStructure, IDeviceViewInfo, IProjectRibbonView
+    public class SimulatedEncoderViewInfo : VisualStructure, IDeviceViewInfo, IProjectRibbonView, IProjectActivityView, IProjectTreeView
     {
         /// <summary>
         /// The text shown when the view is disabled.

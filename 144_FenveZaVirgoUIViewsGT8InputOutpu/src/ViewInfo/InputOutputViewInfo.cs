@@ -18,7 +18,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.InputOutput.ViewInfo
     [Export(typeof(IProjectRibbonView))]
     [Export(typeof(IProjectTreeView))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class InputOutputViewInfo : VisualStructure, IDeviceViewInfo
+    public class InputOutputViewInfo : VisualStructure, IDeviceViewInfo, IProjectActivityView, IProjectRibbonView, IProjectTreeView
     {
         /// <summary>
         /// The view model's ExportDriveView attribute uses this same constant. Keeping both on it

@@ -19,7 +19,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.ViewInfo
     [Export( typeof( IProjectRibbonView ) )]
     [Export( typeof( IProjectHomepageView ) )]
     [Export( typeof( IProjectTreeView ) )]
-    public class MotorSetupViewInfo : VisualStructure, IDeviceViewInfo, IProjectRibbonView
+    public class MotorSetupViewInfo : VisualStructure, IDeviceViewInfo, IProjectRibbonView, IProjectActivityView, IProjectHomepageView, IProjectTreeView
     {
         #region Class Instance Data
 

@@ -22,7 +22,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.ThresholdDetector.ViewInfo
     [Export(typeof(IProjectRibbonView))]
     [Export(typeof(IProjectTreeView))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class ThresholdDetectorViewInfo : VisualStructure, IDeviceViewInfo, IProjectRibbonView, IProjectTreeView
+    public class ThresholdDetectorViewInfo : VisualStructure, IDeviceViewInfo, IProjectRibbonView, IProjectTreeView, IProjectActivityView
     {
         private string _disabledText;
 
