@@ -191,20 +191,9 @@ namespace FenveZa.Connection
         public int PrimaryAddressAsInteger => IsSerial ? int.Parse(_primary, CultureInfo.InvariantCulture) : -1;
 
         /// <summary>
-        /// The COM port of a serial address (0 for CTNet).
+        /// The COM port of a serial address (0 for CTNet and for an address that is not serial).
         /// </summary>
-        /// <exception cref="InvalidOperationException">The address is not a serial address.</exception>
-        public int ComPort
-        {
-            get
-            {
-                if (!IsSerial)
-                {
-                    throw new InvalidOperationException("Not a serial address: " + this);
-                }
-                return _port;
-            }
-        }
+        public int ComPort => IsSerial ? _port : 0;
 
         public int TcpPort => IsIPAddress ? _port : 0;
 

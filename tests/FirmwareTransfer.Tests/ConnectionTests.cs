@@ -1,0 +1,109 @@
+using System;
+using System.ComponentModel.Composition.Hosting;
+using System.IO;
+using System.Threading;
+using Comms.Tests;
+using FenveZa.ActivityShell.Commands;
+using FenveZa.CommsServer;
+using FenveZa.Connection;
+using FenveZa.Core;
+using FenveZa.Core.MEF;
+using FenveZa.Devices;
+using FenveZa.Services.Connections.ConnectionManager;
+using FenveZa.Virgo.Drive.FirmwareTransfer;
+using FenveZa.Virgo.Drive.FirmwareTransfer.ZipArchiver;
+using Moq;
+using Xunit;
+
+namespace FirmwareTransfer.Tests
+{
+    /// <summary>
+    /// 074's Connection and rating table updater as the firmware window joins them, over 041's one-shot comms, against
+    /// the drive stand-in (which keeps parameters but has no file store).
+    /// </summary>
+    [Collection("Drive")]
+    public class ConnectionTests
+    {
+        private readonly DriveFixture _drive;
+        private readonly Connection _connection;
+
+        public ConnectionTests(DriveFixture drive)
+        {
+            _drive = drive;
+            var container = new CompositionContainer(new AssemblyCatalog(typeof(ConnectionManager).Assembly));
+            SystemInstances.Initialise(container);
+            SystemInstances.ServiceLocator = new MEFServiceLocator(container);
+            _connection = new Connection(Drive(drive.Address, 1));
+        }
+
+        /// <summary>A drive of the given family (Olympian is 1) with connection settings for the address.</summary>
+        internal static IDevice Drive(CommsAddress address, int family)
+        {
+            var device = new Mock<IDevice>();
+            device.Setup(d => d.Type).Returns(DeviceType.Drive);
+            device.Setup(d => d.Classifier).Returns(Mock.Of<IClassifier>(c => c.DeviceType == DeviceType.Drive && c.Family.Value == family && c.Product.Value == 1));
+            device.As<IConnectionSettingsProvider>().Setup(d => d.Settings).Returns(address == null ? null : new ConnectionSettings(address));
+            return device.Object;
+        }
+
+        [Fact]
+        public void Connection_ReadsTheDriveId_AndWritesAParameter()
+        {
+            _drive.Drive.Set(11, 64, 4321);
+            Assert.True(_connection.DoConnect(_connection.Device));
+            Assert.Equal(4321, _connection.GetDriveId(false));
+
+            Assert.True(_connection.SynchronousWriteParameter(0, DriveFixture.Menu, DriveFixture.WritableParameter, new ParameterValue(55)));
+            Assert.True(_drive.Drive.TryGet(DriveFixture.Menu, DriveFixture.WritableParameter, out int written));
+            Assert.Equal(55, written);
+            _connection.Disconnect();
+        }
+
+        /// <summary>The file reaches the comms; the stand-in refuses eCMP file messages, which is reported as a failed transfer.</summary>
+        [Fact]
+        public void TransferFile_RefusedByTheDrive_RaisesFileTransferFailed()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllBytes(file, new byte[64]);
+            var failed = new ManualResetEventSlim();
+            _connection.FileTransferFailed += (s, e) => failed.Set();
+            Assert.True(_connection.DoConnect(_connection.Device));
+
+            Assert.True(_connection.TransferFile("/power/101", file));
+            Assert.True(failed.Wait(20000));
+            _connection.Disconnect();
+        }
+
+        [Fact]
+        public void RatingTableUpdater_StopsBeforeSendingWithoutPowerModulesOrArchive()
+        {
+            Assert.True(_connection.DoConnect(_connection.Device));
+            var updater = new RatingTableUpdater(_connection.Device, Path.GetTempFileName(), _connection);
+            string reported = null;
+            updater.NoPowerModulesFound += (s, e) => reported = "none";
+            updater.InvalidZipArchiveFile += (s, e) => reported = "invalid";
+
+            _drive.Drive.Set(11, 71, 0);
+            Assert.False(updater.OpenArchive());
+            Assert.Equal("none", reported);
+            _drive.Drive.Set(11, 71, 2);
+            Assert.False(updater.OpenArchive());
+            Assert.Equal("invalid", reported);
+            _connection.Disconnect();
+        }
+
+        /// <summary>Homepages and views look the command up by name; only Olympian drives with connection settings get it.</summary>
+        [Fact]
+        public void FirmwareTransferCommand_OfferedForOlympianDrivesWithSettings()
+        {
+            var command = new FirmwareTransferCommand();
+            Assert.NotEmpty(command.GetType().GetCustomAttributes(typeof(ExportCommandAttribute), false));
+            Func<IDevice, bool> canExecute = d => command.CanExecute(command.CreateExecutionContext(this, d));
+
+            Assert.True(canExecute(_connection.Device));
+            Assert.False(canExecute(Drive(_drive.Address, 3)));
+            Assert.False(canExecute(Drive(null, 1)));
+            Assert.True(command.IsAvailable(command.CreateIsAvailableContext(null, this, Drive(null, 1))));
+        }
+    }
+}
