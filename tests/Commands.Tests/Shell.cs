@@ -1,0 +1,77 @@
+using System.ComponentModel.Composition;
+using System.Linq;
+using System.ComponentModel.Composition.Hosting;
+using ConnectExtensions.Tests;
+using FenveZa.ActivityShell.Application.Services.Messages;
+using FenveZa.Core;
+using FenveZa.Core.MEF;
+using FenveZa.Common.Devices;
+using FenveZa.Devices;
+using FenveZa.Devices.Implementation;
+using Moq;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Commands.Tests
+{
+    /// <summary>
+    /// The shell as the commands meet it: MEF with the exports a test hands in, and the one message service that
+    /// MessageDialog keeps once it has looked it up. Mono has no WPF: the commands' RoutedCommand base and the message
+    /// box enums are stood in when the test assembly loads.
+    /// </summary>
+    internal static class Shell
+    {
+        internal static readonly Mock<IMessageService> Messages = new Mock<IMessageService>();
+
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void StandIns()
+        {
+            Wpf.StandIn("PresentationCore:System.Windows.Input.RoutedCommand", "PresentationCore:System.Windows.Input.CommandBindingCollection",
+                "PresentationCore:System.Windows.Input.CommandBinding", "PresentationCore:System.Windows.Input.CanExecuteRoutedEventArgs",
+                "PresentationCore:System.Windows.Input.ExecutedRoutedEventArgs",
+                "PresentationFramework:enum System.Windows.MessageBoxResult", "PresentationFramework:enum System.Windows.MessageBoxButton",
+                "PresentationFramework:enum System.Windows.MessageBoxImage", "PresentationFramework:enum System.Windows.WindowState");
+            Wpf.RegisterPackScheme();
+        }
+
+        internal static CompositionContainer Compose(params System.Type[] parts)
+        {
+            var container = new CompositionContainer(new TypeCatalog(parts));
+            container.ComposeExportedValue(Messages.Object);
+            FenveZa.Setup.Telemetry.TelemetryProvider.Init(new Mock<FenveZa.Setup.Telemetry.ITelemetryTraceManager> { DefaultValue = DefaultValue.Mock }.Object);
+            SystemInstances.Initialise(container);
+            SystemInstances.ServiceLocator = new MEFServiceLocator(container);
+            return container;
+        }
+
+        // Commands are passed as object: a helper whose signature names a command type fails to load (RoutedCommand)
+        // when a runner reflects over it before the stand-ins are in.
+        internal static T Command<T>(CompositionContainer container) =>
+            container.GetExportedValues<FenveZa.ActivityShell.Commands.Command>().OfType<T>().Single();
+
+        internal static bool Available(object command, object parameter) =>
+            ((FenveZa.ActivityShell.Commands.Command)command).IsAvailable(new FenveZa.ActivityShell.Commands.CommandContext(null, parameter));
+
+        internal static bool CanExecute(object command, object parameter) =>
+            ((FenveZa.ActivityShell.Commands.Command)command).CanExecute(new FenveZa.ActivityShell.Commands.CommandContext(null, parameter));
+
+        // Command.Execute (its re-entry guard logs the RoutedCommand.Name, which the stand-in lacks) does not compile
+        // on Mono: the command's own execution is run directly.
+        internal static void Execute(object command, object parameter) =>
+            command.GetType().GetMethod("OnExecute", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(command, new object[] { new FenveZa.ActivityShell.Commands.CommandContext(null, parameter) });
+
+        internal static IClassifier Product(int id) => new Classifier(Products.GetDeviceType(id), Products.GetFamily(id), Products.GetProduct(id), 1);
+
+        internal static Mock<T> Device<T>(int product, OnlineState state = OnlineState.Offline, int slot = 0) where T : class, IDevice
+        {
+            var device = new Mock<T>();
+            device.Setup(d => d.Classifier).Returns(Product(product));
+            device.Setup(d => d.Type).Returns(Products.GetDeviceType(product));
+            device.Setup(d => d.OnlineState).Returns(state);
+            device.Setup(d => d.SlotNumber).Returns(slot);
+            return device;
+        }
+    }
+}

@@ -1,0 +1,90 @@
+using System;
+using System.ComponentModel.Composition;
+using System.IO;
+using FenveZa.Common.Devices;
+using FenveZa.Core.Data;
+using FenveZa.Devices;
+using FenveZa.Parameters;
+using FenveZa.Services.Devices;
+using FenveZa.Services.Devices.Parameters;
+using FenveZa.Services.Files;
+using FenveZa.Services.Files.Filestore;
+using FenveZa.Services.TransferManager.UI.Commands;
+using FenveZa.Services.TransferManager.UI.Dialogs;
+using FenveZa.Transfers;
+using Moq;
+using Xunit;
+
+namespace Commands.Tests
+{
+    public class TransferCommandsTests
+    {
+        [Fact]
+        public void FileToDrive_PicksFileForDriveOrTakesFileUnderDrive_AndDownloadsItToConnectedDrive()
+        {
+            var container = Shell.Compose(typeof(TransferFileToPhysicalDriveCommand));
+            var opener = new Mock<ITransferFileOpener>();
+            var paths = new Mock<IFilestorePathHelper>();
+            var files = new Mock<IParameterFileService>();
+            var dialog = new Mock<ISimpleTransferDialog>();
+            var finder = new Mock<IConnectedDriveFinder>();
+            container.ComposeExportedValue(opener.Object);
+            container.ComposeExportedValue(paths.Object);
+            container.ComposeExportedValue(files.Object);
+            container.ComposeExportedValue(dialog.Object);
+            container.ComposeExportedValue(finder.Object);
+            var transfer = Shell.Command<TransferFileToPhysicalDriveCommand>(container);
+            var path = Path.GetTempFileName();
+            var parameterFile = new Mock<IParameterFile>().Object;
+
+            // From a connected project drive: the user picks the file, starting where the last one was picked.
+            var projectDrive = new Mock<CTItem>();
+            var drive = projectDrive.As<IDrive>();
+            drive.Setup(d => d.OnlineState).Returns(OnlineState.Connected);
+            paths.Setup(p => p.GetLastPath(FileStoreIdentifiers.ParameterFileStore, projectDrive.Object)).Returns("/last");
+            opener.Setup(o => o.GetUserSelectedFile(TransferType.FileToPhysicalDevice, "/last", It.IsAny<string[]>())).Returns(path);
+            files.Setup(f => f.LoadParameterFile(path, true, drive.Object)).Returns(parameterFile);
+            Shell.Execute(transfer, drive.Object);
+            paths.Verify(p => p.SetLastPath(FileStoreIdentifiers.ParameterFileStore, projectDrive.Object, Path.GetDirectoryName(path)));
+            dialog.Verify(d => d.TransferParameterFile(TransferDirection.FileToPhysicalDevice, parameterFile, drive.Object, CloseDialogOptions.UserClose));
+            drive.Verify(d => d.Dispose(), Times.Never);
+
+            // From a parameter file under an offline drive: sent to the drive found connected, which is let go afterwards.
+            var offline = Shell.Device<IDrive>(Products.UnidriveM200);
+            var file = new Mock<IFileObject>();
+            file.Setup(f => f.Parent).Returns(offline.Object);
+            file.Setup(f => f.FilePath).Returns(path);
+            file.Setup(f => f.FileTypeHint).Returns(KnownFileTypes.TypeP);
+            files.Setup(f => f.LoadParameterFile(path, true, offline.Object)).Returns(parameterFile);
+            var connected = new Mock<IDevice>();
+            connected.Setup(d => d.ConfigurationState).Returns(ConfigurationState.DriveStateQueried);
+            finder.Setup(f => f.FindConnectedDrive(offline.Object, true)).Returns(connected.Object);
+            Assert.True(Shell.Available(transfer, file.Object));
+            Shell.Execute(transfer, file.Object);
+            dialog.Verify(d => d.TransferParameterFile(TransferDirection.FileToPhysicalDevice, parameterFile, connected.Object, CloseDialogOptions.UserClose));
+            connected.Verify(d => d.Dispose());
+
+            file.Setup(f => f.FileTypeHint).Returns(KnownFileTypes.Unknown);
+            Assert.False(Shell.Available(transfer, file.Object));
+        }
+
+        [Fact]
+        public void SingleItemDownload_OfferedForLeafItemsAndDevices()
+        {
+            var download = new SingleItemDownloadCommand();
+            var item = new Mock<ITransferableItem>();
+
+            Assert.True(Shell.Available(download, item.Object));
+            item.Setup(i => i.HasTransferableChildren).Returns(true);
+            Assert.False(Shell.Available(download, item.Object));
+            Assert.True(Shell.Available(download, Shell.Device<IDrive>(Products.UnidriveM200).Object));
+        }
+
+        // The pickers themselves are WPF file dialogs; the name the save picker proposes is made safe first.
+        [Fact]
+        public void SavePicker_ReplacesEachRunOfInvalidCharacters()
+        {
+            Assert.Equal("Drive_1_axis", new TransferFileSaver().SanitizeFileName("Drive" + Path.GetInvalidFileNameChars()[0] + Path.DirectorySeparatorChar + "1" + Path.GetInvalidPathChars()[0] + "axis"));
+        }
+    }
+}
