@@ -19,7 +19,7 @@ namespace FirmwareTransfer.Tests
 {
     /// <summary>
     /// 074's Connection and rating table updater as the firmware window joins them, over 041's one-shot comms, against
-    /// the drive stand-in (which keeps parameters but has no file store).
+    /// the drive stand-in (which keeps parameters and the files written to it).
     /// </summary>
     [Collection("Drive")]
     public class ConnectionTests
@@ -59,18 +59,24 @@ namespace FirmwareTransfer.Tests
             _connection.Disconnect();
         }
 
-        /// <summary>The file reaches the comms; the stand-in refuses eCMP file messages, which is reported as a failed transfer.</summary>
+        /// <summary>The rating table's transfer: the file goes to the drive in blocks (the stand-in takes 256-byte
+        /// messages, so 1000 bytes go in five) and the drive keeps it whole once closed with its length.</summary>
         [Fact]
-        public void TransferFile_RefusedByTheDrive_RaisesFileTransferFailed()
+        public void TransferFile_SendsTheFileInBlocks_AndTheDriveKeepsIt()
         {
             var file = Path.GetTempFileName();
-            File.WriteAllBytes(file, new byte[64]);
-            var failed = new ManualResetEventSlim();
-            _connection.FileTransferFailed += (s, e) => failed.Set();
+            var bytes = new byte[1000];
+            new Random(7).NextBytes(bytes);
+            File.WriteAllBytes(file, bytes);
             Assert.True(_connection.DoConnect(_connection.Device));
 
             Assert.True(_connection.TransferFile("/power/101", file));
-            Assert.True(failed.Wait(20000));
+            byte[] kept = null;
+            for (int i = 0; i < 200 && !_drive.Drive.TryGetFile("/power/101", out kept); i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.Equal(bytes, kept);
             _connection.Disconnect();
         }
 
