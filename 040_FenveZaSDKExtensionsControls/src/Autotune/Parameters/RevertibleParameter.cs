@@ -24,6 +24,18 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Parameters
         public IParameter Parameter { get; }
 
         /// <summary>
+        /// The runner tests its parameters against null: one the drive lacks compares equal to null.
+        /// </summary>
+        public static bool operator ==(RevertibleParameter left, RevertibleParameter right) =>
+            ReferenceEquals(left, right) || (left?.Parameter == null && right?.Parameter == null);
+
+        public static bool operator !=(RevertibleParameter left, RevertibleParameter right) => !(left == right);
+
+        public override bool Equals(object obj) => obj is RevertibleParameter other && this == other;
+
+        public override int GetHashCode() => Parameter?.GetHashCode() ?? 0;
+
+        /// <summary>
         /// Takes the drive's present value as the one Undo restores.
         /// </summary>
         public void Refresh()
