@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
@@ -22,11 +23,12 @@ namespace DriveViews.Tests
     // through IoC.
     public partial class ToolViewTests
     {
-        internal static T Open<T>(string viewId, IDevice drive) where T : DriveViewModelBase
+        internal static T Open<T>(string viewId, IDevice drive, Action<CompositionContainer> compose = null, params Type[] parts) where T : DriveViewModelBase
         {
             // The views take a missing device resetter (reset after commit, through a WPF command) as no reset.
-            var container = new CompositionContainer(new TypeCatalog(typeof(T), typeof(ParameterSelectionWrapper)));
+            var container = new CompositionContainer(new TypeCatalog(parts.Concat(new[] { typeof(T), typeof(ParameterSelectionWrapper) })));
             container.ComposeExportedValue<DeviceResetter>(null);
+            compose?.Invoke(container);
             SystemInstances.ServiceLocator = new MEFServiceLocator(container);
             var view = (T)container.GetExportedValue<IView>(viewId);
             view.AssociatedObject = drive;

@@ -21,11 +21,13 @@ namespace FenveZa.Virgo.UI.Views.GT8.Feedback.Parameters
         internal RefreshUiFeedbackParameter(string parameterName, IParameters data, string interfaceCaption, EncoderType[] encoderTypes)
             : base(parameterName, data, interfaceCaption, encoderTypes)
         {
+            ParameterValueChanged += OnParameterValueChanged;
         }
 
         internal RefreshUiFeedbackParameter(ParameterNumber parameterNumber, IParameters data, string interfaceCaption, EncoderType[] encoderTypes)
             : base(parameterNumber, data, interfaceCaption, encoderTypes)
         {
+            ParameterValueChanged += OnParameterValueChanged;
         }
 
         #endregion

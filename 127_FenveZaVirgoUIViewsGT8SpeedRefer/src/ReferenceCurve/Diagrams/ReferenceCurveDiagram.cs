@@ -3,11 +3,6 @@ using System.ComponentModel.Composition;
 
 namespace FenveZa.Virgo.UI.Views.GT8.SpeedReferences.ReferenceCurve.Diagrams
 {
-    /// <summary>
-    /// Every concrete diagram is exported to MEF as IReferenceCurveDiagram through this attribute,
-    /// with no per-class attribute needed.
-    /// </summary>
-    [InheritedExport(typeof(IReferenceCurveDiagram))]
     public abstract class ReferenceCurveDiagram : IReferenceCurveDiagram, IEquatable<IReferenceCurveDiagram>
     {
         public abstract ReferenceCurveType ReferenceCurveType { get; }
