@@ -519,7 +519,7 @@ namespace FenveZa.Services.Devices.DeviceManager
 
             lock (_driveCreationLock)
             {
-                foreach (IDrive drive in _deviceDatabases.Where(db => db.IsClassifierSupported(classifier)).Select(db => db.CreateFullDrive(classifier)))
+                foreach (IDrive drive in _deviceDatabases.Where(db => db.IsClassifierSupported(classifier)).Select(db => db.CreateFullDrive(classifier)).Where(d => d != null))
                 {
                     if (!string.IsNullOrEmpty(name))
                         drive.DisplayName = name;

@@ -45,7 +45,7 @@ namespace Dashboards.Tests
         public void Initialise<TViewInfo>() where TViewInfo : IViewInfo => throw new NotSupportedException();
         public IViewInfo GetViewInfo(string viewId) => throw new NotSupportedException();
         public TViewInfo GetViewInfo<TViewInfo>(string viewId) where TViewInfo : class, IViewInfo => throw new NotSupportedException();
-        public IEnumerable<TViewInfo> GetViewInfos<TViewInfo>(object forObject) where TViewInfo : IViewInfo => throw new NotSupportedException();
+        public IEnumerable<TViewInfo> GetViewInfos<TViewInfo>(object forObject) where TViewInfo : IViewInfo => Views.OfType<TViewInfo>();
         public void CreateView(IViewInfo viewInfo, object associatedObject, IDictionary<string, object> arguments) => throw new NotSupportedException();
         public IViewHost GetViewHost(IViewHostInfo hostInfo) => throw new NotSupportedException();
         public void ReleaseView(IView view) => throw new NotSupportedException();

@@ -11,8 +11,7 @@ using Xunit;
 
 namespace DeviceServices.Tests
 {
-    // The device manager's creation job runs through IDeviceDatabase, whose image members name WPF
-    // types that Mono cannot load; these tests cover the rules it rests on.
+    // Rules the device manager's jobs (ComposedManagerTests) rest on.
     public class DeviceManagerTests
     {
         /// <summary>A slot offering the given option lists.</summary>

@@ -53,7 +53,8 @@ namespace FenveZa.Services.UI.Views
         /// </summary>
         public int SupportedFamilyId => this.Family;
 
-        public int[] SupportedProductIds => this.Products;
+        /// <remarks>Null when the attribute names only the family: the finder then takes every product of it.</remarks>
+        public int[] SupportedProductIds => this.Products.Length == 0 ? null : this.Products;
     }
 
     /// <summary>

@@ -480,7 +480,8 @@ namespace FenveZa.DeviceSupport.Devices
 
             if (scope != DefaultScope.Drive)
             {
-                foreach (var slot in _slots.Values.Where(s => s.Device != null))
+                // An option's slot holds its parent drive, which is not defaulted again from here.
+                foreach (var slot in _slots.Values.Where(s => s.Device != null && s.Device != ParentDrive))
                 {
                     slot.Device.Default(region, scope);
                 }
