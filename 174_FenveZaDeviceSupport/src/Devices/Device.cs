@@ -299,7 +299,9 @@ namespace FenveZa.DeviceSupport.Devices
 
         public string DisplayName
         {
-            get => string.IsNullOrEmpty(_displayName) ? Classifier?.Product?.Name ?? string.Empty : _displayName;
+            // A drive loaded from its parameter file takes the name the file holds until it is renamed.
+            get => !string.IsNullOrEmpty(_displayName) ? _displayName
+                : !string.IsNullOrEmpty(FileValueProvider?.DisplayName) ? FileValueProvider.DisplayName : Classifier?.Product?.Name ?? string.Empty;
             set
             {
                 if (_displayName != value)
