@@ -1,0 +1,14 @@
+using System.Runtime.CompilerServices;
+
+namespace SetupControls.Tests
+{
+    // Mono has no WPF: the drive setup tool manager finds its factories by scanning 069's types, whose views and
+    // sections name these WPF types; the stand-ins are installed as the test assembly loads (Mono remembers a failed load).
+    internal static class WpfStandIn
+    {
+        [ModuleInitializer]
+        internal static void Register() => ConnectExtensions.Tests.Wpf.StandIn("PresentationCore:System.Windows.Media.Brush",
+            "PresentationFramework:enum System.Windows.Controls.Dock", "PresentationFramework:System.Windows.Controls.ContentControl",
+            "PresentationFramework:System.Windows.Controls.ContentPresenter", "PresentationFramework:System.Windows.Controls.UserControl");
+    }
+}
