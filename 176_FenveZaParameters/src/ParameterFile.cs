@@ -50,10 +50,10 @@ namespace FenveZa.Parameters
             }
         }
         /// <summary>
-        /// Both bounds start at the default version, so only that one file version loads until a
-        /// caller widens the range.
+        /// The bounds start at the versions the serializer writes (V3 for SM-Ethernet, V4 by default and for serial,
+        /// V5 for CTNet, V6 for ADS addresses), so the program loads back every file it saves.
         /// </summary>
-        private static ParameterFileVersion _maxParameterFileVersion = DefaultFileVersion;
+        private static ParameterFileVersion _maxParameterFileVersion = ParameterFileVersion.V6;
 
         /// <summary>
         ///  Gets or sets the minimum parameter file version that can be loaded.
@@ -75,7 +75,7 @@ namespace FenveZa.Parameters
                 }
             }
         }
-        private static ParameterFileVersion _minParameterFileVersion = DefaultFileVersion;
+        private static ParameterFileVersion _minParameterFileVersion = ParameterFileVersion.V3;
         #endregion Fields
 
         #region ~~~~ Events ~~~~

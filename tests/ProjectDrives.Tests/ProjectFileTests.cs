@@ -78,7 +78,8 @@ namespace ProjectDrives.Tests
             File.WriteAllText(file, "<Virgo.Project Version=\"1\" Guid=\"" + System.Guid.NewGuid() + "\" Creation=\"\"><Description/><Author/><Notes/><Location/></Virgo.Project>");
             var factory = container.GetExportedValue<IProjectFactory>();
             var project = factory.CreateProjectFromFiles(file);
-            var context = new NewDriveContext("Pump", DeviceSupportProvider.DeviceProvider.GetClassifier(5, 2), null) { ConnectionSettings = new ConnectionSettings(new CommsAddress("1", 0, 1), 0) };
+            // An Ethernet drive: its file is written as version 3 (serial drives' as 4).
+            var context = new NewDriveContext("Pump", DeviceSupportProvider.DeviceProvider.GetClassifier(5, 2), null) { ConnectionSettings = new ConnectionSettings(new CommsAddress(System.Net.IPAddress.Parse("127.0.0.1"), 0), 0) };
             var drive = container.GetExportedValue<IDriveFactory>().CreateDrive(project, context);
             project.AddDrive(drive);
             var speed = drive.Parameter(1, 6).Value.AsDecimal - 100;
