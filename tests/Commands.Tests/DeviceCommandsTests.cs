@@ -143,12 +143,15 @@ namespace Commands.Tests
         public class AnyModeHandler : Handler { }
 
         // The mode, default, rename and connection commands hand their work to the handler found for the device and
-        // their own name (RoutedCommand.Name, which the stand-in lacks, so those commands are not run here).
+        // their own name: a mode change is enabled by the mode handlers, a default has none here.
         [Fact]
         public void HandlerService_FirstHandlerForNameAndProductWins()
         {
-            var service = Shell.Compose(typeof(CommandHandlerService), typeof(M200ModeHandler), typeof(AnyModeHandler))
-                .GetExportedValue<IDeviceCommandHandlerService>();
+            var container = Shell.Compose(typeof(CommandHandlerService), typeof(M200ModeHandler), typeof(AnyModeHandler),
+                typeof(ChangeModeCommand), typeof(DefaultDriveCommand));
+            var service = container.GetExportedValue<IDeviceCommandHandlerService>();
+            Assert.True(Shell.CanExecute(Shell.Command<ChangeModeCommand>(container), Shell.Device<IDrive>(Products.UnidriveM200).Object));
+            Assert.False(Shell.CanExecute(Shell.Command<DefaultDriveCommand>(container), Shell.Device<IDrive>(Products.UnidriveM200).Object));
 
             Assert.IsType<M200ModeHandler>(service.GetHandler(Shell.Device<IDrive>(Products.UnidriveM200).Object, "ChangeDeviceModeCommand"));
             Assert.IsType<AnyModeHandler>(service.GetHandler(Shell.Device<IDrive>(Products.UnidriveM300).Object, "ChangeDeviceModeCommand"));

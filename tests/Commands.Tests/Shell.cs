@@ -56,11 +56,8 @@ namespace Commands.Tests
         internal static bool CanExecute(object command, object parameter) =>
             ((FenveZa.ActivityShell.Commands.Command)command).CanExecute(new FenveZa.ActivityShell.Commands.CommandContext(null, parameter));
 
-        // Command.Execute (its re-entry guard logs the RoutedCommand.Name, which the stand-in lacks) does not compile
-        // on Mono: the command's own execution is run directly.
         internal static void Execute(object command, object parameter) =>
-            command.GetType().GetMethod("OnExecute", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .Invoke(command, new object[] { new FenveZa.ActivityShell.Commands.CommandContext(null, parameter) });
+            ((FenveZa.ActivityShell.Commands.Command)command).Execute(new FenveZa.ActivityShell.Commands.CommandContext(null, parameter));
 
         internal static IClassifier Product(int id) => new Classifier(Products.GetDeviceType(id), Products.GetFamily(id), Products.GetProduct(id), 1);
 

@@ -8,7 +8,6 @@ using FenveZa.Core;
 using FenveZa.Core.MEF;
 using FenveZa.Devices;
 using FenveZa.DeviceSupport;
-using FenveZa.Services.Database.MarvinDeviceData;
 using FenveZa.Services.UI.Views;
 using FenveZa.Slots;
 using FenveZa.Virgo.Views.Common.SharedDashboard.Tools;
@@ -46,10 +45,7 @@ namespace Dashboards.Tests
         private static async Task<IDrive> Drive()
         {
             Assert.True(await SampleDevices.Built);
-            // As MarvinDeviceDatabase.CreateFullDrive builds it (that class names WPF image types Mono cannot load).
-            var drive = (IDrive)Activator.CreateInstance(typeof(MarvinDeviceDatabase).Assembly.GetType("FenveZa.Services.Database.MarvinDeviceData.Drive"));
-            drive.GetType().GetMethod("Initialise", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(IClassifier) }, null)
-                .Invoke(drive, new object[] { DeviceSupportProvider.DeviceProvider.GetClassifier(OtherProductView.Family, OtherProductView.Product, 0) });
+            var drive = SampleDevices.ProjectDrive(DeviceSupportProvider.DeviceProvider.GetClassifier(OtherProductView.Family, OtherProductView.Product, 0));
             return drive;
         }
 

@@ -11,7 +11,6 @@ using FenveZa.Core;
 using FenveZa.Core.MEF;
 using FenveZa.Devices;
 using FenveZa.Devices.Implementation;
-using FenveZa.Services.Database.MarvinDeviceData;
 using FenveZa.Services.Devices;
 using FenveZa.Services.Devices.Database;
 using FenveZa.Services.UI.Views;
@@ -79,9 +78,7 @@ namespace Dashboards.Tests
         private static async Task<IDrive> SampleDrive()
         {
             var provider = await SampleDevices.Catalogue();
-            var drive = (IDrive)Activator.CreateInstance(typeof(MarvinDeviceDatabase).Assembly.GetType("FenveZa.Services.Database.MarvinDeviceData.Drive"));
-            drive.GetType().GetMethod("Initialise", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(IClassifier) }, null)
-                .Invoke(drive, new object[] { provider.GetClassifier(5, 1, 0) });
+            var drive = SampleDevices.ProjectDrive(provider.GetClassifier(5, 1, 0));
             drive.SetOption(1, provider.GetClassifier(Products.SafetyFamily, 502, 0));
             return drive;
         }

@@ -1,7 +1,6 @@
 namespace FirmwareTransfer.Tests
 {
     using System;
-    using System.Linq;
     using System.Reflection;
     using System.Reflection.Emit;
     // Mono has no WPF: the firmware command is a RoutedCommand, drive versions go through a WPF value converter and
@@ -21,7 +20,7 @@ namespace FirmwareTransfer.Tests
             "PresentationFramework:enum System.Windows.MessageBoxImage");
             // The transfer's progress handler sets the mouse cursor: Mono compiles it only when Cursors.Arrow/Wait and
             // Mouse.OverrideCursor exist, so they are added (doing nothing) to the PresentationCore stand-in.
-            var module = ((AssemblyBuilder)AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "PresentationCore")).GetDynamicModule("PresentationCore");
+            var module = ConnectExtensions.Tests.Wpf.Module("PresentationCore");
             var cursor = module.DefineType("System.Windows.Input.Cursor", TypeAttributes.Public).CreateType();
             var cursors = module.DefineType("System.Windows.Input.Cursors", TypeAttributes.Public);
             var mouse = module.DefineType("System.Windows.Input.Mouse", TypeAttributes.Public);

@@ -1,12 +1,10 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Threading.Tasks;
 using FenveZa.Devices;
 using FenveZa.Identification;
 using FenveZa.DeviceSupport;
 using FenveZa.DeviceSupport.Devices;
-using FenveZa.Services.Database.MarvinDeviceData;
 using FenveZa.Virgo.Views.Options.MCiViews.ViewModels;
 using ParameterViews.Tests;
 using Xunit;
@@ -21,10 +19,7 @@ namespace OptionViews.Tests
         public async Task StatusOfOptionInSlot_ReadsSoftwareVersionFromDriveMenuOfItsSlot()
         {
             var provider = await SampleDevices.Catalogue();
-            // As MarvinDeviceDatabase.CreateFullDrive builds it (that class names WPF image types Mono cannot load).
-            var drive = (IDrive)Activator.CreateInstance(typeof(MarvinDeviceDatabase).Assembly.GetType("FenveZa.Services.Database.MarvinDeviceData.Drive"));
-            drive.GetType().GetMethod("Initialise", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(IClassifier) }, null)
-                .Invoke(drive, new object[] { provider.GetClassifier(5, 1, 0) });
+            var drive = SampleDevices.ProjectDrive(provider.GetClassifier(5, 1, 0));
             var option = drive.SetOption(1, provider.GetClassifier(Products.SafetyFamily, 502, 0));
 
             var status = new EthernetStatusViewModel(option);

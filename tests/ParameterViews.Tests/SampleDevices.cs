@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Threading.Tasks;
+using FenveZa.Devices;
 using FenveZa.DeviceSupport;
 using FenveZa.DeviceSupport.Devices;
 using Xunit;
@@ -34,6 +35,18 @@ namespace ParameterViews.Tests
         {
             Assert.True(await Built);
             return DeviceSupportProvider.DeviceProvider;
+        }
+
+        /// <summary>
+        /// A project drive as 043's MarvinDeviceDatabase.CreateFullDrive makes it (that class names WPF image types
+        /// Mono cannot load, so its drive class is made and initialised directly).
+        /// </summary>
+        internal static IDrive ProjectDrive(IClassifier classifier)
+        {
+            var drive = (IDrive)Activator.CreateInstance(Type.GetType("FenveZa.Services.Database.MarvinDeviceData.Drive, FenveZa.Services.Database.MarvinDeviceData", true));
+            drive.GetType().GetMethod("Initialise", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(IClassifier) }, null)
+                .Invoke(drive, new object[] { classifier });
+            return drive;
         }
 
         internal static string TempFile(string name) => Path.Combine(Directory.CreateDirectory(Folder).FullName, name);

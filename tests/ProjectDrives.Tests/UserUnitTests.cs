@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
-using System.Reflection;
 using System.Threading.Tasks;
 using FenveZa.Devices;
 using FenveZa.DeviceSupport;
 using FenveZa.Identification;
-using FenveZa.Services.Database.MarvinDeviceData;
 using FenveZa.Services.UI.UserUnitManager;
 using FenveZa.Services.UI.Views;
 using FenveZa.Virgo.ProjectActivity;
@@ -28,10 +26,7 @@ namespace ProjectDrives.Tests
         public async Task UnitsSavedOnADrive_LoadWithItsProject_AndApplyToTheParametersTheirListsAllow()
         {
             Assert.True(await SampleDevices.Built);
-            // As MarvinDeviceDatabase.CreateFullDrive builds it (that class names WPF image types Mono cannot load).
-            var drive = (IDrive)Activator.CreateInstance(typeof(MarvinDeviceDatabase).Assembly.GetType("FenveZa.Services.Database.MarvinDeviceData.Drive"));
-            drive.GetType().GetMethod("Initialise", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(IClassifier) }, null)
-                .Invoke(drive, new object[] { DeviceSupportProvider.DeviceProvider.GetClassifier(5, 2) });
+            var drive = SampleDevices.ProjectDrive(DeviceSupportProvider.DeviceProvider.GetClassifier(5, 2));
             var projects = new Mock<IProjectManager>();
             var container = new CompositionContainer(new TypeCatalog(typeof(UserUnitManager)));
             container.ComposeExportedValue(projects.Object);

@@ -11,7 +11,7 @@ namespace ProjectDrives.Tests
     /// Mono has no WPF. The project, its manager and the drive factory run their listeners, recent-file entry and
     /// disposal through Application.Current.Dispatcher; Mono's WindowsBase has a Dispatcher, so a stand-in
     /// PresentationFramework whose Application.Current is a DispatcherObject of the calling thread lets them run inline
-    /// (Wpf.cs has no Application). Its message-box enums are named in the dialogs' signatures.
+    /// (added to Wpf.cs's PresentationFramework stand-in, which has no Application). Its message-box enums are named in the dialogs' signatures.
     /// </summary>
     public static class WpfApplication
     {
@@ -19,12 +19,11 @@ namespace ProjectDrives.Tests
         internal static void Install()
         {
             Wpf.StandIn("PresentationCore:System.Windows.Media.ImageSource", "PresentationCore:System.Windows.Input.RoutedCommand",
-                "PresentationCore:System.Windows.Input.CommandBindingCollection");
+                "PresentationCore:System.Windows.Input.CommandBindingCollection", "PresentationFramework:enum System.Windows.MessageBoxResult",
+                "PresentationFramework:enum System.Windows.MessageBoxButton", "PresentationFramework:enum System.Windows.MessageBoxImage",
+                "PresentationFramework:enum System.Windows.WindowState");
             Wpf.RegisterPackScheme();
-            var ab = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationFramework, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35"), AssemblyBuilderAccess.Run);
-            var module = ab.DefineDynamicModule("PresentationFramework");
-            foreach (var name in new[] { "MessageBoxResult", "MessageBoxButton", "MessageBoxImage", "WindowState" })
-                module.DefineEnum("System.Windows." + name, TypeAttributes.Public, typeof(int)).CreateType();
+            var module = Wpf.Module("PresentationFramework");
             // WPF's Application is a DispatcherObject: the code reads its Dispatcher through DispatcherObject.
             var app = module.DefineType("System.Windows.Application", TypeAttributes.Public, typeof(DispatcherObject));
             var ctor = app.DefineDefaultConstructor(MethodAttributes.Public);
@@ -35,7 +34,6 @@ namespace ProjectDrives.Tests
             il.Emit(OpCodes.Ret);
             app.DefineProperty("Current", PropertyAttributes.None, app, null).SetGetMethod(getter);
             app.CreateType();
-            AppDomain.CurrentDomain.AssemblyResolve += (s, e) => e.Name.Split(',')[0] == "PresentationFramework" ? ab : null;
         }
     
         /// <summary>Mono's DispatcherObject takes the Dispatcher of the thread it records, which its constructor leaves unset.</summary>
