@@ -32,6 +32,7 @@ namespace Connections.Tests
                 }
             }
 
+            Comms.Tests.SlowLink.Timeouts();
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;

@@ -30,6 +30,7 @@ namespace TorsaRex.Tests
                 }
             }
 
+            Comms.Tests.SlowLink.Timeouts();
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;

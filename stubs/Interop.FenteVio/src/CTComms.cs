@@ -14,7 +14,7 @@ namespace FenteVio
     using System;
     using System.Collections.Generic;
     using System.Net.Sockets;
-    using System.Threading.Tasks;
+    using System.Threading;
 
     public class CTComms
     {
@@ -191,7 +191,7 @@ namespace FenteVio
                 }
                 user.Answered = false;
             }
-            Task.Run(() => Exchange(user, host, port, Frame(request, write, transaction), request, write, timeout));
+            new Thread(() => Exchange(user, host, port, Frame(request, write, transaction), request, write, timeout)) { IsBackground = true }.Start();
             return enmKnReturnCodes.KN_E_OK;
         }
 

@@ -14,7 +14,7 @@ namespace FenteVio
     using System.IO;
     using System.Net.Sockets;
     using System.Reflection;
-    using System.Threading.Tasks;
+    using System.Threading;
     using System.Windows.Forms;
 
     /// <summary>Notification codes posted (as wParam) to a registered user's window.</summary>
@@ -111,7 +111,7 @@ namespace FenteVio
 
             byte[] frame = new byte[length];
             Array.Copy(data, frame, length);
-            Task.Run(() => Exchange(user, host, port, frame, timeoutMs));
+            new Thread(() => Exchange(user, host, port, frame, timeoutMs)) { IsBackground = true }.Start();
             return (int)enmKnReturnCodes.KN_E_OK;
         }
 
