@@ -52,7 +52,7 @@ namespace Comms.Tests
             window.State = state;
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
-            ready.Wait();
+            Assert.True(ready.Wait(30000));
 
             Func<CommsRequest, CommsResponse> run = request =>
             {
