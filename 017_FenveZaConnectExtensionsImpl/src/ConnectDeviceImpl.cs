@@ -604,6 +604,8 @@ namespace FenveZa.Connect.Extensions.Impl
 			return _device?.SetMode(mode, region, scope) ?? false;
 		}
 
+		public string GetDiagnosticsIdentifier() => _device?.GetDiagnosticsIdentifier();
+
 		public IConnectDevice Option(int slotNumber)
 		{
 			AssertIfInvalidDevice();

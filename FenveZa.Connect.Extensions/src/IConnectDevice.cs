@@ -12,7 +12,7 @@ namespace FenveZa.Connect.Extensions
     /// A drive or option module as extensions see it: configuration, parameters and menus,
     /// values, parameter files, online/offline, copy between project and device, and slots.
     /// </summary>
-    public interface IConnectDevice : IConnectElement, IDeviceParameterAccessor, IMenuAccessor, INotifyPropertyChanged, IDisposable
+    public interface IConnectDevice : IConnectElement, IDeviceConfiguration, IDeviceParameterAccessor, IMenuAccessor, INotifyPropertyChanged, IDisposable
     {
         IDevice UnderlyingDevice { get; }
 
@@ -36,25 +36,9 @@ namespace FenveZa.Connect.Extensions
         /// </summary>
         IConnectDevice ParentDrive { get; }
 
-        IClassifier Classifier { get; }
-
-        DeviceType Type { get; }
-
         IDeviceConfiguration Configuration { get; }
 
-        ConfigurationState ConfigurationState { get; }
-
         bool IsOnline { get; }
-
-        IMode Mode { get; set; }
-
-        IRegion Region { get; set; }
-
-        IModel Model { get; set; }
-
-        IEnum Language { get; set; }
-
-        IVersion Version { get; set; }
 
         ConnectionState ConnectionState { get; set; }
 

@@ -8,6 +8,7 @@ using FenveZa.Connect.Extensions.Impl;
 using FenveZa.Core;
 using FenveZa.Core.MEF;
 using FenveZa.DeviceSupport;
+using FenveZa.GuidedSetup.PumpAndFlow.PageViewModels.PageDescriptors;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.Services.Database.MarvinDeviceData;
@@ -58,6 +59,8 @@ namespace ConnectExtensions.Tests
             Assert.Equal(speed, drive.ReadParameter(1, 6).AsDecimal);
             // Offline, no reset reaches a drive.
             Assert.False(drive.Reset());
+            // Guided setups read its configuration by casting it (pump and flow's flow compensation page by the firmware version).
+            Assert.Equal(drive.Version.Value >= 37000101, new FlowCompensationPageDescriptor(drive, null).IsPageApplicable());
             File.Delete(path);
         }
     }

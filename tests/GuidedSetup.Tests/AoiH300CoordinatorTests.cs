@@ -1,5 +1,4 @@
 using System.Linq;
-using ConnectExtensions.Tests;
 using FenveZa.Connect.Extensions;
 using FenveZa.Devices;
 using FenveZa.Devices.Implementation;
@@ -20,9 +19,6 @@ using Xunit;
 // The H300 AOI setup's coordinators as its kernel joins them, over a drive's cached parameters by name.
 public class AoiH300CoordinatorTests
 {
-    // IConnectDevice's Image is a WPF ImageSource.
-    static AoiH300CoordinatorTests() => Wpf.StandIn("PresentationCore:System.Windows.Media.ImageSource");
-
     private readonly ParameterList _drive = new ParameterList();
     private readonly Mock<IConnectDevice> _device = new Mock<IConnectDevice>();
     private readonly Mock<ISettingsProvider> _settings = new Mock<ISettingsProvider>();

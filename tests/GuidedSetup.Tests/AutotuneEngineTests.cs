@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using ConnectExtensions.Tests;
 using FenveZa.Connect.Extensions;
 using FenveZa.Devices.Implementation;
 using FenveZa.Parameters;
@@ -21,9 +20,6 @@ using Xunit;
 // drive them.
 public class AutotuneEngineTests
 {
-    // IConnectDevice's Image is a WPF ImageSource.
-    static AutotuneEngineTests() => Wpf.StandIn("PresentationCore:System.Windows.Media.ImageSource");
-
     private readonly ParameterList _drive = new ParameterList();
     private readonly Mock<IConnectDevice> _device = new Mock<IConnectDevice>();
     private readonly IConnectViewHost3 _host;

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using ConnectExtensions.Tests;
 using FenveZa.Connect.Extensions;
 using FenveZa.Devices;
 using FenveZa.Devices.Implementation;
@@ -19,9 +18,6 @@ using Xunit;
 // FastStart's drive-bound jobs (welcome page reset, save and reset) as its kernel joins them for a device.
 public class FastStartDriveTests
 {
-    // IConnectDevice's Image is a WPF ImageSource.
-    static FastStartDriveTests() => Wpf.StandIn("PresentationCore:System.Windows.Media.ImageSource");
-
     private readonly Mock<IConnectDevice> _device = new Mock<IConnectDevice> { DefaultValue = DefaultValue.Mock };
     private readonly IKernel _kernel;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using ConnectExtensions.Tests;
 using FenveZa.Connect.Extensions;
 using FenveZa.Devices;
 using FenveZa.Devices.Implementation;
@@ -19,13 +18,10 @@ using Ninject.Modules;
 // profile maps WPF types).
 internal sealed class HvacSolarPumpDrive
 {
-    // IConnectDevice's Image is a WPF ImageSource.
-    static HvacSolarPumpDrive() => Wpf.StandIn("PresentationCore:System.Windows.Media.ImageSource");
-
     internal readonly ParameterList Parameters = new ParameterList();
     internal readonly Dictionary<string, string> Settings = new Dictionary<string, string>();
     internal readonly Mock<IConnectDevice> Device = new Mock<IConnectDevice> { DefaultValue = DefaultValue.Mock };
-    private readonly Mock<IConnectView> _view = new Mock<IConnectView> { DefaultValue = DefaultValue.Mock };
+    internal readonly Mock<IConnectView> View = new Mock<IConnectView> { DefaultValue = DefaultValue.Mock };
 
     internal HvacSolarPumpDrive(params string[] parameters)
     {
@@ -37,16 +33,18 @@ internal sealed class HvacSolarPumpDrive
         settings.Setup(s => s.WriteSetting(It.IsAny<string>(), It.IsAny<string>(), SettingContext.Device))
             .Callback((string n, string v, SettingContext c) => Settings[n] = v).Returns(true);
         Device.Setup(d => d.Mode).Returns(new Mode("Open loop", 1));
+        // Firmware 37.02 (pump and flow binds its unit settings and flow compensation page by it).
+        Device.Setup(d => d.Version).Returns(new Version("37.02.00.00", 37020000));
         Device.Setup(d => d.UnderlyingDevice.Modes).Returns(new IMode[] { new Mode("Open loop", 1), new Mode("RFC-A", 2), new Mode("RFC-S", 3) });
         var monitored = new Mock<IDeviceParameterAccessor>();
         monitored.Setup(m => m.Parameter(It.IsAny<string>())).Returns<string>(Parameters.Parameter);
-        _view.Setup(v => v.Device).Returns(Device.Object);
-        _view.Setup(v => v.CachedParameters).Returns(Parameters);
-        _view.Setup(v => v.MonitoredParameters).Returns(monitored.Object);
-        _view.Setup(v => v.Settings).Returns(settings.Object);
+        View.Setup(v => v.Device).Returns(Device.Object);
+        View.Setup(v => v.CachedParameters).Returns(Parameters);
+        View.Setup(v => v.MonitoredParameters).Returns(monitored.Object);
+        View.Setup(v => v.Settings).Returns(settings.Object);
     }
 
-    internal IKernel Kernel(INinjectModule setup) => new StandardKernel(new FuncModule(), new ConnectModules(_view.Object), new CommonModules(), setup);
+    internal IKernel Kernel(INinjectModule setup) => new StandardKernel(new FuncModule(), new ConnectModules(View.Object), new CommonModules(), setup);
 
     internal decimal Value(string name) => Parameters.Parameter(name).Value.AsDecimal;
 
