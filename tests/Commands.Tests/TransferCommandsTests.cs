@@ -5,6 +5,7 @@ using FenveZa.Common.Devices;
 using FenveZa.Core.Data;
 using FenveZa.Devices;
 using FenveZa.Parameters;
+using FenveZa.Parameters.Values;
 using FenveZa.Services.Devices;
 using FenveZa.Services.Devices.Parameters;
 using FenveZa.Services.Files;
@@ -12,6 +13,8 @@ using FenveZa.Services.Files.Filestore;
 using FenveZa.Services.TransferManager.UI.Commands;
 using FenveZa.Services.TransferManager.UI.Dialogs;
 using FenveZa.Transfers;
+using FenveZa.Virgo.UI.Views.Scope.Commands;
+using FenveZa.Virgo.UI.Views.Scope.Common;
 using Moq;
 using Xunit;
 
@@ -78,6 +81,21 @@ namespace Commands.Tests
             item.Setup(i => i.HasTransferableChildren).Returns(true);
             Assert.False(Shell.Available(download, item.Object));
             Assert.True(Shell.Available(download, Shell.Device<IDrive>(Products.UnidriveM200).Object));
+        }
+
+        // The scope view's upload button: offered for a logger file whose drive's values come over comms (online).
+        [Fact]
+        public void UploadScopeFile_OfferedWhenTheDriveIsOnline()
+        {
+            var container = Shell.Compose(typeof(UploadScopeFileCommand));
+            container.ComposeExportedValue(Mock.Of<ITransferJobFactory>());
+            var upload = Shell.Command<UploadScopeFileCommand>(container);
+            var drive = Shell.Device<IDrive>(Products.UnidriveM200);
+            drive.Setup(d => d.Parameter("DateFormat").Value).Returns(new PValue(0));
+
+            Assert.False(Shell.Available(upload, new LoggerFileData(drive.Object)));
+            drive.Setup(d => d.ValueProvider).Returns(Mock.Of<ICommsValueProvider>());
+            Assert.True(Shell.Available(upload, new LoggerFileData(drive.Object)));
         }
 
         // The pickers themselves are WPF file dialogs; the name the save picker proposes is made safe first.

@@ -36,8 +36,8 @@ namespace FenveZa.Virgo.UI.Views.Scope.Commands
         public event ProgressChangedEventHandler ProgressChanged;
 
         /// <summary>
-        /// This checks that the device itself is an ICommsValueProvider, but Execute checks the
-        /// device's ValueProvider. Both have to hold for a click to start a transfer.
+        /// Available when the device's ValueProvider is a comms provider (the drive is online), as
+        /// Execute requires.
         /// </summary>
         protected override bool OnIsAvailable(CommandContext commandContext)
         {
@@ -52,7 +52,7 @@ namespace FenveZa.Virgo.UI.Views.Scope.Commands
                 return false;
             }
 
-            return (loggerFileData.Device != null) && (loggerFileData.Device is ICommsValueProvider);
+            return (loggerFileData.Device != null) && (loggerFileData.Device.ValueProvider is ICommsValueProvider);
         }
 
         protected override void OnExecute(CommandContext commandContext)
