@@ -1108,7 +1108,7 @@ namespace FenveZa.Virgo.Common.DriveControls.ViewModels
         /// If set to <c>false</c> then the default behaviour occurs. If clicked the column will display the Drives default value.</param>
         public void AddValuesColumn(IParameters parameters, string key, string columnHeading, string columnTooltip, bool isEditable, bool blankIfNoDefaultValue = false)
         {
-            AddValuesColumn(parameters as IEnumerable<IParameter>, key, columnHeading, columnTooltip, isEditable, blankIfNoDefaultValue);
+            AddValuesColumn(parameters.Parameters, key, columnHeading, columnTooltip, isEditable, blankIfNoDefaultValue);
         }
 
         /// <summary>
