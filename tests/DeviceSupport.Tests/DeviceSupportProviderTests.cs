@@ -1,9 +1,12 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using FenveZa.Devices;
 using FenveZa.Mechanical.Motors;
 using FenveZa.DeviceSupport;
+using FenveZa.DeviceSupport.Diagnostics;
+using FenveZa.Parameters.Values;
 using Xunit;
 
 namespace DeviceSupport.Tests
@@ -74,6 +77,30 @@ namespace DeviceSupport.Tests
             Assert.Equal(new[] { "Generic", "Mine" }, motors.Select(m => m.Manufacturer));
             Assert.Equal(new[] { false, true }, motors.Select(m => m.IsCustom));
             Assert.Equal(400, motors[0].Voltage);
+        }
+
+        // The drive health of a project drive (043) with the test option in slot 1: the option's status parameter
+        // (TestData/diagnostics/testoption, 15.1) is watched, and when it changes the slot's status is read again
+        // from the drive's menu 15 (whose own change nothing watches).
+        [Fact]
+        public async Task DriveHealth_RefreshesSlotStatus_WhenTheOptionsStatusParameterChanges()
+        {
+            Assert.True(await DeviceSupportProvider.BuildAsync(Options(allowUnsigned: true)));
+            var provider = DeviceSupportProvider.DeviceProvider;
+            var drive = (IDrive)System.Activator.CreateInstance(System.Type.GetType("FenveZa.Services.Database.MarvinDeviceData.Drive, FenveZa.Services.Database.MarvinDeviceData", true));
+            drive.GetType().GetMethod("Initialise", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(IClassifier) }, null)
+                .Invoke(drive, new object[] { provider.GetClassifier(9, 1) });
+            var option = drive.SetOption(1, provider.GetClassifier(9, 2));
+            // As a connected drive's comms do once its menus are read: only then does drive health refresh.
+            ((IDevicePluginSupport)drive.GetType().GetProperty("UnderlyingDevice", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(drive))
+                .RaiseConfigurationStateChanged(ConfigurationState.Configured);
+
+            var health = drive.GetDriveHealth();
+            Assert.Equal("Ready", health.SlotHealth.Single(s => s.SlotNumber == 1).ActiveStatus.Caption);
+            drive.Parameter(15, 1).Value = new PValue(2m);
+            option.Parameter(15, 1).Value = new PValue(2m);
+
+            Assert.Equal("Safe stop", health.SlotHealth.Single(s => s.SlotNumber == 1).ActiveStatus.Caption);
         }
     }
 }

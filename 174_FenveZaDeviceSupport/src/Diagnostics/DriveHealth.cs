@@ -857,11 +857,9 @@ namespace FenveZa.DeviceSupport.Diagnostics
         /// <param name="hook">Whether to hook or unhook the property changed handlers.</param>
         private void SetSlotDeviceParameterChangedHandlers(IDevice slotDevice, bool hook)
         {
-            // Attempt to cast the alarm parameter to an IParameter to allow us to hook to its property changed event.
+            // The alarm, status and trip log references are resolved against the slot device, and
+            // only the first trip log entry's trip parameter is watched.
             IParameter alarmParam = slotDevice.GetAlarmParameter()?.ToParameter(slotDevice);
-            // The alarm reference is resolved against the slot device. The status and trip log
-            // values are used directly when they are parameters, and only the first trip log
-            // parameter is watched.
             if (alarmParam is not null)
             {
                 if (hook)
@@ -875,7 +873,7 @@ namespace FenveZa.DeviceSupport.Diagnostics
             }
 
             // Same for status parameter
-            if (slotDevice.GetStatusParameter() is IParameter statusParam)
+            if (slotDevice.GetStatusParameter()?.ToParameter(slotDevice) is IParameter statusParam)
             {
                 if (hook)
                 {
@@ -888,15 +886,15 @@ namespace FenveZa.DeviceSupport.Diagnostics
             }
 
             // Same for trip log parameter
-            if (slotDevice.GetTripLogParameters() is IEnumerable<IParameter> tripLogParams && tripLogParams.Count() > 0)
+            if (slotDevice.GetTripLogParameters()?.FirstOrDefault()?.Trip.ToParameter(slotDevice) is IParameter tripParam)
             {
                 if (hook)
                 {
-                    tripLogParams.ToArray()[0].PropertyChanged += OnSlotDeviceHealthParameterChanged;
+                    tripParam.PropertyChanged += OnSlotDeviceHealthParameterChanged;
                 }
                 else
                 {
-                    tripLogParams.ToArray()[0].PropertyChanged -= OnSlotDeviceHealthParameterChanged;
+                    tripParam.PropertyChanged -= OnSlotDeviceHealthParameterChanged;
                 }
             }
         }
