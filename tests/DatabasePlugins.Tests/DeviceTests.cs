@@ -29,26 +29,46 @@ namespace DatabasePlugins.Tests
         private ServiceHost _host;
 
         // Mode (Item value), texts (Id 1, 2...), units, and menus as "number:parameters" pairs.
-        protected Device OpenDevice(int mode, string texts, string units, params string[] menus)
+        protected Device OpenDevice(int mode, string texts, string units, params string[] menus) =>
+            Open(DeviceFile(0, 3, mode, texts, units, menus))[0];
+
+        // A drive (menus as "number/type/slot:parameters") online through the given provider, and an option plugged
+        // into its slot 1 as the program plugs it, online through the drive's slot 1 provider; returns the option.
+        protected Device PlugOption<T, U>(Mock<T> drive, Mock<U> option, params string[] menus) where T : class, IValueProvider where U : class, IValueProvider
         {
-            var file =
-                "<Device Schema='1' Version='1'><Project Modified='01/02/2020 10:00:00' FirmwareVersion='v1.2.3.4'/><Properties>" +
-                "<Property Name='Family' Value='' Type='10' Ovrd='False'><Item Name='Unidrive' Value='2'/></Property>" +
-                "<Property Name='Product' Value='' Type='10' Ovrd='False'><Item Name='GT8' Value='3'/></Property>" +
-                "<Property Name='Version' Value='' Type='10' Ovrd='False'><Item Name='10200' Value='10200'/></Property>" +
-                "<Property Name='Mode' Value='0' Type='7' Ovrd='False'><Item Name='M' Value='" + mode + "'/></Property>" +
-                "<Property Name='DeviceType' Value='0' Type='2' Ovrd='False'/><Property Name='DeviceName' Value='GT8' Type='10' Ovrd='False'/>" +
-                "</Properties><Languages><Language Lcid='2057' Default='True'>" +
-                string.Concat(texts.Split(',').Select((t, i) => "<Text Id='" + (i + 1) + "'>" + t + "</Text>")) + "</Language></Languages>" +
-                "<Units>" + units + "</Units><MenuMaps>" +
-                string.Concat(menus.Select(m => "<Menu Number='" + m.Split(':')[0] + "' Type='0' Slot='0'/>")) + "</MenuMaps><Menus>" +
-                string.Concat(menus.Select(m => "<Menu Name='Menu" + m.Split(':')[0] + "'><Parameters>" + m.Split(new[] { ':' }, 2)[1] + "</Parameters></Menu>")) +
-                "</Menus></Device>";
+            var devices = Open(DeviceFile(0, 3, 1, "x", "", menus), DeviceFile(1, 9, 1, "x", ""));
+            drive.Setup(d => d.GetSlotValueProvider(1)).Returns(option.Object);
+            devices[0].OpenValueProvider(drive.Object);
+            devices[0].Slot(1).Device = devices[1];
+            return devices[1];
+        }
+
+        private static string DeviceFile(int type, int product, int mode, string texts, string units, params string[] menus) =>
+            "<Device Schema='1' Version='1'><Project Modified='01/02/2020 10:00:00' FirmwareVersion='v1.2.3.4'/><Properties>" +
+            "<Property Name='Family' Value='' Type='10' Ovrd='False'><Item Name='Unidrive' Value='2'/></Property>" +
+            "<Property Name='Product' Value='' Type='10' Ovrd='False'><Item Name='GT8' Value='" + product + "'/></Property>" +
+            "<Property Name='Version' Value='' Type='10' Ovrd='False'><Item Name='10200' Value='10200'/></Property>" +
+            "<Property Name='Mode' Value='0' Type='7' Ovrd='False'><Item Name='M' Value='" + mode + "'/></Property>" +
+            "<Property Name='DeviceType' Value='" + type + "' Type='2' Ovrd='False'/><Property Name='DeviceName' Value='GT8' Type='10' Ovrd='False'/>" +
+            "</Properties><Languages><Language Lcid='2057' Default='True'>" +
+            string.Concat(texts.Split(',').Select((t, i) => "<Text Id='" + (i + 1) + "'>" + t + "</Text>")) + "</Language></Languages>" +
+            "<Units>" + units + "</Units><Slots><Slot Number='1'/></Slots><MenuMaps>" +
+            string.Concat(menus.Select(m => (m.Split(':')[0] + "/0/0").Split('/')).Select(k => "<Menu Number='" + k[0] + "' Type='" + k[1] + "' Slot='" + k[2] + "'/>")) + "</MenuMaps><Menus>" +
+            string.Concat(menus.Select(m => "<Menu Name='Menu" + m.Split('/', ':')[0] + "'><Parameters>" + m.Split(new[] { ':' }, 2)[1] + "</Parameters></Menu>")) +
+            "</Menus></Device>";
+
+        // The devices of the files, in product order, from a local Database service.
+        private List<Device> Open(params string[] files)
+        {
             Directory.CreateDirectory(_directory);
-            File.WriteAllText(Path.Combine(_directory, "Device.xml"), file);
+            for (int i = 0; i < files.Length; i++)
+            {
+                File.WriteAllText(Path.Combine(_directory, "Device" + i + ".xml"), files[i]);
+            }
             var database = LocalDatabase.Open(_directory, out _host);
-            var product = database.GetProducts("test", database.GetFamilies("test").Single()).Single();
-            return (Device)new DeviceProvider(database).GetDevice(database.GetVersions("test", product).Single());
+            var provider = new DeviceProvider(database);
+            return database.GetProducts("test", database.GetFamilies("test").Single()).OrderBy(p => p.Product.Value)
+                .Select(p => (Device)provider.GetDevice(database.GetVersions("test", p).Single())).ToList();
         }
 
         protected static string Unit(int value, int symbolText) =>
@@ -83,6 +103,9 @@ namespace DatabasePlugins.Tests
 
         protected static IDeviceVariableExtension Variable(string plugins, string name) =>
             Plugins(plugins).GetExports<IDeviceVariableExtension, IDeviceExtensionMetadata>().Single(e => e.Metadata.Name == name).Value;
+
+        protected static IDevicePropertyExtension Property(string plugins, string name) =>
+            Plugins(plugins).GetExports<IDevicePropertyExtension, IDeviceExtensionMetadata>().Single(e => e.Metadata.Name == name).Value;
 
         public void Dispose()
         {

@@ -15,9 +15,8 @@ namespace FenveZa.Devices
         Inverter,
         HighPerformanceDrive,
         SiDrive,
-        ProjectDevice,
         /// <summary>A parameter file standing in for a device.</summary>
-        ParameterFile,
+        ParameterFile = 10,
         /// <summary>No device, as for slot items of the database.</summary>
         None
         ,
@@ -39,9 +38,11 @@ namespace FenveZa.Devices
         // Names 091's compare helper uses.
         drive = Drive,
         option = Option,
-        // Names the option homepages (FenveZa.Virgo.Views.Options.*) export under for the drive.
-        SERVO = Drive,
-        UnifiedDrive = Drive,
+        // Names the option homepages (FenveZa.Virgo.Views.Options.*) export under for their module: an option, as 094's
+        // finder offers only options' homepages and 157 exports the MCi210 homepage under (DeviceType)1.
+        SERVO = Option,
+        UnifiedDrive = Option,
+        ProjectDevice = Option,
         /// <summary>The name the project dashboard (093) gives a slot with no device.</summary>
         Unspecified = Unknown,
         /// <summary>The name 065's parameter listing gives the drive itself (captioned "Drive").</summary>

@@ -8,7 +8,7 @@ namespace FenveZa.Virgo.Views.Options.UF707CanopenViews.ViewModels
    /// UF707CANopen ViewModel implementation.
    /// </summary>
    /// <seealso cref="FenveZa.Virgo.Views.Options.OptionViewCommon.ViewModels.OptionHomepageViewModelBase" />
-   [ExportDashboardDeviceView("QDT,Project", DeviceType.Drive)]
+   [ExportDashboardDeviceView("QDT,Project", DeviceType.Option)]
    [SupportedDevice(400, 448)]
    public class OptionHomepageViewModel : OptionHomepageViewModelBase
    {
