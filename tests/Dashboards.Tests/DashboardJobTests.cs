@@ -133,5 +133,22 @@ namespace Dashboards.Tests
             Assert.Empty(homepage.FileCommands);
             Assert.Equal("Monitor", Assert.Single(homepage.DriveViews).ViewInfo.ViewId);
         }
+
+        // A Helium drive's project homepage is the one 095 exports for the Helium family's products, beside the GT8 one.
+        [Fact]
+        public void HeliumDrive_GetsTheHeliumHomepage()
+        {
+            var helium = typeof(ProjectHomepageViewModel).Assembly.GetType("FenveZa.Virgo.Views.GT8.ProjectHomepage.ViewModels.HeliumHomepageViewModel");
+            Shell(new[] { typeof(ProjectHomepageViewModel), helium, typeof(ProjectCommandFinder), typeof(ProjectViewInfoFinder) }, new object[0]);
+            var drive = new Mock<IDrive>();
+            drive.Setup(d => d.Classifier).Returns(new Classifier(DeviceType.Drive, Products.HeliumFamily, 513, 1));
+            var finder = (IDashboardDeviceViewFinder)Activator.CreateInstance(typeof(ProjectDriveDashboardViewModel).Assembly
+                .GetType("FenveZa.Virgo.Views.Common.ProjectDashboard.Tools.ProjectDashboardViewFinder"), true);
+
+            var homepage = (HomepageViewModel)finder.FindDashboardView(drive.Object);
+
+            Assert.IsType(helium, homepage);
+            Assert.Same(drive.Object, homepage.Device);
+        }
     }
 }

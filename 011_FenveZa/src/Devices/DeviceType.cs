@@ -56,10 +56,11 @@ namespace FenveZa.Devices
         DRIVE = Drive,
         UnknownDevice = Unknown,
         // Names the drive homepages (FenveZa.Virgo.Views.GT8.ProjectHomepage) export under and give their SupportedDevice
-        // family as: a GT8 drive, the Helium family (Products.HeliumFamily = 2), and a composite device.
+        // family as: a GT8 drive, the Helium family (Products.HeliumFamily = 2), and a composite device. The Helium
+        // homepage exports under Undefined: 094's finder offers drives' homepages only, so it is the drive.
         Gt8 = Drive,
         Helium = 2,
-        Undefined = Unknown,
+        Undefined = Drive,
         Compositor = 20,
         // The name the AOI guided setup (145) uses for a module in a slot.
         OptionModule = Option
