@@ -74,6 +74,10 @@ namespace Dashboards.Tests
             return container;
         }
 
+        // The project dashboard's homepage finder (internal to 093).
+        private static IDashboardDeviceViewFinder ProjectDashboardFinder() => (IDashboardDeviceViewFinder)Activator.CreateInstance(
+            typeof(ProjectDriveDashboardViewModel).Assembly.GetType("FenveZa.Virgo.Views.Common.ProjectDashboard.Tools.ProjectDashboardViewFinder"), true);
+
         // The sample SD100 drive as the project makes it, with the SafetyIO module in slot 1.
         private static async Task<IDrive> SampleDrive()
         {
@@ -123,10 +127,8 @@ namespace Dashboards.Tests
                 new HomepageDeviceView("Monitor", "Root.Monitoring", 1));
             var drive = new Mock<IDrive>();
             drive.Setup(d => d.Classifier).Returns(new Classifier(DeviceType.Drive, Products.GT8Family, 5, 1));
-            var finder = (IDashboardDeviceViewFinder)Activator.CreateInstance(typeof(ProjectDriveDashboardViewModel).Assembly
-                .GetType("FenveZa.Virgo.Views.Common.ProjectDashboard.Tools.ProjectDashboardViewFinder"), true);
 
-            HomepageViewModel homepage = Assert.IsType<ProjectHomepageViewModel>(finder.FindDashboardView(drive.Object));
+            HomepageViewModel homepage = Assert.IsType<ProjectHomepageViewModel>(ProjectDashboardFinder().FindDashboardView(drive.Object));
 
             Assert.Same(drive.Object, homepage.Device);
             Assert.Equal(new[] { "Project.ToggleOnlineDriveCommand", "ResetDeviceCommand", "SetClockCommand" }, homepage.DriveCommands.Select(c => c.Name));
@@ -142,10 +144,8 @@ namespace Dashboards.Tests
             Shell(new[] { typeof(ProjectHomepageViewModel), helium, typeof(ProjectCommandFinder), typeof(ProjectViewInfoFinder) }, new object[0]);
             var drive = new Mock<IDrive>();
             drive.Setup(d => d.Classifier).Returns(new Classifier(DeviceType.Drive, Products.HeliumFamily, 513, 1));
-            var finder = (IDashboardDeviceViewFinder)Activator.CreateInstance(typeof(ProjectDriveDashboardViewModel).Assembly
-                .GetType("FenveZa.Virgo.Views.Common.ProjectDashboard.Tools.ProjectDashboardViewFinder"), true);
 
-            var homepage = (HomepageViewModel)finder.FindDashboardView(drive.Object);
+            var homepage = (HomepageViewModel)ProjectDashboardFinder().FindDashboardView(drive.Object);
 
             Assert.IsType(helium, homepage);
             Assert.Same(drive.Object, homepage.Device);
