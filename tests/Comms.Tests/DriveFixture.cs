@@ -1,9 +1,6 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using DriveSimulator;
 using FenveZa.Connection;
 using Xunit;
@@ -12,8 +9,8 @@ namespace Comms.Tests
 {
     /// <summary>
     /// The drive stand-in on a free loopback port, and the address of it (the port is the setting
-    /// COMMS_TESTS_DRIVE_PORT when given). The comms server posts its notifications to a WinForms
-    /// window, so on Linux an Xvfb display is started when there is none.
+    /// COMMS_TESTS_DRIVE_PORT when given), with an X display for the comms server's notification window.
+    /// Linked into the other test projects that talk to the stand-in.
     /// </summary>
     public sealed class DriveFixture : IDisposable
     {
@@ -21,20 +18,7 @@ namespace Comms.Tests
 
         public DriveFixture()
         {
-            if (Environment.OSVersion.Platform == PlatformID.Unix && string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
-            {
-                // Xvfb is stopped by a watcher once this process has ended (not before: the comms
-                // window's connection must not lose its display while the process runs).
-                string display = ":" + (90 + Process.GetCurrentProcess().Id % 400);
-                string script = "Xvfb " + display + " -nolisten tcp 2>/dev/null & x=$!; while kill -0 " + Process.GetCurrentProcess().Id + " 2>/dev/null; do sleep 1; done; kill $x";
-                Process.Start(new ProcessStartInfo("sh", "-c '" + script + "'") { UseShellExecute = false });
-                Environment.SetEnvironmentVariable("DISPLAY", display);
-                for (int i = 0; i < 50 && !File.Exists("/tmp/.X11-unix/X" + display.Substring(1)); i++)
-                {
-                    Thread.Sleep(100);
-                }
-            }
-
+            XDisplay.Ensure();
             Comms.Tests.SlowLink.Timeouts();
             string setting = Environment.GetEnvironmentVariable("COMMS_TESTS_DRIVE_PORT");
             Drive = new Drive(string.IsNullOrEmpty(setting) ? FreePort() : int.Parse(setting), "1234567890", "Drive stand-in");
@@ -48,7 +32,7 @@ namespace Comms.Tests
 
         public CommsAddress Address { get; }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

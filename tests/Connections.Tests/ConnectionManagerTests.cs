@@ -7,6 +7,7 @@ using FenveZa.Services.Connections.TwinCATADSSupport;
 using FenveZa.Services.Devices.Connections;
 using FenveZa.Services.Devices.Connections.Discovery;
 using System.Threading.Tasks;
+using Comms.Tests;
 using Xunit;
 using Protocol = FenveZa.CommsServer.Protocol;
 

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
+using Comms.Tests;
 using DriveSimulator;
 using FenveZa.CommsServer;
 using FenveZa.Connection;
@@ -32,21 +31,12 @@ namespace Scope.Tests
             public void IndicateError(StopRecordingReason error) => Error = error;
         }
 
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         [Fact]
         public void StreamedTrace_StartsWhenTheValueRisesThroughTheTrigger()
         {
             XDisplay.Ensure();
             Comms.Tests.SlowLink.Timeouts();
-            using (var drive = new Drive(FreePort(), "1234567890", "Drive stand-in"))
+            using (var drive = new Drive(DriveFixture.FreePort(), "1234567890", "Drive stand-in"))
             {
                 drive.Set(Menu, Parameter, 0);
                 drive.Start();

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
+using Comms.Tests;
 using DriveSimulator;
 using FenveZa.Connection;
 using FenveZa.Setup.Controls.Scope.TestMoves;
@@ -21,21 +18,10 @@ namespace SetupControls.Tests
         [Fact]
         public void TakeControl_FollowsTheDriveEnableAndJogsThroughTheControlWord()
         {
-            if (Environment.OSVersion.Platform == PlatformID.Unix && string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
-            {
-                // The comms server posts to a WinForms window: give it an Xvfb display that ends with this process.
-                string display = ":" + (90 + (Process.GetCurrentProcess().Id + 7) % 400);
-                Process.Start(new ProcessStartInfo("sh", "-c 'Xvfb " + display + " -nolisten tcp 2>/dev/null & x=$!; while kill -0 "
-                    + Process.GetCurrentProcess().Id + " 2>/dev/null; do sleep 1; done; kill $x'") { UseShellExecute = false });
-                Environment.SetEnvironmentVariable("DISPLAY", display);
-                for (int i = 0; i < 50 && !File.Exists("/tmp/.X11-unix/X" + display.Substring(1)); i++) Thread.Sleep(100);
-            }
+            XDisplay.Ensure();
             TelemetryProvider.Init(new Mock<ITelemetryTraceManager> { DefaultValue = DefaultValue.Mock }.Object);
             Comms.Tests.SlowLink.Timeouts();
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = DriveFixture.FreePort();
             using (var drive = new Drive(port, "1234567890", "Drive stand-in"))
             {
                 // Healthy but not enabled; the parameters the controller writes exist.

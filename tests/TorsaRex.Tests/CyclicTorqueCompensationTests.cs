@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using Comms.Tests;
 using FenveZa.TorsaRex.CyclicTorqueCompensationTool;
 using Xunit;
 

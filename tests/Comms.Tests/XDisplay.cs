@@ -3,11 +3,11 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 
-namespace Scope.Tests
+namespace Comms.Tests
 {
     /// <summary>
     /// The comms server stand-in posts its notifications to a WinForms window, so on Linux an Xvfb display
-    /// is started when there is none (as tests/Comms.Tests does); a watcher stops it once this process ends.
+    /// is started when there is none (the drive stand-in's tests of every part use this); a watcher stops it once this process ends.
     /// </summary>
     internal static class XDisplay
     {
