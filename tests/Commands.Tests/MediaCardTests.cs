@@ -1,9 +1,14 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using FenveZa.Connect.Views.MediaCard;
+using FenveZa.Connect.Views.MediaCard.ViewModels;
 using FenveZa.Core.Data;
 using FenveZa.Devices;
+using FenveZa.Services.MediaCard;
 using FenveZa.Services.UI.Views;
+using FenveZa.Virgo.ProjectActivity;
+using FenveZa.Virgo.ProjectActivity.Projects.Management;
 using Moq;
 using Xunit;
 
@@ -33,6 +38,28 @@ namespace Commands.Tests
             Assert.True(view.IsViewApplicableForDevice(Shell.Device<IDrive>(Products.UnidriveM200).Object));
             Assert.False(view.IsViewApplicableForDevice(motor.Object));
             Assert.False(view.IsViewApplicableForDevice(Shell.Device<IDrive>(267).Object));
+        }
+
+        // While the view is active the card manager watches for cards, and a card inserted then is listed.
+        [Fact]
+        public void ActiveView_MonitorsCards_AndListsACardInsertedMeanwhile()
+        {
+            var cards = new List<IMediaCard>();
+            var manager = new Mock<IMediaCardManager>();
+            manager.Setup(m => m.GetMediaCards(It.IsAny<MediaCardLocations>(), It.IsAny<MediaCardType>(), It.IsAny<MediaCardSearchFlags>())).Returns(() => cards.ToList());
+            var project = new Mock<IProject>();
+            project.Setup(p => p.Devices).Returns(new IDevice[0]);
+            var viewModel = new MediaCardManagerViewModel { MediaCardManager = manager.Object, ProjectManager = Mock.Of<IProjectManager>(m => m.CurrentProject == project.Object) };
+            viewModel.OnImportsSatisfied();
+
+            viewModel.OnViewActivated();
+            manager.Verify(m => m.StartMonitor());
+            cards.Add(new Mock<IMediaCard> { DefaultValue = DefaultValue.Mock }.Object);
+            manager.Raise(m => m.MediaCardsChanged += null, new MediaCardsChangedEventArgs(null, null));
+            Assert.Same(cards[0], Assert.Single(viewModel.AvailableCards));
+
+            viewModel.OnViewDeactivated();
+            manager.Verify(m => m.StopMonitor());
         }
     }
 }

@@ -259,11 +259,13 @@ namespace FenveZa.Connect.Views.MediaCard.ViewModels
         public override void OnViewActivated()
         {
             base.OnViewActivated();
+            // Cards inserted or removed while the view is active refresh the card list.
+            MediaCardManager.StartMonitor();
         }
 
         public override void OnViewDeactivated()
         {
-            // The monitor is stopped here and not restarted in OnViewActivated.
+            // The monitor runs only while the view is active.
             MediaCardManager.StopMonitor();
             base.OnViewDeactivated();
         }
