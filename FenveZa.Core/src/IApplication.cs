@@ -10,5 +10,11 @@ namespace FenveZa.Core
         /// when a task refuses. The main frame calls it when its window is closed.
         /// </summary>
         bool Shutdown();
+
+        /// <summary>
+        /// Runs the second phase of the startup tasks (layout reset, context help registration, ...). The main frame
+        /// calls it once its window has loaded.
+        /// </summary>
+        void ExecuteApplicationReadyTasks();
     }
 }

@@ -60,7 +60,7 @@ namespace FenveZa.ActivityShell.UI
         /// <summary>
         /// Lists the activities, switches to the default one and shows the window until it is
         /// closed (the host ends the application when the start returns); the splash screen goes
-        /// when the window has loaded.
+        /// and the application's ready tasks run when the window has loaded.
         /// </summary>
         public void Initialise()
         {
@@ -79,6 +79,7 @@ namespace FenveZa.ActivityShell.UI
             }
             UpdateMainTitle();
             base.Loaded += (s, e) => _splashScreen?.Value.Hide();
+            base.Loaded += (s, e) => _application?.ExecuteApplicationReadyTasks();
             ShowDialog();
         }
 
