@@ -28,8 +28,14 @@ namespace QuaneniaSoftware.Windows.Controls.Ribbon.Controls {
 			}
 		}
 
+		/// <summary>Whether the popup is shown; only an element is shown.</summary>
+		public bool IsPopupOpen {
+			get { return _popup.IsOpen; }
+			set { _popup.IsOpen = value && _popup.Child != null; }
+		}
+
 		protected override void OnClick() {
-			_popup.IsOpen = _popup.Child != null;
+			IsPopupOpen = true;
 		}
 	}
 }

@@ -1,9 +1,8 @@
 // Stand-in for the vendor's ribbon library (QuaneniaSoftware.Ribbon.Wpf), which cannot be had: a split button
-// (a button part and a drop-down part), shown as a plain WPF button with its label and a WPF popup below it. The stand-in
-// has only the button part: a click runs its Command and raises Click, and opening the popup shows the popup content.
+// (a button part and a drop-down part): the stand-in's popup button, with only the button part. A click runs its Command
+// and raises Click (instead of opening the popup); opening the popup shows the popup content.
 using System;
 using System.Windows;
-using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("http://schemas.quaneniasoftware.com/winfx/xaml/ribbon", "QuaneniaSoftware.Windows.Controls.Ribbon.Controls")]
@@ -15,15 +14,7 @@ namespace QuaneniaSoftware.Windows.Controls.Ribbon.Controls {
 	}
 
 	/// <summary>A button with a drop-down part.</summary>
-	public class SplitButton : Primitives.ButtonBase {
-
-		private readonly Popup _popup = new Popup { StaysOpen = false, Placement = PlacementMode.Bottom };
-		private object _popupContent;
-
-		public SplitButton() {
-			Template = CreateTemplate(typeof(System.Windows.Controls.Button));
-			_popup.PlacementTarget = this;
-		}
+	public class SplitButton : PopupButton {
 
 		public string Label {
 			get { return (string)GetValue(LabelProperty); }
@@ -32,24 +23,6 @@ namespace QuaneniaSoftware.Windows.Controls.Ribbon.Controls {
 
 		/// <summary>True when the pointer is over the button part rather than the drop-down arrow (here there is only the button part).</summary>
 		public bool IsButtonHighlighted { get; set; } = true;
-
-		/// <summary>Only an element is shown.</summary>
-		public bool IsPopupOpen {
-			get { return _popup.IsOpen; }
-			set { _popup.IsOpen = value && _popup.Child != null; }
-		}
-
-		/// <summary>The image shown when the button is large.</summary>
-		public System.Windows.Media.ImageSource ImageSourceLarge { get; set; }
-
-		/// <summary>What the drop-down part shows (a Menu of buttons).</summary>
-		public object PopupContent {
-			get { return _popupContent; }
-			set {
-				_popupContent = value;
-				_popup.Child = value as UIElement;
-			}
-		}
 
 		public bool AutoDisableWhenPopupContentIsDisabled { get; set; }
 
