@@ -1,5 +1,3 @@
-// EndianBinaryWriter of part 053 (FenveZa.Services.Parameters.Gt8ParameterFile), here in the namespace
-// of the EndianBinaryReader beside it, where its callers (FenveZa.Parameters.Raw) look for it.
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 
