@@ -22,8 +22,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Terminal.DriveOverview
         public DriveRunCondition(int bit, int value)
         {
             Bit = bit;
-            // This needs a running WPF Application. A missing resource yields null instead of the
-            // inherited default brush.
+            // This needs a running WPF Application.
             ActiveBrush = Application.Current.TryFindResource("ToolWarningBrush") as Brush;
 
             switch (Bit)
