@@ -19,7 +19,7 @@ namespace Comms.Tests
         public DriveFixture()
         {
             XDisplay.Ensure();
-            Comms.Tests.SlowLink.Timeouts();
+            SlowLink.Timeouts();
             string setting = Environment.GetEnvironmentVariable("COMMS_TESTS_DRIVE_PORT");
             Drive = new Drive(string.IsNullOrEmpty(setting) ? FreePort() : int.Parse(setting), "1234567890", "Drive stand-in");
             Drive.Set(Menu, Parameter, Value);

@@ -1,9 +1,9 @@
 using System;
 using System.Globalization;
-using DriveViews.Tests;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using DriveViews.Tests;
 using FenveZa.DeviceSupport;
 using FenveZa.Virgo.Drive.UniM.DeviceCommandHandlers;
 using ParameterViews.Tests;

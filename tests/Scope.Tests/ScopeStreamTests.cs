@@ -35,7 +35,7 @@ namespace Scope.Tests
         public void StreamedTrace_StartsWhenTheValueRisesThroughTheTrigger()
         {
             XDisplay.Ensure();
-            Comms.Tests.SlowLink.Timeouts();
+            SlowLink.Timeouts();
             using (var drive = new Drive(DriveFixture.FreePort(), "1234567890", "Drive stand-in"))
             {
                 drive.Set(Menu, Parameter, 0);

@@ -20,7 +20,7 @@ namespace SetupControls.Tests
         {
             XDisplay.Ensure();
             TelemetryProvider.Init(new Mock<ITelemetryTraceManager> { DefaultValue = DefaultValue.Mock }.Object);
-            Comms.Tests.SlowLink.Timeouts();
+            SlowLink.Timeouts();
             int port = DriveFixture.FreePort();
             using (var drive = new Drive(port, "1234567890", "Drive stand-in"))
             {
