@@ -175,7 +175,10 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
                 return;
             }
 
-            var device = new NetworkScanDrive(node.CommsDiscoveredDrive, node.IsUnreachable ? DiscoveryStatus.Unreachable : DiscoveryStatus.Discovered);
+            var device = new NetworkScanDrive(node.CommsDiscoveredDrive, node.IsUnreachable ? DiscoveryStatus.Unreachable : DiscoveryStatus.Discovered)
+            {
+                PcNetworkInterface = node.PcNetworkInterface
+            };
             var args = new DeviceDiscoveredEventArgs(device, e.NewlyDiscovered);
             DeviceDiscovered?.Invoke(this, args);
 
@@ -210,6 +213,15 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
 
         private void OnCompleted()
         {
+            // The nodes the engine saw but could not talk to are the scanner's unreachable devices.
+            if ((_options & ScanDiscoveryOptions.IgnoreUnreachableDevices) == 0)
+            {
+                foreach (var node in _discovery.DiscoveredUnconfiguredNodes.Where(n => !UnreachableDevices.Any(d => d.Address.Equals(n.Address))))
+                {
+                    UnreachableDevices.Add(new NetworkScanDrive(node.CommsDiscoveredDrive, DiscoveryStatus.Unreachable) { PcNetworkInterface = node.PcNetworkInterface });
+                }
+            }
+
             Completed?.Invoke(this, EventArgs.Empty);
         }
 
