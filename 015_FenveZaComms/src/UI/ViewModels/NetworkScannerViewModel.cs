@@ -48,6 +48,8 @@ namespace FenveZa.Comms.UI.ViewModels
 
         public ObservableCollection<INetworkScanDevice> Devices => _discovery.NetworkDevices;
 
+        public ObservableCollection<INetworkScanDevice> UnreachableDevices => _discovery.UnreachableDevices;
+
         public ScanningStates ScanningState
         {
             get { return _scanningState; }
