@@ -2,10 +2,13 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
 using DriveViews.Tests;
 using FenveZa.DeviceSupport;
 using FenveZa.Virgo.Drive.UniM.DeviceCommandHandlers;
+using FenveZa.Virgo.Drive.UniM.Strings;
+using FenveZa.Virgo.Drive.UniM.UI.ConnectionChange.ViewModel;
 using ParameterViews.Tests;
 using Xunit;
 
@@ -47,6 +50,22 @@ namespace DrivePlugins.Tests
             Assert.Contains(drive.Parameter("DayOfWeek").GetValue().Value, new[] { (decimal)before.DayOfWeek, (decimal)after.DayOfWeek });
             Assert.Equal(CultureInfo.CurrentUICulture.DateTimeFormat.ShortDatePattern.StartsWith("M") ? 1m : 0m,
                 drive.Parameter("DateFormat").GetValue().Value);
+        }
+
+        // The connection-change dialog refuses an address outside the subnet of the drive's address and netmask (Pr 2.06,
+        // 2.07) before any ping, and writes neither DHCP (2.05) nor the address.
+        [Fact]
+        public void ConnectionChange_AddressOutsideTheDrivesSubnet_IsRefusedAndNothingWritten()
+        {
+            var drive = new ScopeTestDevice((2, 5, "Dhcp", 1m), (2, 6, "IpAddress", 3232235786m), (2, 7, "Netmask", 4294967040m));
+            var viewModel = new ConnectionChangeDialogViewModel(drive) { IPAddress = IPAddress.Parse("192.168.2.10") };
+
+            viewModel.ContinueUpdateCommand.Execute(null);
+
+            Assert.Equal(SR.ErrorMessageText_InvalidIPAddress, viewModel.ErrorMessageText);
+            Assert.False(viewModel.IsUpdating);
+            Assert.Equal(1m, drive.Parameter(2, 5).GetValue().Value);
+            Assert.Equal(3232235786m, drive.Parameter(2, 6).GetValue().Value);
         }
     }
 }
