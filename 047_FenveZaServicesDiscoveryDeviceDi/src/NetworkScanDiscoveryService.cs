@@ -175,10 +175,7 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
                 return;
             }
 
-            var device = new NetworkScanDrive(node.CommsDiscoveredDrive, node.IsUnreachable ? DiscoveryStatus.Unreachable : DiscoveryStatus.Discovered)
-            {
-                PcNetworkInterface = node.PcNetworkInterface
-            };
+            var device = ScanDrive(node, node.IsUnreachable ? DiscoveryStatus.Unreachable : DiscoveryStatus.Discovered);
             var args = new DeviceDiscoveredEventArgs(device, e.NewlyDiscovered);
             DeviceDiscovered?.Invoke(this, args);
 
@@ -201,6 +198,15 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
             Replace(device);
         }
 
+        /// <summary>
+        /// The engine's drive as a network scan drive with the status, and the PC interface it was found on.
+        /// </summary>
+        private static NetworkScanDrive ScanDrive(IDiscoveredAndMonitoredDrive node, DiscoveryStatus status) =>
+            new NetworkScanDrive(node.CommsDiscoveredDrive, status)
+            {
+                PcNetworkInterface = node.PcNetworkInterface
+            };
+
         private void Replace(INetworkScanDevice device)
         {
             var known = NetworkDevices.FirstOrDefault(d => d.Address.Equals(device.Address));
@@ -218,7 +224,7 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
             {
                 foreach (var node in _discovery.DiscoveredUnconfiguredNodes.Where(n => !UnreachableDevices.Any(d => d.Address.Equals(n.Address))))
                 {
-                    UnreachableDevices.Add(new NetworkScanDrive(node.CommsDiscoveredDrive, DiscoveryStatus.Unreachable) { PcNetworkInterface = node.PcNetworkInterface });
+                    UnreachableDevices.Add(ScanDrive(node, DiscoveryStatus.Unreachable));
                 }
             }
 
