@@ -15,6 +15,8 @@ namespace QuaneniaSoftware.Windows.Controls.Ribbon.Controls {
 		public PopupButton() {
 			Template = CreateTemplate(typeof(System.Windows.Controls.Button));
 			_popup.PlacementTarget = this;
+			// The popup is the button's logical child, so its content takes the button's data context.
+			AddLogicalChild(_popup);
 		}
 
 		public ImageSource ImageSourceLarge { get; set; }
