@@ -10,19 +10,26 @@ namespace Comms.Tests
     /// </summary>
     internal static class XDisplay
     {
+        private static readonly object Lock = new object();
         private static bool _started;
 
+        /// <summary>Returns once the display is set, also to a test that asks while another test's call starts it.</summary>
         public static void Ensure()
         {
-            if (Environment.OSVersion.Platform != PlatformID.Unix || _started)
+            if (Environment.OSVersion.Platform != PlatformID.Unix)
                 return;
-            _started = true;
-            int pid = Process.GetCurrentProcess().Id;
-            string script = "Xvfb -displayfd 1 -nolisten tcp 2>/dev/null & x=$!; exec >/dev/null; while kill -0 " + pid + " 2>/dev/null; do sleep 1; done; kill $x";
-            var shell = Process.Start(new ProcessStartInfo("sh", "-c '" + script + "'") { UseShellExecute = false, RedirectStandardOutput = true });
-            string number = shell.StandardOutput.ReadLine();
-            if (!string.IsNullOrWhiteSpace(number))
-                Environment.SetEnvironmentVariable("DISPLAY", ":" + number.Trim());
+            lock (Lock)
+            {
+                if (_started)
+                    return;
+                _started = true;
+                int pid = Process.GetCurrentProcess().Id;
+                string script = "Xvfb -displayfd 1 -nolisten tcp 2>/dev/null & x=$!; exec >/dev/null; while kill -0 " + pid + " 2>/dev/null; do sleep 1; done; kill $x";
+                var shell = Process.Start(new ProcessStartInfo("sh", "-c '" + script + "'") { UseShellExecute = false, RedirectStandardOutput = true });
+                string number = shell.StandardOutput.ReadLine();
+                if (!string.IsNullOrWhiteSpace(number))
+                    Environment.SetEnvironmentVariable("DISPLAY", ":" + number.Trim());
+            }
         }
     }
 }
