@@ -297,11 +297,11 @@ namespace FenveZa.Services.Connections.ConnectionManager
             // _connection has been cleared.
             if (_connection == null)
             {
-                // Protocol detection runs only when the settings leave the protocol Undefined and
+                // Protocol detection runs only when the settings leave the protocol Unknown and
                 // no identifier was supplied. The NodeIdentifier it creates is kept as
                 // _identifier, so a later call does not repeat detection and the same identifier
                 // is handed to the driver.
-                if (Settings.TargetCommsProtocol == TargetCommsProtocol.Undefined && _identifier == null)
+                if (Settings.TargetCommsProtocol == TargetCommsProtocol.Unknown && _identifier == null)
                 {
                     var ni = new NodeIdentifier(Settings, _connectionManager);
                     _identifier = ni;
@@ -310,7 +310,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
 
 
                 // Only an explicit CMP result selects the CMP driver. Every other value, including
-                // Undefined when detection gave no answer, falls through to the eCMP driver.
+                // Unknown when detection gave no answer, falls through to the eCMP driver.
                 if (Settings.TargetCommsProtocol == TargetCommsProtocol.CMP)
                 {
                     Log.Info("Connection proxy creating CMP connection driver.");

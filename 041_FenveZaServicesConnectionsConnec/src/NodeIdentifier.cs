@@ -224,7 +224,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
                          IdentificationState = IdentificationStatus.Timeout
                      };
 
-            if (settings.TargetCommsProtocol == TargetCommsProtocol.NotChecked)
+            if (settings.TargetCommsProtocol == TargetCommsProtocol.Unknown)
             {
                 // Work out what comms to use
                 DetermineTargetCommsProtocol(settings);
@@ -321,9 +321,9 @@ namespace FenveZa.Services.Connections.ConnectionManager
             }
 
             Log.Warn("Identify request failed. TargetCommsProtocol={0}", settings.TargetCommsProtocol);
-            // NotChecked here means protocol detection got no usable answer, which is reported as
+            // Unknown here means protocol detection got no usable answer, which is reported as
             // Timeout. Any other unhandled protocol is reported as Abnormal.
-            return settings.TargetCommsProtocol == TargetCommsProtocol.NotChecked ? IdentificationStatus.Timeout : IdentificationStatus.Abnormal;
+            return settings.TargetCommsProtocol == TargetCommsProtocol.Unknown ? IdentificationStatus.Timeout : IdentificationStatus.Abnormal;
         }
 
         private IdentificationStatus ProcessIdentificationResponse(
@@ -485,7 +485,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
         {
             // A protocol that is already set, whether configured or detected earlier, is kept, and
             // no traffic is sent.
-            if (settings.TargetCommsProtocol != TargetCommsProtocol.NotChecked)
+            if (settings.TargetCommsProtocol != TargetCommsProtocol.Unknown)
             {
                 // We've already been instructed to use a different protocol or we've already determined the protocol
                 return settings.TargetCommsProtocol;
@@ -508,7 +508,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
                 }
             }
 
-            var protocol = TargetCommsProtocol.NotChecked;
+            var protocol = TargetCommsProtocol.Unknown;
 
             var request = new ECMPIdentifyRequest(T_IDENTIFY_ATTRIBUTE.ProductName);
             // A single eCMP identify request is sent as a probe. Only an OK status counts as an
@@ -520,7 +520,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
                 protocol = TargetCommsProtocol.eCMP;
             }
 
-            if (protocol == TargetCommsProtocol.NotChecked)
+            if (protocol == TargetCommsProtocol.Unknown)
             {
                 // Use the CMP protocol
                 var result = CmpIdentification(settings, out _cmpSlot, out _cmpTargetId);
@@ -536,7 +536,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
                 }
             }
 
-            // The result is always written back, and NotChecked is written when nothing answered.
+            // The result is always written back, and Unknown is written when nothing answered.
             // A later Identify call will then probe again.
             settings.TargetCommsProtocol = protocol;
             return protocol;

@@ -2,6 +2,7 @@ using System.ComponentModel.Composition.Hosting;
 using FenveZa.ActivityShell.Application;
 using FenveZa.CommsServer;
 using FenveZa.Connection;
+using FenveZa.Identification;
 using FenveZa.Services.Connections.ConnectionManager;
 using FenveZa.Services.Connections.TwinCATADSSupport;
 using FenveZa.Services.Devices.Connections;
@@ -88,6 +89,22 @@ namespace Connections.Tests
             engine.Transmit(CommsAddress.CreateTwinCATADSAddress("127.0.0.1.1.1", 851), new byte[] { 0 }, 1, 1000, (status, data) => done.TrySetResult(status));
             Assert.True(done.Task.Wait(5000));
             Assert.Equal(T_RESPONSE_STATUS.RESPONSE_TIMED_OUT, done.Task.Result);
+        }
+
+        // A connection's identifier (041's NodeIdentifier, internal) on settings that name only the address: it probes
+        // the protocol, then asks identity and database status.
+        [Fact]
+        public void Identify_NewSettings_FindsECMP_AndReadsSerialNameAndDatabase()
+        {
+            var settings = new ConnectionSettings(_drive.Address);
+            var identifier = (ICommsNodeIdentification)System.Activator.CreateInstance(
+                typeof(ConnectionManager).Assembly.GetType("FenveZa.Services.Connections.ConnectionManager.NodeIdentifier"), settings, null);
+
+            Assert.Equal(IdentificationStatus.Success, identifier.Identify());
+            Assert.Equal(TargetCommsProtocol.eCMP, settings.TargetCommsProtocol);
+            Assert.Equal(1234567890UL, identifier.DeviceIdentification.SerialNumber);
+            Assert.Equal("Drive stand-in", identifier.DeviceIdentification.Name);
+            Assert.Equal(_drive.Drive.DatabaseVersion, identifier.DeviceIdentification.DatabaseVersion.CoreVersion);
         }
 
         [Fact]
