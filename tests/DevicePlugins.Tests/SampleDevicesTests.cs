@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using FenveZa.Devices;
 using FenveZa.DeviceSupport;
+using FenveZa.Parameters;
 using FenveZa.Services.Database.MarvinDeviceData.UI;
 using ParameterViews.Tests;
 using Xunit;
@@ -132,6 +133,41 @@ namespace DevicePlugins.Tests
             cached.Update();
             Assert.Equal(900, cached.Value.AsInt);
             Assert.Equal(1200, cached.OriginalValue.AsInt);
+        }
+
+        // The program's compare manager (055) hands the catalogue's device provider to the parameter manager, which
+        // opens each file on a device of the provider.
+        [Fact]
+        public async Task Compare_FileWithFile_AndDriveWithFile_ListsTheValueThatDiffers()
+        {
+            var drive = await Device(5, 1);
+            drive.Parameter("MaxSpeed").SetValue(1200);
+            var file = new ParameterFile(drive);
+            drive.Parameter("MaxSpeed").SetValue(1000);
+
+            Assert.Equal(CompareResults.Ok, ParameterManager.Compare(new ParameterFile(drive), file,
+                out var differences, CompareOptions.ParameterCompare, DeviceSupportProvider.DeviceProvider));
+            Assert.Equal(1200, ((IParameter)Assert.Single(differences).TargetValue).Value.AsInt);
+
+            Assert.Equal(CompareResults.Ok, ParameterManager.Compare(drive, file,
+                out differences, CompareOptions.ParameterCompare, DeviceSupportProvider.DeviceProvider));
+            Assert.Equal(1200, ((IParameter)Assert.Single(differences).TargetValue).Value.AsInt);
+        }
+
+        // A raw .par file (differences from default) of a drive, with the drive as reference and the default filter, as
+        // the transfer manager's parameter download writes it.
+        [Fact]
+        public async Task RawParFile_OfTheSampleDrive_HoldsTheChangedValue_AndConvertsBackToTheDrive()
+        {
+            var drive = await Device(5, 1);
+            drive.Parameter("MaxSpeed").SetValue(1200);
+            var path = SampleDevices.TempFile(Guid.NewGuid() + ".par");
+            FenveZa.Parameters.Raw.RawParameterFile.CreateFromParameterFileWithOptions(new ParameterFile(drive), FenveZa.Parameters.Raw.RawParameterFileType.DifferenceFromDefault, drive).Write(path);
+
+            var raw = FenveZa.Parameters.Raw.RawParameterFile.Load(path);
+            Assert.Equal(1200m, raw.GetParameterValue(1, 6).Value);
+            var classifier = raw.ConvertToParameterFile().Classifier;
+            Assert.Equal((5, 1), (classifier.Family.Value, classifier.Product.Value));
         }
     }
 }

@@ -30,7 +30,7 @@ namespace FenveZa.Virgo.Views.GT8.ProjectHomepage.ViewModels
   [SupportedDeviceAttribute(DeviceType.Drive,
                             new[] { 0, 7, 50, 51, 52, 53, 54, 55, 56, 57, 58, 59, 60, 61, 62, 63, 64, 65, 66, 67, 68, 11, 12, 13, 14, 5, 29, 1, 2, 3, 4, 6, 31, 32, 17, 16, 15, 18, 24, 25, 26, 27, 28, 70 })]
   [SupportedDeviceAttribute(DeviceType.Compositor)]
-  [SupportedDeviceAttribute(DeviceType.Inverter)]
+  [SupportedDeviceAttribute(DeviceType.Drive)]
   public class ProjectHomepageViewModel : HomepageViewModel
   {
     protected const double SplitButtonWidth = 80d;

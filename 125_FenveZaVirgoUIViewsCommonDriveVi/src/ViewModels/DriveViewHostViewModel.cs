@@ -490,7 +490,7 @@ namespace FenveZa.Virgo.UI.Views.Common.DriveViewHost.ViewModels
 				}
 			}
 
-			IDevice configurationDevice = device.Classifier.DeviceType == DeviceType.Inverter ? device : (device as IOption)?.ParentDrive;
+			IDevice configurationDevice = device.Classifier.DeviceType == DeviceType.Drive ? device : (device as IOption)?.ParentDrive;
 			if (configurationDevice != null)
 			{
 				configurationDevice.ConfigurationStateChanged += OnDeviceConfigurationStateChanged;
@@ -514,7 +514,7 @@ namespace FenveZa.Virgo.UI.Views.Common.DriveViewHost.ViewModels
 
 			device.OnlineStateChanged -= OnDeviceOnlineStateChanged;
 
-			IDevice configurationDevice = device.Classifier.DeviceType == DeviceType.Inverter ? device : (device as IOption)?.ParentDrive;
+			IDevice configurationDevice = device.Classifier.DeviceType == DeviceType.Drive ? device : (device as IOption)?.ParentDrive;
 			if (configurationDevice != null)
 			{
 				configurationDevice.ConfigurationStateChanged -= OnDeviceConfigurationStateChanged;
@@ -588,7 +588,7 @@ namespace FenveZa.Virgo.UI.Views.Common.DriveViewHost.ViewModels
 			else if (e.PropertyName == "CustomMenus")
 			{
 				// An option reports the mode of its parent drive.
-				IDrive parentDrive = device.Type != DeviceType.Inverter ? (device as IOption)?.ParentDrive : null;
+				IDrive parentDrive = device.Type != DeviceType.Drive ? (device as IOption)?.ParentDrive : null;
 				deviceViewEvents.OnModeChange(parentDrive != null ? parentDrive.Mode : device.Mode);
 			}
 		}

@@ -490,7 +490,7 @@ namespace FenveZa.Virgo.UI.Views.Common.DriveViewHost.ViewModels
 			}
 
 			// Register the configuration state changed events
-			if (device.Classifier.DeviceType == DeviceType.Inverter)
+			if (device.Classifier.DeviceType == DeviceType.Drive)
 			{
 				device.ConfigurationStateChanged += this.OnDeviceConfigurationStateChanged;
 				// Seed the failure state from the device's current state, because the event only
@@ -535,7 +535,7 @@ namespace FenveZa.Virgo.UI.Views.Common.DriveViewHost.ViewModels
 			device.OnlineStateChanged -= OnDeviceOnlineStateChanged;
 
 			// Unhook configuration change events
-			if (device.Classifier.DeviceType == DeviceType.Inverter)
+			if (device.Classifier.DeviceType == DeviceType.Drive)
 			{
 				device.ConfigurationStateChanged -= this.OnDeviceConfigurationStateChanged;
 			}
@@ -660,7 +660,7 @@ namespace FenveZa.Virgo.UI.Views.Common.DriveViewHost.ViewModels
 				{
 					// An inverter reports its own mode. An option reports the mode of its parent
 					// drive.
-					if (device.Type == DeviceType.Inverter)
+					if (device.Type == DeviceType.Drive)
 					{
 						((IDeviceViewEvents) HostedView).OnModeChange(device.Mode);
 						return;

@@ -441,7 +441,7 @@ namespace FenveZa.DeviceSupport.Devices
 
       if (parameterFile.FileType == FenveZa.Parameters.ParameterFileType.System)
         throw new NotImplementedException();
-      IDevice devicee = DeviceSupportProvider.DeviceProvider.GetDevice();
+      IDevice devicee = DeviceSupportProvider.DeviceProvider.GetDevice(parameterFile.Classifier);
       devicee.OpenValueProvider(parameterFile);
       // Only project and snapshot files also call UpdateFromDevice with configuration, groups and
       // parameters. Other types return after the value provider is opened.

@@ -139,7 +139,7 @@ namespace FenveZa.Parameters.Raw
         /// <summary>
         /// Builds a header from a device configuration. Model, mode and region fall back to
         /// fallbackConfiguration when the device lacks them. Drive family, version and slots are
-        /// only filled for inverters. Throws on a null device or an unsupported type.
+        /// only filled for drives. Throws on a null device or an unsupported type.
         /// </summary>
         public static RawParameterFileHeader FromDevice(IDeviceConfiguration device, RawParameterFileType type, IDeviceConfiguration fallbackConfiguration = null, bool useNormalDuty = false, int opfSchema = -1)
         {
@@ -228,7 +228,7 @@ namespace FenveZa.Parameters.Raw
                 header.DefaultsPreviouslyLoaded = (uint)region.Value;
             }
 
-            if (device.Classifier != null && device.Classifier.DeviceType == DeviceType.Inverter)
+            if (device.Classifier != null && device.Classifier.DeviceType == DeviceType.Drive)
             {
                 if (device.Classifier.Family != null)
                     header.DriveFamily = (uint)device.Classifier.Family.Value;
