@@ -138,7 +138,11 @@ namespace FenveZa.Launchpad
         {
             Dictionary<Guid, List<RegisteredApplication>> applications = _items.Values.SelectMany(category => category).ToDictionary(pair => pair.Key, pair => pair.Value);
             _listPanel.SuspendLayout();
-            _listPanel.Controls.Clear();
+            // Disposing a row removes it from the panel; rows only cleared away kept their windows.
+            foreach (Control row in _listPanel.Controls.Cast<Control>().ToList())
+            {
+                row.Dispose();
+            }
             List<Guid> favourites = _favourites.Where(applications.ContainsKey).ToList();
             if (favourites.Count > 0)
             {

@@ -2,9 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Xml.Serialization;
 using FenveZa.Launchpad;
 using FenveZa.Launchpad.Common;
+using FenveZa.Launchpad.Controls;
 using Xunit;
 
 public class LauncherTests
@@ -41,6 +44,33 @@ public class LauncherTests
         using (var reader = new StreamReader(EnvironmentHelper.FavouritesFile))
         {
             Assert.Equal(new[] { id }, (List<Guid>)new XmlSerializer(typeof(List<Guid>)).Deserialize(reader));
+        }
+        Directory.Delete(dir, true);
+    }
+
+    // The main form's list of 40 px rows: a click on a row's favourite star (drawn at (28, 8), 24 px) makes the application
+    // a favourite and the list is built again.
+    [Fact]
+    public void FavouriteStarClick_MakesTheRowAFavourite_AndDisposesTheRowsItReplaces()
+    {
+        Comms.Tests.XDisplay.Ensure();
+        string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
+        Guid id = Guid.NewGuid();
+        var items = new SortedDictionary<string, Dictionary<Guid, List<RegisteredApplication>>>
+        {
+            { "Tools", new Dictionary<Guid, List<RegisteredApplication>> { { id, new List<RegisteredApplication> { Def(id, "Scope", "1.0", dir) } } } }
+        };
+        var favourites = new List<Guid>();
+        using (var form = new LaunchpadForm())
+        {
+            form.AddItems(items, favourites);
+            List<Control> rows = form.Controls.OfType<FlowLayoutPanel>().Single().Controls.Cast<Control>().ToList();
+            ListItem row = rows.OfType<ListItem>().Single(r => r.ItemMode == ListItemMode.Item);
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(row, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 30, 28, 0) });
+
+            Assert.Equal(new[] { id }, favourites);
+            Assert.All(rows, r => Assert.True(r.IsDisposed));
         }
         Directory.Delete(dir, true);
     }

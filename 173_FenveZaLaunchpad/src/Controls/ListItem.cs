@@ -35,8 +35,8 @@ namespace FenveZa.Launchpad.Controls
         public ListItem()
         {
             this.InitializeComponent();
-            // The click region runs from x = 14 to x = 52, over the whole control height. It uses
-            // the height at construction time, so later height changes do not update it.
+            // The click region runs from x = 14 to x = 52, over the whole control height (kept on
+            // resize).
             this._favouriteClickRegion = new Rectangle((int) (this._favouriteIconLocation.X / 2), 0, ((int) (this._favouriteIconLocation.X / 2)) + 0x18, base.Height);
         }
 
@@ -101,6 +101,12 @@ namespace FenveZa.Launchpad.Controls
                     this.Refresh();
                 }
             }
+        }
+
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            this._favouriteClickRegion.Height = base.Height;
         }
 
         protected override void OnClick(EventArgs e)
