@@ -56,6 +56,17 @@ namespace DriveViews.Tests
         }
 
         [Fact]
+        public void TripLog_OfAHeliumDrive_ShowsItsErrorCodes()
+        {
+            var drive = MockDrive(P(10, 1, "Error0", 42m), P(10, 20, "Trip0", 7m), P(10, 40, "DriveStatus", 1m));
+            drive.Setup(d => d.Classifier).Returns(new FenveZa.Devices.Implementation.Classifier(2, 1, -1) { DeviceType = DeviceType.Drive });
+            var view = Open<TripLogViewModel>("Virgo.UI.Views.GT8.TripLogView", drive.Object,
+                c => c.ComposeExportedValue(Mock.Of<ICommandManager>()));
+
+            Assert.Equal((42m, null), (view.Trips.First().TripParameter.Value.AsDecimal, view.Trips.First().DateParameter));
+        }
+
+        [Fact]
         public void SpeedReferences_LoweringTheClampPullsPresetsIntoRange_OnCommit()
         {
             var drive = new ScopeTestDevice((1, 6, "MaxReferenceClamp", 1500m), (1, 21, "PresetReference1", 1200m), (1, 22, "PresetReference2", -300m));

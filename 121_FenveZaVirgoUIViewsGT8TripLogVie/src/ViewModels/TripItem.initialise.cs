@@ -35,7 +35,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.TripLogView.ViewModels
 		public IToolParameter TripParameter
 		{
 			get;
-			private set;
+			protected set;
 		}
 
 		/// <summary>
@@ -44,7 +44,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.TripLogView.ViewModels
 		public IToolParameter SubTripParameter
 		{
 			get;
-			private set;
+			protected set;
 		}
 
 		/// <summary>
@@ -53,7 +53,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.TripLogView.ViewModels
 		public IToolParameter DateParameter
 		{
 			get;
-			private set;
+			protected set;
 		}
 
 		/// <summary>
@@ -62,14 +62,14 @@ namespace FenveZa.Virgo.UI.Views.GT8.TripLogView.ViewModels
 		public IToolParameter TimeParameter
 		{
 			get;
-			private set;
+			protected set;
 		}
 
 		/// <summary>
 		/// Initialise this instance
 		/// </summary>
 		/// <param name="parameterFactory">The parameter factory.</param>
-		internal void Initialise(ParameterFactory parameterFactory)
+		internal virtual void Initialise(ParameterFactory parameterFactory)
 		{
 			// Trips are numbered from 1 for display, but the parameter names are zero-based, so
 			// trip 1 reads Trip0, Trip0SubTrip, Trip0Date and Trip0Time.

@@ -5,6 +5,7 @@ using System.Windows.Input;
 
 using FenveZa.ActivityShell.Commands;
 using FenveZa.Common.Utils.MVVM.Commands;
+using FenveZa.Devices;
 using FenveZa.Parameters.Values;
 using FenveZa.Services.UI.Views;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Main.ViewModels;
@@ -99,16 +100,17 @@ namespace FenveZa.Virgo.UI.Views.GT8.TripLogView.ViewModels
 			// The reset command is looked up before the trips are built, and it stays null if no
 			// command is named ResetDeviceCommand.
 			PopulateResetDeviceCommand();
-			Trips = CreateTrips(parameterFactory);
+			Trips = CreateTrips(parameterFactory, ViewDevice.Classifier != null && ViewDevice.Classifier.IsOneOf(Products.Helium));
 		}
 
-		private static IEnumerable<TripItem> CreateTrips(ParameterFactory parameterFactory)
+		private static IEnumerable<TripItem> CreateTrips(ParameterFactory parameterFactory, bool isHelium)
 		{
 			List<TripItem> trips = new List<TripItem>();
 			// Exactly ten trip items are built, numbered 1 to 10, matching the ten-entry trip log.
 			for (int number = 1; number <= 10; number++)
 			{
-				TripItem trip = new TripItem(number);
+				// Helium drives keep only an error code per trip; the others its code, sub-code, date and time.
+				TripItem trip = isHelium ? new TripItemHelium(number) : (TripItem)new TripItemDefault(number);
 				trip.Initialise(parameterFactory);
 				trips.Add(trip);
 			}
