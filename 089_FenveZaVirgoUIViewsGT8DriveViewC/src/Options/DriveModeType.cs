@@ -23,6 +23,19 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Options
         Regen,
         [EnumMemberHidden]
         Combined,
+        // Names the autotune's test question and drive-family configurations (112) use for these modes.
+        RFC_A = RfcA,
+        RFC_S = RfcS,
+        Fixed_Boost = OpenLoop,
+        OL = OpenLoop,
+        CLV = RfcA,
+        CLVSRV = RfcS,
+        BLVC = OpenLoop,
+        AV = RfcA,
+        SV = RfcS,
+        // A mode of the autotune's test question that no drive mode number gives.
+        [EnumMemberHidden]
+        Closed_Loop = 6,
     }
 
     #endregion Enum DriveModeType

@@ -1,13 +1,8 @@
-using FenveZa.Core.Contracts.MessageBus.Client;
-using FenveZa.Core.Contracts.Properties;
-using FenveZa.Core.Contracts.Timing;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
-using FenveZa.Parameters.Wrappers;
 using FenveZa.Properties;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Contracts;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Events;
-using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Units.Contracts;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

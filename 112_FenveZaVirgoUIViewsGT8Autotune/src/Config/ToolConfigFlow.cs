@@ -1,14 +1,5 @@
-using FenveZa.Common;
-using FenveZa.Common.Utilities;
-using FenveZa.Common.Utilities.Service;
-using FenveZa.Common.WPFCustomControls;
-using FenveZa.Core.Contracts.Services;
 using FenveZa.Devices;
-using FenveZa.Devices.Devices.Contracts;
 using FenveZa.Parameters;
-using FenveZa.Parameters.WpfControls;
-using FenveZa.Services.UserManagement.Contracts;
-using FenveZa.Virgo.UI.Contracts.Factory;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.ConfigPage.Options;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.Main.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.Parameters;

@@ -29,5 +29,10 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.Strings
         {
             get { return ResourceManager.GetString("ToolDescription", resourceCulture); }
         }
+
+        internal static string ParameterSaverSubtitle
+        {
+            get { return ResourceManager.GetString("ParameterSaverSubtitle", resourceCulture); }
+        }
     }
 }

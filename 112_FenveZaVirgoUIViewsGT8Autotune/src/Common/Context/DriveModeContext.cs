@@ -50,7 +50,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.Common.Context
         private void BuildAutotuneTests()
         {
             var factory = new AutotuneTestDefinitionFactory();
-            AutotuneTestDefinitions = factory.CreateRelevantAutotuneTestDefinitions(DriveMode);
+            AutotuneTestDefinitions = new AutotuneTestDefinitionCollection(factory.CreateRelevantAutotuneTestDefinitions(DriveMode));
         }
 
         #endregion

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 namespace FenveZa.Virgo.UI.Views.GT8.Autotune.ConfigPage.Definitions
@@ -6,5 +7,9 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.ConfigPage.Definitions
 	/// Observable so bound views refresh when test definitions are added or removed.
 	/// </summary>
 	internal class AutotuneTestDefinitionCollection : ObservableCollection<AutotuneTestDefinition>
-	{ }
+	{
+		public AutotuneTestDefinitionCollection(IEnumerable<AutotuneTestDefinition> definitions) : base(definitions)
+		{
+		}
+	}
 }

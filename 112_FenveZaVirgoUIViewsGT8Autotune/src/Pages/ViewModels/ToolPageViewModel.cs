@@ -20,5 +20,13 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.Pages.ViewModels
         /// </summary>
         /// <param name="mainViewModel">The main view model.</param>
         internal abstract void Initialise(MainViewModel mainViewModel);
+
+        /// <summary>
+        /// Whether the wizard may go on to the next page (the page's questions answered, its conditions met).
+        /// </summary>
+        internal virtual bool CanGoForward
+        {
+            get { return true; }
+        }
     }
 }

@@ -1,13 +1,11 @@
 using System;
 using NLog;
 using FenveZa.Common.Utils.MVVM.ViewModels;
-using FenveZa.Virgo.UI.Views.GT8.Autotune.Common.Context;
+using FenveZa.Virgo.UI.Views.GT8.Autotune.Config;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.ConfigPage.Options;
-using FenveZa.Virgo.UI.Views.GT8.Autotune.Main.Utils;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.Main.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.Parameters;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.Options;
-using FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.Utilities;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.Sequencer;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Enums;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.IconMessages.Utilities;
@@ -101,8 +99,9 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.ViewModels
             _config = mainViewModel.Config;
 
             _autotuneParameter = mainViewModel.ParameterFactory.CreateConfigParameter("AutoTune");
-            _controlWordParameter = mainViewModel.ParameterFactory.CreateConfigParameter("ControlWord");
-            _controlWordEnableParameter = mainViewModel.ParameterFactory.CreateConfigParameter("ControlWordEnable");
+            // The drive family's configuration gives the control word parameters (elevator drives have none).
+            _controlWordParameter = _config.ControlWordParameter(mainViewModel);
+            _controlWordEnableParameter = _config.ControlWordEnableParameter(mainViewModel);
             _selectMotor2ParametersParameter =
                 mainViewModel.ParameterFactory.CreateRevertibleParameter("SelectMotor2Parameters");
             _handOffAutoOperatingModeParameter =
@@ -119,7 +118,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.ViewModels
         {
             RunState = RunStateType.None;
             ResultState = ResultStateType.None;
-            UpdateControlWord(ControlWordTypes.None);
+            UpdateControlWord(ControlWord.None);
         }
 
         /// <summary>
@@ -138,8 +137,8 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.ViewModels
             ProgressTimer.Reset();
 
             var controlWord = _config.RotateDirection == RotateDirectionType.Reverse
-                ? ControlWordTypes.DisabledReverse
-                : ControlWordTypes.DisabledForward;
+                ? ControlWord.DisabledReverse
+                : ControlWord.DisabledForward;
 
             UpdateControlWord(controlWord);
 
@@ -173,8 +172,8 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.ViewModels
             }
 
             var controlWord = _config.RotateDirection == RotateDirectionType.Reverse
-                ? ControlWordTypes.EnabledReverse
-                : ControlWordTypes.EnabledForward;
+                ? ControlWord.EnabledReverse
+                : ControlWord.EnabledForward;
 
             UpdateControlWord(controlWord);
 
@@ -189,7 +188,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.ViewModels
         {
             Logger.Info("Finishing autotune");
 
-            UpdateControlWord(ControlWordTypes.None);
+            UpdateControlWord(ControlWord.None);
 
             IconMessageGroup.IconMessages[RunMessageType.LikelyAndMaximumDuration].IsVisible = false;
 
@@ -217,15 +216,20 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.ViewModels
 
         /// <summary>
         /// Any value other than None sets control word enable to true, and None sets it to false.
-        /// For example, EnabledForward writes 195 and enable true.
+        /// For example, EnabledForward writes the family's value (195 on a GT8) and enable true.
         /// </summary>
-        private void UpdateControlWord(ControlWordTypes controlWord)
+        private void UpdateControlWord(ControlWord controlWord)
         {
-            int controlWordValue = (int) controlWord;
+            if (_controlWordParameter == null)
+            {
+                return;
+            }
+
+            int controlWordValue = _config.ControlWordValue(controlWord);
             Logger.Debug("Updating control word to {0} ({1})", controlWordValue, controlWord);
             _controlWordParameter.Value = controlWordValue;
 
-            UpdateControlWordEnable(controlWord != ControlWordTypes.None);
+            UpdateControlWordEnable(controlWord != ControlWord.None);
         }
 
         private void UpdateControlWordEnable(bool enabled)
@@ -281,6 +285,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.ViewModels
 
             _finishedProgressStage = new ProgressStageViewModel(RunStateType.Finished);
             ProgressStages.Add(_finishedProgressStage);
+            RaisePropertyChanged(() => ProgressStages);
 
             // The new stages take the current states, result first and then run state.
             UpdateProgressStages(ResultState);

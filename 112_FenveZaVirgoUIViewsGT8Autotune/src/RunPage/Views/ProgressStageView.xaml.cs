@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using FenveZa.Common.WPFCustomControls;
 
 namespace FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.Views
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using FenveZa.Common.Utils.MVVM.ViewModels;
-using FenveZa.Common.WPFCustomControls;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.IconMessages.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.Strings;

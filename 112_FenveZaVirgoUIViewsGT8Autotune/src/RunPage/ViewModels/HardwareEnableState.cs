@@ -1,9 +1,13 @@
+using FenveZa.Virgo.UI.Views.GT8.Autotune.Strings;
+using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Enums;
+
 namespace FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.ViewModels
 {
     /// <summary>
     /// The values are explicit, so int casts keep the same numbers even if members are reordered.
     /// </summary>
-    public enum HardwareEnableStates : int
+    [EnumTypeDisplayNames(typeof(HardwareEnableStates))]
+    public enum HardwareEnableState : int
     {
         DisablePriorToStart = 0,
         EnableToStart = 1,

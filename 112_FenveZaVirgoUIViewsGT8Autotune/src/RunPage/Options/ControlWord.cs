@@ -3,7 +3,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.Options
     /// <summary>
     /// Available values of control word parameter
     /// </summary>
-    internal enum ControlWordTypes
+    internal enum ControlWord
     {
         /// <summary>
         /// None also drives control word enable to false in UpdateControlWord.
