@@ -9,6 +9,10 @@ using FenveZa.Menus;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.Virgo.UI.Views.GT8.ElevatorMachine.ViewModels;
+using FenveZa.Virgo.UI.Views.GT8.ElevatorProfile.Movements;
+using FenveZa.Virgo.UI.Views.GT8.ElevatorProfile.Parameters;
+using FenveZa.Virgo.UI.Views.GT8.ElevatorProfile.SelectableParameters;
+using FenveZa.Virgo.UI.Views.GT8.ElevatorProfile.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.ElevatorTuning.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.Feedback.Encoders;
 using FenveZa.Virgo.UI.Views.GT8.Feedback.ViewModels;
@@ -64,6 +68,28 @@ namespace DriveViews.Tests
                 c => c.ComposeExportedValue(Mock.Of<ICommandManager>()));
 
             Assert.Equal((42m, null), (view.Trips.First().TripParameter.Value.AsDecimal, view.Trips.First().DateParameter));
+        }
+
+        [Fact]
+        public void ElevatorProfile_EstimatesTheDecelerationFromTheEnteredSpeedAndDeceleration()
+        {
+            var drive = new ScopeTestDevice((18, 1, "Ex00ControlMode", 0m), (18, 2, "Ex00StartOptimizerEnable", 0m), (18, 3, "Ex00CreepSpeedSelect", 2m),
+                (18, 11, "Ex00V1Speed", 0m), (18, 12, "Ex00V2Speed", 100m), (18, 40, "Ex00RunDeceleration", 0m),
+                (18, 43, "Ex00RunJerk3", 1000m), (18, 44, "Ex00RunJerk4", 1000m));
+            var view = Open<ElevatorProfileMainViewModel>("Virgo.UI.Views.GT8.ElevatorProfile", drive);
+            var operatingSpeed = view.MovementManager.Movements.Single(m => m.MovementType == MovementType.OperatingSpeed);
+            var mainDecel = view.MovementManager.Movements.Single(m => m.MovementType == MovementType.MainDecel);
+            var estimate = view.RampSizers.First();
+
+            // 1 m/s down to a stop at 0.5 m/s2 with jerks of 1 m/s3: 2.5 s over 1.25 m.
+            ((SpeedSelectableParameter)operatingSpeed.MovementParameter).SelectedParameter.Value = new PValue(1000m);
+            ((ProfileParameter)mainDecel.MovementParameter).Value = new PValue(500m);
+            Assert.Equal((1.25, 2.5), (Math.Round(estimate.Distance, 6), Math.Round(estimate.Time, 6)));
+            Assert.EndsWith(": 2.5s", estimate.Ramp.ToolTip.Header);
+
+            // Creeping to the floor, the ramp ends at the creep speed (V2, 0.1 m/s): 0.9 m/s in 1.8 + 0.5 s.
+            view.ControlModeManager.ControlModeParameter.Value = new PValue(1m);
+            Assert.Equal((1.265, 2.3, true), (Math.Round(estimate.Distance, 6), Math.Round(estimate.Time, 6), view.RampSizers.Last().Ramp.IsVisible));
         }
 
         [Fact]

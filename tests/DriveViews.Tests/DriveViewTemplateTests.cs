@@ -32,6 +32,7 @@ namespace DriveViews.Tests
         [InlineData("FenveZa.Virgo.UI.Views.GT8.InputOutput", 1)]
         [InlineData("FenveZa.Virgo.UI.Views.GT8.ParameterReferenceGuide", 1)]
         [InlineData("FenveZa.Virgo.UI.Views.GT8.Autotune", 1)]
+        [InlineData("FenveZa.Virgo.UI.Views.GT8.ElevatorProfile", 1)]
         public void ExportedDictionaryHasATemplateForEachExportedView(string assemblyName, int exportedViews)
         {
             var assembly = Assembly.Load(assemblyName);

@@ -1,6 +1,4 @@
 using FenveZa.Common;
-using FenveZa.Common.Data;
-using FenveZa.Common.IndexedCSVFile;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters;
 using FenveZa.Parameters;
 

@@ -80,7 +80,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.ElevatorProfile.Ramps
         {
             get 
             {
-                var header = string.Format(SR.RampStringFormat, Caption);
+                var header = string.Format(SR.RampStringFormat, Caption, Travel.Time);
                 var measurements = new List<GraphMeasurement>
                                  {
                                      new GraphMeasurement(SR.FromSpeed, Speed1, SR.SpeedUnitSymbol),
@@ -89,6 +89,14 @@ namespace FenveZa.Virgo.UI.Views.GT8.ElevatorProfile.Ramps
 
                 return new GraphToolTipViewModel(header, measurements);
             }
+        }
+
+        /// <summary>
+        /// The ramp's time and distance from its speeds, acceleration and jerks as they are now.
+        /// </summary>
+        public RampTravel Travel
+        {
+            get { return new RampTravel(Speed1, Speed2, AccelMovement.Accel, Jerk1Movement.Jerk, Jerk2Movement.Jerk); }
         }
 
         /// <summary>
