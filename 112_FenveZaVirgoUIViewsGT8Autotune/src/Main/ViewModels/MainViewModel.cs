@@ -81,6 +81,15 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.Main.ViewModels
         }
 
         /// <summary>
+        /// Closing the tool leaves the current page, so a running test's control word is taken back.
+        /// </summary>
+        public override void OnViewClosed()
+        {
+            base.OnViewClosed();
+            _currentPage?.DeactivatePage();
+        }
+
+        /// <summary>
         /// The factory comes first: it clears ViewParameters and the others create their parameters through it.
         /// </summary>
         protected override void InitialiseMain()
