@@ -1,3 +1,8 @@
+using System;
+using System.Linq;
+using System.Threading;
+using FenveZa.TorsaRex.DriveProfilingTool;
+using FenveZa.TorsaRex.DriveProfilingTool.Configuration;
 using FenveZa.TorsaRex.DriveProfilingTool.Maths;
 using FenveZa.TorsaRex.DriveProfilingTool.ThermalModelling;
 using Xunit;
@@ -6,11 +11,44 @@ using NODE = FenveZa.TorsaRex.DriveProfilingTool.ThermalModelling.ThermalModel.N
 namespace TorsaRex.Tests
 {
     /// <summary>
-    /// The inverter thermal model's losses over thermal data the test fills in (reading that data
-    /// from a drive code table needs CodeTableProcessing, which is missing from the part).
+    /// The profiler's d.c. link over the shipped sample drive's code table, and the inverter thermal model's
+    /// losses over thermal data the test fills in.
     /// </summary>
     public class DriveProfilingTests
     {
+        [Fact]
+        public void DcLink_OfTheSelectedDrive_RisesWhileRegeneratingToItsStandardRampVoltage()
+        {
+            var selection = new DriveSelection();
+            Assert.True(selection.GetDrivesFromZip());
+            Assert.Equal(new[] { "Sample drive 16 A 400 V" }, selection.DriveNames);
+            Assert.True(selection.ReadCodeTableFromZip(0));
+            var ui = new DataFromUI();
+            var dcLink = new DCLink();
+            Assert.Equal(CodeTableProcessing.STATUS.CODE_TABLE_PROCESSED,
+                CodeTableProcessing.ProcessCodeTable(selection.CodeTable, new ThermalData(), new ThermalMonitoring(), dcLink, new Inverter(), ui));
+            ui.LoadDriveConfigDefaults();
+
+            // Up to 50 Hz at rated load for a second, then down to 0 Hz regenerating for half a second.
+            ui.ProfilePoints.Add(new ProfilePoint { Time = 1000, OutputFrequency = 50, PercentOfRatedLoad = 100 });
+            ui.ProfilePoints.Add(new ProfilePoint { Time = 500, OutputFrequency = 0, PercentOfRatedLoad = -100 });
+            var profile = new ProfileGenerator();
+            Assert.Equal(0, profile.Run(ui, true, CancellationToken.None, new Progress<int>()));
+
+            Assert.True(dcLink.Run(profile.Power, ui.SupplyVoltage.Value, ui.DCLinkUpperThreshold.Value, false, profile.NumOfSamples));
+            double rectified = 400 * Math.Sqrt(2);
+            Assert.Equal(rectified, dcLink.Vdc[4000], 6);
+            Assert.Equal(780, dcLink.Vdc.Skip(4001).Max());
+            Assert.DoesNotContain(true, dcLink.BrakingIGBTOn);
+
+            // With a braking resistor its IGBT takes the regenerated power at the threshold.
+            Assert.True(dcLink.Run(profile.Power, 400, 780, true, profile.NumOfSamples));
+            Assert.Contains(true, dcLink.BrakingIGBTOn);
+
+            // A supply whose rectified voltage is above the threshold cannot run.
+            Assert.False(dcLink.Run(profile.Power, 600, 780, false, profile.NumOfSamples));
+        }
+
         [Fact]
         public void PowerLoss_SplitsSwitchingAndConductionLossesByCurrentDirection_AndChargesRectifierOrBrake()
         {

@@ -233,5 +233,38 @@ namespace FenveZa.TorsaRex.EncoderCommsTool.Properties
             get { return ((string)(this["NameplateFilePath"])); }
             set { this["NameplateFilePath"] = value; }
         }
+    
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int BiSSAction
+        {
+            get { return ((int)(this["BiSSAction"])); }
+            set { this["BiSSAction"] = value; }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int BiSSBank
+        {
+            get { return ((int)(this["BiSSBank"])); }
+            set { this["BiSSBank"] = value; }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int BiSSAddress
+        {
+            get { return ((int)(this["BiSSAddress"])); }
+            set { this["BiSSAddress"] = value; }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int BiSSWriteValue
+        {
+            get { return ((int)(this["BiSSWriteValue"])); }
+            set { this["BiSSWriteValue"] = value; }
+        }
     }
 }
