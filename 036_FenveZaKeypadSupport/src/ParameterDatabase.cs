@@ -255,7 +255,8 @@ namespace FenveZa.KeypadSupport
                     XAttribute subTypeAttribute = menu.Attribute(XName.Get(MenuMapEntrySubTypeAttrName, element.Name.NamespaceName));
                     if (subTypeAttribute != null)
                     {
-                        subArrayType = (SubArrayType)Enum.Parse(typeof(SubArrayType), subTypeAttribute.Value);
+                        // The device names its menus' sub-types in full (FenveZa.Menus.MenuSubType, numbered alike).
+                        subArrayType = (SubArrayType)(int)Enum.Parse(typeof(FenveZa.Menus.MenuSubType), subTypeAttribute.Value);
                     }
                     MenuMapEntry me = new MenuMapEntry()
                     {

@@ -29,5 +29,10 @@ namespace FenveZa.KeypadSupport
         /// A unit (symbol or tooltip) string.
         /// </summary>
         Unit = 4,
+
+        /// <summary>
+        /// A caption the user gives a parameter for the keypad (checked by the drive views' caption editor).
+        /// </summary>
+        Caption = 5,
     }
 }

@@ -66,6 +66,7 @@ namespace Parameters.Tests
         public ISlot Slot(int slotNumber) => null;
         public IProperty Property(string name) => null;
         public void Dispose() { }
+        public void GenerateFile(GeneratedFileType fileType, DeviceScope scope, string path) { }
     }
 
     // Test double: makes devices of the test drive type, at defaults or from a file's values.

@@ -80,5 +80,11 @@ namespace FenveZa.Devices
         void ResetModifiedByUser();
 
         void UpdateCustomMenus(IFileValueProvider valueProvider);
+
+        /// <summary>
+        /// Writes a file generated from the device's database to path (the keypad string data the keypad tool builds
+        /// its string database from).
+        /// </summary>
+        void GenerateFile(GeneratedFileType fileType, DeviceScope scope, string path);
     }
 }

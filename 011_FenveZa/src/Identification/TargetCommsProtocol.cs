@@ -15,6 +15,8 @@ namespace FenveZa.Identification
         // The drive's own (not an option module's) comms, as the connected-drive finder (FenveZa.Virgo.Project.Drives) asks for.
         Onboard = 7,
         // The protocol the project overview (FenveZa.Connect.Views.ProjectOverview) forces on its own connection to each drive.
-        ServiceNetwork = 8
+        ServiceNetwork = 8,
+        // The keypad tool (FenveZa.Connect.Views.KeypadTool) talks to a keypad behind the drive with it (value chosen).
+        ModbusRtu = 9
     }
 }

@@ -89,7 +89,7 @@ namespace FenveZa.KeypadSupport.StringDatabase
             // Assume a value here and then write it out later after calculating it
             writer.Write(new Byte[8]);
 
-            writer.Write((ushort)SchemaVersion);
+            writer.Write((ushort)(ProductVariationsIndexV3 != null ? 3 : SchemaVersion));
             writer.Write(LocaleId);
             writer.Write(ConvertVersion(Version));
 
@@ -131,7 +131,7 @@ namespace FenveZa.KeypadSupport.StringDatabase
 
             // The tables are written in this order, and each returned position is patched into its
             // header slot below.
-            OffsetToProductsIndex = ProductVariationsIndex.Write(writer);
+            OffsetToProductsIndex = ProductVariationsIndexV3 != null ? ProductVariationsIndexV3.Write(writer) : ProductVariationsIndex.Write(writer);
             OffsetToEnumeratedStringsIndex = EnumeratedStringsIndex.Write(writer);
             OffsetToKeypadStringsIndex = KeypadStringsIndex.Write(writer);
             OffsetToUnitsStringsIndex = UnitStringsIndex.Write(writer);
@@ -235,6 +235,12 @@ namespace FenveZa.KeypadSupport.StringDatabase
         }
 
         public ProductsIndex ProductVariationsIndex { get; set; }
+
+        /// <summary>
+        /// Set for a schema 3 database: its products index (products, modes, then menus) is written instead of
+        /// ProductVariationsIndex and the header gives schema 3.
+        /// </summary>
+        public V3Schema.ProductsIndexV3 ProductVariationsIndexV3 { get; set; }
 
         public StringTable EnumeratedStringsIndex
         {

@@ -22,6 +22,10 @@ namespace FenveZa.Connection
         // Asked for by the project overview (FenveZa.Connect.Views.ProjectOverview); this version polls as usual.
         PollConditionally = 0x0010,
         // The name the connected-drive finder (FenveZa.Virgo.Project.Drives) uses.
-        Default = None
+        Default = None,
+        // Asked for by the keypad tool (FenveZa.Connect.Views.KeypadTool) for its keypad connections (values chosen);
+        // this version treats them as usual.
+        Background = 0x0020,
+        FallbackToNonProtected = 0x0040
     }
 }

@@ -54,6 +54,8 @@ namespace FenveZa.Connection
         OnlineLocked = ConnectAndIdentify,
         AppControlMode = Connect,
         // The project overview's name (FenveZa.Connect.Views.ProjectOverview).
-        Established = Connect
+        Established = Connect,
+        // The keypad tool's name (FenveZa.Connect.Views.KeypadTool) for a connection it opens only to identify a keypad.
+        Disabled = Disconnected
     }
 }

@@ -1408,5 +1408,14 @@ namespace FenveZa.DeviceSupport.Devices
         {
             return DisplayName;
         }
+
+        /// <summary>IDevice.GenerateFile: the keypad string data of this device (and its scope).</summary>
+        public void GenerateFile(GeneratedFileType fileType, DeviceScope scope, string path)
+        {
+            if (fileType == GeneratedFileType.StringDatabase)
+            {
+                new GenerateKeypadFile().Generate(this, scope, path);
+            }
+        }
     }
 }

@@ -201,6 +201,8 @@ namespace FenveZa.Parameters.Values
         AccessDenied = FailAccessDenied,
         // The status the firmware transfer's (FenveZa.Virgo.Drive.FirmwareTransfer) plain parameters
         // report on a set (value chosen).
-        Read = 0x13
+        Read = 0x13,
+        // The keypad tool's (FenveZa.Connect.Views.KeypadTool) name for a value written.
+        WriteOK = Ok
     }
 }
