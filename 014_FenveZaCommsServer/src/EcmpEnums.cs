@@ -44,6 +44,9 @@ namespace FenveZa.CommsServer
         E_NO_ERROR = OK,
         // Name the discovery service (047) starts a status with before a monitor is added.
         STATUS_DATALOOP_USER_ERROR = -5,
+        // Names the EtherCAT object viewer and PDO mapping view (063, 069) use.
+        CS_OK = OK,
+        E_OK = OK,
     }
 
     /// <summary>Outcome of one request/response exchange.</summary>
@@ -100,6 +103,8 @@ namespace FenveZa.CommsServer
         // File failures the firmware transfer (FenveZa.Virgo.Drive.FirmwareTransfer) tells apart (values chosen).
         STATUS_WRONG_DATA_TYPE = -17,
         STATUS_FILE_WRONG_FILTER = -18,
+        // Name the EtherCAT PDO mapping view (069) uses.
+        E_OK = OK,
     }
 
     /// <summary>Status of a parameter access, as a drive sends it (signed byte).</summary>
@@ -128,6 +133,9 @@ namespace FenveZa.CommsServer
         ACCESS_OK = OK,
         ACCESS_PARTIALLY_OK = 3,
         ACCESS_NOT_OK = FAIL_DOES_NOT_EXIST,
+        // Names the EtherCAT object viewer (063) tells an object the drive lacks and a comms failure by.
+        PA_NOT_SUPPORTED = FAIL_DOES_NOT_EXIST,
+        PA_COMMS_ERROR = TIMEOUT,
     }
 
     /// <summary>How a parameter is addressed in a read or write request.</summary>
@@ -141,6 +149,8 @@ namespace FenveZa.CommsServer
         PARAMETER_BLOCK_ELEMENT = 5,
         VARIABLE = 6,
         CANOPEN_OD = 7,
+        // Name the EtherCAT object viewer (063) addresses dictionary objects by.
+        PAR_ADDR_CANOPEN = CANOPEN_OD,
     }
 
     public enum T_PARAMETER_RECORDER_STATUS

@@ -1,4 +1,6 @@
+using System.Linq;
 using FenveZa.Devices;
+using FenveZa.Menus;
 
 namespace FenveZa.Setup.Controls.Devices
 {
@@ -10,6 +12,16 @@ namespace FenveZa.Setup.Controls.Devices
         public static IDevice GetOptionParentDrive(IDevice device)
         {
             return (device as IOption)?.ParentDrive;
+        }
+
+        /// <summary>
+        /// An option module's setup menu: the parent drive's option setup menu for the module's slot (as the drive
+        /// health finds it); null when the device is not an option or the drive has no such menu.
+        /// </summary>
+        public static IMenu GetOptionSetupMenu(IDevice device)
+        {
+            return GetOptionParentDrive(device)?.Menus
+                .FirstOrDefault(m => m.Type == MenuSubType.OptionSetup && m.SlotNumber == device.SlotNumber);
         }
     }
 }

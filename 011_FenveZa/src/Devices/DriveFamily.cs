@@ -8,5 +8,9 @@ namespace FenveZa.Devices
         // No family in this product's device data (Products) is FI, so no family number is taken:
         // -1 matches none.
         public const int FI = -1;
+
+        // The Commander drives' family, as the slot device names (063) tell them by: chosen as the Lithium family,
+        // whose products (Commander S300, I500, ...) are Commanders; the other Commanders sit in other families.
+        public const int Commander = Products.LithiumFamily;
     }
 }

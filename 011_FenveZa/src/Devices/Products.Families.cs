@@ -71,5 +71,9 @@ namespace FenveZa.Devices
 		// The GT8 drive the firmware transfer (FenveZa.Virgo.Drive.FirmwareTransfer) tells control
 		// boards apart on; its id is not known here.
 		public const int GT8B = -1;
+
+		// The AF drives, which the standalone EtherCAT setup tool (FenveZa.Setup.Workspaces.DriveSetup) is offered
+		// for beside the Digitax HD drives; their ids are given nowhere in the tree, so no drive is taken for one.
+		public static readonly int[] AFDrives = new int[0];
 	}
 }

@@ -5,7 +5,6 @@ using FenveZa.Devices;
 using FenveZa.Setup.Controls.Devices.Properties;
 using FenveZa.UICommon.WPFCustomControls;
 using FenveZa.UICommon.WPFCustomControls.Converters;
-using FenveZa.Utils.Firmware;
 
 namespace FenveZa.Setup.Controls.Devices.Converters
 {

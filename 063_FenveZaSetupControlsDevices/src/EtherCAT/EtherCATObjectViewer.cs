@@ -11,7 +11,6 @@ using System.Windows.Input;
 using QuaneniaSoftware.Windows.Controls;
 using FenveZa.Common.Devices;
 using FenveZa.Common.Utils;
-using FenveZa.Common.Utils.Extensions;
 using FenveZa.Common.Utils.MVVM;
 using FenveZa.Common.Utils.MVVM.Commands;
 using FenveZa.Common.WPFUserControls;
@@ -22,6 +21,7 @@ using FenveZa.Parameters;
 using FenveZa.Setup.Services.Devices.EtherCAT;
 using NLog;
 using WForms = System.Windows.Forms;
+using Protocol = FenveZa.CommsServer.Protocol;
 
 namespace FenveZa.Setup.Controls.Devices.EtherCAT
 {
@@ -302,6 +302,8 @@ namespace FenveZa.Setup.Controls.Devices.EtherCAT
             if (okay)
             {
                 // The merged dictionary is written back to the same path it was read from.
+                dict.Dictionary.Objects = objs;
+                dict.Dictionary.DataTypes = dataTypes;
                 CTEtherCATDeviceInfo.SaveObjectDictionary(dict, filePath);
                 ThemedMessageBox.Show("Current drive merged into dictionary successfully", "Merge Complete", MessageBoxButton.OK, MessageBoxImage.Information);
             }

@@ -9,8 +9,8 @@ using System.Windows.Input;
 using FenveZa.Common.Devices;
 using FenveZa.CommsServer;
 using FenveZa.Connection;
-using FenveZa.Devices.Ecm.CiA402;
 using FenveZa.Setup.Controls.Devices;
+using Protocol = FenveZa.CommsServer.Protocol;
 
 namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Options.EtherCAT
 {
@@ -216,7 +216,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Options.EtherCAT
                     if (Menu == 0)
                         return Properties.SR.EtherCAT_InvalidPdoMapping;
 
-                    Parameters.IParameter Param;
+                    FenveZa.Parameters.IParameter Param;
                     // The option's own slot reads from the option itself. Slot 0 reads from the
                     // parent drive, and any other slot reads from that slot's device on the parent
                     // drive.

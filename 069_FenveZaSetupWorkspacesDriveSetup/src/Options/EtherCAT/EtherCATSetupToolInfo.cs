@@ -1,8 +1,6 @@
 using System;
 using FenveZa.Common.Utils;
 using FenveZa.Connection;
-using FenveZa.Setup.Notifications;
-using FenveZa.Setup.Notifications.Messages;
 using FenveZa.Setup.Services.Devices;
 using FenveZa.Setup.Tools;
 using FenveZa.Setup.Workspaces.DriveSetup.Properties;

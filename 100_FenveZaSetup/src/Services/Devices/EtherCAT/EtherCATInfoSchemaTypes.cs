@@ -4,8 +4,9 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Xml.Serialization;
 
-// Types of the EtherCAT slave information (ESI, EtherCATInfo) schema that the ESI descriptions and
-// the drive menu merge (148) use, in the shape xsd gives them; only the members callers use.
+// Types of the EtherCAT slave information (ESI, EtherCATInfo) schema, and of the object dictionary file
+// (EtherCATDict) an ESI profile can name, that the ESI descriptions, the drive menu merge and ESI reader
+// (148) and the object viewer (063) use, in the shape xsd gives them; only the members callers use.
 namespace FenveZa.Setup.Services.Devices.EtherCAT
 {
     /// <remarks/>
@@ -24,6 +25,24 @@ namespace FenveZa.Setup.Services.Devices.EtherCAT
     [DesignerCategory("code")]
     public class DeviceType
     {
+        /// <remarks/>
+        public DeviceTypeType Type { get; set; }
+
+        /// <remarks/>
+        [XmlElement("Name")]
+        public NameType[] Name { get; set; }
+
+        /// <remarks/>
+        [XmlElement("Profile")]
+        public ProfileType[] Profile { get; set; }
+
+        /// <remarks/>
+        [XmlElement("RxPdo")]
+        public PdoType[] RxPdo { get; set; }
+
+        /// <remarks/>
+        [XmlElement("TxPdo")]
+        public PdoType[] TxPdo { get; set; }
     }
 
     /// <remarks/>
@@ -72,6 +91,9 @@ namespace FenveZa.Setup.Services.Devices.EtherCAT
         public int BitSize { get; set; }
 
         /// <remarks/>
+        public ObjectInfoType Info { get; set; }
+
+        /// <remarks/>
         public ObjectTypeFlags Flags { get; set; }
     }
 
@@ -97,11 +119,17 @@ namespace FenveZa.Setup.Services.Devices.EtherCAT
     public class ObjectTypeFlags
     {
         /// <remarks/>
+        public AccessType Access { get; set; }
+
+        /// <remarks/>
         public ObjectTypeFlagsPdoMapping PdoMapping { get; set; }
 
         /// <remarks/>
         [XmlIgnore]
         public bool PdoMappingSpecified { get; set; }
+
+        /// <remarks/>
+        public string Attribute { get; set; }
     }
 
     /// <remarks/>
@@ -118,9 +146,13 @@ namespace FenveZa.Setup.Services.Devices.EtherCAT
         public string Name { get; set; }
 
         /// <remarks/>
+        public string BaseType { get; set; }
+
+        /// <remarks/>
         public int BitSize { get; set; }
 
         /// <remarks/>
+        [XmlElement("ArrayInfo", typeof(ArrayInfoType))]
         [XmlElement("SubItem", typeof(SubItemType))]
         public object[] Items { get; set; }
     }
@@ -185,5 +217,239 @@ namespace FenveZa.Setup.Services.Devices.EtherCAT
         /// <remarks/>
         [XmlText]
         public string Value { get; set; }
+    }
+
+    /// <remarks/>
+    [Serializable]
+    [GeneratedCode("xsd", "4.0.30319.33440")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    public class AccessType
+    {
+        /// <remarks/>
+        [XmlAttribute]
+        public AccessTypeReadRestrictions ReadRestrictions { get; set; }
+
+        /// <remarks/>
+        [XmlIgnore]
+        public bool ReadRestrictionsSpecified { get; set; }
+
+        /// <remarks/>
+        [XmlAttribute]
+        public AccessTypeWriteRestrictions WriteRestrictions { get; set; }
+
+        /// <remarks/>
+        [XmlIgnore]
+        public bool WriteRestrictionsSpecified { get; set; }
+
+        /// <remarks/>
+        [XmlText]
+        public string Value { get; set; }
+    }
+
+    /// <remarks/>
+    [Serializable]
+    [GeneratedCode("xsd", "4.0.30319.33440")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    public class ArrayInfoType
+    {
+        /// <remarks/>
+        [XmlElement(DataType = "integer")]
+        public string LBound { get; set; }
+
+        /// <remarks/>
+        [XmlElement(DataType = "integer")]
+        public string Elements { get; set; }
+    }
+
+    /// <remarks/>
+    [Serializable]
+    [GeneratedCode("xsd", "4.0.30319.33440")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    public class ObjectInfoType
+    {
+        /// <remarks/>
+        [XmlElement("DefaultData", typeof(byte[]), DataType = "hexBinary")]
+        [XmlElement("DefaultString", typeof(string))]
+        [XmlElement("DefaultValue", typeof(string))]
+        [XmlElement("MaxData", typeof(byte[]), DataType = "hexBinary")]
+        [XmlElement("MaxValue", typeof(string))]
+        [XmlElement("MinData", typeof(byte[]), DataType = "hexBinary")]
+        [XmlElement("MinValue", typeof(string))]
+        [XmlElement("SubItem", typeof(ObjectInfoTypeSubItem))]
+        [XmlChoiceIdentifier("ItemsElementName")]
+        public object[] Items { get; set; }
+
+        /// <remarks/>
+        [XmlElement("ItemsElementName")]
+        [XmlIgnore]
+        public ItemsChoiceType1[] ItemsElementName { get; set; }
+    }
+
+    /// <remarks/>
+    [Serializable]
+    [GeneratedCode("xsd", "4.0.30319.33440")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    [XmlType(AnonymousType = true)]
+    public class ObjectInfoTypeSubItem
+    {
+        /// <remarks/>
+        public string Name { get; set; }
+
+        /// <remarks/>
+        public ObjectInfoType Info { get; set; }
+    }
+
+    /// <remarks/>
+    [Serializable]
+    [GeneratedCode("xsd", "4.0.30319.33440")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    public class DictionaryType
+    {
+        /// <remarks/>
+        [XmlArrayItem("DataType", IsNullable = false)]
+        public DataTypeType[] DataTypes { get; set; }
+
+        /// <remarks/>
+        [XmlArrayItem("Object", IsNullable = false)]
+        public ObjectType[] Objects { get; set; }
+    }
+
+    /// <remarks/>
+    [Serializable]
+    [GeneratedCode("xsd", "4.0.30319.33440")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    public class ProfileType
+    {
+        /// <remarks/>
+        public string DictionaryFile { get; set; }
+
+        /// <remarks/>
+        public DictionaryType Dictionary { get; set; }
+    }
+
+    /// <remarks/>
+    [Serializable]
+    [GeneratedCode("xsd", "4.0.30319.33440")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    public class PdoType
+    {
+        /// <remarks/>
+        public PdoTypeIndex Index { get; set; }
+
+        /// <remarks/>
+        [XmlElement("Name")]
+        public NameType[] Name { get; set; }
+
+        /// <remarks/>
+        [XmlElement("Entry")]
+        public PdoTypeEntry[] Entry { get; set; }
+    }
+
+    /// <remarks/>
+    [Serializable]
+    [GeneratedCode("xsd", "4.0.30319.33440")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    [XmlType(AnonymousType = true)]
+    public class PdoTypeIndex
+    {
+        /// <remarks/>
+        [XmlText]
+        public string Value { get; set; }
+    }
+
+    /// <remarks/>
+    [Serializable]
+    [GeneratedCode("xsd", "4.0.30319.33440")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    [XmlType(AnonymousType = true)]
+    public class PdoTypeEntry
+    {
+        /// <remarks/>
+        public EntryTypeIndex Index { get; set; }
+
+        /// <remarks/>
+        [XmlElement("Name")]
+        public NameType[] Name { get; set; }
+    }
+
+    /// <remarks/>
+    [Serializable]
+    [GeneratedCode("xsd", "4.0.30319.33440")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    [XmlType(AnonymousType = true)]
+    public class EntryTypeIndex
+    {
+        /// <remarks/>
+        [XmlText]
+        public string Value { get; set; }
+    }
+
+    /// <remarks/>
+    [Serializable]
+    [GeneratedCode("xsd", "4.0.30319.33440")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    public class DeviceTypeType
+    {
+        /// <remarks/>
+        [XmlAttribute]
+        public string ProductCode { get; set; }
+
+        /// <remarks/>
+        [XmlAttribute]
+        public string RevisionNo { get; set; }
+
+        /// <remarks/>
+        [XmlText]
+        public string Value { get; set; }
+    }
+
+    /// <remarks/>
+    [Serializable]
+    [GeneratedCode("xsd", "4.0.30319.33440")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    [XmlType(AnonymousType = true)]
+    public class EtherCATInfoDescriptions
+    {
+        /// <remarks/>
+        [XmlArrayItem("Device", IsNullable = false)]
+        public EtherCATInfoDescriptionsDevice[] Devices { get; set; }
+    }
+
+    /// <remarks/>
+    [Serializable]
+    [GeneratedCode("xsd", "4.0.30319.33440")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    [XmlType(AnonymousType = true)]
+    [XmlRoot(Namespace = "", IsNullable = false)]
+    public class EtherCATInfo
+    {
+        /// <remarks/>
+        public EtherCATInfoDescriptions Descriptions { get; set; }
+    }
+
+    /// <remarks/>
+    [Serializable]
+    [GeneratedCode("xsd", "4.0.30319.33440")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    [XmlType(AnonymousType = true)]
+    [XmlRoot(Namespace = "", IsNullable = false)]
+    public class EtherCATDict
+    {
+        /// <remarks/>
+        public DictionaryType Dictionary { get; set; }
     }
 }
