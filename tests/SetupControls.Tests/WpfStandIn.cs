@@ -10,6 +10,6 @@ namespace SetupControls.Tests
         internal static void Register() => ConnectExtensions.Tests.Wpf.StandIn("PresentationCore:System.Windows.Media.Brush",
             "PresentationFramework:enum System.Windows.Controls.Dock", "PresentationFramework:System.Windows.Controls.ContentControl",
             "PresentationFramework:System.Windows.Controls.ContentPresenter", "PresentationFramework:System.Windows.Controls.UserControl",
-            "PresentationFramework:System.Windows.Data.IValueConverter");
+            "PresentationFramework:System.Windows.Data.IValueConverter", "PresentationFramework:System.Windows.Controls.ItemsControl");
     }
 }

@@ -1,14 +1,25 @@
 using System;
+using FenveZa.Setup.Tools;
 
 namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Diagnostics.DriveDiagnostics
 {
     /// <summary>
-    /// The identifier of the drive diagnostics tool, which the Connect start-up's help handler looks the tool up by.
-    /// The tool itself (and 063's DriveDiagnosticsViewModel it would host) is in no part of the tree, so no factory
-    /// makes a tool with it and the lookup finds none; the value is chosen here.
+    /// Makes the drive diagnostics tool (the Connect start-up's help handler opens it by its id) for every drive. It
+    /// belongs under the diagnostics node (ToolOrder.DiagnosticsNode); that node's factory is not in this part's
+    /// tree here, so the tool stands at the root until it is joined to it. The id is chosen.
     /// </summary>
-    public static class DriveDiagnosticsToolFactory
+    public class DriveDiagnosticsToolFactory : ToolFactory, IDriveSetupToolFactory
     {
         public static Guid DriveDiagnosticsToolGuid { get; } = new Guid("{6B0D5E2A-3C1F-4E8B-9A47-2F5D8C1E7B36}");
+
+        public DriveDiagnosticsToolFactory()
+            : base(DriveDiagnosticsToolGuid)
+        {
+        }
+
+        public override IToolInfo CreateToolInfo(IWorkspaceDrive device)
+        {
+            return new DriveDiagnosticsToolInfo(device);
+        }
     }
 }
