@@ -17,7 +17,8 @@ namespace SetupControls.Tests
         // supported, the onboard node needs an internal slot); each node's children from the factories parented on
         // its guid. Solutions shows only with a solution for the product (none for family 5); Options only when a
         // slot holds a module, whose node then lists the option's dashboard. Backup mode (4) hides limits and download.
-        // The drive diagnostics tool stands first at the root until it is joined to the diagnostics node's factory.
+        // The drive diagnostics and destination conflicts tools stand at the root, by their indexes in the diagnostics
+        // node, until they are joined to that node's factory.
         [Fact]
         public async Task ToolTree_ListsSupportedTools_UnderTheirParents()
         {
@@ -30,17 +31,17 @@ namespace SetupControls.Tests
             tools.PopulateTools<IDriveSetupToolFactory>();
             string[] Names(System.Collections.Generic.IEnumerable<IToolInfo> infos) => infos.Select(t => t.GetType().Name).ToArray();
 
-            Assert.Equal(new[] { "DriveDiagnosticsToolInfo", "SetupToolInfo", "OptionsToolInfo`1", "SolutionsToolInfo", "TerminalToolInfo" }, Names(tools));
+            Assert.Equal(new[] { "DriveDiagnosticsToolInfo", "SetupToolInfo", "DestinationConflictsToolInfo", "OptionsToolInfo`1", "SolutionsToolInfo", "TerminalToolInfo" }, Names(tools));
             var setup = tools[1];
             Assert.Equal(new[] { "DriveConfigurationToolInfo", "ReferencesToolInfo", "LimitsToolInfo", "DownloadToolInfo", "FinaliseToolInfo" }, Names(setup.Children));
             Assert.True(setup.Children.All(c => c.Parent == setup)); // (xunit would print a tool info through its WPF content)
-            Assert.Empty(tools[3].Children);
-            Assert.Equal(new[] { true, true, false, false, true }, tools.Select(t => t.Visible));
+            Assert.Empty(tools[4].Children);
+            Assert.Equal(new[] { true, true, true, false, false, true }, tools.Select(t => t.Visible));
 
             device.Slot(1).Device = provider.GetDevice(provider.GetClassifier(Products.SafetyFamily, 502));
             tools.PopulateTools<IDriveSetupToolFactory>();
-            var slot = tools[2].Children.Single();
-            Assert.True(tools[2].Visible && slot.Visible);
+            var slot = tools[3].Children.Single();
+            Assert.True(tools[3].Visible && slot.Visible);
             Assert.Equal(new[] { "DefaultOptionDashboardToolInfo" }, Names(slot.Children));
 
             device.Mode = new Mode("Backup", 4);

@@ -77,6 +77,9 @@ namespace FenveZa.Menus
     // The drive control menu of a slot the autotune (FenveZa.SDK.Extensions.Controls) looks for.
     Control = Module + 1,
     // A menu of IP address parameters (FenveZa.Virgo.Common.DriveControls lists them under slot 0).
-    IPAddress
+    IPAddress,
+    // The configurable I/O menu whose destinations the destination conflicts (063) leave out; no menu in the tree's
+    // device data has this kind (value chosen, after the others).
+    ConfigurableIO
   }
 }

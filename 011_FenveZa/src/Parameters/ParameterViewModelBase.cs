@@ -114,5 +114,11 @@ namespace FenveZa.Parameters
         public int Size => _baseParameter.Size;
         public bool Signed => _baseParameter.Signed;
         public int Mask => _baseParameter.Mask;
+
+        /// <summary>Wraps the source's parameter of that name; the device is the source when it is one (063's destination conflicts).</summary>
+        protected ParameterViewModelBase(string name, IParameters source)
+            : this(source?.Parameter(name), source as IDevice)
+        {
+        }
     }
 }

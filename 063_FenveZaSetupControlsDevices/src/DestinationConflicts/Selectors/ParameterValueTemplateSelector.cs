@@ -30,12 +30,12 @@ namespace FenveZa.Setup.Controls.Devices.DestinationConflicts.Selectors
                 var param = pres.Content as IParameter;
                 if (param != null)
                 {
-                    if (param.Type == ParameterType.Pvalue_Type)
+                    if (param.Type == ParameterType.Numeric)
                         switch ((ParameterDisplayFormat)param.DisplayFormat)
                         {
-                            case ParameterDisplayFormat.MenuDot:
-                            case ParameterDisplayFormat.StringValue: return NumericParameterIdentifierTemplate;
-                            case ParameterDisplayFormat.ModuleSlot: return AlphanumericParameterIdentifierTemplate;
+                            case ParameterDisplayFormat.MenuParamNumeric:
+                            case ParameterDisplayFormat.SlotMenuParameter: return NumericParameterIdentifierTemplate;
+                            case ParameterDisplayFormat.MenuParamAlphaNumeric: return AlphanumericParameterIdentifierTemplate;
                             default: return null;
                         }
 

@@ -121,10 +121,10 @@ namespace FenveZa.Setup.Controls.Devices.DestinationConflicts.ViewModels
         {
             switch ((ParameterDisplayFormat)displayFormat)
             {
-                case ParameterDisplayFormat.MenuDot:
-                case ParameterDisplayFormat.StringValue:
+                case ParameterDisplayFormat.MenuParamNumeric:
+                case ParameterDisplayFormat.SlotMenuParameter:
                     return pvalue.ToString();
-                case ParameterDisplayFormat.ModuleSlot:
+                case ParameterDisplayFormat.MenuParamAlphaNumeric:
                     return _parameterValueToAlphanumericParameterIdentifierConverter.Convert(
                         pvalue, null, null, CultureInfo.InvariantCulture) as string;
                 default:
