@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
-using ParameterFile = FenveZa.Parameters.ParameterFile;
 
 namespace ParameterManagerWrapper
 {
@@ -65,9 +64,9 @@ namespace ParameterManagerWrapper
 
         public IParameterFile CreateCustomMenuPardef()
         {
-            var parFile = new ParameterFile.ParameterFile
+            var parFile = new ParameterFile
             {
-                ParameterSerialisationOptions = ParameterSerialisationOptions.DoNotSaveDefault,
+                ParameterSerialisationOptions = ParameterSerialisationOptions.OmitDefaults,
                 Classifier = new FenveZa.Devices.Implementation.Classifier(-1, -1, -1)
             };
 
@@ -82,7 +81,7 @@ namespace ParameterManagerWrapper
                 FileMenu customMenu = new FileMenu(customMenuNumber, "")
                 {
                     Name = string.Format("CustomMenu_{0:D2}", customMenuNumber),
-                    Type = FenveZa.Menus.MenuSubType.CustomMenu,
+                    Type = FenveZa.Menus.MenuSubType.Generic,
                     Caption = string.Format("M{0:D2}", customMenuNumber),
                     Version = version,
                     CRC = crc,
@@ -214,14 +213,14 @@ namespace ParameterManagerWrapper
             {
                 // The current value and the Default are built from the same raw default, so a
                 // freshly built file holds defaults only.
-                var parameterFileParameter = new ParameterFile.Parameter(menuNum, parameterNum, new PValue(parameterInfo.Default, parameterInfo.DecimalPlaces));
+                var parameterFileParameter = new Parameter(menuNum, parameterNum, new PValue(parameterInfo.Default, parameterInfo.DecimalPlaces));
                 // Menu 5, parameter 12 gives "CustomMenu_05_012".
                 parameterFileParameter.Name = string.Format("CustomMenu_{0:D2}_{1:D3}", menuNum, parameterNum);
                 parameterFileParameter.Caption = string.Format("CustomParameter{0}", parameterNum);
                 parameterFileParameter.Default = new PValue(parameterInfo.Default, parameterInfo.DecimalPlaces);
                 parameterFileParameter.Size = parameterInfo.Size;
-                // A size of 1 maps to Integer. Any other size, including 0, maps to Long.
-                parameterFileParameter.Type = parameterInfo.Size == 1 ? ParameterType.Numeric : ParameterType.Long;
+                // Every size is numeric (ParameterType has no separate long type); Size keeps the width.
+                parameterFileParameter.Type = ParameterType.Numeric;
                 parameterFileParameter.Minimum = new PValue(parameterInfo.Min, parameterInfo.DecimalPlaces);
                 parameterFileParameter.Maximum = new PValue(parameterInfo.Max, parameterInfo.DecimalPlaces);
                 parameterFileParameter.Precision = parameterInfo.DecimalPlaces;
