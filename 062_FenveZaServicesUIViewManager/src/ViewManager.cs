@@ -345,5 +345,25 @@ namespace FenveZa.Services.UI.ViewManager
 
             return null;
         }
+
+        /// <summary>
+        /// Creates a new instance of the type of the view info under the id (which has a parameterless constructor, as the
+        /// MEF-exported view infos have) and adds the arguments to its own; null when no view has the id or it is no TViewInfo.
+        /// </summary>
+        public TViewInfo CreateViewInfo<TViewInfo>(string viewId, IDictionary<string, object> arguments) where TViewInfo : class, IViewInfo
+        {
+            var template = this.GetViewInfo(viewId);
+            var viewInfo = template == null ? null : Activator.CreateInstance(template.GetType()) as TViewInfo;
+            var created = viewInfo as IViewInfo2;
+            if (created?.Arguments != null && arguments != null)
+            {
+                foreach (var argument in arguments)
+                {
+                    created.Arguments[argument.Key] = argument.Value;
+                }
+            }
+
+            return viewInfo;
+        }
     }
 }

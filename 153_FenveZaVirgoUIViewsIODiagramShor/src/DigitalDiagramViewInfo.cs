@@ -21,7 +21,7 @@ namespace FenveZa.Virgo.UI.Views.IODiagramShortcuts
 	[Export(typeof(IProjectRibbonView))]
 	[Export(typeof(IProjectTreeView))]
 	[PartCreationPolicy(CreationPolicy.NonShared)]
-	public class DigitalDiagramViewInfo : VisualStructure, IDeviceViewInfo, IProjectRibbonView, IProjectActivityView, IProjectTreeView
+	public class DigitalDiagramViewInfo : VisualStructure, IDeviceViewInfo, IProjectRibbonView, IProjectActivityView, IProjectTreeView, IViewInfo2, IViewInfoSharedView
 	{
 		private IDevice _device;
 		private string _disabledText;

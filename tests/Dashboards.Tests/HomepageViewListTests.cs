@@ -52,6 +52,7 @@ namespace Dashboards.Tests
         public event EventHandler<ViewEventArgs> ViewCreated { add { } remove { } }
         public event EventHandler<ViewInfoEventArgs> AvailableViewAdded { add { } remove { } }
         public event EventHandler<ViewInfoEventArgs> AvailableViewRemoved { add { } remove { } }
+        public TViewInfo CreateViewInfo<TViewInfo>(string viewId, IDictionary<string, object> arguments) where TViewInfo : class, IViewInfo => throw new NotSupportedException();
     }
 
     public class HomepageViewListTests

@@ -3,7 +3,6 @@ using System.IO;
 using FenveZa.ActivityShell.UI.VisualStructure;
 using FenveZa.Core;
 using FenveZa.Core.Data;
-using FenveZa.Core.Utils;
 using FenveZa.Devices;
 using FenveZa.Services.Files.Extensions;
 using FenveZa.Services.UI.Views;
@@ -41,7 +40,7 @@ namespace FenveZa.Services.Files.Filestore.CTItems
                 {
                     // The listing shows parameters for the drive this file sits under, found by
                     // walking up the parent items.
-                    view.Device = CTItem.RecursiveParentLookup<IDevice>(this);
+                    view.Device = CTItem.RecursiveParentLookup<IDevice>(this) as IDevice;
                 }
                 // If the view cannot be created or is not a VisualStructure, _vs stays null and
                 // creation is tried again on the next access.
@@ -66,7 +65,7 @@ namespace FenveZa.Services.Files.Filestore.CTItems
                 if (ExtInfo != null)
                 {
                     // Update Image.
-                    IFileTypeExtensionInfo handler = ExtInfo.GetFileExtensionHandler(FilePath);
+                    IFileTypeExtensionInfo handler = ExtInfo.GetFileExtensionHandlerInfo(FilePath);
                     if (handler != null)
                     {
                         _vs.ImageUri = handler.EnabledImageUri;

@@ -46,6 +46,9 @@ namespace FenveZa.Services.UI.Views
         // Connection states the drive dashboards (094) list: not drive modes, so the view opens in any mode.
         Watching = NoMode,
         Connected = NoMode,
-        Disconnected = NoMode
+        Disconnected = NoMode,
+        // User modes the I/O diagram shortcuts (153) list beside Commissioning: not drive modes, so the view opens in any mode.
+        Development = NoMode,
+        Service = NoMode
     }
 }

@@ -46,5 +46,10 @@ namespace FenveZa.Services.UI.Views
         event EventHandler<ViewEventArgs> ViewCreated;
         event EventHandler<ViewInfoEventArgs> AvailableViewAdded;
         event EventHandler<ViewInfoEventArgs> AvailableViewRemoved;
+
+        /// <summary>
+        /// A new view info of the same kind as the one under the id, holding the given arguments; null when none is there.
+        /// </summary>
+        TViewInfo CreateViewInfo<TViewInfo>(string viewId, IDictionary<string, object> arguments) where TViewInfo : class, IViewInfo;
     }
 }

@@ -41,6 +41,8 @@ namespace FenveZa.Services.UI.Views
         CURSOR = InitialView,
         UnsavedDocument = Always,
         // The drive setup view (FenveZa.Connect.Views.Drive.General.DriveSetup) restores its tool views only conditionally.
-        Conditional = 4
+        Conditional = 4,
+        // The I/O diagram shortcuts (153) are opened by the user.
+        Eager = Optional
     }
 }

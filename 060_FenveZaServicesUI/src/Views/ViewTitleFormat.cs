@@ -16,6 +16,8 @@ namespace FenveZa.Services.UI.Views
         // The drive dashboards (094).
         Full = Default,
         // The drive setup view (FenveZa.Connect.Views.Drive.General.DriveSetup).
-        DeviceName = 2
+        DeviceName = 2,
+        // The I/O diagram shortcuts (153).
+        BreadcrumbRibbonFormat = Default
     }
 }
