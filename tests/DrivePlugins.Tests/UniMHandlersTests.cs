@@ -5,10 +5,13 @@ using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using DriveViews.Tests;
+using FenveZa.Devices;
 using FenveZa.DeviceSupport;
 using FenveZa.Virgo.Drive.UniM.DeviceCommandHandlers;
 using FenveZa.Virgo.Drive.UniM.Strings;
 using FenveZa.Virgo.Drive.UniM.UI.ConnectionChange.ViewModel;
+using FenveZa.Virgo.Drive.UniM.UI.ModeChange;
+using Moq;
 using ParameterViews.Tests;
 using Xunit;
 
@@ -66,6 +69,31 @@ namespace DrivePlugins.Tests
             Assert.False(viewModel.IsUpdating);
             Assert.Equal(1m, drive.Parameter(2, 5).GetValue().Value);
             Assert.Equal(3232235786m, drive.Parameter(2, 6).GetValue().Value);
+        }
+
+        // The change-mode handler's dialog starts on the drive's own mode and region and applies nothing for them; a
+        // different mode is set on the drive with the drive's region.
+        [Fact]
+        public void ModeChange_AppliesOnlyAnotherMode_WithTheDrivesRegion()
+        {
+            IMode Mode(long value) => Mock.Of<IMode>(m => m.Value == value);
+            var modes = new[] { Mode(1), Mode(2) };
+            var region = Mock.Of<IRegion>(r => r.Value == 0);
+            var device = new Mock<IDevice>();
+            device.Setup(d => d.Modes).Returns(modes);
+            device.Setup(d => d.Regions).Returns(new[] { region });
+            device.Setup(d => d.Mode).Returns(Mode(1));
+            device.Setup(d => d.Region).Returns(region);
+            device.Setup(d => d.SetMode(It.IsAny<FenveZa.Parameters.IEnum>(), It.IsAny<FenveZa.Parameters.IEnum>(), It.IsAny<DefaultScope>())).Returns(true);
+            var viewModel = new ModeChangeViewModel(device.Object);
+
+            Assert.Same(modes[0], viewModel.SelectedMode);
+            Assert.False(viewModel.Apply());
+            device.Verify(d => d.SetMode(It.IsAny<FenveZa.Parameters.IEnum>(), It.IsAny<FenveZa.Parameters.IEnum>(), It.IsAny<DefaultScope>()), Times.Never);
+
+            viewModel.SelectedMode = modes[1];
+            Assert.True(viewModel.Apply());
+            device.Verify(d => d.SetMode(modes[1], region, DefaultScope.Drive), Times.Once);
         }
     }
 }

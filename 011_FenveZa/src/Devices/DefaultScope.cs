@@ -36,6 +36,9 @@ namespace FenveZa.Devices
         // The media card manager (FenveZa.Connect.Views.MediaCard): the whole drive, before loading a full file.
         System = All,
         // The AOI guided setup (145) keeps the drive's own parameters when it changes the drive mode.
-        SaveFixedParameters = Drive
+        SaveFixedParameters = Drive,
+        // The UniM restore-defaults dialog (120): everything, or everything but the option boards' values.
+        AllSet = All,
+        KeepOptionBoardSet = ExceptOptions
     }
 }

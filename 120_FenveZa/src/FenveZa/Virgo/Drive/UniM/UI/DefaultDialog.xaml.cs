@@ -54,15 +54,15 @@ namespace FenveZa.Virgo.Drive.UniM.UI
         {
             Device = device;
             
-            // If we have an online connection which is NOT Modbus/TCP then we CAN keep the option parameter values
+            // If we have an online connection which is NOT Modbus/TCP (Ethernet) then we CAN keep the option parameter values
             // otherwise, we don't to preserve network connection!
             if (device.ValueProvider != null)
             {
                 var connection = device.ValueProvider as IConnection;
                 // A connection that is not an IConnection, such as an offline value provider,
-                // still allows keeping option values; only the Adaptive protocol blocks it. With
+                // still allows keeping option values; only the Ethernet protocol blocks it. With
                 // no value provider at all the flag stays false.
-                CanKeepOptionParameters = connection == null || connection.Settings.Protocol != ProtocolType.Adaptive;
+                CanKeepOptionParameters = connection == null || connection.Settings.Protocol != Protocol.Ethernet;
             }
         }
 
