@@ -124,5 +124,9 @@ namespace FenveZa.DatabaseServices
             return true;
         }
         #endregion
+
+        public ClassifierFamilies Families => ClassifierFamilies.Known;
+
+        public ClassifierProducts Products => ClassifierProducts.Known;
     }
 }

@@ -92,5 +92,9 @@ namespace FenveZa.Virgo.Views.Common.ProjectDashboard.Models
             // Same rule with version ignored: the result is always false.
             return false;
         }
+
+        public ClassifierFamilies Families => ClassifierFamilies.Known;
+
+        public ClassifierProducts Products => ClassifierProducts.Known;
     }
 }

@@ -22,5 +22,10 @@ namespace FenveZa.Devices
         int FirmwareVersion { get; }
 
         bool EqualsIgnoreVersion(IClassifier other);
+
+        // The catalogue's family and product ids that the drive properties panel (077) tells virtual drives by.
+        ClassifierFamilies Families { get; }
+
+        ClassifierProducts Products { get; }
     }
 }

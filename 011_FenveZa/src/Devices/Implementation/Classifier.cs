@@ -131,5 +131,9 @@ namespace FenveZa.Devices.Implementation
 					&& (Product == null || Product.Value == -1);
 			}
 		}
+
+		public ClassifierFamilies Families => ClassifierFamilies.Known;
+
+		public ClassifierProducts Products => ClassifierProducts.Known;
 	}
 }

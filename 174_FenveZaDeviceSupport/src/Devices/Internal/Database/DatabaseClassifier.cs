@@ -99,5 +99,9 @@ namespace FenveZa.DeviceSupport.Devices.Internal.Database
             }
             return true;
         }
+
+        public ClassifierFamilies Families => ClassifierFamilies.Known;
+
+        public ClassifierProducts Products => ClassifierProducts.Known;
     }
 }
