@@ -1,6 +1,8 @@
 using System.IO;
 using System.Net;
 using FenveZa.Comms.Discovery;
+using FenveZa.Comms.UI.ViewModels;
+using FenveZa.CommsServer;
 using Xunit;
 
 namespace Discovery.Tests
@@ -39,6 +41,33 @@ namespace Discovery.Tests
 
             settings = new DiscoverySettings { IsSubnetScan = true, NetworkOrStartAddress = IPAddress.Parse("10.0.0.1"), NetmaskOrEndAddress = IPAddress.Parse("10.0.0.100") };
             Assert.Equal(DiscoverySettings.ValidationResult.Ok, settings.Validate());
+        }
+
+        // The discovery settings control binds its view model's settings: the scan flags and subnet range set there are
+        // what the scan's explorer is asked for once they validate; with every flag off the user is told nothing is scanned.
+        [Fact]
+        public void SettingsControlFlags_ReachTheScanArguments()
+        {
+            var viewModel = new DiscoverySettingsViewModel(new DiscoverySettings());
+            var settings = viewModel.ConnectionSettings;
+            settings.ScanRTU = false;
+            settings.ScanBluetoothLE = false;
+            settings.ScanTwinCATADS = false;
+            settings.IsSubnetScan = true;
+            settings.NetworkOrStartAddress = IPAddress.Parse("127.0.0.1");
+            settings.NetmaskOrEndAddress = IPAddress.Parse("127.0.0.9");
+
+            Assert.Equal(DiscoverySettings.ValidationResult.Ok, viewModel.Validate(out string message));
+            Assert.Equal(string.Empty, message);
+            var arguments = settings.CreateNetworkExplorerArguments();
+            Assert.Equal(NetworkExplorerArguments.T_EXPLORE_FLAGS.ETHERNET, arguments.WhichProtocols);
+            Assert.Equal(IPAddress.Parse("127.0.0.1"), arguments.EthernetArguments.NetworkOrStartAddress);
+            Assert.Equal(IPAddress.Parse("127.0.0.9"), arguments.EthernetArguments.SubnetMaskOrEndAddress);
+
+            settings.ScanEthernet = false;
+            Assert.Equal(DiscoverySettings.ValidationResult.NothingToScan, viewModel.Validate(out message));
+            Assert.NotEmpty(message);
+            Assert.Equal(NetworkExplorerArguments.T_EXPLORE_FLAGS.NONE, settings.CreateNetworkExplorerArguments().WhichProtocols);
         }
     }
 }

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Net;
 using System.Windows.Input;
-using FenveZa.Common.Localisation;
 using FenveZa.Common.Utils.MVVM.ViewModels;
 using FenveZa.CommsServer;
 using FenveZa.CommsServer.Utils;
+using CommsAddress = FenveZa.Connection.CommsAddress;
 using FenveZa.Comms.UI.Helpers;
 using FenveZa.Comms.UI.Strings;
 
@@ -55,13 +55,13 @@ namespace FenveZa.Comms.Discovery
       {
         switch (CommsDiscoveredDrive.Protocol.Value)
         {
-          case Protocol.T_PROTOCOL.SERIAL:
+          case Protocol.T_PROTOCOL.RTU:
 
             // For example, a drive with primary address 1 on COM3 gives "COM3:1".
             return
               "COM" + CommsDiscoveredDrive.Protocol.ComPort + ":" + CommsDiscoveredDrive.Address.PrimaryAddressAsString;
 
-          case Protocol.T_PROTOCOL.TCP_IP:
+          case Protocol.T_PROTOCOL.ETHERNET:
 
             return CommsDiscoveredDrive.Address.IpAddress.ToString();
         }
@@ -87,14 +87,14 @@ namespace FenveZa.Comms.Discovery
     {
       get
       {
-        if (CommsDiscoveredDrive.Protocol.Value == Protocol.T_PROTOCOL.SERIAL)
+        if (CommsDiscoveredDrive.Protocol.Value == Protocol.T_PROTOCOL.RTU)
         {
           switch (CommsDiscoveredDrive.Protocol.BaudRate)
           {
-            case FenveZa.CommsServer.BaudRate.T_BAUD_RATE.R_19200_BPS: return 19200;
-            case FenveZa.CommsServer.BaudRate.T_BAUD_RATE.R_38400_BPS: return 38400;
-            case FenveZa.CommsServer.BaudRate.T_BAUD_RATE.R_57600_BPS: return 57600;
-            case FenveZa.CommsServer.BaudRate.T_BAUD_RATE.R_115200_BPS: return 115200;
+            case FenveZa.CommsServer.BaudRate.T_BAUD_RATE.BAUD_19200: return 19200;
+            case FenveZa.CommsServer.BaudRate.T_BAUD_RATE.BAUD_38400: return 38400;
+            case FenveZa.CommsServer.BaudRate.T_BAUD_RATE.BAUD_57600: return 57600;
+            case FenveZa.CommsServer.BaudRate.T_BAUD_RATE.BAUD_115200: return 115200;
           }
         }
 
@@ -423,7 +423,7 @@ namespace FenveZa.Comms.Discovery
 
       if (discoveredDrive.Protocol.Value == CommsDiscoveredDrive.Protocol.Value)
       {
-        if (discoveredDrive.Protocol.Value == Protocol.T_PROTOCOL.SERIAL)
+        if (discoveredDrive.Protocol.Value == Protocol.T_PROTOCOL.RTU)
         {
           // Serial devices are only the same when address, baud rate and COM port all match.
           if ((discoveredDrive.Address.PrimaryAddressAsString == CommsDiscoveredDrive.Address.PrimaryAddressAsString)
@@ -432,7 +432,7 @@ namespace FenveZa.Comms.Discovery
              )
             matched = true;
         }
-        else if (discoveredDrive.Protocol.Value == Protocol.T_PROTOCOL.TCP_IP)
+        else if (discoveredDrive.Protocol.Value == Protocol.T_PROTOCOL.ETHERNET)
         {
           // TCP/IP devices are matched only by their primary address.
           if (discoveredDrive.Address.PrimaryAddressAsString == CommsDiscoveredDrive.Address.PrimaryAddressAsString)

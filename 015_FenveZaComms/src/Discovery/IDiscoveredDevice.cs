@@ -1,6 +1,7 @@
 using System;
 using FenveZa.CommsServer;
 using FenveZa.CommsServer.Utils;
+using CommsAddress = FenveZa.Connection.CommsAddress;
 
 namespace FenveZa.Comms.Discovery
 {

@@ -273,6 +273,10 @@ namespace FenveZa.Comms.Discovery
             RaisePropertyChanged("Warning");
         }
 
+        /// <summary>
+        /// The reasons are <see cref="DiscoveredDevice"/>'s rules, worked out for this device's protocol, address, status
+        /// and PC interface.
+        /// </summary>
         private void WorkOutWhyUnreachable()
         {
             if (!IsUnreachable)
@@ -282,80 +286,12 @@ namespace FenveZa.Comms.Discovery
                 return;
             }
 
-            var address = Address;
-            var pcNetworkInterface = PcNetworkInterface;
-            if (pcNetworkInterface == null)
+            var device = new DiscoveredDevice(new DiscoveredDrive(CommsDiscoveredNode.Protocol, Address), DiscoveredStatus)
             {
-                _unreachableReason = "*Unknown interface*";
-                _unreachableReasonDetail = "Network interface device is on could not be established.";
-                return;
-            }
-
-            if (IsUsingLinkLocalAddress)
-            {
-                if (pcNetworkInterface.DhcpEnabled)
-                {
-                    _unreachableReason = address.DhcpAcquired ? UnreachableDeviceStrings.NoDhcpAddress : UnreachableDeviceStrings.AquiringDhcpAddress;
-                    _unreachableReasonDetail = _unreachableReason;
-                    return;
-                }
-                if (address.DhcpEnabled)
-                {
-                    _unreachableReason = UnreachableDeviceStrings.ShouldNotUseDhcp;
-                    _unreachableReasonDetail = UnreachableDeviceStrings.ShouldNotUseDhcpEx;
-                    return;
-                }
-                _unreachableReason = UnreachableDeviceStrings.InvalidIpAddress;
-                _unreachableReasonDetail = UnreachableDeviceStrings.InvalidIpAddressLinkLocalEx;
-                return;
-            }
-
-            if (pcNetworkInterface.DhcpEnabled)
-            {
-                if (!address.DhcpEnabled)
-                {
-                    _unreachableReason = UnreachableDeviceStrings.DifferentSubnetNoDhcp;
-                    _unreachableReasonDetail = UnreachableDeviceStrings.DifferentSubnetNoDhcpEx;
-                }
-                else if (!address.DhcpAcquired)
-                {
-                    _unreachableReason = UnreachableDeviceStrings.AquiringDhcpAddress;
-                    _unreachableReasonDetail = UnreachableDeviceStrings.AquiringDhcpAddress;
-                }
-                else
-                {
-                    _unreachableReason = UnreachableDeviceStrings.DifferentSubnetDhcp;
-                    _unreachableReasonDetail = UnreachableDeviceStrings.DifferentSubnetDhcpEx;
-                }
-                return;
-            }
-
-            if (address.DhcpEnabled)
-            {
-                _unreachableReason = UnreachableDeviceStrings.DeviceOnDhcpButNotPc;
-                _unreachableReasonDetail = UnreachableDeviceStrings.DeviceOnDhcpButNotPcEx;
-                return;
-            }
-
-            if (!pcNetworkInterface.IsOnSameSubnet(address.IpAddress))
-            {
-                _unreachableReason = UnreachableDeviceStrings.NotOnSameSubnet;
-                _unreachableReasonDetail = UnreachableDeviceStrings.NotOnSameSubnetEx;
-                return;
-            }
-
-            // A drive netmask narrower than the PC's can leave the PC outside the drive's subnet.
-            IPAddress driveSubnetMask;
-            if (address.Netmask != null && IPAddress.TryParse(address.Netmask.Trim('(', ')'), out driveSubnetMask) &&
-                !NetworkInterfaceData.IsOnSameSubnet(address.IpAddress, driveSubnetMask, pcNetworkInterface.IpAddress))
-            {
-                _unreachableReason = string.Format(UnreachableDeviceStrings.DeviceNetmaskTooTight, pcNetworkInterface.Netmask, driveSubnetMask);
-                _unreachableReasonDetail = UnreachableDeviceStrings.DeviceNetmaskTooTightEx;
-                return;
-            }
-
-            _unreachableReason = UnreachableDeviceStrings.DeviceOnSameSubnetNotResponding;
-            _unreachableReasonDetail = UnreachableDeviceStrings.DeviceOnSameSubnetNotRespondingEx;
+                PcNetworkInterface = PcNetworkInterface
+            };
+            _unreachableReason = device.UnreachableReason;
+            _unreachableReasonDetail = device.UnreachableReasonDetail;
         }
     }
 }

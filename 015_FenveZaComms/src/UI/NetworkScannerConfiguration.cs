@@ -37,6 +37,14 @@ namespace FenveZa.Comms.UI
             return _networkScannerControl.ShowDialog(owner ?? Application.Current.MainWindow, this);
         }
 
+        /// <summary>
+        /// Shows the network scanner over a window given by its handle (a host that is not WPF).
+        /// </summary>
+        public bool ShowDialog(IntPtr owner)
+        {
+            return _networkScannerControl.ShowDialogFromPtr(owner, this);
+        }
+
         #endregion
 
         #region Public Properties
@@ -343,8 +351,14 @@ namespace FenveZa.Comms.UI
 
         #endregion
 
-        internal void DeviceDiscovered(object sender, DeviceDiscoveredEventArgs e)
+        /// <summary>
+        /// Raised for each device the scan finds, before the CheckDevice handlers vet it.
+        /// </summary>
+        public event EventHandler<DeviceDiscoveredEventArgs> DeviceDiscovered;
+
+        internal void OnScannerDeviceDiscovered(object sender, DeviceDiscoveredEventArgs e)
         {
+            DeviceDiscovered?.Invoke(sender, e);
             OnDeviceDiscovered(sender, e);
         }
 

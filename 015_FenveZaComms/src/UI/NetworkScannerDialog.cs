@@ -5,6 +5,7 @@ using System.Windows;
 using FenveZa.Comms.Discovery;
 using FenveZa.Comms.UI.ViewModels;
 using FenveZa.CommsServer;
+using CommsAddress = FenveZa.Connection.CommsAddress;
 using System.Windows.Media;
 
 namespace FenveZa.Comms.UI {
@@ -13,11 +14,11 @@ namespace FenveZa.Comms.UI {
     /// </summary>
     public class NetworkScannerDialog : INetworkScannerDialog {
         /// <summary>
-        /// Created once with the dialog and reused by every ShowDialog call. Dispose releases it
-        /// and sets the field to null, so the dialog cannot be shown again after disposal, while
-        /// the result properties below still return null rather than throwing.
+        /// The scanner's configuration, which shows the scanner window: created once with the dialog and reused by every
+        /// ShowDialog call. Dispose releases it and sets the field to null, so the dialog cannot be shown again after
+        /// disposal, while the result properties below still return null rather than throwing.
         /// </summary>
-        private NetworkScannerViewModel _vm = new NetworkScannerViewModel();
+        private NetworkScannerConfiguration _vm = new NetworkScannerConfiguration();
 
         /// <inheritdoc />
         public bool ShowDialog(Window owner = null) {
@@ -125,9 +126,9 @@ namespace FenveZa.Comms.UI {
             // result is an empty list, not null.
             get {
                 var list = new List<INetworkScanDevice>();
-                if (_vm?.Devices != null) {
-                    list.AddRange(_vm.Devices.OfType<INetworkScanDrive>());
-                    list.AddRange(_vm.Devices.OfType<INetworkScanCanOpenDevice>());
+                if (_vm?.AllDiscoveredDevices != null) {
+                    list.AddRange(_vm.AllDiscoveredDevices.OfType<INetworkScanDrive>());
+                    list.AddRange(_vm.AllDiscoveredDevices.OfType<INetworkScanCanOpenDevice>());
                 }
                 return list;
             }
@@ -138,7 +139,7 @@ namespace FenveZa.Comms.UI {
             get {
                 // This returns the view model's own list rather than a copy, so changes made by
                 // the caller reach the view model.
-                return _vm?.Devices;
+                return _vm?.AllDiscoveredDevices;
             }
         }
 

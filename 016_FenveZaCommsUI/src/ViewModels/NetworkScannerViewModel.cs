@@ -852,7 +852,7 @@ namespace FenveZa.Comms.UI.ViewModels
 				ShowDetailsSection = true;
 			}
 
-			_dialog = new NetworkScannerDialog { Owner = Application.Current.MainWindow, DataContext = this };
+			_dialog = new Views.NetworkScannerDialog { Owner = Application.Current.MainWindow, DataContext = this };
 			bool? result = _dialog.ShowDialog();
 			return result == true;
 		}

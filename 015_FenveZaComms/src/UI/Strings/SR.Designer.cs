@@ -62,5 +62,41 @@ namespace FenveZa.Comms.UI.Strings {
                 return ResourceManager.GetString("InvalidComPort", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Invalid Discovery Settings
+        /// </summary>
+        internal static string InvalidDiscoverySettingsTitle {
+            get {
+                return ResourceManager.GetString("InvalidDiscoverySettingsTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select at least one connection type to scan.
+        /// </summary>
+        internal static string DiscoverySettingsNothingToScan {
+            get {
+                return ResourceManager.GetString("DiscoverySettingsNothingToScan", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The network range is not valid.
+        /// </summary>
+        internal static string DiscoverySettingsInvalidNetworkRange {
+            get {
+                return ResourceManager.GetString("DiscoverySettingsInvalidNetworkRange", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The network range holds too many addresses to scan.
+        /// </summary>
+        internal static string DiscoverySettingsTooManyNodesToScan {
+            get {
+                return ResourceManager.GetString("DiscoverySettingsTooManyNodesToScan", resourceCulture);
+            }
+        }
     }
 }

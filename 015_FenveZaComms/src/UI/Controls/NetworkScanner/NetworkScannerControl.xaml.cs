@@ -116,7 +116,7 @@ namespace FenveZa.Comms.UI.Controls.NetworkScanner
             var viewModel = new NetworkScannerViewModel(configuration);
             // The configuration's DeviceDiscovered handler is attached to each new view model, so
             // the caller hears about discoveries.
-            viewModel.DeviceDiscovered += configuration.DeviceDiscovered;
+            viewModel.DeviceDiscovered += configuration.OnScannerDeviceDiscovered;
             if(externalHandler != null)
             {
                 viewModel.OnEditSettings += externalHandler;
