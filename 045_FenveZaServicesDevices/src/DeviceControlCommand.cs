@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using FenveZa.ActivityShell.Commands;
 using FenveZa.ActivityShell.UI.VisualStructure;
 using FenveZa.Devices;
@@ -37,6 +38,16 @@ namespace FenveZa.Services.Devices
         {
             var device = GetDevice(parameter);
             return device is IDrive || device is IOption ? device : null;
+        }
+
+        /// <summary>
+        /// True for an MCi option module (MCi200, MCi205, MCi210 and their V2 versions), whose user program the transfer
+        /// manager's program commands handle as a file of its own.
+        /// </summary>
+        public static bool IsMciOptionModule(IDevice device)
+        {
+            return device is IOption && new[] { Products.MCi200, Products.MCi205, Products.MCi210, Products.MCi200V2, Products.MCi205V2, Products.MCi210V2 }
+                       .Any(product => Products.IsOneOf(device.Classifier, product));
         }
     }
 }

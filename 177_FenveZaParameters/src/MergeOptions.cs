@@ -120,6 +120,17 @@ namespace FenveZa.Parameters
         MergeDefs = MergeUserCustomisedMenuDefinitions,
         UpdateCustomMenusOnly = DriveAndOptions | DontAddParameters,
         // The custom menus keep the foreign keys and sources their file gives them.
-        UseFileMenuForeignKeysAndSources = 0x20000
+        UseFileMenuForeignKeysAndSources = 0x20000,
+        // Names the drive-to-file command (FenveZa.Services.TransferManager.UI) uses: the custom menus; the file's own
+        // values kept when menus are merged back into it; only the values the user changed in the project drive;
+        // values overwritten and missing parameters added (what a merge does unless told otherwise); block parameters
+        // and reference values, which this merge has no separate handling for.
+        Menus = MergeUserCustomisedMenuDefinitions,
+        OriginalStatus = DontCopyValues,
+        FilteredParameters = OnlyModifiedByUserValues,
+        OverwriterValues = None,
+        AddParameters = None,
+        OverwriteBlockParameters = None,
+        WithoutReferenceValue = None
     }
 }

@@ -33,6 +33,22 @@ namespace Commands.Tests
                 "PresentationFramework:enum System.Windows.MessageBoxResult", "PresentationFramework:enum System.Windows.MessageBoxButton",
                 "PresentationFramework:enum System.Windows.MessageBoxImage", "PresentationFramework:enum System.Windows.WindowState");
             Wpf.RegisterPackScheme();
+            // The drive-to-file command shows a wait cursor while it merges and saves: Cursors.Wait and
+            // Mouse.OverrideCursor are added (doing nothing) to the PresentationCore stand-in.
+            var module = Wpf.Module("PresentationCore");
+            var cursor = module.DefineType("System.Windows.Input.Cursor", System.Reflection.TypeAttributes.Public).CreateType();
+            var cursors = module.DefineType("System.Windows.Input.Cursors", System.Reflection.TypeAttributes.Public);
+            var mouse = module.DefineType("System.Windows.Input.Mouse", System.Reflection.TypeAttributes.Public);
+            foreach (var (type, method) in new[] { (cursors, "get_Wait"), (mouse, "get_OverrideCursor"), (mouse, "set_OverrideCursor") })
+            {
+                bool setter = method.StartsWith("set_");
+                var il = type.DefineMethod(method, System.Reflection.MethodAttributes.Public | System.Reflection.MethodAttributes.Static,
+                    setter ? null : cursor, setter ? new[] { cursor } : null).GetILGenerator();
+                if (!setter) il.Emit(System.Reflection.Emit.OpCodes.Ldnull);
+                il.Emit(System.Reflection.Emit.OpCodes.Ret);
+            }
+            cursors.CreateType();
+            mouse.CreateType();
         }
 
         internal static CompositionContainer Compose(params System.Type[] parts)

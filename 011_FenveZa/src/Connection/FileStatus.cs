@@ -23,6 +23,10 @@ namespace FenveZa.Connection
         WarningUpperLimit = 0x7F,
         TooManyFilesOpened = -7,
         // The name the simple transfer dialog (FenveZa.Services.TransferManager.UI) uses.
-        FileProtected = FlashProtected
+        FileProtected = FlashProtected,
+        // Names the FPGA firmware deploy (FenveZa.Services.TransferManager.UI) tells apart; a checksum failure has a
+        // value of its own (chosen).
+        TransferTimeOut = Timeout,
+        TransferCheckSumError = -8
     }
 }

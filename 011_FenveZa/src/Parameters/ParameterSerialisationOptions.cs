@@ -73,6 +73,8 @@ namespace FenveZa.Parameters
         TwinCATMap = 0x100000,
         TwincatValueReferences = 0x200000,
         // The parameter file editor (FenveZa.Virgo.UI.Views.ParameterFileEditor): option modules are saved under their own slot numbers.
-        MatchSlotForOptionModules = 0x400000
+        MatchSlotForOptionModules = 0x400000,
+        // The drive-to-file command (FenveZa.Services.TransferManager.UI): the file's own path is not written into it.
+        ExcludeFullPath = 0x800000
     }
 }

@@ -25,6 +25,10 @@ namespace FenveZa.Transfers
         // Names the simple transfer dialog (FenveZa.Services.TransferManager.UI) uses.
         Standard = UserClose,
         Always = AlwaysClose,
-        Close = AlwaysClose
+        Close = AlwaysClose,
+        // Names the drive-to-file and upload-user-program commands (FenveZa.Services.TransferManager.UI) use: a silent
+        // save closes the dialog; a program upload shows its errors and completion until the user closes it.
+        PromptToSaveAndClose = AlwaysClose,
+        ShowErrorsAndCompletion = UserClose
     }
 }

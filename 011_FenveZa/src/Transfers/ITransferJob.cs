@@ -85,7 +85,10 @@ namespace FenveZa.Transfers
         // The name the drive download command (FenveZa.Virgo.Project.Drives) uses.
         Write = ToDevice,
         // The name the file-to-drive command (FenveZa.Services.TransferManager.UI) uses.
-        FileToPhysicalDevice = ToDevice
+        FileToPhysicalDevice = ToDevice,
+        // Names the drive-to-file and upload-user-program commands (FenveZa.Services.TransferManager.UI) use.
+        PhysicalDeviceToFile = FromDevice,
+        GetFromDrive = FromDevice
     }
 
 
@@ -146,7 +149,14 @@ namespace FenveZa.Transfers
         // A running compound job that finishes its current step and then stops; a job that is starting; a job that failed.
         FinishRunning = 9,
         Initialising = 10,
-        Failed = 11
+        Failed = 11,
+        // Names the advanced transfer dialog (FenveZa.Services.TransferManager.UI) uses: a previewed job ready to run, a
+        // run being cancelled, a job previewing, a job done, and a run with nothing selected.
+        ReadyForTransfer = Pending,
+        CancellationInProgress = Cancelling,
+        Validating = Previewing,
+        Transferred = Completed,
+        NothingToTransfer = 12
     }
 
     /// <summary>
@@ -197,7 +207,9 @@ namespace FenveZa.Transfers
         SuccessWithWarnings = CompletedWithWarnings,
         Error = Failed,
         // The drive setup view's comms (FenveZa.Connect.Views.Drive.General.DriveSetup) take a transfer that avoided its prompt as done.
-        PromptAvoided = 6
+        PromptAvoided = 6,
+        // The name the upload-user-program command (FenveZa.Services.TransferManager.UI) uses.
+        TransferCanceledByUser = Cancelled
     }
 
     /// <summary>
@@ -277,7 +289,11 @@ namespace FenveZa.Transfers
         DriveDataCorrupt = InvalidParameterFile,
         ProductDifferent = DriveDerivativeMismatch,
         DriveMustBeDisabled = DriveActive,
-        DriveNotInHostMode = 9
+        DriveNotInHostMode = 9,
+        // Names the advanced transfer dialog (FenveZa.Services.TransferManager.UI) uses.
+        Unknown = NoPreview,
+        NoParameterDataSource = NoParameterFile,
+        ParameterProblems = InvalidParameterFile
     }
 
     /// <summary>

@@ -147,7 +147,7 @@ namespace FenveZa.Services.TransferManager.UI.Advanced
                     // Forces the parameter file extension, e.g. "setup.txt" becomes "setup" plus
                     // the parameter file extension.
                     string targetFilenameWithCorrectExtension = System.IO.Path.ChangeExtension(
-                        targetFilename, Files.ParameterFileExtensions.ParameterFile);
+                        targetFilename, FenveZa.Files.ParameterFileExtensions.ParameterFile);
 
                     // The cast assumes every prepared job is an upload job when an upload config
                     // is given; any other job type throws here.
@@ -161,7 +161,7 @@ namespace FenveZa.Services.TransferManager.UI.Advanced
             else if (advancedTransferConfig is AdvancedDownloadConfigViewModel)
             {
                 // One source file is created and shared by every download job in the run.
-                Parameters.IParameterFile sourceParameterFile = (advancedTransferConfig as AdvancedDownloadConfigViewModel).CreateSourceParameterFile();
+                FenveZa.Parameters.IParameterFile sourceParameterFile = (advancedTransferConfig as AdvancedDownloadConfigViewModel).CreateSourceParameterFile();
                 PostDownloadAction postDownloadAction = (advancedTransferConfig as AdvancedDownloadConfigViewModel).PostDownloadAction;
 
                 foreach (IAdvancedDownloadJob job in transferJobs.Cast<IAdvancedDownloadJob>())

@@ -96,7 +96,7 @@ namespace FenveZa.Services.TransferManager.UI.Advanced
                     Logger.Debug("Deselecting '{0}' due to duplicate comms", selectedItem);
                     // The checkbox change is not raised for these, keeping the deselection from
                     // passing back through this handler.
-                    selectedItem.UpdateSelected(false, raiseCheckboxSelectedChanged: false);
+                    selectedItem.UpdateSelected(false, raiseEvents: false);
                 }
             }
 

@@ -78,7 +78,7 @@ namespace FenveZa.Services.TransferManager.UI.Advanced
             {
                 // This is a duplicate address with no drive selected yet
                 // So make sure it is selected to show the user that it will be transferred
-                driveTransferItem.UpdateSelected(selected: true, raiseCheckboxSelectedChanged: false);
+                driveTransferItem.UpdateSelected(value: true, raiseEvents: false);
             }
         }
 

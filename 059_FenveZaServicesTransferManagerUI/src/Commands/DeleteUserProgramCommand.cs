@@ -2,7 +2,6 @@ using System.Windows;
 using System.ComponentModel.Composition;
 using FenveZa.ActivityShell.Commands;
 using FenveZa.Devices;
-using FenveZa.ParameterManager.Editor;
 using FenveZa.Services.Devices;
 using FenveZa.Services.TransferManager.UI.Dialogs;
 using FenveZa.Services.TransferManager.UI.Functions;

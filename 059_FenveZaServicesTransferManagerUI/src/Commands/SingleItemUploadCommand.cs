@@ -19,10 +19,22 @@ namespace FenveZa.Services.TransferManager.UI.Commands
         {
             // True only for a transferable item without transferable children.
             if (commandContext != null && commandContext.Parameter != null
-                && commandContext.Parameter is FenveZa.Services.Transfer.ITransferableItem
-                && !((FenveZa.Services.Transfer.ITransferableItem)commandContext.Parameter).HasTransferableChildren)
+                && commandContext.Parameter is FenveZa.Transfers.ITransferableItem
+                && !((FenveZa.Transfers.ITransferableItem)commandContext.Parameter).HasTransferableChildren)
             return true;
             return base.OnIsAvailable(commandContext);
+        }
+
+        /// <summary>
+        /// Queues the item's upload job with the transfer manager, which runs it when the queue is free.
+        /// </summary>
+        protected override void OnExecute(ActivityShell.Commands.CommandContext commandContext)
+        {
+            var job = (commandContext?.Parameter as FenveZa.Transfers.ITransferableItem)?.GetTransferJob(FenveZa.Transfers.TransferDirection.Upload);
+            if (job != null)
+            {
+                Core.IoC.GetInstance<FenveZa.Transfers.ITransferManager>().AddJob(job);
+            }
         }
     }
 }

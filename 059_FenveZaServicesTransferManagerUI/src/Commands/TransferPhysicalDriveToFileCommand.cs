@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using FenveZa.ActivityShell.Contracts.UI;
 using FenveZa.Common.Devices;
-using FenveZa.Common.IoC;
 using FenveZa.Common.Utils.General;
 using FenveZa.Core;
 using FenveZa.Core.Data;
@@ -13,7 +12,6 @@ using FenveZa.JetBrains.Annotations;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.Services.Devices;
-using FenveZa.Services.Devices.Contracts.Parameters;
 using FenveZa.Services.Devices.Parameters;
 using FenveZa.Services.Files;
 using FenveZa.Services.Files.Filestore;
@@ -329,7 +327,7 @@ namespace FenveZa.Services.TransferManager.UI.Commands
                 // The full path is left out of the serialised content, so the saved file does not
                 // record its own location.
                 pf.ParameterSerialisationOptions |= ParameterSerialisationOptions.ExcludeFullPath;
-                pf.FileType = ParameterFileType.File;
+                pf.FileType = FenveZa.Parameters.ParameterFileType.Normal;
                 pf.Classifier = drive.Classifier;
                 pf.Mode = drive.Mode;
                 pf.Model = drive.Model;

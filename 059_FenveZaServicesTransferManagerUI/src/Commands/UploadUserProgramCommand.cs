@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using FenveZa.ActivityShell.Commands;
 using FenveZa.Devices;
 using FenveZa.Services.Devices;
-using FenveZa.Services.Services;
 using FenveZa.Services.TransferManager.UI.Strings;
 using FenveZa.Common.Utils;
 using FenveZa.Common.Utils.General;

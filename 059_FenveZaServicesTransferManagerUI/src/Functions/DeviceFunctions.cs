@@ -1,3 +1,4 @@
+using FenveZa.Common.Files;
 using FenveZa.Devices;
 
 namespace FenveZa.Services.TransferManager.UI.Functions
@@ -15,6 +16,14 @@ namespace FenveZa.Services.TransferManager.UI.Functions
         {
             var parameter = device?.Parameter(11, 67);
             return parameter != null && parameter.Value.AsUInt % 10 >= 5;
+        }
+
+        /// <summary>
+        /// Where a drive keeps its user program: the V2 program file on a drive with the ARM control board.
+        /// </summary>
+        public static string GetDriveUserProgramFilePath(IDevice device)
+        {
+            return device.IsARMProcessor() ? DeviceFilePaths.UserProgramFileV2 : DeviceFilePaths.UserProgramFile;
         }
     }
 }

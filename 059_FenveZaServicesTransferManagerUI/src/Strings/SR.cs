@@ -87,5 +87,9 @@ namespace FenveZa.Services.TransferManager.UI.Strings
         internal static string TransferState_Validating => ResourceManager.GetString("TransferState_Validating", Culture);
         internal static string UnnamedDrive => ResourceManager.GetString("UnnamedDrive", Culture);
         internal static string UploadUserProgramCmdText => ResourceManager.GetString("UploadUserProgramCmdText", Culture);
+        internal static string NoUserProgram => ResourceManager.GetString("NoUserProgram", Culture);
+        internal static string UserProgramTitle => ResourceManager.GetString("UserProgramTitle", Culture);
+        internal static string DeleteUserProgramPrompt => ResourceManager.GetString("DeleteUserProgramPrompt", Culture);
+        internal static string DeleteUserProgramFailed => ResourceManager.GetString("DeleteUserProgramFailed", Culture);
     }
 }

@@ -201,6 +201,8 @@ namespace FenveZa.Parameters.Values
         AccessDenied = FailAccessDenied,
         // The status the firmware transfer's (FenveZa.Virgo.Drive.FirmwareTransfer) plain parameters
         // report on a set (value chosen).
-        Read = 0x13
+        Read = 0x13,
+        // The advanced transfer dialog (FenveZa.Services.TransferManager.UI): a job that failed on its parameter file.
+        Parameters = WriteToFileError
     }
 }
