@@ -203,6 +203,8 @@ namespace FenveZa.Parameters.Values
         // report on a set (value chosen).
         Read = 0x13,
         // The keypad tool's (FenveZa.Connect.Views.KeypadTool) name for a value written.
-        WriteOK = Ok
+        WriteOK = Ok,
+        // The advanced transfer dialog (FenveZa.Services.TransferManager.UI): a job that failed on its parameter file.
+        Parameters = WriteToFileError
     }
 }
