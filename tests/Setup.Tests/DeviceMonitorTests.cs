@@ -15,7 +15,6 @@ using FenveZa.Setup.Monitoring;
 using FenveZa.Setup.Services.Devices.Monitors;
 using FenveZa.Setup.Telemetry;
 using Moq;
-using ConnectExtensions.Tests;
 using Xunit;
 
 // Core, the telemetry provider and the device catalogue are static: the tests here set them up in turn.
@@ -27,9 +26,6 @@ namespace Setup.Tests
     // which starts each one, and follow the drive's parameters until they are removed.
     public class DeviceMonitorTests
     {
-        // Mono has no WPF: the monitors' Dock property is the WPF Dock enum.
-        static DeviceMonitorTests() => Wpf.StandIn("PresentationFramework:enum System.Windows.Controls.Dock");
-
         private sealed class Strip : MonitorCollection
         {
             public override bool Save() => true;

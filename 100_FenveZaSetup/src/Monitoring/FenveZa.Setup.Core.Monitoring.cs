@@ -215,6 +215,10 @@ namespace FenveZa.Setup.Monitoring
         Monitoring,
         Idle,
         Failed,
+        // The names the drive setup workspace's parameter strip (FenveZa.Setup.Workspaces.DriveSetup) uses for a
+        // parameter monitor's states.
+        Started = Monitoring,
+        Stopped = Idle,
     }
 
     /// <summary>
@@ -233,5 +237,9 @@ namespace FenveZa.Setup.Monitoring
         Compact = -1,
         Default = 0,
         Large = 1,
+        /// <summary>
+        /// Shown as its text alone (the drive setup workspace's nameplate monitor).
+        /// </summary>
+        TextOnly = 2,
     }
 }
