@@ -68,6 +68,9 @@ namespace FenveZa.Scope
                 case SeriesOperator.Divide:
                     calculatedY = L / R;
                     break;
+                case SeriesOperator.Copy:
+                    calculatedY = L;
+                    break;
             }
             // Infinity and NaN, for example from dividing by a zero right value, are plotted as 0
             // rather than left in the output.

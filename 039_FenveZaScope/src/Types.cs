@@ -100,5 +100,11 @@ namespace FenveZa.Scope
         Multiply,
         [Description("DivideOperator")]
         Divide,
+        // The drive setup workspace's performance tuning scope (FenveZa.Setup.Workspaces.DriveSetup) gives its
+        // channels Copy (the left trace as it is) and its unused math channels None (no trace).
+        [Description("CopyOperator")]
+        Copy,
+        [Description("NoneOperator")]
+        None,
     }
 }

@@ -371,5 +371,41 @@ namespace FenveZa.Setup.Controls.Scope.Properties {
                 return ResourceManager.GetString("Uncompressed", resourceCulture);
             }
         }
+        
+        public static string TuningSpeedLoopModel_Caption {
+            get {
+                return ResourceManager.GetString("TuningSpeedLoopModel_Caption", resourceCulture);
+            }
+        }
+        
+        public static string TuningSpeedLoopModel_NoBandwidthSetup {
+            get {
+                return ResourceManager.GetString("TuningSpeedLoopModel_NoBandwidthSetup", resourceCulture);
+            }
+        }
+        
+        public static string TuningSpeedLoopModel_NoMotorInertia {
+            get {
+                return ResourceManager.GetString("TuningSpeedLoopModel_NoMotorInertia", resourceCulture);
+            }
+        }
+        
+        public static string TuningBandwithBlockedResolver_Title {
+            get {
+                return ResourceManager.GetString("TuningBandwithBlockedResolver_Title", resourceCulture);
+            }
+        }
+        
+        public static string TuningBandwithBlockedResolver_MeasureInertia {
+            get {
+                return ResourceManager.GetString("TuningBandwithBlockedResolver_MeasureInertia", resourceCulture);
+            }
+        }
+        
+        public static string TuningBandwithBlockedResolver_Close {
+            get {
+                return ResourceManager.GetString("TuningBandwithBlockedResolver_Close", resourceCulture);
+            }
+        }
     }
 }
