@@ -162,5 +162,17 @@ namespace FenveZa.Setup.Controls.Devices
         {
             Device = null;
         }
+
+        /// <summary>
+        /// The nearest ancestor of the element, in the visual tree (else the logical tree), of type T; null when none.
+        /// </summary>
+        protected static T FindParent<T>(DependencyObject child) where T : DependencyObject
+        {
+            DependencyObject parent = child is System.Windows.Media.Visual ? System.Windows.Media.VisualTreeHelper.GetParent(child) : null;
+            parent = parent ?? LogicalTreeHelper.GetParent(child);
+            if (parent == null)
+                return null;
+            return parent as T ?? FindParent<T>(parent);
+        }
     }
 }

@@ -34,7 +34,13 @@ public partial class AutoTuneControl : DeviceControlBase
         RFC_A_FEEDBACK,
         RFC_S_FEEDBACK,
         RFC_S_SENSORLESS,
-        RFC_A_SENSORLESS
+        RFC_A_SENSORLESS,
+        // The names the drive setup workspace's auto-tune tool (FenveZa.Setup.Workspaces.DriveSetup) passes; Initialise
+        // works the setup type out from the device whatever it is given.
+        DS_AUTOTUNE_SERVO = RFC_S_FEEDBACK,
+        DS_AUTOTUNE_SPINDLE = RFC_A_FEEDBACK,
+        DS_AUTOTUNE_LINEAR = RFC_S_FEEDBACK,
+        DS_AUTOTUNE_UNINITIALISED = NOT_SPECIFIED
     }
 
     private const int Inhibit = 0;

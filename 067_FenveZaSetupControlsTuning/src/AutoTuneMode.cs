@@ -10,6 +10,8 @@ namespace FenveZa.Setup.Controls.Tuning
         /// </summary>
         None,
         Standard,
-        Inertia
+        Inertia,
+        // The name the drive setup workspace's auto-tune tool (FenveZa.Setup.Workspaces.DriveSetup) uses.
+        AutoTune = Standard
     }
 }

@@ -16,7 +16,8 @@ namespace SetupControls.Tests
         // Root tools come from the drive setup factories the drive supports, in tool order (maintenance is never
         // supported, the onboard node needs an internal slot); each node's children from the factories parented on
         // its guid. Solutions shows only with a solution for the product (none for family 5); Options only when a
-        // slot holds a module, whose node then lists the option's dashboard. Backup mode (4) hides limits and download.
+        // slot holds a module, whose node then lists the option's dashboard; the diagnostics node lists the onboard
+        // scope. Backup mode (4) hides limits, download, auto-tune and performance tuning.
         [Fact]
         public async Task ToolTree_ListsSupportedTools_UnderTheirParents()
         {
@@ -25,16 +26,21 @@ namespace SetupControls.Tests
             device.Mode = new Mode("RFC-A", 2); // the sample data lists no modes; a project drive always has one
             var drive = new Mock<IWorkspaceDrive>();
             drive.Setup(d => d.Device).Returns(device);
+            drive.Setup(d => d.DeviceDataFolder).Returns(System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid().ToString()));
             var tools = new ToolCollection(drive.Object);
             tools.PopulateTools<IDriveSetupToolFactory>();
             string[] Names(System.Collections.Generic.IEnumerable<IToolInfo> infos) => infos.Select(t => t.GetType().Name).ToArray();
 
-            Assert.Equal(new[] { "SetupToolInfo", "OptionsToolInfo`1", "SolutionsToolInfo", "TerminalToolInfo" }, Names(tools));
+            Assert.Equal(new[] { "SetupToolInfo", "OptionsToolInfo`1", "SolutionsToolInfo", "WorkspaceScopeToolInfo", "TerminalToolInfo", "DiagnosticsToolInfo" }, Names(tools));
             var setup = tools[0];
-            Assert.Equal(new[] { "DriveConfigurationToolInfo", "ReferencesToolInfo", "LimitsToolInfo", "DownloadToolInfo", "FinaliseToolInfo" }, Names(setup.Children));
+            Assert.Equal(new[] { "DriveConfigurationToolInfo", "ReferencesToolInfo", "LimitsToolInfo", "DownloadToolInfo", "DriveSetupAutotuneToolInfo",
+                "DriveSetupMotorLoadInertiaToolInfo", "PerformanceTuningToolInfo", "FinaliseToolInfo" }, Names(setup.Children));
+            Assert.Equal(new[] { "OnboardScopeToolInfo" }, Names(tools[5].Children));
             Assert.True(setup.Children.All(c => c.Parent == setup)); // (xunit would print a tool info through its WPF content)
             Assert.Empty(tools[2].Children);
-            Assert.Equal(new[] { true, false, false, true }, tools.Select(t => t.Visible));
+            // The inertia tool needs a closed loop with feedback, performance tuning the control word override.
+            Assert.Equal(new[] { true, false, false, true, true, true }, tools.Select(t => t.Visible));
+            Assert.Equal(new[] { true, true, true, true, true, false, false, true }, setup.Children.Select(c => c.Visible));
 
             device.Slot(1).Device = provider.GetDevice(provider.GetClassifier(Products.SafetyFamily, 502));
             tools.PopulateTools<IDriveSetupToolFactory>();
@@ -44,7 +50,7 @@ namespace SetupControls.Tests
 
             device.Mode = new Mode("Backup", 4);
             drive.Raise(d => d.CheckDriveConfiguration += null, System.EventArgs.Empty);
-            Assert.Equal(new[] { true, false, false, false, true }, tools[0].Children.Select(c => c.Visible));
+            Assert.Equal(new[] { true, false, false, false, false, false, false, true }, tools[0].Children.Select(c => c.Visible));
         }
     }
 }

@@ -51,6 +51,9 @@ namespace FenveZa.Devices
         // The name the scope's device helpers (FenveZa.Setup.Controls.Scope) use for a device without communications.
         NoComms = CommsLost,
         // The scope's tuning tabs (FenveZa.Setup.Controls.Scope) rebuild their models when the device's configuration model has been updated.
-        ConfigModelUpdated = 21
+        ConfigModelUpdated = 21,
+        // The name the drive setup workspace's scope tool (FenveZa.Setup.Workspaces.DriveSetup) uses for a device whose
+        // connection is lost.
+        Disconnected = CommsLost
     }
 }

@@ -11,10 +11,14 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Views
     }
 
     /// <summary>
-    /// The drive setup's default resources, which the Connect start-up merges into the application's resources.
-    /// Their XAML is in no part and nothing in the tree looks a key up in them.
+    /// The drive setup's default resources, which the Connect start-up merges into the application's resources:
+    /// the setup controls' shared resources (FenveZa.Setup.Controls), so every window finds them.
     /// </summary>
     public class DefaultDriveSetupResources : ResourceDictionary
     {
+        public DefaultDriveSetupResources()
+        {
+            MergedDictionaries.Add(new FenveZa.Setup.Controls.Properties.DefaultControlsResources());
+        }
     }
 }

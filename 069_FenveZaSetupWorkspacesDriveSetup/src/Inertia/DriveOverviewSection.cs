@@ -116,7 +116,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Inertia
             base.CheckToolStatus();
         }
 
-        private bool InClosedLoopWithFeedback(Parameters.IParameter feedbackMode, Parameters.IParameter controlMode)
+        private bool InClosedLoopWithFeedback(FenveZa.Parameters.IParameter feedbackMode, FenveZa.Parameters.IParameter controlMode)
         {
             // Without a drive mode the tool stays hidden.
             if (WorkspaceDrive?.Device?.Mode is FenveZa.Devices.IMode m)
@@ -138,7 +138,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Inertia
                 return false;
         }
 
-        private bool IsInertiaValid(Parameters.Values.PValue? feedbackMode, Parameters.Values.PValue? controlMode)
+        private bool IsInertiaValid(FenveZa.Parameters.Values.PValue? feedbackMode, FenveZa.Parameters.Values.PValue? controlMode)
         {
             // For this classifier only control mode counts, and it must equal PMClosedLoop.
             // Otherwise any feedback mode except Sensorless or SensorlessNoMax shows the tool, and

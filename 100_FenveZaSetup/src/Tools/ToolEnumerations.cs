@@ -54,6 +54,8 @@ namespace FenveZa.Setup.Tools {
 		Panel,
 		Modal,
 		// A tool the drive setup view (FenveZa.Connect.Views.Drive.General.DriveSetup) neither opens nor closes.
-		None = 3
+		None = 3,
+		// A panel docked beside the tool that opens it (the scope's tuning panel in FenveZa.Setup.Workspaces.DriveSetup).
+		Anchorable = 4
 	}
 }

@@ -43,6 +43,14 @@ namespace FenveZa.Common.Devices
         SensorlessControl = RfcS,
         VT = OpenLoop,
         AVC1 = RfcA,
-        AVC = RfcS
+        AVC = RfcS,
+        // Names the drive setup workspace's auto-tune and inertia tools (FenveZa.Setup.Workspaces.DriveSetup) use:
+        // a spindle (induction) motor and closed loop run in RFC-A; the linear motor and the closed-loop current and
+        // UVF modes have no known mode number, so they get numbers (chosen) no drive reports.
+        Spindle = RfcA,
+        Closed = RfcA,
+        LinearMotor = 6,
+        ClosedCurrent = 7,
+        ClosedUVF = 8
     }
 }

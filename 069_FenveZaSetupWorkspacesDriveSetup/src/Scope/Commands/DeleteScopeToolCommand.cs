@@ -8,6 +8,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Scope.Commands
     using FenveZa.Setup.Resources.Common.Strings;
     using FenveZa.Setup.Tools;
     using FenveZa.Setup.Workspaces.DriveSetup.Properties;
+    using FenveZa.Setup.Workspaces.DriveSetup.Tools.Scope.Files;
 
     /// <summary>
     /// Delete the scope file.

@@ -110,6 +110,9 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Scope.Panels
 				tuningTab.OpenIntertiaAutotuneCommand = new DelegateCommand(OpenIntertiaAutotuneTool);
 			}
 
+			// Before InitializeComponent: the buttons bind these once (they raise no change notification).
+			DockCommand = new DelegateCommand(OnDock);
+			HidePanelCommand = new DelegateCommand(OnHide);
 			InitializeComponent();
 			// Set after InitializeComponent so the width applies to the created control.
 			HidePanel = hidePanel;
@@ -121,8 +124,6 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Scope.Panels
 			// the layout anyway.
 			CheckOrientation(force: true);
 
-            DockCommand = new DelegateCommand(OnDock);
-			HidePanelCommand = new DelegateCommand(OnHide);
         }
 
 		public void OpenIntertiaAutotuneTool()

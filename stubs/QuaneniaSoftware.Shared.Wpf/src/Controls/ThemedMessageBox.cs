@@ -11,6 +11,10 @@ namespace QuaneniaSoftware.Windows.Controls {
 			return MessageBox.Show(messageBoxText);
 		}
 
+		public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button) {
+			return MessageBox.Show(messageBoxText, caption, button);
+		}
+
 		public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon) {
 			return MessageBox.Show(messageBoxText, caption, button, icon);
 		}

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using FenveZa.Common.Utils.MVVM.Commands;
 using FenveZa.Parameters;
 using FenveZa.Setup.Controls.Devices;
-using FenveZa.Setup.Devices;
 using FenveZa.Setup.Monitoring;
 using FenveZa.Setup.Services.Devices.Monitors;
 

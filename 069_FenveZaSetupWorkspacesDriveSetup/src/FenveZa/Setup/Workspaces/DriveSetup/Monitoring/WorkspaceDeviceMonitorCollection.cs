@@ -1,6 +1,5 @@
 using FenveZa.Common.Devices;
 using System.Windows.Controls;
-using FenveZa.Setup.Devices;
 using FenveZa.Setup.Monitoring;
 using FenveZa.Setup.Services.Devices.Monitors;
 using FenveZa.Setup.Services.Devices.Monitors.Encoders;
@@ -14,7 +13,6 @@ using FenveZa.Setup.Tools.MVVM.DeviceManagement.Feedback;
 using FenveZa.Setup.Tools.MVVM.DeviceManagement.Feedback.Hiperface;
 using FenveZa.Setup.Tools.MVVM.DeviceManagement.Mode;
 using FenveZa.Setup.Tools.Scope;
-using FenveZa.Setup.Workspaces.DriveSetup.ViewModels;
 
 namespace FenveZa.Setup.Workspaces.DriveSetup.Monitoring
 {
