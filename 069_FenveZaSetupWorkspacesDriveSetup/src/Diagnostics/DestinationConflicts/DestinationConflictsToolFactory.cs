@@ -4,9 +4,8 @@ using FenveZa.Setup.Tools;
 namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Diagnostics.DestinationConflicts
 {
     /// <summary>
-    /// Makes the destination conflicts tool for every drive. It belongs under the diagnostics node
-    /// (ToolOrder.DiagnosticsNode); that node's factory is not in this part's tree here, so the tool stands at the root
-    /// until it is joined to it. The id is chosen.
+    /// Makes the destination conflicts tool for every drive. It stands under the diagnostics node. The id is
+    /// chosen.
     /// </summary>
     public class DestinationConflictsToolFactory : ToolFactory, IDriveSetupToolFactory
     {
@@ -16,6 +15,8 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Diagnostics.DestinationConfl
             : base(DestinationConflictsToolGuid)
         {
         }
+
+        public override Guid ParentFactoryGuid => DiagnosticsToolFactory.DiagnosticsToolGuid;
 
         public override IToolInfo CreateToolInfo(IWorkspaceDrive device)
         {

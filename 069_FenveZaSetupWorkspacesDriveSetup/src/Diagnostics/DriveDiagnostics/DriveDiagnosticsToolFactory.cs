@@ -5,8 +5,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Diagnostics.DriveDiagnostics
 {
     /// <summary>
     /// Makes the drive diagnostics tool (the Connect start-up's help handler opens it by its id) for every drive. It
-    /// belongs under the diagnostics node (ToolOrder.DiagnosticsNode); that node's factory is not in this part's
-    /// tree here, so the tool stands at the root until it is joined to it. The id is chosen.
+    /// stands under the diagnostics node. The id is chosen.
     /// </summary>
     public class DriveDiagnosticsToolFactory : ToolFactory, IDriveSetupToolFactory
     {
@@ -16,6 +15,8 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Diagnostics.DriveDiagnostics
             : base(DriveDiagnosticsToolGuid)
         {
         }
+
+        public override Guid ParentFactoryGuid => DiagnosticsToolFactory.DiagnosticsToolGuid;
 
         public override IToolInfo CreateToolInfo(IWorkspaceDrive device)
         {
