@@ -2,9 +2,13 @@ using System.Linq;
 using FenveZa.GuidedSetup.PumpAndFlow.Configuration;
 using FenveZa.GuidedSetup.PumpAndFlow.Coordinators;
 using FenveZa.GuidedSetup.PumpAndFlow.Enums;
+using FenveZa.GuidedSetup.PumpAndFlow.Initializers.ProjectInitializers;
 using FenveZa.GuidedSetup.PumpAndFlow.Ninject;
+using FenveZa.GuidedSetup.Shared.Initializers.ProjectInitializers;
 using FenveZa.GuidedSetup.Shared.Initializers.SettingsInitializers;
 using FenveZa.GuidedSetup.Shared.PageDescriptor;
+using FenveZa.Devices;
+using FenveZa.Devices.Implementation;
 using Ninject;
 using Xunit;
 
@@ -13,7 +17,7 @@ public class PumpAndFlowCoordinatorsTests
 {
     private readonly HvacSolarPumpDrive _drive = new HvacSolarPumpDrive("CmdqHandOffAutoInputMode", "CmdqControlWordWatchdogTime", "CmdqKeypadPowerupInAuto",
         "Pid1Enable", "Pid1RefInvert", "Pid1FbkInvert", "Pid1DifferentialGain", "CmdqNumberOfPumps", "CmdqSleepDetectSpeedThreshold",
-        "CmdqAssistSleepDetectSpeedThreshold", "CmdqLevelSwitchMode", "CmdqDryWellLowLoadMode");
+        "CmdqAssistSleepDetectSpeedThreshold", "CmdqLevelSwitchMode", "CmdqDryWellLowLoadMode", "CmdqPidUnitSelect");
     private readonly IKernel _kernel;
 
     public PumpAndFlowCoordinatorsTests() => _kernel = _drive.Kernel(new PumpAndFlowModules(_drive.View.Object));
@@ -107,5 +111,17 @@ public class PumpAndFlowCoordinatorsTests
         dryWell.IsDryWellDetectionRequired = 0;
         Assert.Equal(0m, _drive.Value("CmdqDryWellLowLoadMode"));
         Assert.False(dryWell.DryWellConfigurationApplicable);
+    }
+
+    [Fact]
+    public void PidDefaultUnit_OnAPumpDriveWithoutFanDefaults_IsPercent()
+    {
+        const int pumpDrive = 23;
+        _drive.Device.Setup(d => d.Classifier).Returns(new Classifier(Products.GetDeviceType(pumpDrive), Products.GetFamily(pumpDrive), Products.GetProduct(pumpDrive), 1));
+        var initializer = _kernel.GetAll<IProjectInitializer>().OfType<PidDefaultUnitProjectInitializer>().Single();
+
+        Assert.True(initializer.IsApplicable);
+        initializer.Apply();
+        Assert.Equal(74m, _drive.Value("CmdqPidUnitSelect"));
     }
 }

@@ -8,5 +8,10 @@ namespace FenveZa.GuidedSetup.Shared.Enums
         Hz50 = 1233,
 
         Hz60 = 1244,
+
+        /// <summary>
+        /// Fan defaults (code chosen: the tree gives none).
+        /// </summary>
+        Fan = 1255,
     }
 }

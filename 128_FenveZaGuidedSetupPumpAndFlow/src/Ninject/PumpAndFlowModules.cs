@@ -171,8 +171,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Ninject
 
             // Bind Initializers
             Bind<IProjectInitializer>().To<AnalogInputOutputProjectInitializer>().InSingletonScope();
-            // PidDefaultUnitProjectInitializer is left out of the build (README): its Fan default and
-            // percent unit codes are given nowhere in the tree.
+            Bind<IProjectInitializer>().To<PidDefaultUnitProjectInitializer>().InSingletonScope();
 
             Bind<ISettingsInitializer>().To<OptionModuleSettingsInitializer>().InSingletonScope();
             Bind<ISettingsInitializer>().To<PidSetupSettingsInitializer>().InSingletonScope();

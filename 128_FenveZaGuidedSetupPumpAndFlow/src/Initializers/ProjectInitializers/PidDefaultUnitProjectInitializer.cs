@@ -54,7 +54,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Initializers.ProjectInitializers
                 var productId = _driveDefaultService.PreviouslyLoadedDefaults;
                 // Fan defaults get PercentOut; every other default, including none loaded, gets
                 // Percent.
-                if (productId == DriveDefault.Fan)
+                if (productId == DriveDefaults.Fan)
                 {
                     this._unitTypeParameter.Value = (int)UserUnitValue.PercentOut;
                 }
