@@ -10,7 +10,7 @@ namespace FenveZa.Parameters
     /// A view's set of parameters. Members that are <see cref="ICachedParameter"/>s keep their
     /// edits until committed or undone.
     /// </summary>
-    public class ParameterList : ObservableCollection<IParameter>
+    public class ParameterList : ObservableCollection<IParameter>, IDeviceParameterAccessor
     {
         public ParameterList()
         {
@@ -62,5 +62,12 @@ namespace FenveZa.Parameters
                 p.Undo();
             }
         }
+
+        // The accessor view of the list (the S100 setup's motor page hands the view's list on as one).
+        public IParameter this[int menuNumber, int parameterNumber] => Parameter(menuNumber, parameterNumber);
+
+        IEnumerable<IParameter> IDeviceParameterAccessor.Parameters => this;
+
+        public IEnumerable<IParameter> ParameterSearch(string searchString) => this.Where(p => p != null && p.Name.Contains(searchString));
     }
 }

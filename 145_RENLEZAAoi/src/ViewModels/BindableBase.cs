@@ -62,8 +62,8 @@ namespace RENLEZA.Aoi.ViewModels
         protected bool SetProperty<T>(ref T storage, T value, [CallerMemberName] string propertyName = null)
             => SetProperty(ref storage, value, propertyName, null, null);
 
-        protected bool SetProperty<T>(ref T storage, T value, Action onChanged, [CallerMemberName] string propertyName = null)
-            => SetProperty(ref storage, value, propertyName, onChanged, null);
+        protected bool SetProperty<T>(ref T storage, T value, Action propertyChangedAction, [CallerMemberName] string propertyName = null)
+            => SetProperty(ref storage, value, propertyName, propertyChangedAction, null);
 
         protected bool SetProperty<T>(ref T storage, T value, Expression<Func<T>> propertyExpression, Action onChanged = null)
             => SetProperty(ref storage, value, PropertyName(propertyExpression), onChanged, null);

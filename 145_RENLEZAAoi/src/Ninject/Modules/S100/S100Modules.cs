@@ -13,6 +13,7 @@ namespace RENLEZA.Aoi.Ninject.Modules.S100
     using RENLEZA.Aoi.Repositories;
     using RENLEZA.Aoi.Services.ContentService.ApplySetup;
     using RENLEZA.Aoi.Services.ContentService.ApplySetup.S100;
+    using ApplySetupContentService = RENLEZA.Aoi.Services.ContentService.ApplySetup.S100.ApplySetupContentService;
     using RENLEZA.Aoi.Services.ContentService.MotorSetup.S100;
     using RENLEZA.Aoi.Services.ContentService.S100;
     using RENLEZA.Aoi.Services.ContextHelpService;
