@@ -15,6 +15,13 @@ namespace Commands.Tests
     {
         private static string Temp() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "commands-" + Guid.NewGuid().ToString("N"))).FullName;
 
+        // Mono takes MONO_REGISTRY_PATH once, at the process's first registry use (other tests of this assembly use the
+        // registry too): the whole assembly gets a fresh registry folder before any test runs.
+        private static readonly string Registry = Temp();
+
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void UseOwnRegistry() => Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Registry);
+
         // A program that leaves a mark beside itself when it is started.
         private static string Program(string path)
         {
@@ -30,17 +37,15 @@ namespace Commands.Tests
             return File.Exists(program + ".started");
         }
 
-        // SYPT Pro is installed when its App Paths key names an existing program (Mono keeps the registry under
-        // MONO_REGISTRY_PATH, read on first use); the answer is kept for the process.
+        // SYPT Pro is installed when its App Paths key names an existing program; the answer is kept for the process.
         [Fact]
         public void LaunchSypt_OnlyForSiAppsModulesWhenInstalled_StartsIt()
         {
-            var registry = Temp();
+            var registry = Registry;
             var key = Path.Combine(registry, "LocalMachine", "software", "microsoft", "windows", "currentversion", "app paths", "s2.exe");
             Directory.CreateDirectory(key);
             var sypt = Path.Combine(registry, "S2.exe");
             File.WriteAllText(Path.Combine(key, "values.xml"), "<values><value name=\"\" type=\"string\">" + sypt + "</value></values>");
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registry);
             var launch = Shell.Command<LaunchSYPTProCommand>(Shell.Compose(typeof(LaunchSYPTProCommand)));
             var siApps = Shell.Device<IOption>(65840);
             var slot = new Mock<ISlot>();

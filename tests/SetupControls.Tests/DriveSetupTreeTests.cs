@@ -44,8 +44,8 @@ namespace SetupControls.Tests
 
             device.Slot(1).Device = provider.GetDevice(provider.GetClassifier(Products.SafetyFamily, 502));
             tools.PopulateTools<IDriveSetupToolFactory>();
-            var slot = tools[3].Children.Single();
-            Assert.True(tools[3].Visible && slot.Visible);
+            var slot = tools[1].Children.Single();
+            Assert.True(tools[1].Visible && slot.Visible);
             Assert.Equal(new[] { "DefaultOptionDashboardToolInfo" }, Names(slot.Children));
 
             device.Mode = new Mode("Backup", 4);
