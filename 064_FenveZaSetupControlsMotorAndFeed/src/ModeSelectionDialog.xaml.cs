@@ -115,11 +115,11 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
             //can't switch mode outside of WDTS.
             if (_device.ValueProvider is IParameterFile paramFile)
             {
-                adsWarning.Visibility = paramFile.CommsAddress.Protocol == Protocol.ADSCommunication ? Visibility.Visible : Visibility.Collapsed;
+                adsWarning.Visibility = paramFile.CommsAddress.Protocol == Protocol.TwinCATADS ? Visibility.Visible : Visibility.Collapsed;
             }
             else if (_device.ValueProvider is IConnection connection)
             {
-                adsWarning.Visibility = connection.Settings.Protocol == Protocol.ADSCommunication ? Visibility.Visible : Visibility.Collapsed;
+                adsWarning.Visibility = connection.Settings.Protocol == Protocol.TwinCATADS ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 

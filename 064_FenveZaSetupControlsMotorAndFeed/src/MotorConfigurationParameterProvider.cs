@@ -1,6 +1,7 @@
 using FenveZa.Common.Logging.Utilities;
 using FenveZa.Devices;
 using FenveZa.DeviceSupport.Mechanical;
+using FenveZa.Common.Devices;
 using FenveZa.Mechanical;
 using FenveZa.Mechanical.Motors;
 using FenveZa.Mechanical.Motors.Custom;
@@ -57,7 +58,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
             {
                 // NotSpecified is ignored, so the previous type, alias and parameters stay in
                 // place.
-                if (value != MechanicalDeviceType.NotSpecified)
+                if (value != MechanicalDeviceType.None)
                 {
                     // Parameters are cleared before the alias changes so none tracked for the old
                     // motor type survive.
@@ -81,7 +82,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
             }
         }
 
-        public bool IsPmServo => MotorType == MechanicalDeviceType.PermanentMagnetServo;
+        public bool IsPmServo => MotorType == MechanicalDeviceType.PMServoMotors;
 
         protected string[] CoreMotorParameterNames { get; } = { "RatedVoltage", "RatedCurrent", "NumberOfMotorPoles", "RatedFrequency" };
 
@@ -105,15 +106,15 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
             }
             else if (!_servoTypes.Contains(MotorType))
             {
-                MotorType = MechanicalDeviceType.PermanentMagnetServo;
+                MotorType = MechanicalDeviceType.PMServoMotors;
             }
         }
 
         private static readonly List<MechanicalDeviceType> _servoTypes = new List<MechanicalDeviceType>()
             {
-                MechanicalDeviceType.PermanentMagnetServo,
-                MechanicalDeviceType.PermanentMagnetProcess,
-                MechanicalDeviceType.PermanentMagnetHybrid
+                MechanicalDeviceType.PMServoMotors,
+                MechanicalDeviceType.PMProcessMotors,
+                MechanicalDeviceType.HybridProcessMotors
             };
 
         /// <summary>
@@ -158,12 +159,12 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
             // GetParameters.
             mechDeviceBuilder.Items.Add
                 (
-                Controls.MotorAndFeedback.Models.PositionInterfaceModel.MotorFeedbackSourceKey,
+                Models.PositionInterfaceModel.MotorFeedbackSourceKey,
                 MechanicalDeviceItem.CreateStringItem
                 (
-                    Controls.MotorAndFeedback.Models.PositionInterfaceModel.MotorFeedbackSourceKey,
-                    Controls.MotorAndFeedback.Models.PositionInterfaceModel.MotorFeedbackSourceKey,
-                    Enum.GetName(typeof(FeedbackSource), feedbackSourceEnum)
+                    Models.PositionInterfaceModel.MotorFeedbackSourceKey,
+                    Models.PositionInterfaceModel.MotorFeedbackSourceKey,
+                    System.Enum.GetName(typeof(FeedbackSource), feedbackSourceEnum)
                     )
                 );
             

@@ -103,7 +103,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
             if (Device == null) return;
             
             // Both sides are cast to int so the comparison works on the underlying values.
-            _interfaceModel = (((int)thermistorType == (int)ThermistorInterfaceType.Off))
+            _interfaceModel = (((int)thermistorType == (int)ThermistorInterfaceType.None))
                 ? _configModel.SelectDefaultInterface((FenveZa.Common.Devices.DriveModes)(int)Device.Mode.Value)
                 : _configModel.SelectInterfaceFromType(thermistorType);
 
@@ -265,7 +265,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
 
             // if the nameplate is being loaded
             // don't modify parameters
-            if (WorkspaceDrive.NameplateManager.State == Nameplate.NameplateState.Loading)
+            if (WorkspaceDrive.NameplateManager.State == Nameplate.NameplateState.Busy)
             {
                 return;
             }
@@ -274,7 +274,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
             // don't modify parameters
             if (WorkspaceDrive.NameplateManager.Nameplate != null &&
                 WorkspaceDrive.NameplateManager.NameplateContainsParameter(parameter) &&
-                WorkspaceDrive.NameplateManager.State == Nameplate.NameplateState.Ignored)
+                WorkspaceDrive.NameplateManager.State == Nameplate.NameplateState.Cancelled)
                 return;
 
             // set the parameter to the value

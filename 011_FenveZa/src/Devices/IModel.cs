@@ -19,5 +19,10 @@ namespace FenveZa.Devices
         string NDDriveRatedCurrentA { get; }
 
         string FullScaleCurrentKc { get; }
+
+        /// <summary>
+        /// The base rated current in tenths of an ampere.
+        /// </summary>
+        int RatedCurrentX10 { get; }
     }
 }

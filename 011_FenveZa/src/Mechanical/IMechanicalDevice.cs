@@ -20,5 +20,10 @@ namespace FenveZa.Mechanical
         bool IsCustom { get; }
 
         IEnumerable<IParameter> GetEntryParameters(IDeviceParameterAccessor source);
+
+        /// <summary>
+        /// True for an entry built here and not yet in a database.
+        /// </summary>
+        bool IsNew { get; }
     }
 }

@@ -87,6 +87,22 @@ namespace FenveZa.Mechanical
 		/// All encoders for all motors. Derived set.
 		/// </summary>
 		[Description("All Feedback")]
-		AllFeedback = PositionFeedback | TempFeedback
+		AllFeedback = PositionFeedback | TempFeedback,
+
+		// Motor types of the motor and feedback setup (064, 072) that no type above stands for; bits chosen.
+		[Description("Lead Screw")]
+		LeadScrewMotor = 1 << 9,
+
+		[Description("Linear Actuator")]
+		LinearActuatorMotor = 1 << 10,
+
+		[Description("Stepper")]
+		Stepper = 1 << 11,
+
+		[Description("Switched Reluctance")]
+		SrMotor = 1 << 12,
+
+		[Description("Brushless DC")]
+		BLDC = 1 << 13
 	}
 }

@@ -62,5 +62,62 @@ namespace FenveZa.Parameters
                 p.Undo();
             }
         }
+
+        private readonly object _monitoringUser;
+        private bool _monitoring;
+
+        /// <summary>
+        /// An empty list of the device's parameters whose members are monitored for <paramref name="user"/>
+        /// while <see cref="Monitoring"/> is on (the motor and feedback setup's encoder lists).
+        /// </summary>
+        public ParameterList(object user, IDevice device)
+        {
+            _monitoringUser = user;
+        }
+
+        /// <summary>
+        /// Turns monitoring of every member, and of members added later, on or off for the list's user.
+        /// </summary>
+        public bool Monitoring
+        {
+            get => _monitoring;
+            set
+            {
+                _monitoring = value;
+                foreach (var p in this.Where(p => p != null))
+                {
+                    p.SetMonitoring(_monitoringUser ?? this, value);
+                }
+            }
+        }
+
+        public void AddRange(IEnumerable<IParameter> parameters)
+        {
+            foreach (var p in parameters)
+            {
+                Add(p);
+            }
+        }
+
+        protected override void InsertItem(int index, IParameter item)
+        {
+            base.InsertItem(index, item);
+            if (_monitoring)
+            {
+                item?.SetMonitoring(_monitoringUser ?? this, true);
+            }
+        }
+
+        protected override void ClearItems()
+        {
+            if (_monitoring)
+            {
+                foreach (var p in this.Where(p => p != null))
+                {
+                    p.SetMonitoring(_monitoringUser ?? this, false);
+                }
+            }
+            base.ClearItems();
+        }
     }
 }

@@ -32,7 +32,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
         return new List<EncoderType>
         {
           EncoderType.Resolver,
-          EncoderType.CommutationOnly
+          EncoderType.CommOnly
         };
       }
     }
@@ -685,9 +685,22 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
     {
       get
       {
-        return Enum.GetValues(typeof(EncoderType)).Cast<EncoderType>();
+        return System.Enum.GetValues(typeof(EncoderType)).Cast<EncoderType>();
       }
     }
+
+    // The encoder types whose wire-break and phase-error detection can be switched are given nowhere: the
+    // incremental (AB/FD/FR), SinCos and resolver types for wire break, the SinCos types for phase error (chosen).
+    private static IEnumerable<EncoderType> WireBreakDetectTypes => new List<EncoderType>
+    {
+      EncoderType.Ab, EncoderType.Fd, EncoderType.Fr, EncoderType.AbServo, EncoderType.FdServo, EncoderType.FrServo,
+      EncoderType.SinCos, EncoderType.Resolver
+    };
+
+    private static IEnumerable<EncoderType> PhaseErrorDetectTypes => new List<EncoderType>
+    {
+      EncoderType.SinCos, EncoderType.ScHiper, EncoderType.ScEnDat, EncoderType.Scssi, EncoderType.ScServo, EncoderType.Scsc, EncoderType.ScBiSs
+    };
 
     private static IEnumerable<EncoderType> SsiPowerSupplyAlarmBitMonitorTypes
     {
@@ -696,7 +709,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
         return new List<EncoderType>
         {
           EncoderType.Ssi,
-          EncoderType.SinCosSsi,
+          EncoderType.Scssi,
           EncoderType.SsiExtended
         };
       }
@@ -728,7 +741,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
       {
         return new List<EncoderType>
         {
-          EncoderType.SinCosSinCos
+          EncoderType.Scsc
         };
       }
     }
@@ -739,7 +752,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
       {
         return new List<EncoderType>
         {
-          EncoderType.SinCosSinCos
+          EncoderType.Scsc
         };
       }
     }
@@ -774,7 +787,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
 
     private static EncoderType GetEncoderType(string value)
     {
-      foreach (EncoderType type in Enum.GetValues(typeof(EncoderType)))
+      foreach (EncoderType type in System.Enum.GetValues(typeof(EncoderType)))
       {
         // The caption is compared with both the member name and its description, so either form
         // selects the encoder type.

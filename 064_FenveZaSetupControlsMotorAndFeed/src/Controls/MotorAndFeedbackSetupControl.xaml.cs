@@ -549,7 +549,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
                 motorHeader = nameplateHeader ? $"{manufacturer} {model} ({vendorCode})"
                         : Properties.Resources.ElectronicNameplateHeader;
                 // A trailing asterisk marks a nameplate whose drive sync state is Fixable.
-                if (NameplateManager.DriveSync == DriveSyncState.Fixable)
+                if (NameplateManager.DriveSync == DriveSyncState.Mismatch)
                 {
                     motorHeader += " *";
                 }
@@ -765,7 +765,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
                 var motor = CreateMotor(UserMotorType, string.Empty, string.Empty);
                 if (motor != null)
                 {
-                    var customMotorModel = new MotorViewModel(motor, commandRemoveFromDbase: null, commandSelect: null, 0, string.Empty, string.Empty, string.Empty, string.Empty);
+                    var customMotorModel = new MotorViewModel(motor, addCommand: null, removeCommand: null, 0, string.Empty, string.Empty, string.Empty, string.Empty);
                     setting = new MotorSetting(_placeholderMotorNameplate, customMotorModel.Entity, motor.Type);
                 }
             }
@@ -1320,5 +1320,15 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
             base.OnControlUnfocused();
         }
         #endregion Model/Device
+        /// <summary>
+        /// Sets a backing field and raises PropertyChanged when the value changed.
+        /// </summary>
+        protected bool SetField<T>(ref T field, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+        {
+            if (System.Collections.Generic.EqualityComparer<T>.Default.Equals(field, value)) return false;
+            field = value;
+            OnPropertyChanged(propertyName);
+            return true;
+        }
     }
 }

@@ -49,9 +49,9 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
         private readonly Dictionary<MechanicalDeviceType, string> _supportedMotorTypes = new Dictionary<MechanicalDeviceType, string>
         {
                 { MechanicalDeviceType.AsynchronousMotors, Properties.Resources.AsynchronousLabel },
-                { MechanicalDeviceType.HybridProcess, Properties.Resources.HybridProcessLabel },
-                { MechanicalDeviceType.PMProcess, Properties.Resources.PMProcessLabel },
-                { MechanicalDeviceType.PMServo, Properties.Resources.PMServoLabel }
+                { MechanicalDeviceType.HybridProcessMotors, Properties.Resources.HybridProcessLabel },
+                { MechanicalDeviceType.PMProcessMotors, Properties.Resources.PMProcessLabel },
+                { MechanicalDeviceType.PMServoMotors, Properties.Resources.PMServoLabel }
         };
 
         public MotorConfigurationControl()
@@ -118,8 +118,8 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
                 ControlModeHelpIdentifier = $"Pr-{drive.Classifier.Family.ToString().Replace(" ", "")}ControlMode";
                 // Only this drive family in this mode locks the selector; otherwise it stays
                 // editable even after an earlier lock.
-                if (DriveProductGroupAdvice.IsCommanderDrive(drive.Classifier) && drive.Mode.Value == (int)DriveMode.RegulatedOutput) {
-                    if (SelectedMotorType == MechanicalDeviceType.PMServo || SelectedMotorType == MechanicalDeviceType.PMProcess) {
+                if (DriveProductGroupAdvice.IsCommanderDrive(drive.Classifier) && drive.Mode.Value == (int)DriveModes.RegulatedOutput) {
+                    if (SelectedMotorType == MechanicalDeviceType.PMServoMotors || SelectedMotorType == MechanicalDeviceType.PMProcessMotors) {
                         ControlModePar.Value = _pMClosedLoopSelection;
                         editable = false;
                     }
@@ -196,7 +196,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
                 {
                     return new Dictionary<MechanicalDeviceType, string>
                     {
-                        {MechanicalDeviceType.NotSelected, ""}
+                        {MechanicalDeviceType.None, ""}
                     };
                 }
 
@@ -220,7 +220,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
         {
             // The selection lives on the provider, not on this control; with no provider it reads
             // NotSelected and writes are dropped.
-            get { return ParameterProvider?.MotorType ?? MechanicalDeviceType.NotSelected; }
+            get { return ParameterProvider?.MotorType ?? MechanicalDeviceType.None; }
 
             set
             {
@@ -404,6 +404,16 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
             _cachedMotorType = SelectedMotorType;
             await OnDeviceChanged(Device, Device);
             await base.OnDriveModeChanged();
+        }
+        /// <summary>
+        /// Sets a backing field and raises PropertyChanged when the value changed.
+        /// </summary>
+        protected bool SetField<T>(ref T field, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+        {
+            if (System.Collections.Generic.EqualityComparer<T>.Default.Equals(field, value)) return false;
+            field = value;
+            OnPropertyChanged(propertyName);
+            return true;
         }
     }
 }

@@ -10,7 +10,6 @@ using QuaneniaSoftware.Windows.Controls.Ribbon.Controls;
 using FenveZa.DeviceSupport;
 using FenveZa.Mechanical;
 using FenveZa.Mechanical.Motors;
-using FenveZa.Mechanical.Providers;
 
 namespace FenveZa.Setup.Controls.MotorAndFeedback.Dialogs
 {
@@ -62,8 +61,8 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Dialogs
             // Lead screw and linear actuator motors count as compatible, so each type also matches
             // the other. Any other type maps to itself, and the filter then keeps only that one
             // type.
-            MechanicalDeviceType additionalMotorType = selectedMotorType == MechanicalDeviceType.LeadScrewMotor ?  MechanicalDeviceType.LinearActuatorMotor : MechanicalDeviceType.Undefined;
-            if (additionalMotorType == MechanicalDeviceType.Undefined)
+            MechanicalDeviceType additionalMotorType = selectedMotorType == MechanicalDeviceType.LeadScrewMotor ?  MechanicalDeviceType.LinearActuatorMotor : MechanicalDeviceType.None;
+            if (additionalMotorType == MechanicalDeviceType.None)
                 additionalMotorType = selectedMotorType == MechanicalDeviceType.LinearActuatorMotor ? MechanicalDeviceType.LeadScrewMotor : selectedMotorType;
             AllCustomMotors = AllCustomMotors.Where(m => m.Type == selectedMotorType || m.Type == additionalMotorType);
         }

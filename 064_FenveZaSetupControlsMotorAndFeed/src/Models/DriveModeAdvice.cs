@@ -17,8 +17,8 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Models
         /// Array of motor types to check to see if the Drive is an elevator drive
         /// </summary>
         static readonly MechanicalDeviceType[] ElevatorMotorTypes = new[] {
-            MechanicalDeviceType.SynchnousProcessMotor,
-            MechanicalDeviceType.PermanetMagnetServo,
+            MechanicalDeviceType.PMProcessMotors,
+            MechanicalDeviceType.PMServoMotors,
         };
 
         /// <summary>
@@ -26,22 +26,22 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Models
         /// </summary>
         static readonly Dictionary<DriveModes, MechanicalDeviceType[]> ModeMotorCompatibilityMap = new Dictionary<DriveModes, MechanicalDeviceType[]> {
             { DriveModes.OpenLoop, new[] {
-                MechanicalDeviceType.AsynchronousMotor, 
-                MechanicalDeviceType.InductionProcessMotor,
-                MechanicalDeviceType.SynchnousProcessMotor,
-                MechanicalDeviceType.PermanetMagnetServo }},
+                MechanicalDeviceType.AsynchronousMotors, 
+                MechanicalDeviceType.AsynchronousMotors,
+                MechanicalDeviceType.PMProcessMotors,
+                MechanicalDeviceType.PMServoMotors }},
             { DriveModes.RfcA, new[] {
-                MechanicalDeviceType.AsynchronousMotor,
-                MechanicalDeviceType.InductionProcessMotor,
-                MechanicalDeviceType.SynchnousProcessMotor }},
+                MechanicalDeviceType.AsynchronousMotors,
+                MechanicalDeviceType.AsynchronousMotors,
+                MechanicalDeviceType.PMProcessMotors }},
             { DriveModes.RfcS, new[] {
-                MechanicalDeviceType.SynchnousProcessMotor,
-                MechanicalDeviceType.PermanetMagnetServo }},
+                MechanicalDeviceType.PMProcessMotors,
+                MechanicalDeviceType.PMServoMotors }},
             { DriveModes.ClosedLoop, new[] {
-                MechanicalDeviceType.AsynchronousMotor,
-                MechanicalDeviceType.InductionProcessMotor,
-                MechanicalDeviceType.SynchnousProcessMotor,
-                MechanicalDeviceType.HybridProcessMotor }},
+                MechanicalDeviceType.AsynchronousMotors,
+                MechanicalDeviceType.AsynchronousMotors,
+                MechanicalDeviceType.PMProcessMotors,
+                MechanicalDeviceType.HybridProcessMotors }},
             { DriveModes.CTFlux, new MechanicalDeviceType[0] },
         };
 
@@ -110,7 +110,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Models
             { return null; }
             // Unknown motor type gives an empty list, unlike an incompatible type which gives a
             // list holding Unknown.
-            if (motorType == MechanicalDeviceType.Unknown)
+            if (motorType == MechanicalDeviceType.None)
             {
                 return new List<DriveModes>();
             }

@@ -224,7 +224,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Models
 
                         // IndexToType can return a value outside EncoderType; such a value is
                         // rejected rather than assigned.
-                        if (Enum.IsDefined(typeof(EncoderType), encoderType))
+                        if (System.Enum.IsDefined(typeof(EncoderType), encoderType))
                             encoder.EncoderType = encoderType;
                         else
                             Log.Error($"Failed to write property (EncoderType) on backup write");
@@ -298,7 +298,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Models
             if (GetEncoderType(EncoderTypeParameter.MnemonicCaption) == EncoderType.Unsupported)
                 return null;
 
-            var encDevice = (CustomEncoderMotorFeedback) new MechanicalDeviceBuilder(MechanicalDeviceType.Custom, true)
+            var encDevice = (CustomEncoderMotorFeedback) new MechanicalDeviceBuilder(MechanicalDeviceType.PositionFeedback, true)
             {
                 Manufacturer = customDeviceName,
                 Model        = Guid.NewGuid().ToString()
@@ -368,7 +368,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Models
 
         private static EncoderType GetEncoderType(string value)
         {
-            foreach (EncoderType encType in Enum.GetValues(typeof(EncoderType)))
+            foreach (EncoderType encType in System.Enum.GetValues(typeof(EncoderType)))
             {
                 // Matches either the enum name or its description attribute; the first match in
                 // declaration order wins.

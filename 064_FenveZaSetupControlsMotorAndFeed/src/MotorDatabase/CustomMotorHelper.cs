@@ -23,16 +23,16 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.MotorDatabase
 
             switch (motorType)
             {
-                case MechanicalDeviceType.AsynchronousMotor:
+                case MechanicalDeviceType.AsynchronousMotors:
                     motorTypeString = Properties.Resources.AsynchronousLabel;
                     break;
-                case MechanicalDeviceType.PermanentMagnetMotor:
+                case MechanicalDeviceType.PMProcessMotors:
                     motorTypeString = Properties.Resources.PMProcessLabel;
                     break;
-                case MechanicalDeviceType.PermanetMagnetServo:
+                case MechanicalDeviceType.PMServoMotors:
                     motorTypeString = Properties.Resources.PMServoLabel;
                     break;
-                case MechanicalDeviceType.HybridProcessMotor:
+                case MechanicalDeviceType.HybridProcessMotors:
                     motorTypeString = Properties.Resources.HybridProcessLabel;
                     break;
                 default:

@@ -214,15 +214,15 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Parameters
             {
                 case (EncoderType.EnDat21):
                 case (EncoderType.EnDat22):
-                case (EncoderType.Endat):
-                case (EncoderType.Squarewave):
+                case (EncoderType.EnDat):
+                case (EncoderType.Ab):
                 case (EncoderType.SquarewaveOneLsDirection):
                 case (EncoderType.Sincos1Vpk):
                 case (EncoderType.SsiGrayAbsolute):
-                case (EncoderType.Sincos):
+                case (EncoderType.SinCos):
                 case (EncoderType.Sincos1VpkPps):
                 case (EncoderType.BISS_C_ELEC):
-                case (EncoderType.BISS_C):
+                case (EncoderType.BiSs):
                 case (EncoderType.SsiGrayIncremental):
                 case (EncoderType.Resolver):
                 case (EncoderType.ResolverSW):
@@ -245,7 +245,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Parameters
                     break;
 
                 // The Hiperface types add CalculationTime to the shared base.
-                case (EncoderType.Hiperface):
+                case (EncoderType.ScHiper):
                 case (EncoderType.CdHiperface):
                     parameterNames = new List<string>()
                     {
@@ -305,8 +305,8 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Parameters
             {
                 case (EncoderType.EnDat21):
                 case (EncoderType.EnDat22):
-                case (EncoderType.Endat):
-                case (EncoderType.Squarewave):
+                case (EncoderType.EnDat):
+                case (EncoderType.Ab):
                 case (EncoderType.SquarewaveOneLsDirection):
                 case (EncoderType.Sincos1Vpk):
                     // Encoder Types that DON'T have a resolver marker mode parameter
@@ -327,7 +327,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Parameters
                         : new List<string>() { RotaryLinesPerRev, RotaryTurnsBits });
                     break;
 
-                case (EncoderType.Sincos):
+                case (EncoderType.SinCos):
                     // Sincos type with auto configuration and both linear pitch parameters
                     parameterNames.AddRange(new List<string>() { SupplyVoltage, AutoConfigSelect });
                     parameterNames.AddRange(isLinear
@@ -348,7 +348,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Parameters
                     parameterNames.Add(CommsBaudRate);
                     break;
 
-                case (EncoderType.Hiperface):
+                case (EncoderType.ScHiper):
                 case (EncoderType.CdHiperface):
                     // Encoder Types that have auto configuration parameter but don't have lines per rev parameter
                     parameterNames.AddRange(new List<string>() { SupplyVoltage, AutoConfigSelect });
@@ -361,7 +361,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Parameters
                     parameterNames.Add(CommsBaudRate);
                     break;
 
-                case (EncoderType.BISS_C):
+                case (EncoderType.BiSs):
                     // Encoder types that don't have auto configuration parameter but do have ssi bin and ssi incremental parameters
                     parameterNames.Add(SupplyVoltage);
                     parameterNames.AddRange(isLinear

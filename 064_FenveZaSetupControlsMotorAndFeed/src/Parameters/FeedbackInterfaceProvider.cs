@@ -1,3 +1,4 @@
+using FenveZa.Mechanical.Feedback;
 using QuaneniaSoftware.Windows.Extensions;
 using FenveZa.Devices;
 using FenveZa.Setup.Controls.MotorAndFeedback.Helpers;
@@ -146,7 +147,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Parameters
                 }
                 // With no encoder type selected, only the encoder type parameter is offered and
                 // the basic and advanced lists stay empty.
-                if (_interface.SelectedEncoderType != FeedbackSource.None)
+                if (_interface.SelectedEncoderType != EncoderType.None)
                 {
                     AutoConfigSelectParameter = GetTrackedParameter(_interface.AutoConfigurationParameter);
                     if (AutoConfigSelectParameter?.BaseParameter is not null)

@@ -21,11 +21,11 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Parameters
                 case MechanicalDeviceType.AsynchronousMotors:
                     return new AsynchronousMotorAlias(drive);
                 // Synchronous reluctance motors use the hybrid parameter set.
-                case MechanicalDeviceType.SynchronousReluctant:
+                case MechanicalDeviceType.HybridProcessMotors:
                     return new HybridMotorAlias(drive);
-                case MechanicalDeviceType.PermanentMagnetProcess:
+                case MechanicalDeviceType.PMProcessMotors:
                     return new PermanentMagnetProcessMotorAlias(drive);
-                case MechanicalDeviceType.PermanentMagnetServo:
+                case MechanicalDeviceType.PMServoMotors:
                     return new PermanentMagnetServoMotorAlias(drive);
                 // Any type not listed gets the generic alias instead of failing.
                 default:

@@ -18,6 +18,9 @@ using FenveZa.Setup.ViewModels;
 
 namespace FenveZa.Setup.Controls.MotorAndFeedback.ViewModels
 {
+	// The part's own strings, not the FenveZa.Setup.Resources namespace that 'Resources' would find first.
+	using Resources = FenveZa.Setup.Controls.MotorAndFeedback.Properties.Resources;
+
 	/// <summary>
 	/// Base for searching, picking, saving and removing mechanical device entries of one view model
 	/// type. Stock and Custom are kept as opposites; Manual means neither is set.

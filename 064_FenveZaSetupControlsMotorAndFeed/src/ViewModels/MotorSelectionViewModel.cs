@@ -204,7 +204,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.ViewModels
                         // motor can still match there.
                         customMotors.Add(motorModel);
                     }
-                    else if (!motor.Type.Equals(MechanicalDeviceType.ServoMotor))
+                    else if (!motor.Type.Equals(MechanicalDeviceType.PMServoMotors))
                     {
                         // Servo motors are left out of the pool because the servo filter below
                         // returns them, and including them here would list them twice.
@@ -225,7 +225,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.ViewModels
             }
 
             // Use the pattern to search for PM motors
-            var pmMatches = MotorTypeIsSuitableForDrive(MechanicalDeviceType.ServoMotor) 
+            var pmMatches = MotorTypeIsSuitableForDrive(MechanicalDeviceType.PMServoMotors) 
                 ? PMServoFilter.SearchByNameplateOrManufacturer(regexString) 
                 : Enumerable.Empty<MotorViewModel>();
             // Servo matches are added after custom matches, so the result order is custom, then

@@ -217,7 +217,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.ViewModels
             {
                 return string.Empty;
             }
-            if (Motor.Type != MechanicalDeviceType.ServoMotor)
+            if (Motor.Type != MechanicalDeviceType.PMServoMotors)
             {
                 return Model;
             }

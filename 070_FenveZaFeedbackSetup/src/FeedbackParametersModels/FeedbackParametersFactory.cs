@@ -148,7 +148,7 @@ namespace FenveZa.FeedbackSetup.FeedbackParametersModels
 		public override IEncoderMotorFeedback GetNewEncoderFromParameterValues(string manufacturerName, string modelName)
 		{
 			// Builds a custom feedback device record populated from the current parameter values.
-			var deviceBuilder = new MechanicalDeviceBuilder(MechanicalDeviceType.FeedbackDevice, true);
+			var deviceBuilder = new MechanicalDeviceBuilder(MechanicalDeviceType.PositionFeedback, true);
 			deviceBuilder.Manufacturer = manufacturerName;
 			// An empty model name falls back to the encoder type name.
 			deviceBuilder.Model = string.IsNullOrEmpty(modelName) ? EncoderType.ToString() : modelName;

@@ -85,7 +85,7 @@ namespace FenveZa.FeedbackSetup.Models
                     //no driver parameter; either value is invalid or encoder type is none
                     if (DeviceTypeParameter?.Value.StatusOk != true)
                     {
-                        return EncoderType.NONE;
+                        return EncoderType.None;
                     }
 
                     //map mnemonic string - device types are not index-aligned with their wider SM-Applications representation
@@ -216,7 +216,7 @@ namespace FenveZa.FeedbackSetup.Models
 
         public string GenerateDefaultModelName(PositionInterfaceViewModel viewModel)
         {
-            if (EncoderType == EncoderType.NONE)
+            if (EncoderType == EncoderType.None)
             {
                 return SR.NoneSelection;
             }
@@ -238,7 +238,7 @@ namespace FenveZa.FeedbackSetup.Models
                     return type;
                 }
             }
-            return EncoderType.NONE;
+            return EncoderType.None;
         }
     }
 }

@@ -49,7 +49,7 @@ namespace FenveZa.FeedbackSetup.ViewModels
         /// An interface is usable only if it permits at least one type other than NoFeedback.
         /// </summary>
         private IEnumerable<PositionInterfaceViewModel> UsableInterfaces => 
-            Interfaces.Where(@interface => @interface.EncoderTypeConfigurationVm.PermittedTypes.Any(type => type != EncoderType.NoFeedback));
+            Interfaces.Where(@interface => @interface.EncoderTypeConfigurationVm.PermittedTypes.Any(type => type != EncoderType.None));
 
         #endregion
 

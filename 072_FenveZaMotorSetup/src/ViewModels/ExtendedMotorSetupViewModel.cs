@@ -552,9 +552,9 @@ namespace FenveZa.MotorSetup.ViewModels
               }
 
               break;
-            case MechanicalDeviceType.Induction:
-            case MechanicalDeviceType.InductionAndSynchronous:
-            case MechanicalDeviceType.Pmac:
+            case MechanicalDeviceType.AsynchronousMotors:
+            case MechanicalDeviceType.HybridProcessMotors:
+            case MechanicalDeviceType.PMProcessMotors:
               controlModeParameter.SetValue(new PValue(8, controlModeParameter.Precision));
               break;
           }
@@ -606,9 +606,9 @@ namespace FenveZa.MotorSetup.ViewModels
         case MechanicalDeviceType.BLDC:
           validValues = new List<long>() { 8 };
           break;
-        case MechanicalDeviceType.Induction:
-        case MechanicalDeviceType.InductionAndSynchronous:
-        case MechanicalDeviceType.Pmac:
+        case MechanicalDeviceType.AsynchronousMotors:
+        case MechanicalDeviceType.HybridProcessMotors:
+        case MechanicalDeviceType.PMProcessMotors:
           validValues = new List<long>() { 0, 1, 2, 3, 4, 5, 6, 7 };
           break;
       }
@@ -736,8 +736,8 @@ namespace FenveZa.MotorSetup.ViewModels
         {
           switch (this.SelectedMotorType)
           {
-            case MechanicalDeviceType.Induction:
-            case MechanicalDeviceType.InductionAndSynchronous:
+            case MechanicalDeviceType.AsynchronousMotors:
+            case MechanicalDeviceType.HybridProcessMotors:
               if (!this.InterfaceIsAvailable())
               {
                 this._feedbackModeConfigurationModel.Sensorless = true;
@@ -748,7 +748,7 @@ namespace FenveZa.MotorSetup.ViewModels
               }
 
               break;
-            case MechanicalDeviceType.Pmac:
+            case MechanicalDeviceType.PMProcessMotors:
               if (!this._feedbackModeConfigurationModel.Sensorless)
               {
                 this._feedbackModeConfigurationModel.Sensorless = true;
@@ -1078,7 +1078,7 @@ namespace FenveZa.MotorSetup.ViewModels
         return;
       }
 
-      if (IsCurrentGainParameter(parameter) && new[] { MechanicalDeviceType.Induction, MechanicalDeviceType.Pmac }.Contains(SelectedMotorType))
+      if (IsCurrentGainParameter(parameter) && new[] { MechanicalDeviceType.AsynchronousMotors, MechanicalDeviceType.PMProcessMotors }.Contains(SelectedMotorType))
       {
         this.CalculateGainsNotification.Show();
       }

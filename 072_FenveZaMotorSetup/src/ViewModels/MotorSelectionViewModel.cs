@@ -25,7 +25,7 @@ namespace FenveZa.MotorSetup.ViewModels
         public MotorSelectionViewModel()
         {
             // Set the FilterByEntryType to Motor filter database entries
-            FilterByEntryType = MechanicalDeviceType.Motor;
+            FilterByEntryType = MechanicalDeviceType.AllMotors;
 
             // SelectedMotor is derived from SelectedItem, so bindings to SelectedMotor only update
             // when this handler re-raises it.
@@ -72,7 +72,7 @@ namespace FenveZa.MotorSetup.ViewModels
                 foreach (var motor in DeviceSupportProvider.MechanicalDeviceProvider.AllMotors)
                 {
                     // FilterByEntryType of Motor means any motor type.
-                    if (FilterByEntryType == MechanicalDeviceType.Motor || FilterByEntryType == motor.Type)
+                    if (FilterByEntryType == MechanicalDeviceType.AllMotors || FilterByEntryType == motor.Type)
                     {
                         motor.SetDevice(ConnectDevice.UnderlyingDevice);
                         // Stock shows only non-custom motors and custom shows only custom motors.

@@ -9,13 +9,13 @@ namespace FenveZa.DeviceSupport.Mechanical
     /// converters and comparisons work on the interface); other kinds of entry have no items and
     /// cannot be edited.
     /// </summary>
-    internal static class MechanicalDeviceExtensions
+    public static class MechanicalDeviceExtensions
     {
         extension(IMechanicalDevice device)
         {
             internal IEnumerable<IMechanicalDeviceItem> Items => (device as MechanicalDevice)?.Items ?? Enumerable.Empty<IMechanicalDeviceItem>();
 
-            internal bool TryFindEntryItemByName<TItem>(string name, out TItem value) where TItem : IMechanicalDeviceItem
+            public bool TryFindEntryItemByName<TItem>(string name, out TItem value) where TItem : IMechanicalDeviceItem
             {
                 if (device is MechanicalDevice mechanicalDevice)
                 {

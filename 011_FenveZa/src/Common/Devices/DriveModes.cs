@@ -43,6 +43,20 @@ namespace FenveZa.Common.Devices
         SensorlessControl = RfcS,
         VT = OpenLoop,
         AVC1 = RfcA,
-        AVC = RfcS
+        AVC = RfcS,
+        // Names the motor and feedback setup (064, 070-072) uses: the asynchronous (RFC-A) mode, the regen front
+        // end, RFC-A/RFC-S as the open-loop drives' closed-loop modes; the closed-loop, CT-flux, combined-regen,
+        // user modes and the elevator drives' "show setup tab" marker have numbers given nowhere (chosen).
+        Asynchronous = RfcA,
+        RegenFront = Regen,
+        OpenLoopRfc = RfcA,
+        OpenLoopPmac = RfcS,
+        ClosedLoop = 20,
+        CTFlux = 21,
+        CombinedRegen = 22,
+        SmartElvShowSetupTab = 23,
+        User = 24,
+        // The Commander drives' open-loop mode, in which PM motors run with a fixed control mode (064).
+        RegulatedOutput = OpenLoop
     }
 }

@@ -115,6 +115,66 @@ namespace FenveZa.Mechanical.Feedback
 		[Description("Heidenhain_ROD226x")]
 		Heidenhain_ROD226x = 45,
 		[Description("Heidenhain_ROD426x")]
-		Heidenhain_ROD426x = 46
+		Heidenhain_ROD426x = 46,
+		// Encoder types of the motor and feedback setup (064, 070) that no type above stands for; numbers chosen.
+		// The drive's encoder lists are matched by name or description, so each description is its name.
+		[Description("EnDat21")]
+		EnDat21 = 47,
+		[Description("EnDat22")]
+		EnDat22 = 48,
+		[Description("SquarewaveOneLsDirection")]
+		SquarewaveOneLsDirection = 49,
+		[Description("Sincos1Vpk")]
+		Sincos1Vpk = 50,
+		[Description("SsiGrayAbsolute")]
+		SsiGrayAbsolute = 51,
+		[Description("Sincos1VpkPps")]
+		Sincos1VpkPps = 52,
+		[Description("BISS_C_ELEC")]
+		BISS_C_ELEC = 53,
+		[Description("SsiGrayIncremental")]
+		SsiGrayIncremental = 54,
+		[Description("ResolverSW")]
+		ResolverSW = 55,
+		[Description("MelrerelFastStreamBiSS")]
+		MelrerelFastStreamBiSS = 56,
+		[Description("SquarewaveOne")]
+		SquarewaveOne = 57,
+		[Description("Single_Turn")]
+		Single_Turn = 58,
+		[Description("CdHiperface")]
+		CdHiperface = 59,
+		[Description("Squarewave1MHz")]
+		Squarewave1MHz = 60,
+		[Description("Squarewave1MHzIElec")]
+		Squarewave1MHzIElec = 61,
+		[Description("SquarewaveZero")]
+		SquarewaveZero = 62,
+		[Description("SsiExtended")]
+		SsiExtended = 63,
+		[Description("Unsupported")]
+		Unsupported = 64,
+		[Description("SquareWaveType")]
+		SquareWaveType = 65,
+		[Description("SinCosType")]
+		SinCosType = 66,
+		[Description("SimplifiedEndatType")]
+		SimplifiedEndatType = 67,
+		[Description("AquadrabAutoType")]
+		AquadrabAutoType = 68,
+		[Description("Aquadrab5vType")]
+		Aquadrab5vType = 69,
+		[Description("Aquadrab24vType")]
+		Aquadrab24vType = 70,
+		[Description("Gemini_SSI_RT59")]
+		Gemini_SSI_RT59 = 71,
+		[Description("Gemini_SSI_RT59_AP")]
+		Gemini_SSI_RT59_AP = 72,
+		[Description("Stegmann_AV58_SSI_RT59")]
+		Stegmann_AV58_SSI_RT59 = 73,
+		[Description("DIN_44_SinCos_16_384_inc_Rev")]
+		DIN_44_SinCos_16_384_inc_Rev = 74,
+		[Description("SST_Resolver1Pole")]
+		SST_Resolver1Pole = 75
 	}
 }

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Linq;
 using FenveZa.Common.Utils.MVVM.Commands;
-using FenveZa.Common.Utils.MVVM.Presentation;
 using FenveZa.Common.Utils.MVVM.ViewModels;
 using FenveZa.Devices;
 using FenveZa.Parameters;
@@ -9,7 +8,6 @@ using FenveZa.Parameters.Values;
 using FenveZa.Setup.Controls.MotorAndFeedback.Properties;
 using FenveZa.Setup.Controls.MotorAndFeedback.SimulatedEncoderOutputSetup.Helpers;
 using FenveZa.Setup.Controls.Parameters;
-using FenveZa.Setup.Controls.Parameters.Shared;
 using static FenveZa.Setup.Core;
 using FenveZa.Setup.Parameters;
 using FenveZa.Setup.Settings;
@@ -27,6 +25,9 @@ using ParameterNumber = FenveZa.Setup.Parameters.ParameterNumber;
 
 namespace FenveZa.Setup.Controls.MotorAndFeedback.SimulatedEncoderOutputSetup.ViewModels
 {
+	// The part's own strings, not the FenveZa.Setup.Resources namespace that 'Resources' would find first.
+	using Resources = FenveZa.Setup.Controls.MotorAndFeedback.Properties.Resources;
+
     #region BasicSetupViewModel
     public sealed class BasicSetupViewModel : PropertyChangedBase
     {
