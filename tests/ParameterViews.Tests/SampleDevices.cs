@@ -21,7 +21,7 @@ namespace ParameterViews.Tests
             var folder = Directory.CreateDirectory(Path.Combine(Folder, "DeviceSupport")).FullName;
             foreach (var dll in new[] { "FenveZa.DeviceSupport.SampleDevices.dll", "FenveZa.DeviceSupport.Safety.dll" })
             {
-                var built = Path.Combine(Path.GetDirectoryName(typeof(SampleDevices).Assembly.Location), dll);
+                var built = Path.Combine(Path.GetDirectoryName(new Uri(typeof(SampleDevices).Assembly.CodeBase).LocalPath), dll);
                 if (File.Exists(built)) File.Copy(built, Path.Combine(folder, dll), true);
             }
             var options = BuildOptions.DefaultSecurity;
