@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FenveZa.Common.Devices;
-using FenveZa.DeviceSupport.Classifiers;
 using FenveZa.Devices;
 using FenveZa.Mechanical;
 using FenveZa.Mechanical.Motors;
