@@ -4,11 +4,12 @@ using FenveZa.Common.Utils;
 using FenveZa.Connect.Extensions;
 using FenveZa.Devices;
 
-using Strings = FenveZa.MotorAndFeedbackSetup.Properties.Strings;
 using Products = FenveZa.Devices.Products;
 
 namespace FenveZa.MotorAndFeedbackSetup
 {
+    using Strings = FenveZa.MotorAndFeedbackSetup.Properties.Strings;
+
     /// <summary>
     ///      View descriptor for the Motor and Feedback Setup.
     /// </summary>

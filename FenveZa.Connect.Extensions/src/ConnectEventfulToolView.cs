@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using FenveZa.Data;
 using FenveZa.Devices;
 using FenveZa.Parameters;
@@ -126,5 +128,24 @@ namespace FenveZa.Connect.Extensions
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
+
+        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+
+        /// <summary>A property value kept by name (the default until it is set).</summary>
+        protected T Get<T>([CallerMemberName] string name = null) => _values.TryGetValue(name, out var value) ? (T)value : default(T);
+
+        /// <summary>Keeps a property value by name and raises PropertyChanged when it changes.</summary>
+        protected void Set<T>(T value, [CallerMemberName] string name = null)
+        {
+            if (_values.TryGetValue(name, out var current) && Equals(current, value))
+            {
+                return;
+            }
+
+            _values[name] = value;
+            OnPropertyChanged(name);
+        }
+
+        protected void RaisePropertyChanged(string propertyName) => OnPropertyChanged(propertyName);
     }
 }

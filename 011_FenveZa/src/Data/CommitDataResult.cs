@@ -16,6 +16,8 @@ namespace FenveZa.Data
         Succeeded = Success,
         None = Unknown,
         // The GT8 motor setup view (166): the data is sent, its outcome follows in DataCommitted.
-        Pending = DataSent
+        Pending = DataSent,
+        // The motor setup view (072) reports its commit complete.
+        SuccessfulComplete = Success
     }
 }

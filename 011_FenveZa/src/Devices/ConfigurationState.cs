@@ -51,6 +51,8 @@ namespace FenveZa.Devices
         // The name the scope's device helpers (FenveZa.Setup.Controls.Scope) use for a device without communications.
         NoComms = CommsLost,
         // The scope's tuning tabs (FenveZa.Setup.Controls.Scope) rebuild their models when the device's configuration model has been updated.
-        ConfigModelUpdated = 21
+        ConfigModelUpdated = 21,
+        // The motor setup view (072) notes a drive being reconfigured (its mode changing).
+        Updating = Configuring
     }
 }

@@ -466,5 +466,11 @@ namespace FenveZa.Devices
 			// Low 16 bits: 0x1019F gives 0x019F (415).
 			return optionCode & OptionIdMask;
 		}
+
+		// The motor and feedback page (071) hides its thermistor and feedback tabs for the Unidrive M70x drives.
+		public static readonly int[] UNIDRIVE_M70X = { UnidriveM700, UnidriveM701, UnidriveM702 };
+
+		// The drive 072's motor page gives a control mode parameter: its product id is not in the tree (-1, chosen).
+		public const int MD_SQR = -1;
 	}
 }

@@ -25,5 +25,10 @@ namespace FenveZa.Mechanical
         /// True for an entry built here and not yet in a database.
         /// </summary>
         bool IsNew { get; }
+
+        /// <summary>
+        /// The entry's items (parameters and information); the feedback page applies the items an encoder has.
+        /// </summary>
+        IEnumerable<IMechanicalDeviceItem> Items { get; }
     }
 }

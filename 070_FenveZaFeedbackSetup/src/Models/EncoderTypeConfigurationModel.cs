@@ -4,7 +4,6 @@ using System.Text;
 using FenveZa.Mechanical.Feedback;
 using FenveZa.Parameters;
 using FenveZa.Common.Extensions;
-using FenveZa.Common.Serialization;
 using System.Xml.Serialization;
 using FenveZa.Parameters.Values;
 using FenveZa.FeedbackSetup.ParameterDefinitions.PositionInterface.Refresh;
@@ -116,7 +115,7 @@ namespace FenveZa.FeedbackSetup.Models
         {
             // Undefined enum values are rejected up front, because GetDescription and ToString
             // would not match any mnemonic for them.
-            if (Enum.IsDefined(typeof(EncoderType), type))
+            if (System.Enum.IsDefined(typeof(EncoderType), type))
             {
                 // A mnemonic matches on either the description or the enum name, the same rule
                 // GetEncoderType uses.
@@ -231,7 +230,7 @@ namespace FenveZa.FeedbackSetup.Models
         /// </summary>
         private static EncoderType GetEncoderType(string value)
         {
-            foreach (EncoderType type in Enum.GetValues(typeof(EncoderType)))
+            foreach (EncoderType type in System.Enum.GetValues(typeof(EncoderType)))
             {
                 if (type.ToString() == value || type.GetDescription() == value)
                 {

@@ -93,5 +93,86 @@ namespace FenveZa.FeedbackSetup.Strings {
                 return ResourceManager.GetString("RevFeedbackLinearSelected", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to None.
+        /// </summary>
+        internal static string NoneSelection {
+            get {
+                return ResourceManager.GetString("NoneSelection", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Custom.
+        /// </summary>
+        internal static string Custom {
+            get {
+                return ResourceManager.GetString("Custom", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Linear.
+        /// </summary>
+        internal static string Linear {
+            get {
+                return ResourceManager.GetString("Linear", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Rotary.
+        /// </summary>
+        internal static string Rotary {
+            get {
+                return ResourceManager.GetString("Rotary", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} {1} setup.
+        /// </summary>
+        internal static string SetupHeadingText {
+            get {
+                return ResourceManager.GetString("SetupHeadingText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Feedback device (not configured).
+        /// </summary>
+        internal static string FeedbackDeviceTitle_Unconfigured {
+            get {
+                return ResourceManager.GetString("FeedbackDeviceTitle_Unconfigured", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to No feedback selected on {0}.
+        /// </summary>
+        internal static string FeedbackDeviceTitle_NoFeedbackSelected {
+            get {
+                return ResourceManager.GetString("FeedbackDeviceTitle_NoFeedbackSelected", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} on {1}.
+        /// </summary>
+        internal static string FeedbackDeviceTitle {
+            get {
+                return ResourceManager.GetString("FeedbackDeviceTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Feedback device.
+        /// </summary>
+        internal static string FeedbackSelectionViewModel_FeedbackSelectionViewModel_AssociationTitle {
+            get {
+                return ResourceManager.GetString("FeedbackSelectionViewModel_FeedbackSelectionViewModel_AssociationTitle", resourceCulture);
+            }
+        }
     }
 }

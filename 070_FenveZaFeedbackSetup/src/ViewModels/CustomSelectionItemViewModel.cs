@@ -15,6 +15,8 @@ namespace FenveZa.FeedbackSetup.ViewModels
             }
         }
 
+        public SpecialPurpose Purpose => SpecialPurpose.Custom;
+
         public CustomSelectionItemViewModel()
             : base(null, null, null)
         {

@@ -93,7 +93,7 @@ namespace FenveZa.FeedbackSetup.ViewModels
 		/// </summary>
 		public bool HasSelectedFeedbackDevice =>
 			FeedbackType != (EncoderType)(-1)
-			&& Enum.IsDefined(typeof(EncoderType), FeedbackType);
+			&& System.Enum.IsDefined(typeof(EncoderType), FeedbackType);
 
 		public EncoderType FeedbackType => EncoderTypeConfigurationVm?.EncoderType ?? (EncoderType)(-1);
 
@@ -393,7 +393,7 @@ namespace FenveZa.FeedbackSetup.ViewModels
 
 			// A Value change from any of the four models counts as a configuration change, unless
 			// an encoder entry is being applied.
-			if (e.PropertyName == nameof(EncoderConfigurationModelBase.Value) && !_isApplyingFeedbackValuesToParameters)
+			if (e.PropertyName == nameof(IParameter.Value) && !_isApplyingFeedbackValuesToParameters)
 			{
 				ConfigurationStateChanged?.Invoke(this, new EventArgs());
 			}

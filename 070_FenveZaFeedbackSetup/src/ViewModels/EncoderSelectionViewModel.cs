@@ -4,7 +4,7 @@ namespace FenveZa.FeedbackSetup.ViewModels
     using System.Collections.Generic;
     using System.Linq;
     using FenveZa.DeviceSelectionControls.ViewModels;
-    using FenveZa.ExtendedMotorDatabase.Models.Feedback;
+    using FenveZa.Mechanical.Feedback;
 
     /// <summary>
     /// View model for selecting an encoder feedback device.

@@ -408,7 +408,7 @@ namespace FenveZa.FeedbackSetup.ViewModels
 
             // The mode switch above still takes effect when there is no interface or no feedback
             // type, even though no encoder is built.
-            if (interfaceViewModel == null || interfaceViewModel.FeedbackType == FeedbackType.None)
+            if (interfaceViewModel == null || interfaceViewModel.FeedbackType == EncoderType.None)
             {
                 return;
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text.RegularExpressions;
-using FenveZa.Common.Interfaces;
 using FenveZa.DeviceSelectionControls.ViewModels;
 using FenveZa.DeviceSupport;
 using FenveZa.Mechanical.Feedback;

@@ -1,4 +1,5 @@
 using FenveZa.DeviceSelectionControls;
+using FenveZa.DeviceSelectionControls.ViewModels;
 using FenveZa.UICommon;
 using MotorAndFeedbackSetupView.ViewModels;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using FenveZa.UICommon;
-using FenveZa.UICommon.KernelEventArgs;
 using System.Linq;
 using MotorAndFeedbackSetupView.ViewModels;
 using FenveZa.Connect.Extensions;

@@ -8,11 +8,11 @@ namespace FenveZa.MotorSetup.ViewModels
   using Data;
   using DeviceSelectionControls.Events;
   using DeviceSupport;
+  using FenveZa.DeviceSupport.Mechanical;
   using Ionic.Zip;
   using MotorSetup.MotorParameterMacros;
   using MotorSetup.MotorParametersModels;
   using MotorSetup.Models;
-  using MotorSetup.Persistence;
   using MotorSetup.Strings;
   using MotorSetup.ThermistorConfiguration.Models;
   using MotorSetup.UserNotifications;
@@ -21,8 +21,9 @@ namespace FenveZa.MotorSetup.ViewModels
   using Mechanical;
   using Mechanical.Feedback;
   using Mechanical.Motors;
-  using Parameters;
-  using Parameters.Values;
+  using FenveZa.Parameters;
+  using FenveZa.Parameters.Values;
+  using FenveZa.Connect.Extensions;
   using Microsoft.Win32;
   using System;
   using System.Collections.Generic;
@@ -107,7 +108,7 @@ namespace FenveZa.MotorSetup.ViewModels
         object motorTypeValue;
         if (_arguments.TryGetValue(MotorViewArguments.AutoSelectMotorType, out motorTypeValue))
         {
-          if (Enum.TryParse(motorTypeValue.ToString(), out MechanicalDeviceType selectedMotorType))
+          if (System.Enum.TryParse(motorTypeValue.ToString(), out MechanicalDeviceType selectedMotorType))
           {
             this.SelectedMotorType = selectedMotorType;
             Log.Info(string.Format("{0} = {1}", MotorViewArguments.AutoSelectMotorType, selectedMotorType));

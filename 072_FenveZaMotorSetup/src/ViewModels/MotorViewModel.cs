@@ -17,7 +17,7 @@ namespace FenveZa.MotorSetup.ViewModels
         }
 
         // Required for designer
-        public MotorViewModel() : base(null, null, null)
+        public MotorViewModel() : base((IMotor)null, null, null)
         {
         }
 

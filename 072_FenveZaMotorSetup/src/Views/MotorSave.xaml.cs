@@ -1,8 +1,6 @@
 using FenveZa.MotorSetup.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
-using FenveZa.Common.Annotation;
-using FenveZa.MotorSetup.Model.ValueObjects;
 
 namespace FenveZa.MotorSetup.Views
 {

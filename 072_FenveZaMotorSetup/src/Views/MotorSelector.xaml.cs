@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using FenveZa.Common.Annotation;
 using FenveZa.DeviceSelectionControls;
-using FenveZa.MotorSetup.ViewModels.DriveConfiguration;
 
 namespace FenveZa.MotorSetup.Views
 {

@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using FenveZa.MotorSetup.Model;
-using FenveZa.MotorSetup.Model.ValueObjects;
 
 namespace FenveZa.MotorSetup.Views
 {

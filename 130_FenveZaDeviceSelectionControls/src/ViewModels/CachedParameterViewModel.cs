@@ -32,9 +32,9 @@ namespace FenveZa.DeviceSelectionControls.ViewModels
 
         #region Constructors
 
-        public CachedParameterViewModel(IParameter parameter, string interfaceCaption = null, IEnumerable<long> restrictedMnemonicValues = null) : base(parameter, null)
+        public CachedParameterViewModel(IParameter parameter, string interfaceCaption = null, IEnumerable<long> allowedValues = null) : base(parameter, null)
         {
-            RestrictedMnemonicValues = restrictedMnemonicValues;
+            RestrictedMnemonicValues = allowedValues;
             _interfaceCaptionOverride = interfaceCaption;
 
             Initialise();          

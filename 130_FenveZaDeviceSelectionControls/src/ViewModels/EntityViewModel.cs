@@ -1,5 +1,6 @@
 using System.Windows.Input;
 using FenveZa.ExtendedMotorDatabase.Models.Database;
+using FenveZa.Mechanical;
 
 namespace FenveZa.DeviceSelectionControls.ViewModels
 {
@@ -16,7 +17,17 @@ namespace FenveZa.DeviceSelectionControls.ViewModels
             RemoveCommand = removeCommand;
         }
 
-        public IDatabaseEntry Entity => Get<IDatabaseEntry>();
+        /// <summary>
+        /// A device of the device support provider's database, held as it is (derived view models read it by its own
+        /// type) and shown through its <see cref="MechanicalDeviceEntry"/>.
+        /// </summary>
+        protected EntityViewModel(IMechanicalDevice device, ICommand addCommand = null, ICommand removeCommand = null)
+            : this((IDatabaseEntry)null, addCommand, removeCommand)
+        {
+            Set<object>(device, nameof(Entity));
+        }
+
+        public IDatabaseEntry Entity => Get<object>() is IMechanicalDevice device ? MechanicalDeviceEntry.For(device) : Get<IDatabaseEntry>();
 
         public string Manufacturer => Entity?.Manufacturer;
 

@@ -18,6 +18,9 @@ namespace FenveZa.DeviceSelectionControls.ViewModels
         /// <summary>
         /// Used for the "Custom" motor or encoder entry.
         /// </summary>
-        Custom
+        Custom,
+
+        /// <summary>No feedback device: the drive runs the motor sensorless.</summary>
+        SensorlessControl
     }
 }

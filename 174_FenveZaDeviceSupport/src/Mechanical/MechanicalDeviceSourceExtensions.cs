@@ -1,3 +1,5 @@
+using System.Linq;
+using FenveZa.DeviceSupport.Mechanical.Parameters.Mappings;
 using FenveZa.Mechanical;
 using FenveZa.Parameters;
 
@@ -12,6 +14,18 @@ namespace FenveZa.DeviceSupport.Mechanical
         public static bool ApplyToSource(this IMechanicalDevice device, IDeviceParameterAccessor source)
         {
             return device is MechanicalDevice mechanicalDevice && mechanicalDevice.ApplyToSource(source);
+        }
+
+        /// <summary>
+        /// Whether the source's parameters hold the entry's values (at each parameter's precision); an entry with no
+        /// parameters on the source does not match.
+        /// </summary>
+        public static bool EntryMatches(this IMechanicalDevice device, IDeviceParameterAccessor source)
+        {
+            var converter = new ParameterMappingConverterBase();
+            var parameters = device?.GetEntryParameters(source).ToList();
+            return parameters?.Any() == true
+                && parameters.All(p => ParameterMappingConverterBase.CoerceDatabaseValue(p, converter.GetEntryParameterValue(device, p)) == p.Value);
         }
     }
 }

@@ -55,6 +55,9 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Database
         /// <inheritdoc />
         public IEnumerable<IDatabaseEntryItem> Items => _items.AsReadOnly();
 
+        /// <summary>The core SDK's view of the items: those that are its mechanical device items.</summary>
+        IEnumerable<IMechanicalDeviceItem> IMechanicalDevice.Items => _items.OfType<IMechanicalDeviceItem>();
+
         /// <inheritdoc />
         public IDatabaseEntryModifier Modifier => EntryModifier;
 
