@@ -17,8 +17,10 @@ namespace MotorFeedbackSetup.Tests
     {
         internal static async Task<IDeviceParameterAccessor> Drive()
         {
-            var options = new BuildOptions { AllowScanningForXdbs = true };
-            options.ScanPaths.Add(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "TestData"));
+            // Custom motors and encoders are saved under SavePath: a fresh folder each time.
+            var options = new BuildOptions { AllowScanningForXdbs = true, SavePath = Path.Combine(Path.GetTempPath(), "MotorFeedbackSetup.Tests", System.Guid.NewGuid().ToString()) };
+            Directory.CreateDirectory(options.SavePath);
+            options.ScanPaths.Add(Path.Combine(Path.GetDirectoryName(new System.Uri(typeof(FeedbackSetupTests).Assembly.CodeBase).LocalPath), "TestData"));
             Assert.True(await DeviceSupportProvider.BuildAsync(options));
             var provider = DeviceSupportProvider.DeviceProvider;
             return (IDeviceParameterAccessor)provider.GetDevice(provider.GetClassifier(9, 70));

@@ -406,7 +406,7 @@ namespace FenveZa.DeviceSupport.Devices
               IProperty prop = mnemonic.Property(name);
               if (prop != null)
               {
-                if (prop.Type == PropertyType.String)
+                if (prop.Type == PropertyType.String || prop.Type == PropertyType.TranslatableString)
                 {
                   value = ((IStringProperty)prop).Value;
                 }
@@ -469,7 +469,7 @@ namespace FenveZa.DeviceSupport.Devices
               IProperty prop = mnemonic.Property(name);
               if (prop != null)
               {
-                if (prop.Type == PropertyType.String)
+                if (prop.Type == PropertyType.String || prop.Type == PropertyType.TranslatableString)
                 {
                   value = ((IStringProperty)prop).Value;
                 }

@@ -1,0 +1,117 @@
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
+using System.Linq;
+using System.Threading.Tasks;
+using ConnectExtensions.Tests;
+using FenveZa.Common.Devices;
+using FenveZa.Connect.Extensions;
+using FenveZa.Connect.Extensions.Impl;
+using FenveZa.Core;
+using FenveZa.Core.MEF;
+using FenveZa.DeviceSupport;
+using FenveZa.DeviceSupport.Mechanical;
+using FenveZa.FeedbackSetup.ViewModels;
+using FenveZa.Mechanical;
+using FenveZa.Mechanical.Feedback;
+using FenveZa.Mechanical.Feedback.Custom;
+using FenveZa.Mechanical.Motors;
+using FenveZa.Mechanical.Motors.Custom;
+using FenveZa.MotorSetup.ViewModels;
+using FenveZa.Parameters;
+using FenveZa.Services.Database.MarvinDeviceData;
+using FenveZa.Services.Devices;
+using FenveZa.Services.Devices.Database;
+using FenveZa.Virgo.Project.Slots.Management;
+using Moq;
+using Xunit;
+
+namespace MotorFeedbackSetup.Tests
+{
+    // The motor and feedback pages on a Connect drive (ConnectDeviceImpl over the project drive 043's device database makes
+    // of TestData/feedbackdrive.xdb), each given the view's cached parameters as 071's page hands them on.
+    [Collection("Drive")]
+    public class MotorAndFeedbackJobsTests
+    {
+        // The connect device's image and command types, the pages' notification visibilities.
+        static MotorAndFeedbackJobsTests() => Wpf.StandIn("PresentationCore:System.Windows.Media.ImageSource", "PresentationCore:System.Windows.Input.RoutedCommand",
+            "PresentationCore:enum System.Windows.Visibility", "PresentationFramework:enum System.Windows.MessageBoxResult",
+            "PresentationFramework:enum System.Windows.MessageBoxButton", "PresentationFramework:enum System.Windows.MessageBoxImage");
+
+        private static async Task<IConnectDevice> ConnectDrive()
+        {
+            await FeedbackSetupTests.Drive();
+            var container = new CompositionContainer(new TypeCatalog(typeof(MarvinDeviceDatabase), typeof(SlotInspector)));
+            var database = container.GetExportedValue<IDeviceDatabase>();
+            var devices = new Mock<IDeviceManager>();
+            devices.Setup(m => m.DeviceDatabases).Returns(new[] { database });
+            container.ComposeExportedValue(devices.Object);
+            SystemInstances.Initialise(container);
+            SystemInstances.ServiceLocator = new MEFServiceLocator(container);
+            return ConnectDeviceImpl.Create(database.CreateFullDrive(DeviceSupportProvider.DeviceProvider.GetClassifier(9, 70)));
+        }
+
+        private static IDeviceParameterAccessor CachedParameters(IConnectDevice drive) =>
+            new ParameterAccessor(new ParameterList(drive.UnderlyingDevice, ParameterListOptions.CreateCachedParameters));
+
+        private static T Custom<T>(MechanicalDeviceType type, string model) where T : class, IMechanicalDevice =>
+            (T)new MechanicalDeviceBuilder(type, true) { Manufacturer = "Test", Model = model }.Build();
+
+        [Fact]
+        public async Task MotorPickedFromTheDatabase_IsAppliedToTheDrivesMotorParameters()
+        {
+            var drive = await ConnectDrive();
+            var motor = Custom<IAsynchronousCustomMotor>(MechanicalDeviceType.AsynchronousMotors, "AM 4P 7.5kW");
+            motor.CurrentNominal = 15;
+            motor.Voltage = 400;
+            motor.Speed = 1450;
+            motor.Poles = 4;
+            DeviceSupportProvider.MechanicalDeviceProvider.AddCustomDevices(new IMechanicalDevice[] { motor });
+
+            var parameters = CachedParameters(drive);
+            var page = new ExtendedMotorSetupViewModel(new Dictionary<string, object>()) { Device = drive, ParameterSource = parameters };
+            page.OnViewInitialised();
+            page.OnViewActivated();
+
+            // The user looks among the custom motors: the search lists the motor for this drive, and picking it writes its
+            // ratings to the drive's motor parameters in the mode the drive is in.
+            page.IsCustom = true;
+            var selection = page.DatabaseControlViewModel.SelectionViewModel;
+            var found = selection.DoSearch("\"AM 4P 7.5kW\"", 10, null).Cast<MotorViewModel>().Single(vm => vm.Motor == motor);
+            selection.SelectedItem = found;
+
+            Assert.Same(motor, page.SelectedMotor);
+            Assert.Equal((long)DriveModes.OpenLoop, drive.Mode.Value);
+            Assert.Equal(15, parameters.Parameter("RatedCurrent").Value.AsInt);
+            Assert.Equal(400, parameters.Parameter("RatedVoltage").Value.AsInt);
+            Assert.Equal(1450, parameters.Parameter("RatedSpeed").Value.AsInt);
+            Assert.True(page.Modified);
+        }
+
+        [Fact]
+        public async Task EncoderChosenForAPositionInterface_WritesItsParameters()
+        {
+            var drive = await ConnectDrive();
+            var parameters = CachedParameters(drive);
+            var page = new FeedbackViewModel { Device = drive, ParameterSource = parameters };
+            page.OnViewInitialised();
+            var p1 = Assert.Single(page.Interfaces);
+
+            var encoder = Custom<IEncoderCustomMotorFeedback>(MechanicalDeviceType.PositionFeedback, "E4096");
+            encoder.SetDevice(drive.UnderlyingDevice, 1);
+            encoder.EncoderType = EncoderType.Ab;
+            encoder.LinesPerRevolution = 4096;
+            DeviceSupportProvider.MechanicalDeviceProvider.AddCustomDevices(new IMechanicalDevice[] { encoder });
+
+            // The drive's P1 is set to an AB encoder: the page shows a feedback device on it, which picks the encoder from the list.
+            var device = Assert.Single(page.DeviceCollection.Devices);
+            Assert.Same(p1, device.Interface);
+            device.DatabaseControlViewModel.SelectionViewModel.SetSelectedFeedbackByCode(encoder.UniqueIdentifier);
+
+            Assert.Same(encoder, device.SelectedEncoder);
+            Assert.Same(p1, device.Interface);
+            Assert.Equal(EncoderType.Ab, p1.FeedbackType);
+            Assert.Equal(4096, parameters.Parameter("P1RotaryLinesPerRev").Value.AsInt);
+        }
+    }
+}
