@@ -54,6 +54,8 @@ namespace FenveZa.Devices
         ConfigModelUpdated = 21,
         // The name the drive setup workspace's scope tool (FenveZa.Setup.Workspaces.DriveSetup) uses for a device whose
         // connection is lost.
-        Disconnected = CommsLost
+        Disconnected = CommsLost,
+        // The motor setup view (072) notes a drive being reconfigured (its mode changing).
+        Updating = Configuring
     }
 }

@@ -8,11 +8,11 @@ namespace FenveZa.MotorSetup.ViewModels
   using Data;
   using DeviceSelectionControls.Events;
   using DeviceSupport;
+  using FenveZa.DeviceSupport.Mechanical;
   using Ionic.Zip;
   using MotorSetup.MotorParameterMacros;
   using MotorSetup.MotorParametersModels;
   using MotorSetup.Models;
-  using MotorSetup.Persistence;
   using MotorSetup.Strings;
   using MotorSetup.ThermistorConfiguration.Models;
   using MotorSetup.UserNotifications;
@@ -21,8 +21,9 @@ namespace FenveZa.MotorSetup.ViewModels
   using Mechanical;
   using Mechanical.Feedback;
   using Mechanical.Motors;
-  using Parameters;
-  using Parameters.Values;
+  using FenveZa.Parameters;
+  using FenveZa.Parameters.Values;
+  using FenveZa.Connect.Extensions;
   using Microsoft.Win32;
   using System;
   using System.Collections.Generic;
@@ -107,7 +108,7 @@ namespace FenveZa.MotorSetup.ViewModels
         object motorTypeValue;
         if (_arguments.TryGetValue(MotorViewArguments.AutoSelectMotorType, out motorTypeValue))
         {
-          if (Enum.TryParse(motorTypeValue.ToString(), out MechanicalDeviceType selectedMotorType))
+          if (System.Enum.TryParse(motorTypeValue.ToString(), out MechanicalDeviceType selectedMotorType))
           {
             this.SelectedMotorType = selectedMotorType;
             Log.Info(string.Format("{0} = {1}", MotorViewArguments.AutoSelectMotorType, selectedMotorType));
@@ -552,9 +553,9 @@ namespace FenveZa.MotorSetup.ViewModels
               }
 
               break;
-            case MechanicalDeviceType.Induction:
-            case MechanicalDeviceType.InductionAndSynchronous:
-            case MechanicalDeviceType.Pmac:
+            case MechanicalDeviceType.AsynchronousMotors:
+            case MechanicalDeviceType.HybridProcessMotors:
+            case MechanicalDeviceType.PMProcessMotors:
               controlModeParameter.SetValue(new PValue(8, controlModeParameter.Precision));
               break;
           }
@@ -606,9 +607,9 @@ namespace FenveZa.MotorSetup.ViewModels
         case MechanicalDeviceType.BLDC:
           validValues = new List<long>() { 8 };
           break;
-        case MechanicalDeviceType.Induction:
-        case MechanicalDeviceType.InductionAndSynchronous:
-        case MechanicalDeviceType.Pmac:
+        case MechanicalDeviceType.AsynchronousMotors:
+        case MechanicalDeviceType.HybridProcessMotors:
+        case MechanicalDeviceType.PMProcessMotors:
           validValues = new List<long>() { 0, 1, 2, 3, 4, 5, 6, 7 };
           break;
       }
@@ -736,8 +737,8 @@ namespace FenveZa.MotorSetup.ViewModels
         {
           switch (this.SelectedMotorType)
           {
-            case MechanicalDeviceType.Induction:
-            case MechanicalDeviceType.InductionAndSynchronous:
+            case MechanicalDeviceType.AsynchronousMotors:
+            case MechanicalDeviceType.HybridProcessMotors:
               if (!this.InterfaceIsAvailable())
               {
                 this._feedbackModeConfigurationModel.Sensorless = true;
@@ -748,7 +749,7 @@ namespace FenveZa.MotorSetup.ViewModels
               }
 
               break;
-            case MechanicalDeviceType.Pmac:
+            case MechanicalDeviceType.PMProcessMotors:
               if (!this._feedbackModeConfigurationModel.Sensorless)
               {
                 this._feedbackModeConfigurationModel.Sensorless = true;
@@ -1078,7 +1079,7 @@ namespace FenveZa.MotorSetup.ViewModels
         return;
       }
 
-      if (IsCurrentGainParameter(parameter) && new[] { MechanicalDeviceType.Induction, MechanicalDeviceType.Pmac }.Contains(SelectedMotorType))
+      if (IsCurrentGainParameter(parameter) && new[] { MechanicalDeviceType.AsynchronousMotors, MechanicalDeviceType.PMProcessMotors }.Contains(SelectedMotorType))
       {
         this.CalculateGainsNotification.Show();
       }
