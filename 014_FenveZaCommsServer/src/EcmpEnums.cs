@@ -168,6 +168,12 @@ namespace FenveZa.CommsServer
         // Names part 123 uses.
         FILE_ACCEPTED = OK,
         Complete = OK,
+        // A safety module's answers to a file write (the safety views, FenveZa.Virgo.Views.Options.SafetyViews; values chosen):
+        // the identity or session is wrong, no drive is connected, the request is refused, any other failure.
+        FS_ID_SESSION_INCORRECT = -11,
+        FS_NO_DRIVE_CONNECTED = -12,
+        FS_INCORRECT_REQUEST = -13,
+        FS_ERROR = -14
     }
 
     /// <summary>File open mode (low nibble of the access mode byte).</summary>

@@ -27,5 +27,7 @@ namespace FenveZa.CommsServer
         UseOneParameterFileWrite = 0x00000008,
         // Option the firmware transfer (FenveZa.Virgo.Drive.FirmwareTransfer) passes for an Olympian composite image; this version of the comms user does not act on it.
         FileCreate = 0x00000010,
+        // Option the safety views (FenveZa.Virgo.Views.Options.SafetyViews) pass for a write over the black channel; this version of the comms user does not act on it.
+        EnableBlackChannelIntegrity = 0x00000020
     }
 }

@@ -322,6 +322,36 @@ namespace FenveZa.Virgo.Views.Options.SafetyUtilities
             return castItem;
         }
 
+		/// <summary>
+		/// Encrypts a raw configuration into the extended configuration block a module takes, under the given
+		/// login: the block carries the login's identities, and the native library fills in its signature.
+		/// On any result other than no errors the extended configuration is null.
+		/// </summary>
+		public unsafe EncryptResult Encrypt(RawConfigWrapper rawConfig, LidWrapper lidWrapper, out ExtendedConfigWrapper extendedConfig)
+		{
+			LidBlock lid = lidWrapper?.Content ?? new LidBlock();
+			var plainConfig = new ExtendedConfig
+			{
+				RawConfig = rawConfig.Content,
+				Padding1 = new byte[4],
+				Padding2 = new byte[3],
+				LidBlockId = lid.BlockId,
+				LoginId = lid.LoginId,
+				ModuleId = lid.ModuleId
+			};
+			byte[] plainBytes = StructWrapper<ExtendedConfig>.ConvertStructToBytes(plainConfig);
+			byte[] crypticBytes = new byte[plainBytes.Length];
+			EncryptResult result;
+			fixed (byte* encryptedDataBp = crypticBytes)
+			fixed (byte* plainDataBp = plainBytes)
+			{
+				result = (EncryptResult)_encryptFn(encryptedDataBp, plainDataBp, ref lid, plainBytes.Length);
+			}
+
+			extendedConfig = result == EncryptResult.NoErrors ? new ExtendedConfigWrapper(crypticBytes) : null;
+			return result;
+		}
+
         public ulong GetCrc64(byte[] bytes)
 		{
 			unsafe

@@ -46,5 +46,9 @@ namespace FenveZa.DatabaseClient
         {
             return Caption;
         }
+
+        public string ToolTip => Property(nameof(ToolTip)) is IStringProperty toolTip ? toolTip.Value : string.Empty;
+
+        public string Help => Property(nameof(Help)) is IFileProperty help ? help.Value : string.Empty;
     }
 }

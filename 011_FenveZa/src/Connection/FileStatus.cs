@@ -23,6 +23,18 @@ namespace FenveZa.Connection
         WarningUpperLimit = 0x7F,
         TooManyFilesOpened = -7,
         // The name the simple transfer dialog (FenveZa.Services.TransferManager.UI) uses.
-        FileProtected = FlashProtected
+        FileProtected = FlashProtected,
+        // Statuses the safety views (FenveZa.Virgo.Views.Options.SafetyViews) give a safety module file write (values chosen):
+        // the module refused the identity or session, no drive answered, the request or file was refused.
+        NetworkFileId = -8,
+        NetworkFileNoDrive = -9,
+        NetworkFileFail = -10,
+        NetworkFileError = -11,
+        ReturnMessageIdMismatch = -12,
+        ModuleNotInConfigMode = -13,
+        FileNotCompatible = -14,
+        ChecksumIncorrect = -15,
+        ValidityFlagNotSet = -16,
+        IdentityCodeMismatch = -17
     }
 }

@@ -51,6 +51,11 @@ namespace FenveZa.Devices
         // The name the scope's device helpers (FenveZa.Setup.Controls.Scope) use for a device without communications.
         NoComms = CommsLost,
         // The scope's tuning tabs (FenveZa.Setup.Controls.Scope) rebuild their models when the device's configuration model has been updated.
-        ConfigModelUpdated = 21
+        ConfigModelUpdated = 21,
+        // States a drive passes through while going online that the safety manager (FenveZa.Virgo.Views.Options.SafetyViews)
+        // follows: being reset, having its values uploaded, having its database upgraded (values chosen).
+        Resetting = 22,
+        Uploading = 23,
+        Upgrading = 24
     }
 }

@@ -69,6 +69,9 @@ namespace FenveZa.Parameters
         ERR_MISSING_PARAMETER_NO = -22,
         // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
         Failed = GeneralFail,
-        ConversionError = -23
+        ConversionError = -23,
+        // The safety views (FenveZa.Virgo.Views.Options.SafetyViews): a file that does not match the module, or is of another device family (values chosen).
+        ErrFileMismatch = -24,
+        ErrFamilyMismatch = -25
     }
 }

@@ -64,7 +64,9 @@ namespace FenveZa.Parameters
         DeviceData = 110,
         TypedDevice = 111,
         // The list file the parameter file editor (FenveZa.Virgo.UI.Views.ParameterFileEditor) shows as one all-parameters page.
-        List = 112
+        List = 112,
+        // The safety module backup file (FenveZa.Virgo.Views.Options.SafetyViews, value chosen).
+        PRM = 113
     }
 
 }

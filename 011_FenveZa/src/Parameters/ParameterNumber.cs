@@ -135,5 +135,8 @@ namespace FenveZa.Parameters
                 ? string.Format(CultureInfo.InvariantCulture, "{0}.{1}", Menu, Parameter)
                 : string.Format(CultureInfo.InvariantCulture, "{0}.{1}.{2}", Slot, Menu, Parameter);
         }
+
+        /// <summary>The number as a value "menu.parameter" with three decimal places (the inverse of FromPValue).</summary>
+        public PValue ToPValue() => CreatePValue(Menu, Parameter);
     }
 }

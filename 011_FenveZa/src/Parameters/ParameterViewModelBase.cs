@@ -82,7 +82,7 @@ namespace FenveZa.Parameters
         public bool RatingDepedent => _baseParameter.RatingDepedent;
         public bool NoDefault => _baseParameter.NoDefault;
         public bool VariableRange => _baseParameter.VariableRange;
-        public bool Mnemonic => _baseParameter.Mnemonic;
+        public virtual bool Mnemonic => _baseParameter.Mnemonic;
         public bool Destination => _baseParameter.Destination;
         public bool NoDownload => _baseParameter.NoDownload;
         public bool Filtered => _baseParameter.Filtered;
@@ -97,8 +97,8 @@ namespace FenveZa.Parameters
         public virtual string UnitSymbol => _baseParameter.UnitSymbol;
         public string UnitToolTip => _baseParameter.UnitToolTip;
         public virtual string MnemonicCaption => _baseParameter.MnemonicCaption;
-        public string MnemonicToolTip => _baseParameter.MnemonicToolTip;
-        public string MnemonicHelp => _baseParameter.MnemonicHelp;
+        public virtual string MnemonicToolTip => _baseParameter.MnemonicToolTip;
+        public virtual string MnemonicHelp => _baseParameter.MnemonicHelp;
         public virtual IEnumerable<IEnum> MnemonicCaptionList => _baseParameter.MnemonicCaptionList;
         public IEnumerable<IEnum> MnemonicToolTipList => _baseParameter.MnemonicToolTipList;
         public IEnumerable<IEnum> MnemonicHelpList => _baseParameter.MnemonicHelpList;
@@ -108,11 +108,17 @@ namespace FenveZa.Parameters
         public IEnumerable<IParameterReference> Relationships => _baseParameter.Relationships;
         public string Image => _baseParameter.Image;
         public string MetaData => _baseParameter.MetaData;
-        public bool ModifiedByUser { get => _baseParameter.ModifiedByUser; set => _baseParameter.ModifiedByUser = value; }
+        public virtual bool ModifiedByUser { get => _baseParameter.ModifiedByUser; set => _baseParameter.ModifiedByUser = value; }
         public IMenu ParentMenu => _baseParameter.ParentMenu;
         public object Owner => _baseParameter.Owner;
         public int Size => _baseParameter.Size;
         public bool Signed => _baseParameter.Signed;
         public int Mask => _baseParameter.Mask;
+
+        /// <summary>Wraps the source's parameter of that name; the device is the source when it is one (the safety views' parameters).</summary>
+        protected ParameterViewModelBase(string parameterName, IParameters source)
+            : this(source?.Parameter(parameterName), source as IDevice)
+        {
+        }
     }
 }

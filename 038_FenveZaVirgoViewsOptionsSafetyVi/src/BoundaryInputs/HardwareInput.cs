@@ -1,4 +1,5 @@
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters;
+using FenveZa.Virgo.Views.Options.SafetyViews.Parameters.Values;
 using FenveZa.Virgo.Views.Options.SafetyViews.Strings;
 using System;
 using System.Linq;
@@ -204,7 +205,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.BoundaryInputs
             // must be non-null when it is called.
             switch (ModeParameter.Value.AsInt)
             {
-                case (int)InputModeParameter.InputMode.External:
+                case (int)HardwareInputMode.ExternalContPs:
                     if (FilterTimeParameter.Value.AsInt != FilterTimeValueForOneMillisecond)
                     {
                         AddWarning(string.Format(System.Globalization.CultureInfo.CurrentCulture, SR.ValidateExternalModeFilterTime, OutputParameter.ContextCaption));
@@ -213,7 +214,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.BoundaryInputs
                     }
 
                     break;
-                case (int)InputModeParameter.InputMode.Pulsed:
+                case (int)HardwareInputMode.InternalPulsedPs:
                     if (FilterTimeParameter.Value.AsInt != FilterTimeValueForOneMillisecond)
                     {
                         AddWarning(string.Format(System.Globalization.CultureInfo.CurrentCulture, SR.ValidatePulsedModeFilterTime, OutputParameter.ContextCaption));
@@ -227,7 +228,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.BoundaryInputs
             // Despite its name, modeEnabled is true when the mode is None. Being connected with
             // mode None, or unconnected with a mode set, are both warned about.
             var connected = OutputParameter.SelectedInputParameters.Any();
-            var modeEnabled = ModeParameter.Value.AsInt == (int)InputModeParameter.InputMode.None;
+            var modeEnabled = ModeParameter.Value.AsInt == (int)HardwareInputMode.Disabled;
 
             if (connected && modeEnabled)
             {

@@ -1,4 +1,5 @@
 using FenveZa.ActivityShell.Commands;
+using FenveZa.Virgo.ProjectActivity.Constants;
 using FenveZa.Virgo.Views.Options.SafetyViews.State;
 using FenveZa.Virgo.Views.Options.SafetyViews.Strings;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations;
@@ -9,7 +10,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Commands
     /// <summary>
     /// Provides a command for Editing Permissions and Password.
     /// </summary>
-    [ExportCommand(ContextNames.ProjectContext)]
+    [ExportCommand(NavigationItems.Project)]
     public class ChangeLoginCommand : SafetyCommand
     {
         #region Private Fields

@@ -1,7 +1,6 @@
 using FenveZa.ActivityShell.Commands;
 using FenveZa.Virgo.Views.Options.SafetyViews.State;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations;
-using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Pages;
 using NLog;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.Commands
@@ -12,9 +11,9 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Commands
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
         public DownloadCommand()
-            : base(Views.Options.SafetyViews.Strings.SR.DownloadCommand_Title,
+            : base(Strings.SR.DownloadCommand_Title,
                 "Options.SafetyViews.DownloadCommand", typeof(Services.Devices.DeviceControlCommand),
-                Views.Options.SafetyViews.Strings.SR.DownloadCommand_Tooltip
+                Strings.SR.DownloadCommand_Tooltip
                 )
         {
         }

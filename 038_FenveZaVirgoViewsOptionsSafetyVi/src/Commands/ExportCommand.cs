@@ -1,7 +1,6 @@
 using FenveZa.ActivityShell.Commands;
 using FenveZa.Virgo.Views.Options.SafetyViews.State;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.ImportExport;
-using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Pages;
 using NLog;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.Commands
@@ -12,10 +11,10 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Commands
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
         public ExportCommand()
-            : base(Views.Options.SafetyViews.Strings.SR.ExportCommand_Title,
+            : base(Strings.SR.ExportCommand_Title,
                    "Options.SafetyViews.ExportCommand",
                    typeof(Services.Devices.DeviceControlCommand),
-                   Views.Options.SafetyViews.Strings.SR.ExportCommand_ToolTip)
+                   Strings.SR.ExportCommand_ToolTip)
         {
         }
 

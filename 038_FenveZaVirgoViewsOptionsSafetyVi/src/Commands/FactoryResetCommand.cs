@@ -1,6 +1,7 @@
 using FenveZa.ActivityShell.Commands;
 using FenveZa.Services.Devices;
 using FenveZa.Virgo.Views.Options.SafetyViews.Strings;
+using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations;
 using NLog;
 

@@ -1,4 +1,5 @@
 using FenveZa.ActivityShell.Commands;
+using FenveZa.Virgo.ProjectActivity.Constants;
 using FenveZa.Virgo.Views.Options.SafetyViews.State;
 using FenveZa.Virgo.Views.Options.SafetyViews.Strings;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.ImportExport;
@@ -9,7 +10,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Commands
     /// <summary>
     /// Provides a command for Importing a safety set up from file into the current safety configuration
     /// </summary>
-    [ExportCommand(ContextNames.ProjectContext)]
+    [ExportCommand(NavigationItems.Project)]
     public class ImportCommand : SafetyCommand
     {
         #region Private Fields

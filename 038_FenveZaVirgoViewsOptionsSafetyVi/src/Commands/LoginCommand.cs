@@ -162,7 +162,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Commands
             {
                 safetyManager.ExecuteStopMSFEvaluationCommand();
                 // If the safety device is not in idle state the login should not proceed.
-                if (safetyManager.SafetyMode != SafetyOperatingMode.Idle)
+                if (safetyManager.SafetyMode != SafetyMode.Idle)
                 {
                     return;
                 }

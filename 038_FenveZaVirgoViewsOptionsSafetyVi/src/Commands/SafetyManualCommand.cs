@@ -1,5 +1,6 @@
 using System;
 using FenveZa.ActivityShell.Commands;
+using FenveZa.Virgo.ProjectActivity.Constants;
 using FenveZa.ActivityShell.Contracts.UI;
 using FenveZa.Common.Utils;
 using FenveZa.Virgo.Views.Options.SafetyViews.Strings;
@@ -11,7 +12,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Commands
     /// <summary>
     /// Define the <see cref="SafetyManualCommand"/> class.
     /// </summary>
-    [ExportCommand(ContextNames.ProjectContext)]
+    [ExportCommand(NavigationItems.Project)]
     public class SafetyManualCommand : SafetyHelpCommand
     {
         #region Private Fields

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using FenveZa.ActivityShell.Application.Services.Messages;
 using FenveZa.ActivityShell.Commands;
+using FenveZa.Virgo.ProjectActivity.Constants;
 using FenveZa.ActivityShell.Contracts.UI;
 using FenveZa.Common.Utils;
 using FenveZa.Virgo.Views.Options.SafetyViews.Strings;
@@ -13,7 +14,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Commands
     /// <summary>
     /// Provides a command to launch the Sistema PR application for partners who do not purchase the TAS module.
     /// </summary>
-    [ExportCommand(ContextNames.ProjectContext)]
+    [ExportCommand(NavigationItems.Project)]
     public class SistemaUtilityCommand : SafetyHelpCommand
     {
         #region Private Fields

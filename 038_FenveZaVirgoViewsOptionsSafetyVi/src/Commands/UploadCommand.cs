@@ -1,4 +1,5 @@
 using FenveZa.ActivityShell.Commands;
+using FenveZa.Virgo.ProjectActivity.Constants;
 using FenveZa.Virgo.Views.Options.SafetyViews.State;
 using FenveZa.Virgo.Views.Options.SafetyViews.Strings;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations;
@@ -9,7 +10,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Commands
     /// <summary>
     /// Provides a command to Upload configuration from the Safety Option
     /// </summary>
-    [ExportCommand(ContextNames.ProjectContext)]
+    [ExportCommand(NavigationItems.Project)]
     public class UploadCommand : SafetyCommand
     {
         #region Private Fields

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Windows;
-using FenveZa.Comms.NetCommsServer;
 using FenveZa.Connection;
 using FenveZa.CommsServer;
 using FenveZa.Parameters.Values;
@@ -11,6 +10,7 @@ using FenveZa.Virgo.Views.Options.SafetyUtilities;
 using FenveZa.Virgo.Views.Options.SafetyUtilities.Results;
 using FenveZa.Virgo.Views.Options.SafetyUtilities.Structures;
 using FenveZa.Virgo.Views.Options.SafetyUtilities.Wrappers;
+using FenveZa.Virgo.Views.Options.SafetyViews.Extensions;
 using NLog;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
@@ -47,7 +47,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
         internal SafeComms(SafetyComponent safetyComponent)
         {
             _threadId = Thread.CurrentThread.ManagedThreadId;
-            _status = T_STATUS.Bad;
+            _status = T_STATUS.FAILED;
             _safetyComponent = safetyComponent;
 
             Logger.Info("Safe comms created.");
@@ -111,10 +111,10 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
             catch (Exception e)
             {
                 Logger.Error("Safe comms failed to initialise: " + e.Message);
-                _status = T_STATUS.Bad;
+                _status = T_STATUS.FAILED;
             }
 
-            return _status == T_STATUS.Good;
+            return _status == T_STATUS.OK;
         }
 
         public static CommsServer.Protocol CreateProtocolObject(ConnectionSettings settings)
@@ -123,7 +123,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
 
             switch (settings.Protocol)
             {
-                case Connection.Protocol.RS485:
+                case Connection.Protocol.RTU:
                     protocol = CommsServer.Protocol.RTUProtocol(settings.ComPort, (CommsServer.BaudRate.T_BAUD_RATE)settings.BaudRateEnumValue);
                     break;
                 case Connection.Protocol.Ethernet:
@@ -157,7 +157,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
                 _comms = null;
             }
 
-            _status = T_STATUS.Bad;
+            _status = T_STATUS.FAILED;
             _readRequestBuffer.Clear();
 
             Logger.Info("Safe comms is released.");
@@ -176,7 +176,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
         {
             AssertThreadAffinity();
 
-            if (_status != T_STATUS.Good)
+            if (_status != T_STATUS.OK)
             {
                 Logger.Trace("Safe comms RequestValue() not possible as safe comms has not been initialised correctly");
             }
@@ -194,7 +194,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
         {
             AssertThreadAffinity();
 
-            if (_status != T_STATUS.Good)
+            if (_status != T_STATUS.OK)
             {
                 Logger.Trace("Safe comms WriteFile() not possible as safe comms has not been initialised correctly");
                 return false;
@@ -208,7 +208,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
 
             // Stays Good when the write is deferred behind the buffer-size query, so true can mean
             // "queued" rather than "sent".
-            var status = T_STATUS.Good;
+            var status = T_STATUS.OK;
             TxBufferCheckedRequest(() =>
             {
                 _busy = true;
@@ -224,23 +224,23 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
                 catch (Exception e)
                 {
                     Logger.Error("Safe comms failed FileWriteBytes request: " + e.Message);
-                    status = T_STATUS.Bad;
+                    status = T_STATUS.FAILED;
                 }
 
-                if (status != T_STATUS.Good)
+                if (status != T_STATUS.OK)
                 {
                     _busy = false;
                 }
             });
 
-            return status == T_STATUS.Good;
+            return status == T_STATUS.OK;
         }
 
         public bool WriteFile(string sourceFile, string destinationFile, bool blackChannelActive = true)
         {
             AssertThreadAffinity();
 
-            if (_status != T_STATUS.Good)
+            if (_status != T_STATUS.OK)
             {
                 Logger.Trace("Safe comms WriteFile() not possible as safe comms has not been initialised correctly");
                 return false;
@@ -252,7 +252,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
                 return false;
             }
 
-            var status = T_STATUS.Good;
+            var status = T_STATUS.OK;
             TxBufferCheckedRequest(() =>
             {
                 _busy = true;
@@ -268,23 +268,23 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
                 catch (Exception e)
                 {
                     Logger.Error("Safe comms failed FileWriteDisk request: " + e.Message);
-                    status = T_STATUS.Bad;
+                    status = T_STATUS.FAILED;
                 }
 
-                if (status != T_STATUS.Good)
+                if (status != T_STATUS.OK)
                 {
                     _busy = false;
                 }
             });
 
-            return status == T_STATUS.Good;
+            return status == T_STATUS.OK;
         }
 
         public void CancelFileTransfer()
         {
             AssertThreadAffinity();
 
-            if (_status != T_STATUS.Good)
+            if (_status != T_STATUS.OK)
             {
                 Logger.Trace("Safe comms CancelFileTransfer() not possible as safe comms has not been initialised correctly");
                 return;
@@ -308,7 +308,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
         {
             AssertThreadAffinity();
 
-            if (_status != T_STATUS.Good)
+            if (_status != T_STATUS.OK)
             {
                 Logger.Trace("Safe comms SendCommand() not possible as safe comms has not been initialised correctly");
                 return false;
@@ -324,7 +324,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
             _currentRequest = request;
             BlackChannelActive = blackChannelActive;
 
-            var status = T_STATUS.Good;
+            var status = T_STATUS.OK;
             try
             {
                 status = _comms.TunnelFrame(_address, request);
@@ -332,17 +332,17 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
             catch (Exception e)
             {
                 Logger.Error("Safe comms failed TunnelFrame request: " + e.Message);
-                status = T_STATUS.Bad;
+                status = T_STATUS.FAILED;
                 _currentRequest = null;
             }
 
-            if (status != T_STATUS.Good)
+            if (status != T_STATUS.OK)
             {
                 _busy = false;
                 _currentRequest = null;
             }
 
-            return status == T_STATUS.Good;
+            return status == T_STATUS.OK;
         }
 
         private void OnFileTransferProgressChanged(object sender, FileTransferProgressChangedEventArgs e)
@@ -400,7 +400,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
                 var infoResponse = responseData as ECMPInfoResponse;
                 // The device reports its full buffer size; the check-sequence header option is
                 // subtracted so header plus payload still fit in one transmit buffer.
-                var bufferSizeBytes = infoResponse.BufferSizeBytes - HeaderOptions.GetDataLength(HeaderOptionIdentifier.HeaderCheckSequence);
+                var bufferSizeBytes = infoResponse.BufferSizeBytes - HeaderOptions.GetDataLength(HeaderOptionIdentifier.BlackChannelHeader);
                 Logger.Trace("Safe comms OnResponse(), adjusting buffer size to: " + bufferSizeBytes);
                 _comms.MaxTransmitBufferSizeBytes = bufferSizeBytes;
                 _hasSetTxBufferSize = true;
@@ -447,7 +447,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
             {
                 Logger.Trace("Safe comms OnFileBytesResponse() response: File transfer status:{0}, File status:{1}", status, fileStatus);
 
-                handler(this, new TransferCompleteEventArgs(status, fileStatus, (DateTime.Now - _onlineTime), null));
+                handler(this, new TransferCompleteEventArgs(ToTransferStatus(status), fileStatus.ToConnectionFileStatus(), (DateTime.Now - _onlineTime), null));
             }
         }
 
@@ -466,7 +466,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
             _busy = _readRequestBuffer.Count > 0;
             _readRequestActive = false;
 
-            if (status == T_RESPONSE_STATUS.TimedOut || status == T_RESPONSE_STATUS.Abandoned)
+            if (status == T_RESPONSE_STATUS.RESPONSE_TIMED_OUT || status == T_RESPONSE_STATUS.FAILED_CANCELLED)
             {
                 Logger.Info("Parameter {1}.{2} read timed out (status = {0})", status, _pid.MenuNumber, _pid.ParamNumber);
                 ParameterValueReturn?.Invoke(_pid.MenuNumber, _pid.ParamNumber, new PValue(decimal.MaxValue, ValueStatus.Invalid));
@@ -475,7 +475,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
 
             if (!(responseData is ECMPReadResponse readResponse))
             {
-                ParameterValueReturn?.Invoke(_pid.MenuNumber, _pid.ParamNumber, new PValue(decimal.MaxValue, ValueStatus.FailedToRetrieveValue));
+                ParameterValueReturn?.Invoke(_pid.MenuNumber, _pid.ParamNumber, new PValue(decimal.MaxValue, ValueStatus.FailRead));
                 return;
             }
 
@@ -483,14 +483,14 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
             // rather than trusting the value.
             if (!BlackChannelActive)
             {
-                ParameterValueReturn?.Invoke(_pid.MenuNumber, _pid.ParamNumber, new PValue(decimal.MaxValue, ValueStatus.FailedToRetrieveValue));
+                ParameterValueReturn?.Invoke(_pid.MenuNumber, _pid.ParamNumber, new PValue(decimal.MaxValue, ValueStatus.FailRead));
                 return;
             }
 
             PValue pvalue;
             // The value is accepted only if exactly one value came back and it matches the menu
             // and parameter last requested; anything else is a retrieval failure.
-            if (readResponse.ParameterValues.Count == 1 && status == T_RESPONSE_STATUS.Passed &&
+            if (readResponse.ParameterValues.Count == 1 && status == T_RESPONSE_STATUS.OK &&
                 readResponse.Request.Parameters[0].Menu == _pid.MenuNumber &&
                 readResponse.Request.Parameters[0].Parameter == _pid.ParamNumber)
             {
@@ -498,17 +498,17 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
 
                 try
                 {
-                    pvalue = ConvertFromParameterValue(pValueAndStatus.Value, _pid.Value.Precision, pValueAndStatus.Status);
+                    pvalue = ConvertFromParameterValue(pValueAndStatus.Value, _pid.Value.Precision, (ValueStatus)pValueAndStatus.Status);
                 }
                 catch (Exception e)
                 {
                     Logger.Error("Safe comms failed ConvertFromParameterValue() : " + e.Message);
-                    pvalue = new PValue(0.0M, ValueStatus.ConversionFailed);
+                    pvalue = new PValue(0.0M, ValueStatus.FailDataType);
                 }
             }
             else
             {
-                pvalue = new PValue(0.0M, ValueStatus.FailedToRetrieveValue);
+                pvalue = new PValue(0.0M, ValueStatus.FailRead);
             }
 
             var handler = ParameterValueReturn;
@@ -539,9 +539,9 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
         private void OnMessageTransmit(object sender, MessageTransmissionEventArgs e)
         {
             var result = _safetyComponent.CreateBcHeaders(ref _requestBch, e.Payload, _lid, (int)e.MessageId);
-            if (result == CreateBcHeadersResult.Success)
+            if (result == CreateBcHeadersResult.NoErrors)
             {
-                e.HeaderOptions.Add(HeaderOptionIdentifier.HeaderCheckSequence, _requestBch.ToBytes());
+                e.HeaderOptions.Add(HeaderOptionIdentifier.BlackChannelHeader, _requestBch.ToBytes());
             }
             else
             {
@@ -563,12 +563,12 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
         /// </summary>
         private void OnMessageReceived(object sender, MessageReceivedEventArgs e)
         {
-            if (e.HeaderOptions != null && e.HeaderOptions.Get(HeaderOptionIdentifier.HeaderCheckSequence, out var headerCheckSequence))
+            if (e.HeaderOptions != null && e.HeaderOptions.Get(HeaderOptionIdentifier.BlackChannelHeader, out var headerCheckSequence))
             {
                 var responseBch = new BchWrapper(headerCheckSequence);
                 var result = _safetyComponent.CheckBcHeaders(responseBch, _requestBch, e.Payload, _lid);
 
-                if (result != CheckBcHeadersResult.Success)
+                if (result != CheckBcHeadersResult.NoErrors)
                 {
                     e.Invalid = true;
                     Application.Current.Dispatcher.Invoke(
@@ -599,7 +599,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
             {
                 AssertThreadAffinity();
 
-                if (_status != T_STATUS.Good || _comms == null)
+                if (_status != T_STATUS.OK || _comms == null)
                 {
                     Logger.Trace("Safe comms BlackChannelActive getter not possible as safe comms has not been initialised correctly");
                     return false;
@@ -611,7 +611,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
             {
                 AssertThreadAffinity();
 
-                if (_status != T_STATUS.Good || _comms == null)
+                if (_status != T_STATUS.OK || _comms == null)
                 {
                     Logger.Trace("Safe comms BlackChannelActive setter not possible as safe comms has not been initialised correctly");
                     return;
@@ -644,7 +644,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
                 var status = _status;
                 BlackChannelActive = true;
 
-                if (status == T_STATUS.Good)
+                if (status == T_STATUS.OK)
                 {
                     try
                     {
@@ -654,17 +654,17 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
                     catch(Exception e)
                     {
                         Logger.Error("Safe comms failed ReadWithType request: " + e.Message);
-                        status = T_STATUS.Bad;
+                        status = T_STATUS.FAILED;
                         _readRequestActive = false;
                     }
                 }
 
                 // A failed send is fed back through OnResponse as a synthetic read response so the
                 // caller still gets a value event and the queue keeps draining.
-                if (status != T_STATUS.Good)
+                if (status != T_STATUS.OK)
                 {
                     var nullResponse = new ECMPReadResponse(request);
-                    OnResponse(_comms, nullResponse, T_RESPONSE_STATUS.FailedToSend);
+                    OnResponse(_comms, nullResponse, T_RESPONSE_STATUS.FAILED_TO_TRANSMIT);
                 }
             }
         }
@@ -689,30 +689,30 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
         {
             switch (parameterValue.DataType)
             {
-                case ParameterValue.T_PARAMETER_ACCESS_DATA.ACCESS_DATA_BOOL:
+                case ParameterValue.T_PARAMETER_ACCESS_DATA.BOOLEAN_TYPE:
                     return new PValue(parameterValue.BOOLEANData) { Status = status };
 
-                case ParameterValue.T_PARAMETER_ACCESS_DATA.ACCESS_DATA_INT8:
-                case ParameterValue.T_PARAMETER_ACCESS_DATA.ACCESS_DATA_INT16:
-                case ParameterValue.T_PARAMETER_ACCESS_DATA.ACCESS_DATA_INT32:
+                case ParameterValue.T_PARAMETER_ACCESS_DATA.INT8_TYPE:
+                case ParameterValue.T_PARAMETER_ACCESS_DATA.INT16_TYPE:
+                case ParameterValue.T_PARAMETER_ACCESS_DATA.INT32_TYPE:
                     return new PValue(parameterValue.INTData, (byte)dpos, status);
 
-                case ParameterValue.T_PARAMETER_ACCESS_DATA.ACCESS_DATA_UINT8:
+                case ParameterValue.T_PARAMETER_ACCESS_DATA.UINT8_TYPE:
                     return new PValue((byte)parameterValue.UINTData, (byte)dpos, status);
 
-                case ParameterValue.T_PARAMETER_ACCESS_DATA.ACCESS_DATA_UINT16:
+                case ParameterValue.T_PARAMETER_ACCESS_DATA.UINT16_TYPE:
                     return new PValue((ushort)parameterValue.UINTData, (byte)dpos, status);
 
-                case ParameterValue.T_PARAMETER_ACCESS_DATA.ACCESS_DATA_UINT32:
+                case ParameterValue.T_PARAMETER_ACCESS_DATA.UINT32_TYPE:
                     return new PValue(parameterValue.UINTData, (byte)dpos, status);
 
-                case ParameterValue.T_PARAMETER_ACCESS_DATA.ACCESS_DATA_INT64:
+                case ParameterValue.T_PARAMETER_ACCESS_DATA.INT64_TYPE:
                     return new PValue(parameterValue.INT64Data, (byte)dpos, status);
 
-                case ParameterValue.T_PARAMETER_ACCESS_DATA.ACCESS_DATA_UINT64:
+                case ParameterValue.T_PARAMETER_ACCESS_DATA.UINT64_TYPE:
                     return new PValue(parameterValue.UINT64Data, (byte)dpos, status);
 
-                case ParameterValue.T_PARAMETER_ACCESS_DATA.ACCESS_DATA_REAL32:
+                case ParameterValue.T_PARAMETER_ACCESS_DATA.SINGLE_TYPE:
                     break;
             }
 
@@ -743,7 +743,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
 
             // If the info query cannot be sent, the write proceeds at once with the default buffer
             // size rather than waiting for a response that will never come.
-            if (pResponse != T_STATUS.Good)
+            if (pResponse != T_STATUS.OK)
             {
                 action();
             }

@@ -1,5 +1,4 @@
 using System.Windows;
-using FenveZa.UICommon.WPFCustomControls.RangeSlider;
 using ExtendedSlider = FenveZa.UICommon.WPFCustomControls.RangeSlider.ExtendedSlider;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.Controls

@@ -87,7 +87,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Controls
             var rawWords = Signature?.Split(Separator).ToArray();
             // Reversed is read only when Signature changes; it has no change callback, so setting
             // it afterwards does not reorder the words already shown.
-            SignatureWords = Reversed && rawWords != null ? rawWords.Reverse().ToArray() : rawWords;
+            SignatureWords = Reversed && rawWords != null ? Enumerable.Reverse(rawWords).ToArray() : rawWords;
         }
 
         private static void CopyToClipboardFormatted(string text)

@@ -213,11 +213,11 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Converters
         }
     }
 
-    public class MigrationSnapshotToDetailsStringConverter : IValueConverter
+    public class MigrationContextToDetailsStringConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return MigrationSnapshotReport(value as MigrationSnapshot);
+            return MigrationContextReport(value as MigrationContext);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
@@ -225,7 +225,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Converters
             throw new NotImplementedException();
         }
 
-        private string MigrationSnapshotReport(MigrationSnapshot snapshot)
+        private string MigrationContextReport(MigrationContext snapshot)
         {
             if (snapshot == null)
             {
@@ -235,8 +235,8 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Converters
             string newLine = Environment.NewLine;
 
             ParameterNameComparison nameComparison = new ParameterNameComparison();
-            var parameters = snapshot.StartModule.Parameters.Where(parameter => parameter.Writeable).ToList();
-            var sourceParameters = snapshot.EndModule.Parameters.ToList();
+            var parameters = snapshot.SourceModule.Parameters.Where(parameter => parameter.Writeable).ToList();
+            var sourceParameters = snapshot.TargetModule.Parameters.ToList();
             var union = parameters.Union(sourceParameters, nameComparison);
 
             ConcurrentDictionary <string, string> values= new ConcurrentDictionary<string, string>();

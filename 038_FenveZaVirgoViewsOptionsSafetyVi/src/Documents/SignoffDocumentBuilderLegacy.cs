@@ -6,21 +6,9 @@ using System.Linq;
 using System.Security.AccessControl;
 using FenveZa.Virgo.Views.Options.SafetyUtilities.Wrappers;
 using FenveZa.Common.Utils.MVVM.ViewModels;
-using FenveZa.Common.Utils.Reflection;
-using FenveZa.Common.Utils.Resources.StringManipulation;
-using FenveZa.Common.Utils.Resources.Xml;
-using FenveZa.Common.Utils.RuntimeChecks;
-using FenveZa.Common.WPFUserControls.Model;
 using FenveZa.Core;
-using FenveZa.DeviceSupport.DeviceParameters;
-using FenveZa.DeviceSupport.DeviceParameters.Helpers;
 using FenveZa.Parameters;
-using FenveZa.Safety.Core.Component;
-using FenveZa.Safety.Core.Function;
-using FenveZa.Safety.Core.Signature;
 using FenveZa.Services.Print;
-using FenveZa.Services.Print.DataModel;
-using FenveZa.Services.Serialization;
 using FenveZa.Virgo.ProjectActivity.Drives.Management;
 using FenveZa.Virgo.Views.Options.SafetyViews.Functions;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters;
@@ -29,7 +17,6 @@ using FenveZa.Virgo.Views.Options.SafetyViews.Strings;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions;
 using NLog;
-using WebHelper.Json;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.Documents
 {

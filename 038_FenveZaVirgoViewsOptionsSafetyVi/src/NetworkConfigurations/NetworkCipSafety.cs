@@ -1,11 +1,8 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using FenveZa.Devices;
-using FenveZa.ErrorProcessing;
 using FenveZa.Parameters.Values;
-using FenveZa.Virgo.Diagnostics;
 using FenveZa.Virgo.Views.Options.OptionViewCommon.Events;
-using FenveZa.Virgo.Views.Options.OptionViewCommon.Validation;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters.Values;
 using FenveZa.Virgo.Views.Options.SafetyViews.State;

@@ -1,4 +1,3 @@
-using FenveZa.ErrorProcessing;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters.Values;
 using FenveZa.Virgo.Views.Options.SafetyViews.State;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup;

@@ -27,7 +27,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters
             {
                 var encoderType = (EncoderType)checkObject;
                 // An empty encoder list disables the parameter for every encoder type.
-                UiValidStatus newParameterState = _encoderTypes.Contains(encoderType) ? UiValidStatus.Enabled : UiValidStatus.Disabled;
+                UiValidStatus newParameterState = _encoderTypes.Contains(encoderType) ? UiValidStatus.Valid : UiValidStatus.Disabled;
 
                 return base.CheckParameterState(newParameterState);
             }

@@ -32,9 +32,8 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters
                 int bitmask = (int)value;
                 string caption = GetCaption(flagsEnum, value);
 
-                // A null selection state is handed in, so the state is not fixed when the flag is
-                // built.
-                bitFlags.Add(new EnumBitFlag(this, bitmask, caption, isSelected: null));
+                // The flag has no tool tip; its selection follows the parameter's value.
+                bitFlags.Add(new EnumBitFlag(this, bitmask, caption, null));
             }
 
             BitFlags = bitFlags.ToArray();

@@ -207,7 +207,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters
                 }
                 else
                 {
-                    this.ParameterValidState = UiValidStatus.Hide;
+                    this.ParameterValidState = UiValidStatus.Hidden;
                 }
             }
             catch (Exception ex)
@@ -429,6 +429,11 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters
             get
             {
                 // An empty result is not cached and is looked up again on every read.
+                if (!string.IsNullOrEmpty(this._overrideContextName))
+                {
+                    return this._overrideContextName;
+                }
+
                 if (string.IsNullOrEmpty(this._contextName))
                 {
                     this._contextName = Extensions.ParameterExtensions.ContextName(this, this.Context);
@@ -436,7 +441,19 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters
 
                 return this._contextName;
             }
+
+            set => this._overrideContextName = value;
         }
+
+        /// <summary>
+        /// Gets the caption with the parameter's identifier, "Caption (Identifier)".
+        /// </summary>
+        public string AlternativeCaption => string.Format("{0} ({1})", this.Caption, this.Identifier);
+
+        /// <summary>
+        /// Gets the device the parameter belongs to.
+        /// </summary>
+        public FenveZa.Devices.IDevice ParentDevice => this._device;
 
         /// <summary>
         /// Gets the name of the Parameter.
@@ -525,11 +542,11 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters
                 var parameterType = this.GetParameter();
                 if (parameterType == null)
                 {
-                    this.ParameterValidState = UiValidStatus.DontLoad;
+                    this.ParameterValidState = UiValidStatus.Unvalidated;
                 }
                 else if (!parameterType.Visible)
                 {
-                    this.ParameterValidState = UiValidStatus.Hide;
+                    this.ParameterValidState = UiValidStatus.Hidden;
                 }
                 else
                 {
@@ -541,11 +558,11 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters
                 var parameterType = this.GetParameter();
                 if (parameterType == null)
                 {
-                    this.ParameterValidState = UiValidStatus.DontLoad;
+                    this.ParameterValidState = UiValidStatus.Unvalidated;
                 }
                 else if (!parameterType.Visible)
                 {
-                    this.ParameterValidState = UiValidStatus.Hide;
+                    this.ParameterValidState = UiValidStatus.Hidden;
                 }
                 else
                 {

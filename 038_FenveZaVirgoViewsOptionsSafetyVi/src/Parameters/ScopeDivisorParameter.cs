@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FenveZa.Menus.Panels;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 
@@ -28,7 +27,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters
 
         public override ParameterType Type
         {
-            get { return ParameterType.Int; }
+            get { return ParameterType.Numeric; }
         }
 
         private IEnumerable<IEnum> CreateMnemonics()

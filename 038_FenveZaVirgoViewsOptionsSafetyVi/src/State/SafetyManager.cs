@@ -2,7 +2,6 @@ using FenveZa.ActivityShell.Application.Services.Messages;
 using FenveZa.ActivityShell.Commands;
 using FenveZa.ActivityShell.Contracts.UI;
 using FenveZa.Common.Devices;
-using FenveZa.Common.Filesystem;
 using FenveZa.Common.Utils.General;
 using FenveZa.CommsServer;
 using FenveZa.Connection;
@@ -10,12 +9,9 @@ using FenveZa.Core;
 using FenveZa.Devices;
 using FenveZa.DeviceSupport;
 using FenveZa.Menus;
-using FenveZa.Menus.Constants;
 using FenveZa.Parameters;
-using FenveZa.Parameters.Parameters.Source;
 using FenveZa.Parameters.Raw;
 using FenveZa.Parameters.Values;
-using FenveZa.Services.Devices.Drive;
 using FenveZa.Services.UI.Workspace;
 using FenveZa.Services.UI.Views;
 using FenveZa.Slots;
@@ -36,7 +32,6 @@ using FenveZa.Virgo.Views.Options.SafetyViews.Functions;
 using FenveZa.Virgo.Views.Options.SafetyViews.ParameterFiles;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters;
 using FenveZa.Virgo.Views.Options.SafetyViews.Security;
-using FenveZa.Virgo.Views.Options.SafetyViews.Workspaces;
 using FenveZa.Virgo.Views.Options.SafetyViews.Commands;
 using FenveZa.Virgo.Views.Options.SafetyViews.Strings;
 using FenveZa.Virgo.Views.Options.SafetyViews.Utils;
@@ -958,7 +953,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
         public CommandMessageResult VerifyIdentity(uint roundTripCode)
         {
             Logger.Info("Verifying identity code");
-            TunnelCommandRequest request = TunnelCommandRequest.CreateBlackChannel(this.SafetyComponent, TunnelCommandCode.IdentityCheck, this.LidWrapper, roundTripCode);
+            TunnelCommandRequest request = TunnelCommandRequest.CreateBlackChannel(this.SafetyComponent, TunnelCommandCode.VerifyIdentity, this.LidWrapper, roundTripCode);
 
             if (request == null)
             {
@@ -1025,7 +1020,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
             if (lidWrapper != null)
             {
                 SessionControlResult result = this.SafetyComponent.SessionControl(lidWrapper, true);
-                if (result == SessionControlResult.Success)
+                if (result == SessionControlResult.NoErrors)
                 {
                     // The timer is created once and reused. Every successful session start
                     // restarts the 30-minute countdown.
@@ -1043,7 +1038,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
                     Logger.Warn("StartSession error: {0}", result);
                 }
 
-                return result == SessionControlResult.Success;
+                return result == SessionControlResult.NoErrors;
             }
 
             return false;
@@ -1203,7 +1198,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
 
             this.Comms.SetLid(tempLid);
 
-            TunnelCommandRequest request = TunnelCommandRequest.CreateBlackChannel(this.SafetyComponent, TunnelCommandCode.ToOperation, tempLid, 0);
+            TunnelCommandRequest request = TunnelCommandRequest.CreateBlackChannel(this.SafetyComponent, TunnelCommandCode.IdleToOperation, tempLid, 0);
 
             if (request == null)
             {
@@ -1251,12 +1246,12 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
         {
             // uint.MaxValue acts as the "no code" value and selects StopMSF. Any other code
             // selects ResetMSF, and only a successful reset re-reads mode and state.
-            MenuCommandCode menuCommandCode = code == uint.MaxValue? MenuCommandCode.StopMSF : MenuCommandCode.ResetMSF;
+            MenuCommandCode menuCommandCode = code == uint.MaxValue? MenuCommandCode.StopMSFEvaluation : MenuCommandCode.ConfirmStopMSFEvaluation;
             CidWrapper cid;
             // The CID produced by the component for this command is passed into the menu request.
             // A failed Command call returns InvalidRequest without sending anything.
             CommandResult res = this.SafetyComponent.Command(menuCommandCode, code, out cid, lid ?? LidWrapper);
-            if (res != CommandResult.Success)
+            if (res != CommandResult.NoErrors)
             {
                 return CommandMessageResult.InvalidRequest;
             }
@@ -1322,7 +1317,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
             command[2] = (byte)((duration >> 8) & 0xff);
             command[3] = (byte)(duration & 0xff);
 
-            TunnelCommandRequest request = TunnelCommandRequest.CreateBlackChannel(this.SafetyComponent, TunnelCommandCode.EnterTestMode, this.LidWrapper, command);
+            TunnelCommandRequest request = TunnelCommandRequest.CreateBlackChannel(this.SafetyComponent, TunnelCommandCode.Testing, this.LidWrapper, command);
 
             if (request == null)
             {
@@ -1907,7 +1902,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
 
             LidWrapper lidWrapper = null;
             InitialiseAccessResult result = this.SafetyComponent.InitialiseAccess(ref lidWrapper, basicLogin);
-            if (result != InitialiseAccessResult.Continue)
+            if (result != InitialiseAccessResult.NoErrors)
             {
                 Logger.Warn("Failed to determine whether the connected has been identified. InitialiseAccess error: {0}", result);
                 return false;
@@ -2032,7 +2027,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
             if (responseArgs != null)
             {
                 Logger.Warn("ProcessRequest: Retry limit reached");
-                return new TunnelCommandResponse(commandRequest.CommandCode, responseArgs.Status == T_RESPONSE_STATUS.TimedOut ? CommandMessageResult.Timeout : responseArgs.Status == T_RESPONSE_STATUS.NotSupported ? CommandMessageResult.InvalidRequest : CommandMessageResult.CommsBusy);
+                return new TunnelCommandResponse(commandRequest.CommandCode, responseArgs.Status == T_RESPONSE_STATUS.RESPONSE_TIMED_OUT ? CommandMessageResult.Timeout : responseArgs.Status == T_RESPONSE_STATUS.FAILED_UNRECOGNISED_TRANSMIT_REQUEST ? CommandMessageResult.InvalidRequest : CommandMessageResult.CommsBusy);
             }
 
             // This is reached only when no attempt produced any reply, and it is reported as
@@ -2139,7 +2134,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
         internal MenuCommandResponse ProcessRequest(MenuCommandRequest commandRequest, int timeoutms = 1000, uint noOfRetries = 5)
         {
             CommandMessageResult res = CommandMessageResult.Timeout;
-            MenuCommandCode commandCode = MenuCommandCode.CommandInterlock;
+            MenuCommandCode commandCode = MenuCommandCode.None;
 
             Logger.Info("ProcessRequest Started MenuCommandResponse. Max number of retries: {0}", noOfRetries);
             while (noOfRetries-- > 0)
@@ -2336,7 +2331,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
 
             // A logout is attempted only while comms are running. Comms are released afterwards
             // either way.
-            if (this.Comms != null && this.Comms.Status == T_STATUS.Running)
+            if (this.Comms != null && this.Comms.Status == T_STATUS.OK)
             {
                 if (this.IsModuleLoggedIn)
                 {
@@ -2773,7 +2768,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
             
             try
             {
-                var rpf = RawParameterFile.CreateFromParameters(provider, RawParameterFileType.Configuration, offlineSafetyOption);
+                var rpf = RawParameterFile.CreateFromParameters(provider, RawParameterFileType.RPF, offlineSafetyOption);
                 rpf.Write(tempFilename);
 
                 Logger.Debug("Created raw parameter file containing {0} parameters at {1}", rpf.NumberOfParameters, tempFilename);

@@ -15,5 +15,10 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
         Downloading = 3,
         TestingWithCommsOn = 4,
         TestingWithCommsOff = 5,
+
+        /// <summary>
+        /// Not read from the module (chosen value, outside the module's range).
+        /// </summary>
+        Unknown = -1,
     }
 }

@@ -59,7 +59,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewInfo
         /// </summary>
         public ViewStartup StartupOption
         {
-            get { return ViewStartup.PreChainStartup; }
+            get { return ViewStartup.Optional; }
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewInfo
         {
             // Online-device data, which matches the online-only disabled text set in the
             // constructor.
-            get { return ViewDataMode.OnLineDevice; }
+            get { return ViewDataMode.LiveOnly; }
         }
 
         /// <summary>

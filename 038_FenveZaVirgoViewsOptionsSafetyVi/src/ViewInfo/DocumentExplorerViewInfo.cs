@@ -57,7 +57,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewInfo
         /// </summary>
         public ViewStartup StartupOption
         {
-            get { return ViewStartup.PreChainStartup; }
+            get { return ViewStartup.Optional; }
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewInfo
         {
             // Device and offline data, so there is neither an offline-only nor an online-only
             // disabled text to format.
-            get { return ViewDataMode.DeviceAndOffLine; }
+            get { return ViewDataMode.Both; }
         }
 
         /// <summary>

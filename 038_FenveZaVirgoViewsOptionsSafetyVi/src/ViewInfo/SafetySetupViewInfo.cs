@@ -64,7 +64,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewInfo
         /// </summary>
         public ViewStartup StartupOption
         {
-            get { return ViewStartup.PreChainStartup; }
+            get { return ViewStartup.Optional; }
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewInfo
         public ViewDataMode DataMode
         {
             // Offline data, which matches the offline-only disabled text built in the constructor.
-            get { return ViewDataMode.OffLine; }
+            get { return ViewDataMode.OfflineOnly; }
         }
 
         /// <summary>

@@ -56,7 +56,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewInfo
 
         public ViewStartup StartupOption
         {
-            get { return ViewStartup.New; }
+            get { return ViewStartup.Optional; }
         }
 
         public bool AllowMultipleOpen
@@ -93,7 +93,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewInfo
 
         public ViewDataMode DataMode
         {
-            get { return ViewDataMode.OnlineOffline; }
+            get { return ViewDataMode.Both; }
         }
 
         public bool IsViewApplicableForDevice(Devices.IDevice device)
@@ -111,7 +111,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewInfo
 
         public HostViewHeaderSize HostViewHeaderSize { get; } = HostViewHeaderSize.Small;
 
-        public ViewTitleFormat TitleFormat { get; } = ViewTitleFormat.DeviceAndView;
+        public ViewTitleFormat TitleFormat { get; } = ViewTitleFormat.Default;
 
         public string RequiredViewHostId
         {

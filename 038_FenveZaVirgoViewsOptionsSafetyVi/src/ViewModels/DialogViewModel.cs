@@ -13,7 +13,7 @@ using System.Windows;
 using System.Windows.Threading;
 using NLog;
 
-namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels
+namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
 {
     /// <summary>
     /// Base for safety dialogs: it tracks comms failure from the parent drive's configuration state
@@ -221,7 +221,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels
 
         private void UpdateCommsState(ConfigurationState state)
         {
-            HasCommsFailure = state == ConfigurationState.CommunicationsFailed;
+            HasCommsFailure = state == ConfigurationState.CommunicationsError;
         }
     }
 }

@@ -9,6 +9,7 @@ using FenveZa.Virgo.Views.Options.SafetyViews.CommandMessages;
 using FenveZa.Virgo.Views.Options.SafetyViews.CommandMessages.MenuCommandMessages;
 using FenveZa.Virgo.Views.Options.SafetyViews.Operations;
 using FenveZa.Virgo.Views.Options.SafetyViews.State;
+using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations;
 using NLog;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels
@@ -93,7 +94,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels
             CommandResult commandResult = SafetyManager.SafetyComponent.Command(MenuCommandCode.ConfirmFactoryReset, confirmationCode, out cid, _lidWrapper);
 
             CommandMessageResult confirmMessageResult;
-            if (commandResult == CommandResult.Success)
+            if (commandResult == CommandResult.NoErrors)
             {
                 MenuCommandRequest request = new MenuCommandRequest(MenuCommandCode.ConfirmFactoryReset, cid);
                 // The response is used without a null check, unlike in RequestReset.
@@ -180,7 +181,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels
             CidWrapper cid;
             CommandResult commandResult = SafetyManager.SafetyComponent.Command(MenuCommandCode.RequestFactoryReset, out cid, _lidWrapper);
             CommandMessageResult requestMessageResult;
-            if (commandResult == CommandResult.Success)
+            if (commandResult == CommandResult.NoErrors)
             {
                 MenuCommandRequest request = new MenuCommandRequest(MenuCommandCode.RequestFactoryReset, cid);
                 // The request waits only 1000 ms, far less than the confirm timeout.

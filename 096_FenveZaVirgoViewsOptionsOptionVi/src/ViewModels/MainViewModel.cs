@@ -173,5 +173,53 @@ namespace FenveZa.Virgo.Views.Options.OptionViewCommon.ViewModels
         /// This method will be called when sub class should initialise itself.
         /// </remarks>
         protected abstract void InitialiseMain();
+
+        private bool _enableUserUnits;
+
+        /// <summary>
+        /// While on, each view parameter that takes a user unit (<see cref="IUserUnitObject"/>) is given the one the
+        /// user unit manager holds for it: those in the view and those added later.
+        /// </summary>
+        public bool EnableUserUnits
+        {
+            get { return _enableUserUnits; }
+            set
+            {
+                if (_enableUserUnits == value)
+                {
+                    return;
+                }
+
+                _enableUserUnits = value;
+                if (value)
+                {
+                    this.ViewParameters.CollectionChanged += OnViewParametersChanged;
+                    ApplyUserUnits(this.ViewParameters);
+                }
+                else
+                {
+                    this.ViewParameters.CollectionChanged -= OnViewParametersChanged;
+                }
+            }
+        }
+
+        private void OnViewParametersChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            ApplyUserUnits(e.NewItems?.OfType<IParameter>());
+        }
+
+        private static void ApplyUserUnits(IEnumerable<IParameter> parameters)
+        {
+            IUserUnitManager userUnitManager = FenveZa.Core.IoC.TryGetInstance<IUserUnitManager>();
+            if (userUnitManager == null || parameters == null)
+            {
+                return;
+            }
+
+            foreach (IParameter parameter in parameters.Where(p => p is IUserUnitObject).ToList())
+            {
+                ((IUserUnitObject)parameter).UserUnit = userUnitManager.GetUserUnit(parameter);
+            }
+        }
     }
 }

@@ -2,11 +2,12 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Commands
 {
     using System.Windows;
     using FenveZa.ActivityShell.Commands;
+    using FenveZa.Virgo.ProjectActivity.Constants;
     using FenveZa.ActivityShell.Contracts.UI;
-    using FenveZa.ActivityShell.Utilities.Coding;
     using FenveZa.Core;
     using FenveZa.Parameters;
     using FenveZa.Parameters.Values;
+    using FenveZa.Devices;
     using FenveZa.Services.Devices;
     using FenveZa.Services.UI.Workspace;
     using FenveZa.Virgo.Views.Options.SafetyViews.Strings;
@@ -14,7 +15,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Commands
     /// <summary>
     /// Launches Scope tool
     /// </summary>
-    [ExportCommand(ProjectTypeIds.Project)]
+    [ExportCommand(NavigationItems.Project)]
     public class ScopeToolCommand : SafetyCommand
     {
         private const string ScopeToolViewId = "Virgo.UI.Views.GT8.Scope";

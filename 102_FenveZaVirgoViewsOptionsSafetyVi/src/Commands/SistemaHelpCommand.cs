@@ -3,15 +3,15 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Commands
     using System;
     using System.Diagnostics;
     using FenveZa.ActivityShell.Commands;
+    using FenveZa.Virgo.ProjectActivity.Constants;
     using FenveZa.ActivityShell.Contracts.UI;
-    using FenveZa.ActivityShell.Utilities.Coding;
     using FenveZa.Common.Utils;
     using FenveZa.Virgo.Views.Options.SafetyViews.Strings;
 
     /// <summary>
     /// Class that represents the command that launches the safety Sistema Web
     /// </summary>
-    [ExportCommand(ProjectTypeIds.Project)]
+    [ExportCommand(NavigationItems.Project)]
     public class SistemaHelpCommand : SafetyHelpCommand
     {
         private static readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();

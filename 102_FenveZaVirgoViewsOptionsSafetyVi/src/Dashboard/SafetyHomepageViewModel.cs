@@ -1,3 +1,4 @@
+using FenveZa.Devices;
 using FenveZa.Services.UI.Views;
 using FenveZa.Virgo.Views.Options.OptionViewCommon.ViewModels;
 using FenveZa.Virgo.Views.Options.SafetyViews.Dashboard.ViewModel;
@@ -5,7 +6,7 @@ using FenveZa.Virgo.Views.Options.SafetyViews.Strings;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.Dashboard
 {
-    [ExportDashboardDeviceView("Project")]
+    [ExportDashboardDeviceView("Project", DeviceType.Option)]
     [SupportedDevice(500, 502, 503)]
     public class SafetyHomepageViewModel : OptionHomepageViewModelBase
     {

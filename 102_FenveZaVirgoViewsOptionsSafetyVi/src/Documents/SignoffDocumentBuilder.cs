@@ -12,7 +12,6 @@ using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Services.Print;
 using FenveZa.Virgo.ProjectActivity.Drives.Management;
-using FenveZa.Virgo.Views.Options.SafetyUtilities.Extensions;
 using FenveZa.Virgo.Views.Options.SafetyUtilities.Wrappers;
 using FenveZa.Virgo.Views.Options.SafetyViews.Functions;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters;

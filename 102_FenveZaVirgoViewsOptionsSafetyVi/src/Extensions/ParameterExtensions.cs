@@ -1,7 +1,6 @@
 using FenveZa.Common.Devices;
 using FenveZa.Parameters;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions;
-using FenveZa.Common.Utils.Enum;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.Extensions
 {

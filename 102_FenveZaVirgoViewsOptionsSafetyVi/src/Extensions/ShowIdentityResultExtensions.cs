@@ -19,7 +19,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Extensions
     {
       switch (fileStatus)
       {
-        case CommsFileStatus.FS_OK:
+        case CommsFileStatus.OK:
           return CommandMessageResult.Success;
         case CommsFileStatus.FS_ID_SESSION_INCORRECT:
           Logger.Warn("ToMessageResult: Failed file command {0}", fileStatus);
@@ -45,7 +45,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Extensions
       switch (messageResult)
       {
         case CommandMessageResult.Success:
-          return CommsFileStatus.FS_OK;
+          return CommsFileStatus.OK;
         case CommandMessageResult.AlreadyIdentified:
           return CommsFileStatus.FS_ID_SESSION_INCORRECT;
         case CommandMessageResult.NoConnectedDrive:
@@ -66,8 +66,8 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Extensions
     {
       switch (fileStatus)
       {
-        case CommsFileStatus.FS_OK:
-          return ConnectionFileStatus.NetworkFileOK;
+        case CommsFileStatus.OK:
+          return ConnectionFileStatus.Ok;
         case CommsFileStatus.FS_ID_SESSION_INCORRECT:
           return ConnectionFileStatus.NetworkFileId;
         case CommsFileStatus.FS_NO_DRIVE_CONNECTED:
@@ -83,8 +83,8 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Extensions
     {
       switch (fileStatus)
       {
-        case ConnectionFileStatus.NetworkFileOK:
-          return CommsFileStatus.FS_OK;
+        case ConnectionFileStatus.Ok:
+          return CommsFileStatus.OK;
         case ConnectionFileStatus.NetworkFileId:
           return CommsFileStatus.FS_ID_SESSION_INCORRECT;
         case ConnectionFileStatus.NetworkFileNoDrive:

@@ -3,7 +3,6 @@ using FenveZa.Connection;
 using FenveZa.Core;
 using FenveZa.Devices;
 using FenveZa.Parameters;
-using FenveZa.Parameters.ParameterFile;
 using FenveZa.Parameters.Values;
 using FenveZa.Services.Devices;
 using FenveZa.Services.UI.Views;
@@ -42,7 +41,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ImportExport
     internal PairedConfig(IOption safetyOption, SourceTargetCompatibility compatibility) : base(safetyOption)
     {
       Compatibility = compatibility;
-      IsCompatible = Compatibility == SourceTargetCompatibility.FullyCompatible ||
+      IsCompatible = Compatibility == SourceTargetCompatibility.SameDerivativeSameFirmware ||
                      Compatibility == SourceTargetCompatibility.SameDerivativeDifferentFirmware;
 
       CanBeTransported = IsCompatible;
@@ -55,7 +54,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ImportExport
     internal PairedConfig(IDrive drive, int? slotNumber, SourceTargetCompatibility compatibility) : base(drive, slotNumber)
     {
       Compatibility = compatibility;
-      IsCompatible = Compatibility == SourceTargetCompatibility.FullyCompatible ||
+      IsCompatible = Compatibility == SourceTargetCompatibility.SameDerivativeSameFirmware ||
                      Compatibility == SourceTargetCompatibility.SameDerivativeDifferentFirmware ||
                      Compatibility == SourceTargetCompatibility.TargetEmptySlotSameDerivative;
 

@@ -1,10 +1,7 @@
 using FenveZa.Core;
-using FenveZa.Core.SystemInterfaces;
-using FenveZa.Core.SystemInterfaces.Configuration;
 using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.PropertyCollection;
-using FenveZa.Virgo.Core.ProjectActivitiesContracts;
 using System.Collections.Generic;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.Migration
@@ -15,7 +12,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Migration
     /// </summary>
     public class MigrationContext
     {
-        public MigrationContext(Services.Devices.IOption sourceModule, IClassifier targetClassifier)
+        public MigrationContext(IOption sourceModule, IClassifier targetClassifier)
         {
             SourceModule    = sourceModule;
             TargetClassifier = targetClassifier;

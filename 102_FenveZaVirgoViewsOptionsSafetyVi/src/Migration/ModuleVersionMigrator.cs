@@ -1,10 +1,8 @@
 using FenveZa.Core;
-using FenveZa.Core.SystemInterfaces;
 using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Services.Devices;
-using FenveZa.Virgo.Core.ProjectActivitiesContracts;
-using FenveZa.Virgo.Views.Options.SafetyViews.Enums;
+using FenveZa.Virgo.Views.Options.SafetyUtilities.Enums;
 using FenveZa.Virgo.Views.Options.SafetyViews.Migration.Migrations;
 using System;
 using System.Collections.Generic;
@@ -21,7 +19,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Migration
         /// Result is left unset when a migration succeeds; it is set only for a failure or when no
         /// migration matches.
         /// </summary>
-        public MigrationContext Migrate(Services.Devices.IOption sourceModule, IClassifier targetClassifier)
+        public MigrationContext Migrate(IOption sourceModule, IClassifier targetClassifier)
         {
             if (sourceModule == null)
             {
@@ -35,7 +33,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Migration
 
             // The source is looked up again in the parent drive's offline slots, matching by
             // classifier while ignoring version, so a null SourceModule is possible here.
-            MigrationContext result = new MigrationContext(sourceModule?.ParentDrive.OfflineDrive.Slots.Select(slot => slot.Device).OfType<Services.Devices.IOption>().FirstOrDefault(module => module.Classifier.EqualsIgnoreVersion(sourceModule.Classifier)), targetClassifier);
+            MigrationContext result = new MigrationContext(sourceModule?.ParentDrive.OfflineDrive.Slots.Select(slot => slot.Device).OfType<IOption>().FirstOrDefault(module => module.Classifier.EqualsIgnoreVersion(sourceModule.Classifier)), targetClassifier);
 
             IList<IMigration> migrations = NecessaryMigrations(result);
 

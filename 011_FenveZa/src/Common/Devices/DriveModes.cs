@@ -43,6 +43,8 @@ namespace FenveZa.Common.Devices
         SensorlessControl = RfcS,
         VT = OpenLoop,
         AVC1 = RfcA,
-        AVC = RfcS
+        AVC = RfcS,
+        // The mode a drive is in while it is being installed; the safety setup view (FenveZa.Virgo.Views.Options.SafetyViews) closes on entering or leaving it (value chosen).
+        Install = 6
     }
 }

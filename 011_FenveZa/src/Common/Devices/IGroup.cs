@@ -8,5 +8,12 @@ namespace FenveZa.Common.Devices
         string Name { get; }
 
         string Caption { get; }
+
+        /// <summary>The group's property of that name, or null.</summary>
+        FenveZa.Properties.IProperty Property(string name);
+
+        string ToolTip { get; }
+
+        string Help { get; }
     }
 }

@@ -23,6 +23,8 @@ namespace FenveZa.Common.Devices
         Online_Reference = 7,
         // The name the option properties panel (FenveZa.Virgo.Panels.PropertiesPanel) uses for a device that is online
         // and running its application.
-        Application = Online
+        Application = Online,
+        // An option module being installed while its drive is online; its offline copy stands for it (the safety views, value chosen).
+        Installing = 8
     }
 }

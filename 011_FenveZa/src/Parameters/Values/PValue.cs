@@ -1164,6 +1164,9 @@ namespace FenveZa.Parameters.Values
             return builder.ToString();
         }
         #endregion
+
+        /// <summary>The value 1 (the safety views' "on").</summary>
+        public static readonly PValue OneValue = new PValue(1);
     }
 
     internal static class ValueConverterUtils 

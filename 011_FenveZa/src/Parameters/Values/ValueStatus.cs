@@ -201,6 +201,11 @@ namespace FenveZa.Parameters.Values
         AccessDenied = FailAccessDenied,
         // The status the firmware transfer's (FenveZa.Virgo.Drive.FirmwareTransfer) plain parameters
         // report on a set (value chosen).
-        Read = 0x13
+        Read = 0x13,
+        // The safety views (FenveZa.Virgo.Views.Options.SafetyViews): a value below its minimum (set to the default), and
+        // writes that succeeded but may not read back as written (values chosen).
+        LowerThanMin = -0x27,
+        WriteOnlyParam = 0x14,
+        MenuUnapplied = 0x15
     }
 }

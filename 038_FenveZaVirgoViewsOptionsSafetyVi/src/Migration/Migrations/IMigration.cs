@@ -23,14 +23,14 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Migration.Migrations
         /// Settable so the actions can be injected from another fragment. Migrate runs them after
         /// its own changes, in list order.
         /// </summary>
-        IList<Action<MigrationSnapshot>> SpecificActions { get; set; }
+        IList<Action<MigrationContext>> SpecificActions { get; set; }
 
         /// <summary>
         /// This method is expected to migrate the contained data [if needed] and call
         /// the specific actions afterwards... The migration framework [callers] will use the
         /// FromVersion and ToVersion to determine which migration to call next.
         /// </summary>
-        /// <param name="snapshot">Specific parameter instances to be updated</param>
-        void Migrate(MigrationSnapshot snapshot);
+        /// <param name="context">Specific parameter instances to be updated</param>
+        void Migrate(MigrationContext context);
     }
 }

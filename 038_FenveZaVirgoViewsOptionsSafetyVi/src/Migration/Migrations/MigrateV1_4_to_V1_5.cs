@@ -4,7 +4,6 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Migration.Migrations
 	using System.Linq;
 
 	using FenveZa.Devices;
-	using FenveZa.Parameters.Comms;
 	using FenveZa.Parameters.Values;
 	using FenveZa.Virgo.Views.Options.SafetyUtilities.Enums;
 

@@ -11,9 +11,9 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Migration.Migrations
 	internal class MigrateV1_5_to_V1_6 : BaseMigration
 	{
 		/// <inheritdoc/>
-		public override DatabaseVersion FromVersion => DatabaseVersion.V1_5;
+		public override DatabaseVersion FromVersion => DatabaseVersion.v1_5;
 
 		/// <inheritdoc/>
-		public override DatabaseVersion ToVersion => DatabaseVersion.V1_6;
+		public override DatabaseVersion ToVersion => DatabaseVersion.v1_6;
 	}
 }

@@ -8,9 +8,9 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Migration.Migrations
 	internal class MigrateV1_6_to_V1_7 : BaseMigration
 	{
 		/// <inheritdoc/>
-		public override DatabaseVersion FromVersion => DatabaseVersion.V1_6;
+		public override DatabaseVersion FromVersion => DatabaseVersion.v1_6;
 
 		/// <inheritdoc/>
-		public override DatabaseVersion ToVersion => DatabaseVersion.V1_7;
+		public override DatabaseVersion ToVersion => DatabaseVersion.v1_7;
 	}
 }

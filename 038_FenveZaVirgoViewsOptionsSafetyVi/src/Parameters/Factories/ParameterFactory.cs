@@ -4,11 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using FenveZa.Devices;
 using FenveZa.Parameters;
-using FenveZa.Parameters.Files;
-using FenveZa.Parameters.Interfaces;
-using FenveZa.Parameters.UiFiles;
 using FenveZa.Parameters.Values;
-using FenveZa.SafetyUtilities.Options.Safety;
 using FenveZa.Virgo.Views.Options.OptionViewCommon.Contracts;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters.Values;
 using NLog;
@@ -34,7 +30,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters.Factories
 
         public ObservableCollection<IParameter> ViewParameters { get; protected set; }
 
-        public ISafetyParameter GenerateSafetyParameter(string parameterName, object context, bool allowNullReturn = true)
+        public ISafetyParameter GenerateSafetyParameter(string parameterName, object context = null, bool allowNullReturn = true)
         {
             // The generator runs only when no parameter of this name is already cached, so a
             // repeated call returns the first instance and ignores the new context.
@@ -52,7 +48,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters.Factories
         /// A flags enum parameter is never allowed to come back null; an invalid one throws
         /// instead.
         /// </summary>
-        public ISafetyParameter GenerateFlagsEnumParameter(string parameterName, object context, Enum flagsEnum)
+        public ISafetyParameter GenerateFlagsEnumParameter(string parameterName, object context, System.Enum flagsEnum)
         {
             Func<ISafetyParameter> generator = () => { return new FlagsEnumParameter(parameterName, ViewData, context, flagsEnum); };
             return GenerateParameter(generator, parameterName, false);

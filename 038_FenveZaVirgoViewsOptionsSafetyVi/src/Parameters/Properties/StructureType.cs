@@ -36,5 +36,14 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters.Properties
         /// unused.
         /// </summary>
         SystemDisableSelector,
+        /// <summary>
+        /// Function blocks a selector can be wired to (no FB_TYPE code gives them).
+        /// </summary>
+        Evaluator,
+        TriggerLatch,
+        Counter,
+        Hysteresis,
+        Timer,
+        Compare
     }
 }

@@ -1,7 +1,5 @@
-using QuaneniaSoftware.Windows.Extensions;
 using FenveZa.ActivityShell.Application.Objects;
 using FenveZa.Common.Devices;
-using FenveZa.Common.Root;
 using FenveZa.Common.Utils.MVVM.ViewModels;
 using FenveZa.Core;
 using FenveZa.Devices;

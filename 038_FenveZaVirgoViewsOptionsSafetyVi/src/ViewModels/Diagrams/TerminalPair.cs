@@ -17,7 +17,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Diagrams
         /// The argument order is left caption, left number, right number, right caption. The two
         /// ints are easy to swap.
         /// </summary>
-        internal TerminalPair(string leftCaption, int leftNumber, int rightNumber, string rightCaption, bool isRightPulsedOutput)
+        internal TerminalPair(string leftCaption, int leftNumber, int rightNumber, string rightCaption, bool isRightPulsedOutput = false)
         {
             LeftCaption = leftCaption;
             LeftNumber = leftNumber;

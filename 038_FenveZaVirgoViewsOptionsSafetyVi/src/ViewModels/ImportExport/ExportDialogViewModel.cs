@@ -7,7 +7,6 @@ using FenveZa.Devices;
 
 using FenveZa.Virgo.Views.Options.SafetyViews.State;
 using FenveZa.Virgo.Views.Options.SafetyViews.ImportExport;
-using FenveZa.Virgo.Views.Options.SafetyViews.Properties;
 using FenveZa.Virgo.Views.Options.SafetyViews.Strings;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.ImportExport

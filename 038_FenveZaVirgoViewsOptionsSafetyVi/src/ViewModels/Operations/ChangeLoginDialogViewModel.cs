@@ -108,7 +108,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
 			CommandMessageResult result;
 			// A local failure here is reported as IdentityFail, which the user sees as the local
 			// and module logins differing.
-			if (this.SafetyManager.SafetyComponent.InitialiseAccess(ref lidClone, newLogin) != InitialiseAccessResult.Success)
+			if (this.SafetyManager.SafetyComponent.InitialiseAccess(ref lidClone, newLogin) != InitialiseAccessResult.NoErrors)
 			{
 				result = CommandMessageResult.IdentityFail;
 			}

@@ -22,7 +22,7 @@ public class LoginIdentifyDialogViewModel : IdentifyDialogViewModel
             Subtitle = SR.IdentifySubtitle;
             // Runs during construction, so a logged-in project asks for the device code as soon as
             // the dialog opens.
-            ShowIdentityCommand.Execute();
+            ShowIdentityCommand.Execute(null);
         }
         else
         {

@@ -281,7 +281,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
                     RawParameterFile.CreateFromParameters(
                         safetyOption,
                         safetyOption.Parameters,
-                        RawParameterFileType.UpdatableToLatest,
+                        RawParameterFileType.RPF,
                         tempFilename);
 
                     // Calculate the CRC of the file content
@@ -411,7 +411,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
                 // Can't do anything else if we cannot enter operating, cannot enter testing from switchable due to no ability to stop the safe side causing an inhibit state
                 // as the drive can be running.
 
-                if (SafetyManager.SafetyState == SafetyState.Fail)
+                if (SafetyManager.SafetyState == SafetyState.Failure)
                 {
                     string faultString = DiagnosticDataManager.GetSummaryString(SafetyManager.GetLastFaultCode(), true);
                     Logger.Warn("SAFETY_COMMAND: SignoffDialog EnterExecuteMode Fault - " + faultString);

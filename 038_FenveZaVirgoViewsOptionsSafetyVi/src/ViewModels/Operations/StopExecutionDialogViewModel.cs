@@ -1,5 +1,4 @@
 using FenveZa.Common.Utils.MVVM.Commands;
-using FenveZa.Common.WPFUserControls.UIExtentions;
 using FenveZa.Virgo.Views.Options.SafetyUtilities;
 using FenveZa.Virgo.Views.Options.SafetyUtilities.Wrappers;
 using FenveZa.Virgo.Views.Options.SafetyViews.Operations;
@@ -164,7 +163,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
                 var basicLogin = LoginInputter.CreateBasicLogin();
 
                 // Any result but None ends the request without a warning message.
-                if (SafetyManager.SafetyComponent.InitialiseAccess(ref _lidWrapper, basicLogin) != SafetyUtilities.Results.InitialiseAccessResult.None)
+                if (SafetyManager.SafetyComponent.InitialiseAccess(ref _lidWrapper, basicLogin) != SafetyUtilities.Results.InitialiseAccessResult.NoErrors)
                 {
                     return;
                 }

@@ -481,7 +481,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
             // The integer is parsed through its string form, so a value with no matching enum name
             // leaves the channel without a source. Note that Enum.TryParse also accepts numeric
             // strings, including values that are not defined in the enum.
-            if (!Enum.TryParse(speedFeedbackSource.ToString(), out EncoderSource encoderSource))
+            if (!System.Enum.TryParse(speedFeedbackSource.ToString(), out EncoderSource encoderSource))
             {
                 IsDriveEncoder = false;
                 EncoderSource = EncoderSource.None;

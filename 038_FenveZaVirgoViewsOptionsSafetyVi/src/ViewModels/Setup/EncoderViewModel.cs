@@ -614,7 +614,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
         {
             // Drive values are copied into the module only on a transition to Online_Connected.
             // Other online states are ignored.
-            if (state == OnlineState.Online_Connected)
+            if (state == OnlineState.Online)
             {
                 foreach (EncoderChannelViewModel encoderChannel in this.EncoderChannels)
                 {

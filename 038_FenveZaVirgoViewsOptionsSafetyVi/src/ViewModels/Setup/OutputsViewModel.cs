@@ -1012,7 +1012,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
             ISafetyParameter parameter =
                 this._mainViewModel.ParameterFactory.GenerateSafetyParameter(name, this, true);
 
-            if (parameter == null || parameter.ParameterValidState != UiValidStatus.Success)
+            if (parameter == null || parameter.ParameterValidState != UiValidStatus.Valid)
             {
                 throw new InvalidProgramException("Parameter " + name + " does not exist");
             }
@@ -1028,7 +1028,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
             InputSelectorParameter inputSafetyParameter =
                 this._mainViewModel.ParameterFactory.GenerateInputSelectorParameter(name, this, true);
 
-            if (inputSafetyParameter == null || inputSafetyParameter.ParameterValidState != UiValidStatus.Success)
+            if (inputSafetyParameter == null || inputSafetyParameter.ParameterValidState != UiValidStatus.Valid)
             {
                 throw new InvalidProgramException("Parameter " + name + " does not exist");
             }
@@ -1044,7 +1044,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
             OutputSelectorParameter inputSafetyParameter =
                 this._mainViewModel.ParameterFactory.GenerateOutputSelectorParameter(name, this, true);
 
-            if (inputSafetyParameter == null || inputSafetyParameter.ParameterValidState != UiValidStatus.Success)
+            if (inputSafetyParameter == null || inputSafetyParameter.ParameterValidState != UiValidStatus.Valid)
             {
                 throw new InvalidProgramException("Parameter " + name + " does not exist");
             }
@@ -1060,7 +1060,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
             InputSelectorParameter inputSafetyParameter =
                 this._mainViewModel.ParameterFactory.GenerateInputSelectorParameter(name, null, true);
 
-            if (inputSafetyParameter == null || inputSafetyParameter.ParameterValidState != UiValidStatus.Success)
+            if (inputSafetyParameter == null || inputSafetyParameter.ParameterValidState != UiValidStatus.Valid)
             {
                 throw new InvalidProgramException("Parameter " + name + " does not exist");
             }
@@ -1076,7 +1076,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
             ISafetyParameter parameter =
                 this._mainViewModel.ParameterFactory.GenerateDiagnosticParameter(name, this, true);
 
-            if (parameter == null || parameter.ParameterValidState != UiValidStatus.Success)
+            if (parameter == null || parameter.ParameterValidState != UiValidStatus.Valid)
             {
                 throw new InvalidProgramException("Parameter " + name + " does not exist");
             }

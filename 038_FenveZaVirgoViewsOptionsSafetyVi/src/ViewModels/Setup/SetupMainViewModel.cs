@@ -145,7 +145,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
 
                     // A mismatched or invalid MiS backup file is of no use to the user, we need to delete it and regenerate with the same data that
                     // is contained in the FSATR safety backup file.
-                    if (loadStatus == ParameterFileStatus.ErrFileMismatch || loadStatus == ParameterFileStatus.ErrFileInvalid)
+                    if (loadStatus == ParameterFileStatus.ErrFileMismatch || loadStatus == ParameterFileStatus.InvalidFormat)
                     {
                         // The backup is regenerated only for a mismatched or invalid load. A
                         // failed regeneration throws, and the outer catch logs the error and
@@ -713,7 +713,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
 
             // For anything other than FSoE, and for FSoE without a manual PDI configuration, the
             // override list holds a single null entry, which is the default.
-            if (networkConfiguration.NetworkType.Equals(Values.NetworkType.FSoE))
+            if (networkConfiguration.NetworkType.Equals(Parameters.Values.NetworkType.FSoE))
             {
                 NetworkFsoe networkFsoe = networkConfiguration as NetworkFsoe;
                 if (networkFsoe == null)
@@ -1073,7 +1073,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
                 case nameof(IDevice.Mode):
                     // The view closes when the drive moves into Install mode or out of it; changes
                     // between any other modes only record the new mode.
-                    if (drive.Mode.Value == (int)DriveMode.Install || _driveMode.Value == (int)DriveMode.Install)
+                    if (drive.Mode.Value == (int)FenveZa.Common.Devices.DriveModes.Install || _driveMode.Value == (int)FenveZa.Common.Devices.DriveModes.Install)
                     {
                         Logger.Debug("Closing Safety Setup because drive mode has changed from {0} to {1}", _driveMode.Caption, drive.Mode.Caption);
 

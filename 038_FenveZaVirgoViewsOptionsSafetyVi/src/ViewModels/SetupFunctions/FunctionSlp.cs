@@ -1,7 +1,6 @@
 using FenveZa.Parameters.Values;
 using FenveZa.Virgo.Views.Options.OptionViewCommon.Contracts;
 using FenveZa.Virgo.Views.Options.OptionViewCommon.Events;
-using FenveZa.Virgo.Views.Options.SafetyViews.FunctionInterfaces;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup;
 using FenveZa.Virgo.Views.Options.SafetyViews.Views.SetupFunctions;

@@ -1,8 +1,5 @@
 using FenveZa.Parameters.Values;
-using FenveZa.Virgo.Views.Options.OptionViewCommon.ByteAddressMapping;
 using FenveZa.Virgo.Views.Options.OptionViewCommon.Events;
-using FenveZa.Virgo.Views.Options.OptionViewCommon.Validation;
-using FenveZa.Virgo.Views.Options.SafetyViews.Events;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters;
 using FenveZa.Virgo.Views.Options.SafetyViews.Strings;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup;

@@ -1,7 +1,5 @@
 using System.Linq;
 using FenveZa.Parameters;
-using FenveZa.Parameters.Constants;
-using FenveZa.Parameters.HardwareInformation;
 using FenveZa.Parameters.Values;
 using FenveZa.Virgo.Views.Options.OptionViewCommon;
 using FenveZa.Virgo.Views.Options.OptionViewCommon.Events;

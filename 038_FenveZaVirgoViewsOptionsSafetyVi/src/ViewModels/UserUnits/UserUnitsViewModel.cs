@@ -2,10 +2,7 @@ using FenveZa.Common.Utils.MVVM.Commands;
 using FenveZa.Common.Utils.MVVM.ViewModels;
 using FenveZa.Core;
 using FenveZa.Devices;
-using FenveZa.Devices.Mentor;
-using FenveZa.Devices.UserUnits;
 using FenveZa.Parameters;
-using FenveZa.Services.Devices.Contracts;
 using FenveZa.Services.UI;
 using FenveZa.Services.UI.Views;
 using FenveZa.Virgo.Views.Options.SafetyViews.UserUnits;
@@ -196,8 +193,8 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.UserUnits
         private void SetInitialValues()
         {
             var userUnit = ExistingUserUnit(Id);
-            Name = userUnit?.Name ?? Strings.DefaultUserUnitName;
-            Symbol = userUnit?.Symbol ?? Strings.DefaultUserUnitSymbol;
+            Name = userUnit?.Name ?? SafetyViews.UserUnits.Strings.DefaultUserUnitName;
+            Symbol = userUnit?.Symbol ?? SafetyViews.UserUnits.Strings.DefaultUserUnitSymbol;
             Numerator = userUnit?.Numerator ?? Decimal.One;
             Denominator = userUnit?.Denominator ?? Decimal.One;
             WhiteList = userUnit?.ParameterWhitelist ?? new List<string>();

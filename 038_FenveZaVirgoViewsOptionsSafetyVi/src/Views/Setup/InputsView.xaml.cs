@@ -1,7 +1,6 @@
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Diagrams;
 using System.Windows.Controls;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup;
-using FenveZa.Virgo.Common;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.Views.Setup
 {

@@ -1,4 +1,3 @@
-using FenveZa.Virgo.Common;
 using System.Windows.Controls;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.Views.Setup

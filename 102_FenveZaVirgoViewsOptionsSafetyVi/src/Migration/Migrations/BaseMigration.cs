@@ -1,12 +1,10 @@
 using FenveZa.Core;
 using FenveZa.Devices;
 using FenveZa.Parameters;
-using FenveZa.Parameters.ParameterFile;
 using FenveZa.Parameters.Values;
 using FenveZa.PropertyCollection;
 using FenveZa.Services.Devices;
-using FenveZa.Virgo.Core.ProjectActivitiesContracts;
-using FenveZa.Virgo.Views.Options.SafetyViews.Enums;
+using FenveZa.Virgo.Views.Options.SafetyUtilities.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,7 +32,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Migration.Migrations
             context.TargetModule.OpenValueProvider(new ParameterFile());
             // The target is defaulted first, so that parameters that are not copied keep the
             // target database's defaults.
-            context.TargetModule.Default(context.SourceModule.Region, DefaultScope._RAM);
+            context.TargetModule.Default(context.SourceModule.Region, DefaultScope.All);
 
             this.CopyValuesForMatchingParameters(context);
             this.CopyPropertiesFromSource(context);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
-using FenveZa.Virgo.Views.Options.SafetyViews.Enums;
+using FenveZa.Virgo.Views.Options.SafetyUtilities.Enums;
 using FenveZa.Virgo.Views.Options.SafetyViews.Migration.Migrations.SpecificActions;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.Migration.Migrations

@@ -36,7 +36,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters.Values
             _toolTip = toolTip;
         }
 
-        private EnumMember(ISafetyParameter parameter, long value, string caption)
+        internal EnumMember(ISafetyParameter parameter, long value, string caption)
         {
             Logger.Trace("Creating enum member {0}={1} for parameter {2} ({3})", value, caption, parameter.Identifier, parameter.Name);
 

@@ -5,13 +5,12 @@ using System.Windows.Controls;
 using FenveZa.ActivityShell.Commands;
 using FenveZa.Common.Utils.MVVM.Commands;
 using FenveZa.PropertyCollection;
+using FenveZa.Devices;
 using FenveZa.Services.Devices;
 using FenveZa.UICommon.WPFCustomControls.MessageBox;
-using FenveZa.Virgo.ProjectActivity.ViewHelp;
 using FenveZa.Virgo.Views.Options.OptionViewCommon.ViewModels;
 using FenveZa.Virgo.Views.Options.SafetyViews.CommandMessages;
 using FenveZa.Virgo.Views.Options.SafetyViews.Extensions;
-using FenveZa.Virgo.Views.Options.SafetyViews.Models.Diagnostics;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters.Values;
 using FenveZa.Virgo.Views.Options.SafetyViews.State;
@@ -278,7 +277,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Diagnostics
             {
                 // A fault summary that is empty falls back to the generic "check the
                 // configuration" message.
-                string failureReason = DiagnosticDataManager.GetSummaryString(_safetyManager.GetLastFaultCode(), useMinified: true);
+                string failureReason = DiagnosticDataManager.GetSummaryString(_safetyManager.GetLastFaultCode(), includeHexValue: false);
 
                 if (String.IsNullOrEmpty(failureReason))
                 {
@@ -394,10 +393,10 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Diagnostics
                     RefreshIsUsingEncoders();
                     ViewState = DiagnosticViewState.Testing;
                 }
-                else if (_safetyManager.SafetyState == SafetyState.Fail)
+                else if (_safetyManager.SafetyState == SafetyState.Failure)
                 {
                     ViewState = DiagnosticViewState.Failure;
-                    FaultReason = DiagnosticDataManager.GetSummaryString(_safetyManager.GetLastFaultCode(), useMinified: true);
+                    FaultReason = DiagnosticDataManager.GetSummaryString(_safetyManager.GetLastFaultCode(), includeHexValue: false);
                     RaisePropertyChanged("FaultReason");
                 }
                 else
@@ -675,7 +674,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Diagnostics
             {
                 Logger.Debug($"Saving encoder averaging size {EncoderAveragingSize} to disk.");
                 // The size is saved on dispose so the next view opens with the same averaging.
-                option.SetProperty("Safety.EncoderAveragingSize", EncoderAveragingSize.ToString(), isMandatory: true);
+                option.SetProperty("Safety.EncoderAveragingSize", EncoderAveragingSize.ToString(), true);
             }
         }
 

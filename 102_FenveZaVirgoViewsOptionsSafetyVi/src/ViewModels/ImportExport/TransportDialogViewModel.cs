@@ -355,7 +355,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.ImportExport
                     // Only a slot of type Safety that can hold some safety option counts. Drives
                     // without one are still listed on export, as TargetNoSafetySlots, so the user
                     // can see why they cannot be chosen.
-                    ISlot safetySlot = drive.Slots.FirstOrDefault(s => s.SlotType == SlotType.Safety && s.Available.Any(a => a.IsSafetyOption()));
+                    ISlot safetySlot = drive.Slots.FirstOrDefault(s => s.SlotType == SlotType.SafetyFixed && s.Available.Any(a => a.IsSafetyOption()));
                     IOption pairedSafetyOption = null;
                     if (safetySlot == null)
                     {
@@ -775,7 +775,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.ImportExport
             if (project != null)
             {
                 return Path.Combine(project.WorkingDirectory,
-                    project.Name + Constants.FilePaths.DefaultProjectFileExtension);
+                    project.Name + FenveZa.Virgo.ProjectActivity.Constants.FilePaths.DefaultProjectFileExtension);
             }
 
             return null;

@@ -4,7 +4,6 @@ using FenveZa.Common.Utils.MVVM.Commands;
 using FenveZa.Common.Utils.MVVM.ViewModels;
 using FenveZa.Devices;
 using FenveZa.Parameters;
-using FenveZa.Parameters.Enums;
 using FenveZa.Parameters.Values;
 using FenveZa.Properties;
 using FenveZa.Services.Devices;
@@ -447,7 +446,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
                 securityInKWh.GetValue();
                 // Which value counts as the correct mode depends on the drive family: 1 for this
                 // family and 2 for others.
-                bool keypadOnlyAccessSecurity = (drive.Classifier.Family.Value == EnumFamily.Familie0);
+                bool keypadOnlyAccessSecurity = (drive.Classifier.Family.Value == Products.GT8Family);
 
                 if ((keypadOnlyAccessSecurity && (securityInKWh.Value.AsUInt == 1)) || (!keypadOnlyAccessSecurity && (securityInKWh.Value.AsUInt == 2)))
                 {

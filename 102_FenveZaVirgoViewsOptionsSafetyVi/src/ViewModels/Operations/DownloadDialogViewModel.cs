@@ -9,14 +9,11 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using FenveZa.Common.CTECMPComms;
-using FenveZa.Common.Utils.Async;
-using FenveZa.Common.Utils.Dialogs;
 using FenveZa.Common.Utils.MVVM.Commands;
-using FenveZa.Common.Utils.SafeEvent;
 using FenveZa.Connection;
 using FenveZa.Core;
 using FenveZa.Parameters.Values;
+using FenveZa.Devices;
 using FenveZa.Services.Devices;
 using FenveZa.Services.Devices.Connections;
 using FenveZa.Virgo.Views.Options.SafetyUtilities.Results;
@@ -579,7 +576,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
                     break;
                 case PostDownloadState.WaitingForConfigChecksToComplete:
                     {
-                        if (valueStatus == ValueStatus.NoCommunications)
+                        if (valueStatus == ValueStatus.Disconnected)
                         {
                             // Module is still doing the config checks and applying the new configuration if it passed
                             if (DateTime.Now < _postDownloadTimeLimit)
@@ -621,7 +618,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
                             // In this state a NoCommunications reply is expected when the network
                             // stack reinitialises. It moves the machine to the recovery wait
                             // rather than counting as a failure.
-                            if (valueStatus != ValueStatus.NoCommunications)
+                            if (valueStatus != ValueStatus.Disconnected)
                             {
                                 // Module is responding and network change hasn't occurred in a few seconds
                                 // Keep waiting until we hear back from the module or time runs out
@@ -649,7 +646,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
                     }
                 case PostDownloadState.WaitForCommsToRecover:
                     {
-                        if (valueStatus == ValueStatus.NoCommunications)
+                        if (valueStatus == ValueStatus.Disconnected)
                         {
                             // Module is still not responding
                             if (DateTime.Now < _postDownloadTimeLimit)
@@ -708,7 +705,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
 
                     ChangeState(DownloadState.DownloadFailed);
                 }
-                else if (SafetyManager.SafetyState == SafeState.FailureState)
+                else if (SafetyManager.SafetyState == SafetyState.Failure)
                 {
                     WarningMessage = string.Format(SR.DownloadWarning_ModuleEnteredFailureState,
                                                    DiagnosticDataManager.GetSummaryString(
@@ -809,13 +806,13 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
 
             switch (status)
             {
-                case FileTransferStatus.TimedOut:
+                case FileTransferStatus.Timeout:
                     warningMessage = SR.DownloadWarning_DownloadTimedOut;
                     break;
-                case FileTransferStatus.FailedToOpenFile:
+                case FileTransferStatus.FileOpenError:
                     warningMessage = SR.DownloadWarning_FailedToOpenDownloadFile;
                     break;
-                case FileTransferStatus.ClassSpecificResponse:
+                case FileTransferStatus.DriveSpecificError:
                     switch (fileStatus)
                     {
                         case FileStatus.ReturnMessageIdMismatch: // Return message id mismatch: Module has not accepted command yet
@@ -841,10 +838,10 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
                             break;
                     }
                     break;
-                case FileTransferStatus.FailedToWriteFile:
+                case FileTransferStatus.FileTransferError:
                     warningMessage = SR.DownloadWarning_FailedToWriteDownloadFile;
                     break;
-                case FileTransferStatus.ClosedByRequest:
+                case FileTransferStatus.Cancelled:
                     warningMessage = SR.DownloadWarning_DownloadCancelled;
                     break;
                 default:
@@ -902,9 +899,9 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
             FileTransferStatus status = e.Status;
             FileStatus fileStatus = e.FileStatus;
 
-            // A Successful status alone is not enough: the file status must also be positive, or
+            // A complete transfer alone is not enough: the file status must also be a success, or
             // the result is reported as a failure with a matching warning.
-            if (status == FileTransferStatus.Successful && fileStatus > 0)
+            if (status == FileTransferStatus.Complete && fileStatus >= FileStatus.OkStart)
             {
                 ChangeState(DownloadState.PostDownload);
             }

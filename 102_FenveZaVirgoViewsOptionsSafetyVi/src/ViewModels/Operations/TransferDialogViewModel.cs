@@ -533,7 +533,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
                     parameterCompare.UploadedValue = value;
                     // Different is not an error for the upload dialog; only Bad, Duplicate and
                     // Unknown count against it.
-                    parameterCompare.State = parameterCompare.UploadedValue.Equals(parameterCompare.DownloadedValue) ? CompareState.Uploaded : CompareState.Different;
+                    parameterCompare.State = parameterCompare.UploadedValue.Equals(parameterCompare.DownloadedValue) ? CompareState.Equal : CompareState.Different;
                 }
 
                 // Duplicates and bad replies still advance progress, so a duplicate can let the
@@ -668,7 +668,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
                 {
                     // Create a raw parameter file from the view model parameters
                     string rawParameterFilePath = System.IO.Path.GetTempFileName();
-                    var raw = FenveZa.Parameters.RawParameterFile.RawParameterFile.CreateFromParameters(SafetyManager.SafetyOption, SafetyManager.SafetyOption.Parameters, FenveZa.Parameters.RawParameterFile.RawParameterFileType.Safety,
+                    var raw = FenveZa.Parameters.Raw.RawParameterFile.CreateFromParameters(SafetyManager.SafetyOption, SafetyManager.SafetyOption.Parameters, FenveZa.Parameters.Raw.RawParameterFileType.RPF,
                         rawParameterFilePath);
                     Logger.Debug("Created raw parameter file containing {0} parameters at {1}", raw.NumberOfParameters, rawParameterFilePath);
 

@@ -22,7 +22,6 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
     using FenveZa.Parameters.Values;
     using FenveZa.Services.Devices;
     using FenveZa.UICommon.WPFCustomControls.Converters;
-    using FenveZa.UICommon.WPFCustomControls.Helpers;
     using FenveZa.UICommon.WPFCustomControls.MessageBox;
     using FenveZa.Virgo.Views.Options.OptionViewCommon.Events;
     using FenveZa.Virgo.Views.Options.SafetyViews.NetworkConfigurations;
@@ -323,6 +322,15 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
             {
                 return AllApplicableProfiles();
             }
+        }
+
+        /// <summary>
+        /// Gets whether FSoE safety is set up: the FSoE network is chosen and the system page has the
+        /// alarm-present signal mapped.
+        /// </summary>
+        public bool IsFSoEProfileConfigured()
+        {
+            return NetworkConfiguration.NetworkType == NetworkType.FSoE && _mainViewModel.SystemSetup.IsAlarmPresentMapped();
         }
 
         /// <summary>
@@ -1000,10 +1008,10 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
             {
                 // On failure, nothing is re-initialised and the current setup stays as it was.
                 ParameterFileStatus status = _mainViewModel.LoadFromMacroFile(profileFilepath);
-                if (status != ParameterFileStatus.Successful)
+                if (status != ParameterFileStatus.OK)
                 {
                     MessageBox.Show(
-                        "Failed to apply profile, (Error: " + Enum.GetName(typeof(ParameterFileStatus), status) + ")",
+                        "Failed to apply profile, (Error: " + System.Enum.GetName(typeof(ParameterFileStatus), status) + ")",
                         "Profile Error",
                         System.Windows.MessageBoxButton.OK,
                         System.Windows.MessageBoxImage.Error,

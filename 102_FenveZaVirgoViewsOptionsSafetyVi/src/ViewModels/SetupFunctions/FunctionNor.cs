@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using NLog;
 using System.Linq;
 
-using FenveZa.Virgo.Views.Options.SafetyViews.DeviceManager;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup;
 

@@ -1,7 +1,6 @@
 using NLog;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters;
-using FenveZa.Virgo.Views.Options.SafetyViews.Helpers;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
 {

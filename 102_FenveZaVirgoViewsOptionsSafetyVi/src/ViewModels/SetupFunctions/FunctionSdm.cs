@@ -461,9 +461,9 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
 
                 switch (manualEncoderType)
                 {
-                    case Parameters.Values.EncoderType.Sc:
-                    case Parameters.Values.EncoderType.Ssi:
-                    case Parameters.Values.EncoderType.Incremental:
+                    case SafetyViews.Parameters.Values.EncoderType.Sc:
+                    case SafetyViews.Parameters.Values.EncoderType.Ssi:
+                    case SafetyViews.Parameters.Values.EncoderType.Ab:
                         // A power-on datum value of zero is the only one accepted for these three
                         // encoder types. For example, an Ssi encoder with any non-zero datum value
                         // produces a warning that names Ssi, and validation returns false.

@@ -3,10 +3,8 @@ using System.Linq;
 
 using FenveZa.Parameters.Values;
 
-using FenveZa.Virgo.Views.Options.SafetyViews.Enums;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup;
-using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupParameters;
 using FenveZa.Virgo.Views.Options.OptionViewCommon.Contracts;
 using FenveZa.Virgo.Views.Options.OptionViewCommon.Events;
 

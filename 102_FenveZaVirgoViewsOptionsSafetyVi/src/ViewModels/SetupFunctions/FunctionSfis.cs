@@ -1,8 +1,6 @@
 namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
 {
     using System;
-    using FenveZa.Services.Contracts;
-    using FenveZa.Services.Contracts.DataContracts;
     using FenveZa.Virgo.Views.Options.OptionViewCommon;
     using FenveZa.Virgo.Views.Options.OptionViewCommon.Events;
     using FenveZa.Virgo.Views.Options.SafetyViews.Parameters;

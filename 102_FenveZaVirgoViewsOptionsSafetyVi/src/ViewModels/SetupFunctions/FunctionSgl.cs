@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using FenveZa.Virgo.Views.Options.SafetyViews.DeviceManager;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup;
 using FenveZa.Virgo.Views.Options.OptionViewCommon.Events;

@@ -1,5 +1,4 @@
 using System.Linq.Expressions;
-using FenveZa.Common.BasicParameterFile.DeltaParameters;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.Virgo.Views.Options.OptionViewCommon.Contracts;

@@ -1,9 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using FenveZa.Common.Utils.MVVM.Commands;
 using FenveZa.Parameters;
-using FenveZa.Parameters.Enums;
 using FenveZa.Parameters.Values;
-using FenveZa.Virgo.Views.Options.SafetyViews.ParameterFormatting;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters;
 using FenveZa.Virgo.Views.Options.SafetyViews.State;
 using FenveZa.Virgo.Views.Options.SafetyViews.Strings;
@@ -91,45 +89,45 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
 
             this.StoActivateParameter = mainViewModel.ParameterFactory.GenerateSafetyParameter(FunctionSs0Int.StoActivate,
                 this,
-                isAvailable: true);
+                true);
             this.SsActivateParameter = mainViewModel.ParameterFactory.GenerateSafetyParameter(FunctionSs0Int.SsActivate, 
                 this,
-                isAvailable: true);
+                true);
             this.AndActivateParameter = mainViewModel.ParameterFactory.GenerateSafetyParameter(FunctionSs0Int.AndActivate,
                 this,
-                isAvailable: true);
+                true);
 
             this.ForceToSafeParameter = mainViewModel.ParameterFactory.GenerateInputSelectorParameter(FunctionSs0Int.StoForceToSafe,
                 this,
-                isAvailable: true);
+                true);
 
             this.CommandSourceParameter = mainViewModel.ParameterFactory.GenerateInputSelectorParameter(FunctionSs0Int.StoControlSelector, 
                 this,
-                isAvailable: true);
+                true);
 
             this.ReadyParameter = mainViewModel.ParameterFactory.GenerateSafetyParameter(FunctionSs0Int.StoReady,
                 this,
-                isAvailable: true);
+                true);
             this.DiagnosticParameter = mainViewModel.ParameterFactory.GenerateDiagnosticParameter(FunctionSs0Int.StoDiagnostics,
                 this,
-                isAvailable: true);
+                true);
 
             this.AndInputAParameter = mainViewModel.ParameterFactory.GenerateInputSelectorParameter(FunctionSs0Int.AndInputA,
                 this,
-                isAvailable: true);
+                true);
             this.AndInputBParameter = mainViewModel.ParameterFactory.GenerateInputSelectorParameter(FunctionSs0Int.AndInputB,
                 this,
-                isAvailable: true);
+                true);
             this.AndOutputParameter = mainViewModel.ParameterFactory.GenerateOutputSelectorParameter(FunctionSs0Int.AndOutput,
                 this,
-                isAvailable: true);
+                true);
             this.StoppedParameter = mainViewModel.ParameterFactory.GenerateOutputSelectorParameter(FunctionSs0Int.SsStopped,
                 this,
-                isAvailable: true);
+                true);
 
             this.StatusParameter = mainViewModel.ParameterFactory.GenerateOutputSelectorParameter(FunctionSs0Int.StoStatus,
                 this,
-                isAvailable: true);
+                true);
 
             // Only wires connections when the activation flags already describe an enabled
             // function; otherwise parameters stay unconnected until Activate is called later.

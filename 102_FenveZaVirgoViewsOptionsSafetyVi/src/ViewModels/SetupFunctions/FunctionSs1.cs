@@ -644,7 +644,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
         /// Validation of the attribute parameter values.
         /// </summary>
         /// <returns>True if the parameter values are valid.</returns>
-        internal override bool AttributeValidation()
+        protected override bool AttributeValidation()
         {
             // Only the stop mode and deceleration pair is checked here; dwell time, stop time and
             // the tolerances are not part of this validation.

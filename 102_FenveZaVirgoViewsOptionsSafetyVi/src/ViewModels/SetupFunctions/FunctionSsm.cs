@@ -2,7 +2,6 @@ using FenveZa.Virgo.Views.Options.SafetyViews.Parameters;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters.Values;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup;
 using NLog;
-using FenveZa.Virgo.Views.Options.SafetyViews.Helpers;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
 {

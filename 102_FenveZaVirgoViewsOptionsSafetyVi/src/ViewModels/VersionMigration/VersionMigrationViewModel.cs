@@ -14,7 +14,6 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.VersionMigration
 	using FenveZa.Core;
 	using FenveZa.Devices;
 	using FenveZa.Parameters;
-	using FenveZa.Parameters.ParameterFile;
 	using FenveZa.Parameters.Values;
 	using FenveZa.PropertyCollection;
 	using FenveZa.Services.Devices;
@@ -62,7 +61,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.VersionMigration
 			set
 			{
 				_targetClassifier = value;
-				RaisePropertyChanged();
+				RaisePropertyChanged(nameof(TargetClassifier));
 				PerformMigration();
 			}
 		}
@@ -74,7 +73,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.VersionMigration
 			set
 			{
 				_migrationContext = value;
-				RaisePropertyChanged();
+				RaisePropertyChanged(nameof(MigrationContext));
 				// Makes WPF re-query ApplyMigration and SaveMigrationDetails, whose CanExecute
 				// depends on this context.
 				CommandManager.InvalidateRequerySuggested();

@@ -1,6 +1,5 @@
 namespace FenveZa.Virgo.Views.Options.SafetyViews.Views.Diagrams
 {
-    using FenveZa.Virgo.Views.Options.SafetyViews.Structures;
     using System.Windows.Controls;
 
     /// <summary>
