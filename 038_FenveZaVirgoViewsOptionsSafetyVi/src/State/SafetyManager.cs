@@ -250,7 +250,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
             // file managers and the login manager stay null, the online-state handlers are not
             // attached, and Verify does not run.
             string component = DeviceSupportProvider.ResourceProvider.FindResources(this.SafetyOption, "Safety.*\\.dll")?.FirstOrDefault();
-            var dllStream = DeviceSupportProvider.ResourceProvider.GetResource(this.SafetyOption, component) as FileStream;
+            var dllStream = component == null ? null : DeviceSupportProvider.ResourceProvider.GetResource(this.SafetyOption, component) as FileStream;
             if (dllStream == null)
             {
                 Logger.Error("Unable to load safety DLL");
@@ -535,9 +535,10 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
         public bool? IsIdentified { get; private set; } = null;
 
         /// <summary>
-        /// Gets a value indicating whether or not the module meets the minimum version requirement by checking it's supported menu file.
+        /// Gets a value indicating whether or not the module meets the minimum version requirement: its database is at
+        /// least the oldest version these views support (<see cref="DatabaseVersion"/>).
         /// </summary>
-        public bool MinimumVersionIsSatisfied => this.SafetyOption != null && this.SafetyOption.OptionIsMinimumVersionSafetyOption();
+        public bool MinimumVersionIsSatisfied => this.SafetyOption != null && this.SafetyOption.Classifier.Version.Value >= (int)DatabaseVersion.v1_4;
 
         /// <summary>
         /// Gets a flag determining whether or not the FSoE module factory reset requires a power cycle to be carried out.

@@ -16,8 +16,8 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Migration
         private IEnumerable<IMigration> Migrations { get; } = GetAllMigrations();
 
         /// <summary>
-        /// Result is left unset when a migration succeeds; it is set only for a failure or when no
-        /// migration matches.
+        /// Result is Success when the migration copied the configuration, otherwise the failure or
+        /// NoMigrationPossible when no migration matches.
         /// </summary>
         public MigrationContext Migrate(IOption sourceModule, IClassifier targetClassifier)
         {

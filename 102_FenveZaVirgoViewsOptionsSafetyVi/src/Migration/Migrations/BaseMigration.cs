@@ -42,6 +42,12 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Migration.Migrations
             {
                 action(context);
             }
+
+            // A copy that found parameters on both sides counts as done; the version view applies only a success.
+            if (context.Result == MigrationResult.Unknown)
+            {
+                context.Result = MigrationResult.Success;
+            }
         }
 
         private void CopyValuesForMatchingParameters(MigrationContext context)

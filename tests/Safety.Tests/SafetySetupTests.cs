@@ -1,0 +1,58 @@
+using System.Reflection;
+using System.Threading.Tasks;
+using FenveZa.Devices;
+using FenveZa.Parameters.Values;
+using FenveZa.Virgo.ProjectActivity.Projects.Management;
+using FenveZa.Virgo.Views.Options.SafetyViews.Parameters.Factories;
+using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup;
+using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions;
+using Moq;
+using ParameterViews.Tests;
+using Xunit;
+
+namespace Safety.Tests
+{
+    [Collection("Safety services")]
+    public class SafetySetupTests
+    {
+        static SafetySetupTests() => StandIns.Install();
+
+        // The setup's functions page makes one template for each FUNCTION_<type>_<scope>_<order>_<count> group of
+        // the module's menus and, from the module's configuration, lists the functions it has switched on, each
+        // with its parameters.
+        [Fact]
+        public async Task SetupListsTheFunctionsTheModulesConfigurationSwitchesOn_WithTheirParameters()
+        {
+            var provider = await SampleDevices.Catalogue();
+            var drive = SampleDevices.ProjectDrive(provider.GetClassifier(5, 1));
+            var module = drive.SetOption(1, provider.GetClassifier(Products.SafetyFamily, 502));
+            module.Parameter("Sand1Activate").Value = new PValue(1);
+            module.Parameter("Sand1InaInSource").Value = new PValue(20.004m);
+            SafetyServices.Install(new Mock<IProjectManager>().Object);
+            var setup = new SetupMainViewModel(module);
+            // The parameter factory the setup makes once the native safety library has checked the module's
+            // database (the library is not to be had here).
+            typeof(SetupMainViewModel).GetProperty("ParameterFactory", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(setup, new OptionParameterFactory(setup));
+
+            setup.FunctionsSetup.Initialise(setup);
+
+            var template = Assert.Single(setup.FunctionsSetup.FunctionTemplates);
+            Assert.Equal(new object[] { "AND", 1 }, new object[] { template.Type, template.Count });
+            var and = Assert.IsType<FunctionAnd>(Assert.Single(setup.FunctionsSetup.ActiveFunctions));
+            Assert.Equal(1, and.Number);
+            Assert.True(and.ActivateParameter.Value.AsBool);
+            Assert.Equal(new object[] { "Sand1InaInSource", 20.004m }, new object[] { and.InputSelectorAParameter.Name, and.InputSelectorAParameter.Value.AsDecimal });
+            Assert.Equal(new[] { "Sand1InbInSource", "Sand1Out", "Sand1ReadyOut" }, new[] { and.InputSelectorBParameter.Name, and.OutputParameter.Name, and.ReadyParameter.Name });
+            Assert.Contains(and.OutputParameter, setup.ViewParameters);
+
+            // Switched off in the configuration, the function is not listed.
+            module.Parameter("Sand1Activate").Value = new PValue(0);
+            var other = new SetupMainViewModel(module);
+            typeof(SetupMainViewModel).GetProperty("ParameterFactory", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(other, new OptionParameterFactory(other));
+            other.FunctionsSetup.Initialise(other);
+            Assert.Empty(other.FunctionsSetup.ActiveFunctions);
+        }
+    }
+}
