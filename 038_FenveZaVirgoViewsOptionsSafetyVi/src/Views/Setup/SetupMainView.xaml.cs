@@ -9,7 +9,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Views.Setup
     public partial class SetupMainView : UserControl
     {
         /// <summary>
-        /// The tabs and the selected tab come entirely from the bound Items and SelectedItemTab.
+        /// The tabs show the setup pages of the bound view model, the selected one bound to its SelectedTab.
         /// </summary>
         public SetupMainView()
         {
