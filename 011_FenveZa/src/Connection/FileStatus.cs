@@ -24,9 +24,21 @@ namespace FenveZa.Connection
         TooManyFilesOpened = -7,
         // The name the simple transfer dialog (FenveZa.Services.TransferManager.UI) uses.
         FileProtected = FlashProtected,
-        // Names the FPGA firmware deploy (FenveZa.Services.TransferManager.UI) tells apart; a checksum failure has a
-        // value of its own (chosen).
+        // Names the FPGA firmware deploy (FenveZa.Services.TransferManager.UI) tells apart.
         TransferTimeOut = Timeout,
-        TransferCheckSumError = -8
+        // Statuses the safety views (FenveZa.Virgo.Views.Options.SafetyViews) give a safety module file write (values chosen):
+        // the module refused the identity or session, no drive answered, the request or file was refused.
+        NetworkFileId = -8,
+        NetworkFileNoDrive = -9,
+        NetworkFileFail = -10,
+        NetworkFileError = -11,
+        ReturnMessageIdMismatch = -12,
+        ModuleNotInConfigMode = -13,
+        FileNotCompatible = -14,
+        ChecksumIncorrect = -15,
+        ValidityFlagNotSet = -16,
+        IdentityCodeMismatch = -17,
+        // The FPGA firmware deploy's name for a checksum failure.
+        TransferCheckSumError = ChecksumIncorrect
     }
 }

@@ -56,6 +56,11 @@ namespace FenveZa.Devices
         // connection is lost.
         Disconnected = CommsLost,
         // The motor setup view (072) notes a drive being reconfigured (its mode changing).
-        Updating = Configuring
+        Updating = Configuring,
+        // States a drive passes through while going online that the safety manager (FenveZa.Virgo.Views.Options.SafetyViews)
+        // follows: being reset, having its values uploaded, having its database upgraded (values chosen).
+        Resetting = 22,
+        Uploading = 23,
+        Upgrading = 24
     }
 }

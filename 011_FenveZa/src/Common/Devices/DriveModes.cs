@@ -65,6 +65,8 @@ namespace FenveZa.Common.Devices
         SmartElvShowSetupTab = 23,
         User = 24,
         // The Commander drives' open-loop mode, in which PM motors run with a fixed control mode (064).
-        RegulatedOutput = OpenLoop
+        RegulatedOutput = OpenLoop,
+        // The mode a drive is in while it is being installed; the safety setup view (FenveZa.Virgo.Views.Options.SafetyViews) closes on entering or leaving it (value chosen).
+        Install = 25
     }
 }

@@ -205,6 +205,11 @@ namespace FenveZa.Parameters.Values
         // The keypad tool's (FenveZa.Connect.Views.KeypadTool) name for a value written.
         WriteOK = Ok,
         // The advanced transfer dialog (FenveZa.Services.TransferManager.UI): a job that failed on its parameter file.
-        Parameters = WriteToFileError
+        Parameters = WriteToFileError,
+        // The safety views (FenveZa.Virgo.Views.Options.SafetyViews): a value below its minimum (set to the default), and
+        // writes that succeeded but may not read back as written (values chosen).
+        LowerThanMin = -0x27,
+        WriteOnlyParam = 0x14,
+        MenuUnapplied = 0x15
     }
 }
