@@ -17,7 +17,8 @@ namespace SetupControls.Tests
         // supported, the onboard node needs an internal slot); each node's children from the factories parented on
         // its guid. Solutions shows only with a solution for the product (none for family 5); Options only when a
         // slot holds a module, whose node then lists the option's dashboard; the diagnostics node lists drive diagnostics,
-        // destination conflicts and the onboard scope. Backup mode (4) hides limits, download, auto-tune and performance tuning.
+        // destination conflicts and the onboard scope. Backup mode (4) hides the motor tool, limits, download, auto-tune and
+        // performance tuning.
         [Fact]
         public async Task ToolTree_ListsSupportedTools_UnderTheirParents()
         {
@@ -33,14 +34,14 @@ namespace SetupControls.Tests
 
             Assert.Equal(new[] { "SetupToolInfo", "OptionsToolInfo`1", "SolutionsToolInfo", "WorkspaceScopeToolInfo", "TerminalToolInfo", "DiagnosticsToolInfo" }, Names(tools));
             var setup = tools[0];
-            Assert.Equal(new[] { "DriveConfigurationToolInfo", "ReferencesToolInfo", "LimitsToolInfo", "DownloadToolInfo", "DriveSetupAutotuneToolInfo",
+            Assert.Equal(new[] { "DriveConfigurationToolInfo", "DriveSetupMotorToolInfo", "ReferencesToolInfo", "LimitsToolInfo", "DownloadToolInfo", "DriveSetupAutotuneToolInfo",
                 "DriveSetupMotorLoadInertiaToolInfo", "PerformanceTuningToolInfo", "FinaliseToolInfo" }, Names(setup.Children));
             Assert.Equal(new[] { "DriveDiagnosticsToolInfo", "DestinationConflictsToolInfo", "OnboardScopeToolInfo" }, Names(tools[5].Children));
             Assert.True(setup.Children.All(c => c.Parent == setup)); // (xunit would print a tool info through its WPF content)
             Assert.Empty(tools[2].Children);
             // The inertia tool needs a closed loop with feedback, performance tuning the control word override.
             Assert.Equal(new[] { true, false, false, true, true, true }, tools.Select(t => t.Visible));
-            Assert.Equal(new[] { true, true, true, true, true, false, false, true }, setup.Children.Select(c => c.Visible));
+            Assert.Equal(new[] { true, true, true, true, true, true, false, false, true }, setup.Children.Select(c => c.Visible));
 
             device.Slot(1).Device = provider.GetDevice(provider.GetClassifier(Products.SafetyFamily, 502));
             tools.PopulateTools<IDriveSetupToolFactory>();
@@ -50,7 +51,7 @@ namespace SetupControls.Tests
 
             device.Mode = new Mode("Backup", 4);
             drive.Raise(d => d.CheckDriveConfiguration += null, System.EventArgs.Empty);
-            Assert.Equal(new[] { true, false, false, false, false, false, false, true }, tools[0].Children.Select(c => c.Visible));
+            Assert.Equal(new[] { true, false, false, false, false, false, false, false, true }, tools[0].Children.Select(c => c.Visible));
         }
     }
 }

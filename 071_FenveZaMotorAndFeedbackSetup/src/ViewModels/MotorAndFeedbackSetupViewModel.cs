@@ -13,21 +13,22 @@ namespace MotorAndFeedbackSetupView.ViewModels
     /// </summary>
     public class MotorAndFeedbackSetupViewModel : ToolViewsViewModel
     {
-        public MotorAndFeedbackSetupViewModel(IConnectDevice device, ISettingsProvider settings, IEnumerable<IParameter> parameters, IDictionary<string, object> arguments)
-            : base(device, settings, new ParameterAccessor(parameters), arguments)
+        /// <summary>Over the view's parameter list (the page's, or the S100 guided setup's motor page's).</summary>
+        public MotorAndFeedbackSetupViewModel(IConnectDevice device, ISettingsProvider settings, IDeviceParameterAccessor parameterSource, IDictionary<string, object> arguments = null)
+            : base(device, settings, parameterSource, arguments)
         {
             AddViews();
         }
 
-        public ExtendedMotorSetupViewModel MotorSetup { get; private set; }
+        public ExtendedMotorSetupViewModel MotorSetupViewModel { get; private set; }
 
         public FeedbackViewModel FeedbackSetup { get; private set; }
 
         protected override void AddViews()
         {
-            MotorSetup = new ExtendedMotorSetupViewModel(ViewArguments);
+            MotorSetupViewModel = new ExtendedMotorSetupViewModel(ViewArguments);
             FeedbackSetup = new FeedbackViewModel();
-            Views.Add(MotorSetup);
+            Views.Add(MotorSetupViewModel);
             Views.Add(FeedbackSetup);
         }
     }
