@@ -285,12 +285,11 @@ namespace FenveZa.Virgo.Views.Options.SafetyUtilities
 		#region General Functions
 
 		//Used by the next method (the one that deals with cstructs, i.e. the CfgWrapperCpp)
-		internal unsafe EncryptResult Encrypt(byte[] plainBytes, out byte[] crypticBytes)
+		internal unsafe EncryptResult Encrypt(byte[] plainBytes, out byte[] crypticBytes, LidBlock lid = default(LidBlock))
 		{
 			// The output buffer is the same length as the input. The native call writes into it in
-			// place.
+			// place. Without a login's block the default lidblock is passed.
 			crypticBytes = new byte[plainBytes.Length];
-			LidBlock lid = new LidBlock(); // default lidblock
 			fixed (byte* encryptedDataBp = crypticBytes)
 			fixed (byte* plainDataBp = plainBytes)
 			{
@@ -327,7 +326,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyUtilities
 		/// login: the block carries the login's identities, and the native library fills in its signature.
 		/// On any result other than no errors the extended configuration is null.
 		/// </summary>
-		public unsafe EncryptResult Encrypt(RawConfigWrapper rawConfig, LidWrapper lidWrapper, out ExtendedConfigWrapper extendedConfig)
+		public EncryptResult Encrypt(RawConfigWrapper rawConfig, LidWrapper lidWrapper, out ExtendedConfigWrapper extendedConfig)
 		{
 			LidBlock lid = lidWrapper?.Content ?? new LidBlock();
 			var plainConfig = new ExtendedConfig
@@ -340,13 +339,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyUtilities
 				ModuleId = lid.ModuleId
 			};
 			byte[] plainBytes = StructWrapper<ExtendedConfig>.ConvertStructToBytes(plainConfig);
-			byte[] crypticBytes = new byte[plainBytes.Length];
-			EncryptResult result;
-			fixed (byte* encryptedDataBp = crypticBytes)
-			fixed (byte* plainDataBp = plainBytes)
-			{
-				result = (EncryptResult)_encryptFn(encryptedDataBp, plainDataBp, ref lid, plainBytes.Length);
-			}
+			EncryptResult result = Encrypt(plainBytes, out byte[] crypticBytes, lid);
 
 			extendedConfig = result == EncryptResult.NoErrors ? new ExtendedConfigWrapper(crypticBytes) : null;
 			return result;

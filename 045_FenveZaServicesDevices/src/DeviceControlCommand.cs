@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using FenveZa.ActivityShell.Commands;
 using FenveZa.ActivityShell.UI.VisualStructure;
 using FenveZa.Devices;
@@ -46,8 +45,7 @@ namespace FenveZa.Services.Devices
         /// </summary>
         public static bool IsMciOptionModule(IDevice device)
         {
-            return device is IOption && new[] { Products.MCi200, Products.MCi205, Products.MCi210, Products.MCi200V2, Products.MCi205V2, Products.MCi210V2 }
-                       .Any(product => Products.IsOneOf(device.Classifier, product));
+            return device is IOption && device.Classifier.IsOneOf(Products.MCi200, Products.MCi205, Products.MCi210, Products.MCi200V2, Products.MCi205V2, Products.MCi210V2);
         }
     }
 }

@@ -55,6 +55,17 @@ namespace FenveZa.Setup.Controls.Devices
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
+        /// <summary>
+        /// Sets a backing field and raises PropertyChanged when the value changed.
+        /// </summary>
+        protected bool SetField<T>(ref T field, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+        {
+            if (System.Collections.Generic.EqualityComparer<T>.Default.Equals(field, value)) return false;
+            field = value;
+            OnPropertyChanged(propertyName);
+            return true;
+        }
+
         private static async void OnDevicePropChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (DeviceControlBase)d;

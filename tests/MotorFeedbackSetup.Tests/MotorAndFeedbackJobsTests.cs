@@ -52,7 +52,7 @@ namespace MotorFeedbackSetup.Tests
         }
 
         private static IDeviceParameterAccessor CachedParameters(IConnectDevice drive) =>
-            new ParameterAccessor(new ParameterList(drive.UnderlyingDevice, ParameterListOptions.CreateCachedParameters));
+            new ParameterList(drive.UnderlyingDevice, ParameterListOptions.CreateCachedParameters);
 
         private static T Custom<T>(MechanicalDeviceType type, string model) where T : class, IMechanicalDevice =>
             (T)new MechanicalDeviceBuilder(type, true) { Manufacturer = "Test", Model = model }.Build();

@@ -98,14 +98,6 @@ namespace FenveZa.Parameters
             }
         }
 
-        public void AddRange(IEnumerable<IParameter> parameters)
-        {
-            foreach (var p in parameters)
-            {
-                Add(p);
-            }
-        }
-
         protected override void InsertItem(int index, IParameter item)
         {
             base.InsertItem(index, item);

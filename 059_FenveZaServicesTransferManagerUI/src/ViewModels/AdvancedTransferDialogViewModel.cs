@@ -67,14 +67,15 @@ namespace FenveZa.Services.TransferManager.UI.ViewModels
         {
             Direction = direction;
             RootItem = _factory.CreateTransferItemRecursively(project, direction);
-            DriveItems = new[] { RootItem }.Concat(_factory.FindChildrenRecursively(RootItem)).OfType<DriveTransferItem>().ToArray();
+            var drives = new[] { RootItem }.Concat(_factory.FindChildrenRecursively(RootItem)).OfType<DriveTransferItem>().ToArray();
+            DriveItems = drives;
             TransferConfig = direction == TransferDirection.Upload
                 ? (AdvancedTransferConfigViewModel)new AdvancedUploadConfigViewModel()
                 : new AdvancedDownloadConfigViewModel(_fileOpener, _parameterFileService);
 
             if (DriveItems.Any())
             {
-                _duplicateComms = new DuplicateCommsManager(DriveItems.ToArray());
+                _duplicateComms = new DuplicateCommsManager(drives);
             }
 
             foreach (DriveTransferItem drive in DriveItems)
@@ -90,7 +91,7 @@ namespace FenveZa.Services.TransferManager.UI.ViewModels
             }
 
             _duplicateComms?.UpdateSkippedStatus();
-            _processor = new AdvancedTransferProcessor(DriveItems.ToArray());
+            _processor = new AdvancedTransferProcessor(drives);
             _processor.OverallTransferStateChanged += (sender, args) => RaisePropertyChanged(nameof(OverallTransferState));
             _processor.ActiveTransferItemChanged += (sender, args) => RaisePropertyChanged(nameof(ActiveTransferItem));
             _processor.TransferCompleted += (sender, args) => MainCommand = new StartAdvancedTransferCommand(Direction);

@@ -405,15 +405,5 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
             await OnDeviceChanged(Device, Device);
             await base.OnDriveModeChanged();
         }
-        /// <summary>
-        /// Sets a backing field and raises PropertyChanged when the value changed.
-        /// </summary>
-        protected bool SetField<T>(ref T field, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
-        {
-            if (System.Collections.Generic.EqualityComparer<T>.Default.Equals(field, value)) return false;
-            field = value;
-            OnPropertyChanged(propertyName);
-            return true;
-        }
     }
 }

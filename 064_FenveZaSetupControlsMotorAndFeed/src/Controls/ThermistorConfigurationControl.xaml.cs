@@ -488,15 +488,5 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
             
             base.OnControlUnfocused();
         }
-        /// <summary>
-        /// Sets a backing field and raises PropertyChanged when the value changed.
-        /// </summary>
-        protected bool SetField<T>(ref T field, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
-        {
-            if (System.Collections.Generic.EqualityComparer<T>.Default.Equals(field, value)) return false;
-            field = value;
-            OnPropertyChanged(propertyName);
-            return true;
-        }
     }
 }

@@ -27,18 +27,15 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Models
         static readonly Dictionary<DriveModes, MechanicalDeviceType[]> ModeMotorCompatibilityMap = new Dictionary<DriveModes, MechanicalDeviceType[]> {
             { DriveModes.OpenLoop, new[] {
                 MechanicalDeviceType.AsynchronousMotors, 
-                MechanicalDeviceType.AsynchronousMotors,
                 MechanicalDeviceType.PMProcessMotors,
                 MechanicalDeviceType.PMServoMotors }},
             { DriveModes.RfcA, new[] {
-                MechanicalDeviceType.AsynchronousMotors,
                 MechanicalDeviceType.AsynchronousMotors,
                 MechanicalDeviceType.PMProcessMotors }},
             { DriveModes.RfcS, new[] {
                 MechanicalDeviceType.PMProcessMotors,
                 MechanicalDeviceType.PMServoMotors }},
             { DriveModes.ClosedLoop, new[] {
-                MechanicalDeviceType.AsynchronousMotors,
                 MechanicalDeviceType.AsynchronousMotors,
                 MechanicalDeviceType.PMProcessMotors,
                 MechanicalDeviceType.HybridProcessMotors }},

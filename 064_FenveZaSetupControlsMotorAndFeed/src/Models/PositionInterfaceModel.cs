@@ -15,6 +15,7 @@ using FenveZa.Setup.Controls.MotorAndFeedback.Parameters;
 using FenveZa.Setup.Controls.MotorAndFeedback.PositionInterfaces;
 using FenveZa.Setup.ViewModels;
 using NLog;
+using QuaneniaSoftware.Windows.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,6 @@ using FenveZa.Setup.Workspaces.DriveSetup.Properties;
 using FenveZa.Setup.Workspaces.DriveSetup.Controls;
 using FenveZa.Common.Devices;
 using FenveZa.DeviceSupport;
-using FenveZa.Setup.Workspaces.DriveSetup.Helpers;
 using FenveZa.Setup.Workspaces.DriveSetup.Tools.Inertia;
 
 namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.AutoTune

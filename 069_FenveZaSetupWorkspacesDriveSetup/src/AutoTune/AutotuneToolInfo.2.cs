@@ -1,5 +1,4 @@
 using System;
-using FenveZa.Common.Utils.Extensions;
 using FenveZa.Setup.Tools;
 using FenveZa.Setup.Workspaces.DriveSetup.Properties;
 

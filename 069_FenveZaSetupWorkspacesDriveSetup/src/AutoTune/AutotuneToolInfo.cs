@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using FenveZa.Setup.Backups;
 using FenveZa.Setup.Tools;
 using Header = FenveZa.Setup.Workspaces.DriveSetup.Properties.SR;
 

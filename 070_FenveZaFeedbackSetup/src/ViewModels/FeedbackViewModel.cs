@@ -18,9 +18,6 @@ namespace FenveZa.FeedbackSetup.ViewModels
     /// </summary>
     public class FeedbackViewModel : ConnectEventfulToolView
     {
-        /// <summary>SI-Encoder option modules, whose single interface is listed beside the drive's.</summary>
-        private const int SiEncoderClassifier = 65641;
-
         private PositionInterfaceViewModel _motorControlFeedbackInterface;
 
         public ObservableCollection<PositionInterfaceViewModel> Interfaces { get; } = new ObservableCollection<PositionInterfaceViewModel>();
@@ -57,7 +54,7 @@ namespace FenveZa.FeedbackSetup.ViewModels
             Interfaces.Clear();
             AddInterface(new PositionInterfaceLocation(0, 1), Device.UnderlyingDevice, "P1");
             AddInterface(new PositionInterfaceLocation(0, 2), Device.UnderlyingDevice, "P2");
-            foreach (var slot in Device.Slots.Values.Where(slot => slot.SlotNumber > 0 && slot.Device?.UnderlyingDevice?.Classifier?.IsOneOf(SiEncoderClassifier) == true))
+            foreach (var slot in Device.Slots.Values.Where(slot => slot.SlotNumber > 0 && slot.Device?.UnderlyingDevice?.Classifier?.IsOneOf(Products.SiEncoder) == true))
             {
                 AddInterface(new PositionInterfaceLocation(slot.SlotNumber, 1), slot.Device.UnderlyingDevice, slot.Caption ?? $"Slot {slot.SlotNumber}");
             }

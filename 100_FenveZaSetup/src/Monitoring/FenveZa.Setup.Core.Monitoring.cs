@@ -215,10 +215,6 @@ namespace FenveZa.Setup.Monitoring
         Monitoring,
         Idle,
         Failed,
-        // The names the drive setup workspace's parameter strip (FenveZa.Setup.Workspaces.DriveSetup) uses for a
-        // parameter monitor's states.
-        Started = Monitoring,
-        Stopped = Idle,
     }
 
     /// <summary>

@@ -86,16 +86,10 @@ namespace FenveZa.Setup.Controls.Devices.DriveDiagnosticsView.ViewModels
         }
 
         /// <summary>
-        /// Stops monitoring; when the bindings are unloaded the model also lets go of the drive's health and trip log.
+        /// Stops monitoring and lets go of the drive's health and trip log (the view unloads its bindings with it).
         /// </summary>
         public void Deactivate(bool unloadBindings)
         {
-            _tripLog?.SetMonitoring(false);
-            if (!unloadBindings)
-            {
-                return;
-            }
-
             if (_driveHealth != null)
             {
                 _driveHealth.PropertyChanged -= OnDriveHealthChanged;

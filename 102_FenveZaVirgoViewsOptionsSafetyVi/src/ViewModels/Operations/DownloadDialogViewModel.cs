@@ -901,7 +901,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
 
             // A complete transfer alone is not enough: the file status must also be a success, or
             // the result is reported as a failure with a matching warning.
-            if (status == FileTransferStatus.Complete && fileStatus >= FileStatus.OkStart)
+            if (e.Ok)
             {
                 ChangeState(DownloadState.PostDownload);
             }

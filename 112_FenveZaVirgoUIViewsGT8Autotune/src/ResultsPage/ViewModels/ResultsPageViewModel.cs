@@ -2,7 +2,6 @@ using FenveZa.Virgo.UI.Views.GT8.Autotune.Common.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.Main.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.Pages.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.Strings;
-using FenveZa.Virgo.UI.Views.GT8.Autotune.Wizard.Utilities;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Wizards.Summary.ViewModels;
 
 namespace FenveZa.Virgo.UI.Views.GT8.Autotune.ResultsPage.ViewModels
@@ -13,7 +12,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.ResultsPage.ViewModels
     /// </summary>
     internal class ResultsPageViewModel : ToolPageViewModel
     {
-        private WizardSummaryElementFactory _summaryFactory;
+        private MainViewModel _mainViewModel;
 
         public ResultsPageViewModel()
         {
@@ -39,14 +38,15 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.ResultsPage.ViewModels
         {
             ChangedData.Initialise(mainViewModel);
             ParameterSaver.Initialise(mainViewModel);
-            _summaryFactory = new WizardSummaryElementFactory(mainViewModel.Config);
+            _mainViewModel = mainViewModel;
         }
 
         public override void ActivatePage()
         {
             ChangedData.HasReverted = false;
             ChangedData.SetChangedTunableParametersModifiedFlag();
-            Summary = _summaryFactory.CreateWizardSummaryElements();
+            // The main view model has just filled its summary for this page.
+            Summary = _mainViewModel.WizardSummary.WizardSummaryElements;
             RaisePropertyChanged(() => Summary);
             RaisePropertyChanged(() => ChangedData);
         }

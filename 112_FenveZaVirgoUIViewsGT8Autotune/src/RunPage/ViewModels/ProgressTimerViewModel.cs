@@ -26,11 +26,6 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.ViewModels
             }
         }
 
-        public bool IsRunning
-        {
-            get { return _timer != null; }
-        }
-
         public void StartTimer()
         {
             lock (_lock)
@@ -41,8 +36,6 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.ViewModels
                     _timer = new Timer(OnTimerTick, null, 1000, 1000);
                 }
             }
-
-            RaisePropertyChanged(() => IsRunning);
         }
 
         public void StopTimer()
@@ -55,8 +48,6 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.ViewModels
                     _timer = null;
                 }
             }
-
-            RaisePropertyChanged(() => IsRunning);
         }
 
         public void Reset()

@@ -67,11 +67,6 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.ViewModels
             get { return EnumTypeManager.GetEnumMemberDisplayName(HardwareEnableState); }
         }
 
-        public int TimeoutSeconds
-        {
-            get { return _config.TimeoutSeconds; }
-        }
-
         internal bool IsHardwareEnabled
         {
             get { return _hardwareEnableParameter != null && _hardwareEnableParameter.Value.AsBool; }

@@ -7,7 +7,6 @@ using RENLEZA.Aoi.Factories;
 using RENLEZA.Aoi.Models;
 using RENLEZA.Aoi.Repositories;
 using FenveZa.Parameters;
-using FenveZa.Parameters.Decorator;
 
 namespace RENLEZA.Aoi.Coordinators.S100
 {

@@ -6,7 +6,6 @@ using RENLEZA.Aoi.Configuration.S100;
 using RENLEZA.Aoi.Factories;
 using RENLEZA.Aoi.Repositories;
 using RENLEZA.Aoi.Services.OptionModuleService;
-using RENLEZA.Aoi.ViewModels.WelcomePage.DataEntry;
 
 namespace RENLEZA.Aoi.Coordinators.S100
 {

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using FenveZa.Connect.Extensions;
-using FenveZa.Services.Contracts;
 using RENLEZA.Aoi.Commands;
 using RENLEZA.Aoi.Factories;
 using RENLEZA.Aoi.Models;

@@ -87,7 +87,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Monitoring
         {
             foreach (ParameterMonitor monitor in monitors)
             {
-                if (monitor.State != MonitorState.Started)
+                if (monitor.State != MonitorState.Monitoring)
                 {
                     monitor.StartMonitoring();
                 }
@@ -102,7 +102,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Monitoring
         {
             foreach (ParameterMonitor monitor in monitors)
             {
-                if (monitor.State != MonitorState.Stopped)
+                if (monitor.State != MonitorState.Idle)
                 {
                     monitor.StopMonitoring();
                 }

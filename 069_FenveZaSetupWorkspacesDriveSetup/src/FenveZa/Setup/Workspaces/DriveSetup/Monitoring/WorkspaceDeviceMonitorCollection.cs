@@ -2,17 +2,7 @@ using FenveZa.Common.Devices;
 using System.Windows.Controls;
 using FenveZa.Setup.Monitoring;
 using FenveZa.Setup.Services.Devices.Monitors;
-using FenveZa.Setup.Services.Devices.Monitors.Encoders;
-using FenveZa.Setup.Services.Devices.Monitors.Feedback;
-using FenveZa.Setup.Services.Devices.Monitors.Feedback.Hiperface;
-using FenveZa.Setup.Services.Devices.Monitors.PowerStage;
-using FenveZa.Setup.Services.Devices.Monitors.Resolver;
 using FenveZa.Setup.Tools;
-using FenveZa.Setup.Tools.MVVM.DeviceManagement;
-using FenveZa.Setup.Tools.MVVM.DeviceManagement.Feedback;
-using FenveZa.Setup.Tools.MVVM.DeviceManagement.Feedback.Hiperface;
-using FenveZa.Setup.Tools.MVVM.DeviceManagement.Mode;
-using FenveZa.Setup.Tools.Scope;
 
 namespace FenveZa.Setup.Workspaces.DriveSetup.Monitoring
 {
