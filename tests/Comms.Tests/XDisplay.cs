@@ -27,9 +27,33 @@ namespace Comms.Tests
                 string script = "Xvfb -displayfd 1 -nolisten tcp 2>/dev/null & x=$!; exec >/dev/null; while kill -0 " + pid + " 2>/dev/null; do sleep 1; done; kill $x";
                 var shell = Process.Start(new ProcessStartInfo("sh", "-c '" + script + "'") { UseShellExecute = false, RedirectStandardOutput = true });
                 string number = shell.StandardOutput.ReadLine();
-                if (!string.IsNullOrWhiteSpace(number))
+                if (!string.IsNullOrWhiteSpace(number) && Opens(":" + number.Trim()))
                     Environment.SetEnvironmentVariable("DISPLAY", ":" + number.Trim());
             }
         }
+
+        // A full test run once saw a host's own display refuse WinForms ("could not open display") although Xvfb had
+        // named it: the display is taken only once a client can open it (tried for up to five seconds); otherwise the
+        // host keeps the display it was started with.
+        private static bool Opens(string name)
+        {
+            for (int i = 0; i < 50; i++)
+            {
+                IntPtr display = XOpenDisplay(name);
+                if (display != IntPtr.Zero)
+                {
+                    XCloseDisplay(display);
+                    return true;
+                }
+                System.Threading.Thread.Sleep(100);
+            }
+            return false;
+        }
+
+        [System.Runtime.InteropServices.DllImport("libX11.so.6")]
+        private static extern IntPtr XOpenDisplay(string name);
+
+        [System.Runtime.InteropServices.DllImport("libX11.so.6")]
+        private static extern int XCloseDisplay(IntPtr display);
     }
 }
