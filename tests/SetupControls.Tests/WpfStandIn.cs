@@ -4,6 +4,9 @@ namespace SetupControls.Tests
 {
     // Mono has no WPF: the drive setup tool manager finds its factories by scanning 069's types, whose views and
     // sections name these WPF types; the stand-ins are installed as the test assembly loads (Mono remembers a failed load).
+    // They cover every WPF type that a field of a 069 type reaches, through field and base types (AutotuneTool's
+    // AutoTuneControl among them): the scan also walks every assembly loaded before 069, and one of those types that
+    // failed to load there stops 069's own scan at the type that holds it (as WPF loads on Windows, nothing fails there).
     internal static class WpfStandIn
     {
         [ModuleInitializer]
@@ -16,6 +19,13 @@ namespace SetupControls.Tests
             "PresentationFramework:enum System.Windows.Controls.Orientation", "PresentationCore:System.Windows.Media.ImageSource",
             "PresentationFramework:System.Windows.Controls.Image", "PresentationFramework:System.Windows.Controls.ScrollViewer",
             "PresentationFramework:System.Windows.Controls.RowDefinition", "PresentationFramework:System.Windows.Controls.ColumnDefinition",
-            "PresentationFramework:System.Windows.Controls.TabControl", "PresentationCore:struct System.Windows.Media.Color");
+            "PresentationFramework:System.Windows.Controls.TabControl", "PresentationCore:struct System.Windows.Media.Color",
+            "PresentationFramework:System.Windows.Controls.RadioButton", "PresentationFramework:System.Windows.Controls.Primitives.ToggleButton",
+            "PresentationFramework:System.Windows.Controls.Button", "PresentationFramework:System.Windows.Controls.TextBox",
+            "PresentationFramework:System.Windows.Controls.Slider", "PresentationFramework:System.Windows.Controls.HeaderedContentControl",
+            "PresentationFramework:System.Windows.Controls.Grid", "PresentationFramework:System.Windows.Controls.ListBoxItem",
+            "PresentationFramework:System.Windows.Controls.Label", "PresentationFramework:System.Windows.Controls.ComboBox",
+            "PresentationFramework:System.Windows.FrameworkElement", "PresentationFramework:System.Windows.Controls.CheckBox",
+            "PresentationFramework:System.Windows.Controls.TextBlock", "PresentationFramework:System.Windows.Controls.DataGrid");
     }
 }
