@@ -75,8 +75,9 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Documents
             var safetyManager = (this.AssociatedObject as IOption).SafetyManager();
             this._signoffFileManager = safetyManager.SignoffFileManager;
 
-            // Bail if we don't have a destination to put the signoff documents.
-            if (_signoffFileManager.SlotDirectoryInfo == null)
+            // Bail if we don't have a destination to put the signoff documents (a manager stopped for want of its
+            // native library has no sign-off file manager): the view lists no documents.
+            if (_signoffFileManager?.SlotDirectoryInfo == null)
             {
                 Logger.Warn("Cannot discover sign-off documents because the folder for the option module could not be determined");
                 return;
