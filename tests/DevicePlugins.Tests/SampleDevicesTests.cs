@@ -91,7 +91,7 @@ namespace DevicePlugins.Tests
             Assert.Equal("Over voltage", trips.Single(t => t.Id == 2).Display);
             Assert.Equal("Over current at start", trips.Single(t => t.Id == 3).SubTrips["1"].Display);
 
-            // The safety plug-in names the module's diagnostics folder by product and version: SafetyIOV010000.
+            // The safety plug-in names the module's diagnostics folder by product and version: SafetyIOV010400.
             var module = await Device(Products.SafetyFamily, 502);
             Assert.Equal("Safety function", DeviceSupportProvider.DiagnosticsProvider.GetAllTrips(module).Single(t => t.Id == 1).Display);
         }
