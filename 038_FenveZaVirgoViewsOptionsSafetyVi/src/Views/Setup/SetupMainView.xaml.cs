@@ -15,5 +15,13 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Views.Setup
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// The scope selectors are set up on the Scope page, which the "Setup Scope Selector" button opens.
+        /// </summary>
+        private void OnSetUpScopeSelector(object sender, RoutedEventArgs e)
+        {
+            ScopeTab.IsSelected = true;
+        }
     }
 }
