@@ -292,7 +292,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Documents
         /// Splits the 64-bit signature into four 16-bit groups, most significant first, each as
         /// four uppercase hex digits. Example: 0x00000000000ABCDE gives 0000-0000-000A-BCDE.
         /// </summary>
-        private string SignatureToString(ulong sig)
+        internal static string SignatureToString(ulong sig)
         {
             return string.Format("{0:X4}-{1:X4}-{2:X4}-{3:X4}", (sig>>48) & 0xffff, (sig >>32) & 0xffff, (sig >> 16) & 0xffff, sig & 0xffff);
         }

@@ -16,5 +16,16 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Views.Diagnostics
             // parameter grid that the view shows.
             this.InitializeComponent();
         }
+
+        /// <summary>
+        /// The node chosen in the tree is the view model's selected node, whose parameters the grid lists.
+        /// </summary>
+        private void OnOrderedNodesSelectedItemChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<object> e)
+        {
+            if (this.DataContext is ViewModels.Diagnostics.FunctionValuesViewModel viewModel && e.NewValue is ViewModels.Diagnostics.IDiagnosticsNode node)
+            {
+                viewModel.SelectedNode = node;
+            }
+        }
     }
 }

@@ -3,6 +3,9 @@ using System.ComponentModel;
 using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Virgo.Views.Options.OptionViewCommon.ViewModels;
+using FenveZa.Virgo.Views.Options.SafetyViews.Documents;
+using FenveZa.Virgo.Views.Options.SafetyViews.Extensions;
+using FenveZa.Virgo.Views.Options.SafetyViews.State;
 
 namespace FenveZa.Virgo.Views.Options.SafetyViews.Dashboard.ViewModel
 {
@@ -37,6 +40,8 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Dashboard.ViewModel
 
         private readonly Dictionary<string, IParameter> _parameters = new Dictionary<string, IParameter>();
 
+        private SafetyManager _safetyManager;
+
         public string Mode => Text(nameof(Mode));
         public string Status => Text(nameof(Status));
         public string Alarm => Text(nameof(Alarm));
@@ -53,6 +58,13 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Dashboard.ViewModel
         public string CipExpectedMargin => Text(nameof(CipExpectedMargin));
         public string SafetyNetworkStatusFlags => Text(nameof(SafetyNetworkStatusFlags));
 
+        /// <summary>
+        /// The configuration signatures of the module and of the project's configuration, as the safety manager holds
+        /// them, in the sign-off document's form; null while there is none.
+        /// </summary>
+        public string ConfigurationSignature => Signature(_safetyManager?.OnlineConfigurationSignature);
+        public string OfflineConfigurationSignature => Signature(_safetyManager?.OfflineConfigurationSignature);
+
         public override void Initialise(IDevice device)
         {
             ReleaseParameters();
@@ -65,6 +77,12 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Dashboard.ViewModel
 
             IDevice drive = (device as IOption)?.ParentDrive;
             Watch(nameof(STOState), drive?.Parameter("Sto01State") ?? drive?.Parameter("Dio09State"));
+            _safetyManager = (device as IOption)?.SafetyManager();
+            if (_safetyManager != null)
+            {
+                _safetyManager.ConfigurationSignatureChanged += OnConfigurationSignatureChanged;
+            }
+
             RaiseAllPropertiesChanged();
         }
 
@@ -95,7 +113,20 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Dashboard.ViewModel
             }
 
             _parameters.Clear();
+            if (_safetyManager != null)
+            {
+                _safetyManager.ConfigurationSignatureChanged -= OnConfigurationSignatureChanged;
+                _safetyManager = null;
+            }
         }
+
+        private void OnConfigurationSignatureChanged(object sender, System.EventArgs e)
+        {
+            RaisePropertyChanged(nameof(ConfigurationSignature));
+            RaisePropertyChanged(nameof(OfflineConfigurationSignature));
+        }
+
+        private static string Signature(ulong? signature) => signature > 0 ? SignoffDocumentBuilder.SignatureToString(signature.Value) : null;
 
         private void OnParameterPropertyChanged(object sender, PropertyChangedEventArgs e)
         {

@@ -20,5 +20,24 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Views.Operations
         }
 
         #endregion
+
+        /// <summary>
+        /// A password box's password cannot be bound: each change hands the new login its secure copy.
+        /// </summary>
+        private void OnPasswordChanged(object sender, System.Windows.RoutedEventArgs e)
+        {
+            if (this.DataContext is ViewModels.Operations.LoginCreatorViewModel login)
+            {
+                login.SecurePassword = this.Password.SecurePassword;
+            }
+        }
+
+        private void OnConfirmPasswordChanged(object sender, System.Windows.RoutedEventArgs e)
+        {
+            if (this.DataContext is ViewModels.Operations.LoginCreatorViewModel login)
+            {
+                login.ConfirmationSecurePassword = this.ConfirmPassword.SecurePassword;
+            }
+        }
     }
 }

@@ -21,5 +21,16 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Views.Operations
         }
 
         #endregion
+
+        /// <summary>
+        /// A password box's password cannot be bound: each change hands the login its secure copy.
+        /// </summary>
+        private void OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (this.DataContext is ViewModels.Operations.LoginEditorViewModel login)
+            {
+                login.SecurePassword = this.PasswordBox.SecurePassword;
+            }
+        }
     }
 }
