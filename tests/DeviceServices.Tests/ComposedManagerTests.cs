@@ -23,7 +23,8 @@ using Xunit;
 namespace DeviceServices.Tests
 {
     // The device manager as the shell composes it (MEF) over the Marvin device database and the sample catalogue
-    // (drive family 5: SD100 and SD200 at versions 1.00 and 1.01; the SafetyIO option, product 502, for slot 1).
+    // (drive family 5: SD100 and SD200 at versions 1.00 and 1.01; the SafetyIO option, product 502, at versions 1.04 and
+    // 1.05, for slot 1).
     public class ComposedManagerTests
     {
         private static readonly string Data = SampleDevices.TempFile("Data");
@@ -56,7 +57,7 @@ namespace DeviceServices.Tests
             var manager = await Compose();
 
             Assert.True(manager.IsInitialised);
-            Assert.Equal(5, manager.SupportedDevices.Count());
+            Assert.Equal(6, manager.SupportedDevices.Count());
             Assert.Equal(new[] { "5.1.1010000", "5.2.1010000" }, manager.SupportedDrives.Select(c => $"{c.Family.Value}.{c.Product.Value}.{c.Version.Value}").OrderBy(s => s));
             Assert.Equal(502, manager.SupportedOptions.Single().Product.Value);
             Assert.Equal(1010000, manager.GetSupportedDevice(2, 5).Version.Value);

@@ -1361,7 +1361,8 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
         /// </summary>
         public void DeleteLoginSettingsFile()
         {
-            this.LoginSettingsManager.Delete(this.SafetyComponent);
+            // A manager stopped for want of its native library has no login settings to delete.
+            this.LoginSettingsManager?.Delete(this.SafetyComponent);
             this.IsIdentified = false;
             this.IsProjectLoggedIn = false;
         }

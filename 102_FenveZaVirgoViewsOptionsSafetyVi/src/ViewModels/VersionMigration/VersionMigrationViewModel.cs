@@ -191,12 +191,12 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.VersionMigration
 		}
 
 		/// <summary>
-		/// Always writes to slot 3. ViewDevice, Module and Slot are all re-read from that slot
+		/// Writes to the module's own slot. ViewDevice, Module and Slot are all re-read from that slot
 		/// after assignment.
 		/// </summary>
 		private void SetSafetyModule(IDevice safetyModule)
 		{
-			const int slotNumber = 3;
+			int slotNumber = Module.SlotNumber;
 			var drive = Module.ParentDrive;
 			drive.Slot(slotNumber).Device = safetyModule;
 			IDevice device = drive.Slot(slotNumber).Device;
