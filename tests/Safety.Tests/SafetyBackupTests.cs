@@ -1,28 +1,25 @@
-using System;
 using System.IO;
-using FenveZa.ActivityShell.Application.Systems;
-using FenveZa.Common.CommandLine;
 using FenveZa.Parameters;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Backup;
 using Xunit;
 
 namespace Safety.Tests
 {
+    [Collection("Safety services")]
     public class SafetyBackupTests
     {
-        // SystemInfo's paths are set once per process (as the shell does at startup); only this test sets them.
+        // The backups are those of the shell's data folder (where other tests' migrations back up too).
         [Fact]
         public void BackupListFindsSavedBackupsRestoresTheSelectedOneAndDeletesIt()
         {
-            string data = Path.Combine(Path.GetTempPath(), "Safety.Tests", Guid.NewGuid().ToString("N"));
-            SystemInfo.SetPaths(data, data, data, data, data, data, data, data, new CommandLineArgs(new string[0]));
+            string data = SafetyServices.Data.Value;
             string file = Path.Combine(data, "Safety", "Backups", "2024-01-01T00-00-00.par");
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             Assert.Equal(ParameterFileStatus.Ok, new ParameterFile().SaveAs(file));
 
             var backups = new BackupViewModel();
             backups.RefreshBackupList();
-            var backup = Assert.Single(backups.AvailableBackups);
+            var backup = Assert.Single(backups.AvailableBackups, b => b.ParameterFile.FullPath == file);
             IParameterFile restored = null;
             backups.RestoreRequested += f => restored = f;
             backups.SelectedBackup = backup;
@@ -30,7 +27,7 @@ namespace Safety.Tests
             Assert.Same(backup.ParameterFile, restored);
 
             backups.DeleteBackupCommand.Execute(backup);
-            Assert.Empty(backups.AvailableBackups);
+            Assert.DoesNotContain(backups.AvailableBackups, b => b.ParameterFile.FullPath == file);
             Assert.False(File.Exists(file));
         }
     }
