@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Security;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using FenveZa.Devices;
@@ -94,7 +95,11 @@ namespace Safety.Tests
 
             var target = Assert.Single((IEnumerable<IClassifier>)view.Get(tool, "TargetVersions", "ItemsSource"));
             Assert.Equal(1050000, target.Version.Value);
+            // Chosen on the UI thread, whose synchronization context the tool's migration reports back to.
+            var thread = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             view.Set(tool, "TargetVersions", "SelectedItem", target);
+            SynchronizationContext.SetSynchronizationContext(thread);
             // The tool migrates on a worker through the migrator, which finds its migrations among this assembly's types
             // (Mono cannot load them all): its result is the v1.4-to-v1.5 migration it runs for this target.
             var migration = new MigrationContext(module, target);
