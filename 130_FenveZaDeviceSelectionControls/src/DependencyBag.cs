@@ -10,7 +10,17 @@ namespace FenveZa.DeviceSelectionControls
     {
         private static readonly NLog.Logger Log = NLog.LogManager.GetCurrentClassLogger();
 
-        public static DependencyBag Instance { get; private set; }
+        private static DependencyBag _instance;
+
+        /// <summary>
+        /// Nothing imports the bag, so until MEF has composed it the first reader asks the program's container for
+        /// it: composing it fills its imports and runs <see cref="OnImportsSatisfied"/>, which sets it.
+        /// </summary>
+        public static DependencyBag Instance
+        {
+            get => _instance ?? FenveZa.Core.IoC.TryGetInstance<DependencyBag>();
+            private set => _instance = value;
+        }
 
         [Import(typeof(IExtendedMotorDatabase))]
         public IExtendedMotorDatabase MotorDatabase { get; private set; }

@@ -1,7 +1,15 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.ComponentModel.Composition.Hosting;
+using FenveZa.ActivityShell.Application.Systems;
+using FenveZa.Common.CommandLine;
+using FenveZa.Core;
+using FenveZa.Core.MEF;
 using FenveZa.DeviceSelectionControls;
+using FenveZa.ExtendedMotorDatabase.Repositories;
+using FenveZa.FeedbackSetup.ViewModels;
 using FenveZa.DeviceSelectionControls.ViewModels;
 using FenveZa.ExtendedMotorDatabase.Enums;
 using FenveZa.ExtendedMotorDatabase;
@@ -40,20 +48,24 @@ namespace DatabasePlugins.Tests
             Assert.Equal("Generic AM 4P 3kW", Assert.Single(found).ManufacturerAndModel);
         }
 
-        // As the host composes the motor database selection: its dependency bag imports the database and the
-        // custom-entry builders, and the builders make editable (custom) entries.
+        // The motor database selection as the program composes it: 130's dependency bag and 031's database are plug-ins
+        // in the shell's container, which the service locator reaches. The first selection that reads the database (070's
+        // encoder list) gets the bag from that container, and it has loaded 031's shipped database from the data folder.
         [Fact]
-        public void DependencyBagComposesWithTheDatabaseAndBuildsCustomEntries()
+        public void EncoderSelection_ListsTheShippedDatabaseThatTheProgramComposes()
         {
-            var container = new CompositionContainer(new TypeCatalog(typeof(DependencyBag), typeof(ExtendedMotorDatabase), typeof(CustomDatabaseEntryBuilderFactory)));
-            container.GetExportedValue<DependencyBag>();
+            string bin = Path.GetDirectoryName(typeof(MotorSelectionTests).Assembly.Location);
+            string user = Path.Combine(Path.GetTempPath(), "DatabasePlugins.Tests", Guid.NewGuid().ToString("N"));
+            SystemInfo.SetPaths(bin, bin, Path.Combine(bin, "data"), bin, user, user, user, user, new CommandLineArgs(new string[0]));
+            var container = new CompositionContainer(new AggregateCatalog(new AssemblyCatalog(typeof(DependencyBag).Assembly),
+                new AssemblyCatalog(typeof(ExtendedMotorDatabase).Assembly)));
+            SystemInstances.Initialise(container);
+            SystemInstances.ServiceLocator = new MEFServiceLocator(container);
 
-            var builder = DependencyBag.Instance.CustomDatabaseEntryBuilderFactory.CreateBuilder(DatabaseEntryType.AsynchronousMotors);
-            builder.Manufacturer = "Generic";
-            builder.Model = "AM 4P 3kW";
+            var found = new EncoderSelectionViewModel().DoSearch("Generic Incremental", 10, null).Cast<EncoderViewModel>().Where(e => e.Encoder != null);
 
-            Assert.Same(container.GetExportedValue<FenveZa.ExtendedMotorDatabase.Repositories.IExtendedMotorDatabase>(), DependencyBag.Instance.MotorDatabase);
-            Assert.True(builder.Build().IsCustom);
+            Assert.Equal("Generic Incremental 4096", Assert.Single(found).ManufacturerAndModel);
+            Assert.Same(container.GetExportedValue<IExtendedMotorDatabase>(), DependencyBag.Instance.MotorDatabase);
         }
     }
 }

@@ -12,7 +12,7 @@ using Xunit;
 
 public class MotorDatabaseTests
 {
-    private static readonly string SystemPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExtendedMotorDatabase");
+    private static readonly string SystemPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "ExtendedMotorDatabase");
 
     private static ExtendedMotorDatabase Load(string customPath)
     {
