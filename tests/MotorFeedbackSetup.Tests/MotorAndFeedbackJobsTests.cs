@@ -33,12 +33,7 @@ namespace MotorFeedbackSetup.Tests
     [Collection("Drive")]
     public class MotorAndFeedbackJobsTests
     {
-        // The connect device's image and command types, the pages' notification visibilities.
-        static MotorAndFeedbackJobsTests() => Wpf.StandIn("PresentationCore:System.Windows.Media.ImageSource", "PresentationCore:System.Windows.Input.RoutedCommand",
-            "PresentationCore:enum System.Windows.Visibility", "PresentationFramework:enum System.Windows.MessageBoxResult",
-            "PresentationFramework:enum System.Windows.MessageBoxButton", "PresentationFramework:enum System.Windows.MessageBoxImage");
-
-        private static async Task<IConnectDevice> ConnectDrive()
+        internal static async Task<IConnectDevice> ConnectDrive()
         {
             await FeedbackSetupTests.Drive();
             var container = new CompositionContainer(new TypeCatalog(typeof(MarvinDeviceDatabase), typeof(SlotInspector)));
@@ -51,10 +46,10 @@ namespace MotorFeedbackSetup.Tests
             return ConnectDeviceImpl.Create(database.CreateFullDrive(DeviceSupportProvider.DeviceProvider.GetClassifier(9, 70)));
         }
 
-        private static IDeviceParameterAccessor CachedParameters(IConnectDevice drive) =>
+        internal static IDeviceParameterAccessor CachedParameters(IConnectDevice drive) =>
             new ParameterList(drive.UnderlyingDevice, ParameterListOptions.CreateCachedParameters);
 
-        private static T Custom<T>(MechanicalDeviceType type, string model) where T : class, IMechanicalDevice =>
+        internal static T Custom<T>(MechanicalDeviceType type, string model) where T : class, IMechanicalDevice =>
             (T)new MechanicalDeviceBuilder(type, true) { Manufacturer = "Test", Model = model }.Build();
 
         [Fact]

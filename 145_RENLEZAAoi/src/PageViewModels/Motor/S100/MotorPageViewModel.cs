@@ -49,6 +49,22 @@ namespace RENLEZA.Aoi.PageViewModels.Motor.S100
 
         public ExtendedMotorSetupViewModel MotorSetupViewModel { get; private set; }
 
+        /// <summary>
+        /// The page passes its activation on to the motor setup, as 071's view does: only an active motor setup
+        /// writes a picked motor's ratings to the parameters.
+        /// </summary>
+        public override void OnActivated()
+        {
+            base.OnActivated();
+            MotorSetupViewModel.OnViewActivated();
+        }
+
+        public override void OnDeactivated()
+        {
+            MotorSetupViewModel.OnViewDeactivated();
+            base.OnDeactivated();
+        }
+
         private IParameterContentViewModel GetParameterContentViewModel(
             System.Func<IParameterContentModel> func)
         {

@@ -1,0 +1,33 @@
+using System.Reflection;
+using System.Reflection.Emit;
+using ConnectExtensions.Tests;
+
+// Mono has no WPF: the connect device's image and command types, the pages' notification visibilities and message
+// boxes, and the S100 setup's kernel, which scans its assembly (brushes, images, margins). 071's page shows a wait
+// cursor while it initialises its views: Cursors.Wait and Mouse.OverrideCursor are added, doing nothing. Installed
+// when the test assembly loads, before any test loads such a type.
+internal static class WpfStandIn
+{
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Register()
+    {
+        Wpf.StandIn("PresentationCore:System.Windows.Media.ImageSource", "PresentationCore:System.Windows.Input.RoutedCommand",
+            "PresentationCore:enum System.Windows.Visibility", "PresentationFramework:enum System.Windows.MessageBoxResult",
+            "PresentationFramework:enum System.Windows.MessageBoxButton", "PresentationFramework:enum System.Windows.MessageBoxImage",
+            "PresentationCore:System.Windows.Media.Brush", "PresentationCore:System.Windows.Media.Imaging.BitmapImage",
+            "PresentationFramework:System.Windows.Thickness");
+        var module = Wpf.Module("PresentationCore");
+        var cursor = module.DefineType("System.Windows.Input.Cursor", TypeAttributes.Public).CreateType();
+        var cursors = module.DefineType("System.Windows.Input.Cursors", TypeAttributes.Public);
+        var mouse = module.DefineType("System.Windows.Input.Mouse", TypeAttributes.Public);
+        foreach (var (type, method) in new[] { (cursors, "get_Wait"), (mouse, "get_OverrideCursor"), (mouse, "set_OverrideCursor") })
+        {
+            bool setter = method.StartsWith("set_");
+            var il = type.DefineMethod(method, MethodAttributes.Public | MethodAttributes.Static, setter ? null : cursor, setter ? new[] { cursor } : null).GetILGenerator();
+            if (!setter) il.Emit(OpCodes.Ldnull);
+            il.Emit(OpCodes.Ret);
+        }
+        cursors.CreateType();
+        mouse.CreateType();
+    }
+}
