@@ -60,6 +60,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Monitoring
             base.OnApplyTemplate();
 
             ConfigureStripCommand = new DelegateCommand(ConfigureStrip);
+            OnPropertyChanged(nameof(ConfigureStripCommand));
         }
 
         /// <summary>
