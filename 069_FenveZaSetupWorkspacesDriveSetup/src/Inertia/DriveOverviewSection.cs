@@ -19,6 +19,17 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Inertia
         }
     }
 
+    /// <summary>
+    /// Standalone variant, at the root of the standalone tools beside standalone autotune.
+    /// </summary>
+    internal class StandaloneMotorLoadInertiaToolFactory : MotorLoadInertiaToolFactory, IStandaloneToolFactory
+    {
+        public override IToolInfo CreateToolInfo(IWorkspaceDrive device)
+        {
+            return new StandaloneMotorLoadInertiaToolInfo(device);
+        }
+    }
+
     internal abstract class MotorLoadInertiaToolFactory : ToolFactory
     {
         /// <summary>
