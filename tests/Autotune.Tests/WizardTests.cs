@@ -1,10 +1,4 @@
-using System.ComponentModel.Composition;
-using System.ComponentModel.Composition.Hosting;
 using System.Linq;
-using FenveZa.ActivityShell.Commands;
-using FenveZa.Core;
-using FenveZa.Core.MEF;
-using FenveZa.Services.Help;
 using FenveZa.Services.UI.Views;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.ConfigPage.Options;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.ConfigPage.ViewModels;
@@ -13,22 +7,16 @@ using FenveZa.Virgo.UI.Views.GT8.Autotune.PreconditionsPage.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.ResultsPage.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.Options;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.ViewModels;
-using Moq;
 using Xunit;
 
 namespace Autotune.Tests
 {
-    /// <summary>The autotune wizard, opened as the shell opens a drive view, on a GT8 drive in the drive stand-in.</summary>
+    /// <summary>The autotune wizard, opened from the program's composition as the shell opens a drive view, on a GT8 drive in the drive stand-in.</summary>
     public class WizardTests
     {
         private static MainViewModel Open(StandInDrive drive)
         {
-            var container = new CompositionContainer(new TypeCatalog(typeof(MainViewModel)));
-            container.ComposeExportedValue(Mock.Of<ICommandManager>());
-            container.ComposeExportedValue(Mock.Of<IViewManager>());
-            container.ComposeExportedValue(Mock.Of<IHelpService>());
-            SystemInstances.ServiceLocator = new MEFServiceLocator(container);
-            var view = (MainViewModel)container.GetExportedValue<IView>("Virgo.UI.Views.GT8.Autotune");
+            var view = (MainViewModel)HostComposition.Start().GetExportedValue<IView>("Virgo.UI.Views.GT8.Autotune");
             view.AssociatedObject = drive.Device;
             view.Initialise();
             return view;
@@ -86,6 +74,17 @@ namespace Autotune.Tests
 
                 Next(view);
                 Assert.IsType<ResultsPageViewModel>(view.CurrentPage);
+            }
+        }
+
+        [Fact]
+        public void Wizard_FindsItsTripLogAndMotorSetupToolsThroughTheProjectViewManager()
+        {
+            using (var drive = Drive())
+            {
+                var tools = Open(drive).ToolAssigner;
+                Assert.Equal(("Virgo.UI.Views.GT8.TripLogView", "Virgo.UI.Views.GT8.MotorSetup"), (tools.TripLogTool.ViewInfo.ViewId, tools.MotorSetupTool.ViewInfo.ViewId));
+                Assert.Same(drive.Device, tools.TripLogTool.Context.Device);
             }
         }
 

@@ -13,9 +13,10 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.Common.Assigners
     internal class ToolAssigner
     {
         /// <summary>
-        /// The view manager.
+        /// The view manager: the project activity's, which has gathered the project views (an unnamed import makes a
+        /// new view manager that has gathered none).
         /// </summary>
-        [Import]
+        [Import("Virgo.Activity.Project.ViewManager")]
         private IViewManager _viewManager;
 
         /// <summary>
