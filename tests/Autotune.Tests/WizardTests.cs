@@ -24,7 +24,7 @@ namespace Autotune.Tests
 
         private static void Next(MainViewModel view) => view.WizardHeader.NextButton.NavigateCommand.Execute(null);
 
-        private static StandInDrive Drive() => new StandInDrive((5, 12, "AutoTune", 0), (6, 42, "ControlWord", 0), (6, 43, "ControlWordEnable", 0),
+        internal static StandInDrive Drive() => new StandInDrive((5, 12, "AutoTune", 0), (6, 42, "ControlWord", 0), (6, 43, "ControlWordEnable", 0),
             (6, 29, "HardwareEnable", 0), (10, 40, "DriveStatus", 1), (10, 20, "Trip0", 0), (6, 30, "SeqStateMachineInputs", 0));
 
         [Fact]

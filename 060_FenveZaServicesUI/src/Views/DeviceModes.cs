@@ -6,20 +6,20 @@ namespace FenveZa.Services.UI.Views
     public enum DeviceModes
     {
         All = -1,
-        // A view listing this is open in any mode (078's DeviceViewData).
-        NoMode = 0,
+        // The name 078's DeviceViewData reads for "any mode", where 079 and 083 read All.
+        NoMode = All,
         OpenLoop = 1,
         RfcA = 2,
         RfcS = 3,
         Regen = 4,
         Combined = 5,
-        // Drive states the GT8 setup views (111, 166) list as compatible.
-        Stopped = 10,
-        Running = 11,
-        Tripped = 12,
-        Idle = 13,
-        Standby = 14,
-        Ready = 15,
+        // Drive states the GT8 setup views (111, 166) list: not drive modes, so the view opens in any mode.
+        Stopped = NoMode,
+        Running = NoMode,
+        Tripped = NoMode,
+        Idle = NoMode,
+        Standby = NoMode,
+        Ready = NoMode,
         // Names the extensions' view infos (FenveZa.Connect.Extensions.Impl) use.
         RFC_A = RfcA,
         RFC_S = RfcS,

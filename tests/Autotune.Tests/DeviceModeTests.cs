@@ -1,0 +1,83 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using FenveZa.Common.Devices;
+using FenveZa.Devices;
+using FenveZa.Devices.Implementation;
+using FenveZa.Services.UI.Views;
+using FenveZa.Services.UI.Workspace;
+using FenveZa.Virgo.Project.BasicFeatures.DriveViews;
+using FenveZa.Virgo.Project.Drives.Visual.Tools;
+using FenveZa.Virgo.ProjectActivity;
+using FenveZa.Virgo.ProjectActivity.Projects.Management;
+using FenveZa.Virgo.UI.Views.GT8.Autotune.ConfigPage.Options;
+using FenveZa.Virgo.UI.Views.GT8.Autotune.ConfigPage.ViewModels;
+using FenveZa.Virgo.UI.Views.GT8.Autotune.Main.ViewModels;
+using FenveZa.Virgo.UI.Views.GT8.Autotune.PreconditionsPage.ViewModels;
+using Moq;
+using Xunit;
+
+namespace Autotune.Tests
+{
+    /// <summary>
+    /// Views in the drive's modes, from the program's composition: the trip log lists every mode (All), the autotune
+    /// lists Online, which is no drive mode (NoMode).
+    /// </summary>
+    public class DeviceModeTests
+    {
+        private static IViewManager ProjectViews() => HostComposition.Start().GetExportedValue<IViewManager>("Virgo.Activity.Project.ViewManager");
+
+        [Fact]
+        public void TripLogItemOfTheHomepages_OpensForADriveInRfcA()
+        {
+            // As a homepage finds its item among the project's views and binds the drive's view launch command (078).
+            var tripLog = ProjectViews().AvailableViews.Single(v => v.ViewId == "Virgo.UI.Views.GT8.TripLogView");
+            var drive = Mock.Of<IDevice>(d => d.OnlineState == OnlineState.Online && d.Mode == new Mode("RFC-A", 2));
+
+            Assert.True(new DriveViewData(drive).LaunchCommand.CanExecute(tripLog));
+        }
+
+        [Fact]
+        public void Autotune_StaysOpenAcrossAModeChange_AndIsInTheDrivesSetupTools()
+        {
+            using (var drive = WizardTests.Drive())
+            {
+                var views = ProjectViews();
+                var container = FenveZa.Core.SystemInstances.MEFContainer;
+                // The project workspace (083's, a WPF view) holds the views the view manager makes, and gives them to its helpers.
+                var open = new ObservableCollection<IView>();
+                EventHandler<ViewEventArgs> created = (s, e) => open.Add(e.View);
+                views.ViewCreated += created;
+                var workspace = new Mock<IWorkspaceManager>();
+                workspace.Setup(w => w.Views).Returns(open);
+                var projects = container.GetExportedValue<IProjectManager>();
+                projects.CurrentProject = Mock.Of<IProject>(p => p.Devices == new[] { drive.Device });
+                try
+                {
+                    container.GetExportedValues<IWorkspaceHelper>("Workspace.Project.Helper").Single(h => h.GetType().Name == "DeviceModeChangeViewHandler")
+                        .Initialise(workspace.Object);
+                    views.CreateView(views.GetViewInfo("Virgo.UI.Views.GT8.Autotune"), drive.Device, null);
+                    var wizard = (MainViewModel)open.Single();
+                    wizard.Initialise();
+                    var config = (ConfigPageViewModel)wizard.CurrentPage;
+                    config.AutotuneTest.SelectedAnswer = AutotuneTestType.Stationary;
+                    config.RotateDirection.SelectedAnswer = RotateDirectionType.Forward;
+                    wizard.WizardHeader.NextButton.NavigateCommand.Execute(null);
+                    Assert.IsType<PreconditionsPageViewModel>(wizard.CurrentPage);
+
+                    // The wizard hears of the new mode and asks its questions again.
+                    drive.Device.Mode = new Mode("RFC-A", 2);
+                    workspace.Verify(w => w.CloseView(It.IsAny<Guid>()), Times.Never);
+                    Assert.Same(config, wizard.CurrentPage);
+
+                    Assert.Contains(new SetupToolsVisualStructure(drive.Device).Children, c => ((ViewInfoContext)c.DataObject).ViewInfo.ViewId == "Virgo.UI.Views.GT8.Autotune");
+                }
+                finally
+                {
+                    views.ViewCreated -= created;
+                    projects.CurrentProject = null;
+                }
+            }
+        }
+    }
+}
