@@ -20,10 +20,10 @@ using Xunit;
 namespace Autotune.Tests
 {
     /// <summary>
-    /// Views in the drive's modes, from the program's composition: the trip log lists every mode (All), the autotune
-    /// lists Online, which is no drive mode (NoMode).
+    /// Project views as the homepages, the drive's tree and the workspace open them, from the program's composition. The
+    /// trip log lists every drive mode (All); the autotune lists Online, which is no drive mode (NoMode).
     /// </summary>
-    public class DeviceModeTests
+    public class ProjectViewTests
     {
         private static IViewManager ProjectViews() => HostComposition.Start().GetExportedValue<IViewManager>("Virgo.Activity.Project.ViewManager");
 
@@ -35,6 +35,27 @@ namespace Autotune.Tests
             var drive = Mock.Of<IDevice>(d => d.OnlineState == OnlineState.Online && d.Mode == new Mode("RFC-A", 2));
 
             Assert.True(new DriveViewData(drive).LaunchCommand.CanExecute(tripLog));
+        }
+
+        [Fact]
+        public void DestinationConflictsItemOfTheHomepages_OpensOnTheDrive()
+        {
+            var views = ProjectViews();
+            var drive = Mock.Of<IDevice>();
+            IView opened = null;
+            EventHandler<ViewEventArgs> created = (s, e) => opened = e.View;
+            views.ViewCreated += created;
+            try
+            {
+                views.CreateView(views.AvailableViews.Single(v => v.ViewId == "Virgo.UI.Views.GT8.DestinationConflicts"), drive, null);
+            }
+            finally
+            {
+                views.ViewCreated -= created;
+            }
+
+            opened.Initialise();
+            Assert.Same(drive, ((IDeviceView)opened).ViewDevice);
         }
 
         [Fact]
