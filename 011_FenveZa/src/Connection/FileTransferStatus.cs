@@ -6,8 +6,10 @@ namespace FenveZa.Connection
     public enum FileTransferStatus
     {
         Complete,
-        Success,
-        Ok,
+        // The names the transfer jobs (058), the custom menu extractor (055) and the CMP file operations (041) use for a
+        // transfer that ran to its end, which the eCMP file operations report as Complete.
+        Success = Complete,
+        Ok = Complete,
         Timeout,
         TimeoutRetryable,
         FileTransferError,

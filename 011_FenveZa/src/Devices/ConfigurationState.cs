@@ -8,7 +8,6 @@ namespace FenveZa.Devices
         Undefined,
         Offline,
         Configuring,
-        DriveStateQueried,
         MenuConfigurationNeeded,
         ContentConfiguration,
         Busy,
@@ -33,6 +32,10 @@ namespace FenveZa.Devices
         Authoring = 19,
         // The name 090's reference guide view uses for a device whose configuration is in place.
         Present = Configured,
+        // The name the transfer commands (FenveZa.Services.TransferManager.UI) use for a connected drive found for an
+        // offline one and read from its connection, which the reset and save commands and the device manager read as
+        // Configured.
+        DriveStateQueried = Configured,
         // The device data is being loaded from the database (the block diagrams view, 087, re-reads the drive mode after it).
         DatabaseLoad = 20,
         // The name 065's parameter picker waits for before it reads a device's menus.

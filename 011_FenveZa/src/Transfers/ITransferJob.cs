@@ -75,10 +75,12 @@ namespace FenveZa.Transfers
         FromPC = ToDevice,
         // The name the UniM parameter file diagnostics (120) use for a read into a parameter file.
         FromConnectionToParameterFile = FromDevice,
+        // Upload and Download as the simple transfer dialog (FenveZa.Services.TransferManager.UI) and most of their
+        // readers take them: an upload writes a file from the PC to the device, a download reads the device into a file.
+        Upload = ToDevice,
+        Download = FromDevice,
         // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
-        Download = ToDevice,
         To = ToDevice,
-        Upload = FromDevice,
         Receive = FromDevice,
         DriveToPc = FromDevice,
         DeviceToLocal = FromDevice,
@@ -146,10 +148,11 @@ namespace FenveZa.Transfers
         Complete = Completed,
         Finished = Completed,
         Aborted = Cancelled,
-        // A running compound job that finishes its current step and then stops; a job that is starting; a job that failed.
-        FinishRunning = 9,
-        Initialising = 10,
-        Failed = 11,
+        // A running compound job that finishes its current step and then stops (as a cancelled one does), a job made and
+        // not yet run, and a job that could not start (it ends with a failed result), among the nine states above.
+        FinishRunning = Cancelling,
+        Initialising = Pending,
+        Failed = Completed,
         // Names the advanced transfer dialog (FenveZa.Services.TransferManager.UI) uses: a previewed job ready to run, a
         // run being cancelled, a job previewing, a job done, and a run with nothing selected.
         ReadyForTransfer = Pending,

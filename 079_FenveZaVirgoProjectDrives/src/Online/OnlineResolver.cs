@@ -183,7 +183,7 @@ namespace FenveZa.Virgo.Project.Drives.Online
             // instance each time, handlers pile up and a later upload runs the merge more than
             // once.
             _paramTransferrer.TransferComplete += OnUploadComplete;
-            _paramTransferrer.TransferParameterFile(TransferDirection.Upload, _parameterFile, sourceDrive, CloseDialogOptions.AutoCloseOnTransferSuccess);
+            _paramTransferrer.TransferParameterFile(TransferDirection.FromDevice, _parameterFile, sourceDrive, CloseDialogOptions.AutoCloseOnTransferSuccess);
         }
 
         private static void OnUploadComplete(object sender, TransferCompleteArgs transferCompleteArgs)
@@ -231,7 +231,7 @@ namespace FenveZa.Virgo.Project.Drives.Online
 
             _targetDevice = targetDrive;
             _paramTransferrer = IoC.TryGetInstance<ISimpleTransferDialog>();
-            _paramTransferrer.TransferParameterFile(TransferDirection.Download, sourceDrive.ValueProvider as IParameterFile, _targetDevice, CloseDialogOptions.AutoCloseOnTransferSuccess);
+            _paramTransferrer.TransferParameterFile(TransferDirection.ToDevice, sourceDrive.ValueProvider as IParameterFile, _targetDevice, CloseDialogOptions.AutoCloseOnTransferSuccess);
         }
 
         /// <summary>

@@ -8,10 +8,12 @@ namespace FenveZa.Common.Devices
         Unknown,
         Offline,
         Connecting,
-        Connected,
-        AtComms,
         Online,
         Disconnected,
+        // Names the transfer commands, the drive setup tools, views and the advanced transfer job (058) use for a
+        // device that is online, which devices report as Online.
+        Connected = Online,
+        AtComms = Online,
         // Name 091's compare commands use for a drive that is online and ready to upload from.
         Ready = Online,
         // The name the scope view (FenveZa.Virgo.UI.Views.Scope) uses for a drive that is online.
