@@ -25,6 +25,7 @@ namespace FenveZa.Comms.UI.ViewModels
         private ICommand _loadedCommand;
         private ICommand _windowMouseDownCommand;
         private ICommand _identifyCommand;
+        private ICommand _editSettingsCommand;
 
         public NetworkScannerViewModel(NetworkScannerConfiguration configuration)
         {
@@ -45,6 +46,14 @@ namespace FenveZa.Comms.UI.ViewModels
         public NetworkScannerAutoCloseMode AutoClose { get; set; }
 
         public NetworkScannerSelectionMode SelectionMode => _configuration.SelectionMode;
+
+        /// <summary>
+        /// Whether the scanner offers its settings button, and the button's text ("Settings" unless the configuration
+        /// gives one, chosen).
+        /// </summary>
+        public bool AllowSettingsToBeChanged => _configuration.AllowSettingsToBeChanged;
+
+        public string SettingsButtonText => string.IsNullOrEmpty(_configuration.SettingsButtonText) ? "Settings" : _configuration.SettingsButtonText;
 
         public ObservableCollection<INetworkScanDevice> Devices => _discovery.NetworkDevices;
 
@@ -77,6 +86,8 @@ namespace FenveZa.Comms.UI.ViewModels
         public ICommand CancelCommand => _cancelCommand ?? (_cancelCommand = new DelegateCommand(OnCancel, () => !_discovery.IsStopping));
 
         public ICommand OnLoadedCommand => _loadedCommand ?? (_loadedCommand = new DelegateCommand(OnLoaded));
+
+        public ICommand EditSettingsCommand => _editSettingsCommand ?? (_editSettingsCommand = new DelegateCommand(EditSettings, () => AllowSettingsToBeChanged && !_discovery.IsRunning));
 
         public ICommand WindowMouseDownCommand => _windowMouseDownCommand ?? (_windowMouseDownCommand = new DelegateCommand<MouseButtonEventArgs>(OnWindowMouseDown));
 
@@ -148,12 +159,13 @@ namespace FenveZa.Comms.UI.ViewModels
         }
 
         /// <summary>
-        /// The host edits the settings; unless it cancels, they are taken and a rescan starts when asked.
+        /// The host edits the settings, or, when no host handles it, the scanner's own settings dialog; unless the edit is
+        /// cancelled, they are taken and a rescan starts when asked.
         /// </summary>
         private void EditSettings()
         {
             var args = new EditDiscoverySettingsEventArg(_configuration.DiscoverySettings);
-            OnEditSettings?.Invoke(this, args);
+            (OnEditSettings ?? EditInSettingsDialog)(this, args);
             if (args.Cancel)
             {
                 return;
@@ -164,6 +176,23 @@ namespace FenveZa.Comms.UI.ViewModels
             {
                 Start();
             }
+        }
+
+        /// <summary>
+        /// The built-in editor: the discovery settings dialog over a copy of the settings. Apply takes them; Apply and Scan
+        /// takes them and scans again.
+        /// </summary>
+        private void EditInSettingsDialog(object sender, EditDiscoverySettingsEventArg e)
+        {
+            var dialog = new Views.DiscoverySettingsDialog(e.Settings?.Clone() ?? DiscoverySettings.Default) { Owner = _window, ShowApplyAndScanForDrivesButton = true };
+            if (dialog.ShowDialog() != true)
+            {
+                e.Cancel = true;
+                return;
+            }
+
+            e.Settings = dialog.Settings;
+            e.Rescan = dialog.ScanForDrives;
         }
 
         private bool CanOk()

@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using FenveZa.Common.Utils.VisualHelpers;
 using FenveZa.Comms.Discovery;
-using FenveZa.Common.DiagnosticsLogger;
 
 namespace FenveZa.Comms.UI.Views
 {
