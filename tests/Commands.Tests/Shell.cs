@@ -49,6 +49,13 @@ namespace Commands.Tests
             }
             cursors.CreateType();
             mouse.CreateType();
+            // The advanced transfer dialog reads the Shift key as it lists the drives: no key is down.
+            var keyboard = module.DefineType("System.Windows.Input.Keyboard", System.Reflection.TypeAttributes.Public);
+            var isKeyDown = keyboard.DefineMethod("IsKeyDown", System.Reflection.MethodAttributes.Public | System.Reflection.MethodAttributes.Static,
+                typeof(bool), new[] { typeof(System.Windows.Input.Key) }).GetILGenerator();
+            isKeyDown.Emit(System.Reflection.Emit.OpCodes.Ldc_I4_0);
+            isKeyDown.Emit(System.Reflection.Emit.OpCodes.Ret);
+            keyboard.CreateType();
         }
 
         internal static CompositionContainer Compose(params System.Type[] parts)
