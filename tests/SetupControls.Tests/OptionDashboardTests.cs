@@ -1,8 +1,21 @@
 using System;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using System.Threading.Tasks;
+using FenveZa.ActivityShell.Application.Activities;
+using FenveZa.ActivityShell.Commands;
+using FenveZa.Connect.Views.Drive.General.DriveSetup.Commands;
+using FenveZa.Core;
+using FenveZa.Core.MEF;
 using FenveZa.Devices;
 using FenveZa.Devices.Implementation;
+using FenveZa.Services.Devices.Commands;
+using FenveZa.Services.TransferManager.UI.Commands;
+using FenveZa.Services.TransferManager.UI.Dialogs;
+using FenveZa.Services.UI.ViewManager;
+using FenveZa.Services.UI.ViewManager.DefaultProvider;
+using FenveZa.Services.UI.Views;
 using FenveZa.Setup;
 using FenveZa.Setup.Commands;
 using FenveZa.Setup.Services.Instances;
@@ -11,6 +24,7 @@ using FenveZa.Setup.Workspaces.DriveSetup.Tools;
 using FenveZa.Setup.Workspaces.DriveSetup.Tools.Options;
 using FenveZa.Setup.Workspaces.DriveSetup.Tools.Options.EtherCAT;
 using FenveZa.Slots;
+using FenveZa.Virgo.ProjectActivity.UI;
 using Moq;
 using ParameterViews.Tests;
 using Xunit;
@@ -23,13 +37,35 @@ namespace SetupControls.Tests
     public class OptionDashboardTests
     {
         private static readonly Guid Dashboard = new Guid("{EBADC6F0-B9C5-4D0C-ADB7-FCAC780DEDAC}");
-        private readonly Mock<IToolCommandProvider> _commands = new Mock<IToolCommandProvider>();
+
+        // The shell as 018's command provider meets it through IoC: the command manager in the project activity, holding
+        // the commands 044 and 059 export that the dashboards name (their command bindings are WPF, so they join its
+        // collection directly), and the project activity's view manager, which the provider falls back to. Composed once:
+        // the provider and its view fallback keep what IoC gave them first.
+        private static readonly Lazy<CompositionContainer> Shell = new Lazy<CompositionContainer>(() =>
+        {
+            var container = new CompositionContainer(new TypeCatalog(typeof(CommandManager), typeof(ViewManager), typeof(MEFViewProvider)));
+            var project = Mock.Of<IActivity>(a => a.ActivityId == "Virgo.Activity.Project");
+            container.ComposeExportedValue(Mock.Of<IActivityManager>(a => a.DefaultActivity == project));
+            container.ComposeExportedValue(Mock.Of<IActivitySwitcher>());
+            var views = container.GetExportedValue<IViewManager>();
+            views.Initialise<IProjectActivityView>();
+            container.ComposeExportedValue("Virgo.Activity.Project.ViewManager", views);
+            var transfers = typeof(DeployFPGAFirmwareCommand).Assembly;
+            var commands = new CompositionContainer(new TypeCatalog(typeof(DefaultOptionCommand), typeof(ResetDeviceCommand), typeof(DeployFPGAFirmwareCommand),
+                transfers.GetType("FenveZa.Services.TransferManager.UI.Commands.DeleteUserProgramCommand", true), typeof(TransferFileOpener)));
+            container.GetExportedValue<ICommandManager>().Commands.AddRange(commands.GetExportedValues<Command>());
+            return container;
+        });
 
         public OptionDashboardTests()
         {
+            SystemInstances.Initialise(Shell.Value);
+            SystemInstances.ServiceLocator = new MEFServiceLocator(Shell.Value);
             var instances = new InstanceManager();
             Core.Initialise(instances, "Setup", "inst", "data", "devicedata", "progdata", "user", new System.Version(1, 0));
-            instances.RegisterInstance(_commands.Object);
+            // As 018's ConnectStartupHandler registers it.
+            instances.RegisterInstance<IToolCommandProvider>(new ToolCommandProvider());
         }
 
         private static IToolCollection Tools(IDevice device)
@@ -43,26 +79,17 @@ namespace SetupControls.Tests
             return tools;
         }
 
-        // A shell command as the setup core's command provider hands it on, available for the parameters given.
-        private IToolCommand Command(string id, Func<object, bool> available)
-        {
-            var command = Mock.Of<IToolCommand>(c => c.InternalName == id);
-            Mock.Get(command).Setup(c => c.IsAvailable(It.IsAny<object>())).Returns(available);
-            _commands.Setup(p => p.GetCommand(id)).Returns(command);
-            return command;
-        }
-
         // The sample SD200 as the project makes it, with the SafetyIO module in slot 1: the slot's dashboard is for the
-        // module and lists, in its order, the commands available for the module.
+        // module and lists, in its order, the commands available for the module. The provider hands on each shell command
+        // the dashboard names, and none is available for this module: its slot's menus on the drive hold no ModuleDefault
+        // (default) or ModuleReset (reset) parameter, and it is neither a fieldbus with FPGA firmware nor an MCi module
+        // (user program); no part defines the web page or program deploy commands, nor a view of those ids.
         [Fact]
         public async Task OptionModule_OpensADashboard_ListingTheCommandsAvailableForIt()
         {
             var provider = await SampleDevices.Catalogue();
             var device = SampleDevices.ProjectDrive(provider.GetClassifier(5, 2, 0));
             var module = device.SetOption(1, provider.GetClassifier(Products.SafetyFamily, 502, 0));
-            var reset = Command("ResetDeviceCommand", p => p == module);
-            Command("DeployWebpagesCommand", p => p is IDrive);
-            var program = Command("DeployUserProgramCommand", p => p == module);
             var tools = Tools(device);
 
             var info = tools.FindTool(Dashboard, module);
@@ -70,7 +97,9 @@ namespace SetupControls.Tests
             Assert.Same(tools.FindTool(OptionsToolFactory.OptionsToolGuid).Children.Single().Children.Single(), info);
             var dashboard = Assert.IsType<DefaultOptionDashboard>(info.Content);
             Assert.Same(module, dashboard.Device);
-            Assert.Equal(new[] { reset, program }, dashboard.Commands);
+            Assert.All(new[] { "DefaultOptionCommand", "ResetDeviceCommand", "DeployFPGAFirmwareCommand", "DeleteUserProgramCommand" },
+                id => Assert.Equal(id, Core.CommandProvider.GetCommand(id).InternalName));
+            Assert.Empty(dashboard.Commands);
         }
 
         // An EtherCAT module (the sample data has none: a drive holding one in slot 1 is made here) gets the EtherCAT

@@ -31,7 +31,12 @@ namespace SetupControls.Tests
             "PresentationFramework:System.Windows.Controls.Grid", "PresentationFramework:System.Windows.Controls.ListBoxItem",
             "PresentationFramework:System.Windows.Controls.Label", "PresentationFramework:System.Windows.Controls.ComboBox",
             "PresentationFramework:System.Windows.FrameworkElement", "PresentationFramework:System.Windows.Controls.CheckBox",
-            "PresentationFramework:System.Windows.Controls.TextBlock", "PresentationFramework:System.Windows.Controls.DataGrid");
+            "PresentationFramework:System.Windows.Controls.TextBlock", "PresentationFramework:System.Windows.Controls.DataGrid",
+            // The shell's commands, which the dashboards list, are routed commands the command manager binds.
+            "PresentationCore:System.Windows.Input.RoutedCommand", "PresentationCore:System.Windows.Input.CommandBindingCollection",
+            "PresentationCore:System.Windows.Input.CommandBinding", "PresentationCore:System.Windows.Input.CanExecuteRoutedEventArgs",
+            "PresentationCore:System.Windows.Input.ExecutedRoutedEventArgs");
+            ConnectExtensions.Tests.Wpf.RegisterPackScheme();
             // A tool's control is made as the tool opens: a user control is a dependency object (Mono's WindowsBase has
             // them) holding content, and loading its XAML loads nothing.
             var module = ConnectExtensions.Tests.Wpf.Module("PresentationFramework");
