@@ -80,10 +80,10 @@ namespace SetupControls.Tests
         }
 
         // The sample SD200 as the project makes it, with the SafetyIO module in slot 1: the slot's dashboard is for the
-        // module and lists, in its order, the commands available for the module. The provider hands on each shell command
-        // the dashboard names, and none is available for this module: its slot's menus on the drive hold no ModuleDefault
-        // (default) or ModuleReset (reset) parameter, and it is neither a fieldbus with FPGA firmware nor an MCi module
-        // (user program); no part defines the web page or program deploy commands, nor a view of those ids.
+        // module and lists, in its order, the shell commands available for the module. Of those it names, only the reset
+        // is: the drive's comms menu for slot 1 holds a visible ModuleReset, but its module menu no ModuleDefault (default),
+        // and the module is neither a fieldbus with FPGA firmware nor an MCi module (user program); no part defines the web
+        // page or program deploy commands, nor a view of those ids.
         [Fact]
         public async Task OptionModule_OpensADashboard_ListingTheCommandsAvailableForIt()
         {
@@ -97,9 +97,7 @@ namespace SetupControls.Tests
             Assert.Same(tools.FindTool(OptionsToolFactory.OptionsToolGuid).Children.Single().Children.Single(), info);
             var dashboard = Assert.IsType<DefaultOptionDashboard>(info.Content);
             Assert.Same(module, dashboard.Device);
-            Assert.All(new[] { "DefaultOptionCommand", "ResetDeviceCommand", "DeployFPGAFirmwareCommand", "DeleteUserProgramCommand" },
-                id => Assert.Equal(id, Core.CommandProvider.GetCommand(id).InternalName));
-            Assert.Empty(dashboard.Commands);
+            Assert.Equal(new[] { "ResetDeviceCommand" }, dashboard.Commands.Select(c => c.InternalName));
         }
 
         // An EtherCAT module (the sample data has none: a drive holding one in slot 1 is made here) gets the EtherCAT
