@@ -52,16 +52,23 @@ namespace MotorFeedbackSetup.Tests
         internal static T Custom<T>(MechanicalDeviceType type, string model) where T : class, IMechanicalDevice =>
             (T)new MechanicalDeviceBuilder(type, true) { Manufacturer = "Test", Model = model }.Build();
 
+        // A custom four-pole 400 V induction motor of these ratings, added to the device support's custom devices.
+        internal static IAsynchronousCustomMotor AddCustomMotor(string model, int current, int speed)
+        {
+            var motor = Custom<IAsynchronousCustomMotor>(MechanicalDeviceType.AsynchronousMotors, model);
+            motor.CurrentNominal = current;
+            motor.Voltage = 400;
+            motor.Speed = speed;
+            motor.Poles = 4;
+            DeviceSupportProvider.MechanicalDeviceProvider.AddCustomDevices(new IMechanicalDevice[] { motor });
+            return motor;
+        }
+
         [Fact]
         public async Task MotorPickedFromTheDatabase_IsAppliedToTheDrivesMotorParameters()
         {
             var drive = await ConnectDrive();
-            var motor = Custom<IAsynchronousCustomMotor>(MechanicalDeviceType.AsynchronousMotors, "AM 4P 7.5kW");
-            motor.CurrentNominal = 15;
-            motor.Voltage = 400;
-            motor.Speed = 1450;
-            motor.Poles = 4;
-            DeviceSupportProvider.MechanicalDeviceProvider.AddCustomDevices(new IMechanicalDevice[] { motor });
+            var motor = AddCustomMotor("AM 4P 7.5kW", 15, 1450);
 
             var parameters = CachedParameters(drive);
             var page = new ExtendedMotorSetupViewModel(new Dictionary<string, object>()) { Device = drive, ParameterSource = parameters };

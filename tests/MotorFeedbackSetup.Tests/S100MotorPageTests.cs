@@ -1,9 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
 using FenveZa.Connect.Extensions;
-using FenveZa.DeviceSupport;
-using FenveZa.Mechanical;
-using FenveZa.Mechanical.Motors.Custom;
 using FenveZa.MotorSetup.ViewModels;
 using FenveZa.Parameters;
 using Moq;
@@ -27,12 +24,7 @@ namespace MotorFeedbackSetup.Tests
         public async Task MotorPickedOnTheMotorPage_ItsRatingsAreWrittenToTheParameters()
         {
             var drive = await ConnectDrive();
-            var motor = Custom<IAsynchronousCustomMotor>(MechanicalDeviceType.AsynchronousMotors, "AM 4P 5.5kW");
-            motor.CurrentNominal = 11;
-            motor.Voltage = 400;
-            motor.Speed = 1460;
-            motor.Poles = 4;
-            DeviceSupportProvider.MechanicalDeviceProvider.AddCustomDevices(new IMechanicalDevice[] { motor });
+            var motor = AddCustomMotor("AM 4P 5.5kW", 11, 1460);
             var parameters = (ParameterList)CachedParameters(drive);
             var view = new Mock<IConnectView> { DefaultValue = DefaultValue.Mock };
             view.Setup(v => v.Parameters).Returns(parameters);
