@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Comms.Tests;
-using FenveZa.Common.Devices;
 using FenveZa.Common.Files;
 using FenveZa.Connection;
 using FenveZa.Core.Data;
@@ -19,7 +18,6 @@ using FenveZa.Services.Transfer.TransferManager;
 using FenveZa.Services.Transfer.TransferManager.Advanced;
 using FenveZa.Services.TransferManager.UI.ViewModels;
 using FenveZa.Services.TransferManager.UI.Commands;
-using FenveZa.Slots;
 using FenveZa.Transfers;
 using Moq;
 using Xunit;
@@ -39,17 +37,6 @@ namespace Commands.Tests
             _drive = drive;
         }
 
-        private Mock<IDrive> Drive(StandInTransfers transfers)
-        {
-            var drive = new Mock<CTItem>().As<IDrive>();
-            drive.As<IConnectionSettingsProvider>().Setup(d => d.Settings).Returns(transfers.Settings);
-            drive.Setup(d => d.OnlineState).Returns(OnlineState.Online);
-            drive.Setup(d => d.Classifier).Returns(Shell.Product(Products.UnidriveM200));
-            drive.Setup(d => d.Type).Returns(DeviceType.Drive);
-            drive.Setup(d => d.Slots).Returns(new ISlot[0]);
-            return drive;
-        }
-
         // The file-to-drive command sends the file the user picks to the connected drive: the transfer job writes the
         // file's values to the drive, and the file is left as it was.
         [Fact]
@@ -67,8 +54,8 @@ namespace Commands.Tests
             // The parameter writer imports a device database, which it does not use (043's names WPF imaging types).
             container.ComposeExportedValue<FenveZa.Services.Devices.Database.IDeviceDatabase>(null);
             var command = Shell.Command<TransferFileToPhysicalDriveCommand>(container);
-            var drive = Drive(transfers);
-            var connected = Drive(transfers);
+            var drive = transfers.Drive();
+            var connected = transfers.Drive();
             connected.Setup(d => d.ValueProvider).Returns(transfers.Link());
             devices.Setup(d => d.CreateBasicDevice(It.IsAny<ConnectionSettings>())).Returns(connected.Object);
             string path = Path.GetTempFileName();
@@ -109,15 +96,15 @@ namespace Commands.Tests
             values.Create();
             values.Classifier = Shell.Product(Products.UnidriveM200);
             ((IModifiableParameterSet)values).AddParameter(new FenveZa.Parameters.Parameter(DriveFixture.Menu, DriveFixture.WritableParameter, new PValue(55)));
-            var offline = Drive(transfers);
+            var offline = transfers.Drive();
             offline.Setup(d => d.ValueProvider).Returns(values);
-            var drive = Drive(transfers);
+            var drive = transfers.Drive();
             drive.Setup(d => d.ValueProvider).Returns(transfers.Link());
             drive.Setup(d => d.OfflineDrive).Returns(offline.Object);
             // As 043's drive makes its job.
             drive.As<ITransferableItem>().Setup(d => d.GetTransferJob(It.IsAny<TransferDirection>()))
                 .Returns((TransferDirection direction) => container.GetExportedValue<IAdvancedTransferJobFactory>().CreateTransferJob(drive.Object, direction));
-            var connected = Drive(transfers);
+            var connected = transfers.Drive();
             connected.Setup(d => d.ValueProvider).Returns(transfers.Link());
             devices.Setup(d => d.CreateBasicDevice(It.IsAny<ConnectionSettings>())).Returns(connected.Object);
             var project = new CTItem();
@@ -154,7 +141,7 @@ namespace Commands.Tests
             var command = Shell.Command<FenveZa.ActivityShell.Commands.Command>(container);
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             string chosen = Path.Combine(folder, "Pump1.app");
-            var drive = Drive(transfers);
+            var drive = transfers.Drive();
             drive.Setup(d => d.ValueProvider).Returns(transfers.Link());
             drive.Setup(d => d.DirectoryName).Returns(folder);
             saver.Setup(s => s.GetUserSelectedSavePath(TransferType.UserProgram, It.IsAny<string>(), Path.Combine(folder, "User Programs"), null)).Returns(chosen);

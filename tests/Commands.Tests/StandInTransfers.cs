@@ -6,7 +6,9 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Comms.Tests;
+using FenveZa.Common.Devices;
 using FenveZa.CommsServer;
+using FenveZa.Core.Data;
 using FenveZa.Connection;
 using FenveZa.Devices;
 using FenveZa.Parameters;
@@ -14,6 +16,7 @@ using FenveZa.Parameters.Values;
 using FenveZa.Services.Connections.ConnectionManager;
 using FenveZa.Services.Devices.Connections;
 using FenveZa.Services.TransferManager.UI.Functions;
+using FenveZa.Slots;
 using FenveZa.Transfers;
 using Moq;
 using Xunit;
@@ -56,6 +59,18 @@ namespace Commands.Tests
         public bool UserCancelled => false;
 
         public event EventHandler<TransferCompleteArgs> TransferComplete;
+
+        /// <summary>A project drive, online on the drive stand-in's link (an M200 with no slots).</summary>
+        internal Mock<IDrive> Drive()
+        {
+            var drive = new Mock<CTItem>().As<IDrive>();
+            drive.As<IConnectionSettingsProvider>().Setup(d => d.Settings).Returns(Settings);
+            drive.Setup(d => d.OnlineState).Returns(OnlineState.Online);
+            drive.Setup(d => d.Classifier).Returns(Shell.Product(Products.UnidriveM200));
+            drive.Setup(d => d.Type).Returns(DeviceType.Drive);
+            drive.Setup(d => d.Slots).Returns(new ISlot[0]);
+            return drive;
+        }
 
         /// <summary>A link to the drive stand-in, as a device online holds one as its value provider.</summary>
         internal IConnection Link()
