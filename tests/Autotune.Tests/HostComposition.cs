@@ -32,6 +32,16 @@ namespace Autotune.Tests
 
         private static readonly string[] MadeTogether = { "FenveZa.ActivityShell.Commands.Command", "FenveZa.Connect.Extensions.IConnectViewDescriptor" };
 
+        /// <summary>The host's output folder: tests/Autotune.Tests/bin/&lt;Configuration&gt;/net48 -&gt; 005_FenveZaCoreHost/bin/&lt;Configuration&gt;/net48.</summary>
+        internal static string HostFolder
+        {
+            get
+            {
+                var output = new DirectoryInfo(Path.GetDirectoryName(new Uri(typeof(HostComposition).Assembly.CodeBase).LocalPath));
+                return Path.Combine(output.Parent.Parent.Parent.Parent.Parent.FullName, "005_FenveZaCoreHost", "bin", output.Parent.Name, output.Name);
+            }
+        }
+
         internal static CompositionContainer Start()
         {
             SystemInstances.Initialise(Container.Value);
@@ -41,9 +51,7 @@ namespace Autotune.Tests
 
         private static CompositionContainer Compose()
         {
-            // tests/Autotune.Tests/bin/<Configuration>/net48 -> 005_FenveZaCoreHost/bin/<Configuration>/net48
-            var output = new DirectoryInfo(Path.GetDirectoryName(new Uri(typeof(HostComposition).Assembly.CodeBase).LocalPath));
-            string host = Path.Combine(output.Parent.Parent.Parent.Parent.Parent.FullName, "005_FenveZaCoreHost", "bin", output.Parent.Name, output.Name);
+            string host = HostFolder;
             string[] folders = { Path.Combine(host, "Core"), Path.Combine(host, "plugins"), Path.Combine(host, "Dependencies") };
             AppDomain.CurrentDomain.AssemblyResolve += (s, e) => folders.Select(f => Path.Combine(f, new AssemblyName(e.Name).Name + ".dll"))
                 .Where(File.Exists).Select(Assembly.LoadFrom).FirstOrDefault();

@@ -31,12 +31,11 @@ namespace DeviceServices.Tests
 
         static ComposedManagerTests()
         {
-            // The shell's data folder: the drive groups (SD200 in a group of its own) and the supply frequencies.
-            Directory.CreateDirectory(Path.Combine(Data, "DeviceManager"));
-            File.WriteAllText(Path.Combine(Data, "DeviceManager", "DriveGroupConfiguration.xml"),
-                "<Groups><Group name=\"Sample\"><Drives><Drive><Family>5</Family><Product>2</Product></Drive></Drives></Group></Groups>");
-            File.WriteAllText(Path.Combine(Data, "countrypowerinfo.xml"), "<country_power_info><country code=\"US\" f=\"60\" /></country_power_info>");
-            SystemInfo.SetPaths(Data, Data, Data, Data, Data, Data, Data, Data, new CommandLineArgs(new string[0]));
+            // The shell's data folder, as 046 lays it out (its drive groups: both sample drives in one group), with the
+            // supply frequencies, which the program does not ship.
+            string shipped = Path.Combine(Path.GetDirectoryName(new Uri(typeof(ComposedManagerTests).Assembly.CodeBase).LocalPath), "data");
+            File.WriteAllText(Path.Combine(shipped, "countrypowerinfo.xml"), "<country_power_info><country code=\"US\" f=\"60\" /></country_power_info>");
+            SystemInfo.SetPaths(Data, Data, shipped, Data, Data, Data, Data, Data, new CommandLineArgs(new string[0]));
         }
 
         private static async Task<IDeviceManager> Compose()
@@ -50,7 +49,7 @@ namespace DeviceServices.Tests
         }
 
         // The catalogue's devices are listed, the drives and options by their latest versions, grouped as the
-        // data folder says (ungrouped drives under Misc).
+        // data folder says.
         [Fact]
         public async Task SupportedDevices_ListedFromTheDatabase_LatestVersionsAndGroups()
         {
@@ -61,7 +60,7 @@ namespace DeviceServices.Tests
             Assert.Equal(new[] { "5.1.1010000", "5.2.1010000" }, manager.SupportedDrives.Select(c => $"{c.Family.Value}.{c.Product.Value}.{c.Version.Value}").OrderBy(s => s));
             Assert.Equal(502, manager.SupportedOptions.Single().Product.Value);
             Assert.Equal(1010000, manager.GetSupportedDevice(2, 5).Version.Value);
-            Assert.Equal(new[] { "Sample:2", "Misc:1" }, manager.GroupedDrives.Select(g => $"{g.Key.Name}:{g.Value.Single().Product.Value}"));
+            Assert.Equal(new[] { "Sample drives:1,2" }, manager.GroupedDrives.Select(g => $"{g.Key.Name}:{string.Join(",", g.Value.Select(c => c.Product.Value).OrderBy(p => p))}"));
             Assert.True(manager.IsClassifierSupportedByOEM(new Classifier(DeviceType.Drive, 5, 1, 1000000)));
             Assert.False(manager.IsLatestVersion(new Classifier(DeviceType.Drive, 5, 1, 1000000)));
         }

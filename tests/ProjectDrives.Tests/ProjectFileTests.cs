@@ -71,9 +71,9 @@ namespace ProjectDrives.Tests
             if (Directory.Exists(Path.Combine(Root, "Line"))) Directory.Delete(Path.Combine(Root, "Line"), true);
             // As a new project is laid out: its folder with a devices folder, and a project file.
             var folder = Directory.CreateDirectory(Path.Combine(Root, "Line", "devices")).Parent.FullName;
-            if (SystemInfo.DataFilesPath == null) SystemInfo.SetPaths(Root, Root, Root, Root, Root, Root, Root, Root, new CommandLineArgs(new string[0]));
-            File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(Root, "DeviceManager")).FullName, "DriveGroupConfiguration.xml"),
-                "<Groups><Group name=\"SD\"><Drives><Drive><Family>5</Family><Product>2</Product></Drive></Drives></Group></Groups>");
+            // The shell's data folder as 046 lays it out, with its drive groups.
+            string data = Path.Combine(Path.GetDirectoryName(new System.Uri(typeof(ProjectFileTests).Assembly.CodeBase).LocalPath), "data");
+            if (SystemInfo.DataFilesPath == null) SystemInfo.SetPaths(Root, Root, data, Root, Root, Root, Root, Root, new CommandLineArgs(new string[0]));
             var file = Path.Combine(folder, "Line.ctproject");
             File.WriteAllText(file, "<Virgo.Project Version=\"1\" Guid=\"" + System.Guid.NewGuid() + "\" Creation=\"\"><Description/><Author/><Notes/><Location/></Virgo.Project>");
             var factory = container.GetExportedValue<IProjectFactory>();
