@@ -36,7 +36,7 @@ namespace Autotune.Tests
             Assert.Equal(new[] { 1, 2 }, drives.Select(c => c.Product.Value).OrderBy(p => p));
             Assert.All(drives, c => Assert.True(manager.IsClassifierSupportedByOEM(c)));
             Assert.Equal("Sample drives", manager.GroupedDrives.Single(g => g.Value.Any(c => c.Family.Value == 5)).Key.Name);
-            Assert.Contains(manager.SupportedOptions, c => c.DeviceName == "SafetyIO");
+            Assert.Contains(manager.SupportedOptions, c => c.Product.Value == 502); // SafetyIO
         }
 
         [Fact]
@@ -56,16 +56,10 @@ namespace Autotune.Tests
             // 097 reads its lists beside the program: the page runs in a domain based on the host's output folder, probing
             // its folders as the program does (its configuration).
             string host = HostComposition.HostFolder;
+            // (Mono's domain unload can crash the test host: the domain ends with the run.)
             var domain = AppDomain.CreateDomain("Host", null, new AppDomainSetup { ApplicationBase = host, ConfigurationFile = Path.Combine(host, "FenveZa.Core.Host.exe.config") });
-            try
-            {
-                var page = (InductionMotorPage)domain.CreateInstanceFromAndUnwrap(typeof(InductionMotorPage).Assembly.Location, typeof(InductionMotorPage).FullName);
-                Assert.Contains("IM 4P 1.5kW 400V", page.Motors());
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            var page = (InductionMotorPage)domain.CreateInstanceFromAndUnwrap(typeof(InductionMotorPage).Assembly.Location, typeof(InductionMotorPage).FullName);
+            Assert.Contains("IM 4P 1.5kW 400V", page.Motors());
         }
 
         [Fact]
