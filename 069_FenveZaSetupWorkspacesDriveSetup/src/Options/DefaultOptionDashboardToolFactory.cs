@@ -23,14 +23,14 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Options
 
         public override IToolInfo CreateToolInfo(IWorkspaceDrive device, IDevice option)
         {
-            return option.IsEtherCAT() ? new EtherCAT.EtherCATOptionDashboardToolInfo(device, option) : new DefaultOptionDashboardToolInfo(device, option);
+            return new DefaultOptionDashboardToolInfo(device, option);
         }
 
         internal static Guid DefaultOptionDashboardToolGuid = new Guid("{EBADC6F0-B9C5-4D0C-ADB7-FCAC780DEDAC}");
     }
 
     /// <summary>
-    /// Tool node for an option's default dashboard. Context is the option, as the content provider and FindTool read it.
+    /// Tool node for an option's default dashboard. Context is the slot the option sits in.
     /// </summary>
     internal class DefaultOptionDashboardToolInfo : ToolInfoBase
     {
@@ -39,9 +39,9 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Options
             // Context is set only when the option is an IOption and its parent drive returns a
             // slot for its slot number. Otherwise the error is logged and Context keeps its
             // default.
-            if (option is Devices.IOption option2 && (option2.ParentDrive.Slot(option2.SlotNumber) is Slots.ISlot))
+            if (option is Devices.IOption option2 && (option2.ParentDrive.Slot(option2.SlotNumber) is Slots.ISlot slot))
             {
-                this.Context = option;
+                this.Context = slot;
             }
             else
             {
@@ -64,7 +64,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Options
 
         protected override ITool CreateTool()
         {
-            return new DefaultOptionDashboard(this, Context as IDevice);
+            return null;
         }
     }
 }
