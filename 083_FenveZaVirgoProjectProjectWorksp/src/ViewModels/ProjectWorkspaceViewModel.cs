@@ -38,8 +38,10 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
         private IEnumerable<Lazy<IPanel, IWorkspacePanelMetadataView>> _panels;
 #pragma warning restore 649
 
-        private readonly Dictionary<string, TabItem> _toolWindows = new Dictionary<string, TabItem>();
-        private ProjectWorkspaceView _view;
+        // Keyed by identifier: a panel's InternalName, which the ribbon's toggles, the properties command and help name.
+        private readonly Dictionary<string, ToolWindow> _toolWindows = new Dictionary<string, ToolWindow>();
+        // The WPF view (a ProjectWorkspaceView), held untyped so the workspace's state is kept apart from the WPF that shows it.
+        private object _view;
         private IView _activeView;
 
         #endregion
@@ -86,7 +88,7 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
         /// <summary>
         /// Gets the document window shown in front.
         /// </summary>
-        public object ActiveDocumentWindow => _view?.Workspace.SelectedItem;
+        public object ActiveDocumentWindow => (_view as ProjectWorkspaceView)?.Workspace.SelectedItem;
 
         /// <summary>
         /// Gets whether the documents are shown as tabs (true) or as windows that can be arranged (false).
@@ -105,9 +107,10 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
                 return _toolWindows.Select(t => new ToolWindowInfo
                 {
                     Identifier = t.Key,
-                    DisplayName = t.Key,
+                    DisplayName = t.Value.Header,
+                    Image = t.Value.Panel?.ImageUri,
                     IsLoaded = t.Value.Content != null,
-                    IsOpen = t.Value.Parent != null
+                    IsOpen = t.Value.IsOpen
                 });
             }
         }
@@ -123,19 +126,25 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
                 return;
             }
 
-            _view = new ProjectWorkspaceView();
-            _view.Workspace.SelectionChanged += OnWorkspace_SelectionChanged;
+            CreateView();
 
+            // Every panel has a tool window under its InternalName; a hidden one is made (initialised) when it is first
+            // shown, unless it asks to be initialised always. IPanel2 panels ask to be shown or hidden themselves.
             foreach (var panel in _panels.OrderBy(p => p.Metadata.LoadSequence))
             {
-                if (panel.Metadata.AlwaysInitialise || panel.Value.DockVisibility != DockVisiblity.Hide)
+                var toolWindow = ToolWindowFor(panel.Value.InternalName);
+                if (panel.Metadata.AlwaysInitialise)
                 {
-                    panel.Value.Initialise();
-                    AddToolWindow(panel.Value.Title, panel.Value.DefaultDockLocation, panel.Value.Content);
-                    if (panel.Value.DockVisibility == DockVisiblity.Hide)
-                    {
-                        CloseToolWindow(panel.Value.Title);
-                    }
+                    Load(toolWindow);
+                }
+                if (panel.Value.DockVisibility != DockVisiblity.Hide)
+                {
+                    ActivateToolWindow(panel.Value.InternalName, false);
+                }
+                if (panel.Value is IPanel2 panel2)
+                {
+                    panel2.OpenPanel += (s, e) => ActivateToolWindow(panel2.InternalName, false);
+                    panel2.ClosePanel += (s, e) => CloseToolWindow(panel2.InternalName);
                 }
             }
 
@@ -145,6 +154,24 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
             }
 
             WorkspaceInitialised?.Invoke(this, EventArgs.Empty);
+        }
+
+        private void CreateView()
+        {
+            var view = new ProjectWorkspaceView();
+            _view = view;
+            // The documents' selection (a handler of WPF's signature kept off this class, which Mono must load without WPF).
+            view.Workspace.SelectionChanged += (s, e) =>
+            {
+                if (e.OriginalSource == view.Workspace)
+                {
+                    OnDocumentSelected();
+                }
+            };
+            foreach (var toolWindow in _toolWindows.Values.Where(t => t.IsOpen))
+            {
+                Show(toolWindow, false);
+            }
         }
 
         /// <summary>
@@ -204,9 +231,9 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
             var window = new DocumentWindow { Header = GetWindowTitle(view), Content = view, Tag = view };
             view.TitleChanged += (s, e) => window.Header = GetWindowTitle(view);
             window.Closed += (s, e) => OnViewWindowClosed(view);
-            _view.DockSite.DocumentWindows.Add(window);
+            ((ProjectWorkspaceView)_view).DockSite.DocumentWindows.Add(window);
             Views.Add(view);
-            _view.Workspace.Items.Add(window);
+            ((ProjectWorkspaceView)_view).Workspace.Items.Add(window);
             ViewAdded?.Invoke(this, new ViewEventArgs(view));
             return ActivateView(view.UniqueId);
         }
@@ -243,20 +270,20 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
                     continue;
                 }
 
-                FindWindow(view)?.Close();
+                ((DocumentWindow)FindWindow(view))?.Close();
             }
             return allClosed;
         }
 
         public bool ActivateView(Guid viewGuid)
         {
-            var window = FindWindow(GetView(viewGuid));
+            var window = (DocumentWindow)FindWindow(GetView(viewGuid));
             if (window == null)
             {
                 return false;
             }
 
-            _view.Workspace.SelectedItem = window;
+            ((ProjectWorkspaceView)_view).Workspace.SelectedItem = window;
             SetActiveView((IView)window.Tag);
             return true;
         }
@@ -321,48 +348,47 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
 
         public void AddToolWindow(string toolWindowIdentifier, DockLocation dockLocation, object content, DockPosition dockPosition, string relativeTo)
         {
-            if (_view == null || _toolWindows.ContainsKey(toolWindowIdentifier))
+            if (_toolWindows.ContainsKey(toolWindowIdentifier))
             {
                 return;
             }
 
-            var toolWindow = new TabItem { Header = toolWindowIdentifier, Content = content, Tag = dockLocation };
+            var toolWindow = new ToolWindow { Header = toolWindowIdentifier, Location = dockLocation, Content = content, TabbedWith = dockPosition == DockPosition.Tabbed ? relativeTo : null };
             _toolWindows.Add(toolWindowIdentifier, toolWindow);
-
-            // Tabbed with another tool window: shown in that window's container.
-            var container = dockPosition == DockPosition.Tabbed && relativeTo != null && _toolWindows.TryGetValue(relativeTo, out var other)
-                ? other.Parent as ItemsControl
-                : null;
-            (container ?? _view.GetContainer(dockLocation)).Items.Add(toolWindow);
+            ActivateToolWindow(toolWindowIdentifier, false);
         }
 
+        /// <summary>
+        /// Shows the tool window in front; a panel's window is made, and the panel initialised, the first time.
+        /// </summary>
         public bool ActivateToolWindow(string toolWindowIdentifier, bool setFocus)
         {
-            if (!_toolWindows.TryGetValue(toolWindowIdentifier, out var toolWindow))
+            var toolWindow = ToolWindowFor(toolWindowIdentifier);
+            if (toolWindow == null)
             {
                 return false;
             }
 
-            if (toolWindow.Parent == null)
+            toolWindow.IsOpen = true;
+            if (_view != null)
             {
-                _view.GetContainer((DockLocation)toolWindow.Tag).Items.Add(toolWindow);
-            }
-            ((TabControl)toolWindow.Parent).SelectedItem = toolWindow;
-            if (setFocus)
-            {
-                toolWindow.Focus();
+                Show(toolWindow, setFocus);
             }
             return true;
         }
 
         public bool CloseToolWindow(string toolWindowIdentifier)
         {
-            if (!_toolWindows.TryGetValue(toolWindowIdentifier, out var toolWindow) || toolWindow.Parent == null)
+            if (!_toolWindows.TryGetValue(toolWindowIdentifier, out var toolWindow) || !toolWindow.IsOpen)
             {
                 return false;
             }
 
-            ((ItemsControl)toolWindow.Parent).Items.Remove(toolWindow);
+            toolWindow.IsOpen = false;
+            if (toolWindow.Tab != null)
+            {
+                Hide(toolWindow);
+            }
             return true;
         }
 
@@ -375,7 +401,86 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
 
         public bool IsToolWindowOpen(string toolWindowIdentifier)
         {
-            return _toolWindows.TryGetValue(toolWindowIdentifier, out var toolWindow) && toolWindow.Parent != null;
+            return _toolWindows.TryGetValue(toolWindowIdentifier, out var toolWindow) && toolWindow.IsOpen;
+        }
+
+        /// <summary>
+        /// The tool window of that identifier; for a panel's InternalName, the panel's window is added (not yet loaded)
+        /// the first time it is asked for.
+        /// </summary>
+        private ToolWindow ToolWindowFor(string toolWindowIdentifier)
+        {
+            if (_toolWindows.TryGetValue(toolWindowIdentifier, out var toolWindow))
+            {
+                return toolWindow;
+            }
+
+            var panel = _panels.Select(p => p.Value).FirstOrDefault(p => p.InternalName == toolWindowIdentifier);
+            if (panel == null)
+            {
+                return null;
+            }
+
+            toolWindow = new ToolWindow { Header = panel.Title, Location = panel.DefaultDockLocation, Panel = panel };
+            _toolWindows.Add(toolWindowIdentifier, toolWindow);
+            return toolWindow;
+        }
+
+        /// <summary>
+        /// A panel is initialised before its content is shown (IPanel's contract), once.
+        /// </summary>
+        private static void Load(ToolWindow toolWindow)
+        {
+            if (toolWindow.Panel != null && toolWindow.Content == null)
+            {
+                toolWindow.Panel.Initialise();
+                toolWindow.Content = toolWindow.Panel.Content;
+            }
+        }
+
+        private void Show(ToolWindow toolWindow, bool setFocus)
+        {
+            Load(toolWindow);
+            var tab = toolWindow.Tab as TabItem;
+            if (tab == null)
+            {
+                tab = new TabItem { Header = toolWindow.Header, Content = toolWindow.Content, Tag = toolWindow.Location };
+                toolWindow.Tab = tab;
+            }
+
+            if (tab.Parent == null)
+            {
+                // Tabbed with another tool window: shown in that window's container.
+                var container = toolWindow.TabbedWith != null && _toolWindows.TryGetValue(toolWindow.TabbedWith, out var other)
+                    ? (other.Tab as TabItem)?.Parent as ItemsControl
+                    : null;
+                (container ?? ((ProjectWorkspaceView)_view).GetContainer(toolWindow.Location)).Items.Add(tab);
+            }
+            ((TabControl)tab.Parent).SelectedItem = tab;
+            if (setFocus)
+            {
+                tab.Focus();
+            }
+        }
+
+        private static void Hide(ToolWindow toolWindow)
+        {
+            var tab = (TabItem)toolWindow.Tab;
+            (tab.Parent as ItemsControl)?.Items.Remove(tab);
+        }
+
+        /// <summary>
+        /// A tool window: what it shows, where it docks, and whether it is open (its tab is the view's, once shown).
+        /// </summary>
+        private sealed class ToolWindow
+        {
+            public string Header;
+            public DockLocation Location;
+            public object Content;
+            public IPanel Panel;
+            public string TabbedWith;
+            public bool IsOpen;
+            public object Tab;
         }
 
         #endregion
@@ -392,9 +497,9 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
             return Views.FirstOrDefault(v => GetViewId(v) == viewInfo.ViewId && v.IsOpenFor(context, args));
         }
 
-        private DocumentWindow FindWindow(IView view)
+        private object FindWindow(IView view)
         {
-            return view == null ? null : _view?.DockSite.DocumentWindows.FirstOrDefault(w => w.Tag == view);
+            return view == null ? null : (_view as ProjectWorkspaceView)?.DockSite.DocumentWindows.FirstOrDefault(w => w.Tag == view);
         }
 
         /// <summary>
@@ -410,17 +515,14 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
             _viewManager.ReleaseView(view);
             if (view == _activeView)
             {
-                SetActiveView((_view.Workspace.SelectedItem as DocumentWindow)?.Tag as IView);
+                OnDocumentSelected();
             }
             ViewClosed?.Invoke(view, EventArgs.Empty);
         }
 
-        private void OnWorkspace_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void OnDocumentSelected()
         {
-            if (e.OriginalSource == _view.Workspace)
-            {
-                SetActiveView((_view.Workspace.SelectedItem as DocumentWindow)?.Tag as IView);
-            }
+            SetActiveView((((ProjectWorkspaceView)_view).Workspace.SelectedItem as DocumentWindow)?.Tag as IView);
         }
 
         private void SetActiveView(IView view)
