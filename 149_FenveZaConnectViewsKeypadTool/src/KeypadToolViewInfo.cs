@@ -12,13 +12,14 @@ using FenveZa.Virgo.ProjectActivity.UI;
 namespace FenveZa.Connect.Views.KeypadTool
 {
     /// <summary>
-    /// Opens the keypad tool for the device the project ribbon is showing (as the media card manager's command).
+    /// Opens the keypad tool for the device the project ribbon is showing (as the media card manager's command), under
+    /// the name the maintenance tool (069), the homepage groupings (086) and the homepages (095) ask for.
     /// </summary>
     [ExportCommand(new[] { "Project" })]
     internal sealed class OpenKeypadToolCommand : Command
     {
         public OpenKeypadToolCommand()
-            : base(SR.KeypadCommandName, "KeypadToolCommand", typeof(OpenKeypadToolCommand))
+            : base(SR.KeypadCommandName, "KeypadLanguageProgrammerCommand", typeof(OpenKeypadToolCommand))
         {
             ImageUri = PackUriHelper.CreateAssemblyRelativeUri("Images/keypad_local.png");
             ToolTip = SR.KeypadCommandTooltip;

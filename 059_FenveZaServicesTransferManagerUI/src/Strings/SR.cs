@@ -32,6 +32,9 @@ namespace FenveZa.Services.TransferManager.UI.Strings
         internal static string DeleteUserProgramCommandText => ResourceManager.GetString("DeleteUserProgramCommandText", Culture);
         internal static string DeleteUserProgramCommandTooltip => ResourceManager.GetString("DeleteUserProgramCommandTooltip", Culture);
         internal static string DeployFPGACommandText => ResourceManager.GetString("DeployFPGACommandText", Culture);
+        internal static string DeployUserProgramCommandText => ResourceManager.GetString("DeployUserProgramCommandText", Culture);
+        internal static string DeployUserProgramCommandTooltip => ResourceManager.GetString("DeployUserProgramCommandTooltip", Culture);
+        internal static string DeployUserProgramFailed => ResourceManager.GetString("DeployUserProgramFailed", Culture);
         internal static string DeployFPGACommandTooltip => ResourceManager.GetString("DeployFPGACommandTooltip", Culture);
         internal static string DeployFPGAConfirmMessage => ResourceManager.GetString("DeployFPGAConfirmMessage", Culture);
         internal static string DisabledReason_DriveActive => ResourceManager.GetString("DisabledReason_DriveActive", Culture);
