@@ -3,17 +3,19 @@ using System.ComponentModel.Composition;
 using FenveZa.ActivityShell.UI.VisualStructure;
 using FenveZa.Devices;
 using FenveZa.Services.UI.Views;
+using FenveZa.Virgo.ProjectActivity.UI;
 
 namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
 {
     /// <summary>
     /// The view info of the parameter file editor (ParFileEditorViewModel's export), which the commands that open a
-    /// drive's parameter, macro or custom list file ask the view manager for; opened for a file, so it is listed in no
-    /// tree or ribbon. One editor a file (the editor tells its own file by its "File" argument).
+    /// drive's parameter, macro or custom list file ask the project's view manager for; opened for a file, so it is
+    /// listed in no tree or ribbon. One editor a file (the editor tells its own file by its "File" argument).
     /// </summary>
     [Export(typeof(IViewInfo))]
     [Export(typeof(IDeviceViewInfo))]
-    public class ParFileEditorViewInfo : VisualStructure, IDeviceViewInfo, IViewInfo2
+    [Export(typeof(IProjectActivityView))]
+    public class ParFileEditorViewInfo : VisualStructure, IDeviceViewInfo, IViewInfo2, IProjectActivityView
     {
         private string _disabledText;
 
