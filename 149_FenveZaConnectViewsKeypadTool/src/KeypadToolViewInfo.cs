@@ -12,8 +12,8 @@ using FenveZa.Virgo.ProjectActivity.UI;
 namespace FenveZa.Connect.Views.KeypadTool
 {
     /// <summary>
-    /// Opens the keypad tool for the device the project ribbon is showing (as the media card manager's command), under
-    /// the name the maintenance tool (069), the homepage groupings (086) and the homepages (095) ask for.
+    /// Opens the keypad tool for a drive, under the name the maintenance tool (069), the homepage groupings (086) and the
+    /// homepages (095) ask for; available wherever they pass a drive (069 checks it with a plain context).
     /// </summary>
     [ExportCommand(new[] { "Project" })]
     internal sealed class OpenKeypadToolCommand : Command
@@ -40,8 +40,7 @@ namespace FenveZa.Connect.Views.KeypadTool
 
         protected override bool OnIsAvailable(CommandContext commandContext)
         {
-            return commandContext is DeviceCommandContext dc && dc.Context == "ribbon" && dc.Parameter is IDevice device
-                && new KeypadToolViewInfo().IsViewApplicableForDevice(device);
+            return commandContext?.Parameter is IDevice device && new KeypadToolViewInfo().IsViewApplicableForDevice(device);
         }
     }
 
