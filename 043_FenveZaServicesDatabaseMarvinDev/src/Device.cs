@@ -583,6 +583,12 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 					Log.Error("Failed to get a device from the marvin provider");
 				}
 			}
+			// A drive made from a link alone (CreateAnonymousDrive) takes its device from the node's identity.
+			if (this._dbDevice?.Classifier == null && valueProvider is FenveZa.Identification.ICommsNodeIdentification node
+				&& (node.IdentificationStatus == FenveZa.Identification.IdentificationStatus.Success || node.Identify() == FenveZa.Identification.IdentificationStatus.Success))
+			{
+				this.SetDevice(this.GetDeviceProvider()?.GetDevice(node) ?? this._dbDevice);
+			}
 			Log.Info("OpenValueProvider start");
 			this._dbDevice.OpenValueProvider(valueProvider);
 			Log.Info("OpenValueProvider complete");

@@ -36,6 +36,7 @@ namespace FenveZa.Services.Transfer.TransferManager
         /// job run is index 0.
         /// </summary>
         private int _activeJobNumber = -1;
+        private bool _startFailed;
         private String _title;
         private DateTime _startTime;
 
@@ -160,6 +161,7 @@ namespace FenveZa.Services.Transfer.TransferManager
             }
 
             _activeJobNumber = -1;
+            _startFailed = false;
             State = TransferState.Running;
             _startTime = DateTime.Now;
 
@@ -344,11 +346,15 @@ namespace FenveZa.Services.Transfer.TransferManager
             else
             {
                 ActiveJob = _jobs[_activeJobNumber];
-                // If a child fails to start, the sequence ends here and Result is taken from the
-                // children's results so far.
-                if (!ActiveJob.Start())
+                // If a child fails to start, the sequence ends here, failed (a child that ended itself
+                // has been handled as it ended).
+                var child = ActiveJob;
+                if (!child.Start())
                 {
-                    Finish();
+                    if (ActiveJob == child)
+                    {
+                        FailStart();
+                    }
                     return false;
                 }
             }
@@ -356,6 +362,15 @@ namespace FenveZa.Services.Transfer.TransferManager
             // This is true only while a child is running; it is false after finishing the last job
             // or a cancel.
             return ActiveJob != null;
+        }
+
+        /// <summary>
+        /// Ends a job that could not start as failed, telling whoever waits for its end.
+        /// </summary>
+        protected void FailStart()
+        {
+            _startFailed = true;
+            Finish();
         }
 
         protected virtual void FinishPreview(PreviewResult previewResult)
@@ -396,6 +411,12 @@ namespace FenveZa.Services.Transfer.TransferManager
                 {
                     Result = job.Result;
                 }
+            }
+
+            // A job that could not start (or whose child could not) has failed.
+            if (_startFailed && Result != TransferResult.Uncertain)
+            {
+                Result = TransferResult.Failure;
             }
 
             CollateResults();

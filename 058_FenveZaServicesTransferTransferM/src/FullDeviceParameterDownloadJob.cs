@@ -122,6 +122,7 @@ namespace FenveZa.Services.Transfer.TransferManager
                 }
                 return base.Start();
             }
+            FailStart();
             return false;
         }
 

@@ -6,7 +6,6 @@ namespace FenveZa.Connection
     public enum ConnectionStatus
     {
         Inactive,
-        Active,
         Online,
         Offline,
         Busy,
@@ -19,6 +18,9 @@ namespace FenveZa.Connection
         Terminated,
         // Name the connection manager's proxy uses.
         Ended = Terminated,
+        // Name the eCMP connection (FenveZa.Services.Connections.ConnectionManager) gives an up connection, which the
+        // connection manager identifies.
+        Active = Online,
         // Name the device database (FenveZa.Services.Database.MarvinDeviceData) and the tuning controls use for an up connection.
         Connected = Online,
         // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.

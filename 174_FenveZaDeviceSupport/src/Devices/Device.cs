@@ -387,7 +387,7 @@ namespace FenveZa.DeviceSupport.Devices
 
         /// <summary>
         /// Values are read from and written to the provider from now on; a plug-in may prepare the
-        /// provider. A parameter file takes the device to offline configuration.
+        /// provider. A parameter file takes the device to offline configuration, a comms link to Configured.
         /// </summary>
         public void OpenValueProvider(IValueProvider valueProvider)
         {
@@ -398,9 +398,14 @@ namespace FenveZa.DeviceSupport.Devices
                 DeviceSupportProvider.PluginProvider.Method(KnownPluginMethods.ValueProviderInitialisation, this, _valueProvider);
             }
 
-            if (IsFileValueProvider && ConfigurationState == ConfigurationState.ModelMode)
+            if (IsFileValueProvider && (ConfigurationState == ConfigurationState.ModelMode || ConfigurationState == ConfigurationState.Configured))
             {
                 ConfigurationState = ConfigurationState.DriveConfiguringOffline;
+            }
+            else if (IsCommsValueProvider && Identified && (ConfigurationState == ConfigurationState.ModelMode || ConfigurationState == ConfigurationState.DriveConfiguringOffline))
+            {
+                // An identified device running on a comms link.
+                ConfigurationState = ConfigurationState.Configured;
             }
 
             RaiseOnlineStateChanged(oldOnlineState);
@@ -420,7 +425,7 @@ namespace FenveZa.DeviceSupport.Devices
         {
             var oldOnlineState = OnlineState;
             _valueProvider = null;
-            if (ConfigurationState == ConfigurationState.DriveConfiguringOffline)
+            if (ConfigurationState == ConfigurationState.DriveConfiguringOffline || ConfigurationState == ConfigurationState.Configured)
             {
                 ConfigurationState = ConfigurationState.ModelMode;
             }
