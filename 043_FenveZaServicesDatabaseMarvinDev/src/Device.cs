@@ -585,7 +585,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 			}
 			// A drive made from a link alone (CreateAnonymousDrive) takes its device from the node's identity.
 			if (this._dbDevice?.Classifier == null && valueProvider is FenveZa.Identification.ICommsNodeIdentification node
-				&& (node.IdentificationStatus == FenveZa.Identification.IdentificationStatus.Success || node.Identify() == FenveZa.Identification.IdentificationStatus.Success))
+				&& (node.DeviceIdentification != null || node.Identify() == FenveZa.Identification.IdentificationStatus.Success))
 			{
 				this.SetDevice(this.GetDeviceProvider()?.GetDevice(node) ?? this._dbDevice);
 			}

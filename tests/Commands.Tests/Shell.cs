@@ -27,7 +27,7 @@ namespace Commands.Tests
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void StandIns()
         {
-            Wpf.StandIn("PresentationCore:System.Windows.Input.RoutedCommand", "PresentationCore:System.Windows.Input.CommandBindingCollection",
+            Wpf.StandIn("PresentationCore:System.Windows.Media.ImageSource", "PresentationCore:System.Windows.Input.RoutedCommand", "PresentationCore:System.Windows.Input.CommandBindingCollection",
                 "PresentationCore:System.Windows.Input.CommandBinding", "PresentationCore:System.Windows.Input.CanExecuteRoutedEventArgs",
                 "PresentationCore:System.Windows.Input.ExecutedRoutedEventArgs",
                 "PresentationFramework:enum System.Windows.MessageBoxResult", "PresentationFramework:enum System.Windows.MessageBoxButton",

@@ -80,6 +80,12 @@ namespace Commands.Tests
             link.Setup(l => l.IsOnline).Returns(true);
             link.Setup(l => l.State).Returns(true);
             link.Setup(l => l.Status).Returns(ConnectionStatus.Online);
+            // The link identifies the drive as the program's does, through 041's node identifier.
+            var identifier = (FenveZa.Identification.ICommsNodeIdentification)Activator.CreateInstance(
+                typeof(ConnectionManager).Assembly.GetType("FenveZa.Services.Connections.ConnectionManager.NodeIdentifier", true), new ConnectionSettings(Settings.Address), null);
+            link.Setup(l => l.Identify(It.IsAny<IConnection>())).Returns(() => identifier.Identify());
+            link.Setup(l => l.IdentificationStatus).Returns(() => identifier.IdentificationStatus);
+            link.Setup(l => l.DeviceIdentification).Returns(() => identifier.DeviceIdentification);
             link.Setup(l => l.FileOperations).Returns((ICommsFileOperations)Activator.CreateInstance(
                 typeof(ConnectionManager).Assembly.GetType("FenveZa.Services.Connections.ConnectionManager.eCMP.ECMPFileOperations", true), Settings));
             link.Setup(l => l.RequestValues(It.IsAny<IEnumerable<ParameterNumber>>())).Returns((IEnumerable<ParameterNumber> numbers) =>

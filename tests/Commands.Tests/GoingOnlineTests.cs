@@ -1,0 +1,177 @@
+using System;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Comms.Tests;
+using FenveZa.ActivityShell.Application.Systems;
+using FenveZa.Common.CommandLine;
+using FenveZa.Common.Devices;
+using FenveZa.Common.Files;
+using FenveZa.Connection;
+using FenveZa.Devices;
+using FenveZa.Parameters;
+using FenveZa.Parameters.Raw;
+using FenveZa.Parameters.Values;
+using FenveZa.Services.Database.MarvinDeviceData;
+using FenveZa.Services.Devices;
+using FenveZa.Services.Devices.DeviceManager;
+using FenveZa.Services.Devices.Parameters;
+using FenveZa.Services.Files.Filestore;
+using FenveZa.Services.Transfer.TransferManager;
+using FenveZa.Services.Transfer.TransferManager.Advanced;
+using FenveZa.Services.TransferManager.UI.Commands;
+using FenveZa.Transfers;
+using FenveZa.Virgo.Project.Drives.Management;
+using FenveZa.Virgo.Project.Drives.Tools;
+using Moq;
+using ParameterViews.Tests;
+using Xunit;
+using StandInDrive = DriveSimulator.Drive;
+
+namespace Commands.Tests
+{
+    /// <summary>
+    /// A project drive of the sample catalogue (family 5: SD100 = 1, SD200 = 2) made by the program's device manager (046)
+    /// over the device database (043), against the drive stand-in started as a given product: a drive made from the link
+    /// is identified by the node's identity, and the transfers reach the drive.
+    /// </summary>
+    [Collection("Drive")]
+    public class GoingOnlineTests
+    {
+        private static readonly string Data = SampleDevices.TempFile("Data");
+
+        static GoingOnlineTests()
+        {
+            // Until the host lays it out: the drive groups the device manager reads from the data folder.
+            Directory.CreateDirectory(Path.Combine(Data, "DeviceManager"));
+            File.WriteAllText(Path.Combine(Data, "DeviceManager", "DriveGroupConfiguration.xml"),
+                "<Groups><Group name=\"Sample\"><Drives><Drive><Family>5</Family><Product>2</Product></Drive></Drives></Group></Groups>");
+            SystemInfo.SetPaths(Data, Data, Data, Data, Data, Data, Data, Data, new CommandLineArgs(new string[0]));
+        }
+
+        private static StandInDrive StartAs(int family, int derivative)
+        {
+            var drive = new StandInDrive(DriveFixture.FreePort(), "1234567890", "Drive stand-in") { Family = family, Derivative = derivative };
+            drive.Set(DriveFixture.Menu, DriveFixture.WritableParameter, 3);
+            drive.Start();
+            return drive;
+        }
+
+        private static async Task<(CompositionContainer, StandInTransfers, IDeviceManager)> Compose(StandInDrive drive, params Type[] parts)
+        {
+            Assert.True(await SampleDevices.Built);
+            var container = Shell.Compose(parts.Concat(new[] { typeof(DeviceManager), typeof(MarvinDeviceDatabase), typeof(TransferJobFactory), typeof(TransferManager) }).ToArray());
+            var transfers = new StandInTransfers(container, FenveZa.Connection.CommsAddress.CreateIPAddress("127.0.0.1", 0, drive.Port));
+            return (container, transfers, container.GetExportedValue<IDeviceManager>());
+        }
+
+        /// <summary>A project SD200 at the stand-in's address, as the device manager makes one.</summary>
+        private static IDrive ProjectDrive(IDeviceManager devices, StandInTransfers transfers)
+        {
+            var drive = devices.CreateDrive(devices.GetSupportedDevice(2, 5));
+            ((IConnectionSettingsProvider)drive).Settings.Address = transfers.Settings.Address;
+            return drive;
+        }
+
+        // Going online as 079's online activator does (the link opened on the project drive) and validates (a drive
+        // made from the link compared with the project drive): against an SD200 the drive ends Online and Configured,
+        // and Configured is undone when the link is detached; against an SD100 the drive on the link is the SD100.
+        [Fact]
+        public async Task GoingOnline_IdentifiesTheDriveOnTheLink_SD200Configured_SD100Mismatched()
+        {
+            using (var sd200 = StartAs(5, 2))
+            using (var sd100 = StartAs(5, 1))
+            {
+                var (_, transfers, devices) = await Compose(sd200);
+                var drive = ProjectDrive(devices, transfers);
+
+                Assert.NotNull(drive);
+                var online = devices.CreateBasicDevice(transfers.Link());
+                Assert.NotNull(online);
+                drive.OpenValueProvider(transfers.Link());
+
+                Assert.Equal(new[] { 5, 2 }, new[] { online.Classifier.Family.Value, online.Classifier.Product.Value });
+                Assert.Equal(ConfigurationState.Configured, online.ConfigurationState);
+                Assert.Equal(OnlineState.Online, drive.OnlineState);
+                Assert.Equal(ConfigurationState.Configured, drive.ConfigurationState);
+                drive.DetachValueProviders(false);
+                Assert.Equal(ConfigurationState.ModelMode, drive.ConfigurationState);
+
+                var (_, other, devices2) = await Compose(sd100);
+                var mismatched = devices2.CreateBasicDevice(other.Link());
+                Assert.Equal(1, mismatched.Classifier.Product.Value);
+                Assert.NotEqual(drive.Classifier.Product.Value, mismatched.Classifier.Product.Value);
+            }
+        }
+
+        // File-to-drive (059's command and 058's job): with the project drive offline the connected drive finder makes
+        // the drive from the link, with it online the project drive is used; either way the job's temporary device is
+        // made from the link, the transfer ends and the file's value is read back from the stand-in.
+        [Fact]
+        public async Task FileToDrive_ProjectDriveOnlineAndOffline_EndsTransferred_ValuesOnTheDrive()
+        {
+            using (var sd200 = StartAs(5, 2))
+            {
+                var (container, transfers, devices) = await Compose(sd200, typeof(TransferFileToPhysicalDriveCommand), typeof(FenveZa.Services.Parameters.ParameterFileService), typeof(ConnectedDriveFinder), typeof(CommsAddressDescriber));
+                var opener = new Mock<ITransferFileOpener>();
+                container.ComposeExportedValue(opener.Object);
+                container.ComposeExportedValue(Mock.Of<IFilestorePathHelper>());
+                var command = Shell.Command<TransferFileToPhysicalDriveCommand>(container);
+                foreach (bool online in new[] { false, true })
+                {
+                    var drive = ProjectDrive(devices, transfers);
+                    if (online) drive.OpenValueProvider(transfers.Link());
+                    string path = Path.GetTempFileName();
+                    var file = new ParameterFile();
+                    file.Create(path);
+                    file.Classifier = drive.Classifier;
+                    ((IModifiableParameterSet)file).AddParameter(new FenveZa.Parameters.Parameter(DriveFixture.Menu, DriveFixture.WritableParameter, new PValue(online ? 66 : 77)));
+                    file.Save();
+                    opener.Setup(o => o.GetUserSelectedFile(TransferType.FileToPhysicalDevice, It.IsAny<string>(), It.IsAny<string[]>())).Returns(path);
+
+                    Shell.Execute(command, drive);
+
+                    Assert.Equal(TransferResult.Success, transfers.Job.Result);
+                    Assert.True(sd200.TryGetFile(DeviceFilePaths.DifferenceFromDefaultFile, out byte[] sent));
+                    Assert.Equal(online ? 66 : 77, RawParameterFile.FromArray(sent).ConvertToParameterFile().Parameter(DriveFixture.Menu, DriveFixture.WritableParameter).Value.AsInt);
+                    File.Delete(path);
+                }
+            }
+        }
+
+        // An advanced download whose write cannot run (the drive on the link is no catalogue product, so the writer has
+        // no device to write through) ends failed, as its item shows it when the job reports its end.
+        [Fact]
+        public async Task AdvancedDownload_WriteFails_EndsFailed()
+        {
+            using (var unknown = StartAs(0, 0))
+            {
+                var (container, transfers, devices) = await Compose(unknown, typeof(AdvancedTransferJobFactory));
+                // The job's preview continues on the caller's synchronisation context, the UI thread's in the program.
+                SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+                var drive = ProjectDrive(devices, transfers);
+                var values = new ParameterFile();
+                values.Create();
+                values.Classifier = drive.Classifier;
+                drive.OfflineDrive = ProjectDrive(devices, transfers);
+                drive.OfflineDrive.OpenValueProvider(values);
+                drive.OpenValueProvider(transfers.Link());
+                var job = container.GetExportedValue<IAdvancedTransferJobFactory>().CreateTransferJob(drive, TransferDirection.Download);
+                var previewed = new ManualResetEventSlim();
+                var ended = new TaskCompletionSource<TransferResult>();
+                job.PreviewCompleted += (s, e) => previewed.Set();
+                job.TransferCompleted += (s, e) => ended.TrySetResult(job.Result);
+
+                Assert.True(job.Preview());
+                Assert.True(previewed.Wait(TimeSpan.FromMinutes(1)));
+                Assert.False(job.Start());
+
+                Assert.True(ended.Task.Wait(TimeSpan.FromMinutes(1)), "The job did not end.");
+                Assert.Equal(TransferResult.Failed, ended.Task.Result);
+            }
+        }
+    }
+}
