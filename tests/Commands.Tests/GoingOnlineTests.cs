@@ -45,11 +45,9 @@ namespace Commands.Tests
 
         static GoingOnlineTests()
         {
-            // Until the host lays it out: the drive groups the device manager reads from the data folder.
-            Directory.CreateDirectory(Path.Combine(Data, "DeviceManager"));
-            File.WriteAllText(Path.Combine(Data, "DeviceManager", "DriveGroupConfiguration.xml"),
-                "<Groups><Group name=\"Sample\"><Drives><Drive><Family>5</Family><Product>2</Product></Drive></Drives></Group></Groups>");
-            SystemInfo.SetPaths(Data, Data, Data, Data, Data, Data, Data, Data, new CommandLineArgs(new string[0]));
+            // The program's data folder as 046 lays it out (its drive groups); the user's folders are the test's own.
+            string shipped = Path.Combine(Path.GetDirectoryName(new Uri(typeof(GoingOnlineTests).Assembly.CodeBase).LocalPath), "data");
+            SystemInfo.SetPaths(Data, Data, shipped, Data, Data, Data, Data, Data, new CommandLineArgs(new string[0]));
         }
 
         private static StandInDrive StartAs(int family, int derivative)
