@@ -28,6 +28,20 @@ using FenveZa.Virgo.Project.Drives.Management;
 using FenveZa.Virgo.Project.Drives.Tools;
 using Moq;
 using ParameterViews.Tests;
+using System.Windows.Threading;
+using FenveZa.ActivityShell.Application.Activities;
+using FenveZa.ActivityShell.UI;
+using FenveZa.Services.Database.MarvinDeviceData.UI;
+using FenveZa.Virgo.Project.Dialogs.Services;
+using FenveZa.Virgo.Project.Drives.Commands;
+using FenveZa.Virgo.Project.Drives.Online;
+using FenveZa.Virgo.Project.Projects.Management;
+using FenveZa.Virgo.Project.ProjectWorkspace.Activity;
+using FenveZa.Virgo.Project.ProjectWorkspace.ViewModels;
+using FenveZa.Virgo.Project.Slots.Management;
+using FenveZa.Virgo.ProjectActivity.Drives.Events;
+using FenveZa.Virgo.ProjectActivity.Drives.Online;
+using FenveZa.Virgo.ProjectActivity.Workspace.ViewModels;
 using Xunit;
 using StandInDrive = DriveSimulator.Drive;
 
@@ -74,34 +88,100 @@ namespace Commands.Tests
             return drive;
         }
 
-        // Going online as 079's online activator does (the link opened on the project drive) and validates (a drive
-        // made from the link compared with the project drive): against an SD200 the drive ends Online and Configured,
-        // and Configured is undone when the link is detached; against an SD100 the drive on the link is the SD100.
+        /// <summary>
+        /// Goes online as the user does, with 079's online command through its online manager (validation as a progress
+        /// task, then activation queued on the UI thread's dispatcher), on a thread of its own that runs a dispatcher as
+        /// the program's UI thread does. Returns the end of the transition the online manager reports, and the progress
+        /// overlay's text.
+        /// </summary>
+        private static (OnlineTransitionEventArgs, string) GoOnline(CompositionContainer container, IDrive drive)
+        {
+            OnlineTransitionEventArgs ended = null;
+            Exception failed = null;
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    var dispatcher = Dispatcher.CurrentDispatcher;
+                    SynchronizationContext.SetSynchronizationContext(new DispatcherContext(dispatcher));
+                    var frame = new DispatcherFrame();
+                    container.GetExportedValue<IOnlineManager>().OnlineTransitionCompleted += (s, e) => { ended = e; frame.Continue = false; };
+                    using (new Timer(_ => dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => frame.Continue = false)), null, TimeSpan.FromMinutes(1), Timeout.InfiniteTimeSpan))
+                    {
+                        Shell.Execute(Shell.Command<OnlineDriveCommand>(container), drive);
+                        Dispatcher.PushFrame(frame);
+                    }
+                }
+                catch (Exception e) { failed = e; }
+            });
+            thread.Start();
+            thread.Join();
+            Assert.Null(failed);
+            Assert.NotNull(ended);
+            return (ended, ((ProgressOverlayViewModel)container.GetExportedValue<IProgressOverlay>()).ProgressText);
+        }
+
+        /// <summary>WPF's synchronisation context of the UI thread, which Mono's WindowsBase does not implement: work is posted to the dispatcher.</summary>
+        private sealed class DispatcherContext : SynchronizationContext
+        {
+            private readonly Dispatcher _dispatcher;
+
+            internal DispatcherContext(Dispatcher dispatcher) => _dispatcher = dispatcher;
+
+            public override void Post(SendOrPostCallback d, object state) => _dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => d(state)));
+        }
+
+        /// <summary>The project parts that going online meets, as the program composes them, and the shell's main window stood in.</summary>
+        private static readonly Type[] Project =
+        {
+            typeof(OnlineDriveCommand), typeof(OnlineManager), typeof(ConnectedDriveFinder), typeof(CommsAddressDescriber), typeof(ProjectManager),
+            typeof(DriveFactory), typeof(DeviceFeatureManager), typeof(EthernetModuleUpdater), typeof(SlotInspector), typeof(DriveFolderNameGenerator),
+            typeof(ProgressOverlayViewModel), typeof(DialogHostService), typeof(FenveZa.ActivityShell.Commands.CommandManager), typeof(ProjectActivity),
+            typeof(IActivity).Assembly.GetType("FenveZa.ActivityShell.ActivityManager", true),
+        };
+
+        private static async Task<(CompositionContainer, StandInTransfers, IDeviceManager)> ComposeProject(StandInDrive drive)
+        {
+            var composed = await Compose(drive, Project);
+            var mainFrame = new Mock<IActivitySwitchCommandFactory>();
+            mainFrame.Setup(f => f.CreateActivitySwitchCommand(It.IsAny<IActivity>()))
+                .Returns((IActivity activity) => new Mock<FenveZa.ActivityShell.Commands.Command>(activity.Title, activity.ActivityId, typeof(IActivity)).Object);
+            composed.Item1.ComposeExportedValue(mainFrame.As<IActivitySwitcher>().Object);
+            composed.Item1.ComposeExportedValue(mainFrame.Object);
+            return composed;
+        }
+
+        // Going online with 079's online command: its validator compares the drive made from the link with the project
+        // drive. Against an SD200 the project SD200 ends Online and Configured (and Configured is undone when it goes
+        // offline again); against an SD100 the mismatch is reported (the transition ends with the reason, shown in the
+        // progress overlay) and the drive stays offline.
         [Fact]
-        public async Task GoingOnline_IdentifiesTheDriveOnTheLink_SD200Configured_SD100Mismatched()
+        public async Task GoingOnline_SD200EndsOnlineAndConfigured_SD100MismatchReported()
         {
             using (var sd200 = StartAs(5, 2))
             using (var sd100 = StartAs(5, 1))
             {
-                var (_, transfers, devices) = await Compose(sd200);
+                var (container, transfers, devices) = await ComposeProject(sd200);
                 var drive = ProjectDrive(devices, transfers);
 
-                Assert.NotNull(drive);
-                var online = devices.CreateBasicDevice(transfers.Link());
-                Assert.NotNull(online);
-                drive.OpenValueProvider(transfers.Link());
+                var (ended, _) = GoOnline(container, drive);
 
-                Assert.Equal(new[] { 5, 2 }, new[] { online.Classifier.Family.Value, online.Classifier.Product.Value });
-                Assert.Equal(ConfigurationState.Configured, online.ConfigurationState);
+                Assert.True(ended.Success, ended.FailureReason);
                 Assert.Equal(OnlineState.Online, drive.OnlineState);
                 Assert.Equal(ConfigurationState.Configured, drive.ConfigurationState);
-                drive.DetachValueProviders(false);
-                Assert.Equal(ConfigurationState.ModelMode, drive.ConfigurationState);
+                Assert.True(container.GetExportedValue<IOnlineManager>().SetDriveOffline(drive, DriveOfflineOptions.Default));
+                Assert.NotEqual(ConfigurationState.Configured, drive.ConfigurationState);
 
-                var (_, other, devices2) = await Compose(sd100);
-                var mismatched = devices2.CreateBasicDevice(other.Link());
-                Assert.Equal(1, mismatched.Classifier.Product.Value);
-                Assert.NotEqual(drive.Classifier.Product.Value, mismatched.Classifier.Product.Value);
+                var (other, elsewhere, devices2) = await ComposeProject(sd100);
+                var project = ProjectDrive(devices2, elsewhere);
+
+                var (mismatch, shown) = GoOnline(other, project);
+
+                Assert.False(mismatch.Success);
+                Assert.Contains(devices2.GetSupportedDevice(1, 5).DeviceName, mismatch.FailureReason);
+                Assert.Contains(project.Classifier.DeviceName, mismatch.FailureReason);
+                Assert.Contains(mismatch.FailureReason, shown);
+                Assert.Equal(OnlineState.Offline, project.OnlineState);
             }
         }
 

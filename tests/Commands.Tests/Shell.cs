@@ -27,11 +27,11 @@ namespace Commands.Tests
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void StandIns()
         {
-            Wpf.StandIn("PresentationCore:System.Windows.Media.ImageSource", "PresentationCore:System.Windows.Input.RoutedCommand", "PresentationCore:System.Windows.Input.CommandBindingCollection",
-                "PresentationCore:System.Windows.Input.CommandBinding", "PresentationCore:System.Windows.Input.CanExecuteRoutedEventArgs",
+            Wpf.StandIn("PresentationCore:System.Windows.Media.ImageSource", "PresentationCore:System.Windows.Input.RoutedCommand", "PresentationCore:System.Windows.Input.CanExecuteRoutedEventArgs",
                 "PresentationCore:System.Windows.Input.ExecutedRoutedEventArgs",
                 "PresentationFramework:enum System.Windows.MessageBoxResult", "PresentationFramework:enum System.Windows.MessageBoxButton",
-                "PresentationFramework:enum System.Windows.MessageBoxImage", "PresentationFramework:enum System.Windows.WindowState");
+                "PresentationFramework:enum System.Windows.MessageBoxImage", "PresentationFramework:enum System.Windows.WindowState",
+                "PresentationFramework:System.Windows.Data.IValueConverter");
             Wpf.RegisterPackScheme();
             // The drive-to-file command shows a wait cursor while it merges and saves: Cursors.Wait and
             // Mouse.OverrideCursor are added (doing nothing) to the PresentationCore stand-in.
@@ -49,6 +49,34 @@ namespace Commands.Tests
             }
             cursors.CreateType();
             mouse.CreateType();
+            // 079's online manager asks WPF's command manager to requery the commands once a drive has gone on or offline.
+            var commands = module.DefineType("System.Windows.Input.CommandManager", System.Reflection.TypeAttributes.Public);
+            commands.DefineMethod("InvalidateRequerySuggested", System.Reflection.MethodAttributes.Public | System.Reflection.MethodAttributes.Static)
+                .GetILGenerator().Emit(System.Reflection.Emit.OpCodes.Ret);
+            commands.CreateType();
+            // The shell's command manager binds each command it imports: the binding, its handlers and its collection.
+            var handlers = new[] { "Executed", "CanExecute" }.Select(kind =>
+            {
+                var handler = module.DefineType("System.Windows.Input." + kind + "RoutedEventHandler", System.Reflection.TypeAttributes.Public | System.Reflection.TypeAttributes.Sealed, typeof(System.MulticastDelegate));
+                handler.DefineConstructor(System.Reflection.MethodAttributes.Public | System.Reflection.MethodAttributes.RTSpecialName | System.Reflection.MethodAttributes.SpecialName, System.Reflection.CallingConventions.Standard,
+                    new[] { typeof(object), typeof(System.IntPtr) }).SetImplementationFlags(System.Reflection.MethodImplAttributes.Runtime);
+                handler.DefineMethod("Invoke", System.Reflection.MethodAttributes.Public | System.Reflection.MethodAttributes.Virtual | System.Reflection.MethodAttributes.NewSlot, null,
+                    new[] { typeof(object), module.GetType("System.Windows.Input." + kind + "RoutedEventArgs") }).SetImplementationFlags(System.Reflection.MethodImplAttributes.Runtime);
+                return handler.CreateType();
+            }).ToArray();
+            var binding = module.DefineType("System.Windows.Input.CommandBinding", System.Reflection.TypeAttributes.Public);
+            binding.DefineDefaultConstructor(System.Reflection.MethodAttributes.Public);
+            var bind = binding.DefineConstructor(System.Reflection.MethodAttributes.Public, System.Reflection.CallingConventions.Standard,
+                new[] { typeof(System.Windows.Input.ICommand), handlers[0], handlers[1] }).GetILGenerator();
+            bind.Emit(System.Reflection.Emit.OpCodes.Ldarg_0);
+            bind.Emit(System.Reflection.Emit.OpCodes.Call, typeof(object).GetConstructor(System.Type.EmptyTypes));
+            bind.Emit(System.Reflection.Emit.OpCodes.Ret);
+            var bindings = module.DefineType("System.Windows.Input.CommandBindingCollection", System.Reflection.TypeAttributes.Public);
+            bindings.DefineDefaultConstructor(System.Reflection.MethodAttributes.Public);
+            var add = bindings.DefineMethod("Add", System.Reflection.MethodAttributes.Public, typeof(int), new[] { binding.CreateType() }).GetILGenerator();
+            add.Emit(System.Reflection.Emit.OpCodes.Ldc_I4_0);
+            add.Emit(System.Reflection.Emit.OpCodes.Ret);
+            bindings.CreateType();
             // The advanced transfer dialog reads the Shift key as it lists the drives: no key is down.
             var keyboard = module.DefineType("System.Windows.Input.Keyboard", System.Reflection.TypeAttributes.Public);
             var isKeyDown = keyboard.DefineMethod("IsKeyDown", System.Reflection.MethodAttributes.Public | System.Reflection.MethodAttributes.Static,
