@@ -36,6 +36,8 @@ namespace FenveZa.Services.TransferManager.UI.Strings
         internal static string DeployUserProgramCommandTooltip => ResourceManager.GetString("DeployUserProgramCommandTooltip", Culture);
         internal static string DeployUserProgramFailed => ResourceManager.GetString("DeployUserProgramFailed", Culture);
         internal static string DeployFPGACommandTooltip => ResourceManager.GetString("DeployFPGACommandTooltip", Culture);
+        internal static string DeployWebpagesCommandText => ResourceManager.GetString("DeployWebpagesCommandText", Culture);
+        internal static string DeployWebpagesCommandTooltip => ResourceManager.GetString("DeployWebpagesCommandTooltip", Culture);
         internal static string DeployFPGAConfirmMessage => ResourceManager.GetString("DeployFPGAConfirmMessage", Culture);
         internal static string DisabledReason_DriveActive => ResourceManager.GetString("DisabledReason_DriveActive", Culture);
         internal static string DisabledReason_DriveDerivativeMismatch => ResourceManager.GetString("DisabledReason_DriveDerivativeMismatch", Culture);
