@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
@@ -406,7 +407,8 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
 
         /// <summary>
         /// The tool window of that identifier; for a panel's InternalName, the panel's window is added (not yet loaded)
-        /// the first time it is asked for.
+        /// the first time it is asked for, and takes the panel's title and content as they change (017's custom-view
+        /// panel and 018's drive setup panel set theirs after their window is made, then ask to open).
         /// </summary>
         private ToolWindow ToolWindowFor(string toolWindowIdentifier)
         {
@@ -423,7 +425,25 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
 
             toolWindow = new ToolWindow { Header = panel.Title, Location = panel.DefaultDockLocation, Panel = panel };
             _toolWindows.Add(toolWindowIdentifier, toolWindow);
+            if (panel is INotifyPropertyChanged notifying)
+            {
+                notifying.PropertyChanged += (s, e) => Refresh(toolWindow);
+            }
             return toolWindow;
+        }
+
+        /// <summary>
+        /// The panel's title and content as they are now; a window already shown takes its content as well (one not yet
+        /// shown takes it when it is loaded).
+        /// </summary>
+        private static void Refresh(ToolWindow toolWindow)
+        {
+            toolWindow.Header = toolWindow.Panel.Title;
+            if (toolWindow.Tab != null)
+            {
+                toolWindow.Content = toolWindow.Panel.Content;
+                RefreshTab(toolWindow);
+            }
         }
 
         /// <summary>
@@ -461,6 +481,13 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
             {
                 tab.Focus();
             }
+        }
+
+        private static void RefreshTab(ToolWindow toolWindow)
+        {
+            var tab = (TabItem)toolWindow.Tab;
+            tab.Header = toolWindow.Header;
+            tab.Content = toolWindow.Content;
         }
 
         private static void Hide(ToolWindow toolWindow)
