@@ -30,7 +30,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
 
         public ViewStartup StartupOption => ViewStartup.OnDemand;
 
-        public bool AllowMultipleOpen => true;
+        public bool AllowMultipleOpen => false;
 
         public string ProviderName => "MEFViewProvider";
 
