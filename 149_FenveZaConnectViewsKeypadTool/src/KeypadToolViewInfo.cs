@@ -7,13 +7,15 @@ using FenveZa.Connect.Views.KeypadTool.Strings;
 using FenveZa.Devices;
 using FenveZa.Services.Devices;
 using FenveZa.Services.UI.Views;
+using FenveZa.Virgo.ProjectActivity.Constants;
 using FenveZa.Virgo.ProjectActivity.UI;
 
 namespace FenveZa.Connect.Views.KeypadTool
 {
     /// <summary>
     /// Opens the keypad tool for a drive, under the name the maintenance tool (069), the homepage groupings (086) and the
-    /// homepages (095) ask for; available wherever they pass a drive (069 checks it with a plain context).
+    /// homepages (095) ask for; available wherever they pass a drive (069 checks it with a plain context), but not in the
+    /// project tree, which lists the tool among the drive's tools and runs a drive's first command on a double-click.
     /// </summary>
     [ExportCommand(new[] { "Project" })]
     internal sealed class OpenKeypadToolCommand : Command
@@ -40,7 +42,8 @@ namespace FenveZa.Connect.Views.KeypadTool
 
         protected override bool OnIsAvailable(CommandContext commandContext)
         {
-            return commandContext?.Parameter is IDevice device && new KeypadToolViewInfo().IsViewApplicableForDevice(device);
+            return commandContext?.Parameter is IDevice device && commandContext.Context != ProjectIds.ProjectTreeCommandContext
+                && new KeypadToolViewInfo().IsViewApplicableForDevice(device);
         }
     }
 

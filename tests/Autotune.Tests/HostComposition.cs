@@ -88,8 +88,9 @@ namespace Autotune.Tests
 
         /// <summary>
         /// Whether Mono loads the type's part, and makes it when the shell makes all of its kind together, where one
-        /// part that fails stops the rest: the commands (009's command manager) and the extensions' view descriptors,
-        /// which 017's view provider reads.
+        /// part that fails stops the rest: the commands (009's command manager, which also asks every command at once
+        /// whether it is available, as the project tree does) and the extensions' view descriptors, which 017's view
+        /// provider reads.
         /// </summary>
         private static bool Loads(Type type)
         {
@@ -102,6 +103,7 @@ namespace Autotune.Tests
                 {
                     object part = Activator.CreateInstance(type, true);
                     foreach (var property in type.GetInterface(contract)?.GetProperties() ?? new PropertyInfo[0]) property.GetValue(part);
+                    (part as Command)?.IsAvailable(new CommandContext(null, null));
                 }
                 return true;
             }

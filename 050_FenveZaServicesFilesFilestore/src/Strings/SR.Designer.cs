@@ -210,6 +210,24 @@ namespace FenveZa.Services.Files.Filestore.Strings {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to New Parameter File.
+        /// </summary>
+        internal static string NewParameterFileCommandTitle {
+            get {
+                return ResourceManager.GetString("NewParameterFileCommandTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The parameter file could not be saved: {0}.
+        /// </summary>
+        internal static string NewParameterFileSaveFailedMessage {
+            get {
+                return ResourceManager.GetString("NewParameterFileSaveFailedMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Open Containing Folder.
         /// </summary>
         internal static string OpenContainingFolderCommandTitle {

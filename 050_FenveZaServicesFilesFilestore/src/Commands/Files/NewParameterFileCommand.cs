@@ -10,6 +10,7 @@ using FenveZa.Parameters;
 using FenveZa.Service.Files.Filestore.Commands;
 using FenveZa.Services.Devices;
 using FenveZa.Services.Devices.Parameters;
+using FenveZa.Services.Files.Filestore.Strings;
 using FenveZa.Services.UI.Views;
 using FenveZa.Transfers;
 
@@ -35,9 +36,15 @@ namespace FenveZa.Services.Files.Filestore.Commands.Files
         private IViewManager _viewManager;
 
         public NewParameterFileCommand()
-            : base("New Parameter File", "Features.Filestore.NewParameterFile", typeof(FileStoreBaseCommand))
+            : base(SR.NewParameterFileCommandTitle, "Features.Filestore.NewParameterFile", typeof(FileStoreBaseCommand))
         {
         }
+
+        /// <summary>
+        /// After the drive's dashboard (5), which a drive's double-click in the project tree runs, beside loading a file's
+        /// values into the drive (51).
+        /// </summary>
+        public override int SortIndex => 50;
 
         protected override bool OnIsAvailable(CommandContext commandContext) => Store(Device(commandContext.Parameter)) != null;
 
@@ -61,7 +68,7 @@ namespace FenveZa.Services.Files.Filestore.Commands.Files
 
             if (_parameterFileService.CreateParameterFileFromDevice(device).SaveAs(path) != ParameterFileStatus.Ok)
             {
-                MessageDialog.Error("The parameter file could not be saved: " + path);
+                MessageDialog.Error(string.Format(SR.NewParameterFileSaveFailedMessage, path));
                 return;
             }
 
