@@ -140,9 +140,9 @@ namespace Commands.Tests
             typeof(IActivity).Assembly.GetType("FenveZa.ActivityShell.ActivityManager", true),
         };
 
-        private static async Task<(CompositionContainer, StandInTransfers, IDeviceManager)> ComposeProject(StandInDrive drive)
+        private static async Task<(CompositionContainer, StandInTransfers, IDeviceManager)> ComposeProject(StandInDrive drive, params Type[] parts)
         {
-            var composed = await Compose(drive, Project);
+            var composed = await Compose(drive, Project.Concat(parts).ToArray());
             var mainFrame = new Mock<IActivitySwitchCommandFactory>();
             mainFrame.Setup(f => f.CreateActivitySwitchCommand(It.IsAny<IActivity>()))
                 .Returns((IActivity activity) => new Mock<FenveZa.ActivityShell.Commands.Command>(activity.Title, activity.ActivityId, typeof(IActivity)).Object);
@@ -186,14 +186,15 @@ namespace Commands.Tests
         }
 
         // File-to-drive (059's command and 058's job): with the project drive offline the connected drive finder makes
-        // the drive from the link, with it online the project drive is used; either way the job's temporary device is
-        // made from the link, the transfer ends and the file's value is read back from the stand-in.
+        // the drive from the link, with it online (gone online with 079's online command) the project drive is used;
+        // either way the job's temporary device is made from the link, the transfer ends and the file's value is read
+        // back from the stand-in.
         [Fact]
         public async Task FileToDrive_ProjectDriveOnlineAndOffline_EndsTransferred_ValuesOnTheDrive()
         {
             using (var sd200 = StartAs(5, 2))
             {
-                var (container, transfers, devices) = await Compose(sd200, typeof(TransferFileToPhysicalDriveCommand), typeof(FenveZa.Services.Parameters.ParameterFileService), typeof(ConnectedDriveFinder), typeof(CommsAddressDescriber));
+                var (container, transfers, devices) = await ComposeProject(sd200, typeof(TransferFileToPhysicalDriveCommand), typeof(FenveZa.Services.Parameters.ParameterFileService));
                 var opener = new Mock<ITransferFileOpener>();
                 container.ComposeExportedValue(opener.Object);
                 container.ComposeExportedValue(Mock.Of<IFilestorePathHelper>());
@@ -201,7 +202,7 @@ namespace Commands.Tests
                 foreach (bool online in new[] { false, true })
                 {
                     var drive = ProjectDrive(devices, transfers);
-                    if (online) drive.OpenValueProvider(transfers.Link());
+                    if (online) Assert.True(GoOnline(container, drive).Item1.Success);
                     string path = Path.GetTempFileName();
                     var file = new ParameterFile();
                     file.Create(path);

@@ -47,9 +47,9 @@ namespace Commands.Tests
             _comms = new CompositionContainer(new AssemblyCatalog(typeof(ConnectionManager).Assembly)).GetExportedValue<ISyncCommsTasks>();
             var connections = new Mock<IConnectionManager>();
             connections.Setup(c => c.GetConnection(It.IsAny<ConnectionSettings>(), It.IsAny<InitialConnectionState>(), It.IsAny<ConnectionOptions>()))
-                .Returns(() => Link());
+                .Returns((ConnectionSettings settings, InitialConnectionState state, ConnectionOptions options) => Link(settings));
             connections.Setup(c => c.GetConnection(It.IsAny<ConnectionSettings>(), It.IsAny<InitialConnectionState>()))
-                .Returns(() => Link());
+                .Returns((ConnectionSettings settings, InitialConnectionState state) => Link(settings));
             container.ComposeExportedValue(connections.Object);
             container.ComposeExportedValue<ISimpleTransferDialog>(this);
         }
@@ -72,35 +72,39 @@ namespace Commands.Tests
             return drive;
         }
 
-        /// <summary>A link to the drive stand-in, as a device online holds one as its value provider.</summary>
-        internal IConnection Link()
+        /// <summary>
+        /// A link to the drive stand-in, as a device online holds one as its value provider; with the settings the connection
+        /// manager is handed (the stand-in's own when none), which it keeps and identifies with, as 041's connection does.
+        /// </summary>
+        internal IConnection Link(ConnectionSettings settings = null)
         {
+            settings = settings ?? Settings;
             var link = new Mock<IConnection> { DefaultValue = DefaultValue.Mock };
-            link.Setup(l => l.Settings).Returns(Settings);
+            link.Setup(l => l.Settings).Returns(settings);
             link.Setup(l => l.IsOnline).Returns(true);
             link.Setup(l => l.State).Returns(true);
             link.Setup(l => l.Status).Returns(ConnectionStatus.Online);
             // The link identifies the drive as the program's does, through 041's node identifier.
             var identifier = (FenveZa.Identification.ICommsNodeIdentification)Activator.CreateInstance(
-                typeof(ConnectionManager).Assembly.GetType("FenveZa.Services.Connections.ConnectionManager.NodeIdentifier", true), new ConnectionSettings(Settings.Address), null);
+                typeof(ConnectionManager).Assembly.GetType("FenveZa.Services.Connections.ConnectionManager.NodeIdentifier", true), settings, null);
             link.Setup(l => l.Identify(It.IsAny<IConnection>())).Returns(() => identifier.Identify());
             link.Setup(l => l.IdentificationStatus).Returns(() => identifier.IdentificationStatus);
             link.Setup(l => l.DeviceIdentification).Returns(() => identifier.DeviceIdentification);
             link.Setup(l => l.FileOperations).Returns((ICommsFileOperations)Activator.CreateInstance(
-                typeof(ConnectionManager).Assembly.GetType("FenveZa.Services.Connections.ConnectionManager.eCMP.ECMPFileOperations", true), Settings));
+                typeof(ConnectionManager).Assembly.GetType("FenveZa.Services.Connections.ConnectionManager.eCMP.ECMPFileOperations", true), settings));
             link.Setup(l => l.RequestValues(It.IsAny<IEnumerable<ParameterNumber>>())).Returns((IEnumerable<ParameterNumber> numbers) =>
             {
                 var requested = numbers.ToList();
                 ThreadPool.QueueUserWorkItem(_ => link.Raise(l => l.ParameterValuesReturn += null,
-                    (IDictionary<ParameterNumber, PValue>)requested.ToDictionary(n => n, n => Read(n))));
+                    (IDictionary<ParameterNumber, PValue>)requested.ToDictionary(n => n, n => Read(settings.Address, n))));
                 return true;
             });
             return link.Object;
         }
 
-        private PValue Read(ParameterNumber number)
+        private PValue Read(CommsAddress address, ParameterNumber number)
         {
-            var reply = _comms.GetRequestResponse(Protocol.EthernetProtocol(), Settings.Address, new ECMPReadRequest(number.Menu, number.Parameter));
+            var reply = _comms.GetRequestResponse(Protocol.EthernetProtocol(), address, new ECMPReadRequest(number.Menu, number.Parameter));
             var value = (reply.response as ECMPReadResponse)?.ParameterValues[0];
             return reply.retVal == T_RESPONSE_STATUS.OK && value.OK ? new PValue(value.Value.INTData) : new PValue(ValueStatus.NotImplemented);
         }

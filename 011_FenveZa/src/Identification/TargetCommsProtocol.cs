@@ -12,8 +12,8 @@ namespace FenveZa.Identification
         eCMP,
         ASCII,
         Option,
-        // The drive's own (not an option module's) comms, as the connected-drive finder (FenveZa.Virgo.Project.Drives) asks for.
-        Onboard = 7,
+        // The drive's own port (not an option module's), as the connected-drive finder (FenveZa.Virgo.Project.Drives) asks for; the link works out its protocol.
+        Onboard = Unknown,
         // The protocol the project overview (FenveZa.Connect.Views.ProjectOverview) forces on its own connection to each drive.
         ServiceNetwork = 8,
         // The keypad tool (FenveZa.Connect.Views.KeypadTool) talks to a keypad behind the drive with it (value chosen).
