@@ -28,7 +28,7 @@ namespace Commands.Tests
     /// The transfers as the program runs them, on Mono, against the drive stand-in. The simple transfer dialog (059's
     /// SimpleTransferDialog) is a WPF window: it stands in here with the dialog's own rules for the job it builds
     /// (CreateParameterJob and CreateUserProgramJob: Upload writes to the device, Download reads it; after a read the
-    /// parameter file is saved), and runs the job through the program's job factory and transfer manager (058). The
+    /// parameter file is saved; CreateWebpagesJob: always a write to the web pages image), and runs the job through the program's job factory and transfer manager (058). The
     /// jobs open their link through the connection manager, whose eCMP connection installs WPF's dispatcher: the link
     /// stands in, carrying the jobs' parameter reads to the drive stand-in through the connection manager's one-shot
     /// exchanges (041's ISyncCommsTasks) and their files (a parameter file written to the drive, a program read from it)
@@ -50,6 +50,7 @@ namespace Commands.Tests
                 .Returns((ConnectionSettings settings, InitialConnectionState state, ConnectionOptions options) => Link(settings));
             connections.Setup(c => c.GetConnection(It.IsAny<ConnectionSettings>(), It.IsAny<InitialConnectionState>()))
                 .Returns((ConnectionSettings settings, InitialConnectionState state) => Link(settings));
+            connections.Setup(c => c.DefaultTimeouts).Returns(new CommunicationsTimeouts());
             container.ComposeExportedValue(connections.Object);
             container.ComposeExportedValue<ISimpleTransferDialog>(this);
         }
@@ -140,6 +141,9 @@ namespace Commands.Tests
             ITransferJob job = null;
             switch (direction)
             {
+                case var _ when type == TransferType.GarsmBin:
+                    job = factory.CreateWriteFileJob(device, path, "/rofs/.image.fsi", new FileTransferOptions());
+                    break;
                 case TransferDirection.Upload:
                     job = factory.CreateWriteFileJob(device, path, program, FileTransferOptions.Default);
                     break;

@@ -1,6 +1,10 @@
 using System;
 using System.ComponentModel.Composition;
 using System.IO;
+using System.Linq;
+using Comms.Tests;
+using FenveZa.Connection;
+using FenveZa.Services.Transfer.TransferManager;
 using FenveZa.Common.Devices;
 using FenveZa.Core.Data;
 using FenveZa.Devices;
@@ -69,6 +73,36 @@ namespace Commands.Tests
 
             file.Setup(f => f.FileTypeHint).Returns(KnownFileTypes.Unknown);
             Assert.False(Shell.Available(transfer, file.Object));
+        }
+
+        // Deploy web pages (069's option dashboard, 096's option homepage name it): offered for an option module, the image
+        // the user picks is written to the module by the transfer dialog's web pages job.
+        [Fact]
+        public void DeployWebpages_WritesThePickedImageToTheOption()
+        {
+            using (var standIn = new DriveFixture())
+            {
+                var container = Shell.Compose(typeof(DeployFPGAFirmwareCommand).Assembly.GetType("FenveZa.Services.TransferManager.UI.Commands.DeployWebpagesCommand", true), typeof(TransferJobFactory), typeof(TransferManager));
+                var transfers = new StandInTransfers(container, standIn.Address);
+                var opener = new Mock<ITransferFileOpener>();
+                container.ComposeExportedValue(opener.Object);
+                var deploy = container.GetExportedValues<FenveZa.ActivityShell.Commands.Command>().Single(c => c.Name == "DeployWebpagesCommand");
+                var option = new Mock<CTItem>().As<IOption>();
+                option.As<IConnectionSettingsProvider>().Setup(o => o.Settings).Returns(transfers.Settings);
+                option.Setup(o => o.OnlineState).Returns(OnlineState.Online);
+                string image = Path.GetTempFileName();
+                File.WriteAllBytes(image, Enumerable.Range(0, 600).Select(i => (byte)i).ToArray());
+                opener.Setup(o => o.GetUserSelectedFile(TransferType.WebpagesImage)).Returns(image);
+
+                Assert.False(Shell.Available(deploy, transfers.Drive().Object));
+                Assert.True(Shell.Available(deploy, option.Object));
+                Shell.Execute(deploy, option.Object);
+
+                Assert.Equal(TransferResult.Success, transfers.Job.Result);
+                Assert.True(standIn.Drive.TryGetFile("/rofs/.image.fsi", out byte[] sent));
+                Assert.Equal(File.ReadAllBytes(image), sent);
+                File.Delete(image);
+            }
         }
 
         [Fact]
