@@ -28,10 +28,10 @@ namespace Commands.Tests
     /// The transfers as the program runs them, on Mono, against the drive stand-in. The simple transfer dialog (059's
     /// SimpleTransferDialog) is a WPF window: it stands in here with the dialog's own rules for the job it builds
     /// (CreateParameterJob and CreateUserProgramJob: Upload writes to the device, Download reads it; after a read the
-    /// parameter file is saved; CreateWebpagesJob: always a write to the web pages image), and runs the job through the program's job factory and transfer manager (058). The
-    /// jobs open their link through the connection manager, whose eCMP connection installs WPF's dispatcher: the link
-    /// stands in, carrying the jobs' parameter reads to the drive stand-in through the connection manager's one-shot
-    /// exchanges (041's ISyncCommsTasks) and their files (a parameter file written to the drive, a program read from it)
+    /// parameter file is saved; CreateWebpagesJob: always a write to the web pages image, whatever the direction), and runs
+    /// the job through the program's job factory and transfer manager (058). The jobs open their link through the
+    /// connection manager, whose eCMP connection installs WPF's dispatcher: the link stands in, carrying the jobs'
+    /// parameter reads to the drive stand-in through the connection manager's one-shot exchanges (041's ISyncCommsTasks) and their files (a parameter file written to the drive, a program read from it)
     /// through 041's own eCMP file operations. (The parameter writer's one-by-one fallback waits on WPF's dispatcher, which
     /// Mono's never runs: a write whose file the drive refuses does not end here.)
     /// </summary>
@@ -139,11 +139,12 @@ namespace Commands.Tests
             var factory = _container.GetExportedValue<ITransferJobFactory>();
             string program = Products.IsOneOf(device.Classifier, 0) && device.IsARMProcessor() ? FenveZa.Common.Files.DeviceFilePaths.UserProgramFileV2 : FenveZa.Common.Files.DeviceFilePaths.UserProgramFile;
             ITransferJob job = null;
-            switch (direction)
+            if (type == TransferType.GarsmBin)
             {
-                case var _ when type == TransferType.GarsmBin:
-                    job = factory.CreateWriteFileJob(device, path, "/rofs/.image.fsi", new FileTransferOptions());
-                    break;
+                job = factory.CreateWriteFileJob(device, path, "/rofs/.image.fsi", new FileTransferOptions());
+            }
+            else switch (direction)
+            {
                 case TransferDirection.Upload:
                     job = factory.CreateWriteFileJob(device, path, program, FileTransferOptions.Default);
                     break;
