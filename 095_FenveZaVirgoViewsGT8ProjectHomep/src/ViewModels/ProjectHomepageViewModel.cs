@@ -230,7 +230,7 @@ namespace FenveZa.Virgo.Views.GT8.ProjectHomepage.ViewModels
     private UIElement GetWorkflowNextArrow()
     {
       var icon = IoC.TryGetInstance<IRibbonImage>();
-      icon.ImageUri    = new Uri("../Images/WorkflowNextArrow.png", UriKind.Relative);
+      icon.ImageUri    = PackUriHelper.CreateAssemblyRelativeUri("Images/WorkflowNextArrow.png");
       icon.ImageWidth  = 14d;
       icon.ImageMargin = new Thickness(1, 0, 1, 0);
       return icon as UIElement;
