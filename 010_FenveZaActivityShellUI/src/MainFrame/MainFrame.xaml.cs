@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using FenveZa.ActivityShell.Application.Activities;
 using FenveZa.ActivityShell.Commands;
 using FenveZa.ActivityShell.UI.Ribbon;
+using FenveZa.ActivityShell.UI.Strings;
 using FenveZa.Core;
 using FenveZa.Core.OEM;
 using FenveZa.Core.UI;
@@ -15,8 +16,10 @@ namespace FenveZa.ActivityShell.UI
 {
     /// <summary>
     /// The main window: a button per activity on the left, the current activity's navigation and
-    /// application content beside them, and the current activity's ribbon tabs on top. It is the
-    /// host's activity switcher.
+    /// application content beside them, and the application (File) menu and the current activity's
+    /// ribbon tabs on top. It is the host's activity switcher, and holds the command manager's
+    /// bindings, so that the shell's routed commands can run from the menus, buttons and input
+    /// gestures under it.
     /// </summary>
     [Export(typeof(IMainFrame))]
     [Export(typeof(IActivitySwitcher))]
@@ -35,6 +38,9 @@ namespace FenveZa.ActivityShell.UI
 
         [Import]
         private IRibbonManager _ribbonManager;
+
+        [Import]
+        private Lazy<ICommandManager> _commandManager;
 
         private IActivity _currentActivity;
         private EventHandler _loaded;
@@ -65,6 +71,9 @@ namespace FenveZa.ActivityShell.UI
         public void Initialise()
         {
             _ribbonManager.Initialise(_ribbon);
+            CommandBindings.AddRange(_commandManager.Value.Bindings);
+            _commandManager.Value.BindingAdded += (s, e) => CommandBindings.Add(e.Binding);
+            _commandManager.Value.BindingRemoved += (s, e) => CommandBindings.Remove(e.Binding);
             foreach (var activity in _activityManager.Activities)
             {
                 var button = new Button { Content = activity.Title, Tag = activity.ActivityId };
@@ -123,6 +132,7 @@ namespace FenveZa.ActivityShell.UI
             _navigationContent.Content = activity.NavigationContent;
             _applicationContent.Content = activity.ApplicationContent;
             ShowRibbonTabs(activity);
+            ShowApplicationMenu();
             activity.TitleChanged += OnActivityTitleChanged;
             (activity as IActivityActivationEvents)?.OnActivation();
             UpdateMainTitle();
@@ -156,6 +166,28 @@ namespace FenveZa.ActivityShell.UI
         private void ShowRibbonTabs(IActivity activity)
         {
             _ribbonManager.AddObjectTabs(activity, true);
+        }
+
+        /// <summary>
+        /// The application menu's New entry with its commands, then its file menu commands, each
+        /// under its menu text; filled again on each activity switch.
+        /// </summary>
+        private void ShowApplicationMenu()
+        {
+            _applicationMenu.Items.Clear();
+            if (_ribbonManager.ApplicationMenu is ApplicationMenu menu)
+            {
+                _applicationMenu.Header = SR.ApplicationMenu_File;
+                var newItem = new MenuItem { Header = SR.ApplicationMenu_New };
+                menu.NewCommands.ToList().ForEach(c => newItem.Items.Add(CreateMenuItem(c)));
+                _applicationMenu.Items.Add(newItem);
+                menu.Commands.ToList().ForEach(c => _applicationMenu.Items.Add(CreateMenuItem(c)));
+            }
+        }
+
+        private static MenuItem CreateMenuItem(Command command)
+        {
+            return new MenuItem { Header = ApplicationMenu.TextOf(command), Command = command };
         }
 
         private void OnActivityTitleChanged(object sender, EventArgs e)

@@ -52,6 +52,24 @@ namespace FenveZa.ActivityShell.UI.Strings {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to _File.
+        /// </summary>
+        internal static string ApplicationMenu_File {
+            get {
+                return ResourceManager.GetString("ApplicationMenu_File", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to _New.
+        /// </summary>
+        internal static string ApplicationMenu_New {
+            get {
+                return ResourceManager.GetString("ApplicationMenu_New", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The database patch cannot be imported: the application data folder is not set..
         /// </summary>
         internal static string Empty_GlobalAppDataFilePath_Warning {
