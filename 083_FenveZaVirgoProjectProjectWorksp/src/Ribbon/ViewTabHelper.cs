@@ -108,6 +108,7 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.Ribbon
                 (SR.WindowTabArrangeGroup);
             IRibbonGroup windowCloseGroup = _ribbonItemFactory.Create<IRibbonGroup>
                 (SR.WindowTabCloseGroup);
+            IRibbonGroup windowLayoutGroup = _ribbonItemFactory.Create<IRibbonGroup>(SR.WindowTabLayoutGroup);
 
             var commands = commandManager.GetAvailableCommands(typeof(IRibbonProjectWindowsTabCommand));
 
@@ -130,12 +131,16 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.Ribbon
                     case ProjectWindowTabGroup.CloseWindow:
                         windowCloseGroup.Add(ribbonButton);
                         break;
+                    case ProjectWindowTabGroup.Workspace:
+                        windowLayoutGroup.Add(ribbonButton);
+                        break;
                 }
             }
 
-            // Both groups are added to the tab even when empty.
+            // The groups are added to the tab even when empty.
             tab.Add(windowArrangeGroup);
             tab.Add(windowCloseGroup);
+            tab.Add(windowLayoutGroup);
         }
     }
 }
