@@ -1,14 +1,17 @@
+using System;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Comms.Tests;
 using FenveZa.ActivityShell.Application.Activities;
 using FenveZa.ActivityShell.Application.Files;
 using FenveZa.ActivityShell.Application.Objects;
 using FenveZa.ActivityShell.Application.Systems;
 using FenveZa.ActivityShell.Commands;
 using FenveZa.Common.CommandLine;
+using FenveZa.CommsServer;
 using FenveZa.Connection;
 using FenveZa.Core;
 using FenveZa.Core.MEF;
@@ -62,11 +65,15 @@ namespace ProjectDrives.Tests
         }
 
         // A project with a drive made as the program makes one (its new-drive settings through the drive factory), its
-        // maximum speed changed and saved, opens again with that drive and value. (Creating and closing a project
-        // cannot run on Mono: the OEM project extension and the offline step call Dispatcher overloads Mono lacks.)
+        // maximum speed changed and saved, opens again with that drive, value and address, and a value read through the
+        // reopened drive's address comes from the drive stand-in. A drive file keeps no TCP port: the stand-in listens on the
+        // default one. (Creating and closing a project cannot run on Mono: the OEM project extension and the offline step
+        // call Dispatcher overloads Mono lacks.)
         [Fact]
-        public async Task ProjectWithNewDrive_ValueChangedAndSaved_OpensWithSameDriveAndValue()
+        public async Task ProjectWithNewDrive_ValueChangedAndSaved_OpensWithSameDriveValueAndAddress()
         {
+            Environment.SetEnvironmentVariable("COMMS_TESTS_DRIVE_PORT", CommsAddress.DefaultTcpPort.ToString());
+            using var standIn = new DriveFixture();
             var container = await Compose();
             if (Directory.Exists(Path.Combine(Root, "Line"))) Directory.Delete(Path.Combine(Root, "Line"), true);
             // As a new project is laid out: its folder with a devices folder, and a project file.
@@ -79,7 +86,7 @@ namespace ProjectDrives.Tests
             var factory = container.GetExportedValue<IProjectFactory>();
             var project = factory.CreateProjectFromFiles(file);
             // An Ethernet drive: its file is written as version 3 (serial drives' as 4).
-            var context = new NewDriveContext("Pump", DeviceSupportProvider.DeviceProvider.GetClassifier(5, 2), null) { ConnectionSettings = new ConnectionSettings(new CommsAddress(System.Net.IPAddress.Parse("127.0.0.1"), 0), 0) };
+            var context = new NewDriveContext("Pump", DeviceSupportProvider.DeviceProvider.GetClassifier(5, 2), null) { ConnectionSettings = new ConnectionSettings(standIn.Address, 0) };
             var drive = container.GetExportedValue<IDriveFactory>().CreateDrive(project, context);
             project.AddDrive(drive);
             var speed = drive.Parameter(1, 6).Value.AsDecimal - 100;
@@ -93,6 +100,10 @@ namespace ProjectDrives.Tests
             var again = Assert.Single(opened.Devices);
             Assert.Equal(new object[] { "Line", classifier, speed }, new object[] { opened.Name, again.Classifier, again.Parameter(1, 6).Value.AsDecimal });
             Assert.Equal(new[] { "Pump", "Pump" }, new[] { again.DisplayName, new DirectoryInfo(((FenveZa.Core.Data.CTItem)again).FilePath).Name });
+            var address = ((IConnectionSettingsProvider)again).Settings.Address;
+            Assert.Equal(standIn.Address, address);
+            Assert.Equal(T_RESPONSE_STATUS.OK, SynchronousCommunications.Read(FenveZa.CommsServer.Protocol.EthernetProtocol(), address, new ECMPReadRequest(DriveFixture.Menu, DriveFixture.Parameter), out var read));
+            Assert.Equal(DriveFixture.Value, read.ParameterValues[0].Value.INTData);
         }
     }
 }

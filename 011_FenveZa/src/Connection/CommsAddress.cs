@@ -78,7 +78,8 @@ namespace FenveZa.Connection
         }
 
         /// <summary>
-        /// An IP address with a TCP port, or a serial node with a COM port (0 for CTNet).
+        /// An IP address with a TCP port, or a serial node with a COM port (0 for CTNet). An IP address
+        /// given a port of 1 or less (a drive file's port, 1 unless written, and 0 for "none") gets the default TCP port.
         /// </summary>
         public CommsAddress(string address, int slot, int port)
         {
@@ -87,7 +88,7 @@ namespace FenveZa.Connection
             {
                 Protocol = Protocol.Ethernet;
                 _primary = System.Net.IPAddress.Parse(address).ToString();
-                _port = port;
+                _port = port > 1 ? port : DefaultTcpPort;
             }
             else
             {
