@@ -6,12 +6,12 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using FenveZa.ActivityShell.Application.Objects;
 using FenveZa.Common.Utils.MVVM.ViewModels;
 using FenveZa.Devices;
 using FenveZa.Services.UI.Views;
 using FenveZa.Services.UI.Workspace;
 using FenveZa.Virgo.Project.ProjectWorkspace.Views;
-using FenveZa.Virgo.ProjectActivity.UI;
 using FenveZa.Virgo.ProjectActivity.Workspace;
 using QuaneniaSoftware.Windows.Controls.Docking;
 
@@ -37,6 +37,9 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
 
         [ImportMany(typeof(IPanel))]
         private IEnumerable<Lazy<IPanel, IWorkspacePanelMetadataView>> _panels;
+
+        [Import]
+        private ISelectionManager _selectionManager;
 #pragma warning restore 649
 
         // Keyed by identifier: a panel's InternalName, which the ribbon's toggles, the properties command and help name.
@@ -323,19 +326,11 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
         }
 
         /// <summary>
-        /// Opens the drive's views that start with it (and, when asked, those it may start with).
+        /// Opens the drive's initial view, the one its tree (079) marks as such (086's InitialViewHelper), if any.
         /// </summary>
         public void OpenInitialViewsForDrive(IDrive drive, bool projectOpening = false, bool includeOptional = false)
         {
-            foreach (var viewInfo in _viewManager.GetViewInfos<IProjectWorkspaceViewInfo>(drive).ToList())
-            {
-                if (viewInfo.StartupOption == ViewStartup.Always
-                    || viewInfo.StartupOption == ViewStartup.InitialView
-                    || (includeOptional && viewInfo.StartupOption == ViewStartup.Optional))
-                {
-                    OpenView(viewInfo, drive);
-                }
-            }
+            OpenView(InitialViewHelper.SeekInitialViewFromDrive(drive), drive);
         }
 
         #endregion
@@ -563,6 +558,8 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
             _activeView = view;
             RaisePropertyChanged(nameof(ActiveView));
             ActiveViewChanged?.Invoke(this, new ViewEventArgs(view));
+            // The selection follows the view brought to the front: a host's (125) is its hosted view's.
+            _selectionManager.Refresh(view as ISelectionProvider ?? (view as IDelegatingSelectionProvider)?.SelectionProvider);
         }
 
         #endregion

@@ -47,7 +47,7 @@ namespace FenveZa.ActivityShell.Application.Objects
 
     /// <summary>
     /// Makes the provider current (unless a ProviderChanging handler cancels) and takes its
-    /// selection.
+    /// selection: its CurrentSelections when it has any, else its CurrentSelection.
     /// </summary>
     public void Refresh(object provider)
     {
@@ -75,7 +75,9 @@ namespace FenveZa.ActivityShell.Application.Objects
         ProviderChanged?.Invoke(this, new SelectionProviderChangedEventArgs(_provider));
       }
 
-      Select(selectionProvider.CurrentSelections ?? new object[0]);
+      var selections = selectionProvider.CurrentSelections;
+      var selection = selectionProvider.CurrentSelection;
+      Select(selections?.Length > 0 ? selections : selection == null ? new object[0] : new[] { selection });
     }
 
     public void RefreshDelegation(IDelegatingSelectionProvider delegator)
