@@ -132,15 +132,13 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.ViewModels
 
             CreateView();
 
-            // Every panel has a tool window under its InternalName; a hidden one is made (initialised) when it is first
-            // shown, unless it asks to be initialised always. IPanel2 panels ask to be shown or hidden themselves.
+            // Every panel has a tool window under its InternalName and is initialised now, before a project opens (018's
+            // hidden monitoring strip follows the projects opened after it is made). IPanel2 panels ask to be shown or hidden
+            // themselves.
             foreach (var panel in _panels.OrderBy(p => p.Metadata.LoadSequence))
             {
                 var toolWindow = ToolWindowFor(panel.Value.InternalName);
-                if (panel.Metadata.AlwaysInitialise)
-                {
-                    Load(toolWindow);
-                }
+                Load(toolWindow);
                 if (panel.Value.DockVisibility != DockVisiblity.Hide)
                 {
                     ActivateToolWindow(panel.Value.InternalName, false);
