@@ -14,8 +14,9 @@ namespace FenveZa.Identification
         Option,
         // The drive's own port (not an option module's), as the connected-drive finder (FenveZa.Virgo.Project.Drives) asks for; the link works out its protocol.
         Onboard = Unknown,
-        // The protocol the project overview (FenveZa.Connect.Views.ProjectOverview) forces on its own connection to each drive.
-        ServiceNetwork = 8,
+        // The drive's own port, as the project overview (FenveZa.Connect.Views.ProjectOverview) asks for on its own connection
+        // to each drive; the link works out its protocol.
+        ServiceNetwork = Unknown,
         // The keypad tool (FenveZa.Connect.Views.KeypadTool) talks to a keypad behind the drive with it (value chosen).
         ModbusRtu = 9
     }
