@@ -28,9 +28,9 @@ namespace FenveZa.Slots
         // motor slots no menu).
         Option = 9,
         Motor = 10,
-        // Names the project overview (FenveZa.Connect.Views.ProjectOverview) uses: a slot built into the drive, an
-        // option slot, no slot, and a module slot (never shown).
-        BuiltIn = Internal,
+        // Names the project overview (FenveZa.Connect.Views.ProjectOverview) uses on the drive side, as its project side
+        // names them: the user slot (always shown), an option slot, no slot, and a module slot (never shown).
+        BuiltIn = User,
         Compatible = Option,
         Empty = Disabled,
         Module = 11,
