@@ -64,7 +64,7 @@ namespace Commands.Tests
             SystemInfo.SetPaths(Data, Data, shipped, Data, Data, Data, Data, Data, new CommandLineArgs(new string[0]));
         }
 
-        private static StandInDrive StartAs(int family, int derivative)
+        internal static StandInDrive StartAs(int family, int derivative)
         {
             var drive = new StandInDrive(DriveFixture.FreePort(), "1234567890", "Drive stand-in") { Family = family, Derivative = derivative };
             drive.Set(DriveFixture.Menu, DriveFixture.WritableParameter, 3);
@@ -81,7 +81,7 @@ namespace Commands.Tests
         }
 
         /// <summary>A project SD200 at the stand-in's address, as the device manager makes one.</summary>
-        private static IDrive ProjectDrive(IDeviceManager devices, StandInTransfers transfers)
+        internal static IDrive ProjectDrive(IDeviceManager devices, StandInTransfers transfers)
         {
             var drive = devices.CreateDrive(devices.GetSupportedDevice(2, 5));
             ((IConnectionSettingsProvider)drive).Settings.Address = transfers.Settings.Address;
@@ -140,7 +140,7 @@ namespace Commands.Tests
             typeof(IActivity).Assembly.GetType("FenveZa.ActivityShell.ActivityManager", true),
         };
 
-        private static async Task<(CompositionContainer, StandInTransfers, IDeviceManager)> ComposeProject(StandInDrive drive, params Type[] parts)
+        internal static async Task<(CompositionContainer, StandInTransfers, IDeviceManager)> ComposeProject(StandInDrive drive, params Type[] parts)
         {
             var composed = await Compose(drive, Project.Concat(parts).ToArray());
             var mainFrame = new Mock<IActivitySwitchCommandFactory>();

@@ -93,6 +93,15 @@ namespace Commands.Tests
             link.Setup(l => l.DeviceIdentification).Returns(() => identifier.DeviceIdentification);
             link.Setup(l => l.FileOperations).Returns((ICommsFileOperations)Activator.CreateInstance(
                 typeof(ConnectionManager).Assembly.GetType("FenveZa.Services.Connections.ConnectionManager.eCMP.ECMPFileOperations", true), settings));
+            // Values as the eCMP connection gives them: read once over 041's one-shot exchanges, monitored by 041's own value
+            // monitor (started, as the connection starts one while it is online).
+            link.Setup(l => l.GetValue(It.IsAny<int>(), It.IsAny<int>())).Returns((int menu, int parameter) => Read(settings.Address, new ParameterNumber(menu, parameter)));
+            link.Setup(l => l.GetMonitor(It.IsAny<object>())).Returns(() =>
+            {
+                var monitor = new FenveZa.Services.Connections.ConnectionManager.eCMP.ECMPValueMonitor(settings);
+                monitor.Start();
+                return monitor;
+            });
             link.Setup(l => l.RequestValues(It.IsAny<IEnumerable<ParameterNumber>>())).Returns((IEnumerable<ParameterNumber> numbers) =>
             {
                 var requested = numbers.ToList();
