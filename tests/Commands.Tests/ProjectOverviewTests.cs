@@ -22,18 +22,18 @@ namespace Commands.Tests
             using (var sd100 = GoingOnlineTests.StartAs(5, 1))
             {
                 var (_, transfers, devices) = await GoingOnlineTests.ComposeProject(sd100, typeof(DriveNameAdjuster));
-                var overview = new DriveOverview(GoingOnlineTests.ProjectDrive(devices, transfers));
+                using (var overview = new DriveOverview(GoingOnlineTests.ProjectDrive(devices, transfers)))
+                {
+                    overview.Initialise();
+                    overview.Refresh();
 
-                overview.Initialise();
-                overview.Refresh();
-
-                var waited = Stopwatch.StartNew();
-                while (!overview.DriveConnection.HasActiveComms && waited.Elapsed < TimeSpan.FromSeconds(30)) Thread.Sleep(100);
-                Assert.True(overview.DriveConnection.HasActiveComms);
-                Assert.True(devices.GetSupportedDevice(1, 5).EqualsIgnoreVersion(overview.ClassifierSegment.ConnectedValue));
-                Assert.NotNull(overview.ClassifierSegment.Mismatch);
-                Assert.Equal(SlotSegmentCategory.Empty, overview.SlotOverview1.SlotSegmentCategory);
-                overview.Dispose();
+                    var waited = Stopwatch.StartNew();
+                    while (!overview.DriveConnection.HasActiveComms && waited.Elapsed < TimeSpan.FromSeconds(30)) Thread.Sleep(100);
+                    Assert.True(overview.DriveConnection.HasActiveComms);
+                    Assert.True(devices.GetSupportedDevice(1, 5).EqualsIgnoreVersion(overview.ClassifierSegment.ConnectedValue));
+                    Assert.NotNull(overview.ClassifierSegment.Mismatch);
+                    Assert.Equal(SlotSegmentCategory.Empty, overview.SlotOverview1.SlotSegmentCategory);
+                }
             }
         }
     }
