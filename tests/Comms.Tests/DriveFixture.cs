@@ -9,7 +9,8 @@ namespace Comms.Tests
 {
     /// <summary>
     /// The drive stand-in on a free loopback port, and the address of it (the port is the setting
-    /// COMMS_TESTS_DRIVE_PORT when given), with an X display for the comms server's notification window.
+    /// COMMS_TESTS_DRIVE_PORT when given, the loopback address COMMS_TESTS_DRIVE_HOST), with an X display for the
+    /// comms server's notification window.
     /// Linked into the other test projects that talk to the stand-in.
     /// </summary>
     public sealed class DriveFixture : IDisposable
@@ -21,11 +22,12 @@ namespace Comms.Tests
             XDisplay.Ensure();
             SlowLink.Timeouts();
             string setting = Environment.GetEnvironmentVariable("COMMS_TESTS_DRIVE_PORT");
-            Drive = new Drive(string.IsNullOrEmpty(setting) ? FreePort() : int.Parse(setting), "1234567890", "Drive stand-in");
+            string host = Environment.GetEnvironmentVariable("COMMS_TESTS_DRIVE_HOST") ?? "127.0.0.1";
+            Drive = new Drive(string.IsNullOrEmpty(setting) ? FreePort() : int.Parse(setting), "1234567890", "Drive stand-in", IPAddress.Parse(host));
             Drive.Set(Menu, Parameter, Value);
             Drive.Set(Menu, WritableParameter, 0);
             Drive.Start();
-            Address = CommsAddress.CreateIPAddress("127.0.0.1", 0, Drive.Port);
+            Address = CommsAddress.CreateIPAddress(host, 0, Drive.Port);
         }
 
         public Drive Drive { get; }

@@ -67,12 +67,14 @@ namespace ProjectDrives.Tests
         // A project with a drive made as the program makes one (its new-drive settings through the drive factory), its
         // maximum speed changed and saved, opens again with that drive, value and address, and a value read through the
         // reopened drive's address comes from the drive stand-in. A drive file keeps no TCP port: the stand-in listens on the
-        // default one. (Creating and closing a project cannot run on Mono: the OEM project extension and the offline step
+        // default one, at a loopback address of its own (FirmwareTransfer.Tests' stand-in may hold 127.0.0.1's at the same
+        // time). (Creating and closing a project cannot run on Mono: the OEM project extension and the offline step
         // call Dispatcher overloads Mono lacks.)
         [Fact]
         public async Task ProjectWithNewDrive_ValueChangedAndSaved_OpensWithSameDriveValueAndAddress()
         {
             Environment.SetEnvironmentVariable("COMMS_TESTS_DRIVE_PORT", CommsAddress.DefaultTcpPort.ToString());
+            Environment.SetEnvironmentVariable("COMMS_TESTS_DRIVE_HOST", "127.0.0.2");
             using var standIn = new DriveFixture();
             var container = await Compose();
             if (Directory.Exists(Path.Combine(Root, "Line"))) Directory.Delete(Path.Combine(Root, "Line"), true);
