@@ -107,14 +107,22 @@ namespace FenveZa.Virgo.Project.ProjectTree.ViewModels
         }
 
         /// <summary>
-        /// An item that forces it, or one without children, runs the first project tree command (by sort order)
-        /// that can run on its data object, e.g. a drive's dashboard; any other item opens or closes.
+        /// An item that forces it, or one without children, runs its own command when it can: the project's overview
+        /// (081's project item forces its double-click for that command), a parameter or macro file's editor (092).
+        /// Otherwise it runs the first project tree command (by sort order) that can run on its data object, e.g. a
+        /// drive's dashboard. Any other item opens or closes.
         /// </summary>
         public void ExecuteDoubleClickedTreeItem(VisualStructure treeItem)
         {
             if (!treeItem.ForceCommandExecuteOnDoubleClick && treeItem.Count > 0)
             {
                 treeItem.IsExpanded = !treeItem.IsExpanded;
+                return;
+            }
+
+            string own = treeItem.DataObject is IProject ? "OpenProjectOverviewCommand" : "Views.ParameterFileEditor.OpenFile";
+            if (RunCommand(_commandManager.Commands[own], treeItem.DataObject))
+            {
                 return;
             }
 

@@ -9,8 +9,9 @@ using FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels;
 namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.Commands
 {
     /// <summary>
-    /// Opens a file object (its parent is the drive) in the parameter file editor. Callers look it up by name
-    /// (the media card manager opens a card's file this way); it is offered in no menu.
+    /// Opens a parameter or macro file object in the parameter file editor, for the drive above it (a media card file's
+    /// parent is the drive, a project tree file's is its store folder). Callers look it up by name (the media card
+    /// manager, and the project tree on a file's double-click); it is offered in no menu.
     /// </summary>
     [ExportCommand]
     internal class OpenFileCommand : Command
@@ -27,13 +28,14 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.Commands
 
         protected override bool OnCanExecute(CommandContext commandContext)
         {
-            return commandContext.Parameter is IFileObject file && file.Parent is IDevice;
+            return commandContext.Parameter is IFileObject file && file.RecursiveParentLookup<IDevice>() != null
+                && (file.FileTypeHint == KnownFileTypes.ParameterFile || file.FileTypeHint == KnownFileTypes.MacroParameterFile);
         }
 
         protected override void OnExecute(CommandContext commandContext)
         {
             var file = commandContext.Parameter as IFileObject;
-            var device = file?.Parent as IDevice;
+            var device = file.RecursiveParentLookup<IDevice>();
             var viewInfo = _viewManager.GetViewInfo<IViewInfo2>(ParFileEditorInfo);
             if (device == null || viewInfo == null)
             {
