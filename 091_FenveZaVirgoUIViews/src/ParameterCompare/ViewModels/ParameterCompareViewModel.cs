@@ -98,6 +98,15 @@ namespace FenveZa.Virgo.UI.Views.ParameterCompare.ViewModels
         }
 
         /// <summary>
+        /// Open for a request only when it compares what this view compares: the same drive and the same sources.
+        /// </summary>
+        public override bool IsOpenFor(object associatedObject, IDictionary<string, object> arguments)
+        {
+            return base.IsOpenFor(associatedObject, arguments) && arguments?.Count == Arguments?.Count
+                && (arguments == null || arguments.All(a => Arguments.TryGetValue(a.Key, out object value) && Equals(value, a.Value)));
+        }
+
+        /// <summary>
         /// Compares the two sources and fills <see cref="Differences"/> and the status text.
         /// </summary>
         internal void Compare()
