@@ -21,7 +21,9 @@ namespace FenveZa.Virgo.Project.BasicFeatures.Commands
 {
     /// <summary>
     /// Saves the menu that a parameter listing view is filtered to as a macro file. The file is
-    /// registered in the drive's macro filestore and opened in the parameter file editor.
+    /// registered in the drive's macro filestore and opened in the parameter file editor. The
+    /// parameter is the listing's view info with its drive and arguments, as the project tree's
+    /// menu nodes give it (a <see cref="ViewInfoContext"/>).
     /// </summary>
     [ExportCommand("Project")]
     internal class SaveFilteredViewToMacroFileCommand : Command, IPartImportsSatisfiedNotification
@@ -47,12 +49,12 @@ namespace FenveZa.Virgo.Project.BasicFeatures.Commands
 
         protected override bool OnIsAvailable(CommandContext commandContext)
         {
-            var viewInfo = commandContext.Parameter as IViewInfo2;
+            var viewInfo = commandContext.Parameter as ViewInfoContext;
             // All four conditions are needed. Listings without a MenuNumber argument, or any other
             // view id, do not offer the command.
             if (viewInfo != null && viewInfo.Arguments != null &&
                 viewInfo.Arguments.ContainsKey("MenuNumber") &&
-                viewInfo.ViewId == "Virgo.UI.Views.Common.ParameterListings")
+                viewInfo.ViewInfo?.ViewId == "Virgo.UI.Views.Common.ParameterListings")
             {
                 return true;
             }
@@ -69,7 +71,7 @@ namespace FenveZa.Virgo.Project.BasicFeatures.Commands
         {
             Logger.Info("Saving filter to macro file");
 
-            var viewInfo = commandContext.Parameter as IViewInfo2;
+            var viewInfo = commandContext.Parameter as ViewInfoContext;
             if (viewInfo == null)
             {
                 Logger.Debug("Command context parameter is not a IDeviceFilterInformation");
