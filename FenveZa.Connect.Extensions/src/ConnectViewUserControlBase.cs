@@ -50,7 +50,7 @@ namespace FenveZa.Connect.Extensions
                 {
                     cached.Dispose();
                 }
-                Parameters = new ParameterList(value?.UnderlyingDevice, ParameterListOptions.CreateCachedParameters);
+                Parameters = new CachedDeviceParameters(value?.UnderlyingDevice);
                 OnDeviceChanged(old, value);
                 OnPropertyChanged(nameof(Device));
             }
@@ -70,6 +70,34 @@ namespace FenveZa.Connect.Extensions
         public ParameterList Parameters { get; private set; } = new ParameterList();
 
         public ParameterList CachedParameters => Parameters;
+
+        /// <summary>
+        /// The view's cached copies of its device's parameters. A guided setup's reset clears the list and builds its
+        /// kernel over it again: cleared, the list lets go of its copies and holds new copies of the device's parameters.
+        /// </summary>
+        private sealed class CachedDeviceParameters : ParameterList
+        {
+            private readonly IDevice _device;
+
+            internal CachedDeviceParameters(IDevice device) : base(device, ParameterListOptions.CreateCachedParameters)
+            {
+                _device = device;
+            }
+
+            protected override void ClearItems()
+            {
+                foreach (var cached in this.OfType<IDisposable>())
+                {
+                    cached.Dispose();
+                }
+
+                base.ClearItems();
+                foreach (var parameter in new ParameterList(_device, ParameterListOptions.CreateCachedParameters))
+                {
+                    Add(parameter);
+                }
+            }
+        }
 
         /// <summary>
         /// The live parameters of the device.

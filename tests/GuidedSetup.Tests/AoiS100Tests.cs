@@ -1,11 +1,16 @@
 using System.Linq;
+using System.Threading.Tasks;
 using FenveZa.Connect.Extensions;
 using FenveZa.Devices.Implementation;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using Moq;
 using Ninject;
+using RENLEZA.Aoi.Coordinators.ApplySetup;
 using RENLEZA.Aoi.Coordinators.S100;
+using RENLEZA.Aoi.Configuration.S100;
+using RENLEZA.Aoi.Models;
+using RENLEZA.Aoi.Repositories;
 using RENLEZA.Aoi.Enums;
 using RENLEZA.Aoi.GuidedSetup;
 using RENLEZA.Aoi.GuidedSetup.S100;
@@ -71,5 +76,34 @@ public class AoiS100Tests
         var restored = Kernel().Get<IControlSetupCoordinator>();
         Assert.Equal(new[] { 3L, 1L }, new[] { restored.SelectedMotorSpeedControlConfiguration, restored.HardwareEnableEnabled });
         Assert.Equal(9m, Configuration());
+    }
+
+    // The S100 view on the sample drive: the welcome page's reset defaults the drive and changes the configuration, on
+    // which the view (S100View.Reset) clears its parameter list and builds the wizard again over it; a value set after
+    // that is saved to the project by the summary page.
+    [Fact]
+    public async Task WelcomeReset_ThenTheWizardWorksOnTheDrivesParametersAgain_AndTheSummarySavesThem()
+    {
+        var view = await SampleDriveView.Open();
+        var bootstrapper = new Bootstrapper();
+        void Open()
+        {
+            bootstrapper.Initialize(view);
+            bootstrapper.Kernel.Get<S100ViewModel>().Initialize(view.CommandManager);
+        }
+        Open();
+        bootstrapper.Kernel.Get<IHeliumConfiguration>().PropertyChanged += (s, e) =>
+        {
+            view.Parameters.Clear();
+            view.Stored.Clear();
+            Open();
+        };
+        bootstrapper.Kernel.Get<IWelcomePageSetupCoordinator>().ResetCommand.Execute(null);
+
+        bootstrapper.Kernel.Get<ICachedParameterRepository>().Parameter("MaxSpeed").Value = new PValue(1200m);
+        var saveToProject = ((CommandFlowItem)bootstrapper.Kernel.Get<IApplySetupCoordinator>().FlowItems[1]).Command;
+        Assert.True(saveToProject.CanExecute(null));
+        saveToProject.Execute(null);
+        Assert.Equal(1200m, view.Drive.Parameter("MaxSpeed").Value.AsDecimal);
     }
 }
