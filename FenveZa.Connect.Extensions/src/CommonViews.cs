@@ -5,7 +5,8 @@ namespace FenveZa.Connect.Extensions
     /// </summary>
     public static class CommonViews
     {
-        public const string Autotune = "view-autotune";
+        // 112's autotune view.
+        public const string Autotune = "Virgo.UI.Views.GT8.Autotune";
 
         public const string MotorAndEncoder = "view-motor-setup";
     }
