@@ -1,10 +1,17 @@
 using System.Linq;
+using System.Threading.Tasks;
+using FenveZa.GuidedSetup.PlcControlledMotion;
 using FenveZa.GuidedSetup.PlcControlledMotion.Configuration;
 using FenveZa.GuidedSetup.PlcControlledMotion.Enums;
 using FenveZa.GuidedSetup.PlcControlledMotion.Ninject;
+using FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels;
 using FenveZa.GuidedSetup.PlcControlledMotion.Services.OptionModulesService;
+using FenveZa.GuidedSetup.Shared.Helpers;
 using FenveZa.GuidedSetup.Shared.PageDescriptor;
 using FenveZa.GuidedSetup.Shared.Services.OptionModuleService;
+using FenveZa.GuidedSetup.Shared.Services.TabNavigationService;
+using FenveZa.Parameters.Values;
+using FenveZa.SDK.Extensions.Controls.GuidedSetup.Repositories;
 using Ninject;
 using Xunit;
 
@@ -46,5 +53,40 @@ public class PlcControlledMotionTests
         _axis.CurrentPlcType = PlcType.Siemens;
         _bootstrapper.LoadConfigurationDependentModules();
         Assert.IsType<OptionModuleServiceSiemens>(_bootstrapper.Kernel.Get<IOptionModuleService>());
+    }
+
+    // The PLC controlled motion view on the sample drive (open loop): its start page offers the control types of the
+    // drive's mode; a PLC chosen there changes the configuration, on which the view (PlcCmView.Reset) clears its
+    // parameter list and builds the setup again over it. The motor page then offers the mode's motor type, and the
+    // summary steps download a value set after that and open the autotune view.
+    [Fact]
+    public async Task OnTheSampleDrive_APlcChoiceResetsTheSetup_WhichThenDownloadsAndOpensTheAutotune()
+    {
+        var view = await SampleDriveView.Open();
+        var bootstrapper = new Bootstrapper();
+        bootstrapper.InitializeAll(view);
+        bootstrapper.Kernel.Get<PlcCmViewModel>().Initialize(view.CommandManager);
+        var axis = bootstrapper.Kernel.Get<IAxisConfiguration>();
+        Assert.Equal(ControlType.FrequencyShaftControl, axis.CurrentControlType);
+        axis.PropertyChanged += (s, e) =>
+        {
+            view.Parameters.Clear();
+            view.Stored.Clear();
+            bootstrapper.InitializeExcConfig(view);
+            bootstrapper.LoadConfigurationDependentModules();
+            bootstrapper.Kernel.Get<PlcCmViewModel>().Initialize(view.CommandManager);
+        };
+        axis.CurrentPlcType = PlcType.Siemens;
+
+        var tabs = bootstrapper.Kernel.Get<ITabNavigationService>();
+        tabs.SetTabVisibility();
+        var motor = (MotorPageViewModel)tabs.TabModels.Single(t => t.TabPageOrder.Identifier == "Motor").ContentViewModel;
+        Assert.Equal(RENLEZA.Motors.MotorType.Asynchronous, motor.ItemsMotorTypes.Single().Item);
+        bootstrapper.Kernel.Get<ICachedParameterRepository>().Parameter("MaxSpeed").Value = new PValue(1200m);
+        var summary = bootstrapper.Kernel.Get<IApplySetupCoordinatorHelper>();
+        summary.DownloadToDrive();
+        Assert.Equal(1200m, view.Drive.Parameter("MaxSpeed").Value.AsDecimal);
+        summary.OpenAutotune();
+        Assert.Equal(new[] { "Virgo.UI.Views.GT8.Autotune" }, view.Opened);
     }
 }
