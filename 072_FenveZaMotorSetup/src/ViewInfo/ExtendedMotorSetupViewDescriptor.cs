@@ -8,6 +8,7 @@ using FenveZa.MotorSetup.ViewModels;
 namespace FenveZa.MotorSetup.ViewInfo
 {
     // ReSharper disable once UnusedMember.Global
+    [ConnectViewExport]
     class ExtendedMotorSetupViewDescriptor : IConnectViewDescriptor
     {
         /// <summary>

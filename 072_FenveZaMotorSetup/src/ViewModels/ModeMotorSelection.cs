@@ -30,15 +30,15 @@ namespace FenveZa.MotorSetup.ViewModels
     }
 
     /// <summary>
-    /// Names of the view arguments the motor page reads (keys chosen: the tree gives none): whether the mode change
+    /// Names of the view arguments the motor page reads (the keys 167's motor page passes): whether the mode change
     /// question is skipped, a motor type to select at start and whether that type is then fixed.
     /// </summary>
     public static class MotorViewArguments
     {
-        public const string DisableModeSelection = "MotorSetup.DisableModeSelection";
+        public const string DisableModeSelection = "MotorSetup.Disable.ModeChangeDialog";
 
-        public const string AutoSelectMotorType = "MotorSetup.AutoSelectMotorType";
+        public const string AutoSelectMotorType = "MotorSetup.AutoSelect.SelectedMotorType";
 
-        public const string FixSelectMotorType = "MotorSetup.FixSelectMotorType";
+        public const string FixSelectMotorType = "MotorSetup.Fix.SelectedMotorType";
     }
 }
