@@ -89,7 +89,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Ninject
             // These services are singletons, so state such as the drive mode change flag is seen
             // by every subscriber, and handlers added to them stay attached as long as the kernel
             // lives.
-            Bind<IDocumentationService>().To<DocumentationService>().InSingletonScope();
+            Bind<IDocumentationService>().To<Services.DocumentationService.DocumentationService>().InSingletonScope();
             Bind<IContextHelpService>().To<ContextHelpService>().InSingletonScope();
             Bind<IDriveModeService>().To<DriveModeService>().InSingletonScope();
             Bind<IDriveResetService>().To<DriveResetService>().InSingletonScope();
