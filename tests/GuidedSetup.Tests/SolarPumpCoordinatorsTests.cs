@@ -1,6 +1,13 @@
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using FenveZa.Connect.Extensions;
 using FenveZa.Devices;
+using FenveZa.GuidedSetup.Shared.Helpers;
+using FenveZa.GuidedSetup.Shared.Services.DocumenationService;
+using FenveZa.GuidedSetup.SolarPump;
+using FenveZa.GuidedSetup.SolarPump.Configuration;
+using FenveZa.SDK.Extensions.Controls.GuidedSetup.Repositories;
 using FenveZa.Parameters;
 using FenveZa.GuidedSetup.SolarPump.Coordinators;
 using FenveZa.GuidedSetup.SolarPump.Enums;
@@ -49,5 +56,33 @@ public class SolarPumpCoordinatorsTests
         Assert.Equal(new[] { 100m, 100m }, _drive.Values("DryWellThresholdNoFlow", "DryWellThresholdMaxFlow"));
         // Both detection choices are stored as off for the device.
         Assert.Equal(new[] { "0", "0" }, _drive.Settings.Values);
+    }
+
+    // The solar pump view on the sample drive: opening it applies the solution's custom menu (the drive has no
+    // ControlInputMode); a pump choice changes the configuration, on which the view (SolarPump.Reset) clears its
+    // parameter list and builds the setup again over it. The summary's steps then open the autotune view and the solar
+    // pump's documents folder.
+    [Fact]
+    public async Task OnTheSampleDrive_APumpChoiceResetsTheSetup_WhoseSummaryOpensTheAutotuneAndTheDocuments()
+    {
+        var view = await SampleDriveView.Open();
+        var bootstrapper = new Bootstrapper();
+        bootstrapper.Initialize(view);
+        typeof(SolarPump).GetMethod("ApplyCustomMenu", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { view.Device });
+        bootstrapper.Kernel.Get<SolarPumpViewModel>().Initialize(view.CommandManager);
+        bootstrapper.Kernel.Get<ISolarPumpConfiguration>().PropertyChanged += (s, e) =>
+        {
+            view.Parameters.Clear();
+            view.Stored.Clear();
+            bootstrapper.Initialize(view);
+            bootstrapper.Kernel.Get<SolarPumpViewModel>().Initialize(view.CommandManager);
+        };
+        bootstrapper.Kernel.Get<ISolarPumpConfiguration>().CurrentSolarPumpControlType = SolarPumpControlType.CascadeLeader;
+        Assert.NotNull(bootstrapper.Kernel.Get<ICachedParameterRepository>().Parameter("MaxSpeed"));
+
+        bootstrapper.Kernel.Get<IApplySetupCoordinatorHelper>().OpenAutotune();
+        Assert.Equal(new[] { "Virgo.UI.Views.GT8.Autotune" }, view.Opened);
+        Assert.False(bootstrapper.Kernel.Get<IDocumentationService>().TryLoadPath(out var missing));
+        Assert.EndsWith(System.IO.Path.Combine("FenveZa", "Solar Pump Solution"), missing);
     }
 }

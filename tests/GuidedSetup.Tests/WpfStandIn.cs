@@ -22,6 +22,10 @@ internal static class WpfStandIn
         il.Emit(OpCodes.Call, module.GetType("System.Windows.Media.ImageSource").GetConstructor(Type.EmptyTypes));
         il.Emit(OpCodes.Ret);
         image.CreateType();
+        var styleConnector = Wpf.Module("PresentationFramework").DefineType("System.Windows.Markup.IStyleConnector", TypeAttributes.Public | TypeAttributes.Interface | TypeAttributes.Abstract);
+        styleConnector.DefineMethod("Connect", MethodAttributes.Public | MethodAttributes.Abstract | MethodAttributes.Virtual | MethodAttributes.NewSlot | MethodAttributes.HideBySig,
+            null, new[] { typeof(int), typeof(object) });
+        styleConnector.CreateType();
         Wpf.RegisterPackScheme();
     }
 }
