@@ -7,13 +7,13 @@ namespace RENLEZA.Aoi.GuidedSetup.S100
     using FenveZa.Devices;
 
     /// <summary>
-    /// Offers the S100 guided setup in the host's view list, as the F600 and H300 descriptors offer theirs. The
-    /// identifier is chosen (the tree gives none); the device is 011's Commander S100 product.
+    /// Offers the S100 guided setup in the host's view list, as the F600 and H300 descriptors offer theirs, under the
+    /// identifier and for the products (513-515) that 095's Helium homepage asks its guided setup for.
     /// </summary>
     [ConnectViewExport]
     public class S100Descriptor : IConnectViewDescriptor
     {
-        public string Identifier => "BC278990-DDB4-48C3-9A75-CCDE936FFB5D";
+        public string Identifier => "EFDD6CC6-D12A-41B9-AAD6-97CACBA172B9";
 
         public string Title => "Guided Setup";
 
@@ -27,7 +27,7 @@ namespace RENLEZA.Aoi.GuidedSetup.S100
 
         public int CategoryIndex => 10000;
 
-        public int[] SupportedDevices => new[] { Products.CommanderS100 };
+        public int[] SupportedDevices => new[] { Products.CommanderS100, Products.CommanderS100Laundry, Products.CommanderS100LFsw };
 
         /// <summary>
         /// No mode restriction: the S100 pages ask nothing of the drive mode.
