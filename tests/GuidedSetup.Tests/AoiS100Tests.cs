@@ -78,6 +78,15 @@ public class AoiS100Tests
         Assert.Equal(9m, Configuration());
     }
 
+    [Fact]
+    public void SpeedLimits_AreAskedUnlessEveryPresetGivesTheReference()
+    {
+        var speed = _kernel.Get<ISpeedSetupCoordinator>();
+        Assert.True(speed.SpeedLimitConfigurationApplicable);
+        _drive.Parameter("ReferenceConfiguration").Value = 4;
+        Assert.False(speed.SpeedLimitConfigurationApplicable);
+    }
+
     // The S100 view on the sample drive: the welcome page's reset defaults the drive and changes the configuration, on
     // which the view (S100View.Reset) clears its parameter list and builds the wizard again over it; a value set after
     // that is saved to the project by the summary page.

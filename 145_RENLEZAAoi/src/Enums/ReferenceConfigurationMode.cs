@@ -1,11 +1,11 @@
 namespace RENLEZA.Aoi.Enums
 {
     /// <summary>
-    /// The S100 reference configuration read as a mode: Speed is the plain speed reference, for which the speed page
-    /// asks no speed limits (number chosen: the tree gives none; no ReferenceConfigurationValues member has it).
+    /// The S100 reference configuration read as a mode: Speed is the all-presets configuration (4, as the control page
+    /// takes every preset selector for it), for which the speed page asks no speed limits, as 032's copy of the page.
     /// </summary>
     public enum ReferenceConfigurationMode
     {
-        Speed = 0
+        Speed = 4
     }
 }
