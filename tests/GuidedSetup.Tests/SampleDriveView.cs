@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using FenveZa.Connect.Extensions;
 using FenveZa.Devices;
@@ -11,7 +10,7 @@ using ParameterViews.Tests;
 // settings, and the views it asks the host to open.
 internal sealed class SampleDriveView : ConnectViewBase, FenveZa.GuidedSetup.Shared.GuidedSetup.IConnectView, RENLEZA.Aoi.GuidedSetup.IConnectView
 {
-    internal readonly Dictionary<string, object> Stored = new Dictionary<string, object>();
+    internal readonly Dictionary<string, string> Stored = new Dictionary<string, string>();
     internal readonly List<string> Opened = new List<string>();
     internal IDevice Drive => UnderlyingDevice;
 
@@ -27,16 +26,12 @@ internal sealed class SampleDriveView : ConnectViewBase, FenveZa.GuidedSetup.Sha
         device.Setup(d => d.UnderlyingDevice).Returns(drive);
         device.Setup(d => d.Classifier).Returns(drive.Classifier);
         device.Setup(d => d.Mode).Returns(() => drive.Mode);
-        device.Setup(d => d.Modes).Returns(drive.Modes);
         device.Setup(d => d.IsOnline).Returns(true);
-        device.Setup(d => d.Parameter(It.IsAny<string>())).Returns<string>(drive.Parameter);
         var settings = new Mock<ISettingsProvider>();
         settings.Setup(s => s.ReadSetting(It.IsAny<string>(), It.IsAny<string>(), SettingContext.Device))
-            .Returns((string n, string v, SettingContext c) => Stored.TryGetValue(n, out var stored) ? (string)stored : v);
+            .Returns((string n, string v, SettingContext c) => Stored.TryGetValue(n, out var stored) ? stored : v);
         settings.Setup(s => s.WriteSetting(It.IsAny<string>(), It.IsAny<string>(), SettingContext.Device))
             .Callback((string n, string v, SettingContext c) => Stored[n] = v).Returns(true);
-        settings.Setup(s => s.GetSettings(It.IsAny<string>(), SettingContext.Device)).Returns(() => Stored.ToDictionary(s => s.Key, s => s.Value));
-        settings.Setup(s => s.ClearSettings(It.IsAny<string>(), SettingContext.Device)).Callback(Stored.Clear);
         Settings = settings.Object;
         CommandManager = new Mock<IConnectCommandManager>().Object;
         UnderlyingDevice = drive;

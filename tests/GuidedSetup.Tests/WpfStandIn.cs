@@ -5,8 +5,9 @@ using System.Runtime.CompilerServices;
 using ConnectExtensions.Tests;
 
 // Mono has no WPF: the connect device's Image is an ImageSource, and the PLC setup's kernel scans its assembly, whose
-// option module view models colour by Brush. Installed when the test assembly loads, before any test loads such a type.
-// The setups' pages and summary steps load their images as BitmapImages of pack URIs (loading nothing here).
+// option module view models colour by Brush. The setups' views are user controls (the tests' view is their view base)
+// whose pages load images as BitmapImages of pack URIs (loading nothing here), and the solar pump's view connects its
+// styles' events. Installed when the test assembly loads, before any test loads such a type.
 internal static class WpfStandIn
 {
     [ModuleInitializer]
@@ -16,7 +17,6 @@ internal static class WpfStandIn
             "PresentationFramework:System.Windows.Thickness", "PresentationFramework:System.Windows.Controls.UserControl");
         var module = Wpf.Module("PresentationCore");
         var image = module.DefineType("System.Windows.Media.Imaging.BitmapImage", TypeAttributes.Public, module.GetType("System.Windows.Media.ImageSource"));
-        image.DefineDefaultConstructor(MethodAttributes.Public);
         var il = image.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, new[] { typeof(Uri) }).GetILGenerator();
         il.Emit(OpCodes.Ldarg_0);
         il.Emit(OpCodes.Call, module.GetType("System.Windows.Media.ImageSource").GetConstructor(Type.EmptyTypes));
