@@ -8,6 +8,7 @@ namespace FenveZa.Connect.Extensions
         // 112's autotune view.
         public const string Autotune = "Virgo.UI.Views.GT8.Autotune";
 
-        public const string MotorAndEncoder = "view-motor-setup";
+        // 071's motor and feedback setup view (its motor part is 072's motor setup, which reads the motor page's arguments).
+        public const string MotorAndEncoder = "HELIUM_FenveZa.MotorAndFeedbackSetup.Views.MotorAndFeedbackSetupView";
     }
 }

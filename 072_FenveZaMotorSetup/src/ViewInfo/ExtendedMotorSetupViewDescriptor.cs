@@ -8,7 +8,6 @@ using FenveZa.MotorSetup.ViewModels;
 namespace FenveZa.MotorSetup.ViewInfo
 {
     // ReSharper disable once UnusedMember.Global
-    [ConnectViewExport]
     class ExtendedMotorSetupViewDescriptor : IConnectViewDescriptor
     {
         /// <summary>
