@@ -46,10 +46,7 @@ namespace FenveZa.Connect.Extensions
                 var old = _device;
                 _device = value;
                 // The old device's cached copies stop listening to its parameters.
-                foreach (var cached in Parameters.OfType<IDisposable>())
-                {
-                    cached.Dispose();
-                }
+                Release(Parameters);
                 Parameters = new CachedDeviceParameters(value?.UnderlyingDevice);
                 OnDeviceChanged(old, value);
                 OnPropertyChanged(nameof(Device));
@@ -72,6 +69,17 @@ namespace FenveZa.Connect.Extensions
         public ParameterList CachedParameters => Parameters;
 
         /// <summary>
+        /// Lets the list's cached copies stop listening to their device's parameters.
+        /// </summary>
+        private static void Release(ParameterList parameters)
+        {
+            foreach (var cached in parameters.OfType<IDisposable>())
+            {
+                cached.Dispose();
+            }
+        }
+
+        /// <summary>
         /// The view's cached copies of its device's parameters. A guided setup's reset clears the list and builds its
         /// kernel over it again: cleared, the list lets go of its copies and holds new copies of the device's parameters.
         /// </summary>
@@ -86,11 +94,7 @@ namespace FenveZa.Connect.Extensions
 
             protected override void ClearItems()
             {
-                foreach (var cached in this.OfType<IDisposable>())
-                {
-                    cached.Dispose();
-                }
-
+                Release(this);
                 base.ClearItems();
                 foreach (var parameter in new ParameterList(_device, ParameterListOptions.CreateCachedParameters))
                 {
