@@ -56,11 +56,11 @@ namespace DeviceServices.Tests
             var manager = await Compose();
 
             Assert.True(manager.IsInitialised);
-            Assert.Equal(6, manager.SupportedDevices.Count());
-            Assert.Equal(new[] { "5.1.1010000", "5.2.1010000" }, manager.SupportedDrives.Select(c => $"{c.Family.Value}.{c.Product.Value}.{c.Version.Value}").OrderBy(s => s));
+            Assert.Equal(10, manager.SupportedDevices.Count());
+            Assert.Equal(new[] { "0.1.41000000", "0.10.41000000", "0.23.41000000", "2.1.1000000", "5.1.1010000", "5.2.1010000" }, manager.SupportedDrives.Select(c => $"{c.Family.Value}.{c.Product.Value}.{c.Version.Value}").OrderBy(s => s));
             Assert.Equal(502, manager.SupportedOptions.Single().Product.Value);
             Assert.Equal(1010000, manager.GetSupportedDevice(2, 5).Version.Value);
-            Assert.Equal(new[] { "Sample drives:1,2" }, manager.GroupedDrives.Select(g => $"{g.Key.Name}:{string.Join(",", g.Value.Select(c => c.Product.Value).OrderBy(p => p))}"));
+            Assert.Equal(new[] { "Sample drives:1,2", "Sample GT8 drives:1,10,23", "Sample Helium drives:1" }, manager.GroupedDrives.Select(g => $"{g.Key.Name}:{string.Join(",", g.Value.Select(c => c.Product.Value).OrderBy(p => p))}").OrderBy(s => s));
             Assert.True(manager.IsClassifierSupportedByOEM(new Classifier(DeviceType.Drive, 5, 1, 1000000)));
             Assert.False(manager.IsLatestVersion(new Classifier(DeviceType.Drive, 5, 1, 1000000)));
         }

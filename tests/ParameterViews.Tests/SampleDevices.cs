@@ -10,8 +10,9 @@ using Xunit;
 namespace ParameterViews.Tests
 {
     // DeviceSupportProvider is static: built once, as the program builds it, over a folder holding the sample
-    // device-data plug-in (drive family 5: 1 = SD100, 2 = SD200; the SafetyIO option module) and, where the test
-    // assembly has them beside it, the safety plug-ins.
+    // device-data plug-in (drive family 5: 1 = SD100, 2 = SD200; GT8, family 0: 1 = M700, 10 = H300, 23 = F600;
+    // Helium, family 2: 1 = S100; the SafetyIO option module) and, where the test assembly has them beside it, the
+    // safety, GT8 and Helium device-support plug-ins.
     internal static class SampleDevices
     {
         private static readonly string Folder = Path.Combine(Path.GetTempPath(), Assembly.GetExecutingAssembly().GetName().Name);
@@ -19,7 +20,7 @@ namespace ParameterViews.Tests
         private static readonly Lazy<Task<bool>> Build = new Lazy<Task<bool>>(() =>
         {
             var folder = Directory.CreateDirectory(Path.Combine(Folder, "DeviceSupport")).FullName;
-            foreach (var dll in new[] { "FenveZa.DeviceSupport.SampleDevices.dll", "FenveZa.DeviceSupport.Safety.dll" })
+            foreach (var dll in new[] { "FenveZa.DeviceSupport.SampleDevices.dll", "FenveZa.DeviceSupport.Safety.dll", "FenveZa.DeviceSupport.GT8Plugins.dll", "FenveZa.DeviceSupport.HeliumPlugins.dll" })
             {
                 var built = Path.Combine(Path.GetDirectoryName(new Uri(typeof(SampleDevices).Assembly.CodeBase).LocalPath), dll);
                 if (File.Exists(built)) File.Copy(built, Path.Combine(folder, dll), true);

@@ -1,5 +1,7 @@
 // Drive stand-in program: DriveSimulator <port> [product=family.derivative] [menu.parameter=value ...]
-// (product=5.2 identifies as the sample SD200, 5.1 as the SD100; without it, as family 0, derivative 0).
+// (product=F.P plays that drive of the sample device data, its parameters at their defaults: 5.1 the SD100, 5.2 the SD200,
+// 0.1 the M700, 0.10 the H300, 0.23 the F600, 2.1 the S100; without it, family 0, derivative 0, no data). The
+// menu.parameter=value settings that follow override.
 // Listens on 127.0.0.1:<port> until Enter is pressed (with no input, until stopped).
 namespace DriveSimulator
 {
@@ -22,8 +24,7 @@ namespace DriveSimulator
                     string[] parts = args[i].Split('=', '.');
                     if (parts[0] == "product")
                     {
-                        drive.Family = int.Parse(parts[1], CultureInfo.InvariantCulture);
-                        drive.Derivative = int.Parse(parts[2], CultureInfo.InvariantCulture);
+                        drive.LoadProduct(int.Parse(parts[1], CultureInfo.InvariantCulture), int.Parse(parts[2], CultureInfo.InvariantCulture));
                         continue;
                     }
                     drive.Set(int.Parse(parts[0], CultureInfo.InvariantCulture), int.Parse(parts[1], CultureInfo.InvariantCulture), int.Parse(parts[2], CultureInfo.InvariantCulture));
