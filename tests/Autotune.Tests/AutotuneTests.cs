@@ -17,14 +17,14 @@ using Xunit;
 
 namespace Autotune.Tests
 {
-    // The Autotune tool over the sample drive (SD200, from the sample device-data plug-in).
+    // The Autotune tool over the sample GT8 M700 (from the sample device-data plug-in), offline.
     public class AutotuneTests
     {
         private static async Task<IDevice> Drive()
         {
             Assert.True(await SampleDevices.Built);
             var provider = DeviceSupportProvider.DeviceProvider;
-            return provider.GetDevice(provider.GetClassifier(5, 2));
+            return provider.GetDevice(provider.GetClassifier(0, 1));
         }
 
         [Fact]
@@ -41,7 +41,7 @@ namespace Autotune.Tests
         [Fact]
         public async Task SequencerFlags_AreSetAndClearedAsBitsOfTheInputsParameter()
         {
-            var inputs = (await Drive()).Parameter("ParameterMm00");
+            var inputs = (await Drive()).Parameter("SeqStateMachineInputs");
             inputs.Value = new PValue(0);
             var sequencer = new SequencerStateMachine(inputs);
 
@@ -59,18 +59,18 @@ namespace Autotune.Tests
         public async Task Revert_RestoresTunedParametersToTheirValuesBeforeTheTest()
         {
             var main = new MainViewModel();
-            var maxSpeed = new TunableParameter("MaxSpeed", await Drive());
-            main.ViewParameters.Add(maxSpeed);
-            decimal original = maxSpeed.Value.AsDecimal;
-            maxSpeed.SaveOriginalTunableValue();
-            maxSpeed.Value = new PValue(original - 1);
+            var resistance = new TunableParameter("StatorResistance", await Drive());
+            main.ViewParameters.Add(resistance);
+            decimal original = resistance.Value.AsDecimal;
+            resistance.SaveOriginalTunableValue();
+            resistance.Value = new PValue(original + 1);
 
             var changedData = new ChangedDataViewModel();
             changedData.Initialise(main);
-            Assert.Same(maxSpeed, changedData.ChangedTunableParameters.Single());
+            Assert.Same(resistance, changedData.ChangedTunableParameters.Single());
 
             changedData.RevertCommand.Execute(null);
-            Assert.Equal(original, maxSpeed.Value.AsDecimal);
+            Assert.Equal(original, resistance.Value.AsDecimal);
             Assert.False(changedData.HasChangedTunableParameters);
             Assert.True(changedData.HasReverted);
         }
@@ -78,14 +78,14 @@ namespace Autotune.Tests
         [Fact]
         public async Task RevertibleParameter_KeepsTheFirstOriginalUntilRestored()
         {
-            var mm00 = new RevertibleParameter("ParameterMm00", await Drive());
-            mm00.Value = new PValue(3);
+            var controlWord = new RevertibleParameter("ControlWord", await Drive());
+            controlWord.Value = new PValue(3);
 
-            mm00.SaveOriginalValueAndAmendCurrentValue(5);
-            mm00.SaveOriginalValueAndAmendCurrentValue(7);
-            Assert.Equal(5, mm00.Value.AsInt);
-            mm00.RestoreOriginalValue();
-            Assert.Equal(3, mm00.Value.AsInt);
+            controlWord.SaveOriginalValueAndAmendCurrentValue(5);
+            controlWord.SaveOriginalValueAndAmendCurrentValue(7);
+            Assert.Equal(5, controlWord.Value.AsInt);
+            controlWord.RestoreOriginalValue();
+            Assert.Equal(3, controlWord.Value.AsInt);
         }
     }
 }

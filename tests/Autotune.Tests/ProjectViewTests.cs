@@ -1,6 +1,8 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using FenveZa.Common.Devices;
 using FenveZa.Devices;
 using FenveZa.Devices.Implementation;
@@ -14,7 +16,9 @@ using FenveZa.Virgo.UI.Views.GT8.Autotune.ConfigPage.Options;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.ConfigPage.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.Main.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.PreconditionsPage.ViewModels;
+using FenveZa.Virgo.UI.Views.GT8.TripLogView.ViewModels;
 using Moq;
+using ParameterViews.Tests;
 using Xunit;
 
 namespace Autotune.Tests
@@ -35,6 +39,65 @@ namespace Autotune.Tests
             var drive = Mock.Of<IDevice>(d => d.OnlineState == OnlineState.Online && d.Mode == new Mode("RFC-A", 2));
 
             Assert.True(new DriveViewData(drive).LaunchCommand.CanExecute(tripLog));
+        }
+
+        // The GT8-only views, as the drive's project tree lists them: the setup tools and, under diagnostics, the trip log.
+        // Offline the sample GT8 M700 gets those that work on its settings; online (on the drive stand-in) also the autotune,
+        // the trip log and the I/O, which need the drive. The sample SD200 gets none of them.
+        [Fact]
+        public async Task GT8Views_AreInTheM700sSetupToolsAndDiagnostics_NotInTheSD200s()
+        {
+            ProjectViews();
+            var catalogue = await SampleDevices.Catalogue();
+            string[] Tools(IDevice drive) => new SetupToolsVisualStructure(drive).Children.Concat(new DiagnosticToolsVisualStructure(drive).Children)
+                .Select(c => ((ViewInfoContext)c.DataObject).ViewInfo.ViewId).ToArray();
+            string[] Views(params string[] names) => names.Select(v => "Virgo.UI.Views.GT8." + v).ToArray();
+            var offline = Views("LogicFunction", "Ramps", "MotorisedPot", "SimulatedEncoderOutputSetup", "MotorSetup");
+            var online = Views("Autotune", "TripLogView", "InputOutput");
+
+            var m700 = Tools(SampleDevices.ProjectDrive(catalogue.GetClassifier(0, 1)));
+            Assert.Equal(offline, offline.Intersect(m700));
+            Assert.Empty(online.Intersect(m700));
+            using (var drive = WizardTests.Drive())
+            {
+                Assert.Empty(offline.Concat(online).Except(Tools(drive.Device)));
+            }
+
+            Assert.Empty(Tools(SampleDevices.ProjectDrive(catalogue.GetClassifier(5, 2))).Intersect(offline.Concat(online)));
+        }
+
+        // The trip log on the M700 online: it lists the trips the drive holds (newest first) and clears them on the drive.
+        [Fact]
+        public void TripLog_ListsTheDrivesTrips_AndClearsThem()
+        {
+            using (var drive = WizardTests.Drive())
+            {
+                drive.Set("Trip0", 7);
+                drive.Set("Trip1", 3);
+                var views = ProjectViews();
+                IView opened = null;
+                EventHandler<ViewEventArgs> created = (s, e) => opened = e.View;
+                views.ViewCreated += created;
+                try
+                {
+                    views.CreateView(views.GetViewInfo("Virgo.UI.Views.GT8.TripLogView"), drive.Device, null);
+                }
+                finally
+                {
+                    views.ViewCreated -= created;
+                }
+
+                var tripLog = (TripLogViewModel)opened;
+                tripLog.Initialise();
+                var trips = tripLog.Trips.ToArray();
+                Assert.Equal(Enumerable.Range(1, 10), trips.Select(t => t.Number));
+                StandInDrive.Until(() => trips[0].TripParameter.Value.AsInt == 7 && trips[1].TripParameter.Value.AsInt == 3);
+                Assert.Equal(("Trip0SubTrip", "Trip9Time"), (trips[0].SubTripParameter.Name, trips[9].TimeParameter.Name));
+
+                Assert.True(tripLog.ClearTripsCommand.CanExecute(null));
+                tripLog.ClearTripsCommand.Execute(null);
+                Assert.Equal(255, drive["UserTrip"]);
+            }
         }
 
         [Fact]

@@ -11,7 +11,10 @@ using Xunit;
 
 namespace Autotune.Tests
 {
-    /// <summary>The autotune wizard, opened from the program's composition as the shell opens a drive view, on a GT8 drive in the drive stand-in.</summary>
+    /// <summary>
+    /// The autotune wizard, opened from the program's composition as the shell opens a drive view, on the sample M700 online
+    /// on the drive stand-in (open loop, its first mode).
+    /// </summary>
     public class WizardTests
     {
         private static MainViewModel Open(StandInDrive drive)
@@ -24,8 +27,7 @@ namespace Autotune.Tests
 
         private static void Next(MainViewModel view) => view.WizardHeader.NextButton.NavigateCommand.Execute(null);
 
-        internal static StandInDrive Drive() => new StandInDrive((5, 12, "AutoTune", 0), (6, 42, "ControlWord", 0), (6, 43, "ControlWordEnable", 0),
-            (6, 29, "HardwareEnable", 0), (10, 40, "DriveStatus", 1), (10, 20, "Trip0", 0), (6, 30, "SeqStateMachineInputs", 0));
+        internal static StandInDrive Drive() => new StandInDrive();
 
         [Fact]
         public void Wizard_RefusesATrippedDrive_ThenRunsTheTestThroughTheControlWord()
@@ -43,29 +45,28 @@ namespace Autotune.Tests
                 Next(view);
                 var preconditions = Assert.IsType<PreconditionsPageViewModel>(view.CurrentPage);
 
-                drive.Drive.Set(10, 40, 9);
-                drive.Drive.Set(10, 20, 3);
-                drive.Poll();
-                Assert.True(preconditions.TripManager.IsVisible);
+                drive.Set("Trip0", 3);
+                drive.Set("DriveStatus", 9);
+                StandInDrive.Until(() => preconditions.TripManager.IsVisible);
                 Next(view);
                 Assert.Same(preconditions, view.CurrentPage);
 
-                drive.Drive.Set(10, 40, 1);
-                drive.Poll();
+                drive.Set("DriveStatus", 1);
+                StandInDrive.Until(() => !preconditions.TripManager.IsVisible);
                 Next(view);
                 var run = Assert.IsType<RunPageViewModel>(view.CurrentPage);
                 Assert.Equal((2, 200, 1), (drive["AutoTune"], drive["ControlWord"], drive["ControlWordEnable"]));
                 Assert.Equal(HardwareEnableState.EnableToStart, run.HardwareEnableState);
 
-                drive.Drive.Set(6, 29, 1);
-                drive.Poll();
-                Assert.Equal((201, RunStateType.InProgress), (drive["ControlWord"], run.Progress.RunState));
+                drive.Set("HardwareEnable", 1);
+                StandInDrive.Until(() => run.Progress.RunState == RunStateType.InProgress);
+                Assert.Equal(201, drive["ControlWord"]);
                 Assert.Equal(new[] { RunStateType.NotStarted, RunStateType.InProgress },
                     run.Progress.ProgressStages.Where(s => s.IsVisible).Select(s => s.RunState).ToArray());
 
                 // The drive clears AutoTune when its test ends.
-                drive.Drive.Set(5, 12, 0);
-                drive.Poll();
+                drive.Set("AutoTune", 0);
+                StandInDrive.Until(() => run.Progress.RunState == RunStateType.Finished);
                 Assert.Equal((0, 0), (drive["ControlWord"], drive["ControlWordEnable"]));
                 var finished = run.Progress.ProgressStages.Single(s => s.IsCurrent);
                 Assert.Equal((RunStateType.Finished, "Success"), (finished.RunState, finished.Description));
@@ -104,8 +105,8 @@ namespace Autotune.Tests
                 Assert.Equal((1, 195), (drive["AutoTune"], drive["ControlWord"]));
 
                 // The sequencer's inputs report the trip.
-                drive.Drive.Set(6, 30, 16);
-                drive.Poll();
+                drive.Set("SeqStateMachineInputs", 16);
+                StandInDrive.Until(() => run.Progress.RunState == RunStateType.Finished);
                 Assert.Equal((RunStateType.Finished, ResultStateType.Tripped, 0), (run.Progress.RunState, run.Progress.ResultState, drive["ControlWord"]));
                 Assert.True(run.Progress.IconMessageGroup.IconMessages[RunMessageType.TripFailure].IsVisible);
                 Next(view);

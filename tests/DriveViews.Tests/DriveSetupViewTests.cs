@@ -24,7 +24,8 @@ using Xunit;
 
 namespace DriveViews.Tests
 {
-    // GT8 drive set-up views: trip log (121), speed references (127), elevator tuning (122) and machine (111), feedback (107).
+    // GT8 drive set-up views: trip log (121, a Helium drive's; the GT8 M700's is in Autotune.Tests), speed references
+    // (127), elevator tuning (122) and machine (111), feedback (107).
     public partial class ToolViewTests
     {
         private static Mock<IDevice> MockDrive(params Parameter[] ps)
@@ -38,26 +39,6 @@ namespace DriveViews.Tests
 
         private static Parameter P(int menu, int number, string name, decimal value, params IGroup[] groups) =>
             new Parameter(menu, number, new PValue(value)) { Name = name, IsParameterPointer = groups.Any(), Groups = groups.Any() ? groups : null };
-
-        [Fact]
-        public void TripLog_ShowsTenTrips_AndClearsThemOnlyOnline()
-        {
-            var drive = MockDrive(P(10, 20, "Trip0", 7m), P(10, 38, "UserTrip", 0m), P(10, 40, "DriveStatus", 1m));
-            IValueProvider provider = null;
-            drive.Setup(d => d.ValueProvider).Returns(() => provider);
-            var view = Open<TripLogViewModel>("Virgo.UI.Views.GT8.TripLogView", drive.Object,
-                c => c.ComposeExportedValue(Mock.Of<ICommandManager>()));
-
-            Assert.Equal(Enumerable.Range(1, 10), view.Trips.Select(t => t.Number));
-            Assert.Equal((7m, "Trip1Date"), (view.Trips.First().TripParameter.Value.AsDecimal, view.Trips.ElementAt(1).DateParameter.Name));
-            Assert.False(view.ClearTripsCommand.CanExecute(null));
-
-            provider = Mock.Of<ICommsValueProvider>();
-            Assert.True(view.ClearTripsCommand.CanExecute(null));
-            view.ClearTripsCommand.Execute(null);
-            drive.Verify(d => d.Reset());
-            Assert.Equal(255m, Value(drive.Object, "UserTrip"));
-        }
 
         [Fact]
         public void TripLog_OfAHeliumDrive_ShowsItsErrorCodes()

@@ -1,4 +1,5 @@
 using System.ComponentModel.Composition.Hosting;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -12,19 +13,23 @@ using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Main.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Contracts;
 using FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.ViewInfo;
 using Moq;
+using ParameterViews.Tests;
 using Xunit;
 
 namespace DriveViews.Tests
 {
     // The GT8 simulated encoder output view (140): the view info the project offers for a drive, and its view model
-    // (internal; reached through its view id and its properties) over an offline drive holding the parameters it names.
+    // (internal; reached through its view id and its properties) over the sample M700, offline.
     public partial class ToolViewTests
     {
-        private static CachedMainViewModel OpenEncoderView(decimal encoderType, decimal status = 1m, decimal mode = 0m)
+        private static async Task<CachedMainViewModel> OpenEncoderView(decimal encoderType, decimal status = 1m, decimal mode = 0m)
         {
             Wpf.RegisterPackScheme();
-            var drive = new ScopeTestDevice((3, 29, "P1Position", 0m), (3, 38, "P1DeviceType", encoderType), (3, 34, "P1RotaryLinesPerRev", 4096m),
-                (3, 85, "EncSimulationSource", 0m), (3, 86, "EncSimulationStatus", status), (3, 88, "EncSimulationMode", mode), (3, 89, "EncSimulationOutputMode", 1m));
+            var drive = await M700();
+            drive.Parameter("P1DeviceType").Value = new PValue(encoderType);
+            drive.Parameter("EncSimulationStatus").Value = new PValue(status);
+            drive.Parameter("EncSimulationMode").Value = new PValue(mode);
+            drive.Parameter("EncSimulationOutputMode").Value = new PValue(1m);
             var view = Open<CachedMainViewModel>(new SimulatedEncoderViewInfo().ViewId, drive, null,
                 typeof(SimulatedEncoderViewInfo).Assembly.GetType("FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.ViewModels.EncoderMainViewModel"));
             drive.RequestValues(view.ViewParameters);
@@ -41,7 +46,7 @@ namespace DriveViews.Tests
             Of(view, "BasicSetup").GetType().GetProperty("EncoderSimulationOutputOnCheckedState").SetValue(Of(view, "BasicSetup"), true);
 
         [Fact]
-        public void SimulatedEncoderViewInfo_IsOfferedForGT8DrivesOnly_NotLanterixOrFullCobalt()
+        public async Task SimulatedEncoderViewInfo_IsOfferedForGT8DrivesOnly_NotLanterixOrFullCobalt()
         {
             Wpf.RegisterPackScheme();
             var info = new CompositionContainer(new TypeCatalog(typeof(SimulatedEncoderViewInfo))).GetExportedValue<IDeviceViewInfo>();
@@ -53,16 +58,17 @@ namespace DriveViews.Tests
                 return drive.Object;
             }
 
-            Assert.True(info.IsViewApplicableForDevice(Drive(0, Products.UnidriveM700)));
+            Assert.True(info.IsViewApplicableForDevice(await M700()));
             Assert.False(info.IsViewApplicableForDevice(Drive(0, Products.Lanterix1)));
             Assert.False(info.IsViewApplicableForDevice(Drive(0, Products.UnidriveM700, 1m)));
-            Assert.False(info.IsViewApplicableForDevice(Drive(5, 2)));
+            var provider = await SampleDevices.Catalogue();
+            Assert.False(info.IsViewApplicableForDevice(provider.GetDevice(provider.GetClassifier(5, 2))));
         }
 
         [Fact]
-        public void SimulatedEncoder_OutputOnSourcesP1_ChosenModeShowsItsArea_AndReachesDriveOnCommit()
+        public async Task SimulatedEncoder_OutputOnSourcesP1_ChosenModeShowsItsArea_AndReachesDriveOnCommit()
         {
-            var view = OpenEncoderView(encoderType: 0m);
+            var view = await OpenEncoderView(encoderType: 0m);
             var basic = Of(view, "BasicSetup");
             Assert.Equal(Visibility.Collapsed, Of(view, "HardwareSimulation.HardwareVisibility"));
 
@@ -79,9 +85,9 @@ namespace DriveViews.Tests
         // Encoder types with no hardware output (3, 4, 5, 12...) cannot simulate one: the output is switched off again
         // and its settings zeroed.
         [Fact]
-        public void SimulatedEncoder_EncoderWithoutHardwareOutput_TurnsOutputOffAndZeroesIt()
+        public async Task SimulatedEncoder_EncoderWithoutHardwareOutput_TurnsOutputOffAndZeroesIt()
         {
-            var view = OpenEncoderView(encoderType: 3m, mode: 1m);
+            var view = await OpenEncoderView(encoderType: 3m, mode: 1m);
             CheckOutputOn(view);
 
             var basic = Of(view, "BasicSetup");
@@ -91,9 +97,9 @@ namespace DriveViews.Tests
 
         // The drive's simulation status, read each time the view's values come in, gives the reason the output is unavailable.
         [Fact]
-        public void SimulatedEncoder_StatusFromDrive_GivesAvailabilityText()
+        public async Task SimulatedEncoder_StatusFromDrive_GivesAvailabilityText()
         {
-            var view = OpenEncoderView(encoderType: 0m, status: 0m);
+            var view = await OpenEncoderView(encoderType: 0m, status: 0m);
             Assert.StartsWith("Encoder Unavailable - No Encoder source", (string)Of(view, "OutputAvailability.AvailabilityMessage"));
 
             view.ViewDevice.Parameter("EncSimulationStatus").Value = new PValue(2m);
@@ -103,9 +109,9 @@ namespace DriveViews.Tests
 
         // Encoder types 8, 10, 13, 14, 21 give no hardware simulation (mode 0): a red warning until a calculated mode is chosen.
         [Fact]
-        public void SimulatedEncoder_HardwareModeWithoutHardwareOutput_WarnsInRedUntilAnotherModeIsChosen()
+        public async Task SimulatedEncoder_HardwareModeWithoutHardwareOutput_WarnsInRedUntilAnotherModeIsChosen()
         {
-            var view = OpenEncoderView(encoderType: 8m);
+            var view = await OpenEncoderView(encoderType: 8m);
             CheckOutputOn(view);
             Assert.Equal(("Encoder Unavailable - Calculated speed expected  (as Encoder Source Channels selection is HW ABZ as either an A,B or a Z)", Brushes.Red),
                 ((string)Of(view, "OutputAvailability.AvailabilityMessage"), Of(view, "OutputAvailability.AvailabilityTextForeground")));

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
+using System.Threading.Tasks;
 using FenveZa.Core;
 using FenveZa.Core.MEF;
 using FenveZa.Data;
@@ -14,13 +15,14 @@ using FenveZa.Virgo.UI.Views.GT8.LogicFunction.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.MotorisedPot.DigitalInputs;
 using FenveZa.Virgo.UI.Views.GT8.MotorisedPot.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.ThresholdDetector.ViewModels;
+using ParameterViews.Tests;
 using Xunit;
 
 namespace DriveViews.Tests
 {
     // GT8 tool views (101, 110, 131; 144 and 090 in TerminalAndGuideViewTests) on an offline drive holding the parameters
-    // they name: the view provider takes the view from MEF by its view id, and its rows fill their selection wrappers
-    // through IoC.
+    // they name (101's and 131's on the sample M700): the view provider takes the view from MEF by its view id, and its
+    // rows fill their selection wrappers through IoC.
     public partial class ToolViewTests
     {
         internal static T Open<T>(string viewId, IDevice drive, Action<CompositionContainer> compose = null, params Type[] parts) where T : DriveViewModelBase
@@ -37,6 +39,13 @@ namespace DriveViews.Tests
         }
 
         private static decimal Value(IDevice drive, string name) => drive.Parameter(name).Value.AsDecimal;
+
+        /// <summary>The sample GT8 M700 (family 0, product 1) as 174 makes it from the sample device data, offline.</summary>
+        internal static async Task<IDevice> M700()
+        {
+            var provider = await SampleDevices.Catalogue();
+            return provider.GetDevice(provider.GetClassifier(0, 1));
+        }
 
         [Fact]
         public void ThresholdDetector_SourceAndLevelEdits_ReachDriveOnCommit()
@@ -58,32 +67,35 @@ namespace DriveViews.Tests
         }
 
         [Fact]
-        public void LogicFunction_GateAndDelayModeFromDrive_AndChosenOnesWrittenOnCommit()
+        public async Task LogicFunction_GateAndDelayModeFromDrive_AndChosenOnesWrittenOnCommit()
         {
-            var drive = new ScopeTestDevice((9, 1, "L1Output", 0m), (9, 4, "L1Source1", 0m), (9, 5, "L1Source1Invert", 0m),
-                (9, 6, "L1Source2", 0m), (9, 7, "L1Source2Invert", 0m), (9, 8, "L1OutputInvert", 1m), (9, 9, "L1Delay", -5m), (9, 10, "L1Destination", 0m));
+            var drive = await M700();
+            drive.Parameter("L1OutputInvert").Value = new PValue(1m);
+            drive.Parameter("L1Delay").Value = new PValue(-5m);
             var view = Open<LogicFunctionMainViewModel>("Virgo.UI.Views.GT8.LogicFunction", drive);
             var function = view.Functions.First();
             drive.RequestValues(view.ViewParameters);
 
             Assert.Equal(("NAND", "DelayOutputOff", 5), (function.LogicGate.Id, function.DelayMode.Id, function.UnsignedOutputDelay));
+            Assert.Equal(16, view.ViewParameters.Count); // both functions' eight parameters
             Assert.False(view.IsDataModified);
 
             function.LogicGate = function.LogicGates.Single(g => g.Id == "OR");
             function.DelayMode = function.DelayModes.Single(m => m.Id == "DelayOn");
+            function.Source1ParameterWrapper.SelectTargetParameter("Run");
             view.CommitData();
-            Assert.Equal(new[] { 1m, 1m, 1m, 5m }, new[] { "L1Source1Invert", "L1Source2Invert", "L1OutputInvert", "L1Delay" }.Select(n => Value(drive, n)));
+            Assert.Equal(new[] { 1m, 1m, 1m, 5m, 6.034m }, new[] { "L1Source1Invert", "L1Source2Invert", "L1OutputInvert", "L1Delay", "L1Source1" }.Select(n => Value(drive, n)));
         }
 
         [Fact]
-        public void MotorisedPot_TwoPotInputsOnOneTerminal_BlockCommitUntilOneMoves()
+        public async Task MotorisedPot_TwoPotInputsOnOneTerminal_BlockCommitUntilOneMoves()
         {
-            var drive = new ScopeTestDevice((8, 21, "Dio02SourceDestination", 0m), (8, 22, "Dio03SourceDestination", 0m),
-                (9, 26, "MotorisedPotUp", 0m), (9, 27, "MotorisedPotDown", 0m), (9, 28, "MotorisedPotReset", 0m));
+            var drive = await M700();
             var view = Open<MotorisedPotMainViewModel>("Virgo.UI.Views.GT8.MotorisedPot", drive);
             var up = view.PotInputs.OfType<PotUpInputViewModel>().Single();
             var down = view.PotInputs.OfType<PotDownInputViewModel>().Single();
             var dio = view.DigitalInputs.OfType<DigitalInput>().ToArray();
+            Assert.Equal(5, dio.Length);
 
             up.SelectedDigitalInput = dio[0];
             down.SelectedDigitalInput = dio[0];

@@ -69,6 +69,7 @@ namespace FenveZa.DeviceSupport.Devices
         private IEnum _languageEnum;
         private IVersion _version;
         private IValueProvider _valueProvider;
+        private IValueMonitor _monitor;
         private string _displayName;
         private bool _isModifiedByUser;
         private int _nextRequestId;
@@ -392,7 +393,9 @@ namespace FenveZa.DeviceSupport.Devices
         public void OpenValueProvider(IValueProvider valueProvider)
         {
             var oldOnlineState = OnlineState;
+            HookCommsValues(false);
             _valueProvider = valueProvider;
+            HookCommsValues(true);
             if (_valueProvider != null && DeviceSupportProvider.PluginProvider.MethodExists(KnownPluginMethods.ValueProviderInitialisation, this))
             {
                 DeviceSupportProvider.PluginProvider.Method(KnownPluginMethods.ValueProviderInitialisation, this, _valueProvider);
@@ -424,6 +427,7 @@ namespace FenveZa.DeviceSupport.Devices
         public void DetachValueProvider()
         {
             var oldOnlineState = OnlineState;
+            HookCommsValues(false);
             _valueProvider = null;
             if (ConfigurationState == ConfigurationState.DriveConfiguringOffline || ConfigurationState == ConfigurationState.Configured)
             {
@@ -813,13 +817,73 @@ namespace FenveZa.DeviceSupport.Devices
 
                 if (monitoringOn)
                 {
-                    users.Add(user);
+                    if (users.Add(user) && users.Count == 1)
+                    {
+                        _monitor?.AddMonitor(menuNumber, parameterNumber, Parameter(menuNumber, parameterNumber)?.RequestedUpdateRate ?? 0);
+                    }
                 }
-                else
+                else if (users.Remove(user) && users.Count == 0)
                 {
-                    users.Remove(user);
+                    _monitor?.RemoveMonitor(menuNumber, parameterNumber);
                 }
             }
+        }
+
+        /// <summary>
+        /// On a comms link, the values the provider returns for requests and those its monitor reads of the monitored
+        /// parameters go to their parameters (a request's answer completes the pending requests).
+        /// </summary>
+        private void HookCommsValues(bool hook)
+        {
+            if (!(_valueProvider is ICommsValueProvider comms))
+            {
+                return;
+            }
+
+            if (!hook)
+            {
+                comms.ParameterValueReturn -= OnParameterValueReturn;
+                comms.ParameterValuesReturn -= OnParameterValuesReturn;
+                if (_monitor != null)
+                {
+                    _monitor.ParameterValueReturn -= OnParameterValueReturn;
+                    _monitor.Dispose();
+                    _monitor = null;
+                }
+
+                return;
+            }
+
+            comms.ParameterValueReturn += OnParameterValueReturn;
+            comms.ParameterValuesReturn += OnParameterValuesReturn;
+            _monitor = comms.GetMonitor(this);
+            if (_monitor != null)
+            {
+                _monitor.ParameterValueReturn += OnParameterValueReturn;
+                _monitor.Start();
+                lock (_monitoring)
+                {
+                    foreach (var key in _monitoring.Where(m => m.Value.Count > 0).Select(m => int.Parse(m.Key, CultureInfo.InvariantCulture)))
+                    {
+                        _monitor.AddMonitor(key >> 16, key & 0xFFFF, Parameter(key >> 16, key & 0xFFFF)?.RequestedUpdateRate ?? 0);
+                    }
+                }
+            }
+        }
+
+        private void OnParameterValueReturn(int menuNumber, int parameterNumber, PValue value)
+        {
+            (Parameter(menuNumber, parameterNumber) as ParameterBase)?.SetValueNoWrite(value);
+        }
+
+        private void OnParameterValuesReturn(IDictionary<ParameterNumber, PValue> results)
+        {
+            foreach (var result in results)
+            {
+                OnParameterValueReturn(result.Key.Menu, result.Key.Parameter, result.Value);
+            }
+
+            CompleteRequests();
         }
 
         internal bool IsMonitored(int menuNumber, int parameterNumber)
