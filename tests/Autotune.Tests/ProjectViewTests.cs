@@ -1,10 +1,13 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Reflection;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using FenveZa.Common.Devices;
 using FenveZa.Devices;
+using FenveZa.Parameters;
+using FenveZa.Parameters.Values;
 using FenveZa.Devices.Implementation;
 using FenveZa.Services.UI.Views;
 using FenveZa.Services.UI.Workspace;
@@ -16,6 +19,10 @@ using FenveZa.Virgo.UI.Views.GT8.Autotune.ConfigPage.Options;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.ConfigPage.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.Main.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.PreconditionsPage.ViewModels;
+using FenveZa.Virgo.UI.Views.GT8.InputOutput.ViewInfo;
+using FenveZa.Virgo.UI.Views.GT8.MotorSetup.MotorTypes;
+using MotorSetupViewModel = FenveZa.Virgo.UI.Views.GT8.MotorSetup.ViewModels.MotorSetupViewModel;
+using FenveZa.Virgo.UI.Views.GT8.InputOutput.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.TripLogView.ViewModels;
 using Moq;
 using ParameterViews.Tests;
@@ -66,6 +73,26 @@ namespace Autotune.Tests
             Assert.Empty(Tools(SampleDevices.ProjectDrive(catalogue.GetClassifier(5, 2))).Intersect(offline.Concat(online)));
         }
 
+        /// <summary>The view the project's view manager makes of the view info for the device, as the tree's launch does.</summary>
+        private static IView Open(string viewId, IDevice device)
+        {
+            var views = ProjectViews();
+            IView opened = null;
+            EventHandler<ViewEventArgs> created = (s, e) => opened = e.View;
+            views.ViewCreated += created;
+            try
+            {
+                views.CreateView(views.GetViewInfo(viewId), device, null);
+            }
+            finally
+            {
+                views.ViewCreated -= created;
+            }
+
+            opened.Initialise();
+            return opened;
+        }
+
         // The trip log on the M700 online: it lists the trips the drive holds (newest first) and clears them on the drive.
         [Fact]
         public void TripLog_ListsTheDrivesTrips_AndClearsThem()
@@ -74,21 +101,7 @@ namespace Autotune.Tests
             {
                 drive.Set("Trip0", 7);
                 drive.Set("Trip1", 3);
-                var views = ProjectViews();
-                IView opened = null;
-                EventHandler<ViewEventArgs> created = (s, e) => opened = e.View;
-                views.ViewCreated += created;
-                try
-                {
-                    views.CreateView(views.GetViewInfo("Virgo.UI.Views.GT8.TripLogView"), drive.Device, null);
-                }
-                finally
-                {
-                    views.ViewCreated -= created;
-                }
-
-                var tripLog = (TripLogViewModel)opened;
-                tripLog.Initialise();
+                var tripLog = (TripLogViewModel)Open("Virgo.UI.Views.GT8.TripLogView", drive.Device);
                 var trips = tripLog.Trips.ToArray();
                 Assert.Equal(Enumerable.Range(1, 10), trips.Select(t => t.Number));
                 StandInDrive.Until(() => trips[0].TripParameter.Value.AsInt == 7 && trips[1].TripParameter.Value.AsInt == 3);
@@ -99,6 +112,60 @@ namespace Autotune.Tests
                 Assert.Equal(255, drive["UserTrip"]);
             }
         }
+
+        // The I/O view on the M700 online: its terminals are the drive's DIO groups, in their order, each with its invert;
+        // a terminal routed to one of its favourites shows that parameter live and sends the route to the drive on commit.
+        [Fact]
+        public void InputOutput_RoutesATerminalToAFavourite_OnTheDrive()
+        {
+            using (var drive = WizardTests.Drive())
+            {
+                var io = (InputOutputMainViewModel)Open(InputOutputViewInfo.InputOutputViewId, drive.Device);
+                var terminals = io.Terminals.ToArray();
+                Assert.Equal(Enumerable.Range(1, 6), terminals.Select(t => t.SortSequence));
+                Assert.Same(terminals[0], io.SelectedTerminal);
+                Assert.Equal("Dio01Invert", terminals[0].WriteablePropertyParameters.Single().Name);
+                Assert.Equal(new[] { "Run", "RunForward", "RunReverse" }, terminals[0].PointerParameter.SelectionWrapper.FavoriteParameters.Select(p => p.Name).OrderBy(n => n));
+
+                drive.Device.RequestValues(io.ViewParameters);
+                StandInDrive.Until(() => io.IsDriveOnline);
+                terminals[0].PointerParameter.SelectionWrapper.SelectTargetParameter("Run");
+                Assert.Equal("Run", terminals[0].OnlineTargetParameter.Name);
+                io.CommitData();
+                Assert.Equal(6034, drive["Dio01SourceDestination"]);
+            }
+        }
+
+        // The motor setup on the M700 (offline, open loop), whose one motor type is the induction motor: a motor entered in
+        // the motor map and saved as a custom motor (the naming dialog, WPF's, adds it on OK) is in the motor picker of
+        // another M700; picked there (the picker, WPF's, copies it on OK), its ratings reach that drive on commit.
+        [Fact]
+        public async Task MotorSetup_SavedCustomMotorPickedForAnotherDrive_ItsRatingsReachTheDriveOnCommit()
+        {
+            var catalogue = await SampleDevices.Catalogue();
+            var first = catalogue.GetDevice(catalogue.GetClassifier(0, 1));
+            var setup = (MotorSetupViewModel)Open("Virgo.UI.Views.GT8.MotorSetup", first);
+            var type = setup.MotorTypeManager.MotorTypeWrappers.Single();
+            Assert.Equal(MotorType.Asynchronous, type.MotorType);
+            var map = setup.SelectedMotorMap;
+            map.RatedCurrentParameter.Value = new PValue(3.4m);
+            map.RatedSpeedParameter.Value = new PValue(1420m);
+            map.NumberOfMotorPolesParameter.Value = new PValue(3m);
+            var motor = type.CreateCustomMotor(map, setup);
+            motor.Model = "Custom " + Guid.NewGuid().ToString("N");
+            setup.MotorPickerDialog.MotorDatabaseHost.AddCustomMotor(motor);
+
+            var drive = catalogue.GetDevice(catalogue.GetClassifier(0, 1));
+            var other = (MotorSetupViewModel)Open("Virgo.UI.Views.GT8.MotorSetup", drive);
+            other.MotorPickerDialog.SelectedMotor = other.MotorPickerDialog.MotorDatabaseHost.MotorList.Single(m => m.Model == motor.Model);
+            typeof(MotorSetupViewModel).GetMethod("CopyMotorData", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(other, new object[] { other.MotorPickerDialog.SelectedMotor });
+            Assert.Equal(4.2m, Value(drive, "RatedCurrent"));
+            other.CommitData();
+
+            Assert.Equal((3.4m, 1420m, 3m, 400m, 50m), (Value(drive, "RatedCurrent"), Value(drive, "RatedSpeed"), Value(drive, "NumberOfMotorPoles"), Value(drive, "RatedVoltage"), Value(drive, "RatedFrequency")));
+        }
+
+        private static decimal Value(IDevice drive, string name) => ((IDeviceParameterAccessor)drive).Parameter(name).Value.AsDecimal;
 
         [Fact]
         public void DestinationConflictsItemOfTheHomepages_OpensOnTheDrive()

@@ -7,8 +7,6 @@ using FenveZa.Devices.Implementation;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.Services.UI.Views;
-using FenveZa.Virgo.UI.Views.GT8.InputOutput.ViewInfo;
-using FenveZa.Virgo.UI.Views.GT8.InputOutput.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.ParameterReferenceGuide.ViewInfo;
 using FenveZa.Virgo.UI.Views.GT8.ParameterReferenceGuide.ViewModels;
 using Moq;
@@ -17,44 +15,9 @@ using Xunit;
 
 namespace DriveViews.Tests
 {
-    // The input/output (144) and parameter reference guide (090) drive views.
+    // The parameter reference guide (090) drive view (144's input/output is in Autotune.Tests, on the sample M700 online).
     public partial class ToolViewTests
     {
-        [Fact]
-        public void InputOutput_TerminalsBuiltFromDriveGroups_RoutedToAFavouriteOnCommit()
-        {
-            IGroup Group(string name, string caption = null) => Mock.Of<IGroup>(g => g.Name == name && g.Caption == caption);
-            IGroup t1 = Group("Terminal1", "DI 1"), t2 = Group("Terminal2", "DI 2/DI 3");
-            var ps = new[]
-            {
-                new Parameter(8, 22, new PValue(0m)) { Name = "Dio02Source", IsParameterPointer = true, Groups = new[] { t2 } },
-                new Parameter(8, 21, new PValue(0m)) { Name = "Dio01Source", IsParameterPointer = true, Groups = new[] { t1 } },
-                new Parameter(8, 11, new PValue(0m)) { Name = "Dio01Invert", Groups = new[] { t1 } },
-                new Parameter(6, 34, new PValue(0m)) { Name = "Run", Groups = new[] { Group("FavouriteTerminal1") } },
-            };
-            foreach (var p in ps) p.Visible = p.Writeable = true;
-            var drive = new Mock<IDevice>();
-            drive.Setup(d => d.ParameterSearch("Group==Terminal*")).Returns(ps.Take(3));
-            drive.Setup(d => d.ParameterSearch("Group==FavouriteTerminal*")).Returns(ps.Skip(3));
-            drive.Setup(d => d.Parameter(It.IsAny<string>())).Returns((string n) => ps.FirstOrDefault(p => p.Name == n));
-            drive.Setup(d => d.Parameter(It.IsAny<int>(), It.IsAny<int>())).Returns((int m, int n) => ps.FirstOrDefault(p => p.MenuNumber == m && p.Number == n));
-            drive.Setup(d => d.OnlineState).Returns(OnlineState.Online);
-            var view = Open<InputOutputMainViewModel>(InputOutputViewInfo.InputOutputViewId, drive.Object);
-
-            var terminals = view.Terminals.ToArray();
-            Assert.Equal(new[] { 1, 2 }, terminals.Select(t => t.SortSequence));
-            Assert.Same(terminals[0], view.SelectedTerminal);
-            Assert.Equal("Dio01Invert", terminals[0].WriteablePropertyParameters.Single().Name);
-            Assert.Same(ps[3], terminals[0].PointerParameter.SelectionWrapper.FavoriteParameters.Single());
-            Assert.Null(terminals[1].PointerParameter.SelectionWrapper.FavoriteParameters);
-
-            drive.Raise(d => d.RequestValuesComplete += null);
-            terminals[0].PointerParameter.SelectionWrapper.SelectTargetParameter("Run");
-            Assert.Equal("Run", terminals[0].OnlineTargetParameter.Name);
-            view.CommitData();
-            Assert.Equal(6.034m, ps[1].Value.AsDecimal);
-        }
-
         [Fact]
         public void ParameterReferenceGuide_ShowsTheDevicesGuide_OfferedForDevicesWithOneOutsideFamily500()
         {

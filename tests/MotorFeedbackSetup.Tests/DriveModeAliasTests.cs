@@ -13,14 +13,14 @@ namespace MotorFeedbackSetup.Tests
     [Collection("Drive")]
     public class DriveModeAliasTests
     {
-        // A project drive of TestData/feedbackdrive.xdb (open loop, RFC-A and RFC-S) as 043's device database makes it.
+        // A project drive of the sample GT8 M700 (open loop, RFC-A, RFC-S and Regen) as 043's device database makes it.
         private static async Task<IDrive> ProjectDrive()
         {
             await FeedbackSetupTests.Drive();
             var provider = DeviceSupportProvider.DeviceProvider;
             var drive = (IDrive)Activator.CreateInstance(Type.GetType("FenveZa.Services.Database.MarvinDeviceData.Drive, FenveZa.Services.Database.MarvinDeviceData", true));
             drive.GetType().GetMethod("Initialise", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(IClassifier) }, null)
-                .Invoke(drive, new object[] { provider.GetClassifier(9, 70) });
+                .Invoke(drive, new object[] { provider.GetClassifier(0, 1) });
             return drive;
         }
 
@@ -29,7 +29,7 @@ namespace MotorFeedbackSetup.Tests
         {
             var drive = await ProjectDrive();
             var offered = drive.Modes.Select(m => (DriveModes)(int)m.Value).ToList();
-            Assert.Equal(new[] { 1, 2, 3 }, offered.Select(m => (int)m).ToArray());
+            Assert.Equal(new[] { 1, 2, 3, 4 }, offered.Select(m => (int)m).ToArray());
 
             // The drive is made in open loop, one of its modes: that mode's names alone.
             var alias = DriveModeAliasFactory.CreateDriveModeAlias(drive);

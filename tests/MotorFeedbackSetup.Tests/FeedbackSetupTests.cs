@@ -10,20 +10,29 @@ using Xunit;
 
 namespace MotorFeedbackSetup.Tests
 {
-    // TestData/feedbackdrive.xdb (family 9, product 70): position interface 1 parameters of slot 0. DeviceSupportProvider
-    // is static, so the classes using it share one collection.
+    // The sample Helium S100 (family 2, product 1) of the program's sample device data, with the Helium and GT8
+    // device-support plug-ins: its position interface P1. TestData/feedbackdrive.xdb (family 9, product 70) holds the elevator parameters
+    // no sample drive has. DeviceSupportProvider is static, so the classes using it share one collection.
     [Collection("Drive")]
     public class FeedbackSetupTests
     {
         internal static async Task<IDeviceParameterAccessor> Drive()
         {
             // Custom motors and encoders are saved under SavePath: a fresh folder each time.
-            var options = new BuildOptions { AllowScanningForXdbs = true, SavePath = Path.Combine(Path.GetTempPath(), "MotorFeedbackSetup.Tests", System.Guid.NewGuid().ToString()) };
-            Directory.CreateDirectory(options.SavePath);
+            var options = BuildOptions.DefaultSecurity;
+            options.SavePath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "MotorFeedbackSetup.Tests", System.Guid.NewGuid().ToString())).FullName;
+            string plugins = Directory.CreateDirectory(Path.Combine(options.SavePath, "DeviceSupport")).FullName;
+            foreach (var dll in new[] { "FenveZa.DeviceSupport.SampleDevices.dll", "FenveZa.DeviceSupport.HeliumPlugins.dll", "FenveZa.DeviceSupport.GT8Plugins.dll" })
+            {
+                File.Copy(Path.Combine(Path.GetDirectoryName(new System.Uri(typeof(FeedbackSetupTests).Assembly.CodeBase).LocalPath), dll), Path.Combine(plugins, dll));
+            }
+
+            options.ScanPaths.Add(plugins);
+            options.AllowScanningForXdbs = true;
             options.ScanPaths.Add(Path.Combine(Path.GetDirectoryName(new System.Uri(typeof(FeedbackSetupTests).Assembly.CodeBase).LocalPath), "TestData"));
             Assert.True(await DeviceSupportProvider.BuildAsync(options));
             var provider = DeviceSupportProvider.DeviceProvider;
-            return (IDeviceParameterAccessor)provider.GetDevice(provider.GetClassifier(9, 70));
+            return (IDeviceParameterAccessor)provider.GetDevice(provider.GetClassifier(2, 1));
         }
 
         [Fact]

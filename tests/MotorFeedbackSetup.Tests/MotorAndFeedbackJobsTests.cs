@@ -12,6 +12,7 @@ using FenveZa.Core.MEF;
 using FenveZa.DeviceSupport;
 using FenveZa.DeviceSupport.Mechanical;
 using FenveZa.FeedbackSetup.ViewModels;
+using FenveZa.MotorAndFeedbackSetup;
 using FenveZa.Mechanical;
 using FenveZa.Mechanical.Feedback;
 using FenveZa.Mechanical.Feedback.Custom;
@@ -23,17 +24,19 @@ using FenveZa.Services.Database.MarvinDeviceData;
 using FenveZa.Services.Devices;
 using FenveZa.Services.Devices.Database;
 using FenveZa.Virgo.Project.Slots.Management;
+using MotorAndFeedbackSetupView.ViewModels;
 using Moq;
 using Xunit;
 
 namespace MotorFeedbackSetup.Tests
 {
-    // The motor and feedback pages on a Connect drive (ConnectDeviceImpl over the project drive 043's device database makes
-    // of TestData/feedbackdrive.xdb), each given the view's cached parameters as 071's page hands them on.
+    // 071's motor and feedback setup (the Helium family's Connect view) on a Connect drive (ConnectDeviceImpl over the project
+    // drive 043's device database makes of the sample Helium S100): its view model, as its view makes it once the host has
+    // set the drive, hands its motor and feedback pages the drive and the view's cached parameters.
     [Collection("Drive")]
     public class MotorAndFeedbackJobsTests
     {
-        internal static async Task<IConnectDevice> ConnectDrive()
+        internal static async Task<IConnectDevice> ConnectDrive(int family = 2, int product = 1)
         {
             await FeedbackSetupTests.Drive();
             var container = new CompositionContainer(new TypeCatalog(typeof(MarvinDeviceDatabase), typeof(SlotInspector)));
@@ -43,7 +46,7 @@ namespace MotorFeedbackSetup.Tests
             container.ComposeExportedValue(devices.Object);
             SystemInstances.Initialise(container);
             SystemInstances.ServiceLocator = new MEFServiceLocator(container);
-            return ConnectDeviceImpl.Create(database.CreateFullDrive(DeviceSupportProvider.DeviceProvider.GetClassifier(9, 70)));
+            return ConnectDeviceImpl.Create(database.CreateFullDrive(DeviceSupportProvider.DeviceProvider.GetClassifier(family, product)));
         }
 
         internal static IDeviceParameterAccessor CachedParameters(IConnectDevice drive) =>
@@ -71,9 +74,9 @@ namespace MotorFeedbackSetup.Tests
             var motor = AddCustomMotor("AM 4P 7.5kW", 15, 1450);
 
             var parameters = CachedParameters(drive);
-            var page = new ExtendedMotorSetupViewModel(new Dictionary<string, object>()) { Device = drive, ParameterSource = parameters };
-            page.OnViewInitialised();
-            page.OnViewActivated();
+            var setup = new MotorAndFeedbackSetupViewModel(drive, null, parameters, new Dictionary<string, object>());
+            setup.OnViewActivated();
+            var page = setup.MotorSetupViewModel;
 
             // The user looks among the custom motors: the search lists the motor for this drive, and picking it writes its
             // ratings to the drive's motor parameters in the mode the drive is in.
@@ -88,6 +91,10 @@ namespace MotorFeedbackSetup.Tests
             Assert.Equal(400, parameters.Parameter("RatedVoltage").Value.AsInt);
             Assert.Equal(1450, parameters.Parameter("RatedSpeed").Value.AsInt);
             Assert.True(page.Modified);
+
+            // The view is the S100's (the Helium family's), not the M700's.
+            Assert.True(new HeliumMotorAndFeedbackSetupViewDescriptor().IsViewApplicableForDevice(drive));
+            Assert.False(new HeliumMotorAndFeedbackSetupViewDescriptor().IsViewApplicableForDevice(await ConnectDrive(0, 1)));
         }
 
         [Fact]
@@ -95,8 +102,7 @@ namespace MotorFeedbackSetup.Tests
         {
             var drive = await ConnectDrive();
             var parameters = CachedParameters(drive);
-            var page = new FeedbackViewModel { Device = drive, ParameterSource = parameters };
-            page.OnViewInitialised();
+            var page = new MotorAndFeedbackSetupViewModel(drive, null, parameters).FeedbackSetup;
             var p1 = Assert.Single(page.Interfaces);
 
             var encoder = Custom<IEncoderCustomMotorFeedback>(MechanicalDeviceType.PositionFeedback, "E4096");

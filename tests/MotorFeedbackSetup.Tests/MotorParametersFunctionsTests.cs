@@ -10,7 +10,8 @@ namespace MotorFeedbackSetup.Tests
         [Fact]
         public async Task ElevatorConversions_BetweenSetupValuesAndDriveParameters()
         {
-            var drive = await FeedbackSetupTests.Drive();
+            await FeedbackSetupTests.Drive();
+            var drive = (FenveZa.Parameters.IDeviceParameterAccessor)FenveZa.DeviceSupport.DeviceSupportProvider.DeviceProvider.GetDevice(FenveZa.DeviceSupport.DeviceSupportProvider.DeviceProvider.GetClassifier(9, 70));
             var parameter = drive.Parameter("CarSpeed");
 
             Assert.Equal(1, MotorParametersFunctions.RopingToParameter("1:1", parameter));
