@@ -13,11 +13,18 @@ using Xunit;
 
 namespace Autotune.Tests
 {
+    [CollectionDefinition("Host layout", DisableParallelization = true)]
+    public class HostLayoutCollection
+    {
+    }
+
     /// <summary>
     /// What the program reads from the host's output folder as the build lays it out: the device data and device-support
     /// plug-ins (data\DeviceSupport), the drive groups (data\DeviceManager), the motor lists and the guided setups'
-    /// shared templates (a plug-in). The device catalogue is built as the program's start task builds it.
+    /// shared templates (a plug-in). The device catalogue is built as the program's start task builds it; that rebuilds the
+    /// static catalogue the other tests take the sample drives from, so these tests run on their own.
     /// </summary>
+    [Collection("Host layout")]
     public class HostLayoutTests
     {
         private static async Task<IDeviceManager> Devices()

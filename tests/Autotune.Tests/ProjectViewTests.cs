@@ -74,7 +74,7 @@ namespace Autotune.Tests
         }
 
         /// <summary>The view the project's view manager makes of the view info for the device, as the tree's launch does.</summary>
-        private static IView Open(string viewId, IDevice device)
+        internal static IView Open(string viewId, IDevice device)
         {
             var views = ProjectViews();
             IView opened = null;

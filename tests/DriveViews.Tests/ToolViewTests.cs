@@ -11,18 +11,15 @@ using FenveZa.Parameters.Values;
 using FenveZa.Services.UI.Views;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Tools;
-using FenveZa.Virgo.UI.Views.GT8.LogicFunction.ViewModels;
-using FenveZa.Virgo.UI.Views.GT8.MotorisedPot.DigitalInputs;
-using FenveZa.Virgo.UI.Views.GT8.MotorisedPot.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.ThresholdDetector.ViewModels;
 using ParameterViews.Tests;
 using Xunit;
 
 namespace DriveViews.Tests
 {
-    // GT8 tool views (101, 110, 131; 144 and 090 in TerminalAndGuideViewTests) on an offline drive holding the parameters
-    // they name (101's and 131's on the sample M700): the view provider takes the view from MEF by its view id, and its
-    // rows fill their selection wrappers through IoC.
+    // GT8 tool views (110; 090 in TerminalAndGuideViewTests) on an offline drive holding the parameters they name: the view
+    // provider takes the view from MEF by its view id, and its rows fill their selection wrappers through IoC (101, 131,
+    // 140, 144 and the other GT8-only views are in Autotune.Tests, on the sample M700 from the program's composition).
     public partial class ToolViewTests
     {
         internal static T Open<T>(string viewId, IDevice drive, Action<CompositionContainer> compose = null, params Type[] parts) where T : DriveViewModelBase
@@ -64,47 +61,6 @@ namespace DriveViews.Tests
 
             Assert.Equal(CommitDataResult.DataSent, view.CommitData());
             Assert.Equal((3.002m, 20m), (Value(drive, "Td1Source"), Value(drive, "Td1Level")));
-        }
-
-        [Fact]
-        public async Task LogicFunction_GateAndDelayModeFromDrive_AndChosenOnesWrittenOnCommit()
-        {
-            var drive = await M700();
-            drive.Parameter("L1OutputInvert").Value = new PValue(1m);
-            drive.Parameter("L1Delay").Value = new PValue(-5m);
-            var view = Open<LogicFunctionMainViewModel>("Virgo.UI.Views.GT8.LogicFunction", drive);
-            var function = view.Functions.First();
-            drive.RequestValues(view.ViewParameters);
-
-            Assert.Equal(("NAND", "DelayOutputOff", 5), (function.LogicGate.Id, function.DelayMode.Id, function.UnsignedOutputDelay));
-            Assert.Equal(16, view.ViewParameters.Count); // both functions' eight parameters
-            Assert.False(view.IsDataModified);
-
-            function.LogicGate = function.LogicGates.Single(g => g.Id == "OR");
-            function.DelayMode = function.DelayModes.Single(m => m.Id == "DelayOn");
-            function.Source1ParameterWrapper.SelectTargetParameter("Run");
-            view.CommitData();
-            Assert.Equal(new[] { 1m, 1m, 1m, 5m, 6.034m }, new[] { "L1Source1Invert", "L1Source2Invert", "L1OutputInvert", "L1Delay", "L1Source1" }.Select(n => Value(drive, n)));
-        }
-
-        [Fact]
-        public async Task MotorisedPot_TwoPotInputsOnOneTerminal_BlockCommitUntilOneMoves()
-        {
-            var drive = await M700();
-            var view = Open<MotorisedPotMainViewModel>("Virgo.UI.Views.GT8.MotorisedPot", drive);
-            var up = view.PotInputs.OfType<PotUpInputViewModel>().Single();
-            var down = view.PotInputs.OfType<PotDownInputViewModel>().Single();
-            var dio = view.DigitalInputs.OfType<DigitalInput>().ToArray();
-            Assert.Equal(5, dio.Length);
-
-            up.SelectedDigitalInput = dio[0];
-            down.SelectedDigitalInput = dio[0];
-            Assert.False(view.CanCommitData);
-            up.SelectedDigitalInput = dio[1];
-            Assert.True(view.CanCommitData);
-
-            view.CommitData();
-            Assert.Equal((9.027m, 9.026m), (Value(drive, "Dio02SourceDestination"), Value(drive, "Dio03SourceDestination")));
         }
     }
 }
