@@ -136,19 +136,34 @@ namespace Dashboards.Tests
             Assert.Equal("Monitor", Assert.Single(homepage.DriveViews).ViewInfo.ViewId);
         }
 
-        // A Helium drive's project homepage is the one 095 exports for the Helium family's products, beside the GT8 one.
-        [Fact]
-        public void HeliumDrive_GetsTheHeliumHomepage()
+        // 095's parts as the program loads them (its views are WPF controls, which Mono cannot load).
+        private static Type[] HomepageParts()
         {
-            var helium = typeof(ProjectHomepageViewModel).Assembly.GetType("FenveZa.Virgo.Views.GT8.ProjectHomepage.ViewModels.HeliumHomepageViewModel");
-            Shell(new[] { typeof(ProjectHomepageViewModel), helium, typeof(ProjectCommandFinder), typeof(ProjectViewInfoFinder) }, new object[0]);
-            var drive = new Mock<IDrive>();
-            drive.Setup(d => d.Classifier).Returns(new Classifier(DeviceType.Drive, Products.HeliumFamily, 513, 1));
+            try { return typeof(ProjectHomepageViewModel).Assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
+        }
 
-            var homepage = (HomepageViewModel)ProjectDashboardFinder().FindDashboardView(drive.Object);
+        // The project dashboard offers each drive of the sample catalogue the homepage 095 exports for its product: the
+        // GT8 project homepage for the M700, the quick-setup homepage for the pump drives H300 and F600, the Helium
+        // homepage (whose products are product ids, 513 = Products.CommanderS100) for the S100 and none for the SD200.
+        [Fact]
+        public async Task ProjectDashboard_OffersEachSampleDriveTheHomepageOfItsProduct()
+        {
+            var provider = await SampleDevices.Catalogue();
+            Shell(HomepageParts(), new object[0]);
+            object Homepage(int family, int product)
+            {
+                var drive = SampleDevices.ProjectDrive(provider.GetClassifier(family, product));
+                var homepage = (HomepageViewModel)ProjectDashboardFinder().FindDashboardView(drive);
+                if (homepage != null) Assert.Same(drive, homepage.Device);
+                return homepage;
+            }
 
-            Assert.IsType(helium, homepage);
-            Assert.Same(drive.Object, homepage.Device);
+            Assert.IsType<ProjectHomepageViewModel>(Homepage(Products.GT8Family, Products.UnidriveM700));
+            Assert.IsType<QuickSetupHomepageViewModel>(Homepage(Products.GT8Family, Products.AirH300));
+            Assert.IsType<QuickSetupHomepageViewModel>(Homepage(Products.GT8Family, Products.PumpDriveF600));
+            Assert.Equal("HeliumHomepageViewModel", Homepage(Products.HeliumFamily, Products.GetProduct(Products.CommanderS100)).GetType().Name);
+            Assert.Null(Homepage(5, 2));
         }
     }
 }

@@ -96,8 +96,11 @@ namespace FenveZa.Virgo.Views.Common.SharedDashboard.Tools
 
                         var productIds = deviceProductIds[i];
                         // Only the first matching family index is checked; a null entry means all
-                        // products of that family are accepted.
-                        return productIds == null || productIds.Contains(device.Classifier.Product.Value);
+                        // products of that family are accepted. A product is named by its number in the
+                        // family or, above 255, by its product id (Products.CommanderS100 = 513), compared
+                        // as Products.IsOneOf compares it.
+                        return productIds == null || productIds.Contains(device.Classifier.Product.Value)
+                            || device.Classifier.IsOneOf(productIds.Where(id => id > Products.DerivativeMask).ToArray());
                     }
                 }
             }
