@@ -94,7 +94,7 @@ namespace Commands.Tests
         /// the program's UI thread does. Returns the end of the transition the online manager reports, and the progress
         /// overlay's text.
         /// </summary>
-        private static (OnlineTransitionEventArgs, string) GoOnline(CompositionContainer container, IDrive drive)
+        internal static (OnlineTransitionEventArgs, string) GoOnline(CompositionContainer container, IDrive drive)
         {
             OnlineTransitionEventArgs ended = null;
             Exception failed = null;

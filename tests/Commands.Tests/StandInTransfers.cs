@@ -31,7 +31,7 @@ namespace Commands.Tests
     /// parameter file is saved; CreateWebpagesJob: always a write to the web pages image, whatever the direction), and runs
     /// the job through the program's job factory and transfer manager (058). The jobs open their link through the
     /// connection manager, whose eCMP connection installs WPF's dispatcher: the link stands in, carrying the jobs'
-    /// parameter reads to the drive stand-in through the connection manager's one-shot exchanges (041's ISyncCommsTasks) and their files (a parameter file written to the drive, a program read from it)
+    /// parameter reads and a drive's writes to the drive stand-in through the connection manager's one-shot exchanges (041's ISyncCommsTasks) and their files (a parameter file written to the drive, a program read from it)
     /// through 041's own eCMP file operations. (The parameter writer's one-by-one fallback waits on WPF's dispatcher, which
     /// Mono's never runs: a write whose file the drive refuses does not end here.)
     /// </summary>
@@ -101,6 +101,12 @@ namespace Commands.Tests
                 var monitor = new FenveZa.Services.Connections.ConnectionManager.eCMP.ECMPValueMonitor(settings);
                 monitor.Start();
                 return monitor;
+            });
+            // A write as 041's connection makes it: the value's fixed-point form, over one of 041's one-shot exchanges.
+            link.Setup(l => l.SetValue(It.IsAny<int>(), It.IsAny<int>(), It.IsAny<PValue>())).Returns((int menu, int parameter, PValue value) =>
+            {
+                var reply = _comms.GetRequestResponse(Protocol.EthernetProtocol(), settings.Address, new ECMPWriteRequest(menu, parameter, value.AsFixedPoint.Value, value.AsFixedPoint.Dpos));
+                return reply.retVal == T_RESPONSE_STATUS.OK && (reply.response as ECMPWriteResponse)?.OverallStatus == T_PARAMETER_ACCESS_STATUS.OK ? ValueStatus.Ok : ValueStatus.NotImplemented;
             });
             link.Setup(l => l.RequestValues(It.IsAny<IEnumerable<ParameterNumber>>())).Returns((IEnumerable<ParameterNumber> numbers) =>
             {

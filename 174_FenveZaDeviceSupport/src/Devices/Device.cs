@@ -307,6 +307,12 @@ namespace FenveZa.DeviceSupport.Devices
                 if (_displayName != value)
                 {
                     _displayName = value;
+                    // A drive that holds its own name (the GT8 drives) is given it through its plug-in.
+                    if (Classifier != null)
+                    {
+                        DeviceSupportProvider.PluginProvider.SetProperty(KnownPluginProperties.DisplayName, this, value, null, null);
+                    }
+
                     OnPropertyChanged();
                 }
             }
