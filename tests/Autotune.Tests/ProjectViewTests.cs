@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading.Tasks;
 using FenveZa.Common.Devices;
 using FenveZa.Devices;
 using FenveZa.Devices.Implementation;
@@ -15,6 +16,7 @@ using FenveZa.Virgo.UI.Views.GT8.Autotune.ConfigPage.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.Main.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.Autotune.PreconditionsPage.ViewModels;
 using Moq;
+using ParameterViews.Tests;
 using Xunit;
 
 namespace Autotune.Tests
@@ -99,6 +101,26 @@ namespace Autotune.Tests
                     projects.CurrentProject = null;
                 }
             }
+        }
+
+        // The full Drive Setup tree (018's DriveVisualStructure, which Mono cannot build: it hands its debug folder to
+        // Dispatcher.Invoke(Action), which Mono's WindowsBase lacks) of the sample M700 holds its hardware (the drive and
+        // its slot) and the TorsaRex folder: the TorsaRex tools the project's views offer the drive, each opening on it.
+        [Fact]
+        public async Task M700DriveSetupTree_HoldsItsHardwareAndTheTorsaRexTools()
+        {
+            var program = HostComposition.Start();
+            var m700 = SampleDevices.ProjectDrive((await SampleDevices.Catalogue()).GetClassifier(Products.GT8Family, Products.UnidriveM700));
+            var torsaRex = (FenveZa.ActivityShell.UI.VisualStructure.VisualStructure)Activator.CreateInstance(AppDomain.CurrentDomain.GetAssemblies()
+                .Single(a => a.GetName().Name == "FenveZa.Connect.Views.Drive.General.DriveSetup").GetType("FenveZa.Connect.Views.Drive.General.DriveSetup.TorsaRexToolsVisualStructure", true), m700);
+
+            var hardware = new FenveZa.Virgo.Project.Drives.Visual.Hardware.HardwareVisualStructure(m700);
+
+            Assert.Equal(new[] { "Sample M700", "Slot 1" }, hardware.Children.Select(c => c.Text));
+            var tools = torsaRex.Children.Select(c => (ViewInfoContext)c.DataObject).ToList();
+            Assert.Contains(tools, t => t.ViewInfo.ViewId == "ElreTor.TorsaRex.PowerSystemDiagTool");
+            Assert.Contains(tools, t => t.ViewInfo.ViewId == "ElreTor.TorsaRex.EncoderComms");
+            Assert.All(tools, t => Assert.Same(m700, t.Device));
         }
     }
 }
