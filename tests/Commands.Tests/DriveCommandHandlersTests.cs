@@ -40,7 +40,7 @@ namespace Commands.Tests
         private static async Task<(CompositionContainer, IDrive)> OnlineM700(StandInDrive standIn)
         {
             var (container, transfers, devices) = await GoingOnlineTests.ComposeProject(standIn, typeof(CommandHandlerService), typeof(SetClockCommand),
-                typeof(SetClockCommandHandler), typeof(RenameDriveCommand), typeof(RenameDriveHandler));
+                typeof(SetClockCommandHandler), typeof(RenameDriveCommand), typeof(RenameDriveHandler), typeof(DefaultDriveCommand), typeof(DefaultDriveCommandHandler));
             var drive = devices.CreateDrive(devices.GetSupportedDevice(Products.UnidriveM700, Products.GT8Family));
             ((IConnectionSettingsProvider)drive).Settings.Address = transfers.Settings.Address;
             var (online, _) = GoingOnlineTests.GoOnline(container, drive);
@@ -86,6 +86,24 @@ namespace Commands.Tests
 
                 int Chars(string four) => four[0] << 24 | four[1] << 16 | four[2] << 8 | four[3];
                 Assert.Equal(new[] { Chars("Pump"), Chars(" 7 l"), Chars("ine "), Chars("2   ") }, new[] { 3, 4, 5, 6 }.Select(p => Value(m700, 11, p)));
+            }
+        }
+
+        // Default is enabled by 120's default handler for the M700; its dialog (a WPF window) applies the drive's default
+        // in the drive's region, which the GT8 drive takes as the standard load code in menu 11's ParameterMm00 (136),
+        // then a reset of the drive over its link.
+        [Fact]
+        public async Task Default_OnTheM700_LoadsTheStandardDefaultsAndResetsTheDrive()
+        {
+            using (var m700 = StartM700())
+            {
+                var (container, drive) = await OnlineM700(m700);
+                Assert.True(Shell.CanExecute(Shell.Command<DefaultDriveCommand>(container), drive));
+
+                Assert.True(drive.Default(drive.Region, DefaultScope.AllSet));
+
+                Assert.Equal(1233, Value(m700, 11, 0));
+                Assert.Equal(1, m700.Resets);
             }
         }
     }

@@ -108,6 +108,11 @@ namespace Commands.Tests
                 var reply = _comms.GetRequestResponse(Protocol.EthernetProtocol(), settings.Address, new ECMPWriteRequest(menu, parameter, value.AsFixedPoint.Value, value.AsFixedPoint.Dpos));
                 return reply.retVal == T_RESPONSE_STATUS.OK && (reply.response as ECMPWriteResponse)?.OverallStatus == T_PARAMETER_ACCESS_STATUS.OK ? ValueStatus.Ok : ValueStatus.NotImplemented;
             });
+            // A reset as 041's connection makes it, over one of its one-shot exchanges.
+            var operations = new Mock<ICommsOperations>();
+            operations.Setup(o => o.Reset(It.IsAny<ResetType>())).Returns((ResetType type) =>
+                _comms.GetRequestResponse(Protocol.EthernetProtocol(), settings.Address, new ECMPResetRequest(type)).retVal == T_RESPONSE_STATUS.OK);
+            link.Setup(l => l.Operations).Returns(operations.Object);
             link.Setup(l => l.RequestValues(It.IsAny<IEnumerable<ParameterNumber>>())).Returns((IEnumerable<ParameterNumber> numbers) =>
             {
                 var requested = numbers.ToList();

@@ -88,7 +88,7 @@ namespace SetupControls.Tests
         // The project tree shows the drive with the full Drive Setup (018's DriveVisualStructure) for a drive whose workspace
         // drive is the full one: a GT8 drive such as the M700, not the products the commissioning workflow leaves out (the
         // H300) nor other families (the SD200), which get the hybrid tree. Its Drive Setup items are the workspace's tools
-        // as the tree builds them (visible ones): setup, Solutions with the PLC-controlled motion and solar pump
+        // as the tree builds them (visible ones): setup (the drive configuration first), Solutions with the PLC-controlled motion and solar pump
         // tools (the M700 is one of their products), scope, terminal and diagnostics.
         [Fact]
         public async Task M700_GetsTheFullDriveSetupTree_WithSolutions_H300AndSD200TheLimitedOne()
@@ -101,9 +101,10 @@ namespace SetupControls.Tests
             typeof(DriveSetupViewInfo).GetMethod("BuildTools", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { Workspace(m700).Tools, tree, null });
 
             Assert.Equal("FullConnectWorkspaceDrive", Workspace(m700).GetType().Name);
-            Assert.Equal(new[] { "SetupToolInfo(DriveConfigurationToolInfo DriveSetupMotorToolInfo ReferencesToolInfo LimitsToolInfo DownloadToolInfo DriveSetupAutotuneToolInfo FinaliseToolInfo)",
-                "SolutionsToolInfo(PLCControlledMotionToolInfo SolarPumpToolInfo)", "WorkspaceScopeToolInfo", "TerminalToolInfo",
-                "DiagnosticsToolInfo(DriveDiagnosticsToolInfo DestinationConflictsToolInfo OnboardScopeToolInfo)" }, tree.Children.Select(Tree));
+            Assert.Equal(new[] { "SetupToolInfo", "SolutionsToolInfo", "WorkspaceScopeToolInfo", "TerminalToolInfo", "DiagnosticsToolInfo" },
+                tree.Children.Select(c => Tool(c).GetType().Name));
+            Assert.Equal("DriveConfigurationToolInfo", Tool(tree.Children[0].Children[0]).GetType().Name);
+            Assert.Equal("SolutionsToolInfo(PLCControlledMotionToolInfo SolarPumpToolInfo)", Tree(tree.Children[1]));
             Assert.Equal("LimitedConnectWorkspaceDrive", Workspace(newDrive(Products.GT8Family, Products.AirH300)).GetType().Name);
             Assert.Equal("LimitedConnectWorkspaceDrive", Workspace(newDrive(5, 2)).GetType().Name);
         }

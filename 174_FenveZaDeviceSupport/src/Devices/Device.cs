@@ -510,7 +510,8 @@ namespace FenveZa.DeviceSupport.Devices
                 return DeviceSupportProvider.PluginProvider.Method(KnownPluginMethods.Reset, this) is bool done && done;
             }
 
-            return false;
+            // Otherwise the drive is reset over its link, as the plug-ins' own resets do (the GT8 defaults reset through it).
+            return (ValueProvider as FenveZa.Connection.ICommsOperationsProvider)?.Operations?.Reset(FenveZa.Connection.ResetType.Drive) == true;
         }
 
         public bool ResetOptions()
