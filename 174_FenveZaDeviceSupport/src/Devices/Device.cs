@@ -308,6 +308,12 @@ namespace FenveZa.DeviceSupport.Devices
                 if (_displayName != value)
                 {
                     _displayName = value;
+                    // A drive that holds its own name (the GT8 drives) is given it through its plug-in.
+                    if (Classifier != null)
+                    {
+                        DeviceSupportProvider.PluginProvider.SetProperty(KnownPluginProperties.DisplayName, this, value, null, null);
+                    }
+
                     OnPropertyChanged();
                 }
             }
@@ -508,7 +514,8 @@ namespace FenveZa.DeviceSupport.Devices
                 return DeviceSupportProvider.PluginProvider.Method(KnownPluginMethods.Reset, this) is bool done && done;
             }
 
-            return false;
+            // Otherwise the drive is reset over its link, as the plug-ins' own resets do (the GT8 defaults reset through it).
+            return (ValueProvider as FenveZa.Connection.ICommsOperationsProvider)?.Operations?.Reset(FenveZa.Connection.ResetType.Drive) == true;
         }
 
         public bool ResetOptions()
