@@ -28,7 +28,8 @@ namespace Commands.Tests
                     overview.Refresh();
 
                     var waited = Stopwatch.StartNew();
-                    while (!overview.DriveConnection.HasActiveComms && waited.Elapsed < TimeSpan.FromSeconds(30)) Thread.Sleep(100);
+                    // The identity and the mismatch it gives arrive on the link's threads, each a moment after the comms.
+                    while ((!overview.DriveConnection.HasActiveComms || overview.ClassifierSegment.Mismatch == null) && waited.Elapsed < TimeSpan.FromSeconds(30)) Thread.Sleep(100);
                     Assert.True(overview.DriveConnection.HasActiveComms);
                     Assert.True(devices.GetSupportedDevice(1, 5).EqualsIgnoreVersion(overview.ClassifierSegment.ConnectedValue));
                     Assert.NotNull(overview.ClassifierSegment.Mismatch);
