@@ -1,11 +1,14 @@
 using System;
+using System.Linq;
 using System.Threading;
 using Comms.Tests;
 using FenveZa.TorsaRex.CyclicTorqueCompensationTool;
 using Xunit;
+using DriveParam = FenveZa.TorsaRex.CyclicTorqueCompensationTool.PhaseShiftTest.DriveParam;
 
 namespace TorsaRex.Tests
 {
+    /// <summary>The tool's harmonic and phase-shift tests on the drive stand-in started as the sample M700.</summary>
     [Collection("Drive")]
     public class CyclicTorqueCompensationTests
     {
@@ -14,12 +17,9 @@ namespace TorsaRex.Tests
         public CyclicTorqueCompensationTests(DriveFixture drive)
         {
             _drive = drive;
-            var d = drive.Drive;
-            d.Set(11, 70, 4300); d.Set(11, 84, 2); d.Set(4, 11, 0); d.Set(4, 65, 1);
-            d.Set(97, 32, 0); d.Set(10, 2, 1); d.Set(97, 33, 1);
-            d.Set(97, 34, (250 << 16) | 0xFF38); // sine 2.50, cosine -2.00
-            for (int p = 77; p <= 88; p++) d.Set(4, p, 0);
-            d.Set(4, 80, 2); d.Set(4, 81, 15); d.Set(4, 82, -3); // second CTC set is harmonic 2
+            drive.Drive.LoadProduct(0, 1);
+            drive.Drive.Set(11, 84, 2); // started in RFC-A
+            drive.Drive.Set(10, 2, 1);  // and running
         }
 
         private sealed class StopAfterFirst : IProgress<HarmonicTest.HarmonicData>
@@ -34,8 +34,11 @@ namespace TorsaRex.Tests
             }
         }
 
+        // The harmonic test measures harmonic 2 (the drive's result: sine 2.50, cosine -2.00) beside the drive's CTC set
+        // for it (the first: 1.50, -0.75) and turns the test off; the phase-shift test reads the speed loop the phase
+        // estimate is computed from, in the drive's units.
         [Fact]
-        public void HarmonicTest_ReportsTheMeasuredHarmonicAndItsCtcSet_ThenTurnsTheTestOff()
+        public void HarmonicAndPhaseShiftTests_EndWithTheDrivesValues()
         {
             var test = new HarmonicTest { MinHarmonic = 2, MaxHarmonic = 2 };
             var progress = new StopAfterFirst();
@@ -49,14 +52,26 @@ namespace TorsaRex.Tests
                 test.DisconnectComms(comms);
             }
 
-            Assert.Equal(2, progress.Data.Harmonic);
-            Assert.Equal(2, progress.Data.NextHarmonic);
-            Assert.Equal(2.5, progress.Data.SinComponent);
-            Assert.Equal(-2.0, progress.Data.CosComponent);
-            Assert.Equal(15, progress.Data.SinParameter);
-            Assert.Equal(-3, progress.Data.CosParameter);
+            Assert.Equal(new[] { 2, 2 }, new[] { progress.Data.Harmonic, progress.Data.NextHarmonic });
+            Assert.Equal(new[] { 2.5, -2.0, 1.5, -0.75 }, new[] { progress.Data.SinComponent, progress.Data.CosComponent, progress.Data.SinParameter, progress.Data.CosParameter });
             Assert.True(_drive.Drive.TryGet(97, 32, out int harmonicSelect));
             Assert.Equal(0, harmonicSelect);
+
+            _drive.Drive.Set(11, 84, 3);
+            var phaseShift = new PhaseShiftTest();
+            comms = _drive.Access();
+            try
+            {
+                Assert.Equal("Success", phaseShift.Read(comms, CancellationToken.None));
+            }
+            finally
+            {
+                phaseShift.Disconnect(comms);
+            }
+
+            Assert.Equal(new[] { 0.03, 0.1, 0, 0.001, 0, 1.6, 16, 3, 0, 10 }, new[] { DriveParam.SpeedControllerProportionalGainKp1, DriveParam.SpeedControllerIntegralGainKi1,
+                DriveParam.SpeedControllerDifferentialFeedbackGainKd1, DriveParam.MotorAndLoadInertia, DriveParam.CurrentReferenceFilter1TimeConstant, DriveParam.TorquePerAmp,
+                DriveParam.FullScaleCurrentKc, DriveParam.DriveMode, DriveParam.AMCSampleRate, DriveParam.AMCPositionControlLoopKpGain }.Select(phaseShift.GetParameterValue));
         }
 
         [Fact]

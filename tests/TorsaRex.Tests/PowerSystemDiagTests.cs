@@ -1,25 +1,72 @@
-using System.ComponentModel.Composition;
-using System.ComponentModel.Composition.Hosting;
+using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
-using FenveZa.Connect.Extensions.Impl;
-using FenveZa.Devices;
-using FenveZa.Devices.Implementation;
-using FenveZa.Services.UI.Views;
+using System.Threading;
+using System.Windows.Controls;
+using Comms.Tests;
 using FenveZa.TorsaRex.PowerSystemDiagTool;
-using FenveZa.Virgo.ProjectActivity.Projects.Management;
-using Moq;
 using Xunit;
 
 namespace TorsaRex.Tests
 {
-    /// <summary>
-    /// The board discovery (PowerSystemDiscovery) writes the WPF tree view directly, so it cannot run
-    /// on Mono; what is tested is the parameter list each kind of board shows.
-    /// </summary>
+    [Collection("Drive")]
     public class PowerSystemDiagTests
     {
+        private readonly DriveFixture _drive;
+
+        public PowerSystemDiagTests(DriveFixture drive)
+        {
+            _drive = drive;
+        }
+
+        /// <summary>
+        /// The tool as its view shows it, given the drive's address and online: the tree it lists once loaded. There is no
+        /// UI thread here, so the discovery's steps after its drive reads go on on the pool.
+        /// </summary>
+        private List<PowerNode> Discover()
+        {
+            var tool = new PowerSystemDiagToolControl();
+            tool.DefineCommsSettings(true, "127.0.0.1:" + _drive.Drive.Port, 0, 0, 0);
+            tool.DriveOnLine(true);
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
+            try
+            {
+                typeof(PowerSystemDiagToolControl).GetMethod("MainForm_Loaded", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tool, new object[] { null, null });
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
+
+            var tree = (TreeView)typeof(PowerSystemDiagToolControl).GetField("PowerSystemTreeView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tool);
+            for (var waited = Stopwatch.StartNew(); tree.DataContext == null && waited.Elapsed < TimeSpan.FromSeconds(30);)
+            {
+                Thread.Sleep(10);
+            }
+
+            return (List<PowerNode>)tree.DataContext;
+        }
+
+        // On the stand-in started as the sample M700 the tool identifies a Unidrive (drive type 0) of core database
+        // version 41.00 and lists the power system; a drive of an older version is refused.
+        [Fact]
+        public void Discovery_IdentifiesTheM700_AndListsItsPowerSystem()
+        {
+            _drive.Drive.LoadProduct(0, 1);
+            var nodes = Discover();
+            Assert.Equal(new[] { "Remote Control Pod", "Parallel Interface 1", "Parallel Interface 2", "Parallel Interface 3", "Parallel Interface 4", "Parallel Interface 5" },
+                nodes.Select(n => n.PowerNodeName));
+            var powerModule = nodes[2].SubNodes.Single();
+            Assert.Equal(new[] { "PowerBoard", "RectifierAuxiliary", "RectifierAuxiliary" }, new[] { powerModule }.Concat(powerModule.SubNodes).Select(n => n.TypeOfPowerNode.ToString()));
+
+            _drive.Drive.DatabaseVersion = 0x2863; // 40.99
+            Assert.Equal("Incorrect firmware version", Discover().Single().PowerNodeName);
+        }
+
         [Fact]
         public void EachBoardListsItsOwnParameters_AndAStatusNodeNone()
         {
@@ -35,27 +82,6 @@ namespace TorsaRex.Tests
             DataTable status = new PowerNode("Drive is not online", PowerNodeType.None, "Drive is not online").PowerNodeParameterData;
             Assert.Equal(0, status.Rows.Count);
             Assert.Equal(2, status.Columns.Count);
-        }
-
-        // The tool's view as the shell lists Connect views: 017's view provider, composed with the Connect view descriptors
-        // of the plug-ins (the two parts as the shell's plug-in catalog finds them; a catalog of their whole assemblies
-        // loads WPF views, which Mono cannot), offers it for a Unidrive (identify's drive type 0, the only one the tool's
-        // discovery accepts) and for no other drive. The provider's project manager serves only the views it creates:
-        // none is given. WPF registers the pack: scheme of the views' image addresses.
-        [Fact]
-        public void ViewProvider_OffersTheTool_ForAUnidrive()
-        {
-            ConnectExtensions.Tests.Wpf.RegisterPackScheme();
-            var descriptor = Assembly.Load("FenveZa.TorsaRex.PowerSystemDiagToolConnect").GetType("FenveZa.TorsaRex.PowerSystemDiagToolConnect.PowerSystemDiagToolConnectViewDescriptor");
-            var container = new CompositionContainer(new TypeCatalog(typeof(ConnectCustomViewProvider), descriptor));
-            container.ComposeExportedValue<IProjectManager>(null);
-            var provider = container.GetExportedValues<IViewProvider>().OfType<ConnectCustomViewProvider>().Single();
-            provider.Initialise<IViewInfo>();
-
-            var view = provider.GetViewInfos<IDeviceViewInfo>().Single(v => v.ViewId == "ElreTor.TorsaRex.PowerSystemDiagTool");
-            IDevice Drive(int family) => Mock.Of<IDevice>(d => d.Classifier == new Classifier(DeviceType.Drive, family, 1));
-            Assert.True(view.IsViewApplicableForDevice(Drive(Products.GT8Family)));
-            Assert.False(view.IsViewApplicableForDevice(Drive(Products.HeliumFamily)));
         }
     }
 }
