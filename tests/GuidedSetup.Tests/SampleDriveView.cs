@@ -1,32 +1,31 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using FenveZa.Connect.Extensions;
+using FenveZa.Connect.Extensions.Impl;
 using FenveZa.Devices;
 using Moq;
 using ParameterViews.Tests;
 
 // A guided setup's Connect view (the setups' views are ConnectViewBase controls whose parameter list the view base
-// makes) opened by the host on the sample SD200 (from the sample device-data plug-in), online, with its per-device
-// settings, and the views it asks the host to open.
+// makes) opened by the host on a drive of the sample device-data plug-in (174's device of the sample catalogue, with
+// 017's connect device over it, as the host hands its views), with its per-device settings, and the views it asks the
+// host to open.
 internal sealed class SampleDriveView : ConnectViewBase, FenveZa.GuidedSetup.Shared.GuidedSetup.IConnectView, RENLEZA.Aoi.GuidedSetup.IConnectView
 {
     internal readonly Dictionary<string, string> Stored = new Dictionary<string, string>();
     internal readonly List<string> Opened = new List<string>();
     internal IDevice Drive => UnderlyingDevice;
 
-    internal static async Task<SampleDriveView> Open()
+    /// <summary>The sample drive of the family and product (5.2 the SD200, 0.1 the GT8 M700, 0.10 the H300, 0.23 the
+    /// F600, 2.1 the Helium S100).</summary>
+    internal static async Task<SampleDriveView> Open(int family = 5, int product = 2)
     {
         var provider = await SampleDevices.Catalogue();
-        return new SampleDriveView(provider.GetDevice(provider.GetClassifier(5, 2)));
+        return new SampleDriveView(provider.GetDevice(provider.GetClassifier(family, product)));
     }
 
     private SampleDriveView(IDevice drive)
     {
-        var device = new Mock<IConnectDevice> { DefaultValue = DefaultValue.Mock };
-        device.Setup(d => d.UnderlyingDevice).Returns(drive);
-        device.Setup(d => d.Classifier).Returns(drive.Classifier);
-        device.Setup(d => d.Mode).Returns(() => drive.Mode);
-        device.Setup(d => d.IsOnline).Returns(true);
         var settings = new Mock<ISettingsProvider>();
         settings.Setup(s => s.ReadSetting(It.IsAny<string>(), It.IsAny<string>(), SettingContext.Device))
             .Returns((string n, string v, SettingContext c) => Stored.TryGetValue(n, out var stored) ? stored : v);
@@ -35,7 +34,7 @@ internal sealed class SampleDriveView : ConnectViewBase, FenveZa.GuidedSetup.Sha
         Settings = settings.Object;
         CommandManager = new Mock<IConnectCommandManager>().Object;
         UnderlyingDevice = drive;
-        Device = device.Object;
+        Device = ConnectDeviceImpl.Create(drive);
         OnOpenView += (s, e) => Opened.Add(e.ViewId);
     }
 }
