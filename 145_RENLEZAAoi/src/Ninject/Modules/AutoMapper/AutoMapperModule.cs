@@ -48,6 +48,9 @@ namespace RENLEZA.Aoi.Ninject.Modules.AutoMapper
                     case GuidedSetup.Implementation.PlcCm:
                         cfg.AddProfile<Aoi.Mapper.Profiles.PlcCmProfile>();
                         break;
+                    case GuidedSetup.Implementation.F600:
+                        cfg.AddProfile<Aoi.Mapper.Profiles.F600Profile>();
+                        break;
                     // S100 and Newage share the default encoder mappings.
                     case GuidedSetup.Implementation.S100:
                     case GuidedSetup.Implementation.Newage:
