@@ -48,6 +48,7 @@ namespace FenveZa.Parameters
         ValueStatus IParameter.SetValue(PValue value)
         {
             var status = ValueStatus.Ok;
+            var previous = Value;
             if (Mode == ParameterCacheMode.Deferred)
             {
                 _cachedValue = value;
@@ -59,7 +60,8 @@ namespace FenveZa.Parameters
                 if (Mode == ParameterCacheMode.Value)
                     _cachedValue = _baseParameter.Value;
             }
-            RaisePropertyChanged(nameof(Value));
+            if (Value != previous)
+                RaisePropertyChanged(nameof(Value));
             return status;
         }
 
@@ -69,6 +71,7 @@ namespace FenveZa.Parameters
         /// </summary>
         public void Refresh()
         {
+            var previous = Value;
             OriginalValue = _baseParameter.Value;
             if (Mode == ParameterCacheMode.Value)
             {
@@ -79,7 +82,8 @@ namespace FenveZa.Parameters
             {
                 _hasCachedValue = false;
             }
-            RaisePropertyChanged(nameof(Value));
+            if (Value != previous)
+                RaisePropertyChanged(nameof(Value));
         }
 
         public ValueStatus Commit() => Commit(false);
