@@ -11,7 +11,8 @@ using ConnectExtensions.Tests;
 // styles' events. Installed when the test assembly loads, before any test loads such a type.
 // The views open in the program's composition: the shell's commands are RoutedCommands, and its command manager (009),
 // which 017's connect command manager finds the download command in, binds each command it imports; 079's online
-// manager asks WPF's command manager to requery the commands once a drive has gone on or offline.
+// manager asks WPF's command manager to requery the commands once a drive has gone on or offline. 145's S100 motor
+// page hosts 071's motor and feedback setup, which names WPF's Visibility and sets the wait cursor while it loads.
 internal static class WpfStandIn
 {
     [ModuleInitializer]
@@ -19,7 +20,7 @@ internal static class WpfStandIn
     {
         Wpf.StandIn("PresentationCore:System.Windows.Media.ImageSource", "PresentationCore:System.Windows.Media.Brush", "PresentationCore:System.Windows.Input.RoutedCommand",
             "PresentationCore:System.Windows.Input.CanExecuteRoutedEventArgs", "PresentationCore:System.Windows.Input.ExecutedRoutedEventArgs",
-            "PresentationFramework:System.Windows.Thickness", "PresentationFramework:System.Windows.Controls.UserControl");
+            "PresentationFramework:System.Windows.Thickness", "PresentationFramework:System.Windows.Controls.UserControl", "PresentationCore:enum System.Windows.Visibility");
         var module = Wpf.Module("PresentationCore");
         var image = module.DefineType("System.Windows.Media.Imaging.BitmapImage", TypeAttributes.Public, module.GetType("System.Windows.Media.ImageSource"));
         var il = image.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, new[] { typeof(Uri) }).GetILGenerator();
@@ -27,6 +28,18 @@ internal static class WpfStandIn
         il.Emit(OpCodes.Call, module.GetType("System.Windows.Media.ImageSource").GetConstructor(Type.EmptyTypes));
         il.Emit(OpCodes.Ret);
         image.CreateType();
+        var cursor = module.DefineType("System.Windows.Input.Cursor", TypeAttributes.Public).CreateType();
+        var cursors = module.DefineType("System.Windows.Input.Cursors", TypeAttributes.Public);
+        var mouse = module.DefineType("System.Windows.Input.Mouse", TypeAttributes.Public);
+        foreach (var (type, method) in new[] { (cursors, "get_Wait"), (mouse, "get_OverrideCursor"), (mouse, "set_OverrideCursor") })
+        {
+            bool setter = method.StartsWith("set_");
+            var body = type.DefineMethod(method, MethodAttributes.Public | MethodAttributes.Static, setter ? null : cursor, setter ? new[] { cursor } : null).GetILGenerator();
+            if (!setter) body.Emit(OpCodes.Ldnull);
+            body.Emit(OpCodes.Ret);
+        }
+        cursors.CreateType();
+        mouse.CreateType();
         var commands = module.DefineType("System.Windows.Input.CommandManager", TypeAttributes.Public);
         commands.DefineMethod("InvalidateRequerySuggested", MethodAttributes.Public | MethodAttributes.Static).GetILGenerator().Emit(OpCodes.Ret);
         commands.CreateType();
