@@ -52,6 +52,11 @@ namespace DevicePlugins.Tests
             Assert.Equal(5.000m, drive.Parameter("AccelerationRate1").Value.AsDecimal);
             Assert.Equal(4.20m, drive.Parameter(5, 7).Value.AsDecimal);
             Assert.Equal(1, drive.Parameter("VoltageMode").Value.AsInt);
+
+            // A device starts in its data's first mode, named in the device's language as its other modes are.
+            var m700 = await Device(0, 1);
+            Assert.Equal(new[] { "Open loop", "RFC-A", "RFC-S", "Regen" }, m700.Modes.Select(m => m.Name));
+            Assert.Equal("Open loop", ((IDeviceConfiguration)m700).Mode.Name);
         }
 
         [Fact]

@@ -1277,11 +1277,11 @@ namespace FenveZa.DeviceSupport.Devices
                 AddChild(slot);
             }
 
+            _languageEnum = (IEnum)DatabaseEnum.GetEnum(DeviceSupportProvider.LanguageLCID, CultureInfo.GetCultureInfo(DeviceSupportProvider.LanguageLCID).EnglishName);
+            LoadLanguage();
             _model = Models.FirstOrDefault();
             _mode = Modes.FirstOrDefault();
             _region = Regions.FirstOrDefault();
-            _languageEnum = (IEnum)DatabaseEnum.GetEnum(DeviceSupportProvider.LanguageLCID, CultureInfo.GetCultureInfo(DeviceSupportProvider.LanguageLCID).EnglishName);
-            LoadLanguage();
             BuildMenus();
         }
 
