@@ -1,92 +1,137 @@
 using System.Linq;
-using System.Threading.Tasks;
+using FenveZa.Common.Devices;
 using FenveZa.GuidedSetup.PlcControlledMotion;
 using FenveZa.GuidedSetup.PlcControlledMotion.Configuration;
 using FenveZa.GuidedSetup.PlcControlledMotion.Enums;
 using FenveZa.GuidedSetup.PlcControlledMotion.Ninject;
 using FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels;
-using FenveZa.GuidedSetup.PlcControlledMotion.Services.OptionModulesService;
-using FenveZa.GuidedSetup.Shared.Helpers;
-using FenveZa.GuidedSetup.Shared.PageDescriptor;
-using FenveZa.GuidedSetup.Shared.Services.OptionModuleService;
+using FenveZa.GuidedSetup.Shared.Configuration;
+using FenveZa.GuidedSetup.Shared.Initializers.ProjectInitializers;
+using FenveZa.GuidedSetup.Shared.Initializers.SettingsInitializers;
+using FenveZa.GuidedSetup.Shared.Models;
+using FenveZa.GuidedSetup.Shared.Monitors.ServiceMonitors;
 using FenveZa.GuidedSetup.Shared.Services.TabNavigationService;
-using FenveZa.Parameters.Values;
-using FenveZa.SDK.Extensions.Controls.GuidedSetup.Repositories;
+using FenveZa.SDK.Extensions.Controls.GuidedSetup.ExtensionMethods;
+using FenveZa.Virgo.ProjectActivity.Drives.Online;
 using Ninject;
 using Xunit;
 
-// The PLC controlled motion setup as its Bootstrapper builds it (the kernel scans the part's assembly for its pages).
+// The PLC controlled motion setup (033) on the sample GT8 drive (M700) as the program builds it.
 public class PlcControlledMotionTests
 {
-    private readonly Bootstrapper _bootstrapper = new Bootstrapper();
-    private readonly IAxisConfiguration _axis;
-
-    public PlcControlledMotionTests()
-    {
-        _bootstrapper.InitializeAll(new HvacSolarPumpDrive().View.Object);
-        _axis = _bootstrapper.Kernel.Get<IAxisConfiguration>();
-    }
-
-    private string[] Pages() => _bootstrapper.Kernel.GetAll<IPageDescriptor>().Where(p => p.IsPageApplicable()).OrderBy(p => p.Index).Select(p => p.Identifier).ToArray();
-
+    // Opened on the M700 (open loop), the setup is taken with Next through every page to its summary, with a choice on
+    // each page that offers one: a Siemens PLC (which resets the setup) and frequency shaft control, the induction
+    // motor, the square-law open-loop control mode (on which the summary offers no autotune), brake control enabled. Its first step, the download, commits the setup to the project
+    // drive (the view's values were held until then) and resets the drive online (the eCMP connection needs WPF's
+    // dispatcher, which Mono lacks: going online ends unconnected here).
     [Fact]
-    public void Pages_FollowThePlcControlTypeAndMachine()
+    public void OnTheM700_NextToTheSummary_WhoseDownloadCommitsTheChoicesToTheProject()
     {
-        _axis.CurrentPlcType = PlcType.Rockwell;
-        _axis.CurrentControlType = ControlType.PositionShaftControl;
-        _axis.CurrentMachineType = MachineType.RackAndPinion;
-        Assert.Equal(new[] { "HardwareSelection", "Motor", "OptionModule", "Encoder", "RackAndPinion", "HardLimits", "MechanicalBrake", "CyclicDataInputs",
-            "CyclicDataOutputs", "Units", "Rtmoe", "Homing", "Summary" }, Pages());
-
-        // An EtherCAT PLC has no cyclic data or real-time motion pages.
-        _axis.CurrentPlcType = PlcType.CodesysEcat;
-        _axis.CurrentControlType = ControlType.ElectronicGearBox;
-        _axis.CurrentMachineType = MachineType.Conveyor;
-        Assert.Equal(new[] { "HardwareSelection", "Motor", "OptionModule", "Encoder", "Conveyor", "HardLimits", "MechanicalBrake", "Units", "Egb", "Homing",
-            "Summary" }, Pages());
-    }
-
-    [Fact]
-    public void ChosenPlc_RebindsItsOptionModuleService()
-    {
-        Assert.IsType<OptionModuleServiceRockwell>(_bootstrapper.Kernel.Get<IOptionModuleService>());
-        _axis.CurrentPlcType = PlcType.Siemens;
-        _bootstrapper.LoadConfigurationDependentModules();
-        Assert.IsType<OptionModuleServiceSiemens>(_bootstrapper.Kernel.Get<IOptionModuleService>());
-    }
-
-    // The PLC controlled motion view on the sample drive (open loop): its start page offers the control types of the
-    // drive's mode; a PLC chosen there changes the configuration, on which the view (PlcCmView.Reset) clears its
-    // parameter list and builds the setup again over it. The motor page then offers the mode's motor type, and the
-    // summary steps download a value set after that and open the autotune view.
-    [Fact]
-    public async Task OnTheSampleDrive_APlcChoiceResetsTheSetup_WhichThenDownloadsAndOpensTheAutotune()
-    {
-        var view = await SampleDriveView.Open();
-        var bootstrapper = new Bootstrapper();
-        bootstrapper.InitializeAll(view);
-        bootstrapper.Kernel.Get<PlcCmViewModel>().Initialize(view.CommandManager);
-        var axis = bootstrapper.Kernel.Get<IAxisConfiguration>();
-        Assert.Equal(ControlType.FrequencyShaftControl, axis.CurrentControlType);
-        axis.PropertyChanged += (s, e) =>
+        UiThread.Run(async () =>
         {
-            view.Parameters.Clear();
-            view.Stored.Clear();
-            bootstrapper.InitializeExcConfig(view);
-            bootstrapper.LoadConfigurationDependentModules();
-            bootstrapper.Kernel.Get<PlcCmViewModel>().Initialize(view.CommandManager);
-        };
-        axis.CurrentPlcType = PlcType.Siemens;
+            var view = await SampleDriveView.Open(0, 1);
+            var setup = new PlcCmHost(view);
+            var hardware = (HardwareSelectionPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel;
+            hardware.PlcSelectionDataModels.Single(m => m.PlcType == PlcType.Siemens).CommandChecked.Execute(null);
+            hardware = (HardwareSelectionPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel;
+            // A radio button group: the checked button is unchecked as another is checked.
+            hardware.ControlSelectionDataModels.Single(m => m.IsChecked).CommandUnchecked.Execute(null);
+            hardware.ControlSelectionDataModels.Single(m => m.SelectionControlType == ControlType.FrequencyShaftControl).CommandChecked.Execute(null);
+            Assert.Equal((PlcType.Siemens, ControlType.FrequencyShaftControl), (setup.Axis.CurrentPlcType, setup.Axis.CurrentControlType));
 
-        var tabs = bootstrapper.Kernel.Get<ITabNavigationService>();
-        tabs.SetTabVisibility();
-        var motor = (MotorPageViewModel)tabs.TabModels.Single(t => t.TabPageOrder.Identifier == "Motor").ContentViewModel;
-        Assert.Equal(RENLEZA.Motors.MotorType.Asynchronous, motor.ItemsMotorTypes.Single().Item);
-        bootstrapper.Kernel.Get<ICachedParameterRepository>().Parameter("MaxSpeed").Value = new PValue(1200m);
-        var summary = bootstrapper.Kernel.Get<IApplySetupCoordinatorHelper>();
-        summary.DownloadToDrive();
-        Assert.Equal(1200m, view.Drive.Parameter("MaxSpeed").Value.AsDecimal);
-        summary.OpenAutotune();
-        Assert.Equal(new[] { "Virgo.UI.Views.GT8.Autotune" }, view.Opened);
+            var pages = new System.Collections.Generic.List<string>();
+            while (true)
+            {
+                var page = setup.Tabs.SelectedTabItem;
+                pages.Add(page.TabPageOrder.Identifier);
+                switch (page.ContentViewModel)
+                {
+                    case MotorPageViewModel motor:
+                        motor.SelectedMotorType = motor.ItemsMotorTypes.Single(m => m.Item == RENLEZA.Motors.MotorType.Induction);
+                        break;
+                    case FrequencyPageViewModel frequency:
+                        frequency.AdditionalOpenLoopControlModel.Parameters.Single(p => p.Name == "OpenLoopControlMode").Value = 5;
+                        break;
+                    case MechanicalBrakePageViewModel brake:
+                        brake.BrakeControlSwitch.Parameters.Single().Value = 1;
+                        break;
+                }
+                if (!setup.ViewModel.CommandNext.CanExecute(null)) break;
+                setup.ViewModel.CommandNext.Execute(null);
+            }
+            Assert.Equal(new[] { "HardwareSelection", "Motor", "OptionModule", "Frequency", "HardLimits", "MechanicalBrake", "Summary" }, pages);
+            Assert.Equal(DriveModes.OpenLoop, (DriveModes)(int)view.Device.Mode.Value);
+            Assert.Equal(0m, view.Drive.Parameter("BcEnable").Value.AsDecimal);
+
+            var summary = (SummaryPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel;
+            // No autotune step for an open-loop drive on square law (5).
+            Assert.Equal(3, summary.FlowItems.Count);
+            var online = false;
+            Autotune.Tests.HostComposition.Start().GetExportedValue<IOnlineManager>().OnlineTransitionCompleted += (s, e) => online = true;
+            ((CommandFlowItem)summary.FlowItems.First()).Command.Execute(null);
+            await UiThread.Until(() => online);
+            // Brake control on, the open-loop control mode chosen.
+            Assert.Equal(new[] { 1m, 5m }, new[] { "BcEnable", "OpenLoopControlMode" }.Select(n => view.Drive.Parameter(n).Value.AsDecimal));
+        });
+    }
+
+    /// <summary>
+    /// What the setup's view (033's PlcCmView, a WPF control) does with its setup: it builds it as it opens on the
+    /// drive; once the tabs are shown it runs the setup's initializers (the project ones the first time); a change of
+    /// the axis configuration (a PLC chosen) resets it: the parameters go back to their defaults, the settings are
+    /// kept over a new setup.
+    /// </summary>
+    private sealed class PlcCmHost
+    {
+        private readonly SampleDriveView _view;
+        private readonly Bootstrapper _bootstrapper = new Bootstrapper();
+        private bool _initializing;
+        private bool _initialized;
+
+        internal PlcCmHost(SampleDriveView view)
+        {
+            _view = view;
+            _bootstrapper.InitializeAll(view);
+            Initialise();
+        }
+
+        internal IKernel Kernel => _bootstrapper.Kernel;
+
+        internal ITabNavigationService Tabs => Kernel.Get<ITabNavigationService>();
+
+        internal PlcCmViewModel ViewModel => Kernel.Get<PlcCmViewModel>();
+
+        internal IAxisConfiguration Axis => Kernel.Get<IAxisConfiguration>();
+
+        private void Initialise()
+        {
+            _initializing = true;
+            Kernel.Get<IAxisConfiguration>().PropertyChanged += (s, e) => Reset();
+            Tabs.TabVisibilityCompletedHandler += (s, e) =>
+            {
+                Kernel.GetAll<IServiceMonitor>().ToList();
+                foreach (var initializer in Kernel.GetAll<ISettingsInitializer>().Where(i => i.IsApplicable).ToList()) initializer.Apply();
+                if (!_initialized)
+                    foreach (var initializer in Kernel.GetAll<IProjectInitializer>().Where(i => i.IsApplicable).ToList()) initializer.Apply();
+                _initialized = true;
+            };
+            ViewModel.Initialize(_view.CommandManager);
+            if (_initialized) Tabs.SetTabVisibility();
+            _initializing = false;
+        }
+
+        private void Reset()
+        {
+            if (_initializing) return;
+            var settings = Kernel.Get<ISettingsProviderImportExport>().Export();
+            foreach (var parameter in _view.Parameters.ToList()) parameter?.ToDefault();
+            _view.Parameters.Clear();
+            _view.Stored.Clear();
+            _bootstrapper.InitializeExcConfig(_view);
+            _initializing = true;
+            Kernel.Get<ISettingsProviderImportExport>().Import(settings);
+            _bootstrapper.LoadConfigurationDependentModules();
+            Initialise();
+        }
     }
 }

@@ -19,7 +19,8 @@ internal static class WpfStandIn
     {
         Wpf.StandIn("PresentationCore:System.Windows.Media.ImageSource", "PresentationCore:System.Windows.Media.Brush", "PresentationCore:System.Windows.Input.RoutedCommand",
             "PresentationCore:System.Windows.Input.CanExecuteRoutedEventArgs", "PresentationCore:System.Windows.Input.ExecutedRoutedEventArgs",
-            "PresentationFramework:System.Windows.Thickness", "PresentationFramework:System.Windows.Controls.UserControl");
+            "PresentationFramework:struct System.Windows.Thickness",
+            "PresentationFramework:enum System.Windows.MessageBoxButton", "PresentationFramework:enum System.Windows.MessageBoxImage", "PresentationFramework:enum System.Windows.MessageBoxResult", "PresentationFramework:System.Windows.Controls.UserControl");
         var module = Wpf.Module("PresentationCore");
         var image = module.DefineType("System.Windows.Media.Imaging.BitmapImage", TypeAttributes.Public, module.GetType("System.Windows.Media.ImageSource"));
         var il = image.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, new[] { typeof(Uri) }).GetILGenerator();
@@ -27,6 +28,17 @@ internal static class WpfStandIn
         il.Emit(OpCodes.Call, module.GetType("System.Windows.Media.ImageSource").GetConstructor(Type.EmptyTypes));
         il.Emit(OpCodes.Ret);
         image.CreateType();
+        // The summaries' handlers name WPF's message box (shown when a documentation folder is missing): it shows nothing.
+        var framework = Wpf.Module("PresentationFramework");
+        var messageBox = framework.DefineType("System.Windows.MessageBox", TypeAttributes.Public);
+        var result = framework.GetType("System.Windows.MessageBoxResult");
+        foreach (var arguments in new[] { new[] { typeof(string) }, new[] { typeof(string), typeof(string), framework.GetType("System.Windows.MessageBoxButton"), framework.GetType("System.Windows.MessageBoxImage") } })
+        {
+            il = messageBox.DefineMethod("Show", MethodAttributes.Public | MethodAttributes.Static, result, arguments).GetILGenerator();
+            il.Emit(OpCodes.Ldc_I4_0);
+            il.Emit(OpCodes.Ret);
+        }
+        messageBox.CreateType();
         var commands = module.DefineType("System.Windows.Input.CommandManager", TypeAttributes.Public);
         commands.DefineMethod("InvalidateRequerySuggested", MethodAttributes.Public | MethodAttributes.Static).GetILGenerator().Emit(OpCodes.Ret);
         commands.CreateType();

@@ -48,6 +48,7 @@ namespace FenveZa.Parameters
         ValueStatus IParameter.SetValue(PValue value)
         {
             var status = ValueStatus.Ok;
+            var shown = Value;
             if (Mode == ParameterCacheMode.Deferred)
             {
                 _cachedValue = value;
@@ -59,7 +60,10 @@ namespace FenveZa.Parameters
                 if (Mode == ParameterCacheMode.Value)
                     _cachedValue = _baseParameter.Value;
             }
-            RaisePropertyChanged(nameof(Value));
+            // Only a change is announced: 034's feedback service writes the motor control feedback back on every read,
+            // and re-reads it when told of a change.
+            if (!shown.StrictEquals(Value))
+                RaisePropertyChanged(nameof(Value));
             return status;
         }
 
