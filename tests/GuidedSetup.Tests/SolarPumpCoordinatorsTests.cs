@@ -1,88 +1,153 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading.Tasks;
-using FenveZa.Connect.Extensions;
-using FenveZa.Devices;
-using FenveZa.GuidedSetup.Shared.Helpers;
+using FenveZa.GuidedSetup.Shared.Configuration;
+using FenveZa.GuidedSetup.Shared.Initializers.ProjectInitializers;
+using FenveZa.GuidedSetup.Shared.Initializers.SettingsInitializers;
+using FenveZa.GuidedSetup.Shared.Models;
+using FenveZa.GuidedSetup.Shared.Monitors.ParameterMonitors;
 using FenveZa.GuidedSetup.Shared.Services.DocumenationService;
+using FenveZa.GuidedSetup.Shared.Services.TabNavigationService;
 using FenveZa.GuidedSetup.SolarPump;
 using FenveZa.GuidedSetup.SolarPump.Configuration;
-using FenveZa.SDK.Extensions.Controls.GuidedSetup.Repositories;
-using FenveZa.Parameters;
-using FenveZa.GuidedSetup.SolarPump.Coordinators;
 using FenveZa.GuidedSetup.SolarPump.Enums;
 using FenveZa.GuidedSetup.SolarPump.Ninject;
-using Moq;
+using FenveZa.GuidedSetup.SolarPump.PageViewModels;
+using FenveZa.SDK.Extensions.Controls.GuidedSetup.ExtensionMethods;
 using Ninject;
 using Xunit;
 
-// The solar pump's coordinators as its Bootstrapper composes them, over an open-loop drive with the parameters they write.
+// The solar pump setup (167) on the sample GT8 drive (M700) as the program builds it.
 public class SolarPumpCoordinatorsTests
 {
-    private readonly HvacSolarPumpDrive _drive = new HvacSolarPumpDrive("PumpLeaderAssistMode", "SolarPumpingEnable", "RfcFbckMode", "DryWellMode",
-        "DryWellThresholdNoFlow", "DryWellThresholdMaxFlow");
-    private readonly IKernel _kernel;
-
-    public SolarPumpCoordinatorsTests() => _kernel = _drive.Kernel(new SolarPumpModules());
-
+    // Opened on the M700, the setup is taken with Next through every page to its summary, with a choice on each page
+    // that offers one: a cascade leader (which resets the setup), a run delay, the PID's high feedback trip, a pre-sleep
+    // boost, dry well detection by load, the irradiation sensor on a DC supply, a stop on the volume pumped, timed pump
+    // cleaning. Its first step, the download, commits the choices to the project drive (until then the view held
+    // them) and saves the drive as user save (1.0 = 1001, then 10.38 = 100). Its documents are the solar pump
+    // solution's folder under the common documents.
     [Fact]
-    public void PumpMotorAndSupplyChoices_AreWrittenToTheDrive()
+    public void OnTheM700_NextToTheSummary_WhoseDownloadCommitsTheChoicesAndSavesTheDrive()
     {
-        var mode = _kernel.Get<ISolarPumpModeCoordinator>();
-
-        // Nothing stored yet: a single pump, the drive's own open-loop motor control and a hybrid AC/DC supply.
-        Assert.Equal(new[] { 0m, 2m, 0m }, _drive.Values("PumpLeaderAssistMode", "SolarPumpingEnable", "RfcFbckMode"));
-        _drive.Device.Verify(d => d.GoOffline(OfflineAction.DisableBroadcasting));
-
-        mode.SolarPumpControlTypeDataModels.Single(m => m.SelectionControlType == SolarPumpControlType.CascadeLeader).CommandChecked.Execute(null);
-        mode.PowerSupplyTypeDataModels.Single(m => m.SelectionControlType == PowerSupplyType.DC).CommandChecked.Execute(null);
-        mode.MotorControlTypeDataModels.Single(m => m.SelectionControlType == MotorControlType.PermanentMagnetSensorless).CommandChecked.Execute(null);
-        Assert.Equal(new[] { 1m, 1m, 1m }, _drive.Values("PumpLeaderAssistMode", "SolarPumpingEnable", "RfcFbckMode"));
-        _drive.Device.Verify(d => d.SetMode(It.Is<IEnum>(m => m.Value == 3), It.IsAny<IEnum>(), DefaultScope.Drive), Times.Once);
-    }
-
-    [Fact]
-    public void DryWellDetection_SetsItsThresholds_AndADisabledDryWellSwitchesItOff()
-    {
-        var dryWell = _kernel.Get<IDryWellCoordinator>();
-
-        dryWell.IsDryWellLoadDetectionRequired = 1;
-        Assert.Equal(new[] { 9m, 90m }, _drive.Values("DryWellThresholdNoFlow", "DryWellThresholdMaxFlow"));
-        dryWell.IsDryWellSwitchDetectionRequired = 1;
-        Assert.True(dryWell.DryWellFeatureApplicable && dryWell.DryWellDelayFeatureApplicable);
-
-        _drive.Parameters.Parameter("DryWellMode").Value = 0;
-        Assert.False(dryWell.DryWellFeatureApplicable || dryWell.DryWellDelayFeatureApplicable);
-        Assert.Equal(new[] { 100m, 100m }, _drive.Values("DryWellThresholdNoFlow", "DryWellThresholdMaxFlow"));
-        // Both detection choices are stored as off for the device.
-        Assert.Equal(new[] { "0", "0" }, _drive.Settings.Values);
-    }
-
-    // The solar pump view on the sample drive: opening it applies the solution's custom menu (the drive has no
-    // ControlInputMode); a pump choice changes the configuration, on which the view (SolarPump.Reset) clears its
-    // parameter list and builds the setup again over it. The summary's steps then open the autotune view and the solar
-    // pump's documents folder.
-    [Fact]
-    public async Task OnTheSampleDrive_APumpChoiceResetsTheSetup_WhoseSummaryOpensTheAutotuneAndTheDocuments()
-    {
-        var view = await SampleDriveView.Open();
-        var bootstrapper = new Bootstrapper();
-        bootstrapper.Initialize(view);
-        typeof(SolarPump).GetMethod("ApplyCustomMenu", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { view.Device });
-        bootstrapper.Kernel.Get<SolarPumpViewModel>().Initialize(view.CommandManager);
-        bootstrapper.Kernel.Get<ISolarPumpConfiguration>().PropertyChanged += (s, e) =>
+        UiThread.Run(async () =>
         {
-            view.Parameters.Clear();
-            view.Stored.Clear();
-            bootstrapper.Initialize(view);
-            bootstrapper.Kernel.Get<SolarPumpViewModel>().Initialize(view.CommandManager);
-        };
-        bootstrapper.Kernel.Get<ISolarPumpConfiguration>().CurrentSolarPumpControlType = SolarPumpControlType.CascadeLeader;
-        Assert.NotNull(bootstrapper.Kernel.Get<ICachedParameterRepository>().Parameter("MaxSpeed"));
+            var view = await SampleDriveView.Open(0, 1);
+            var setup = new SolarPumpHost(view);
+            var mode = (SolarPumpModePageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel;
+            // A radio button group: the checked button is unchecked as another is checked.
+            mode.PumpControlTypeDataModels.Single(m => m.IsChecked).CommandUnchecked.Execute(null);
+            mode.PumpControlTypeDataModels.Single(m => m.SelectionControlType == SolarPumpControlType.CascadeLeader).CommandChecked.Execute(null);
+            Assert.Equal(SolarPumpControlType.CascadeLeader, setup.Kernel.Get<ISolarPumpConfiguration>().CurrentSolarPumpControlType);
 
-        bootstrapper.Kernel.Get<IApplySetupCoordinatorHelper>().OpenAutotune();
-        Assert.Equal(new[] { "Virgo.UI.Views.GT8.Autotune" }, view.Opened);
-        Assert.False(bootstrapper.Kernel.Get<IDocumentationService>().TryLoadPath(out var missing));
-        Assert.EndsWith(System.IO.Path.Combine("FenveZa", "Solar Pump Solution"), missing);
+            var pages = new List<string>();
+            while (setup.Tabs.SelectedTabItem.TabPageOrder.Identifier != "Summary")
+            {
+                var page = setup.Tabs.SelectedTabItem;
+                pages.Add(page.TabPageOrder.Identifier);
+                switch (page.ContentViewModel)
+                {
+                    case AutoAndManualPageViewModel autoAndManual:
+                        autoAndManual.RunDelayRequiredQuestionViewModel.SelectedValue = 1;
+                        break;
+                    case PIDPageViewModel pid:
+                        pid.PumpPIDHighThresholdRequiredQuestionViewModel.SelectedValue = 1;
+                        break;
+                    case StartAndStopPageViewModel startAndStop:
+                        startAndStop.WakeAndSleepPreSleepBoostRequiredQuestionViewModel.SelectedValue = 1;
+                        break;
+                    case DryWellPageViewModel dryWell:
+                        dryWell.DryWellModeSetupContentViewModel.Parameters.Single().Value = 1;
+                        dryWell.DryWellLoadDetectionRequiredQuestionViewModel.SelectedValue = 1;
+                        break;
+                    case PowerSupplyPageViewModel powerSupply:
+                        powerSupply.IrradiationSensorControlDcQuestionViewModel.SelectedValue = 1;
+                        break;
+                    case VolumeAndFlowPageViewModel volumeAndFlow:
+                        volumeAndFlow.StopOnVolumeThresholdRequiredQuestionViewModel.SelectedValue = 1;
+                        break;
+                    case PumpCleaningPageViewModel pumpCleaning:
+                        pumpCleaning.PumpCleaningRequiredQuestionViewModel.SelectedValue = 1;
+                        pumpCleaning.TimeIntervalQuestionViewModel.SelectedValue = 1;
+                        break;
+                }
+                setup.ViewModel.CommandNext.Execute(null);
+            }
+            Assert.Equal(new[] { "Configuration", "OptionModule", "MotorAndFeedback", "AutoAndManual", "PID", "StartAndStop", "DryWell", "PowerSupply",
+                "VolumeAndFlow", "PumpCleaning", "Cascade" }, pages);
+
+            var names = new[] { "PumpLeaderAssistMode", "RunDelay", "PID_FeedbackHighTripThreshold", "PID_PreSleepBoost", "DryWellMode", "DryWellThresholdNoFlow",
+                "DryWellThresholdMaxFlow", "IrradiationSensorMode", "VolumePumpedStopthreshold", "CleaningIntervalTime" };
+            IEnumerable<decimal> Project() => names.Select(n => view.Drive.Parameter(n).Value.AsDecimal);
+            // The pump arrangement and the volume stop are written to the drive as they are chosen, the other choices held.
+            Assert.Equal(new[] { 1m, 0m, 0m, 0m, 0m, 100m, 100m, 0m, 100m, 0m }, Project());
+            var summary = (SummaryPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel;
+            ((CommandFlowItem)summary.FlowItems.First()).Command.Execute(null);
+            Assert.Equal(new[] { 1m, 5m, 1m, 3m, 1m, 9m, 90m, 3m, 100m, 1440m }, Project());
+            Assert.Equal((1001m, 100m), (view.Drive.Parameter(1, 0).Value.AsDecimal, view.Drive.Parameter(10, 38).Value.AsDecimal));
+
+            Assert.False(setup.Kernel.Get<IDocumentationService>().TryLoadPath(out var missing));
+            Assert.EndsWith(System.IO.Path.Combine("FenveZa", "Solar Pump Solution"), missing);
+        });
+    }
+
+    /// <summary>
+    /// What the setup's view (167's SolarPump, a WPF control) does with its setup: it builds it and applies the
+    /// solution's custom menu as it opens on the drive; once the tabs are shown it runs the setup's initializers (the
+    /// project ones the first time); a change of the pump configuration resets it: the parameters go back to their
+    /// defaults, the settings are kept over a new setup.
+    /// </summary>
+    private sealed class SolarPumpHost
+    {
+        private readonly SampleDriveView _view;
+        private readonly Bootstrapper _bootstrapper = new Bootstrapper();
+        private bool _initializing;
+        private bool _initialized;
+
+        internal SolarPumpHost(SampleDriveView view)
+        {
+            _view = view;
+            _bootstrapper.Initialize(view);
+            typeof(SolarPump).GetMethod("ApplyCustomMenu", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { view.Device });
+            Initialise();
+        }
+
+        internal IKernel Kernel => _bootstrapper.Kernel;
+
+        internal ITabNavigationService Tabs => Kernel.Get<ITabNavigationService>();
+
+        internal SolarPumpViewModel ViewModel => Kernel.Get<SolarPumpViewModel>();
+
+        private void Initialise()
+        {
+            _initializing = true;
+            Kernel.Get<ISolarPumpConfiguration>().PropertyChanged += (s, e) => Reset();
+            Tabs.TabVisibilityCompletedHandler += (s, e) =>
+            {
+                foreach (var initializer in Kernel.GetAll<ISettingsInitializer>().Where(i => i.IsApplicable).ToList()) initializer.Apply();
+                if (!_initialized)
+                    foreach (var initializer in Kernel.GetAll<IProjectInitializer>().Where(i => i.IsApplicable).ToList()) initializer.Apply();
+                Kernel.GetAll<IParameterMonitor>().ToList();
+                _initialized = true;
+            };
+            ViewModel.Initialize(_view.CommandManager);
+            if (_initialized) Tabs.SetTabVisibility();
+            _initializing = false;
+        }
+
+        private void Reset()
+        {
+            if (_initializing) return;
+            var settings = Kernel.Get<ISettingsProviderImportExport>().Export();
+            Tabs.ResetTabs();
+            Tabs.GoToStartTab();
+            foreach (var parameter in _view.Parameters.ToList()) parameter?.ToDefault();
+            _view.Parameters.Clear();
+            _view.Stored.Clear();
+            _bootstrapper.Initialize(_view);
+            _initializing = true;
+            Kernel.Get<ISettingsProviderImportExport>().Import(settings);
+            _initializing = false;
+            Initialise();
+        }
     }
 }

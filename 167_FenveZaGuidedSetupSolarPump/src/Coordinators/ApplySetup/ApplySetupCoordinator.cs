@@ -38,6 +38,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators.ApplySetup
         private readonly IConnectCommandManager _connectCommandManager;
         private readonly IDocumentationService _documentationService;
         private readonly IMonitoredParameterRepository _monitoredParameterRepository;
+        private readonly ICachedParameterRepository _cachedParameterRepository;
 
         private bool _onlineRequested;
 
@@ -46,8 +47,9 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators.ApplySetup
 
         private readonly ISolarPumpConfiguration _pumpConfiguration;
 
-        public ApplySetupCoordinator(IConnectDevice connectDevice, ICommandAutoFactory commandAutoFactory, IApplySetupCoordinatorHelper applySetupCoordinatorHelper, IParameterModelFactory parameterModelFactory, IConnectCommandManager connectCommandManager, IDocumentationService documentationService, IMonitoredParameterRepository monitoredParameterRepository, ISolarPumpConfiguration pumpConfiguration)
+        public ApplySetupCoordinator(IConnectDevice connectDevice, ICommandAutoFactory commandAutoFactory, IApplySetupCoordinatorHelper applySetupCoordinatorHelper, IParameterModelFactory parameterModelFactory, IConnectCommandManager connectCommandManager, IDocumentationService documentationService, IMonitoredParameterRepository monitoredParameterRepository, ISolarPumpConfiguration pumpConfiguration, ICachedParameterRepository cachedParameterRepository)
         {
+            _cachedParameterRepository = cachedParameterRepository;
             _connectDevice = connectDevice;
             _commandAutoFactory = commandAutoFactory;
             _coordinatorHelper = applySetupCoordinatorHelper;
@@ -123,6 +125,8 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators.ApplySetup
 
         private void DownloadParametersToDrive()
         {
+            // The pages' choices are held in the view's cached parameters until committed to the project drive.
+            _cachedParameterRepository.CommitAllParameters();
             var downloadEepromValuesToDrive = _connectCommandManager.GetCommandByName("DownloadProjectValuesToDriveCommand");
 
             // If no command of that name is registered nothing is downloaded, but the save and
