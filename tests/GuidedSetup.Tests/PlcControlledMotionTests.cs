@@ -6,6 +6,8 @@ using FenveZa.GuidedSetup.PlcControlledMotion.Enums;
 using FenveZa.GuidedSetup.PlcControlledMotion.Ninject;
 using FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels;
 using FenveZa.GuidedSetup.Shared.Configuration;
+using FenveZa.GuidedSetup.Shared.Constants;
+using FenveZa.GuidedSetup.Shared.Services.DriveModeService;
 using FenveZa.GuidedSetup.Shared.Initializers.ProjectInitializers;
 using FenveZa.GuidedSetup.Shared.Initializers.SettingsInitializers;
 using FenveZa.GuidedSetup.Shared.Models;
@@ -20,10 +22,11 @@ using Xunit;
 public class PlcControlledMotionTests
 {
     // Opened on the M700 (open loop), the setup is taken with Next through every page to its summary, with a choice on
-    // each page that offers one: a Siemens PLC (which resets the setup) and frequency shaft control, the induction
-    // motor, the square-law open-loop control mode (on which the summary offers no autotune), brake control enabled. Its first step, the download, commits the setup to the project
-    // drive (the view's values were held until then) and resets the drive online (the eCMP connection needs WPF's
-    // dispatcher, which Mono lacks: going online ends unconnected here).
+    // each page that offers one: a Siemens PLC (which resets the setup; speed shaft control stays), the induction motor
+    // (for which the setup puts the drive in RFC-A), sensorless feedback, brake control enabled, a unit precision. Its
+    // first step, the download, commits the setup to the project drive (the view's values were held until then) and
+    // resets the drive online (the eCMP connection needs WPF's dispatcher, which Mono lacks: going online ends
+    // unconnected here).
     [Fact]
     public void OnTheM700_NextToTheSummary_WhoseDownloadCommitsTheChoicesToTheProject()
     {
@@ -33,11 +36,7 @@ public class PlcControlledMotionTests
             var setup = new PlcCmHost(view);
             var hardware = (HardwareSelectionPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel;
             hardware.PlcSelectionDataModels.Single(m => m.PlcType == PlcType.Siemens).CommandChecked.Execute(null);
-            hardware = (HardwareSelectionPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel;
-            // A radio button group: the checked button is unchecked as another is checked.
-            hardware.ControlSelectionDataModels.Single(m => m.IsChecked).CommandUnchecked.Execute(null);
-            hardware.ControlSelectionDataModels.Single(m => m.SelectionControlType == ControlType.FrequencyShaftControl).CommandChecked.Execute(null);
-            Assert.Equal((PlcType.Siemens, ControlType.FrequencyShaftControl), (setup.Axis.CurrentPlcType, setup.Axis.CurrentControlType));
+            Assert.Equal((PlcType.Siemens, ControlType.SpeedShaftControl), (setup.Axis.CurrentPlcType, setup.Axis.CurrentControlType));
 
             var pages = new System.Collections.Generic.List<string>();
             while (true)
@@ -49,29 +48,31 @@ public class PlcControlledMotionTests
                     case MotorPageViewModel motor:
                         motor.SelectedMotorType = motor.ItemsMotorTypes.Single(m => m.Item == RENLEZA.Motors.MotorType.Induction);
                         break;
-                    case FrequencyPageViewModel frequency:
-                        frequency.AdditionalOpenLoopControlModel.Parameters.Single(p => p.Name == "OpenLoopControlMode").Value = 5;
+                    case EncoderPageViewModel encoder:
+                        encoder.FeedbackModeContentViewModel.Parameters.Single().Value = 1;
                         break;
                     case MechanicalBrakePageViewModel brake:
                         brake.BrakeControlSwitch.Parameters.Single().Value = 1;
+                        break;
+                    case UnitsPageViewModel units:
+                        units.SystemUnitSetting.UnitPrecisionSelected = units.SystemUnitSetting.UnitPrecisions.Single(p => p.Item == UnitPrecision.Precision3);
                         break;
                 }
                 if (!setup.ViewModel.CommandNext.CanExecute(null)) break;
                 setup.ViewModel.CommandNext.Execute(null);
             }
-            Assert.Equal(new[] { "HardwareSelection", "Motor", "OptionModule", "Frequency", "HardLimits", "MechanicalBrake", "Summary" }, pages);
-            Assert.Equal(DriveModes.OpenLoop, (DriveModes)(int)view.Device.Mode.Value);
+            Assert.Equal(new[] { "HardwareSelection", "Motor", "OptionModule", "Encoder", "HardLimits", "MechanicalBrake", "Units", "Rtmoe", "Summary" }, pages);
+            Assert.Equal(DriveModes.RfcA, (DriveModes)(int)view.Device.Mode.Value);
             Assert.Equal(0m, view.Drive.Parameter("BcEnable").Value.AsDecimal);
 
             var summary = (SummaryPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel;
-            // No autotune step for an open-loop drive on square law (5).
-            Assert.Equal(3, summary.FlowItems.Count);
+            // Download, autotune (RFC-A), save and start comms, the PLC code and documentation.
+            Assert.Equal(4, summary.FlowItems.Count);
             var online = false;
             Autotune.Tests.HostComposition.Start().GetExportedValue<IOnlineManager>().OnlineTransitionCompleted += (s, e) => online = true;
             ((CommandFlowItem)summary.FlowItems.First()).Command.Execute(null);
             await UiThread.Until(() => online);
-            // Brake control on, the open-loop control mode chosen.
-            Assert.Equal(new[] { 1m, 5m }, new[] { "BcEnable", "OpenLoopControlMode" }.Select(n => view.Drive.Parameter(n).Value.AsDecimal));
+            Assert.Equal(new[] { 1m, 1m, 3m }, new[] { "BcEnable", "RfcFbckMode", "AppsMenu1PowerDownSaveInt1" }.Select(n => view.Drive.Parameter(n).Value.AsDecimal));
         });
     }
 
@@ -87,6 +88,7 @@ public class PlcControlledMotionTests
         private readonly Bootstrapper _bootstrapper = new Bootstrapper();
         private bool _initializing;
         private bool _initialized;
+        private System.Collections.Generic.IDictionary<string, object> _settingsToRestore = new System.Collections.Generic.Dictionary<string, object>();
 
         internal PlcCmHost(SampleDriveView view)
         {
@@ -113,11 +115,34 @@ public class PlcControlledMotionTests
                 foreach (var initializer in Kernel.GetAll<ISettingsInitializer>().Where(i => i.IsApplicable).ToList()) initializer.Apply();
                 if (!_initialized)
                     foreach (var initializer in Kernel.GetAll<IProjectInitializer>().Where(i => i.IsApplicable).ToList()) initializer.Apply();
+                if (_settingsToRestore.Any())
+                {
+                    _view.Settings.Import(_settingsToRestore);
+                    _settingsToRestore.Clear();
+                }
                 _initialized = true;
+            };
+            var driveModes = Kernel.Get<IDriveModeService>();
+            driveModes.DriveModeChanging += (s, e) => _settingsToRestore = _view.Settings.Export();
+            driveModes.DriveModeChangeCompleted += (s, e) =>
+            {
+                if (!e.Succeeded) return;
+                _view.Parameters.CommitOnlyModified();
+                var page = Tabs.SelectedTabItem.TabPageOrder;
+                Reload();
+                Tabs.SetTabVisibility();
+                Tabs.GoToTab(page);
             };
             ViewModel.Initialize(_view.CommandManager);
             if (_initialized) Tabs.SetTabVisibility();
             _initializing = false;
+        }
+
+        private void Reload()
+        {
+            if (_initializing) return;
+            Tabs.ResetTabs();
+            Tabs.GoToStartTab();
         }
 
         private void Reset()
