@@ -48,7 +48,7 @@ namespace FenveZa.Parameters
         ValueStatus IParameter.SetValue(PValue value)
         {
             var status = ValueStatus.Ok;
-            var previous = Value;
+            var shown = Value;
             if (Mode == ParameterCacheMode.Deferred)
             {
                 _cachedValue = value;
@@ -60,7 +60,9 @@ namespace FenveZa.Parameters
                 if (Mode == ParameterCacheMode.Value)
                     _cachedValue = _baseParameter.Value;
             }
-            if (Value != previous)
+            // Only a change is announced: 034's feedback service writes the motor control feedback back on every read,
+            // and re-reads it when told of a change.
+            if (!shown.StrictEquals(Value))
                 RaisePropertyChanged(nameof(Value));
             return status;
         }
@@ -71,7 +73,7 @@ namespace FenveZa.Parameters
         /// </summary>
         public void Refresh()
         {
-            var previous = Value;
+            var shown = Value;
             OriginalValue = _baseParameter.Value;
             if (Mode == ParameterCacheMode.Value)
             {
@@ -82,7 +84,8 @@ namespace FenveZa.Parameters
             {
                 _hasCachedValue = false;
             }
-            if (Value != previous)
+            // As in SetValue, only a change is announced.
+            if (!shown.StrictEquals(Value))
                 RaisePropertyChanged(nameof(Value));
         }
 
