@@ -89,6 +89,8 @@ namespace Commands.Tests
                 Process.Start("chmod", "+x CTScope").WaitForExit();
                 using (var running = Process.Start(Path.Combine(folder, "CTScope"), "30"))
                 {
+                    // Listed by its name once it runs (a loaded machine can be a moment about it).
+                    for (var waited = Stopwatch.StartNew(); Process.GetProcessesByName("CTScope").Length == 0 && waited.Elapsed < TimeSpan.FromSeconds(10);) Thread.Sleep(50);
                     Shell.Execute(command, null); // brings the running one forward (user32, a warning on Mono) instead
                     Thread.Sleep(1000);
                     running.Kill();
