@@ -7,20 +7,16 @@ using System.Threading;
 using System.Threading.Tasks;
 using Comms.Tests;
 using FenveZa.Common.Devices;
-using FenveZa.CommsServer;
 using FenveZa.Core.Data;
 using FenveZa.Connection;
 using FenveZa.Devices;
 using FenveZa.Parameters;
-using FenveZa.Parameters.Values;
-using FenveZa.Services.Connections.ConnectionManager;
 using FenveZa.Services.Devices.Connections;
 using FenveZa.Services.TransferManager.UI.Functions;
 using FenveZa.Slots;
 using FenveZa.Transfers;
 using Moq;
 using Xunit;
-using Protocol = FenveZa.CommsServer.Protocol;
 
 namespace Commands.Tests
 {
@@ -30,7 +26,7 @@ namespace Commands.Tests
     /// (CreateParameterJob and CreateUserProgramJob: Upload writes to the device, Download reads it; after a read the
     /// parameter file is saved; CreateWebpagesJob: always a write to the web pages image, whatever the direction), and runs
     /// the job through the program's job factory and transfer manager (058). The jobs open their link through the
-    /// connection manager, whose eCMP connection installs WPF's dispatcher: the link stands in, carrying the jobs'
+    /// connection manager, whose eCMP connection installs WPF's dispatcher: the link stands in (StandInLink), carrying the jobs'
     /// parameter reads and a drive's writes to the drive stand-in through the connection manager's one-shot exchanges (041's ISyncCommsTasks) and their files (a parameter file written to the drive, a program read from it)
     /// through 041's own eCMP file operations. (The parameter writer's one-by-one fallback waits on WPF's dispatcher, which
     /// Mono's never runs: a write whose file the drive refuses does not end here.)
@@ -38,13 +34,11 @@ namespace Commands.Tests
     internal sealed class StandInTransfers : ISimpleTransferDialog
     {
         private readonly CompositionContainer _container;
-        private readonly ISyncCommsTasks _comms;
 
         internal StandInTransfers(CompositionContainer container, CommsAddress drive)
         {
             _container = container;
             Settings = new ConnectionSettings(drive);
-            _comms = new CompositionContainer(new AssemblyCatalog(typeof(ConnectionManager).Assembly)).GetExportedValue<ISyncCommsTasks>();
             var connections = new Mock<IConnectionManager>();
             connections.Setup(c => c.GetConnection(It.IsAny<ConnectionSettings>(), It.IsAny<InitialConnectionState>(), It.IsAny<ConnectionOptions>()))
                 .Returns((ConnectionSettings settings, InitialConnectionState state, ConnectionOptions options) => Link(settings));
@@ -73,62 +67,8 @@ namespace Commands.Tests
             return drive;
         }
 
-        /// <summary>
-        /// A link to the drive stand-in, as a device online holds one as its value provider; with the settings the connection
-        /// manager is handed (the stand-in's own when none), which it keeps and identifies with, as 041's connection does.
-        /// </summary>
-        internal IConnection Link(ConnectionSettings settings = null)
-        {
-            settings = settings ?? Settings;
-            var link = new Mock<IConnection> { DefaultValue = DefaultValue.Mock };
-            link.Setup(l => l.Settings).Returns(settings);
-            link.Setup(l => l.IsOnline).Returns(true);
-            link.Setup(l => l.State).Returns(true);
-            link.Setup(l => l.Status).Returns(ConnectionStatus.Online);
-            // The link identifies the drive as the program's does, through 041's node identifier.
-            var identifier = (FenveZa.Identification.ICommsNodeIdentification)Activator.CreateInstance(
-                typeof(ConnectionManager).Assembly.GetType("FenveZa.Services.Connections.ConnectionManager.NodeIdentifier", true), settings, null);
-            link.Setup(l => l.Identify(It.IsAny<IConnection>())).Returns(() => identifier.Identify());
-            link.Setup(l => l.IdentificationStatus).Returns(() => identifier.IdentificationStatus);
-            link.Setup(l => l.DeviceIdentification).Returns(() => identifier.DeviceIdentification);
-            link.Setup(l => l.FileOperations).Returns((ICommsFileOperations)Activator.CreateInstance(
-                typeof(ConnectionManager).Assembly.GetType("FenveZa.Services.Connections.ConnectionManager.eCMP.ECMPFileOperations", true), settings));
-            // Values as the eCMP connection gives them: read once over 041's one-shot exchanges, monitored by 041's own value
-            // monitor (started, as the connection starts one while it is online).
-            link.Setup(l => l.GetValue(It.IsAny<int>(), It.IsAny<int>())).Returns((int menu, int parameter) => Read(settings.Address, new ParameterNumber(menu, parameter)));
-            link.Setup(l => l.GetMonitor(It.IsAny<object>())).Returns(() =>
-            {
-                var monitor = new FenveZa.Services.Connections.ConnectionManager.eCMP.ECMPValueMonitor(settings);
-                monitor.Start();
-                return monitor;
-            });
-            // A write as 041's connection makes it: the value's fixed-point form, over one of 041's one-shot exchanges.
-            link.Setup(l => l.SetValue(It.IsAny<int>(), It.IsAny<int>(), It.IsAny<PValue>())).Returns((int menu, int parameter, PValue value) =>
-            {
-                var reply = _comms.GetRequestResponse(Protocol.EthernetProtocol(), settings.Address, new ECMPWriteRequest(menu, parameter, value.AsFixedPoint.Value, value.AsFixedPoint.Dpos));
-                return reply.retVal == T_RESPONSE_STATUS.OK && (reply.response as ECMPWriteResponse)?.OverallStatus == T_PARAMETER_ACCESS_STATUS.OK ? ValueStatus.Ok : ValueStatus.NotImplemented;
-            });
-            // A reset as 041's connection makes it, over one of its one-shot exchanges.
-            var operations = new Mock<ICommsOperations>();
-            operations.Setup(o => o.Reset(It.IsAny<ResetType>())).Returns((ResetType type) =>
-                _comms.GetRequestResponse(Protocol.EthernetProtocol(), settings.Address, new ECMPResetRequest(type)).retVal == T_RESPONSE_STATUS.OK);
-            link.Setup(l => l.Operations).Returns(operations.Object);
-            link.Setup(l => l.RequestValues(It.IsAny<IEnumerable<ParameterNumber>>())).Returns((IEnumerable<ParameterNumber> numbers) =>
-            {
-                var requested = numbers.ToList();
-                ThreadPool.QueueUserWorkItem(_ => link.Raise(l => l.ParameterValuesReturn += null,
-                    (IDictionary<ParameterNumber, PValue>)requested.ToDictionary(n => n, n => Read(settings.Address, n))));
-                return true;
-            });
-            return link.Object;
-        }
-
-        private PValue Read(CommsAddress address, ParameterNumber number)
-        {
-            var reply = _comms.GetRequestResponse(Protocol.EthernetProtocol(), address, new ECMPReadRequest(number.Menu, number.Parameter));
-            var value = (reply.response as ECMPReadResponse)?.ParameterValues[0];
-            return reply.retVal == T_RESPONSE_STATUS.OK && value.OK ? new PValue(value.Value.INTData) : new PValue(ValueStatus.NotImplemented);
-        }
+        /// <summary>A link to the drive stand-in with the settings the connection manager is handed (the stand-in's own when none).</summary>
+        internal IConnection Link(ConnectionSettings settings = null) => StandInLink.Create(settings ?? Settings);
 
         public TransferDialogResult TransferParameterFile(TransferDirection direction, IParameterFile file, IDevice device, CloseDialogOptions closeOption)
         {
