@@ -826,7 +826,7 @@ namespace FenveZa.DeviceSupport.Devices
                 {
                     if (users.Add(user) && users.Count == 1)
                     {
-                        _monitor?.AddMonitor(menuNumber, parameterNumber, Parameter(menuNumber, parameterNumber)?.RequestedUpdateRate ?? 0);
+                        AddToMonitor(menuNumber, parameterNumber);
                     }
                 }
                 else if (users.Remove(user) && users.Count == 0)
@@ -872,10 +872,15 @@ namespace FenveZa.DeviceSupport.Devices
                 {
                     foreach (var key in _monitoring.Where(m => m.Value.Count > 0).Select(m => int.Parse(m.Key, CultureInfo.InvariantCulture)))
                     {
-                        _monitor.AddMonitor(key >> 16, key & 0xFFFF, Parameter(key >> 16, key & 0xFFFF)?.RequestedUpdateRate ?? 0);
+                        AddToMonitor(key >> 16, key & 0xFFFF);
                     }
                 }
             }
+        }
+
+        private void AddToMonitor(int menuNumber, int parameterNumber)
+        {
+            _monitor?.AddMonitor(menuNumber, parameterNumber, Parameter(menuNumber, parameterNumber)?.RequestedUpdateRate ?? 0);
         }
 
         private void OnParameterValueReturn(int menuNumber, int parameterNumber, PValue value)
