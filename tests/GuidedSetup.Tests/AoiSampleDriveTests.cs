@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
-using System.Windows.Threading;
 using System.Windows.Input;
 using Autotune.Tests;
 using FenveZa.Services.UI.Views;
@@ -185,48 +183,22 @@ public class AoiSampleDriveTests
     }
 
     /// <summary>
-    /// Runs the summary's step as the program's UI thread does, on a thread that runs WPF's dispatcher, until the online
-    /// manager (079) ends the online transition that the step starts for the drive (it fails here: no link opens).
+    /// Runs the summary's step on the program's UI thread until the online manager (079) ends the online transition that
+    /// the step starts for the drive (it fails here: no link opens).
     /// </summary>
     private static void ApplyOnline(IKernel kernel, int step, FenveZa.Devices.IDrive drive)
     {
-        Exception failed = null;
         OnlineTransitionEventArgs ended = null;
-        var thread = new Thread(() =>
+        UiThread.Run(async () =>
         {
-            try
+            HostComposition.Start().GetExportedValue<IOnlineManager>().OnlineTransitionCompleted += (s, e) =>
             {
-                var dispatcher = Dispatcher.CurrentDispatcher;
-                SynchronizationContext.SetSynchronizationContext(new DispatcherContext(dispatcher));
-                var frame = new DispatcherFrame();
-                HostComposition.Start().GetExportedValue<IOnlineManager>().OnlineTransitionCompleted += (s, e) =>
-                {
-                    if (e.Drive != drive) return;
-                    ended = e;
-                    frame.Continue = false;
-                };
-                using (new Timer(_ => dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => frame.Continue = false)), null, TimeSpan.FromMinutes(1), Timeout.InfiniteTimeSpan))
-                {
-                    Apply(kernel, step);
-                    Dispatcher.PushFrame(frame);
-                }
-            }
-            catch (Exception e) { failed = e; }
+                if (e.Drive == drive) ended = e;
+            };
+            Apply(kernel, step);
+            await UiThread.Until(() => ended != null);
         });
-        thread.Start();
-        thread.Join();
-        Assert.Null(failed);
         Assert.False(ended.Success);
-    }
-
-    /// <summary>WPF's synchronisation context of the UI thread, which Mono's WindowsBase does not implement: work is posted to the dispatcher.</summary>
-    private sealed class DispatcherContext : SynchronizationContext
-    {
-        private readonly Dispatcher _dispatcher;
-
-        internal DispatcherContext(Dispatcher dispatcher) => _dispatcher = dispatcher;
-
-        public override void Post(SendOrPostCallback d, object state) => _dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => d(state)));
     }
 
     private static decimal[] Values(FenveZa.Devices.IDevice drive, params string[] names) => names.Select(n => drive.Parameter(n).Value.AsDecimal).ToArray();
