@@ -29,18 +29,7 @@ internal static class WpfStandIn
         il.Emit(OpCodes.Call, module.GetType("System.Windows.Media.ImageSource").GetConstructor(Type.EmptyTypes));
         il.Emit(OpCodes.Ret);
         image.CreateType();
-        var cursor = module.DefineType("System.Windows.Input.Cursor", TypeAttributes.Public).CreateType();
-        var cursors = module.DefineType("System.Windows.Input.Cursors", TypeAttributes.Public);
-        var mouse = module.DefineType("System.Windows.Input.Mouse", TypeAttributes.Public);
-        foreach (var (type, method) in new[] { (cursors, "get_Wait"), (mouse, "get_OverrideCursor"), (mouse, "set_OverrideCursor") })
-        {
-            bool setter = method.StartsWith("set_");
-            var body = type.DefineMethod(method, MethodAttributes.Public | MethodAttributes.Static, setter ? null : cursor, setter ? new[] { cursor } : null).GetILGenerator();
-            if (!setter) body.Emit(OpCodes.Ldnull);
-            body.Emit(OpCodes.Ret);
-        }
-        cursors.CreateType();
-        mouse.CreateType();
+        Wpf.StandInWaitCursor();
         // The summaries' handlers name WPF's message box (shown when a documentation folder is missing): it shows nothing.
         var framework = Wpf.Module("PresentationFramework");
         var messageBox = framework.DefineType("System.Windows.MessageBox", TypeAttributes.Public);

@@ -1,5 +1,3 @@
-using System.Reflection;
-using System.Reflection.Emit;
 using ConnectExtensions.Tests;
 
 // Mono has no WPF: the connect device's image and command types, the pages' notification visibilities and message
@@ -16,18 +14,6 @@ internal static class WpfStandIn
             "PresentationFramework:enum System.Windows.MessageBoxButton", "PresentationFramework:enum System.Windows.MessageBoxImage",
             "PresentationCore:System.Windows.Media.Brush", "PresentationCore:System.Windows.Media.Imaging.BitmapImage",
             "PresentationFramework:System.Windows.Thickness");
-        var module = Wpf.Module("PresentationCore");
-        var cursor = module.DefineType("System.Windows.Input.Cursor", TypeAttributes.Public).CreateType();
-        var cursors = module.DefineType("System.Windows.Input.Cursors", TypeAttributes.Public);
-        var mouse = module.DefineType("System.Windows.Input.Mouse", TypeAttributes.Public);
-        foreach (var (type, method) in new[] { (cursors, "get_Wait"), (mouse, "get_OverrideCursor"), (mouse, "set_OverrideCursor") })
-        {
-            bool setter = method.StartsWith("set_");
-            var il = type.DefineMethod(method, MethodAttributes.Public | MethodAttributes.Static, setter ? null : cursor, setter ? new[] { cursor } : null).GetILGenerator();
-            if (!setter) il.Emit(OpCodes.Ldnull);
-            il.Emit(OpCodes.Ret);
-        }
-        cursors.CreateType();
-        mouse.CreateType();
+        Wpf.StandInWaitCursor();
     }
 }
