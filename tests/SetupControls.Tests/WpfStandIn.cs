@@ -40,21 +40,9 @@ namespace SetupControls.Tests
             // A tool's control is made as the tool opens: a user control is a dependency object (Mono's WindowsBase has
             // them) holding content, and loading its XAML loads nothing.
             var module = ConnectExtensions.Tests.Wpf.Module("PresentationFramework");
-            var content = module.DefineType("System.Windows.Controls.ContentControl", TypeAttributes.Public,
-                Type.GetType("System.Windows.DependencyObject, WindowsBase, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35", true));
-            content.DefineDefaultConstructor(MethodAttributes.Public);
-            var field = content.DefineField("_content", typeof(object), FieldAttributes.Private);
-            var property = content.DefineProperty("Content", PropertyAttributes.None, typeof(object), null);
-            var get = content.DefineMethod("get_Content", MethodAttributes.Public | MethodAttributes.SpecialName | MethodAttributes.HideBySig, typeof(object), Type.EmptyTypes);
-            var il = get.GetILGenerator();
-            il.Emit(OpCodes.Ldarg_0); il.Emit(OpCodes.Ldfld, field); il.Emit(OpCodes.Ret);
-            var set = content.DefineMethod("set_Content", MethodAttributes.Public | MethodAttributes.SpecialName | MethodAttributes.HideBySig, null, new[] { typeof(object) });
-            il = set.GetILGenerator();
-            il.Emit(OpCodes.Ldarg_0); il.Emit(OpCodes.Ldarg_1); il.Emit(OpCodes.Stfld, field); il.Emit(OpCodes.Ret);
-            property.SetGetMethod(get); property.SetSetMethod(set);
-            var user = module.DefineType("System.Windows.Controls.UserControl", TypeAttributes.Public, content.CreateType());
-            user.DefineDefaultConstructor(MethodAttributes.Public);
-            user.CreateType();
+            var content = ConnectExtensions.Tests.Wpf.Class(module, "System.Windows.Controls.ContentControl",
+                Type.GetType("System.Windows.DependencyObject, WindowsBase, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35", true), ("Content", typeof(object)));
+            ConnectExtensions.Tests.Wpf.Class(module, "System.Windows.Controls.UserControl", content);
             var app = module.DefineType("System.Windows.Application", TypeAttributes.Public);
             app.DefineMethod("LoadComponent", MethodAttributes.Public | MethodAttributes.Static, null, new[] { typeof(object), typeof(Uri) }).GetILGenerator().Emit(OpCodes.Ret);
             app.CreateType();
