@@ -47,28 +47,34 @@ public class AoiSampleDriveTests
     }
 
     // F600: an induction motor with feedback (the drive goes to RFC-A, and the encoder page, mapped by F600Profile, joins
-    // the pages), an inverted PID error, a trip on high PID feedback, dry-well detection and flow compensation.
+    // the pages) with an EnDat encoder of 2048 lines on the drive's first port (145's DrivePortsMap gives the F600 its
+    // two ports), an inverted PID error, a trip on high PID feedback, a level switch on digital input 4 (the F600's
+    // terminals in 145's I/O tables), dry-well detection and flow compensation; the project initializer routes analogue
+    // input 1 to the PID feedback (20.016) and analogue input 2 to the hand mode reference (1.036).
     [Fact]
     public async Task F600_GoesThroughEveryPageToItsSummary_AndItsDownloadCommitsTheChoicesToTheProject()
     {
-        var view = await SampleDriveView.Open(0, 23);
-        var setup = new RENLEZA.Aoi.Ninject.Bootstrapper.F600.Bootstrapper();
-        setup.Initialize(view);
-        var kernel = setup.Kernel;
-        // As F600View: offline the drive's defaults do not load, so a mode change returns to the first page (Reload).
-        var tabs = kernel.Get<ITabNavigationService>();
-        kernel.Get<IDriveModeService>().DriveModeChangeCompleted += (s, e) => { tabs.ResetTabs(); tabs.GoToStartTab(); };
-        tabs.TabVisibilityCompletedHandler += (s, e) => InitializeSettings(kernel, projectInitializers: true);
+        var (drive, kernel) = await OpenF600();
         var wizard = kernel.Get<RENLEZA.Aoi.GuidedSetup.F600.F600ViewModel>();
-        wizard.Initialize(view.CommandManager);
-
         var pages = Walk(wizard.CommandNext, () => wizard.SelectedTabItem, new Dictionary<PageOrder, Action>
         {
             [PageOrder.PumpingMode] = () => kernel.Get<RENLEZA.Aoi.Coordinators.PumpingMode.F600.IPumpingModeCoordinator>().MotorControlTypeDataModels
                 .Single(m => m.SelectionControlType == RENLEZA.Aoi.Enums.F600.MotorControlType.InductionWithFeedback).CommandChecked.Execute(null),
-            [PageOrder.Encoder] = () => Assert.NotEmpty(((RENLEZA.Aoi.PageViewModels.Encoder.F600.EncoderPageViewModel)wizard.SelectedTabItem.ContentViewModel).EncoderViewModels),
+            [PageOrder.Encoder] = () =>
+            {
+                var encoder = ((RENLEZA.Aoi.PageViewModels.Encoder.F600.EncoderPageViewModel)wizard.SelectedTabItem.ContentViewModel).SelectedItem;
+                Assert.True(encoder.IsVisible);
+                encoder.EncoderTypeContentViewModel.Parameters.Single().SetValue(8m);
+                encoder.FeedbackLocationContentViewModel.Parameters.Single(p => p.Name == "P1RotaryLinesPerRev").SetValue(2048m);
+            },
             [PageOrder.Pid] = () => kernel.Get<RENLEZA.Aoi.Coordinators.Pid.F600.IPidSetupCoordinator>().PidErrorResponseInverted = 1,
             [PageOrder.PidThresholds] = () => kernel.Get<RENLEZA.Aoi.Coordinators.F600.IPidThresholdsCoordinator>().TripTheDriveIfPidGoesTooHigh = 1,
+            [PageOrder.StartStop] = () =>
+            {
+                var startStop = kernel.Get<RENLEZA.Aoi.Coordinators.F600.IStartStopSetupCoordinator>();
+                startStop.AreLevelSwitchesRequired = 1;
+                Select(startStop.LevelSwitchesIoModels.Single(), "DI4");
+            },
             [PageOrder.DryWell] = () => kernel.Get<RENLEZA.Aoi.Coordinators.F600.IDryWellSetupCoordinator>().IsDryWellDetectionRequired = 1,
             [PageOrder.FlowCompensation] = () => kernel.Get<RENLEZA.Aoi.Coordinators.F600.IFlowCompensationCoordinator>().IsFlowCompensationRequired = 1,
         });
@@ -76,15 +82,40 @@ public class AoiSampleDriveTests
             PageOrder.PidThresholds, PageOrder.StartStop, PageOrder.VolumeAndFlow, PageOrder.NoFlow, PageOrder.DryWell, PageOrder.FlowCompensation,
             PageOrder.PumpClean, PageOrder.Summary }, pages);
 
-        ApplyOnline(kernel, 0, view.Drive);
-        Assert.Equal(2, view.Drive.Mode.Value);
-        // Single pump, with feedback; the F600's PID unit (74) from the first pass's project initializer.
-        Assert.Equal(new[] { 0m, 0m, 74m, 1m, 1m, 1m, 1m, 1m }, Values(view.Drive, "CmdqControlMode", "RfcFbckMode", "CmdqPidUnitSelect", "Pid1RefInvert",
-            "Pid1FbkInvert", "CmdqPidFeedbackHighTripThresholdUu", "CmdqDryWellLowLoadMode", "CmdqFlowCompensationEnable"));
+        ApplyOnline(kernel, 0, drive);
+        Assert.Equal(2, drive.Mode.Value);
+        // Single pump, with feedback; the F600's PID unit (74) and analogue inputs from the first pass's project initializers.
+        Assert.Equal(new[] { 0m, 0m, 8m, 2048m, 74m, 20.016m, 1.036m, 1m, 1m, 1m, 20.045m, 1m, 1m }, Values(drive, "CmdqControlMode", "RfcFbckMode",
+            "P1DeviceType", "P1RotaryLinesPerRev", "CmdqPidUnitSelect", "AnalogueInput1Destination", "AnalogueInput2Destination", "Pid1RefInvert",
+            "Pid1FbkInvert", "CmdqPidFeedbackHighTripThresholdUu", "Dio04SourceDestination", "CmdqDryWellLowLoadMode", "CmdqFlowCompensationEnable"));
+    }
+
+    // F600 in cascade with one assist soft starter, whose run output is relay 1 (its output terminal in 145's I/O tables):
+    // the relay's source points at the assist's run output (20.101).
+    [Fact]
+    public async Task F600_InCascade_RunsItsAssistStarterFromTheRelay()
+    {
+        var (drive, kernel) = await OpenF600();
+        var wizard = kernel.Get<RENLEZA.Aoi.GuidedSetup.F600.F600ViewModel>();
+        Walk(wizard.CommandNext, () => wizard.SelectedTabItem, new Dictionary<PageOrder, Action>
+        {
+            [PageOrder.PumpingMode] = () => kernel.Get<RENLEZA.Aoi.Coordinators.PumpingMode.F600.IPumpingModeCoordinator>().PumpControlTypeDataModels
+                .Single(m => m.SelectionControlType == RENLEZA.Aoi.Enums.F600.PumpControlType.Cascade).CommandChecked.Execute(null),
+            [PageOrder.Cascade] = () =>
+            {
+                var cascade = kernel.Get<RENLEZA.Aoi.Coordinators.F600.ICascadeSetupCoordinator>();
+                cascade.NumberOfSoftStartersInThisSystem = 1;
+                Select(cascade.AssistControlIoModels.Single(), "RL1");
+            },
+        });
+
+        ApplyOnline(kernel, 0, drive);
+        Assert.Equal(new[] { 2m, 20.101m }, Values(drive, "CmdqNumberOfPumps", "Relay1Source"));
     }
 
     // H300: a permanent-magnet motor (RFC-S), a closed-loop PID reference (analogue input 1 in mode 4 feeds PID 1, 7.001,
-    // which drives preset 1, 1.021) and an analogue PID reference (7.002).
+    // which drives preset 1, 1.021), an analogue PID reference (7.002) and fire mode activated by digital I/O 1 as an
+    // input (the H300's terminals in 145's I/O tables).
     [Fact]
     public async Task H300_GoesThroughEveryPageToItsSummary_AndItsDownloadCommitsTheChoicesToTheProject()
     {
@@ -106,14 +137,20 @@ public class AoiSampleDriveTests
             [PageOrder.HandOffAuto] = () => kernel.Get<RENLEZA.Aoi.Coordinators.HandOffAuto.H300.IHandOffAutoSetupCoordinator>().SelectedAutoReference =
                 RENLEZA.Aoi.Enums.H300.AutoModeReferenceType.ClosedLoopPID,
             [PageOrder.Pid] = () => kernel.Get<RENLEZA.Aoi.Coordinators.Pid.H300.IPidSetupCoordinator>().PidReferenceSource = RENLEZA.Aoi.Enums.H300.PidReferenceType.AnalogReference,
+            [PageOrder.FireMode] = () =>
+            {
+                var fireMode = kernel.Get<RENLEZA.Aoi.Coordinators.H300.IFireModeCoordinator>();
+                fireMode.FireModeRequired = 1;
+                Select(fireMode.FireModeIoModels.Single(), "DIO1");
+            },
         });
         Assert.Equal(new[] { PageOrder.PumpingMode, PageOrder.Motor, PageOrder.OptionModule, PageOrder.HandOffAuto, PageOrder.Pid, PageOrder.Bacnet,
             PageOrder.FireMode, PageOrder.Summary }, pages);
 
         ApplyOnline(kernel, 0, view.Drive);
         Assert.Equal(3, view.Drive.Mode.Value);
-        Assert.Equal(new[] { 3m, 4m, 7.001m, 1.021m, 1m, 7.002m }, Values(view.Drive, "ReferenceSelector", "AnalogueInput1Mode", "Pid1FbkSource", "Pid1Destination",
-            "Pid1Enable", "Pid1RefSource"));
+        Assert.Equal(new[] { 3m, 4m, 7.001m, 1.021m, 1m, 7.002m, 22.001m }, Values(view.Drive, "ReferenceSelector", "AnalogueInput1Mode", "Pid1FbkSource",
+            "Pid1Destination", "Pid1Enable", "Pid1RefSource", "Dio01SourceDestination"));
     }
 
     // S100: keypad start with a hardware enable (enable/run configuration 9) and binary presets (reference
@@ -146,6 +183,22 @@ public class AoiSampleDriveTests
             "Reference1Select", "Reference2Select", "Reference3Select", "Reference4Select", "Di01Destination", "Di05Destination"));
     }
 
+    /// <summary>145's F600 setup on the sample F600, as F600View builds it: the drive and the setup's kernel.</summary>
+    private static async Task<(FenveZa.Devices.IDrive, IKernel)> OpenF600()
+    {
+        var view = await SampleDriveView.Open(0, 23);
+        var setup = new RENLEZA.Aoi.Ninject.Bootstrapper.F600.Bootstrapper();
+        setup.Initialize(view);
+        var kernel = setup.Kernel;
+        // As F600View: offline the drive's defaults do not load, so a mode change returns to the first page (Reload).
+        var tabs = kernel.Get<ITabNavigationService>();
+        kernel.Get<IDriveModeService>().DriveModeChangeCompleted += (s, e) => { tabs.ResetTabs(); tabs.GoToStartTab(); };
+        tabs.TabVisibilityCompletedHandler += (s, e) => InitializeSettings(kernel, projectInitializers: true);
+        var wizard = kernel.Get<RENLEZA.Aoi.GuidedSetup.F600.F600ViewModel>();
+        wizard.Initialize(view.CommandManager);
+        return (view.Drive, kernel);
+    }
+
     /// <summary>Presses Next from the first page to the summary, making the page's choice on each page that has one; the pages it showed.</summary>
     private static PageOrder[] Walk(ICommand next, Func<AoiTabItemViewModel> page, IDictionary<PageOrder, Action> choices)
     {
@@ -161,6 +214,10 @@ public class AoiSampleDriveTests
             Assert.NotEqual(shown, page().TabPageOrder);
         }
     }
+
+    /// <summary>Chooses the drive terminal on a page's terminal selector, as its list offers it.</summary>
+    private static void Select(RENLEZA.Aoi.Models.Io.IIoParameterModel selector, string terminal) =>
+        selector.SelectedItem = selector.IoParameters.Single(io => io.InputParameterData?.Terminal == terminal);
 
     /// <summary>What the F600 and H300 views do once the pages after the first are shown (their SettingsInitializer).</summary>
     private static void InitializeSettings(IKernel kernel, bool projectInitializers)
