@@ -53,6 +53,7 @@ public class PlcControlledMotionTests
                         break;
                     case MechanicalBrakePageViewModel brake:
                         brake.BrakeControlSwitch.Parameters.Single().Value = 1;
+                        BrakeDiagramField(brake, "BcBrakeDelay").Value = 2.5m;
                         break;
                     case UnitsPageViewModel units:
                         units.SystemUnitSetting.UnitPrecisionSelected = units.SystemUnitSetting.UnitPrecisions.Single(p => p.Item == UnitPrecision.Precision3);
@@ -73,8 +74,49 @@ public class PlcControlledMotionTests
             ((CommandFlowItem)summary.FlowItems.First()).Command.Execute(null);
             await UiThread.Until(() => online);
             Assert.Equal(new[] { 1m, 1m, 3m }, new[] { "BcEnable", "RfcFbckMode", "AppsMenu1PowerDownSaveInt1" }.Select(n => view.Drive.Parameter(n).Value.AsDecimal));
+            // The closed-loop brake diagram's delay (speed shaft control: the apply delay), the post-release delay put
+            // back to 0.1 s as the page opened with brake control off, and speed shaft control's motion controller.
+            Assert.Equal(new[] { 2.5m, 0.1m, 1m }, new[] { "BcBrakeDelay", "BcPostBrakeReleaseDelay", "AmcSelect" }.Select(n => view.Drive.Parameter(n).Value.AsDecimal));
         });
     }
+
+    // Frequency shaft control keeps the M700 in open loop: the brake page shows the open-loop diagram's fields. Brake
+    // control on and the brake (release) delay set there reach the project drive with the download, with the apply
+    // delay that the page put back to 0.1 s as it opened with brake control off.
+    [Fact]
+    public void OnTheM700InOpenLoop_TheBrakeDelaySetOnTheOpenLoopDiagram_ReachesTheProject()
+    {
+        UiThread.Run(async () =>
+        {
+            var view = await SampleDriveView.Open(0, 1);
+            var setup = new PlcCmHost(view);
+            var hardware = (HardwareSelectionPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel;
+            // As the page's radio buttons do: the checked one is unchecked before the new one is checked.
+            hardware.ControlSelectionDataModels.Single(m => m.IsChecked).CommandUnchecked.Execute(null);
+            hardware.ControlSelectionDataModels.Single(m => m.SelectionControlType == ControlType.FrequencyShaftControl).CommandChecked.Execute(null);
+            Assert.Equal(ControlType.FrequencyShaftControl, setup.Axis.CurrentControlType);
+            while (setup.ViewModel.CommandNext.CanExecute(null))
+            {
+                if (setup.Tabs.SelectedTabItem.ContentViewModel is MechanicalBrakePageViewModel brake)
+                {
+                    brake.BrakeControlSwitch.Parameters.Single().Value = 1;
+                    BrakeDiagramField(brake, "BcBrakeDelay").Value = 2.5m;
+                }
+                setup.ViewModel.CommandNext.Execute(null);
+            }
+            Assert.Equal(DriveModes.OpenLoop, (DriveModes)(int)view.Device.Mode.Value);
+
+            var online = false;
+            Autotune.Tests.HostComposition.Start().GetExportedValue<IOnlineManager>().OnlineTransitionCompleted += (s, e) => online = true;
+            ((CommandFlowItem)((SummaryPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel).FlowItems.First()).Command.Execute(null);
+            await UiThread.Until(() => online);
+            Assert.Equal(new[] { 1m, 2.5m, 0.1m }, new[] { "BcEnable", "BcBrakeDelay", "BcBrakeApplyDelay" }.Select(n => view.Drive.Parameter(n).Value.AsDecimal));
+        });
+    }
+
+    /// <summary>The brake diagram's field (the brake page's legend for the drive mode places it) of the parameter.</summary>
+    private static FenveZa.SDK.Extensions.Controls.GuidedSetup.ViewModels.IParameterViewModel BrakeDiagramField(MechanicalBrakePageViewModel brake, string name)
+        => brake.BrakeDiagramParameters.Models.SelectMany(m => m.ContentViewModel.Parameters).Single(p => p.Name == name);
 
     /// <summary>
     /// What the setup's view (033's PlcCmView, a WPF control) does with its setup: it builds it as it opens on the

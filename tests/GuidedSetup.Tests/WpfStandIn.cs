@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
@@ -69,5 +70,16 @@ internal static class WpfStandIn
             null, new[] { typeof(int), typeof(object) });
         styleConnector.CreateType();
         Wpf.RegisterPackScheme();
+        // 033's brake diagram legends give each field's place as WPF's ThicknessConverter reads a Thickness from a
+        // JSON string ("left,top,right,bottom"): the stand-in reads such a string too (placing nothing).
+        TypeDescriptor.AddAttributes(Type.GetType("System.Windows.Thickness, PresentationFramework", true), new TypeConverterAttribute(typeof(ThicknessFromString)));
+    }
+
+    private sealed class ThicknessFromString : TypeConverter
+    {
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType) => sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
+
+        public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
+            => Activator.CreateInstance(Type.GetType("System.Windows.Thickness, PresentationFramework", true));
     }
 }
