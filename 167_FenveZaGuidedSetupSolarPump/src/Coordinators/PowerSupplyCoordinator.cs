@@ -337,11 +337,11 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
         /// </summary>
         public IEnumerable<IIoParameterModel> DCPreChargeIOContentModels =>
             _dCPreChargeIOContentModels ?? (_dCPreChargeIOContentModels =
-                _ioParameterModelFactory.Build<DCPreChargeIOField>(IoDirection.Input, IoType.Digital).ToList());
+                _ioParameterModelFactory.Build<DCPreChargeIOField>(IoDirection.Output, IoType.Digital).ToList());
 
         public IEnumerable<IIoParameterModel> ACPowerSupplyIOContentModels =>
             _aCPowerSupplyIOContentModels ?? (_aCPowerSupplyIOContentModels =
-                _ioParameterModelFactory.Build<ACPowerSupplyIOField>(IoDirection.Output, IoType.Digital).ToList());
+                _ioParameterModelFactory.Build<ACPowerSupplyIOField>(IoDirection.Input, IoType.Digital).ToList());
 
         /// <summary>
         /// Matched by caption text, so a change to the parameter's caption would silently skip the
@@ -409,11 +409,11 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
 
         public IEnumerable<IIoParameterModel> IrradiationSensorAnaInContentModels =>
             _irradiationSensorAnaInContentModels ?? (_irradiationSensorAnaInContentModels =
-                _ioParameterModelFactory.Build<IrradiationSensorAnaInField>(IoDirection.Output, IoType.Analog).ToList());
+                _ioParameterModelFactory.Build<IrradiationSensorAnaInField>(IoDirection.Input, IoType.Analog).ToList());
 
         public IEnumerable<IIoParameterModel> IrradiationSensorDigOutContentModels =>
             _irradiationSensorDigOutContentModels ?? (_irradiationSensorDigOutContentModels =
-                _ioParameterModelFactory.Build<IrradiationSensorDigOutField>(IoDirection.Input, IoType.Digital).ToList());
+                _ioParameterModelFactory.Build<IrradiationSensorDigOutField>(IoDirection.Output, IoType.Digital).ToList());
 
         /// <summary>
         /// Rebuilt on each access and forced read-only, because these are live monitoring values.
