@@ -76,6 +76,28 @@ public class PlcControlledMotionTests
         });
     }
 
+    // On the hard limits page the M700's digital input 4 is chosen for the forward limit switch: the download points the
+    // terminal at the limit switch (6.35) in the project drive.
+    [Fact]
+    public void OnTheM700_AHardLimitTerminal_PointsAtTheLimitSwitchInTheProject()
+    {
+        UiThread.Run(async () =>
+        {
+            var view = await SampleDriveView.Open(0, 1);
+            var setup = new PlcCmHost(view);
+            while (!(setup.Tabs.SelectedTabItem.ContentViewModel is HardLimitsPageViewModel) && setup.ViewModel.CommandNext.CanExecute(null)) setup.ViewModel.CommandNext.Execute(null);
+            var limits = (HardLimitsPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel;
+            limits.IoParameterViewModelForward.SelectedItem = limits.IoParameterViewModelForward.IoParameters.Single(t => t.InputParameterData?.CommonName == "Digital Input 4");
+            while (setup.ViewModel.CommandNext.CanExecute(null)) setup.ViewModel.CommandNext.Execute(null);
+
+            var online = false;
+            Autotune.Tests.HostComposition.Start().GetExportedValue<IOnlineManager>().OnlineTransitionCompleted += (s, e) => online = true;
+            ((CommandFlowItem)((SummaryPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel).FlowItems.First()).Command.Execute(null);
+            await UiThread.Until(() => online);
+            Assert.Equal(6.035m, view.Drive.Parameter("Dio04SourceDestination").Value.AsDecimal);
+        });
+    }
+
     /// <summary>
     /// What the setup's view (033's PlcCmView, a WPF control) does with its setup: it builds it as it opens on the
     /// drive; once the tabs are shown it runs the setup's initializers (the project ones the first time); a change of

@@ -90,6 +90,39 @@ public class SolarPumpCoordinatorsTests
         });
     }
 
+    // The auto run input routed from the M700's digital input 4 on the auto and manual page, the PID feedback from its
+    // analogue input 1 on the PID page, the AC supply applied input (hybrid supply, the default) from its digital input 5
+    // on the power supply page: the download points each terminal at its input (30.13, 30.58, 30.77) in the project drive.
+    [Fact]
+    public void OnTheM700_DriveTerminalsRoutedToTheSetupsInputs_PointAtThemInTheProject()
+    {
+        UiThread.Run(async () =>
+        {
+            var view = await SampleDriveView.Open(0, 1);
+            var setup = new SolarPumpHost(view);
+            void Route(FenveZa.GuidedSetup.Shared.ViewModels.Io.IIoParameterViewModel input, string terminal) =>
+                input.SelectedItem = input.IoParameters.Single(t => t.InputParameterData?.CommonName == terminal);
+            while (setup.Tabs.SelectedTabItem.TabPageOrder.Identifier != "Summary")
+            {
+                switch (setup.Tabs.SelectedTabItem.ContentViewModel)
+                {
+                    case AutoAndManualPageViewModel autoAndManual:
+                        Route(autoAndManual.AutoAndManualTerminalConfigurationContentViewModel.IoParameters.Single(p => p.Label == "Auto run input"), "Digital Input 4");
+                        break;
+                    case PIDPageViewModel pid:
+                        Route(pid.PumpPIDAnalogFeedbackContentViewModel.IoParameters.Single(), "Analogue Input 1");
+                        break;
+                    case PowerSupplyPageViewModel powerSupply:
+                        Route(powerSupply.ACPowerSupplyIOContentViewModel.IoParameters.Single(), "Digital Input 5");
+                        break;
+                }
+                setup.ViewModel.CommandNext.Execute(null);
+            }
+            ((CommandFlowItem)((SummaryPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel).FlowItems.First()).Command.Execute(null);
+            Assert.Equal(new[] { 30.013m, 30.058m, 30.077m }, new[] { "Dio04SourceDestination", "AnalogueInput1Destination", "Dio05SourceDestination" }.Select(n => view.Drive.Parameter(n).Value.AsDecimal));
+        });
+    }
+
     /// <summary>
     /// What the setup's view (167's SolarPump, a WPF control) does with its setup: it builds it and applies the
     /// solution's custom menu as it opens on the drive; once the tabs are shown it runs the setup's initializers (the
