@@ -13,6 +13,7 @@ using FenveZa.GuidedSetup.Shared.Initializers.SettingsInitializers;
 using FenveZa.GuidedSetup.Shared.Models;
 using FenveZa.GuidedSetup.Shared.Monitors.ServiceMonitors;
 using FenveZa.GuidedSetup.Shared.Services.TabNavigationService;
+using FenveZa.GuidedSetup.Shared.Units;
 using FenveZa.SDK.Extensions.Controls.GuidedSetup.ExtensionMethods;
 using FenveZa.Virgo.ProjectActivity.Drives.Online;
 using Ninject;
@@ -61,7 +62,7 @@ public class PlcControlledMotionTests
                 if (!setup.ViewModel.CommandNext.CanExecute(null)) break;
                 setup.ViewModel.CommandNext.Execute(null);
             }
-            Assert.Equal(new[] { "HardwareSelection", "Motor", "OptionModule", "Encoder", "HardLimits", "MechanicalBrake", "Units", "Rtmoe", "Summary" }, pages);
+            Assert.Equal(new[] { "HardwareSelection", "Motor", "OptionModule", "Encoder", "GearboxRatio", "HardLimits", "MechanicalBrake", "Units", "Rtmoe", "Summary" }, pages);
             Assert.Equal(DriveModes.RfcA, (DriveModes)(int)view.Device.Mode.Value);
             Assert.Equal(0m, view.Drive.Parameter("BcEnable").Value.AsDecimal);
 
@@ -74,6 +75,92 @@ public class PlcControlledMotionTests
             await UiThread.Until(() => online);
             Assert.Equal(new[] { 1m, 1m, 3m }, new[] { "BcEnable", "RfcFbckMode", "AppsMenu1PowerDownSaveInt1" }.Select(n => view.Drive.Parameter(n).Value.AsDecimal));
         });
+    }
+
+    // A conveyor chosen on the hardware page (speed shaft control takes every machine): its page comes and takes a
+    // circumference of 100 mm. The units page, in millimetres to 3 places, works the user-unit ratio out from it and
+    // from the counts per revolution of the drive's first port (its AB encoder, 2^16 at 16 normalisation turns): the
+    // download writes 100000 / 65536 = 3125 / 2048 user units per count, and the output ratio as its inverse.
+    [Fact]
+    public void OnTheM700_AConveyor_WhosePageComesAndWhoseUnitsWriteTheUserUnitRatio()
+    {
+        UiThread.Run(async () =>
+        {
+            var view = await SampleDriveView.Open(0, 1);
+            var setup = new PlcCmHost(view);
+            ((HardwareSelectionPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel).MachineSelectionDataModels
+                .Single(m => m.SelectionControlType == MachineType.Conveyor).CommandChecked.Execute(null);
+            var pages = await NextToTheSummaryAndDownload(setup, page =>
+            {
+                if (page is ConveyorPageViewModel conveyor) conveyor.UnitInput = 100;
+                if (page is UnitsPageViewModel units)
+                {
+                    units.SystemUnitSetting.UnitTypeSelected = units.SystemUnitSetting.UnitTypes.Single(u => u.Item == UnitType.Millimetre);
+                    units.SystemUnitSetting.UnitPrecisionSelected = units.SystemUnitSetting.UnitPrecisions.Single(p => p.Item == UnitPrecision.Precision3);
+                }
+            });
+            Assert.Equal(new[] { "Encoder", "Conveyor", "HardLimits" }, pages.Skip(3).Take(3));
+            Assert.Equal(new[] { 3125m, 2048m, 2048m, 3125m }, UserUnitRatios.Select(n => view.Drive.Parameter(n).Value.AsDecimal));
+        });
+    }
+
+    // Feedback from an EnDat encoder on the drive's first port: the encoder page offers the port (the M700 has two of its
+    // own) as the motor control feedback and shows its tab, where the type is chosen. On the units page, in degrees to
+    // 2 places, 12 normalisation turns give the encoder 2^20 counts per revolution, so the gearbox (speed shaft
+    // control's machine, 1:1) takes 36000 user units per 1048576 counts, 1125 / 32768. The download writes them.
+    [Fact]
+    public void OnTheM700_AnEncoderOnTheDrivesFirstPort_WhoseCountsPerRevolutionGiveTheUserUnitRatio()
+    {
+        UiThread.Run(async () =>
+        {
+            var view = await SampleDriveView.Open(0, 1);
+            var setup = new PlcCmHost(view);
+            await NextToTheSummaryAndDownload(setup, page =>
+            {
+                if (page is EncoderPageViewModel encoder)
+                {
+                    Assert.Equal(new[] { 0L }, encoder.MotorControlFeedbackContentViewModel.Parameters.Single().MnemonicCaptionList.Select(c => c.Value));
+                    Assert.Equal(EncoderDrivePortOrder.DriveP1, encoder.EncoderViewModels.Single(e => e.IsVisible).EncoderDrivePortOrder);
+                    encoder.SelectedItem.EncoderTypeContentViewModel.Parameters.Single().Value = 8;
+                }
+                if (page is UnitsPageViewModel units)
+                {
+                    units.PositionFeedbackResolutionParameters.Parameters.Single().Value = 12;
+                    units.SystemUnitSetting.UnitTypeSelected = units.SystemUnitSetting.UnitTypes.Single(u => u.Item == UnitType.Degree);
+                    units.SystemUnitSetting.UnitPrecisionSelected = units.SystemUnitSetting.UnitPrecisions.Single(p => p.Item == UnitPrecision.Precision2);
+                }
+            });
+            Assert.Equal(new[] { 0m, 0m, 8m, 12m }, new[] { "RfcFbckMode", "MotorControlFbck", "P1DeviceType", "P1NormalisationTurns" }.Select(n => view.Drive.Parameter(n).Value.AsDecimal));
+            Assert.Equal(new[] { 1125m, 32768m, 32768m, 1125m }, UserUnitRatios.Select(n => view.Drive.Parameter(n).Value.AsDecimal));
+        });
+    }
+
+    private static readonly string[] UserUnitRatios =
+        { "AmcSlaveUserUnitsRatioNumerator", "AmcSlaveUserUnitsRatioDenominator", "AmcOutputUserUnitsRatioNumerator", "AmcOutputUserUnitsRatioDenominator" };
+
+    /// <summary>
+    /// With a Siemens PLC and the induction motor, and the given choices on each page, the setup is taken with Next to
+    /// its summary, whose download commits it to the project drive. Gives the pages passed.
+    /// </summary>
+    private static async System.Threading.Tasks.Task<System.Collections.Generic.List<string>> NextToTheSummaryAndDownload(PlcCmHost setup, System.Action<object> choose)
+    {
+        ((HardwareSelectionPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel).PlcSelectionDataModels
+            .Single(m => m.PlcType == PlcType.Siemens).CommandChecked.Execute(null);
+        var pages = new System.Collections.Generic.List<string>();
+        for (var page = setup.Tabs.SelectedTabItem; ; page = setup.Tabs.SelectedTabItem)
+        {
+            pages.Add(page.TabPageOrder.Identifier);
+            if (page.ContentViewModel is MotorPageViewModel motor)
+                motor.SelectedMotorType = motor.ItemsMotorTypes.Single(m => m.Item == RENLEZA.Motors.MotorType.Induction);
+            choose(page.ContentViewModel);
+            if (!setup.ViewModel.CommandNext.CanExecute(null)) break;
+            setup.ViewModel.CommandNext.Execute(null);
+        }
+        var online = false;
+        Autotune.Tests.HostComposition.Start().GetExportedValue<IOnlineManager>().OnlineTransitionCompleted += (s, e) => online = true;
+        ((CommandFlowItem)((SummaryPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel).FlowItems.First()).Command.Execute(null);
+        await UiThread.Until(() => online);
+        return pages;
     }
 
     /// <summary>
