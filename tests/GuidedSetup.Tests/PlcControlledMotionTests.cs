@@ -127,16 +127,11 @@ public class PlcControlledMotionTests
         UiThread.Run(async () =>
         {
             var view = await SampleDriveView.Open(0, 1);
-            var setup = new PlcCmHost(view);
-            while (!(setup.Tabs.SelectedTabItem.ContentViewModel is HardLimitsPageViewModel) && setup.ViewModel.CommandNext.CanExecute(null)) setup.ViewModel.CommandNext.Execute(null);
-            var limits = (HardLimitsPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel;
-            limits.IoParameterViewModelForward.SelectedItem = limits.IoParameterViewModelForward.IoParameters.Single(t => t.InputParameterData?.CommonName == "Digital Input 4");
-            while (setup.ViewModel.CommandNext.CanExecute(null)) setup.ViewModel.CommandNext.Execute(null);
-
-            var online = false;
-            Autotune.Tests.HostComposition.Start().GetExportedValue<IOnlineManager>().OnlineTransitionCompleted += (s, e) => online = true;
-            ((CommandFlowItem)((SummaryPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel).FlowItems.First()).Command.Execute(null);
-            await UiThread.Until(() => online);
+            await NextToTheSummaryAndDownload(new PlcCmHost(view), page =>
+            {
+                if (page is HardLimitsPageViewModel limits)
+                    limits.IoParameterViewModelForward.SelectedItem = limits.IoParameterViewModelForward.IoParameters.Single(t => t.InputParameterData?.CommonName == "Digital Input 4");
+            });
             Assert.Equal(6.035m, view.Drive.Parameter("Dio04SourceDestination").Value.AsDecimal);
         });
     }
