@@ -91,26 +91,22 @@ public class PlcControlledMotionTests
         {
             var view = await SampleDriveView.Open(0, 1);
             var setup = new PlcCmHost(view);
-            var hardware = (HardwareSelectionPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel;
-            // As the page's radio buttons do: the checked one is unchecked before the new one is checked.
-            hardware.ControlSelectionDataModels.Single(m => m.IsChecked).CommandUnchecked.Execute(null);
-            hardware.ControlSelectionDataModels.Single(m => m.SelectionControlType == ControlType.FrequencyShaftControl).CommandChecked.Execute(null);
-            Assert.Equal(ControlType.FrequencyShaftControl, setup.Axis.CurrentControlType);
-            while (setup.ViewModel.CommandNext.CanExecute(null))
+            await NextToTheSummaryAndDownload(setup, page =>
             {
-                if (setup.Tabs.SelectedTabItem.ContentViewModel is MechanicalBrakePageViewModel brake)
+                if (page is HardwareSelectionPageViewModel hardware)
+                {
+                    // As the page's radio buttons do: the checked one is unchecked before the new one is checked.
+                    hardware.ControlSelectionDataModels.Single(m => m.IsChecked).CommandUnchecked.Execute(null);
+                    hardware.ControlSelectionDataModels.Single(m => m.SelectionControlType == ControlType.FrequencyShaftControl).CommandChecked.Execute(null);
+                    Assert.Equal(ControlType.FrequencyShaftControl, setup.Axis.CurrentControlType);
+                }
+                if (page is MechanicalBrakePageViewModel brake)
                 {
                     brake.BrakeControlSwitch.Parameters.Single().Value = 1;
                     BrakeDiagramField(brake, "BcBrakeDelay").Value = 2.5m;
                 }
-                setup.ViewModel.CommandNext.Execute(null);
-            }
+            });
             Assert.Equal(DriveModes.OpenLoop, (DriveModes)(int)view.Device.Mode.Value);
-
-            var online = false;
-            Autotune.Tests.HostComposition.Start().GetExportedValue<IOnlineManager>().OnlineTransitionCompleted += (s, e) => online = true;
-            ((CommandFlowItem)((SummaryPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel).FlowItems.First()).Command.Execute(null);
-            await UiThread.Until(() => online);
             Assert.Equal(new[] { 1m, 2.5m, 0.1m }, new[] { "BcEnable", "BcBrakeDelay", "BcBrakeApplyDelay" }.Select(n => view.Drive.Parameter(n).Value.AsDecimal));
         });
     }
