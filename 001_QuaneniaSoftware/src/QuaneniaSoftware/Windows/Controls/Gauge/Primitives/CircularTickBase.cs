@@ -21,7 +21,9 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 			// minor pass.
 			var majorValues = this.CreateMajorTicks(rangeMinimum, rangeMaximum, excludedValues, TickVisibility.Never, TickVisibility.Never);
 
-			var result = this.CreateTicks(this.MinorInterval, this.MinorIntervalType, rangeMinimum, rangeMaximum, excludedValues, TickVisibility.Never, TickVisibility.Never);
+			var result = this.CreateTicks(this.MinorInterval, this.MinorIntervalType, rangeMinimum, rangeMaximum, excludedValues, TickVisibility.Always, TickVisibility.Always);
+			if (result == null)
+				return majorValues;
 			DoubleHelper.Merge(result, majorValues);
 
 			return result;
