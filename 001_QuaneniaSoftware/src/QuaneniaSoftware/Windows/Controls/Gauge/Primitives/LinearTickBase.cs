@@ -19,6 +19,8 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 		internal DoubleCollection GetMajorAndMinorTicks(double minimum, double maximum, DoubleCollection excludedValues) {
 			DoubleCollection majors = this.GetMajorTicks(minimum, maximum, excludedValues, TickVisibility.Never, TickVisibility.Never);
 			DoubleCollection result = this.GetValues(this.MinorInterval, this.MinorIntervalType, minimum, maximum, excludedValues, TickVisibility.Never, TickVisibility.Never);
+			if (result == null)
+				return majors;
 			// Minor and major values are merged into one collection, and the major call passes
 			// Never for both ends so the end ticks are left out of the result.
 			DoubleHelper.Union(result, majors);
