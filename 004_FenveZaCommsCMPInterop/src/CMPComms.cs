@@ -123,6 +123,7 @@ namespace FenveZa.Comms.CMPInterop
       // The state must exist before the thread starts, because the thread body writes the window
       // handle into it.
       _state = new CommsState(RequestCompletedHandler);
+      var state = _state;
 
       // Capture current sync context (e.g. Dispatcher.Current/Control.Current etc)
       _asyncOp = AsyncOperationManager.CreateOperation(null);
@@ -153,8 +154,9 @@ namespace FenveZa.Comms.CMPInterop
         {
           // This runs on the caller's context once the pump has exited, so IsOnlineChanged is
           // raised there and the state is disposed after its last use on the worker.
-          IsOnline = false;
-          _state.Dispose();
+          if (ReferenceEquals(_state, state))
+            IsOnline = false;
+          state.Dispose();
         }, null);
 
 
@@ -174,7 +176,7 @@ namespace FenveZa.Comms.CMPInterop
       {
         // This blocks for up to 5 seconds. A null result (timeout) is not a RequestFailedResponse,
         // so a start that times out still reports online.
-        CommsResponse response = RequestSync(new StartCommsRequest(_commsSettings), 5000);
+        CommsResponse response = RequestSync(new StartCommsRequest(CommsSettings), 5000);
 
         if (response is RequestFailedResponse)
         {
