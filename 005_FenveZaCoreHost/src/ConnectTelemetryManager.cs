@@ -153,7 +153,7 @@ namespace FenveZa.Core.Host
 
         internal void FinishCurrent()
         {
-            // Disposing a handle moves Current up one level, and a handle with no parent falls
+            // Disposing the current handle moves Current up one level, and a handle with no parent falls
             // back to the root, so nested actions must be disposed innermost first.
             if (Current != null)
                 Current = Current.Parent ?? RootSession;
@@ -246,12 +246,13 @@ namespace FenveZa.Core.Host
 
             public void Dispose()
             {
-                // Disposing twice does not finish the span twice, but each Dispose still moves
-                // Current up one level.
+                // Disposing twice does not finish the span twice, and only disposing the current
+                // handle moves Current up one level.
                 if (Session != null && !Session.IsFinished)
                     Session.Finish();
 
-                _manager.FinishCurrent();
+                if (ReferenceEquals(_manager.Current, this))
+                    _manager.FinishCurrent();
             }
 
             public override string ToString()
