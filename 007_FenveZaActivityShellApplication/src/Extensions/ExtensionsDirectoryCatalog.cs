@@ -151,7 +151,13 @@ namespace FenveZa.ActivityShell.Application.Extensions
           {
             if (Version.TryParse(hc.MaxVersion, out detailsVer))
             {
-              if (detailsVer < _appVersion)
+              // Compare only as many version parts as the constraint specifies.
+              Version appCmp = detailsVer.Build < 0
+                ? new Version(_appVersion.Major, _appVersion.Minor)
+                : detailsVer.Revision < 0
+                  ? new Version(_appVersion.Major, _appVersion.Minor, Math.Max(_appVersion.Build, 0))
+                  : _appVersion;
+              if (detailsVer < appCmp)
               {
                 Logger.Error("Extension {0} can't be loaded as it has a maximum host app version constraint of V{1}",
                   ea.ExtensionName, hc.MaxVersion);
