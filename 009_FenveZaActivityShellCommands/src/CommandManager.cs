@@ -220,13 +220,18 @@ namespace FenveZa.ActivityShell.Commands
          var listOutput = new List<Command>();
          var outputSubset = new Dictionary<Type, List<Command>>();
          // Keeps the order from GetAvailableCommands(Type), then filters by availability in the
-         // given context and groups by base type as the other overloads do.
+         // given context and, when separators are requested, groups by base type as the other overloads do.
          foreach (var cmd in from cmd in commandsOfType
                              select new {cmd, cmdcontext = cmd.CreateIsAvailableContext(context, Sender, Parameter)} into b
                              where b.cmd.IsAvailable(b.cmdcontext)
                              select b.cmd)
          {
             cmd.Target = Parameter;
+            if (withSeparators == false)
+            {
+               listOutput.Add(cmd);
+               continue;
+            }
             if (outputSubset.ContainsKey(cmd.GetType().BaseType))
             {
                outputSubset[cmd.GetType().BaseType].Add(cmd);
