@@ -141,11 +141,17 @@ namespace FenveZa.ActivityShell.UI.Ribbon
                                             // Delete the imported device support files to stop the database becoming corrupted, so we can switch back to it hopefully.
                                             if (Directory.Exists(DeviceSupportScanPath))
                                             {
-                                                // Removes the whole DeviceSupport folder, not only
-                                                // the files just extracted, so any device support
-                                                // files placed there earlier are deleted too. The
-                                                // second reload then runs without them.
-                                                Directory.Delete(DeviceSupportScanPath, true);
+                                                // Removes only the files just extracted, so device
+                                                // support files placed there earlier under other
+                                                // names stay. The second reload then runs without
+                                                // the imported files.
+                                                foreach (var extractedEntry in archive.Entries)
+                                                {
+                                                    if (String.IsNullOrEmpty(extractedEntry.Name) == false)
+                                                    {
+                                                        File.Delete(Path.Combine(DeviceSupportScanPath, extractedEntry.Name));
+                                                    }
+                                                }
                                                 ThemedMessageBox.Show(
                                                     SR.ImportDatabase_DatabaseReloadUnsuccessful,
                                                     SR.MessageBox_Error,
