@@ -52,7 +52,7 @@ namespace FenveZa.Common.Collections.Generic
                     continue;
                 }
 
-                if (!val1.Equals(val2))
+                if (!object.Equals(val1, val2))
                 {
                     return false;
                 }
