@@ -266,6 +266,7 @@ namespace FenveZa.Common.Utils.EndianExtensions
             Marshal.Copy(temp, 0, intPtr, size);
             T val = (T)Marshal.PtrToStructure(intPtr, typeof(T));
             Marshal.FreeHGlobal(intPtr);
+            offset += size;
 
             return val;
         }
