@@ -234,12 +234,12 @@ namespace FenveZa.Common.Utils
 
         public static void ToBigEndianBytesSTRING(byte[] frame, ref int from, string value)
         {
-            // The prefix is the char count and each char is written as its low byte, one byte per
-            // char.
-            ToBigEndianBytesUINT16(frame, ref from, (ushort)value.Length);
-            foreach(char c in value.ToCharArray())
+            // The prefix is the UTF-8 byte count, followed by the UTF-8 bytes of the text.
+            byte[] bytes = new UTF8Encoding().GetBytes(value);
+            ToBigEndianBytesUINT16(frame, ref from, (ushort)bytes.Length);
+            foreach(byte b in bytes)
             {
-                frame[from++] = (byte)c;
+                frame[from++] = b;
             }
         }
 
