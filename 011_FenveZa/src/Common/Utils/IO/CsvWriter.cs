@@ -153,9 +153,10 @@ namespace FenveZa.Common.Utils.IO
                     fieldsBuilder.Append(_delimiter);
                 // A null field becomes an empty field.
                 string stringField = (field != null) ? field.ToString() : "";
-                // Quotes fields that contain the delimiter or a double quote, and doubles inner
-                // quotes: He said "hi" becomes "He said ""hi""".
-                if (AlwaysQuoteFields || stringField.Contains(_delimiter) || stringField.IndexOf('"') != -1)
+                // Quotes fields that contain the delimiter, a double quote or a line break, and
+                // doubles inner quotes: He said "hi" becomes "He said ""hi""".
+                if (AlwaysQuoteFields || stringField.Contains(_delimiter) || stringField.IndexOf('"') != -1
+                    || stringField.IndexOf('\n') != -1 || stringField.IndexOf('\r') != -1)
                     fieldsBuilder.AppendFormat("\"{0}\"", stringField.Replace("\"", "\"\""));
                 else
                     fieldsBuilder.Append(stringField);
