@@ -16,9 +16,9 @@ namespace FenveZa.Common.Utils.IO
         {
             s = s.Trim();
             char[] invalidChars = Path.GetInvalidFileNameChars();
-            // When no invalid file-name character is present, the trimmed string is returned
+            // When neither an invalid file-name character nor '%' is present, the trimmed string is returned
             // unchanged.
-            if (s.IndexOfAny(invalidChars) == -1)
+            if (s.IndexOfAny(invalidChars) == -1 && s.IndexOf('%') == -1)
             {
                 return s;
             }
