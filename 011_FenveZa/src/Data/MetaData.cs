@@ -19,8 +19,13 @@ namespace FenveZa.Data
         /// <summary>Reads the xml into a series of Key/Value pairs.</summary>
         public void ReadXml(XmlReader reader)
         {
+            bool isEmpty = reader.IsEmptyElement;
             // Moves past the wrapper start element onto the first Item.
             reader.Read();
+            if (isEmpty)
+            {
+                return;
+            }
 
             // Reads Items until the wrapper's end tag or the end of input is reached.
             while (reader.NodeType != XmlNodeType.EndElement && reader.NodeType != XmlNodeType.None)
