@@ -71,7 +71,13 @@ namespace FenveZa.Devices.Implementation
 		#region Equality
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			unchecked
+			{
+				int hash = 17;
+				hash = hash * 31 + (Family == null ? 0 : Family.Value);
+				hash = hash * 31 + (Product == null ? 0 : Product.Value);
+				return hash;
+			}
 		}
 
 		public override bool Equals(object obj)
