@@ -83,7 +83,7 @@ namespace FenveZa.Parameters.Values
 		{
 			// Unsigned values read Value's raw 32 bits, so -1 becomes 4294967295.
 			if (fpv._isSigned)
-				return new decimal(Math.Abs(fpv.Value), 0, 0, fpv.Value < 0, (byte)fpv.Dpos);
+				return new decimal(unchecked((int)Math.Abs((long)fpv.Value)), 0, 0, fpv.Value < 0, (byte)fpv.Dpos);
 			else
 				return new decimal(fpv.Value, 0, 0, false, (byte)fpv.Dpos);
 		}
@@ -149,6 +149,11 @@ namespace FenveZa.Parameters.Values
 			try
 			{
 				result = (FixedPointValue)val;
+			}
+			catch (ArgumentOutOfRangeException)
+			{
+				result = new FixedPointValue();
+				return false;
 			}
 			catch (OverflowException)
 			{
