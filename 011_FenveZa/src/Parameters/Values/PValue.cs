@@ -249,10 +249,10 @@ namespace FenveZa.Parameters.Values
                 double doubleVal = value;
                 for (int i = 0; i < precision; i++)
                     doubleVal *= 10;
-                // doubleVal is already scaled, so rounding to precision digits here has no effect
-                // beyond the AwayFromZero conversion below.
+                // doubleVal is already scaled, so it is rounded to a whole number here, with
+                // midpoints rounded away from zero.
                 iv = Convert.ToInt32(
-                    Math.Round(doubleVal, precision, MidpointRounding.AwayFromZero));
+                    Math.Round(doubleVal, MidpointRounding.AwayFromZero));
             }
             catch (OverflowException)
             {
@@ -915,7 +915,7 @@ namespace FenveZa.Parameters.Values
                 case ValueDataType.Int8:
                 case ValueDataType.UInt8:
                     // A byte takes a byte
-                    data = new byte[] { (byte)t, (byte)Precision, (byte)_v };
+                    data = new byte[] { (byte)t, (byte)Precision, unchecked((byte)(int)_v) };
                     break;
                 case ValueDataType.Int32:
                 case ValueDataType.UInt32:
@@ -941,9 +941,8 @@ namespace FenveZa.Parameters.Values
                     data[0] = (byte)t;
                     data[1] = (byte)Precision;
 
-                    // The default branch writes the truncated integer, not the fixed-point value,
-                    // so a fraction is lost.
-                    FenveZa.Common.Utils.EndianExtensions.BigEndianExtensions.ToBigEndian(AsInt, data, 2);
+                    // Writes the scaled fixed-point integer, matching the precision byte.
+                    FenveZa.Common.Utils.EndianExtensions.BigEndianExtensions.ToBigEndian(AsFixedPoint.Value, data, 2);
                     break;
             }
 
