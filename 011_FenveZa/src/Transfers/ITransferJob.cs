@@ -375,7 +375,7 @@ namespace FenveZa.Transfers
         /// </summary>
         ResetOptions = 0x02,
         /// <summary>
-        /// Resets the drive, the options and saves drive/options parameters to store.
+        /// Resets the drive and saves drive parameters to store; the options are not reset.
         /// </summary>
         SaveAndResetDrive = 0x1+0x4,
         // Names the transfer manager (FenveZa.Services.Transfer.TransferManager) uses.
