@@ -219,6 +219,7 @@ namespace FenveZa.Common.Utils.MVVM.ViewModels
                 // Only this instance's value is removed. The shared descriptor stays, so the name
                 // still binds and reads as null.
                 _properties.Remove( name );
+                this.RaisePropertyChanged( name );
             }
         }
 
@@ -269,6 +270,15 @@ namespace FenveZa.Common.Utils.MVVM.ViewModels
 
 
             /// <summary>
+            /// Wraps the given descriptor of a specific type.
+            /// </summary>
+            private DynamicViewModelBaseTypeDescriptionProvider( ICustomTypeDescriptor defaultDescriptor )
+            {
+                this.defaultDescriptor = defaultDescriptor;
+            }
+
+
+            /// <summary>
             /// Gets the type descriptor.
             /// </summary>
             /// <param name="objectType">
@@ -282,9 +292,9 @@ namespace FenveZa.Common.Utils.MVVM.ViewModels
             /// </returns>
             public override ICustomTypeDescriptor GetTypeDescriptor( Type objectType, object instance )
             {
-                // The same descriptor is returned for every type and instance, so all instances
-                // report one shared property set.
-                return this;
+                // Each call wraps the parent's descriptor for the requested type, so the type's own
+                // properties are reported alongside the shared dynamic set.
+                return new DynamicViewModelBaseTypeDescriptionProvider( base.GetTypeDescriptor( objectType, instance ) );
             }
 
 
@@ -425,9 +435,18 @@ namespace FenveZa.Common.Utils.MVVM.ViewModels
             /// </returns>
             public PropertyDescriptorCollection GetProperties( Attribute[] attributes )
             {
-                // The attribute filter is ignored. The live shared collection is returned, so
-                // names added later are included.
-                return _propertyDescriptors;
+                // The attribute filter applies only to the type's own properties. A new collection
+                // is built on each call, so names added later are included.
+                return Combine( defaultDescriptor.GetProperties( attributes ) );
+            }
+
+
+            /// <summary>
+            /// Joins the type's own properties with the shared dynamic ones.
+            /// </summary>
+            private static PropertyDescriptorCollection Combine( PropertyDescriptorCollection typeProperties )
+            {
+                return new PropertyDescriptorCollection( typeProperties.Cast<PropertyDescriptor>().Concat( _propertyDescriptors.Cast<PropertyDescriptor>() ).ToArray() );
             }
 
 
@@ -440,7 +459,7 @@ namespace FenveZa.Common.Utils.MVVM.ViewModels
             /// </returns>
             public PropertyDescriptorCollection GetProperties()
             {
-                return _propertyDescriptors;
+                return Combine( defaultDescriptor.GetProperties() );
             }
 
 
