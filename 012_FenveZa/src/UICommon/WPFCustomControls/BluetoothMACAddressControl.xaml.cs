@@ -192,6 +192,8 @@ namespace FenveZa.UICommon.WPFCustomControls
                     {
                         PairedDevices.Add(result);
                     }
+
+                    IsPaired = PairedDevices.Any(dev => dev.MacAddress.ToUpper() == BluetoothMACAddress);
                 }
             });
         }
@@ -398,7 +400,7 @@ namespace FenveZa.UICommon.WPFCustomControls
 
             // Only a complete six-pair address with ':' or '-' is copied into the boxes. A partial
             // address leaves them as they are.
-            if (_macAddressRegex.IsMatch(macAddress))
+            if (macAddress != null && _macAddressRegex.IsMatch(macAddress))
             {
                 string[] addressComponents = macAddress.Split(':', '-');
                 // Skips the separator boxes, leaving the six input parts in display order.
@@ -513,8 +515,8 @@ namespace FenveZa.UICommon.WPFCustomControls
                 {
                     if (e.SourceDataObject.GetData(DataFormats.Text) is string text)
                     {
-                        // A paste is accepted only if it is one or two hex characters.
-                        if (text.Length > MaxTxtLength || !_macPartPastedRegex.IsMatch(text))
+                        // A paste is accepted only if it is one or two hex characters that fit in the box.
+                        if (Text.Length - SelectionLength + text.Length > MaxTxtLength || !_macPartPastedRegex.IsMatch(text))
                         {
                             e.CancelCommand();
                         }
