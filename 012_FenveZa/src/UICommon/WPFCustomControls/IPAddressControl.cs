@@ -159,7 +159,7 @@ namespace FenveZa.UICommon.WPFCustomControls
             if (!(d is IPAddressControl control) || control._ignoreDpChange) return;
             // Leading zeros are removed before parsing. Text that does not give an IPv4 address
             // leaves IPAddress unchanged.
-            var addr = ParseIPAddress(e.NewValue.ToString());
+            var addr = e.NewValue == null ? null : ParseIPAddress(e.NewValue.ToString());
             if (addr != null && addr.AddressFamily == AddressFamily.InterNetwork)
                 control.IPAddress = addr;
         }
