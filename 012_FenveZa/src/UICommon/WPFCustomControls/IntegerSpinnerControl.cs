@@ -197,6 +197,12 @@ namespace FenveZa.UICommon.WPFCustomControls
             IntegerSpinnerControl ctrl = d as IntegerSpinnerControl;
             if (ctrl != null)
             {
+                int coercedValue = ctrl.CoerceValue(ctrl.Value);
+                if (coercedValue != ctrl.Value)
+                {
+                    ctrl.Value = coercedValue;
+                }
+
                 // Re-evaluates the buttons against the new limits and the current Value.
                 UpdateButtonState(ctrl);
             }
@@ -231,6 +237,12 @@ namespace FenveZa.UICommon.WPFCustomControls
             IntegerSpinnerControl ctrl = d as IntegerSpinnerControl;
             if (ctrl != null)
             {
+                int coercedValue = ctrl.CoerceValue(ctrl.Value);
+                if (coercedValue != ctrl.Value)
+                {
+                    ctrl.Value = coercedValue;
+                }
+
                 UpdateButtonState(ctrl);
             }
         }
@@ -337,7 +349,10 @@ namespace FenveZa.UICommon.WPFCustomControls
                 // Text that parses becomes Value, which OnValueChanged may then clamp or round,
                 // and sets IsValid. Empty text leaves Value unchanged but counts as
                 // IsValidOrEmpty. Anything else sets both flags false.
-                UpdateData(this, _txt1.Text);
+                if (_txt1 != null)
+                {
+                    UpdateData(this, _txt1.Text);
+                }
             }
 
             base.OnLostKeyboardFocus(e);
