@@ -59,8 +59,8 @@ namespace FenveZa.Common.WPFUserControls.Parameters.Controls
         #region Methods
 
         /// <summary>
-        /// Does nothing until the template holds all three named parts. Each call adds the combo
-        /// box handlers again, so repeated calls leave duplicate subscriptions.
+        /// Does nothing until the template holds all three named parts. Each call removes the
+        /// handlers before adding them, so repeated calls leave a single subscription.
         /// </summary>
         internal override void LoadListeners()
         {
@@ -70,6 +70,7 @@ namespace FenveZa.Common.WPFUserControls.Parameters.Controls
 
             if (viewValueTextLabel == null || editValueComboBox == null || editValueColumn == null) return;
 
+            viewValueTextLabel.MouseDown -= enumControlViewValue_MouseDown;
             // Only a writeable parameter can be opened for editing by double-clicking the value.
             if (Parameter.Writeable)
             {
@@ -81,6 +82,8 @@ namespace FenveZa.Common.WPFUserControls.Parameters.Controls
                 viewValueTextLabel.FontWeight = FontWeights.Bold;
             }
 
+            editValueComboBox.SelectionChanged -= enumControlEditValue_SelectionChanged;
+            editValueComboBox.LostFocus -= enumControlEditValue_LostFocus;
             editValueComboBox.SelectionChanged += enumControlEditValue_SelectionChanged;
             editValueComboBox.LostFocus += enumControlEditValue_LostFocus;
 
