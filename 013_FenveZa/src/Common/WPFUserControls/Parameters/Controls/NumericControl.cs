@@ -348,10 +348,14 @@ namespace FenveZa.Common.WPFUserControls.Parameters.Controls
             {
                 // Enter commits without leaving the box. Return and Enter are the same key value.
                 case Key.Return:
+                    _suppressValueUpdateOnFocusLoss = false;
                     UpdateValue();
                     break;
                 case Key.Escape:
                     _suppressValueUpdateOnFocusLoss = true;
+                    // Restores the shown text to the parameter value, the same way UpdateValue does.
+                    EditParameterValue = new PValue(int.MaxValue);
+                    EditParameterValue = Parameter.GetValue();
                     e.Handled = true;
                     break;
                 case Key.Space:
@@ -396,7 +400,7 @@ namespace FenveZa.Common.WPFUserControls.Parameters.Controls
                     // Parses without rounding, so typing more decimals than the precision allows
                     // is rejected rather than rounded away.
                     return ParseTextEntry(text, out var value, false)
-                           && (double)value >= (double)_minimum && (double)value <= (double)_maximum
+                           && (double)value >= Math.Min((double)_minimum, 0d) && (double)value <= (double)_maximum
                            && value.Precision <= _precision;
 
                 case (int)ParameterDisplayFormat.Ascii:
