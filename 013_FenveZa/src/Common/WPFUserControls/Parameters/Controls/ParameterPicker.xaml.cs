@@ -68,6 +68,7 @@ namespace FenveZa.Common.WPFUserControls.Parameters.Controls
             // DataContext; giving it an outer DataContext breaks every picker binding.
             DataContext = this;
             RemoveParameterCommand = new DelegateCommand(RemoveParameter);
+            Loaded += PickerControlLoaded;
         }
 
         #region Properties
@@ -100,7 +101,8 @@ namespace FenveZa.Common.WPFUserControls.Parameters.Controls
         private void OnViewDataRequestValuesComplete()
         {
             // The handler removes itself, so it rebuilds the list once; later completions on the
-            // same device cause no reload until a different device is assigned.
+            // same device cause no reload until a different device is assigned or the picker is
+            // loaded again.
             _viewData.RequestValuesComplete -= OnViewDataRequestValuesComplete;
             ParameterCollection = LoadCollection();
         }
@@ -108,6 +110,19 @@ namespace FenveZa.Common.WPFUserControls.Parameters.Controls
         private void ListViewLoaded(object sender, RoutedEventArgs e)
         {
             HideAdorner();
+        }
+
+        private void PickerControlLoaded(object sender, RoutedEventArgs e)
+        {
+            if (_viewData == null)
+            {
+                return;
+            }
+
+            _viewData.RequestValuesComplete -= OnViewDataRequestValuesComplete;
+            _viewData.ConfigurationStateChanged -= OnViewDataConfigurationStateChanged;
+            _viewData.RequestValuesComplete += OnViewDataRequestValuesComplete;
+            _viewData.ConfigurationStateChanged += OnViewDataConfigurationStateChanged;
         }
 
         private void PickerControlUnloaded(object sender, RoutedEventArgs e)
