@@ -109,8 +109,8 @@ namespace FenveZa.Common.WPFUserControls.ViewModels
             // decides which type is active when no address is passed in.
             UpdateAddressViewModelProperties(DefaulBluetoothLEAddress);
             UpdateAddressViewModelProperties(DefaultRtuAddress);
-            UpdateAddressViewModelProperties(DefaultIPAddress);
             UpdateAddressViewModelProperties(DefaultTwinCATADSAddress);
+            UpdateAddressViewModelProperties(DefaultIPAddress);
 
             ShowProtocol = false;
             AllowProtocolChange = false;
@@ -950,6 +950,11 @@ namespace FenveZa.Common.WPFUserControls.ViewModels
             if (ipAddressValid && ShowGateway && (!ShowDhcp || !DhcpEnabled || EnableNetmaskAndGatewayIfDhcpSet))
             {
                 ipAddressValid = IsValidGatewayAddress;
+            }
+
+            if (ipAddressValid && ShowTcpPort)
+            {
+                ipAddressValid = _isValidTcpPortInteger && IsValidTcpPort();
             }
 
             return ipAddressValid;
