@@ -757,11 +757,11 @@ namespace FenveZa.CommsServer
                 }
                 else
                 {
-                    // A check reply of any other type is dropped after logging, so the caller
-                    // never gets a response for that identify.
+                    // A check reply of any other type is logged, and the caller gets the helper's
+                    // timeout reply in place of the identify reply.
                     Logger.Log(NLog.LogLevel.Error, SR.ECMPCanIdentifyResponseError);
 
-                    return;
+                    TheResponse = ECMPIdentificationHelper.TimeoutResponse;
                 }
             }
 
