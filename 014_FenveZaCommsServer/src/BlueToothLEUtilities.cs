@@ -125,8 +125,17 @@ namespace FenveZa.CommsServer
                     if (!pairing.IsPaired)
                     {
                         //for BT LE devices, PairAsync will always throw pairing requested event
-                        var pairingStatus = await pairing.PairAsync();
-                        return PairingStatus(pairingStatus.Status);
+                        _pairingAddress = address;
+                        pairing.Custom.PairingRequested += Pairing_Requested;
+                        try
+                        {
+                            var pairingStatus = await pairing.Custom.PairAsync(DevicePairingKinds.ConfirmOnly | DevicePairingKinds.ProvidePin);
+                            return PairingStatus(pairingStatus.Status);
+                        }
+                        finally
+                        {
+                            pairing.Custom.PairingRequested -= Pairing_Requested;
+                        }
                     }
                     else
                     {
@@ -178,6 +187,11 @@ namespace FenveZa.CommsServer
         {
             // The PIN request reports the stored _pairingAddress, not an address read from the
             // args.
+            if (args.PairingKind == DevicePairingKinds.ConfirmOnly)
+            {
+                args.Accept();
+                return;
+            }
             var pinArgs = new PinRequestEventArgs(args.DeviceInformation.Name, _pairingAddress);
             string pin = String.Empty;
             if (EnterPairingPin != null)

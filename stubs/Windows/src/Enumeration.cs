@@ -66,9 +66,21 @@ namespace Windows.Devices.Enumeration
 
         public bool IsPaired { get; private set; }
 
+        public DeviceInformationCustomPairing Custom { get; private set; }
+
         public IAsyncOperation<DevicePairingResult> PairAsync() => new CompletedOperation<DevicePairingResult>(new DevicePairingResult { Status = DevicePairingResultStatus.Failed });
 
         public IAsyncOperation<DeviceUnpairingResult> UnpairAsync() => new CompletedOperation<DeviceUnpairingResult>(new DeviceUnpairingResult { Status = DeviceUnpairingResultStatus.Failed });
+    }
+
+    [System.Flags]
+    public enum DevicePairingKinds
+    {
+        None = 0,
+        ConfirmOnly = 1,
+        DisplayPin = 2,
+        ProvidePin = 4,
+        ConfirmPinMatch = 8,
     }
 
     public sealed class DeviceInformationCustomPairing
@@ -76,6 +88,10 @@ namespace Windows.Devices.Enumeration
         private DeviceInformationCustomPairing()
         {
         }
+
+        public event TypedEventHandler<DeviceInformationCustomPairing, DevicePairingRequestedEventArgs> PairingRequested;
+
+        public IAsyncOperation<DevicePairingResult> PairAsync(DevicePairingKinds pairingKindsSupported) => new CompletedOperation<DevicePairingResult>(new DevicePairingResult { Status = DevicePairingResultStatus.Failed });
     }
 
     public sealed class DevicePairingRequestedEventArgs
@@ -85,6 +101,12 @@ namespace Windows.Devices.Enumeration
         }
 
         public DeviceInformation DeviceInformation { get; private set; }
+
+        public DevicePairingKinds PairingKind { get; private set; }
+
+        public void Accept()
+        {
+        }
 
         public void Accept(string pin)
         {
