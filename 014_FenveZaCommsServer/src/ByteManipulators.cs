@@ -491,13 +491,13 @@ namespace FenveZa.CommsServer
         /// <exception cref="IndexOutOfRangeException">If overrun of buffer detected</exception>
         public static void ToBigEndianBytesSTRING(byte[] Frame, ref int From, string Value)
         {
-            // The length prefix counts chars, and each char is written as its low byte only.
-            // Characters above 0xFF are cut to one byte and so do not match the UTF-8 decoding on
-            // read.
-            ToBigEndianBytesUINT16(Frame, ref From, (ushort)Value.Length);
-            foreach (var c in Value.ToCharArray())
+            // The string is written as UTF-8 and the length prefix counts those bytes, which
+            // matches the UTF-8 decoding on read.
+            var utf8 = Encoding.UTF8.GetBytes(Value);
+            ToBigEndianBytesUINT16(Frame, ref From, (ushort)utf8.Length);
+            foreach (var c in utf8)
             {
-                Frame[From++] = (byte)c;
+                Frame[From++] = c;
             }
         }
 

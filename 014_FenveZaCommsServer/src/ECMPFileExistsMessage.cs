@@ -31,10 +31,9 @@ namespace FenveZa.CommsServer
 
         internal override byte[] ToBytes()
         {
-            // Sized at name length plus 2 bytes, which assumes the string writer emits exactly one
-            // byte per character plus a 2-byte overhead; for a 5-character name the buffer is 7
-            // bytes.
-            byte[] Request = new byte[FileName.Length + 2];
+            // Sized at the name's UTF-8 byte count plus the 2-byte length the string writer puts
+            // first; for a 5-character ASCII name the buffer is 7 bytes.
+            byte[] Request = new byte[System.Text.Encoding.UTF8.GetByteCount(FileName) + 2];
             int From = 0;
 
 
