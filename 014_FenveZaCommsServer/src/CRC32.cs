@@ -39,7 +39,7 @@ namespace FenveZa.CommsServer
         * 
         * \param Data the block of data to CRC
         * \param Offset offset into the block
-        * \param Length the number of bytes of data to CRC (from Offset)
+        * \param Length the index one past the last byte to CRC (the end of the block)
         * \param Direction the direction to CRC the bytes
         * \return the result of the CRC calculation 
         */
@@ -64,7 +64,7 @@ namespace FenveZa.CommsServer
                     CurrentByte = Data[i];
 
                 else   // in reverse, get the byte from the end
-                    CurrentByte = Data[Length - 1 - i];
+                    CurrentByte = Data[Length - 1 - (i - Offset)];
 
 
                 // Feed that byte into the CRC
