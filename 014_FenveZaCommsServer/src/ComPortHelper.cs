@@ -249,9 +249,9 @@ namespace FenveZa.CommsServer
             {
                 throw new InvalidOperationException(string.Format("Device information is unavailable for device {0}", guidArray[0]));
             }
-            // 28 is the size of SP_DEVINFO_DATA on 32-bit Windows, and setupapi rejects the
-            // structure if cbSize does not match.
-            deviceInfo.cbSize = 28;
+            // 28 is the size of SP_DEVINFO_DATA on 32-bit Windows and 32 on 64-bit Windows, and
+            // setupapi rejects the structure if cbSize does not match.
+            deviceInfo.cbSize = IntPtr.Size == 8 ? 32 : 28;
             deviceInfo.DevInst = 0;
             deviceInfo.ClassGuid = Guid.Empty;
             deviceInfo.Reserved = 0;
