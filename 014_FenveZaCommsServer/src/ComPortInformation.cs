@@ -131,9 +131,9 @@ namespace FenveZa.CommsServer
         {
             unchecked
             {
-                // A null Description throws here, which the (description, portNumber) constructor
-                // allows.
-                return (_portNumber * 397) ^ Description.GetHashCode();
+                // A null Description, which the (description, portNumber) constructor allows,
+                // hashes as 0.
+                return (_portNumber * 397) ^ (Description != null ? Description.GetHashCode() : 0);
             }
         }
 
