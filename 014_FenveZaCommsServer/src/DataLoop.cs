@@ -678,7 +678,7 @@ namespace FenveZa.CommsServer
                         var schemes = new List<T_PARAMETER_ADDRESSING_SCHEME>(_schemeIndices.Keys);
                         foreach (var thisScheme in schemes)
                         {
-                            if (_schemeIndices[thisScheme] > index)
+                            if (!thisScheme.Equals(scheme) && _schemeIndices[thisScheme] >= index)
                             {
                                 ++_schemeIndices[thisScheme];
                             }
