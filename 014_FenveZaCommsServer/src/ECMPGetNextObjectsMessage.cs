@@ -65,9 +65,9 @@ namespace FenveZa.CommsServer
             // Response layout: addressing-scheme byte, more-data flag, then the status byte.
             T_PARAMETER_ADDRESSING_SCHEME TheAddressingScheme = (T_PARAMETER_ADDRESSING_SCHEME)(sbyte)Frame[From]; From++;
             byte MoreData = Frame[From]; From++;
-            // The status is read without advancing From, so the parameter ID parse starts at that
-            // same byte.
-            Result.Response.OverallStatus = (T_PARAMETER_ACCESS_STATUS)(sbyte)Frame[From];
+            // The status is read and From advanced, so the parameter ID parse starts at the
+            // following byte.
+            Result.Response.OverallStatus = (T_PARAMETER_ACCESS_STATUS)(sbyte)Frame[From]; From++;
 
             // A zero more-data flag means there are no further objects; the parameter ID then
             // stays at its default (0, 0).
