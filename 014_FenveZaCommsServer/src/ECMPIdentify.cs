@@ -94,10 +94,10 @@ namespace FenveZa.CommsServer
                     ByteManipulators.FromBigEndianBytesINT32(frame, ref from, out int primary);
                     ByteManipulators.FromBigEndianBytesINT32(frame, ref from, out int secondary);
 
-                    // Channels are taken from shifts of 2, 1 and 0 bits, so they overlap; for
-                    // example primary 0x0000FF00 gives red 0xC0, green 0x80 and blue 0x00.
-                    identifyMessageResponse.Response.PrimaryColour = Color.FromArgb((primary >> 2) & 255, (primary >> 1) & 255, primary & 255);
-                    identifyMessageResponse.Response.SecondaryColour = Color.FromArgb((secondary >> 2) & 255, (secondary >> 1) & 255, secondary & 255);
+                    // Channels are taken from shifts of 16, 8 and 0 bits; for example primary
+                    // 0x0000FF00 gives red 0x00, green 0xFF and blue 0x00.
+                    identifyMessageResponse.Response.PrimaryColour = Color.FromArgb((primary >> 16) & 255, (primary >> 8) & 255, primary & 255);
+                    identifyMessageResponse.Response.SecondaryColour = Color.FromArgb((secondary >> 16) & 255, (secondary >> 8) & 255, secondary & 255);
 
                     // The string form uses Color.ToString for each colour so the data list holds
                     // one entry per attribute, colour codes included.
