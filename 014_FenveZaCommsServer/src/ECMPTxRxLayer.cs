@@ -51,8 +51,7 @@ namespace FenveZa.CommsServer
 
     /// <summary>
     /// No range check here, and protocols other than RTU and Ethernet are silently ignored. The
-    /// value is later packed into 12 bits of the header, so anything above 4095 loses its high
-    /// bits.
+    /// value is later packed into 12 bits of the header, so anything above 4095 is sent as 4095.
     /// </summary>
     internal static void SetMaxResponseSize(T_ECMP_PROTOCOL protocol, int size)
     {
@@ -415,8 +414,8 @@ namespace FenveZa.CommsServer
       Frame[From] = (byte)TransactionNumber;
       From++;
 
-      int maxResponseSize = GetMaxResponseSize(Address.IsIPAddress ?
-        T_ECMP_PROTOCOL.ECMP_ETHERNET : T_ECMP_PROTOCOL.ECMP_RTU);
+      int maxResponseSize = Math.Min(GetMaxResponseSize(Address.IsIPAddress ?
+        T_ECMP_PROTOCOL.ECMP_ETHERNET : T_ECMP_PROTOCOL.ECMP_RTU), 0xfff);
 
       // Only the low nibble of the high byte is sent; for example 1020 (0x3FC) goes out as 0x03,
       // 0xFC.
@@ -441,7 +440,8 @@ namespace FenveZa.CommsServer
     }
 
     /// <summary>
-    /// The header buffer is sized by GetHeaderLength and filled from position 0. It does not get
+    /// The header buffer is sized by GetHeaderLength, filled from position 0 and trimmed to the
+    /// bytes ECMPHeader writes. It does not get
     /// the 4-byte Ethernet prefix that Transmit adds for IP addresses.
     /// </summary>
     internal byte[] GetEcmpMessage(Connection.CommsAddress address, ECMPMessageRequestBase message, HeaderOptions options = null)
@@ -452,6 +452,7 @@ namespace FenveZa.CommsServer
       int pos = 0;
 
       ECMPHeader(address, (int)message.MessageID(), ref headerBytes, ref pos, options);
+      Array.Resize(ref headerBytes, pos);
 
       return ByteArrayMerger.Merge(headerBytes, payload);
     }
