@@ -128,7 +128,7 @@ namespace FenveZa.CommsServer
         ParameterValue.T_PARAMETER_ACCESS_DATA dataType = (ParameterValue.T_PARAMETER_ACCESS_DATA)b[from];
         from++;
 
-        byte DPs = b[from];
+        sbyte DPs = unchecked((sbyte)b[from]);
         from++;
 
         ParameterValue value = ParameterValue.CreateValue(
