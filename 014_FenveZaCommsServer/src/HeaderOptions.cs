@@ -27,15 +27,15 @@ namespace FenveZa.CommsServer
 		/// </summary>
 		public int Length
 		{
-			// Counts one byte for the closing 0x00 terminator plus each option's data length. For
-			// example, ProcessAt plus RouteToTarget gives 1 + 8 + 1 = 10. This sum leaves out the
-			// identifier byte that ToBuffer writes before each option's data.
+			// Counts one byte for the closing 0x00 terminator plus each option's identifier byte and
+			// data length. For example, ProcessAt plus RouteToTarget gives 1 + 9 + 2 = 12. This sum
+			// matches the bytes that ToBuffer writes.
 			get
 			{
 				int l = 1; // first 0x00 terminator
 				foreach (HeaderOptionItem h in _options)
 				{
-					l += GetDataLength(h.Identifier);
+					l += 1 + GetDataLength(h.Identifier);
 				}
 				return l;
 			}
