@@ -67,18 +67,18 @@ namespace FenveZa.CommsServer
 				{
 					byte[] nl = new byte[4];
 					nl[0] = (byte)a;
-					for (int b = l[1]; b <= u[1]; b++)
+					for (int b = (a == l[0]) ? l[1] : 0; b <= ((a == u[0]) ? u[1] : 255); b++)
 					{
 						byte[] nl2 = new byte[4];
 						nl2[0] = nl[0];
 						nl2[1] = (byte)b;
-						for (int c = l[2]; c <= u[2]; c++)
+						for (int c = (a == l[0] && b == l[1]) ? l[2] : 0; c <= ((a == u[0] && b == u[1]) ? u[2] : 255); c++)
 						{
 							byte[] nl3 = new byte[4];
 							nl3[0] = nl2[0];
 							nl3[1] = nl2[1];
 							nl3[2] = (byte)c;
-							for (int d = l[3]; d <= u[3]; d++)
+							for (int d = (a == l[0] && b == l[1] && c == l[2]) ? l[3] : 0; d <= ((a == u[0] && b == u[1] && c == u[2]) ? u[3] : 255); d++)
 							{
 								byte[] thisIP = new byte[4];
 								thisIP[0] = nl3[0];
