@@ -708,7 +708,7 @@ namespace FenveZa.CommsServer
             // counts as existing.
             if (!OpenFile(address, T_FILE_MODE.READ, request.TargetFileName, out retVal, out fileStatus, out fileHandle))
             {
-                if (retVal == T_RESPONSE_STATUS.OK && fileStatus == T_FILE_STATUS.FAIL_WRITE_ONLY)
+                if (retVal == T_RESPONSE_STATUS.FAILED_FILE_NOT_OPENED && fileStatus == T_FILE_STATUS.FAIL_WRITE_ONLY)
                 {
                     response.Status = T_FILE_STATUS.OK;
                     return T_RESPONSE_STATUS.OK;
@@ -788,7 +788,7 @@ namespace FenveZa.CommsServer
 
             //Get 'chunk' of request bytes
             var maxBufferSize = GetMaxTransmitBufferSizeForCurrentRequest(address, ECMPTunnelFrameMessageRequest.RequestLength);
-            var data = BytesFrom(tunnelRequest.Bytes, ref byteStart, maxBufferSize);
+            var data = BytesFrom(tunnelRequest.Bytes ?? new byte[0], ref byteStart, maxBufferSize);
             var firstRequest = true;
 
             //Send the tunnel request
