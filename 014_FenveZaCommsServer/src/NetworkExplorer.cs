@@ -520,6 +520,11 @@ namespace FenveZa.CommsServer
                 T_STATUS status = user.Go(protocol ?? (address.IsIPAddress ? Protocol.EthernetProtocol() : Protocol.DefaultRTUProtocol()));
                 if (status != T_STATUS.OK)
                 {
+                    user.Dispose();
+                    lock (_keypadFlashActiveAddresses)
+                    {
+                        _keypadFlashActiveAddresses.Remove(address);
+                    }
                     return;
                 }
 
