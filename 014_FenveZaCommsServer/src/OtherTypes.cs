@@ -334,10 +334,10 @@ namespace FenveZa.CommsServer
 
                     ByteManipulators.FromBigEndianBytesINT16(frame, ref from, out Menu);
                     ByteManipulators.FromBigEndianBytesINT16(frame, ref from, out Parameter);
-                    // The block count is read as two bytes here, while ToBytes writes it as one
-                    // byte, so this case consumes six bytes against the five reported by
-                    // NumberOfTxBytes. A count outside 1..100 makes the BlockCount setter throw.
-                    ByteManipulators.FromBigEndianBytesINT16(frame, ref from, out BlockCount);
+                    // The block count is read as one byte, as ToBytes writes it, so this case
+                    // consumes the five bytes reported by NumberOfTxBytes. A count outside 1..100
+                    // makes the BlockCount setter throw.
+                    BlockCount = frame[from++];
                     ID = ParameterBlock(Menu, Parameter, BlockCount);
 
                     break;
@@ -355,13 +355,11 @@ namespace FenveZa.CommsServer
                     break;
 
                 case T_PARAMETER_ADDRESSING_SCHEME.CANOPEN_OD:
-                    // Reads the index from a single byte and the subindex from two big-endian
-                    // bytes, while ToBytes writes the index as two bytes and the subindex as one;
-                    // both take three bytes in total, so the offset ends in the same place either
-                    // way.
-                    int Index = frame[from++];
-                    int subIndex;
-                    ByteManipulators.FromBigEndianBytesINT16(frame, ref from, out subIndex);
+                    // Reads the index from two big-endian bytes and the subindex from one byte,
+                    // as ToBytes writes them.
+                    UInt16 Index;
+                    ByteManipulators.FromBigEndianBytesUINT16(frame, ref from, out Index);
+                    int subIndex = frame[from++];
                     ID = ParameterID.CANDictionaryObject(Index, subIndex);
 
                     break;
@@ -400,9 +398,8 @@ namespace FenveZa.CommsServer
                 case T_PARAMETER_ADDRESSING_SCHEME.SLOT_SPECIFIC:
                     return other.Slot == this.Slot && other.Menu == this.Menu && other.Parameter == this.Parameter;
                 case T_PARAMETER_ADDRESSING_SCHEME.PARAMETER_BLOCK:
-                    // Compares only the block count, so two blocks starting at different menus or
-                    // parameters but with the same count are treated as equal.
-                    return other.BlockCount == this.BlockCount;
+                    // Compares the starting menu and parameter as well as the block count.
+                    return other.Menu == this.Menu && other.Parameter == this.Parameter && other.BlockCount == this.BlockCount;
                 case T_PARAMETER_ADDRESSING_SCHEME.PARAMETER_BLOCK_ELEMENT:
                     return true;
                 case T_PARAMETER_ADDRESSING_SCHEME.CANOPEN_OD:
@@ -580,11 +577,11 @@ namespace FenveZa.CommsServer
                     // A null octet array is never equal to anything, not even to another null
                     // array.
                     return STRING_OCTETData != null && value.STRING_OCTETData != null && STRING_OCTETData.SequenceEqual(value.STRING_OCTETData);
+                case T_PARAMETER_ACCESS_DATA.STRING_ID_TYPE:
+                    return STRING_IDData.Equals(value.STRING_IDData);
                 default:
                     {
-                        // STRING_TYPE and STRING_ID_TYPE land here. STRING_ID_TYPE prints as an
-                        // empty string, so any two such values compare equal whatever their IDs
-                        // are.
+                        // STRING_TYPE lands here and is compared by its text.
                         return ToString().Equals(value.ToString());
                     }
             }
@@ -696,9 +693,8 @@ namespace FenveZa.CommsServer
                     break;
 
                 case T_PARAMETER_ACCESS_DATA.STRING_TYPE:
-                    // A null or empty string writes nothing at all, not even a zero length, so the
-                    // reader, which always expects a 2-byte length, would fall out of step with
-                    // the frame.
+                    // A null or empty string writes just a zero length, as the reader always
+                    // expects a 2-byte length.
                     if (!string.IsNullOrEmpty(STRINGData))
                     {
                         byte[] TX_Chars = Encoding.UTF8.GetBytes(STRINGData);
@@ -709,20 +705,29 @@ namespace FenveZa.CommsServer
                         Buffer.BlockCopy(TX_Chars, 0, Frame, From, sLength);
                         From += sLength;
                     }
+                    else
+                    {
+                        ByteManipulators.ToBigEndianBytesUINT16(Frame, ref From, (UInt16)0);
+                    }
                     break;
                 case T_PARAMETER_ACCESS_DATA.STRING_OCTET_TYPE:
 
-                    // A null array writes nothing, not even a zero length.
+                    // A null array writes just a zero length.
                     if (STRING_OCTETData != null)
                     {
                         ByteManipulators.ToBigEndianBytesUINT16(Frame, ref From, (UInt16)STRING_OCTETData.Length);
                         Buffer.BlockCopy(STRING_OCTETData, 0, Frame, From, STRING_OCTETData.Length);
                         From += STRING_OCTETData.Length;
                     }
+                    else
+                    {
+                        ByteManipulators.ToBigEndianBytesUINT16(Frame, ref From, (UInt16)0);
+                    }
                     break;
 
-                // No bytes are written for this type, although CreateValue reads two bytes for it.
+                // Written as two big-endian bytes, as CreateValue reads them.
                 case T_PARAMETER_ACCESS_DATA.STRING_ID_TYPE:
+                    ByteManipulators.ToBigEndianBytesINT16(Frame, ref From, STRING_IDData);
                     break;
 
             } //switch
@@ -872,9 +877,8 @@ namespace FenveZa.CommsServer
                     {
                         UInt16 uLen;
                         ByteManipulators.FromBigEndianBytesUINT16(Frame, ref From, out uLen);
-                        // A zero length gives null rather than an empty array, and a null array
-                        // makes ToString throw and Equals return false.
-                        result.STRING_OCTETData = null;
+                        // A zero length gives an empty array, never null.
+                        result.STRING_OCTETData = new byte[0];
                         if (uLen > 0)
                         {
                             byte[] bArr = new byte[uLen];
