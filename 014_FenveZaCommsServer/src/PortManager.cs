@@ -263,9 +263,9 @@ namespace FenveZa.CommsServer
         	LoopPort = PortManager.ForProtocol(TheProtocol, out Status);
         	if (Status == T_STATUS.OK)
 			{
-				// Locks the port itself, so two callers cannot both create a loop for the same
-				// port.
-				lock (LoopPort)
+				// Locks the port list, as ReleaseLoop does, so two callers cannot both create a
+				// loop for the same port.
+				lock (mPorts)
 				{
 					if (LoopPort.TheLoop == null)
 					{
@@ -279,6 +279,7 @@ namespace FenveZa.CommsServer
 						else
 						{
 							Result.Dispose();
+							ReleasePort(LoopPort);
 						}
 					}
 					else
