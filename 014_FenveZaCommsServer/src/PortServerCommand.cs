@@ -30,17 +30,25 @@ namespace FenveZa.CommsServer
 
 		private bool _releasing = false;
 
+		private bool _pending = false;
+
 		public void Release()
 		{
-			try
+			lock (_syncObject)
 			{
-				// Set before releasing so the woken waiter reports a timeout instead of whatever
-				// command was last stored.
-				_releasing = true;
-				mSemaphore.Release();
-			}
-			catch
-			{
+				// A command already signalled and not yet read will wake the waiter itself.
+				if (_pending)
+					return;
+				try
+				{
+					// Set before releasing so the woken waiter reports a timeout instead of whatever
+					// command was last stored.
+					_releasing = true;
+					mSemaphore.Release();
+				}
+				catch
+				{
+				}
 			}
 			
 		}
@@ -51,6 +59,7 @@ namespace FenveZa.CommsServer
             {
                 mCommand = Command;
                 mMessage = Response;
+                _pending = true;
             }
 
             try
@@ -76,13 +85,14 @@ namespace FenveZa.CommsServer
                 Response = mMessage;
                 // Cleared so the same response is never handed out by a later wait.
                 mMessage = null;
-            }
+                _pending = false;
 
-			if (_releasing)
-			{
-				Command = T_COMMAND.TIMEOUT;
-				_releasing = false;
-			}
+				if (_releasing)
+				{
+					Command = T_COMMAND.TIMEOUT;
+					_releasing = false;
+				}
+            }
 
 			if (Command == T_COMMAND.MESSAGE)
             {
