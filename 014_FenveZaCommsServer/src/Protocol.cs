@@ -160,6 +160,11 @@ namespace FenveZa.CommsServer
             BaudRate = (BaudRate.T_BAUD_RATE)info.GetValue("BaudRate", typeof(BaudRate.T_BAUD_RATE));
             Value = (T_PROTOCOL)info.GetValue("Protocol", typeof(T_PROTOCOL));
             ComPort = (int)info.GetValue("ComPort", typeof(int));
+            foreach (SerializationEntry entry in info)
+            {
+                if (entry.Name == "CustomProtocolIdentifier")
+                    CustomProtocolIdentifier = (System.Guid)info.GetValue("CustomProtocolIdentifier", typeof(System.Guid));
+            }
         }
 
         /// <summary>
@@ -176,11 +181,13 @@ namespace FenveZa.CommsServer
             {
                 throw new ArgumentNullException("info");
             }
-            // Only BaudRate, Protocol and ComPort are written. Any change here must be matched in
-            // the deserialization constructor.
+            // BaudRate, Protocol and ComPort are written, and CustomProtocolIdentifier for a custom
+            // protocol. Any change here must be matched in the deserialization constructor.
             info.AddValue("BaudRate", BaudRate, typeof(BaudRate.T_BAUD_RATE));
             info.AddValue("Protocol", Value, typeof(T_PROTOCOL));
             info.AddValue("ComPort", ComPort);
+            if (Value == T_PROTOCOL.CUSTOM)
+                info.AddValue("CustomProtocolIdentifier", CustomProtocolIdentifier, typeof(System.Guid));
         }
         #endregion ISerializable Members
 
