@@ -14,6 +14,7 @@ namespace FenveZa.CommsServer
         public const string ScopeFileName = "/scope/01";
 
         private ASynchronousCommsUser _user;
+        private readonly ASynchronousCommsUser _ownerUser;
         private Scope01SetupData _setupData;
         private Scope01ResponseHeader _responseHeader;
         private int _fileHandle = NO_FILE_OPEN_HANDLE;
@@ -26,6 +27,7 @@ namespace FenveZa.CommsServer
         public Scope01Handler(ASynchronousCommsUser user, IScope01Handler handlerInterface)
         {
             this._user = user;
+            this._ownerUser = user;
             this._setupData = new Scope01SetupData();
             this._responseHeader = null;
             this._handlerInterface = handlerInterface;
@@ -100,6 +102,7 @@ namespace FenveZa.CommsServer
 
             // Removing before adding makes sure the handler is subscribed exactly once when
             // SetupScope is called again.
+            this._user = this._ownerUser;
             this._user.Response -= new ASynchronousCommsUser.ResponseHandler(_user_Response);
             this._user.Response += new ASynchronousCommsUser.ResponseHandler(_user_Response);
 
