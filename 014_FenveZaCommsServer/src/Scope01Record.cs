@@ -99,7 +99,7 @@ namespace FenveZa.CommsServer
 
                         case Scope01ChannelDefinition.T_DATA_SIZE.SIGNED_32_BIT:
                             ByteManipulators.FromBigEndianBytesINT32(frame, ref from, out temp);
-                            dataResponse = (double)temp;
+                            dataResponse = channelHeaderResponse.Scaling == 0 ? (double)temp : (double)(temp * 1.0 / channelHeaderResponse.Scaling);
                             break;
 
                         case Scope01ChannelDefinition.T_DATA_SIZE.SIGNED_32_BIT_COMPOSITE:
