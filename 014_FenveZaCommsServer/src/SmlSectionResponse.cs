@@ -131,11 +131,10 @@ namespace FenveZa.CommsServer
 
                     // Get the next request for this response, if available.
                     ECMPUserRequest matchingRequest = null;
-                    // Requests are matched in order, one per decoded response, so a skipped
-                    // response shifts every later match.
-                    if ((requestEnumerator != null) && requestEnumerator.MoveNext())
+                    // Requests are matched by the response index decoded from the header.
+                    if ((requestEnumerator != null) && (responseIndex < resp.Requests.Count))
                     {
-                        matchingRequest = requestEnumerator.Current.Value;
+                        matchingRequest = resp.Requests[responseIndex].Value;
                     }
 
                     ECMPUserResponse results;
