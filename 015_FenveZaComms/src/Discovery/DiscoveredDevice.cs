@@ -41,7 +41,7 @@ namespace FenveZa.Comms.Discovery
     {
       get
       {
-        // The converted address is cached on first use, so it is not rebuilt after
+        // The converted address is cached on first use, and is rebuilt after
         // UpdateDiscoveredDrive replaces the drive.
         return _ctCommsAddress ??
                (_ctCommsAddress = AddressHelpers.Convert(CommsDiscoveredDrive.Address, CommsDiscoveredDrive.Protocol.ComPort));
@@ -466,7 +466,8 @@ namespace FenveZa.Comms.Discovery
     /// <param name="commsDiscoveredDrive"></param>
     internal void UpdateDiscoveredDrive(DiscoveredDrive commsDiscoveredDrive)
     {
-      // Cached Address2 is not cleared here.
+      // Cached Address2 is cleared here.
+      _ctCommsAddress = null;
       CommsDiscoveredDrive = commsDiscoveredDrive;
       // Inform datacontext (view) that something has been updated.
       EventHandler handler = Updated;
