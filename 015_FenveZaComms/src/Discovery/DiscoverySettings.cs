@@ -462,6 +462,10 @@ namespace FenveZa.Comms.Discovery
 			{
 				ScanBluetoothLE = other.ScanBluetoothLE;
 			}
+			if (!enabledProtocolsOnly || other.ScanTwinCATADS)
+			{
+				ScanTwinCATADS = other.ScanTwinCATADS;
+			}
 		}
 
 		/// <summary>
@@ -749,7 +753,7 @@ namespace FenveZa.Comms.Discovery
 
 			// Load excluded ports - make sure we validate against the format of saved data and
 			// whether the ports are actually available.
-			foreach (XElement excRtu in connectionNode.Element(ExcRtuSettingsElementName).Elements(ExcRTUPortElementName))
+			foreach (XElement excRtu in connectionNode.Elements(ExcRtuSettingsElementName).Elements(ExcRTUPortElementName))
 			{
 				// An entry without a BaudRate element is skipped, even though only the port number
 				// is used below.
@@ -874,7 +878,7 @@ namespace FenveZa.Comms.Discovery
 			connectionSettings.Normalise();
 
 			// If no protocols enabled, at least one should be enabled.
-			if (!connectionSettings.ScanEthernet && !connectionSettings.ScanRTU && !connectionSettings.ScanTwinCATADS)
+			if (!connectionSettings.ScanEthernet && !connectionSettings.ScanRTU && !connectionSettings.ScanTwinCATADS && !connectionSettings.ScanBluetoothLE)
 			{
 				if (connectionSettings.AllNetworkInterfaces.Count > 0)
 				{
@@ -1046,12 +1050,11 @@ namespace FenveZa.Comms.Discovery
 			// Save settings
 			AddOrReplaceElement(root, SaveToXml(this));
 
-			// GetDirectoryName returns an empty string for a bare file name, and
-			// Directory.CreateDirectory throws on an empty string. Exceptions here are not caught,
-			// unlike those from doc.Save below.
+			// GetDirectoryName returns an empty string for a bare file name, which needs no
+			// directory created. Exceptions here are not caught, unlike those from doc.Save below.
 			string directoryName = Path.GetDirectoryName(file);
 
-			if (!Directory.Exists(directoryName))
+			if (!String.IsNullOrEmpty(directoryName) && !Directory.Exists(directoryName))
 			{
 				Directory.CreateDirectory(directoryName);
 			}
