@@ -31,7 +31,7 @@ namespace FenveZa.Comms.UI
 
     /// <summary>
     /// Gets or sets The timeout or throws an ArgumentOutOfRangeException
-    /// if the current timeout is less than 0 or greater than 5000
+    /// if the new timeout is less than 0 or greater than 5000
     /// </summary>
     public int ExtendedTimeout
     {
@@ -41,7 +41,7 @@ namespace FenveZa.Comms.UI
       }
       set
       {
-        if (_extendedTimeout < 0 || _extendedTimeout > 5000)
+        if (value < 0 || value > 5000)
         {
           throw new ArgumentOutOfRangeException("value");
         }
