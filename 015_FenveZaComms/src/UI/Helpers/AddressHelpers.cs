@@ -20,8 +20,8 @@ namespace FenveZa.Comms.UI.Helpers
       
       if (address.IsIPBased)
         newAddress = new CommsAddress(address.IpAddress, address.OptionAddressAsInteger, tcpport);
-      else
-        CommsAddress.TryParse(address.ToString(), comport, out newAddress);
+      else if (!CommsAddress.TryParse(address.ToString(), comport, out newAddress))
+        throw new FormatException("Address text could not be parsed: " + address);
       
       return newAddress ;
     }
