@@ -142,7 +142,7 @@ namespace FenveZa.Comms.UI.ConnectionHelpers
             List<NetworkInterface> networkInterfaces = new List<NetworkInterface>();
             foreach (var ethSetting in EthernetSettings.AllNetworkInterfaces)
             {
-                if (EthernetSettings.ExcludedNetworkInterfaces.Count(x => x.Id == ethSetting.Id) == 0)
+                if (ethSetting.Id == selectedNetworkInterface.Id)
                 {
                     networkInterfaces.Add(ethSetting);
                 }
@@ -196,32 +196,32 @@ namespace FenveZa.Comms.UI.ConnectionHelpers
 
             foreach (var excEthernet in connectionNode.Elements(ExcEthernetSettingsElementName))
             {
-                if (excEthernet.Element("Id") != null)
+                foreach (var idElement in excEthernet.Elements("Id"))
                 {
                     // An excluded interface is restored only if it is up right now, and one
                     // already in the list is not added twice.
-                    if (connectionSettings.EthernetSettings.AllNetworkInterfaces.Any(i => i.Id == excEthernet.Element("Id").Value))
+                    if (connectionSettings.EthernetSettings.AllNetworkInterfaces.Any(i => i.Id == idElement.Value))
                     {
-                        if (!connectionSettings.EthernetSettings.ExcludedNetworkInterfaces.Any(i => i.Id == excEthernet.Element("Id").Value))
+                        if (!connectionSettings.EthernetSettings.ExcludedNetworkInterfaces.Any(i => i.Id == idElement.Value))
                         {
-                            connectionSettings.EthernetSettings.ExcludedNetworkInterfaces.Add(connectionSettings.EthernetSettings.AllNetworkInterfaces.FirstOrDefault(i => i.Id == excEthernet.Element("Id").Value));
+                            connectionSettings.EthernetSettings.ExcludedNetworkInterfaces.Add(connectionSettings.EthernetSettings.AllNetworkInterfaces.FirstOrDefault(i => i.Id == idElement.Value));
                         }
                     }
                 }
             }
             foreach (var excRTU in connectionNode.Elements(ExcRTUSettingsElementName))
             {
-                if (excRTU.Element("PortNumber") != null && excRTU.Element("BaudRate") != null)
+                foreach (var pair in excRTU.Elements("PortNumber").Zip(excRTU.Elements("BaudRate"), (p, b) => new { PortNumber = p, BaudRate = b }))
                 {
                     // A saved port is restored only if it exists in RtuPorts. The saved baud rate
                     // is written onto that port object, and the same object is then added to the
                     // exclusions.
-                    var port = connectionSettings.RtuSettings.RtuPorts.FirstOrDefault(x => x.PortNumber.ToString() == excRTU.Element("PortNumber").Value);
+                    var port = connectionSettings.RtuSettings.RtuPorts.FirstOrDefault(x => x.PortNumber.ToString() == pair.PortNumber.Value);
                     if (port != null)
                     {
-                        if (port.BaudRate != excRTU.Element("BaudRate").Value)
+                        if (port.BaudRate != pair.BaudRate.Value)
                         {
-                            port.BaudRate = excRTU.Element("BaudRate").Value;
+                            port.BaudRate = pair.BaudRate.Value;
                         }
                         connectionSettings.RtuSettings.ExcludedRtuPorts.Add(port);
                     }
