@@ -42,9 +42,9 @@ namespace FenveZa.Comms.UI.Helpers
         private void PingSenderPingCompleted(object sender, PingCompletedEventArgs e)
         {
             PingReply replyStatus = e.Reply;
-            String formattedReply = replyStatus.Address.ToString();
+            String formattedReply = (replyStatus != null && replyStatus.Address != null) ? replyStatus.Address.ToString() : null;
 
-            if (replyStatus.Address.ToString() == _newIpAddress.ToString())
+            if (formattedReply == _newIpAddress.ToString())
             {
                 ConnectionCheckStatus = ConnectionCheckStatus.IpAddressConflict;
             }
