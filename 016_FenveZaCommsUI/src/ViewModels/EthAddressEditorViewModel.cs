@@ -268,7 +268,7 @@ namespace FenveZa.Comms.UI.ViewModels
 
         private void DoRetryComms() {
             UpdateStatus = AddressUpdater.Retrying;
-            if (_updater.CtCommsPing(IpAddress, RetryWaitTime)) {
+            if (!_updater.CtCommsPing(IpAddress, RetryWaitTime)) {
                 UpdateStatus = AddressUpdater.RetryFailed;
                 ShowTryAgainButton = true;
             }
@@ -286,7 +286,7 @@ namespace FenveZa.Comms.UI.ViewModels
         /// </summary>
         private void PingCheck() {
             if (PcInterface.IsOnSameSubnet(IpAddress)) {
-                if (_updater.Ping(IpAddress, PingTimeout) == IPStatus.Success) {
+                if (_updater.Ping(IpAddress, PingTimeout) == IPStatus.Success && !IpAddress.Equals(CurrentIpAddress)) {
                     Availability = AvailabilityResult.NotAvailable;
                     if (_inUseAddresses != null) {
                         // The address is recorded as in use so that UpdateWarnings reports a
@@ -326,6 +326,9 @@ namespace FenveZa.Comms.UI.ViewModels
                 }
                 catch (Exception)
                 {
+                    _updater.StatusChanged -= UpdaterOnStatusChanged;
+                    _updater.Completed -= UpdaterOnCompleted;
+                    Working = false;
                     UpdateStatus = AddressUpdater.UpdateException;
                 }
             }
