@@ -454,9 +454,9 @@ namespace FenveZa.Comms.UI.ViewModels
 		{
 			Requires.NotNull(drive, "drive");
 
-			// Addresses of drives in DiscoveredDrives on the same PC network interface are passed
+			// Addresses of drives in Drives on the same PC network interface are passed
 			// to the editor as conflicts.
-			var conflictingAddresses = DiscoveredDrives.Where(d => d.PcNetworkInterface == drive.Drive.PcNetworkInterface).Select(d => d.Address.NetIPAddress).ToList();
+			var conflictingAddresses = Drives.Select(vm => vm.Drive).Where(d => d.PcNetworkInterface == drive.Drive.PcNetworkInterface).Select(d => d.Address.NetIPAddress).ToList();
 			var configureAddressDialog = new EthAddressEditorDialog(drive.Drive, conflictingAddresses) { Owner = Application.Current.MainWindow };
 			bool? reconfigureAddressResult = configureAddressDialog.ShowDialog();
 			if (reconfigureAddressResult == true)
@@ -506,8 +506,8 @@ namespace FenveZa.Comms.UI.ViewModels
 			// button being pressed.
 			if (_discovery.IsDiscoveryRunning)
 			{
-				// Also guards the handler subscriptions below. These are removed only by the
-				// completion handler of the running scan.
+				// Also guards the handler subscriptions below. These are removed by the
+				// completion handler of the running scan, or below when the start fails.
 				return;
 			}
 
@@ -544,6 +544,11 @@ namespace FenveZa.Comms.UI.ViewModels
 			{
 				// On a failed start, no completion event is expected, so the state shows the error
 				// directly.
+				_discovery.DiscoveryStarted -= DiscoveryOnDiscoveryStarted;
+				_discovery.DiscoveryCompleted -= DiscoveryOnDiscoveryCompleted;
+				_discovery.LookingForNode -= DiscoveryOnLookingForNode;
+				_discovery.LookingOnNetwork -= DiscoveryOnLookingOnNetwork;
+				_discovery.NodeDiscovered -= DiscoveryOnNodeDiscovered;
 				ScanningState = ScanningStates.ErrorCantStart;
 			}
 		}
