@@ -179,7 +179,17 @@ namespace FenveZa.Connect.Extensions.Impl
         /// <summary>
         /// The current list of selected items.
         /// </summary>
-        public object[] CurrentSelections { get; set; }
+        public object[] CurrentSelections
+        {
+            get => ViewSelectionProvider != null ? ViewSelectionProvider.CurrentSelections : new object[] { AssociatedObject };
+            set
+            {
+                if (ViewSelectionProvider != null)
+                {
+                    ViewSelectionProvider.CurrentSelections = value;
+                }
+            }
+        }
 
         /// <summary>
         /// Check if anything has been selected.
