@@ -94,9 +94,12 @@ namespace FenveZa.Connect.Extensions.Impl {
         /// <returns></returns>
         public void CreateView(IViewInfo info, object associatedObject,
             IDictionary<string, object> arguments = null) {
-            // InternalCreateView returns null on any failure, and the host control and
-            // OnViewInitialised call below then receive or dereference that null.
+            // InternalCreateView returns null on any failure, in which case no host control is
+            // created.
             var view = InternalCreateView(info, associatedObject, arguments);
+            if (view == null) {
+                return;
+            }
             var viewInfo = info as CustomViewInfo;
             // Create host control.
             var result = new ConnectCustomViewHostControlCached(view, viewInfo) {
@@ -179,8 +182,8 @@ namespace FenveZa.Connect.Extensions.Impl {
             var viewObject = view as ConnectViewUserControlBase;
             if (viewObject != null) {
                 // Device is only set when the associated object is an IDevice or IConnectDevice;
-                // otherwise this dereferences a null device.
-                ctDevice = view.Device.UnderlyingDevice;
+                // otherwise the underlying device is null.
+                ctDevice = view.Device?.UnderlyingDevice;
                 // Inject all our required variables to the dynamically created view.
                 viewObject.ViewDescriptor = viewProviderInfo.ViewDescriptor;
                 viewObject.UnderlyingDevice = ctDevice;
