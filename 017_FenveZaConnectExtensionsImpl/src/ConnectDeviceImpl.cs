@@ -63,7 +63,7 @@ namespace FenveZa.Connect.Extensions.Impl
 				if (connectionSettingsProvider.Settings != null)
 				{
 					// Settings changes are re-raised with this proxy as the sender.
-					connectionSettingsProvider.Settings.ConnectionSettingsChanged += (o, e) => ConnectionSettingsChanged?.Invoke(this, EventArgs.Empty);
+					connectionSettingsProvider.Settings.ConnectionSettingsChanged += OnConnectionSettingsChanged;
 				}
 			}
 
@@ -378,6 +378,7 @@ namespace FenveZa.Connect.Extensions.Impl
 
 				_connectionState = value;
 				OnPropertyChanged("ConnectionState");
+				ConnectionStateChanged?.Invoke(this, EventArgs.Empty);
 			}
 		}
 
@@ -980,6 +981,11 @@ namespace FenveZa.Connect.Extensions.Impl
 			RefreshConnectionState();
 		}
 
+		private void OnConnectionSettingsChanged(object sender, EventArgs e)
+		{
+			ConnectionSettingsChanged?.Invoke(this, EventArgs.Empty);
+		}
+
 		private void DeviceOnConfigurationStateChanged(ConfigurationState state)
 		{
 			ConfigurationChanged?.Invoke(this, EventArgs.Empty);
@@ -1064,6 +1070,11 @@ namespace FenveZa.Connect.Extensions.Impl
 			_device.ConfigurationStateChanged -= DeviceOnConfigurationStateChanged;
 			_device.OnlineStateChanged -= DeviceOnOnlineStateChanged;
 			_device.PropertyChanged -= DevicePropertyChanged;
+
+			if (_device is IConnectionSettingsProvider connectionSettingsProvider && connectionSettingsProvider.Settings != null)
+			{
+				connectionSettingsProvider.Settings.ConnectionSettingsChanged -= OnConnectionSettingsChanged;
+			}
 
 			var drive = _device as IDrive;
 			if (drive != null)
