@@ -63,8 +63,10 @@ namespace FenveZa.Connect.Extensions.Impl
         /// <inheritdoc/>
         public bool HasSetting(string name, SettingContext context = SettingContext.User)
         {
-            // The name is checked as given. Unlike the read, write and clear methods, it is not
-            // prefixed with the extension namespace.
+            // Like the read, write and clear methods, the name is prefixed with the extension
+            // namespace.
+            name = GetFullyQualifiedSettingName(name);
+
             switch (context)
             {
                 case SettingContext.Device:
