@@ -129,15 +129,15 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup
         /// </summary>
         internal static void BuildTools(IEnumerable<IToolInfo> tools, ActivityShell.UI.VisualStructure.VisualStructure parent, IToolInfo appendTool = null)
         {
-            // Captured by the Visible handlers, which stay attached after this call returns and
-            // outlive it.
+            // Captured by the Visible handlers, which stay attached after this call returns until
+            // the parent entry releases them.
             var shadowedParent = parent;
 
             if (tools != null)
             {
                 foreach (var tool in tools)
                 {
-                    tool.PropertyChanged += (sender, e) =>
+                    PropertyChangedEventHandler toolHandler = (sender, e) =>
                     {
                         if (e.PropertyName == nameof(IToolInfo.Visible))
                         {
@@ -168,6 +168,8 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup
                             }
                         }
                     };
+                    tool.PropertyChanged += toolHandler;
+                    TrackHandler(parent, tool, toolHandler);
 
                     // Hidden tools get no entry now; the handler above adds one if they become
                     // visible later.
@@ -180,7 +182,7 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup
 
             if (appendTool != null)
             {
-                appendTool.PropertyChanged += (sender, e) =>
+                PropertyChangedEventHandler appendHandler = (sender, e) =>
                 {
                     if (e.PropertyName == nameof(IToolInfo.Visible))
                     {
@@ -207,6 +209,8 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup
                         }
                     }
                 };
+                appendTool.PropertyChanged += appendHandler;
+                TrackHandler(parent, appendTool, appendHandler);
 
                 if (appendTool.Visible)
                 {
@@ -513,6 +517,7 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup
 
         private void RemoveTool(IToolInfo info)
         {
+            DetachHandlers(info);
             DriveSetupViewInfo viewStructure = GetToolVisualStructure(info);
             if (viewStructure != null)
             {
@@ -525,12 +530,29 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup
             return Children.OfType<DriveSetupViewInfo>().FirstOrDefault(tvs => tvs.ToolInfo == toolInfo);
         }
 
+        private readonly List<KeyValuePair<IToolInfo, PropertyChangedEventHandler>> _toolHandlers = new List<KeyValuePair<IToolInfo, PropertyChangedEventHandler>>();
+
+        private static void TrackHandler(ActivityShell.UI.VisualStructure.VisualStructure parent, IToolInfo tool, PropertyChangedEventHandler handler)
+        {
+            (parent as DriveSetupViewInfo)?._toolHandlers.Add(new KeyValuePair<IToolInfo, PropertyChangedEventHandler>(tool, handler));
+        }
+
+        private void DetachHandlers(IToolInfo tool)
+        {
+            foreach (var pair in _toolHandlers.Where(p => tool == null || p.Key == tool).ToList())
+            {
+                pair.Key.PropertyChanged -= pair.Value;
+                _toolHandlers.Remove(pair);
+            }
+        }
+
         /// <summary>
         /// Each child is disposed before the list is cleared, so nested entries detach from their
         /// tool infos.
         /// </summary>
         private void RemoveAll()
         {
+            DetachHandlers(null);
             foreach (var child in Children)
             {
                 child.Dispose();
