@@ -176,7 +176,10 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup
             // The tools in the Workspace:
             // We don't loop over the drives, and the tools, because it is more optimial to do it
             // in this order: NB ArgumentNullEx is technically OK, as the Tools have been checked for null in WorkspaceDriveFactory.LoadTools
-            DriveSetupViewInfo.BuildTools(WorkspaceDrive.Tools, this);
+            if (WorkspaceDrive != null)
+            {
+                DriveSetupViewInfo.BuildTools(WorkspaceDrive.Tools, this);
+            }
 
             // Analyser tools
             var torsaRexToolsFolder = new TorsaRexToolsVisualStructure(this.Device) { Index = 7900 };
