@@ -76,9 +76,9 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup
             _device = device;
             DataObject = device;
 
-            // A device that is not a CTItem makes this cast throw rather than yield null, so the
-            // new-GUID fallback only covers a null device.
-            ID = ((CTItem)_device)?.ObjectGuid.ToString() ?? Guid.NewGuid().ToString();
+            // A device that is not a CTItem yields null here, so the new-GUID fallback covers
+            // both a null device and a non-CTItem device.
+            ID = (_device as CTItem)?.ObjectGuid.ToString() ?? Guid.NewGuid().ToString();
             ImageUri = PackUriHelper.CreateAssemblyRelativeUri(@"\Images\Drive.png");
 
             // The state is worked out before Active is set by any online event, so at this point
