@@ -15,8 +15,15 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Panels
 
         public MonitoringPanelControl()
         {
-            FenveZa.Core.IoC.GetInstance<IProjectManager>().CurrentProjectChanged += OnProjectManagerCurrentProjectChanged;
+            var projectManager = FenveZa.Core.IoC.GetInstance<IProjectManager>();
+            projectManager.CurrentProjectChanged += OnProjectManagerCurrentProjectChanged;
             InitializeComponent();
+            var currentProject = projectManager.CurrentProject;
+            if (currentProject != null)
+            {
+                currentProject.CurrentDeviceChanged += OnProjectCurrentDeviceChanged;
+                SetDevice(currentProject.CurrentDevice);
+            }
         }
 
         public IWorkspaceDrive WorkspaceDrive
