@@ -207,7 +207,8 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Settings
           var pc = _device as IPropertyCollection;
           // When the device is not a property collection, the Drive branch has nothing to
           // enumerate.
-          foreach (var property in pc?.PropertyCollection.Where(p => this.SettingNameMatch(p.Name, filter, scope)))
+          if (pc != null)
+          foreach (var property in pc.PropertyCollection.Where(p => this.SettingNameMatch(p.Name, filter, scope)))
           {
             settings.Add(property.Name.Substring(scope.Length), property.Value);
           }
