@@ -735,7 +735,7 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup.ViewModels
         private bool RequestClose()
         {
             // A tool that was never created is allowed to close without being built.
-            if (ActiveTool.IsToolCreated)
+            if (ActiveTool?.IsToolCreated ?? false)
             {
                 //Do not close the view if any tools signal to not close.
                 if (ActiveTool?.Content is IControlOnNotify control && !control.OnCanClose())
