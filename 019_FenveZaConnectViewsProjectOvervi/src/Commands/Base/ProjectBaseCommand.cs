@@ -127,7 +127,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.Commands.Base
 				{
 					// Assigning IsCmdEnabled here makes each WPF re-query raise IsEnabled whenever
 					// the result changes.
-					return IsCmdEnabled = projectOverviewViewModel.DriveOverviews.Any((DriveOverview d) => d.IsSelected && d.DriveConnection.HasActiveComms && d.ProjectDrive.IsOnline);
+					return IsCmdEnabled = projectOverviewViewModel.DriveOverviews.Any((DriveOverview d) => d.IsSelected && d.DriveConnection != null && d.DriveConnection.HasActiveComms && d.ProjectDrive.IsOnline);
 				}
 				return IsCmdEnabled = projectOverviewViewModel.DriveOverviews.Any((DriveOverview d) => d.IsSelected);
 			}
