@@ -103,7 +103,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.ConnectionProperties
         internal bool Rename(IConnection connection, string newName)
         {
             // An unchanged name reports success without writing anything.
-            if (DriveName.Equals(newName)) { return true; }
+            if (DriveName != null && DriveName.Equals(newName)) { return true; }
             if (!IsValidDriveName(newName)) { return false; }
 
             try
