@@ -41,18 +41,24 @@ namespace FenveZa.Connect.Views.ProjectOverview.ConnectionProperties
                     {
                         // Starts monitoring only on entering run state, so a stopped drive adds no
                         // traffic and keeps no stale caption.
-                        _valueMonitor.AddMonitor(MonitoredParameterNumber);
-                        IParameter speedParameter = _drive.Parameter(MonitoredParameterNumber.Menu, MonitoredParameterNumber.Parameter);
-                        if (speedParameter != null)
+                        if (MonitoredParameterNumber != null)
                         {
-                            // The unit is read once here; if the parameter is absent the caption
-                            // shows the value with no unit.
-                            _unitSymbol = speedParameter.UnitSymbol;
+                            _valueMonitor.AddMonitor(MonitoredParameterNumber);
+                            IParameter speedParameter = _drive.Parameter(MonitoredParameterNumber.Menu, MonitoredParameterNumber.Parameter);
+                            if (speedParameter != null)
+                            {
+                                // The unit is read once here; if the parameter is absent the caption
+                                // shows the value with no unit.
+                                _unitSymbol = speedParameter.UnitSymbol;
+                            }
                         }
                     }
                     else
                     {
-                        _valueMonitor.RemoveMonitor(MonitoredParameterNumber);
+                        if (MonitoredParameterNumber != null)
+                        {
+                            _valueMonitor.RemoveMonitor(MonitoredParameterNumber);
+                        }
                         _unitSymbol = null;
                         // Clears the caption so a stopped drive shows no speed.
                         RunSpeedCaption = null;
