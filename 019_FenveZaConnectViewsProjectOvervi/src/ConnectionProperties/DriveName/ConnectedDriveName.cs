@@ -94,9 +94,9 @@ namespace FenveZa.Connect.Views.ProjectOverview.ConnectionProperties.DriveName
 
             try
             {
-                // A chunk from GetChunk holds four characters, and this join takes them whole;
+                // A chunk from GetChunk holds four characters, and this join takes only the last two;
                 // PadRight(2) only lengthens shorter chunks.
-                IEnumerable<char> nameChars = SimpleMonitoredProperties.Cast<ConnectedDriveNamePart>().SelectMany(p => p.NameChunk.PadRight(2));
+                IEnumerable<char> nameChars = SimpleMonitoredProperties.Cast<ConnectedDriveNamePart>().SelectMany(p => (p.NameChunk.Length > 2 ? p.NameChunk.Substring(p.NameChunk.Length - 2) : p.NameChunk).PadRight(2));
                 string name = string.Join(string.Empty, nameChars);
                 DriveName = name.Trim();
             }
