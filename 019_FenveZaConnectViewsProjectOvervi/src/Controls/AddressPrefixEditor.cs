@@ -38,7 +38,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.Controls
             nameof(IsReadOnly), typeof(bool), typeof(AddressPrefixEditor), new PropertyMetadata(false));
 
         private static readonly DependencyPropertyKey TextBoxWidthPropertyKey = DependencyProperty.RegisterReadOnly(
-            nameof(TextBoxWidth), typeof(double), typeof(EthernetPrefixEditor), new PropertyMetadata(30.0));
+            nameof(TextBoxWidth), typeof(double), typeof(AddressPrefixEditor), new PropertyMetadata(30.0));
 
         public static readonly DependencyProperty TextBoxWidthProperty = TextBoxWidthPropertyKey.DependencyProperty;
 
