@@ -287,11 +287,14 @@ namespace FenveZa.Connect.Views.ProjectOverview.Controls
                 // three-digit entry that the user wants to correct.
                 if (eep._textCoerced)
                 {
-                    // This indexes the box array directly, so it assumes the template supplied
-                    // this part's text box.
+                    // This indexes the box array directly; a part whose text box the template
+                    // has not supplied is skipped.
                     var tb = eep._textBoxes[partIndex];
-                    tb.CaretIndex = 0;
-                    tb.SelectAll();
+                    if (tb != null)
+                    {
+                        tb.CaretIndex = 0;
+                        tb.SelectAll();
+                    }
                 }
 
                 // If text is three characters long, move to the next box; however don't move if we have just coerced
