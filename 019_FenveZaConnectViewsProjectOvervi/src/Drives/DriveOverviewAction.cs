@@ -206,6 +206,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.Drives
             // The setter is not used here, because the same instance was changed in place. So the
             // change must be raised explicitly for bindings to refresh.
             RaisePropertyChanged("CmdActionStatus");
+            RaisePropertyChanged("ActionProgressValue");
         }
 
         private void UpdateProgressBarColours()
@@ -297,7 +298,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.Drives
         public override int GetHashCode()
         {
             var hashCode = 12124847;
-            hashCode = hashCode + EqualityComparer<DriveOverview>.Default.GetHashCode(Drive);
+            hashCode = hashCode + this.Drive.ProjectDrive.Guid.GetHashCode();
             return hashCode;
         }
 
