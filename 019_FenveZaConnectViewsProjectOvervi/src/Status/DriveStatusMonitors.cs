@@ -143,9 +143,10 @@ namespace FenveZa.Connect.Views.ProjectOverview.Status
 				return;
 			}
 
-			// An online update before any offline one sets this early; the loop still waits for
+			// An online update before any offline one is ignored; the reset is done only after
 			// the drop.
-			_resetDone = true;
+			if (_resetInitiated)
+				_resetDone = true;
 		}
 
 		private void OnTimer_Elapsed(object sender, ElapsedEventArgs e)
