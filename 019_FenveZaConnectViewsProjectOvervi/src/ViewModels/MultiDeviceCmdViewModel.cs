@@ -284,7 +284,12 @@ namespace FenveZa.Connect.Views.ProjectOverview.ViewModels
                         }
 
                         // Check whether to skip the drive or not
-                        if (!_multiActionDevCmd.DetermineInclusion(ActioningDrive.Drive, out string skipReason))
+                        if (_commandState == MultiDeviceCommandState.Aborted)
+                        {
+                            // Stop was pressed while waiting for comms
+                            ActioningDrive.UpdateActionStatus(ActionStatus.Skipped);
+                        }
+                        else if (!_multiActionDevCmd.DetermineInclusion(ActioningDrive.Drive, out string skipReason))
                         {
                             // The drive will not be actioned on.
                             ActioningDrive.UpdateActionStatus(ActionStatus.Skipped, skipReason);
