@@ -394,6 +394,11 @@ namespace FenveZa.Connect.Views.ProjectOverview.ViewModels
             // the filter menu for each drive added above.
             _driveOverviewsInitialised = true;
 
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                PopulateFilterOptions();
+            });
+
             LoadingText = string.Empty;
             IsInitialised = true;
             RaisePropertyChanged(nameof(IsInitialised));
