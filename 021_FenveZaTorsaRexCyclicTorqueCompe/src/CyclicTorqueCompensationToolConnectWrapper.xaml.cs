@@ -17,7 +17,7 @@ namespace FenveZa.TorsaRex.CyclicTorqueCompensationConnect
 
         public override void OnViewInitialised()
         {
-            // Comms settings go to the tool before it is told the drive is online, so it already
+            // Comms settings go to the tool before it is told whether the drive is online, so it already
             // has an address and port to use.
             this.ToolControl.DefineCommsSettings(this.ConnectDevice.ConnectionSettings.Address.IsIPAddress,
                                                    this.ConnectDevice.ConnectionSettings.Address.IPAddress,
@@ -25,7 +25,7 @@ namespace FenveZa.TorsaRex.CyclicTorqueCompensationConnect
                                                    this.ConnectDevice.ConnectionSettings.BaudRate,
                                                    this.ConnectDevice.ConnectionSettings.Address.PrimaryAddressAsInteger);
 
-            this.ToolControl.DriveOnLine(true);
+            this.ToolControl.DriveOnLine(this.IsOnline);
         }
 
         public override void OnlineChanged()
