@@ -218,12 +218,16 @@ namespace FenveZa.TorsaRex.DriveProfilingTool.Maths
                 {
                     double frequency = n / (numOfSamples * 250e-6);
                     double cornerFrequency = 2.0 * Math.PI * frequency;
-                    // Gain and phase of the product 1/((1+s*tc1)(1+s*tc2)) for both time constants
-                    // together, not the weighted sum that the time-step filter uses.
-                    double rthAtFrequency = _rth / Math.Sqrt(Math.Pow((_tc_1st + _tc_2nd) * cornerFrequency, 2) + Math.Pow(1.0 - _tc_1st * _tc_2nd * cornerFrequency * cornerFrequency, 2));          //W Non-Inverted Sinusoidal part of equation    
+                    // Gain and phase of the weighted sum w1/(1+s*tc1) + w2/(1+s*tc2), matching the
+                    // time-step filter.
+                    double x1 = _tc_1st * cornerFrequency;
+                    double x2 = _tc_2nd * cornerFrequency;
+                    double re = (1.0 - _weight_2nd) / (1.0 + x1 * x1) + _weight_2nd / (1.0 + x2 * x2);
+                    double im = -((1.0 - _weight_2nd) * x1 / (1.0 + x1 * x1) + _weight_2nd * x2 / (1.0 + x2 * x2));
+                    double rthAtFrequency = _rth * Math.Sqrt(re * re + im * im);          //W Non-Inverted Sinusoidal part of equation
                     InPhaseComponent[n - 1] *= rthAtFrequency;
                     QuadratureComponent[n - 1] *= rthAtFrequency;
-                    phase[n - 1] = -Math.Atan2((_tc_1st + _tc_2nd) * cornerFrequency, 1.0 - _tc_1st * _tc_2nd * cornerFrequency * cornerFrequency);     //W Phase angle between plus and minus 90 degrees.
+                    phase[n - 1] = Math.Atan2(im, re);     //W Phase angle between plus and minus 90 degrees.
                 }
             }
 
