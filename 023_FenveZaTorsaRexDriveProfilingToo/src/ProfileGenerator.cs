@@ -55,7 +55,11 @@ namespace FenveZa.TorsaRex.DriveProfilingTool
             else
             {
                 // One electrical period at the continuous frequency, e.g. 50 Hz gives 1 / (50 *
-                // 250e-6) = 80 samples; a zero frequency divides by zero here.
+                // 250e-6) = 80 samples; a zero frequency has no period and returns -2.
+                if (inputData.OutputFrequencyContinuous == 0)
+                {
+                    return -2;
+                }
                 NumOfSamples = (Int32)(1 / (Math.Abs(inputData.OutputFrequencyContinuous) * 250e-6));
             }
 
