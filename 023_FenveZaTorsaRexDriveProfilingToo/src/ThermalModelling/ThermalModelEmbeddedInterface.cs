@@ -103,6 +103,8 @@ namespace FenveZa.TorsaRex.DriveProfilingTool.ThermalModelling
 
         public Boolean[] DriveTripped { get; private set; }
 
+        private GCHandle _matrixHandle;
+
         private enum MODEL_STATUS
         {
             MODEL_OK = 0,
@@ -263,6 +265,11 @@ namespace FenveZa.TorsaRex.DriveProfilingTool.ThermalModelling
             {
                 matrixTable[j] = codeTable[matrixOffset + j];
             }
+            if (_matrixHandle.IsAllocated)
+            {
+                _matrixHandle.Free();
+            }
+            _matrixHandle = GCHandle.Alloc(matrixTable, GCHandleType.Pinned);
             SetMatrixPointer(matrixTable);
             //initialise the thermal model
             UInt16 updateRateAHertz = 4000;
