@@ -395,10 +395,10 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                                 CurrentState = States.Error;
                                 break;
                         }
-                        // The offset advances and the end-of-area check runs whatever the Write
-                        // result was.
+                        // The offset advances whatever the Write result was, and the end-of-area
+                        // check runs only when no error has occurred.
                         NameplateDataIterator++;
-                        if (NameplateDataIterator >= MemoryWords)
+                        if (CurrentState != States.Error && NameplateDataIterator >= MemoryWords)
                         {
                             _tc.UpdateEncoderCommsOutputTextBox("", false, true);
                             _tc.UpdateEncoderCommsOutputTextBox("Memory area cleared successfully", false, true);
@@ -422,6 +422,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                             {
                                 ErrorMessage = "There are no parameters to write to the nameplate";
                                 CurrentState = States.Error;
+                                break;
                             }
                             else if (NameplateDataLength > AvailableBytes)
                             {
@@ -435,6 +436,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                                     $"{NameplateDataLength} bytes or {NeededParams} parameters needed, " +
                                            $"but only {AvailableBytes} bytes available or enough for {AvailableParams} parameters.";
                                 CurrentState = States.Error;
+                                break;
                             }
                         }
 
