@@ -182,7 +182,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                             comm = new byte[] { 255, 76, 0 };
                             // Counter counts down from the field count, so this walks the fields
                             // in order from 0 upward. With 3 fields it gives 0, 1, 2.
-                            byte FieldNumber = (byte)(NumberOfDataFields - Counter);
+                            byte FieldNumber = (byte)(((NumberOfDataFields > 16) ? 16 : NumberOfDataFields) - Counter);
                             comm[2] = FieldNumber;
                             if ((SendCommandStatus = SendCommand(comm, out resp, (byte)5, out cnt)) != SendCommandStatus.OK)
                             {
@@ -205,7 +205,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                             // Total memory is the free memory plus every existing field, which is
                             // what the nameplate check compares against.
                             TotalMemory = FreeMemory;
-                            for (int i = 0; i < NumberOfDataFields; i++)
+                            for (int i = 0; i < NumberOfDataFields && i < 16; i++)
                             {
                                 TotalMemory += DataFieldSizes[i];
                             }
@@ -366,7 +366,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                             _tc.UpdateEncoderCommsOutputTextBox("Total memory: " + TotalMemory + " bytes", false, true);
                             _tc.UpdateEncoderCommsOutputTextBox("Free memory: " + FreeMemory + " bytes", false, true);
                             _tc.UpdateEncoderCommsOutputTextBox("Number of data fields: " + NumberOfDataFields, false, true);
-                            for (int i = 0; i < NumberOfDataFields; ++i)
+                            for (int i = 0; i < NumberOfDataFields && i < 16; ++i)
                             {
                                 _tc.UpdateEncoderCommsOutputTextBox("Data field:" + i + ", Size: " + DataFieldSizes[i] + " bytes, Status: " + String.Format("0x{0:X2}", DataFieldStatus[i]), false, true);
                             }
@@ -502,12 +502,29 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                             // Only the highest-numbered field is deleted, whatever field number
                             // was selected.
                             byte DeletedFieldNumber = (byte)(NumberOfDataFields - 1);
+                            // Only the first 16 fields' status was read, so a higher field's
+                            // status is read here (command 0x4c).
+                            byte DeletedFieldStatus;
+                            if (DeletedFieldNumber < 16)
+                            {
+                                DeletedFieldStatus = DataFieldStatus[DeletedFieldNumber];
+                            }
+                            else if ((SendCommandStatus = SendCommand(new byte[] { 255, 76, DeletedFieldNumber }, out resp, (byte)5, out cnt)) == SendCommandStatus.OK)
+                            {
+                                DeletedFieldStatus = resp[3];
+                            }
+                            else
+                            {
+                                ErrorString = SendCommandErrorMessages[(int)SendCommandStatus];
+                                EncoderState = States.Error;
+                                break;
+                            }
                             _tc.UpdateEncoderCommsOutputTextBox("Deleting data field number: " + DeletedFieldNumber, false, true);
                             byte[] DeleteCommBuffer = new byte[] { 255, 77, 0, 0, 0x55 };
                             DeleteCommBuffer[2] = (byte)DeletedFieldNumber;
                             // The delete reuses the create command and sends the field's current
                             // status with the top bit cleared.
-                            DeleteCommBuffer[3] = (byte)(DataFieldStatus[DeletedFieldNumber] & 0x7f);  // Writable
+                            DeleteCommBuffer[3] = (byte)(DeletedFieldStatus & 0x7f);  // Writable
                             if ((SendCommandStatus = SendCommand(DeleteCommBuffer, out comm, (byte)5, out cnt)) != SendCommandStatus.OK)
                             {
                                 ErrorString = SendCommandErrorMessages[(int)SendCommandStatus];
@@ -529,7 +546,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                             _tc.UpdateEncoderCommsOutputTextBox("Total memory: " + TotalMemory + " bytes", false, true);
                             _tc.UpdateEncoderCommsOutputTextBox("Free memory: " + FreeMemory + " bytes", false, true);
                             _tc.UpdateEncoderCommsOutputTextBox("Number of data fields: " + NumberOfDataFields, false, true);
-                            for (int i = 0; i < NumberOfDataFields; ++i)
+                            for (int i = 0; i < NumberOfDataFields && i < 16; ++i)
                             {
                                 _tc.UpdateEncoderCommsOutputTextBox("Data field:" + i + ", Size: " + DataFieldSizes[i] + " bytes, Status: " + String.Format("0x{0:X2}", DataFieldStatus[i]), false, true);
                             }
