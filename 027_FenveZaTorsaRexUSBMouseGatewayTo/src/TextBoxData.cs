@@ -21,6 +21,7 @@ namespace FenveZa.TorsaRex.USBMouseGatewayTool
             else if (DecimalPlaces > 10) _decimalPlaces = 10;
             else _decimalPlaces = DecimalPlaces;
             _doubleType = true;
+            Text = _text;   // set the value from the initial text so the two start in step
         }
         
         public TextBoxData(int InitialValue, int Min, int Max)
@@ -29,6 +30,7 @@ namespace FenveZa.TorsaRex.USBMouseGatewayTool
             _Maximum = Max;
             _text = InitialValue.ToString();    // convert the initial value to the required text string
             _doubleType = false;
+            Text = _text;   // set the value from the initial text so the two start in step
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
