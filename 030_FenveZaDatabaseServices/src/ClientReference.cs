@@ -71,9 +71,9 @@ namespace FenveZa.DatabaseServices
                         _clientReferences.RemoveAt(index);
                     }
                 }
+                // This returns a copy of the shared list, taken inside the lock.
+                return new List<ClientIdentifier>(_clientReferences);
             }
-            // This returns the shared list itself, outside the lock.
-            return _clientReferences;
         }
     }
 }
