@@ -824,14 +824,16 @@ namespace FenveZa.DatabaseServices
         /// <summary>
         /// Splits "a=1&amp;b=2&amp;Group=X" into terms. Doubled "&amp;&amp;" and "==" are collapsed
         /// first so both single and double delimiters are accepted. A term with more than one "="
-        /// after collapsing, such as "a=b=c", is dropped silently. Results are appended to the
-        /// argument lists, which are never cleared, so terms from an earlier call on the same
-        /// instance still apply.
+        /// after collapsing, such as "a=b=c", is dropped silently. The argument lists are cleared
+        /// first, so only terms of the current search string apply.
         /// </summary>
         private void ParseSearchString(string searchString)
         {
             char[] propertyDelimiter = { '&' };
             char[] valueDelimiter    = { '=' };
+
+            _groupArg.Clear();
+            _propertiesArg.Clear();
 
             searchString = searchString.Replace("&&", "&");
             searchString = searchString.Replace("==", "=");
