@@ -55,6 +55,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
             if (value != null)
             {
                 value.PropertyChanged += CatchMotorValue_OnValueChanged;
+                CatchMotorValue_OnValueChanged(value, null);
             }
 
             // Runs only here, so captions reflect the device mode at construction; a later mode
