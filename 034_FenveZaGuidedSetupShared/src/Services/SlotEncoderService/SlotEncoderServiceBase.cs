@@ -111,9 +111,9 @@ namespace FenveZa.GuidedSetup.Shared.Services.SlotEncoderService
                 var parameter = encoderModel.TypeModels?.SingleOrDefault();
                 if (parameter == null)
                 {
-                    // This return ends the whole loop, not just this model, so later ports get no
-                    // type or linear-feedback models.
-                    return;
+                    // Skips only this model; later ports still get their type and linear-feedback
+                    // models.
+                    continue;
                 }
 
                 // Only encoder types accepted by IsRequiredEncoderType stay selectable for this
@@ -129,7 +129,7 @@ namespace FenveZa.GuidedSetup.Shared.Services.SlotEncoderService
                 var linearFeedbackParameter = encoderModel.LinearFeedbackModels?.SingleOrDefault();
                 if (linearFeedbackParameter == null)
                 {
-                    return;
+                    continue;
                 }
 
                 linearFeedbackParameter.PropertyChanged -= OnP1LinearFeedbackParameterValueChanged;
@@ -212,8 +212,8 @@ namespace FenveZa.GuidedSetup.Shared.Services.SlotEncoderService
         private IEnumerable<IParameterModel> BuildModelsByPort<TEnum>(IEncoderModel model)
             where TEnum : Enum
         {
-            // A model on an option slot that is not present gets no models (null), which stops
-            // RegisterEncoderModelEvents.
+            // A model on an option slot that is not present gets no models (null), so
+            // RegisterEncoderModelEvents skips it.
             if (model.SlotNumber > 0 && !_connectDevice.Slots.ContainsKey(model.SlotNumber))
             {
                 return null;
