@@ -61,6 +61,6 @@ namespace FenveZa.GuidedSetup.Shared.Settings.UserUnit
         /// <summary>
         /// Empty when no symbol has the selected key.
         /// </summary>
-        public string UserUnitSelectedSymbol => this._userUnitSymbols.FirstOrDefault(u => Equals(u.Key, this.UserUnitSelected.Key))?.Value ?? string.Empty;
+        public string UserUnitSelectedSymbol => this._userUnitSymbols.FirstOrDefault(u => this.UserUnitSelected != null && Equals(u.Key, this.UserUnitSelected.Key))?.Value ?? string.Empty;
     }
 }
