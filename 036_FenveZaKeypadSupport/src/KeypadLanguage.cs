@@ -122,8 +122,8 @@ namespace FenveZa.KeypadSupport
 
         public object Clone()
         {
-            // The clone shares the same Strings dictionary, so edits to one language's strings
-            // show in the other.
+            // The clone gets its own copy of the Strings dictionary, so edits to one language's
+            // strings do not show in the other.
             return new KeypadLanguage
             {
                 FullName = FullName,
@@ -133,7 +133,7 @@ namespace FenveZa.KeypadSupport
                 Version = Version != null ? (Version)Version.Clone() : new Version(0, 0, 0, 0),
                 ExportLocaleId = ExportLocaleId,
                 CharacterMapId = CharacterMapId,
-                Strings = Strings
+                Strings = new Dictionary<StringId, string>(Strings)
             };
         }
 
