@@ -173,7 +173,7 @@ namespace FenveZa.KeypadSupport.StringDatabase
             if (version == null) throw new ArgumentNullException("version");
 
             var converted = version.Major << 24 | version.Minor << 16 
-                            | version.Build << 8 | version.Revision;
+                            | Math.Max(version.Build, 0) << 8 | Math.Max(version.Revision, 0);
             return (uint)converted;
         }
 
