@@ -197,7 +197,7 @@ namespace FenveZa.KeypadSupport.StringDatabase
                 arraysMatch = other._stringEntries.Contains(_stringEntries[counter]);
             }
 
-            return arraysMatch && CharacterMapForStrings.Equals(other.CharacterMapForStrings) 
+            return arraysMatch && Equals(CharacterMapForStrings, other.CharacterMapForStrings) 
                 && StringEncoder.Equals(other.StringEncoder) 
                 && MaximumStringDataLength == other.MaximumStringDataLength;
         }
@@ -214,7 +214,7 @@ namespace FenveZa.KeypadSupport.StringDatabase
         {
             unchecked
             {
-                int hashCode = CharacterMapForStrings.GetHashCode();
+                int hashCode = CharacterMapForStrings != null ? CharacterMapForStrings.GetHashCode() : 0;
                 hashCode = (hashCode*397) ^ StringEncoder.GetHashCode();
                 hashCode = (hashCode*397) ^ MaximumStringDataLength.GetHashCode();
                 if (_stringEntries != null)
