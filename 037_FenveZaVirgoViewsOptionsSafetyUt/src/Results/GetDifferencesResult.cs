@@ -45,7 +45,8 @@ namespace FenveZa.Virgo.Views.Options.SafetyUtilities.Results
                 DifferenceCount = resultCode;
             }
             // Difference in error count
-            else if ((resultCode & UserConfigErrBaseValue) == UserConfigErrBaseValue)
+            else if ((resultCode & UserConfigErrBaseValue) == UserConfigErrBaseValue
+                && (resultCode & UserConfigCompareErrBaseValue) != UserConfigCompareErrBaseValue)
             {
                 _resultType = ResultType.UserConfigErr;
 
