@@ -235,7 +235,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyUtilities
                 _getDifferencesFn4 = this.GetFunction<GetDifferencesDelegate4>("GetDifferences");
                 _checkConfigurationFn = this.GetFunction<CheckConfigurationDelegate>("CheckConfiguration");
 
-                var loadOKFlag = DllLoadPtrs.All(ptr => true);
+                var loadOKFlag = DllLoadPtrs.All(ptr => ptr != IntPtr.Zero);
                 IsLoaded = loadOKFlag;
 
                 if (DllVersion >= 1030000)
