@@ -28,12 +28,12 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Functions
         private IOption _safetyModule;
 
         /// <summary>
-        /// Static, so the timing data is read once and shared by every instance; a failed read
+        /// Per instance, so the timing data is read once for this calculator's module; a failed read
         /// leaves it null and the read is tried again on the next call.
         /// </summary>
-        private static IDictionary<string, OperationTimeData> HousekeepingMetadata { get; set; }
+        private IDictionary<string, OperationTimeData> HousekeepingMetadata { get; set; }
 
-        private static IDictionary<string, OperationTimeData> FunctionMetaData { get; set; }
+        private IDictionary<string, OperationTimeData> FunctionMetaData { get; set; }
 
         public FunctionExecutionDurationCalculator(IOption safetyOption)
         {
