@@ -739,9 +739,12 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters
                     this._cachedValue = this.GetValue();
                 }
 
-                // After the write the cache is taken as the device value even when the write
-                // failed, so UndoChanges returns to the value just attempted.
-                this._deviceValue = this._cachedValue;
+                // After a successful write the cache is taken as the device value; a failed write
+                // keeps the previous device value, so UndoChanges returns to it.
+                if (result >= 0)
+                {
+                    this._deviceValue = this._cachedValue;
+                }
             }
 
             return result;
