@@ -96,9 +96,9 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters
                 {
                     return selectedParameter.ContextCaption;
                 }
-                // This dereferences without a null check, so it needs the value to match a dynamic
-                // or fixed input.
-                return CurrentFixedInput.ContextCaption;
+                // A value that matches neither a dynamic nor a fixed input, such as zero, is
+                // described by the value itself.
+                return CurrentFixedInput?.ContextCaption ?? Value.ToString();
             }
         }
 
