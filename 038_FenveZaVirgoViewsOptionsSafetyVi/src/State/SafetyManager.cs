@@ -1967,6 +1967,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
             {
                 Logger.Info("ProcessRequest FileCommandResponse. Try: {0}", noOfRetries);
 
+                responseArgs = null;
                 TunnelFrameRequest request = commandRequest.CreateTunnelFrameRequest();
 
                 EventHandler<TunnelFrameResponseArgs> commsHandler = null;
@@ -2032,7 +2033,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
                 return new TunnelCommandResponse(commandRequest.CommandCode, responseArgs.Status == T_RESPONSE_STATUS.RESPONSE_TIMED_OUT ? CommandMessageResult.Timeout : responseArgs.Status == T_RESPONSE_STATUS.FAILED_UNRECOGNISED_TRANSMIT_REQUEST ? CommandMessageResult.InvalidRequest : CommandMessageResult.CommsBusy);
             }
 
-            // This is reached only when no attempt produced any reply, and it is reported as
+            // This is reached only when the last attempt produced no reply, and it is reported as
             // IncorrectSessionId.
             Logger.Warn("ProcessRequest: Incorrect session id");
             return new TunnelCommandResponse(commandRequest.CommandCode, CommandMessageResult.IncorrectSessionId);
