@@ -740,7 +740,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Diagnostics
         {
             foreach(KeyValuePair<ISafetyParameter, List<ISafetyParameter>> pair in _loopParameters)
             {
-                if(pair.Key.MenuNumber == menuNumber && pair.Key.Number == parameterNumber)
+                if(pair.Key.MenuNumber == menuNumber && pair.Key.ParamNumber == parameterNumber)
                 {
                     pair.Key.OnlineValue = value;
 
