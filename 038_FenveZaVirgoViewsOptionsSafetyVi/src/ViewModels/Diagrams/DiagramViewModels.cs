@@ -432,6 +432,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Diagrams
             // right terminals are enabled.
             _mainViewModel.InputsSetup.PulsedOutputsActivatedChanged -= new EventHandler(OnInputsSetup_PulsedOutputsActivatedChanged);
             _mainViewModel.InputsSetup.PulsedOutputsActivatedChanged += new EventHandler(OnInputsSetup_PulsedOutputsActivatedChanged);
+            _pulsedOutputsActivated = _mainViewModel.InputsSetup.PulsedOutputsActivated;
             RefreshDiagram();
         }
 
