@@ -222,6 +222,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
             {
                 // The timeout only starts when there is something to wait for; with nothing added,
                 // the caller handles the empty case.
+                _intervalTimeoutTimer.Interval = TimeSpan.FromMilliseconds(2000);
                 _intervalTimeoutTimer.Start();
             }
 
