@@ -391,17 +391,16 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
 
             // Parameters of interest are those after this parameter up to and including the parameter which is physically 72 after it (which is the last param of the encoder setup)
             var fromOffset = SpeedFeedbackSourceParameter.ParamNumber + 1;
-            // Covers the 73 parameters after the source parameter: with source number 100, from
-            // 101 up to and including 173. The lower bound is checked on ParamNumber and the upper
-            // bound on Number.
-            var toOffset = SpeedFeedbackSourceParameter.ParamNumber + 73;
+            // Covers the 72 parameters after the source parameter: with source number 100, from
+            // 101 up to and including 172. Both bounds are checked on ParamNumber.
+            var toOffset = SpeedFeedbackSourceParameter.ParamNumber + 72;
 
             foreach (var parameter in encoderSetupMenu.Parameters)
             {
                 // Only parameters that are writeable and have a default are reset. A module
                 // parameter is reset only when its value differs from the default, so a second
                 // call on a channel that is already defaulted changes nothing.
-                if (parameter.ParamNumber >= fromOffset && parameter.Number <= toOffset && !parameter.NoDefault && parameter.Writeable)
+                if (parameter.ParamNumber >= fromOffset && parameter.ParamNumber <= toOffset && !parameter.NoDefault && parameter.Writeable)
                 {
                     // Identify the matching module param
                     var moduleParameter = mainViewModel.ParameterFactory.GenerateSafetyParameter(parameter.Name);
@@ -505,10 +504,6 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
                 }
             }
 
-            // Runs before the baud rate mnemonics are changed, so the drive's baud rate is copied
-            // into the module while the standard mnemonics may still be restricted.
-            CopyDriveParametersToModule();
-
             if (EncoderInterface.CommsBaudRateParameter is SafetyParameter commsBaudRateParameter)
             {
                 if (IsDriveEncoder)
@@ -528,6 +523,10 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
 
                 RaisePropertyChanged(() => ValidEncoderSetupParameters);
             }
+
+            // Runs after the baud rate mnemonics are changed, so the drive's baud rate is copied
+            // into the module once the standard mnemonics are restored.
+            CopyDriveParametersToModule();
 
             RaiseEncoderTypeChanged();
         }
@@ -676,9 +675,10 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
                 return false;
             }
 
-            // The check passes only when the drive reports plain EnDat. A drive set to SafeEnDat
-            // or any other type raises the warning.
-            var encoderTypeValid = driveInterface.GetEncoderType(driveInterface.EncoderTypeParameter.Value) == EncoderType.EnDat;
+            // The check passes only when the drive reports EnDat or SafeEnDat. A drive set to
+            // any other type raises the warning.
+            var encoderTypeValid = driveInterface.GetEncoderType(driveInterface.EncoderTypeParameter.Value) is EncoderType reportedType
+                && _safeEnDatControlEncoders.Contains(reportedType);
 
             if (!encoderTypeValid)
             {
