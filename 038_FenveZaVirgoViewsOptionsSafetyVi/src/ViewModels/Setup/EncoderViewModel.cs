@@ -142,8 +142,11 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
                 this._externalEncoderSupplyMonitoringParameter.ParameterValueChanged += this.OnEncoderSupplyMonitoringParameter_ParameterValueChanged;
             }
 
-            mainViewModel.ParentDrive.OnlineStateChanged -= this.OnlineStateChanged;
-            mainViewModel.ParentDrive.OnlineStateChanged += this.OnlineStateChanged;
+            if (mainViewModel.ParentDrive != null)
+            {
+                mainViewModel.ParentDrive.OnlineStateChanged -= this.OnlineStateChanged;
+                mainViewModel.ParentDrive.OnlineStateChanged += this.OnlineStateChanged;
+            }
 
             this.EncoderAveragerTimeParameter = mainViewModel.ParameterFactory.GenerateSafetyParameter("EncoderAveragerTime", this);
             // Only a stored value of exactly zero is reset to the default. Any other value the
@@ -412,7 +415,10 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
             {
                 this._mainViewModel.DataCommitted -= this.OnMainViewModel_DataCommitted;
                 this._mainViewModel.CommitPropertiesChanged -= this.MainViewModel_CommitPropertiesChanged;
-                this._mainViewModel.ParentDrive.OnlineStateChanged -= this.OnlineStateChanged;
+                if (this._mainViewModel.ParentDrive != null)
+                {
+                    this._mainViewModel.ParentDrive.OnlineStateChanged -= this.OnlineStateChanged;
+                }
             }
 
             // This throws if Initialise never ran, because EncoderChannels is still null at that
