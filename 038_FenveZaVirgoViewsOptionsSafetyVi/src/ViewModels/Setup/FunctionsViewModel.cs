@@ -336,8 +336,8 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
             _mainViewModel.SystemSetup.SystemResetOnStartupChanged -= ValidateActiveFunctions;
             _mainViewModel.SystemSetup.SystemResetOnStartupChanged += ValidateActiveFunctions;
 
-            // This handler is added without being removed first, so each extra Initialise call
-            // attaches it once more. Dispose removes only one of those attachments.
+            // This handler is removed before being added, so it stays attached only once.
+            _mainViewModel.NetworkSetup.NetworkConfigurationChanged -= OnNetworkChanged;
             _mainViewModel.NetworkSetup.NetworkConfigurationChanged += OnNetworkChanged;
 
             // Initialise the function bar and active functions
