@@ -81,6 +81,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.VersionMigration
 		}
 
 		private MigrationContext _migrationContext;
+		private int _migrationRequest;
 		public MigrationContext MigrationContext
 		{
 			get { return _migrationContext; }
@@ -130,9 +131,12 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.VersionMigration
             // background migration runs.
             MigrationContext = null;
 
+            var request = ++_migrationRequest;
+            var target = TargetClassifier;
+
             System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
-                var mcontext = new ModuleVersionMigrator().Migrate(Module, TargetClassifier);
+                var mcontext = new ModuleVersionMigrator().Migrate(Module, target);
 
                 // Set from the worker thread, so the PropertyChanged notification for Working is
                 // raised off the UI thread.
@@ -144,6 +148,9 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.VersionMigration
                 // The continuation runs on the UI synchronization context, so the context and
                 // command requery happen on the UI thread. If Migrate threw, task.Result rethrows
                 // here as an AggregateException.
+                if (request != _migrationRequest)
+                    return;
+
                 MigrationContext = task.Result;
             }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
         }
