@@ -58,8 +58,7 @@ namespace FenveZa.Scope
 
         /// <summary>
         /// Finds or creates the device for an address, so all data IDs on the same drive slot share
-        /// one device. Callers that only look up a device will still add a new one when nothing
-        /// matches.
+        /// one device.
         /// </summary>
         private ECMPDevice GetDeviceForAddress(SeriesAddress address)
         {
@@ -455,7 +454,7 @@ namespace FenveZa.Scope
                     // AddressForDataID returns for slot 0 and -1 data IDs. This changes the
                     // address object the caller passed in.
                     if (_commsAddress.Address.Slot == -1) _commsAddress.Address = new CommsAddress(_commsAddress.Address, 0); //make sure always set to 0 in this case
-                    _devices.Clear(); //erase any existing devices.
+                    _devices = new List<ECMPDevice>(); //erase any existing devices.
                     foreach (SeriesDataID id in seriesDataIDs)
                     {
                         // Data IDs that are not parameters are ignored.
@@ -872,8 +871,8 @@ namespace FenveZa.Scope
                 //For loss of connection, we should stop the comms.
                 if (status == T_RESPONSE_STATUS.RESPONSE_LOST_CONNECTION)
                 {
-                    // Looking up a device by address adds a new device if nothing matches.
-                    ECMPDevice device = GetDeviceForAddress(new CommsSeriesAddress(handler.Address));
+                    // Looking up a device by address returns null if nothing matches.
+                    ECMPDevice device = _devices.FirstOrDefault(d => d.Address.Equals(new CommsSeriesAddress(handler.Address)));
                     if ((device != null) && (device.CommsUser != null))
                     {
                         device.CommsUser.Stop();
@@ -883,7 +882,7 @@ namespace FenveZa.Scope
                 {
                     if (status != T_RESPONSE_STATUS.RESPONSE_OK)
                     {
-                        ECMPDevice device = GetDeviceForAddress(new CommsSeriesAddress(handler.Address));
+                        ECMPDevice device = _devices.FirstOrDefault(d => d.Address.Equals(new CommsSeriesAddress(handler.Address)));
                         if ((device != null) && (device.DeviceState == ECMPDevice.T_DEVICE_STATE.SETUP)) //a comms error
                         {
                             if (device.MoveToNextScopeMethod())
@@ -979,18 +978,18 @@ namespace FenveZa.Scope
                                         if (scaling == 0) scaling = 1.0; //cannot divide by zero
 
                                         // A byte 3 value of -128 marks the three-sample layout.
-                                        // Bytes 1 to 3 are then placed at 166.6, 83.3 and 0 ms
-                                        // before the record timestamp, and byte 0 is not used.
+                                        // Bytes 0 to 2 are then placed at 166.6, 83.3 and 0 ms
+                                        // before the record timestamp, and byte 3 is not used.
                                         if (byte3 == (sbyte)-128) //4 WORD mode
                                         {
                                             double value2, value3, value4;
-                                            value2 = byte1 * 16777216.0 / scaling;
+                                            value2 = byte0 * 16777216.0 / scaling;
                                             value2 = GetParameterValue(parameterDataID, value2);
                                             double timeStampMs2 = timeStampsMs[ixTimeStamp] - 166.6;
-                                            value3 = byte2 * 16777216.0 / scaling;
+                                            value3 = byte1 * 16777216.0 / scaling;
                                             value3 = GetParameterValue(parameterDataID, value3);
                                             double timeStampMs3 = timeStampsMs[ixTimeStamp] - 83.3;
-                                            value4 = byte3 * 16777216.0 / scaling;
+                                            value4 = byte2 * 16777216.0 / scaling;
                                             value4 = GetParameterValue(parameterDataID, value4);
                                             double timeStampMs4 = timeStampsMs[ixTimeStamp];
                                             valuesForThis.Values.Add(value2);
