@@ -82,8 +82,8 @@ namespace FenveZa.Scope
             public Plottables.Marker _highlightMarker;
             public Plottables.Text _highlightText;
             /// <summary>
-            /// Trigger markers in the order they were added. ClearTriggerMarkersBefore relies on
-            /// this order being ascending in time.
+            /// Trigger markers in the order they were added. ClearTriggerMarkersBefore does not
+            /// rely on this order being ascending in time.
             /// </summary>
             public List<IPlottable> Markers { get; private set; }
 
@@ -432,8 +432,8 @@ namespace FenveZa.Scope
         /// <param name="time"></param>
         public void ClearTriggerMarkersBefore(double time)
         {
-            // Removes markers from the front of each chart's list up to the first one at or after
-            // time. They are taken from the Plot inside the loop but from the list only after it,
+            // Removes every marker in each chart's list that is before time, wherever it is in the
+            // list. They are taken from the Plot inside the loop but from the list only after it,
             // because the list cannot change while it is being enumerated.
             if (_plots.Count > 0)
             {
@@ -450,16 +450,16 @@ namespace FenveZa.Scope
                         }
                         else
                         {
-                            // they're stored in ascending order, so 
-                            // there's no need to check any more trigger
-                            // markers - just break.
-                            break;
+                            // start and stop markers are each in ascending
+                            // order but not together, so keep checking the
+                            // remaining trigger markers.
+                            continue;
                         }
                     }
 
                     if (numToRemove > 0)
                     {
-                        plot.Markers.RemoveRange(0, numToRemove);
+                        plot.Markers.RemoveAll(m => ((Plottables.VerticalLine)m).X < time);
                     }
                 }
             }
