@@ -99,7 +99,7 @@ namespace FenveZa.Scope
 
                     if (traceDataElement.HasAttributes)
                     {
-                        if (traceDataElement.Attributes.ContainsKey.Count == 2)
+                        if (traceDataElement.Attributes.Count == 2)
                         {
                         }
                     }
@@ -299,7 +299,7 @@ namespace FenveZa.Scope
         {
             // Placeholder CDATA used when no Settings section exists, so the INI parser still gets
             // a string instead of a null node. The last CDATA whose parent is Settings wins.
-            XCData settingsNode = new XCData("null");
+            XCData settingsNode = new XCData("");
             foreach (XCData node in cdataNodes)
             {
                 // A CDATA node directly under the document root has no parent element, so Parent
