@@ -917,7 +917,7 @@ namespace FenveZa.Scope
                 double xTime = kv.Value.EarliestDataPoint();
                 // Zero stands for no data, so the first positive time is taken and after that only
                 // earlier ones; a series reporting 0 never counts.
-                if (xTime < earliestX || (earliestX == 0 && xTime > 0))
+                if ((xTime != 0 && xTime < earliestX) || (earliestX == 0 && xTime > 0))
                     earliestX = xTime;
             }
             return earliestX;
