@@ -351,7 +351,7 @@ namespace FenveZa.Scope
                 {
                     if (_visible)
                     {
-                        if (_plotXy == null)
+                        if (_plotXy == null && _yAxis != null)
                         {
                             double[] xs = _seriesData.XValues;
                             double[] ys = _seriesData.YValues;
@@ -367,9 +367,8 @@ namespace FenveZa.Scope
                             _plotXy.MaxRenderIndex = idx;
                             _plotXy.MarkerShape = MarkerShape.None;
                             _plotXy.MarkerSize = 0;
-                            // This cast assumes the axis taken from NextFreeYAxis is a y axis. If
-                            // no free axis was available, _yAxis is null here and the lines below
-                            // throw.
+                            // This cast assumes the axis taken from NextFreeYAxis is a y axis. The
+                            // plottable is only created when a free axis was available.
                             _plotXy.Axes.YAxis = (IYAxis)_yAxis;
                             _plotXy.Axes.XAxis = plot.Axes.Bottom;
                             _plotXy.LineWidth = _lineWidth;
@@ -449,7 +448,7 @@ namespace FenveZa.Scope
                         // change.
                         if (_seriesData.YAxisRange(out double min, out double max) || forceRefresh)
                         {
-                            if (_plots.PlotAtIndex(_viewIndex) != null)
+                            if (_plots.PlotAtIndex(_viewIndex) != null && _yAxis != null)
                             {
                                 double minRange = MinAxisPadder(min, max);
                                 double maxRange = MaxAxisPadder(min, max);
