@@ -75,24 +75,23 @@ namespace FenveZa.Scope
                 }
                 _stopAfterDuration = value;
                 OnPropertyChanged();
+                OnPropertyChanged(nameof(StopAfterDurationSeconds));
             }
         }
 
-        double _stopAfterDurationSeconds;
         public double StopAfterDurationSeconds
         {
             get
             {
-                return _stopAfterDurationSeconds;
+                return _stopAfterDuration.TotalSeconds;
             }
             set
             {
-                if (value == _stopAfterDurationSeconds)
+                if (value == _stopAfterDuration.TotalSeconds)
                 {
                     return;
                 }
-                _stopAfterDurationSeconds = value;
-                OnPropertyChanged();
+                StopAfterDuration = TimeSpan.FromSeconds(value);
             }
         }
 
