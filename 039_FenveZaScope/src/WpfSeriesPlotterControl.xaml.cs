@@ -390,9 +390,8 @@ namespace FenveZa.Scope
         /// <param name="obj"></param>
         private void RequestCsvExport(IPlotControl obj)
         {
-            // This invocation has no null check, so a host that does not subscribe to
-            // RequestCsvDataExport gets an exception when this request is raised.
-            RequestCsvDataExport(this, EventArgs.Empty);
+            // A host that does not subscribe to RequestCsvDataExport is simply not notified.
+            RequestCsvDataExport?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -401,9 +400,8 @@ namespace FenveZa.Scope
         /// <param name="obj"></param>
         private void RequestSaveData(IPlotControl obj)
         {
-            // This invocation has no null check either; a subscriber to RequestScopeDataSave is
-            // needed before this request is raised.
-            RequestScopeDataSave(this, EventArgs.Empty);
+            // A host that does not subscribe to RequestScopeDataSave is simply not notified.
+            RequestScopeDataSave?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -726,9 +724,8 @@ namespace FenveZa.Scope
         {
             get
             {
-                // PlotWidthMs holds ten times the window width in ms, so 0.5 s is stored as
-                // 5000.0. The factor of 10 is applied both ways here and must stay matched.
-                return _plots.PlotWidthMs / 1000.0 / 10.0;
+                // PlotWidthMs holds the window width in ms, so 0.5 s is stored as 500.0.
+                return _plots.PlotWidthMs / 1000.0;
             }
             set
             {
@@ -736,7 +733,7 @@ namespace FenveZa.Scope
                 // cursors, because their positions were set for the old window.
                 if (value >= 0.00099)
                 {
-                    _plots.PlotWidthMs = value * 1000.0 * 10.0;
+                    _plots.PlotWidthMs = value * 1000.0;
                     Cursors = false;
                     _plots.Refresh();
                 }
@@ -992,9 +989,8 @@ namespace FenveZa.Scope
             sliderPlots.Visibility = Visibility.Hidden;
 
             GetDataProvider().StartProvidingValuesFor(new CommsSeriesAddress(connectionSettings.Address), connectionSettings, this, sampleRate250UsPeriods, DataIDsToMonitor(), _firmwareVersionMenu, _firmwareVersionParameter);
-            // This invocation has no null check, so the host needs a subscriber to
-            // StartedRecoring.
-            StartedRecoring(this, EventArgs.Empty);
+            // A host that does not subscribe to StartedRecoring is simply not notified.
+            StartedRecoring?.Invoke(this, EventArgs.Empty);
         }
 
         private void sliderPlots_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
