@@ -112,8 +112,8 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Conditions.Error
 				return;
 			}
 
-			// Any nonzero enable value triggers; the message is set regardless of the flag.
-			IsTriggered = _controlWordEnableParameter.GetValue().AsInt != 0;
+			// A nonzero enable value triggers unless drive control is disabled on the option; the message is set regardless of the flag.
+			IsTriggered = _controlWordEnableParameter.GetValue().AsInt != 0 && _disableDriveControlParameter.GetValue().AsInt == 0;
 			Logger.Debug("Control Word Enable changed to {0}", _controlWordEnableParameter.GetValue());
 			Logger.Debug("Disable Drive Control changed to {0}", _disableDriveControlParameter.GetValue());
 			Message = SR.ControlWordCondition_EtherCat_Hint;
