@@ -206,7 +206,15 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Processes
         private void RunTrippedState()
         {
             // After this swap the previous current step is gone from Steps, so SetNextStep cannot
-            // deactivate it or detach its handler.
+            // deactivate it or detach its handler; that is done here before the swap.
+            var previous = this.CurrentStep;
+            if (previous != null)
+            {
+                previous.Deactivate();
+                PropertyChangedEventManager.RemoveHandler(
+                    previous, this.StepStatePropertyChanged, nameof(IStep.State));
+            }
+
             this.Steps = new List<IStep> { new TrippedStep(this._connectViewHost) };
             foreach (var step in this.Steps)
             {
