@@ -41,7 +41,10 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.QuestionFlow
 
             // The weak handler keeps this manager from holding the factory alive, and only
             // Questions changes are forwarded on as this manager's own Questions change.
-            PropertyChangedEventManager.AddHandler(this._factory, this.QuestionsChangedHandler, nameof(IQuestionManager.Questions));
+            if (this._factory != null)
+            {
+                PropertyChangedEventManager.AddHandler(this._factory, this.QuestionsChangedHandler, nameof(IQuestionManager.Questions));
+            }
         }
 
         #endregion Constructors
