@@ -111,7 +111,7 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Steps
 
             // With no hardware enable parameter, the step goes straight to RunOk; otherwise it
             // waits for the value 1.
-            if (_hardwareEnableParameter == null || _hardwareEnableParameter.GetValue() == decimal.One)
+            if (State != StepState.Tripped && (_hardwareEnableParameter == null || _hardwareEnableParameter.GetValue() == decimal.One))
             {
                 State = StepState.RunOk;
             }
