@@ -56,8 +56,8 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Steps
         {
             if (e.PropertyName == nameof(Configuration.IsValid))
             {
-                // This raises a property change named after the can-execute method, not the
-                // command's CanExecuteChanged, so the button only re-evaluates when State changes.
+                // Validity gates the accept command, so its enabled state is refreshed here too.
+                AcceptConfigurationCommand.RaiseCanExecuteChanged();
                 RaisePropertyChanged(nameof(AcceptConfigurationCommandCanExecute));
                 RaisePropertyChanged(nameof(Configuration));
             }
