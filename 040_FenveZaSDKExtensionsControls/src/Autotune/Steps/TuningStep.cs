@@ -174,7 +174,7 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Steps
 			}
 			// The step only moves to RunOk on completion if the hardware enable is already off or
 			// absent; otherwise the hardware enable handler sets RunOk once the enable drops.
-			if (_hardwareEnableParameter == null || _hardwareEnableParameter.GetValue() == (PValue)decimal.Zero)
+			if (State != StepState.Tripped && (_hardwareEnableParameter == null || _hardwareEnableParameter.GetValue() == (PValue)decimal.Zero))
 			{
 				State = StepState.RunOk;
 			}
