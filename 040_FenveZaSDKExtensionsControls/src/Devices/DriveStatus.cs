@@ -122,6 +122,11 @@ namespace FenveZa.SDK.Extensions.Controls.Devices
         /// </summary>
         private Dictionary<string, Func<bool>> _displayParameterDetails = new Dictionary<string, Func<bool>>();
 
+        /// <summary>
+        /// The device the current Statuses list reads its parameters from.
+        /// </summary>
+        private IConnectDevice _statusDevice;
+
         #endregion
 
         /// <summary>
@@ -272,10 +277,11 @@ namespace FenveZa.SDK.Extensions.Controls.Devices
         {
             if (ConnectViewHost?.Device != null)
             {
-                // The list is created once and then reused, so bindings to Statuses keep the same
+                // The list is created once per device and then reused, so bindings to Statuses keep the same
                 // collection and see its changes through collection notifications.
-                if (Statuses == null)
+                if (Statuses == null || !ReferenceEquals(_statusDevice, ConnectViewHost.Device))
                 {
+                    _statusDevice = ConnectViewHost.Device;
                     // No on-colour is passed, so every LED gets the null default.
                     Statuses = new StatusList(ConnectViewHost.Device, _displayParameterDetails);
                 }
