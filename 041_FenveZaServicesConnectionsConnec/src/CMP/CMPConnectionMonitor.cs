@@ -124,11 +124,13 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
         }
 
         /// <summary>
-        /// The handler is not removed here and IsMonitoring is left as it was, so a later Stop
-        /// would act on a null loop.
+        /// The settings handler is removed here and IsMonitoring is cleared, so a later Stop
+        /// does nothing.
         /// </summary>
         public void Dispose()
         {
+            Settings.ConnectionSettingsChanged -= OnCommsAddressChanged;
+
             if (_monitoringLoop != null)
             {
                 _monitoringLoop.Stop();
@@ -136,6 +138,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
             }
 
             _monitoringLoop = null;
+            IsMonitoring = false;
         }
 
         /// <summary>
