@@ -39,7 +39,12 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
                 return false;
             // The return value only reports whether the request was issued; the outcome arrives
             // later through FileTransferComplete.
-            return _comms.ReadFile(_address, sourceFile, destinationFile);
+            if(!_comms.ReadFile(_address, sourceFile, destinationFile))
+            {
+                Cleanup();
+                return false;
+            }
+            return true;
         }
 
         public bool ReadFileBytes(string sourceFile, FileReadWriteOptions options)
@@ -53,7 +58,12 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
                 return false;
             if (!EstablishConnection())
                 return false;
-            return _comms.WriteFile(_address, sourceFile, destinationFile);
+            if (!_comms.WriteFile(_address, sourceFile, destinationFile))
+            {
+                Cleanup();
+                return false;
+            }
+            return true;
         }
 
         public bool WriteFileBytes(byte[] sourceBuffer, int numberOfBytes, string destinationFile,
