@@ -60,9 +60,9 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
             } 
             else if (settings.Protocol == FenveZa.Connection.Protocol.RS485ChannelHalfDuplex)
             {
-                // No COM port is copied here, unlike the CAN branch, so the default from
-                // CommsSettings.Default is used.
+                // The COM port is copied here, as in the CAN branch.
                 cmpSettings = CommsSettings.Default(FenveZa.Comms.CMPInterop.Protocol.CTSL);
+                cmpSettings.ComPort = settings.ComPort;
                 cmpSettings.BaudRate = (BaudRate)settings.BaudRateEnumValue;
             }
             return cmpSettings;
