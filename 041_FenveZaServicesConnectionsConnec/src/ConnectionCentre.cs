@@ -149,7 +149,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
 
         internal void StartConnectionsForAddress(CommsAddress address, bool includeChildConnections)
         {
-            List<IConnection> connections = GetConnectionsForAddress(address, includeChildConnections);
+            List<IConnection> connections = GetConnectionsForAddress(address, includeChildConnections) ?? new List<IConnection>();
             foreach (IConnection cnx in connections)
             {
                 cnx.Go();
