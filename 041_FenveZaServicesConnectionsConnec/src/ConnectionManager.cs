@@ -10,6 +10,7 @@ using FenveZa.UICommon.WPFCustomControls.BluetoothPairing;
 using FenveZa.ActivityShell.UI.Strings;
 using QuaneniaSoftware.Windows.Controls;
 using System.Windows;
+using System.Windows.Threading;
 using FenveZa.Utils.AddressFormat;
 
 namespace FenveZa.Services.Connections.ConnectionManager
@@ -294,7 +295,8 @@ namespace FenveZa.Services.Connections.ConnectionManager
             T_PAIR_STATUS pairResult = T_PAIR_STATUS.T_PAIR_NOT_AUTHORIZED;
             // Invoke returns the Task and Wait blocks on it, so the async lambda must finish,
             // including the delay, before this continues.
-            Application.Current.Dispatcher.Invoke(new Func<Task>(async () =>
+            var dispatcher = Application.Current.Dispatcher;
+            var pairingTask = dispatcher.Invoke(new Func<Task>(async () =>
                 {
                     BluetoothLEUtilities.EnterPairingPin += EnterPinDelegate;
                     do
@@ -322,7 +324,15 @@ namespace FenveZa.Services.Connections.ConnectionManager
 
                     return;
                 }
-                )).Wait();
+                ));
+            if (dispatcher.CheckAccess())
+            {
+                // On the UI thread, pump messages so the awaited continuations can run.
+                var frame = new DispatcherFrame();
+                pairingTask.ContinueWith(t => frame.Continue = false, TaskScheduler.Default);
+                Dispatcher.PushFrame(frame);
+            }
+            pairingTask.Wait();
             OnBluetoothPairingCompleted(new BluetoothDevicePairedEventArgs(blAddress, pairResult));
 
             return pairResult == T_PAIR_STATUS.T_PAIR_SUCCESS || pairResult == T_PAIR_STATUS.T_PAIR_ALREADY_PAIRED;
