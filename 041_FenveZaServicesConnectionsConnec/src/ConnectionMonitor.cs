@@ -66,9 +66,9 @@ namespace FenveZa.Services.Connections.ConnectionManager
                     else
                     {
                         _log.Info("Connection monitor status change. New status: {0}", value);
-                        // The timer exists only when the holdoff was positive at Start, so it is
-                        // touched only under the same condition.
-                        if (CommsLostHoldoff > 0)
+                        // The timer exists only after Start and until Dispose, so it is touched
+                        // only when present.
+                        if (_deferredActionTimer != null)
                         {
                             // In case it's running
                             _deferredActionTimer.Change(Timeout.Infinite, Timeout.Infinite);
@@ -126,7 +126,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
 
                 // Create the timer
                 //one time initiate, wait Timeout.Infinite
-                if (_deferredActionTimer == null && CommsLostHoldoff > 0)
+                if (_deferredActionTimer == null)
                 {
                     _deferredActionTimer = new Timer((s) => DeferredRaiseCommsLossStatusChange());
                 }
@@ -186,6 +186,10 @@ namespace FenveZa.Services.Connections.ConnectionManager
         {
             // Takes effect only while monitoring; _valueMonitor is null before the first Start and
             // after Dispose.
+            if (!IsMonitoring || _valueMonitor == null)
+            {
+                return;
+            }
             Status = ConnectionStatus.CommsLoss;
             // Force immediate monitor check
             var monitorParameter = GetMonitorParameter();
