@@ -134,12 +134,19 @@ namespace FenveZa.Services.Connections.ConnectionManager.eCMP
             EstablishAsyncConnection(options, true, destinationFile);
 
             // Same rule as WriteFile: a positive buffer size switches to one-parameter writes.
-            // numberOfBytes is not passed on, so the whole sourceBuffer is what gets sent.
+            // Only the first numberOfBytes of sourceBuffer are sent.
             var writeOptions = options != null && options.WriteBufferSize > 0
                 ? FileWriteOptions.UseOneParameterFileWrite
                 : FileWriteOptions.None;
 
-            var fileWriteRequest = new FileWriteBytesMessageRequest(sourceBuffer, destinationFile, writeOptions);
+            var bytesToSend = sourceBuffer;
+            if (sourceBuffer != null && numberOfBytes >= 0 && numberOfBytes < sourceBuffer.Length)
+            {
+                bytesToSend = new byte[numberOfBytes];
+                Array.Copy(sourceBuffer, bytesToSend, numberOfBytes);
+            }
+
+            var fileWriteRequest = new FileWriteBytesMessageRequest(bytesToSend, destinationFile, writeOptions);
 
             return _aSyncUser.FileWriteBytes(_address, fileWriteRequest) == T_STATUS.RUN_OK;
         }
