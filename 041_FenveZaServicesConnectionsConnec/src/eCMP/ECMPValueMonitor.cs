@@ -239,6 +239,10 @@ namespace FenveZa.Services.Connections.ConnectionManager.eCMP
                 // event and the log run again.
                 _loopUser.Dispose();
                 _loopUser = null;
+
+                // Mark ourselves as offline
+                if (IsActive)
+                    IsActive = false;
             }
 
             // The address is logged from _settings, which Dispose leaves in place.
