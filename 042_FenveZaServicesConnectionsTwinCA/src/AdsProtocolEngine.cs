@@ -121,7 +121,7 @@ namespace FenveZa.Services.Connections.TwinCATADSSupport
             // counts against TimeoutMs.
             var timeoutCancellationTokenSource = new CancellationTokenSource(TimeoutMs);
 
-            _transmitTask = Task.Run(() => { TransmitTask(Address, Data, DataLength, TimeoutMs, responseCallback, timeoutCancellationTokenSource.Token); },
+            _transmitTask = Task.Run(() => TransmitTask(Address, Data, DataLength, TimeoutMs, responseCallback, timeoutCancellationTokenSource.Token),
                                     CancellationToken.None);
 
             return 0;
@@ -136,7 +136,7 @@ namespace FenveZa.Services.Connections.TwinCATADSSupport
         /// Failures never throw to the caller; each path ends in a single responseCallback with a
         /// status and null data.
         /// </summary>
-        private static async void TransmitTask(CommsAddress Address, byte[] Data, int DataLength, int TimeoutMs, ResponseCallback responseCallback, CancellationToken cancellationToken)
+        private static async Task TransmitTask(CommsAddress Address, byte[] Data, int DataLength, int TimeoutMs, ResponseCallback responseCallback, CancellationToken cancellationToken)
         {
             if (cancellationToken.IsCancellationRequested)
             {
@@ -182,6 +182,11 @@ namespace FenveZa.Services.Connections.TwinCATADSSupport
                     byte[] idxext_value = errorCodeResult.Value;
                     amsAddressString = $"{idxext_value[0]}.{idxext_value[1]}.{idxext_value[2]}.{idxext_value[3]}.{idxext_value[4]}.{idxext_value[5]}";
                 }
+                catch (Exception e)
+                {
+                    responseCallback(T_RESPONSE_STATUS.RESPONSE_TIMED_OUT, null);
+                    return;
+                }
                 finally
                 {
                     masterClient?.Dispose();
@@ -226,7 +231,17 @@ namespace FenveZa.Services.Connections.TwinCATADSSupport
 
                 // send the message
                 byte[] RspBuffer = new byte[1280];
-                var errorCodeResult = await client.ReadWriteAsync(IDXGRP_VOE_READWRITE, 0, RspBuffer, requestData.ToArray(), cancellationToken);
+                var readWriteTask = client.ReadWriteAsync(IDXGRP_VOE_READWRITE, 0, RspBuffer, requestData.ToArray(), cancellationToken);
+                try
+                {
+                    await readWriteTask;
+                }
+                catch (Exception e)
+                {
+                    responseCallback(T_RESPONSE_STATUS.RESPONSE_TIMED_OUT, null);
+                    return;
+                }
+                var errorCodeResult = readWriteTask.Result;
 
                 if (errorCodeResult.Failed)
                 {
@@ -237,7 +252,7 @@ namespace FenveZa.Services.Connections.TwinCATADSSupport
                 // Check the response
                 UInt32 vendorId = BitConverter.ToUInt32(RspBuffer, 0);
                 UInt16 protocolType = BitConverter.ToUInt16(RspBuffer, 4);
-                if (vendorId != VENDOR_ID_CT || protocolType != VENDOR_PROTOCOL_TYPE_CT_ECMP)
+                if (errorCodeResult.ReadBytes < 6 || vendorId != VENDOR_ID_CT || protocolType != VENDOR_PROTOCOL_TYPE_CT_ECMP)
                 {
                     responseCallback(T_RESPONSE_STATUS.RESPONSE_RECEIVED_ERROR, null);
                     return;
@@ -284,7 +299,7 @@ namespace FenveZa.Services.Connections.TwinCATADSSupport
                         var numberOfSlaves = GetNumberOfConfiguredSlavesFromTwinCATMaster(masterClient);
 
                         // Scan all the configured slaves for devices of our vendor
-                        for (byte i = 0; i < numberOfSlaves; i++)
+                        for (int i = 0; i < numberOfSlaves; i++)
                         {
                             // check the vendor id
                             var vendorId = masterClient.ReadAny<UInt32>(IDXGRP_SDO_UPLOAD, IDXOFFS_COE_OBJ_MASTER_SLAVE1_VENDOR_ID + (UInt32)i * 0x00010000);
