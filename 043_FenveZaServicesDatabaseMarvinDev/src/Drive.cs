@@ -795,8 +795,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 			get
 			{
 				// The offline twin's file takes priority over this drive's own provider. The
-				// getter throws instead of returning null, so callers such as
-				// SetConnectionSettings throw for drives that have no parameter file.
+				// getter throws instead of returning null for drives that have no parameter file.
 				if (OfflineDrive?.ValueProvider is IParameterFile)
 				{
 					return OfflineDrive.ValueProvider as IParameterFile;
@@ -864,7 +863,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 			}
 
 			// Ensure that the parameter file is kept in sync
-			var pf = ParameterFile;
+			var pf = OfflineDrive?.ValueProvider as IParameterFile ?? ValueProvider as IParameterFile;
 			if (pf != null)
 			{
 				pf.CommsAddress = Settings.Address;
@@ -1044,8 +1043,13 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 					// The default will overwrite values
 					if (!connection.FileOperations.WriteFileBytes(buffer, buffer.Length, @"/par/diff", new FileReadWriteOptions { Timeout = 2000 }))
 					{
-						tcs.SetResult(false);
+						connection.FileOperations.FileTransferComplete -= onTransferComplete;
+						tcs.TrySetResult(false);
 					}
+				}
+				else
+				{
+					tcs.SetResult(false);
 				}
 
 				return tcs.Task;
