@@ -45,8 +45,8 @@ namespace FenveZa.Services.Devices
             : base(text, name, ownerType, tooltip)
         {
             // Runs in the base constructor path, before MEF can fill the [Import] fields, so
-            // _commandManager is null here unless it was set some other way; in that case no reset
-            // command is found.
+            // _commandManager is null here unless it was set some other way; in that case the reset
+            // command is looked up on first use in ExecuteResetCommand.
             this.PopulateDeviceCommands();
         }
 
@@ -102,11 +102,15 @@ namespace FenveZa.Services.Devices
         /// <param name="device">The <see cref="IDevice"/>.</param>
         protected void ExecuteResetCommand(IDevice device)
         {
-            // The context is built once from the first device passed in and reused; later calls
-            // with a different device still execute against the first one.
-            if (this._commandContext == null)
+            // The context is reused while the same device is passed in and rebuilt for a different one.
+            if (this._commandContext == null || this._commandContext.Parameter != device)
             {
                 this._commandContext = new CommandContext(this, device);
+            }
+
+            if (this._resetCommand == null)
+            {
+                this.PopulateDeviceCommands();
             }
 
             // Does nothing if no command named "ResetDeviceCommand" was found or the command
