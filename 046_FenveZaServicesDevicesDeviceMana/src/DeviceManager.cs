@@ -340,7 +340,8 @@ namespace FenveZa.Services.Devices.DeviceManager
                 // Takes everything after the first three characters of the culture name. For
                 // "en-GB" this gives "GB", which is then matched against the code attribute of a
                 // country element.
-                string countryCode = CultureInfo.CurrentCulture.ToString().Substring(3);
+                string cultureName = CultureInfo.CurrentCulture.ToString();
+                string countryCode = cultureName.Length > 3 ? cultureName.Substring(3) : string.Empty;
                 string path = System.IO.Path.Combine(SystemInfo.DataFilesPath, CountryPowerInfoFilename);
 
                 if (File.Exists(path))
