@@ -781,7 +781,9 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
             // The status is carried over to the re-added drive, so its pruning and monitoring
             // behaviour is unchanged.
             DriveDiscoveryStatus discoveryStatus = drive.DriveDiscoveredStatus;
+            drive.SetMonitoring(false);
             this.DiscoveredDrives.Remove(drive);
+            drive.Dispose();
 
             // The new entry always uses slot 0, whatever slot the old address had.
             CommsAddress withAddress = CommsAddress.CreateIPAddressWithOption(newIPAddress.ToString(), 0);
@@ -910,6 +912,7 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
             if (this._abortDiscovery)
             {
                 this._abortDiscovery = false;
+                this.IsDiscoveryStopping = false;
                 this.Clear();
             }
             else
