@@ -709,11 +709,17 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
         public void OneShotUpdateStatus()
         {
             // Skipped while continuous once-monitoring is already active, since that monitor
-            // supplies the status. Each call creates a new comms user and overwrites the field.
+            // supplies the status. Each call disposes any earlier comms user and creates a new one.
             if (!this.isMonitoring
                 || !this.MonitoringOptions.HasFlag(DeviceMonitoringOptions.DeviceStatusOnceMonitoringEnabled))
             {
                 Log.Debug<CommsAddress>("Performing one-shot status update for device {0}", this.CommsDiscoveredDrive.Address);
+                if (this.initialStatusUpdateCommsUser != null)
+                {
+                    this.initialStatusUpdateCommsUser.Response -= this.OnStatusCommsResponse;
+                    this.initialStatusUpdateCommsUser.Dispose();
+                }
+
                 this.initialStatusUpdateCommsUser = new ASynchronousCommsUser();
                 this.initialStatusUpdateCommsUser.Response += this.OnStatusCommsResponse;
                 // If Go fails no read is sent, so no response arrives and the comms user stays
