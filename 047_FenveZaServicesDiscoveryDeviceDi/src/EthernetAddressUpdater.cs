@@ -52,10 +52,11 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
                                   IPAddress newNetmask,
                                   IPAddress newGateway)
         {
-            // This check only allows a start when the status reads Idle; the shown code never
-            // assigns _status, so a second call is not held back by it.
+            // This check only allows a start when the status reads Idle; the status is set here,
+            // by each status change raised from the task, and back to Idle if the task fails.
             if (_status != AddressUpdateStatus.Idle)
                 return false;
+            _status = AddressUpdateStatus.Starting;
 
             var args = new TaskArgs();
 
@@ -72,7 +73,8 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
             args.newGateway = newGateway;
 
             // Returns at once; the outcome arrives only through the Completed event.
-            Task.Factory.StartNew(() => this.DoUpdateTask(args));
+            Task.Factory.StartNew(() => this.DoUpdateTask(args))
+                .ContinueWith(t => _status = AddressUpdateStatus.Idle, TaskContinuationOptions.OnlyOnFaulted);
 
             return true;
         }
@@ -226,6 +228,7 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
 
         void RaiseStatusChanged(PhysicalAddress deviceMac, AddressUpdateStatus status)
         {
+            _status = status;
             var h = StatusChanged;
             if (h != null)
             {
