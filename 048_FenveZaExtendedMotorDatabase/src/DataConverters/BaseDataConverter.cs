@@ -58,6 +58,7 @@ namespace FenveZa.ExtendedMotorDatabase.DataConverters
                         return (T)value;
                     }
                 }
+                result = defaultValue;
             }
             return result;
         }
