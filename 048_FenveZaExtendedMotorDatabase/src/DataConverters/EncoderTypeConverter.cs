@@ -215,9 +215,9 @@ namespace FenveZa.ExtendedMotorDatabase.DataConverters
                             else
                             if (Products.IsOneOf(device, 65642))
                             {
-                                // This path always reads the interface 1 table, whatever
-                                // positionInterface is.
-                                result = StringFromEncoderType(SiUniversalEncoderP1DeviceTypes.FirstOrDefault(vp => vp.Value == value).Key);
+                                // This path reads the interface 2 table for interface 2 and
+                                // the interface 1 table otherwise.
+                                result = StringFromEncoderType((CurrentPositionInterface(positionInterface) == 2 ? SiUniversalEncoderP2DeviceTypes : SiUniversalEncoderP1DeviceTypes).FirstOrDefault(vp => vp.Value == value).Key);
                             }
                         }
                         break;
