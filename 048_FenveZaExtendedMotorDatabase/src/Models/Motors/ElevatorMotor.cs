@@ -393,12 +393,12 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
         public override bool ValidateMandatory()
         {
             // Besides the base mandatory fields, all four values that make up the unique key must
-            // be present as entry items, found by name.
+            // be present, each found where its property stores it.
             return base.ValidateMandatory()
-                   && TryFindEntryItemByName<IInfoStringItem>("Roping", out var _)
-                   && TryFindEntryItemByName<IInfoStringItem>("SheaveDiameter", out var _)
-                   && TryFindEntryItemByName<IInfoStringItem>("CarSpeed", out var _)
-                   && TryFindEntryItemByName<IInfoStringItem>("CabinLoad", out var _);
+                   && TryFindParameterEntry("Ex00Roping", out var _)
+                   && TryFindParameterEntry("Ex00SheaveDiameter", out var _)
+                   && TryFindParameterEntry("Ex00NominalElevatorSpeed", out var _)
+                   && TryFindEntryItemByName<IInfoNumericItem>("CabinLoad", out var _);
         }
 
         #endregion
@@ -427,8 +427,9 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
             }
 
             // Roping is matched case-insensitively under the invariant culture, consistent with
-            // CompareTo. TorqueNominal is not listed here, so only the base check could cover it.
+            // CompareTo. TorqueNominal is compared here as well, consistent with CompareTo.
             return base.ParametersEqual(other)
+                   && TorqueNominal == castObject.TorqueNominal
                    && TorqueMaximum == castObject.TorqueMaximum
                    && CarSpeed == castObject.CarSpeed
                    && CurrentAcceleration == castObject.CurrentAcceleration
