@@ -110,13 +110,17 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
             // NOTE: Tests FOR EQUALITY BEFORE RELATIVE ORDER (greater then, less than, etc).
             if (ServiceBrakes != null)
             {
-                // When this value is null the field is skipped. When only the other value is null,
-                // int.CompareTo(object) returns 1.
+                // When only this value is null it sorts before the other value. When only the
+                // other value is null, int.CompareTo(object) returns 1.
                 result = ServiceBrakes.Value.CompareTo(castObject.ServiceBrakes);
                 if (result is not 0)
                 {
                     return result;
                 }
+            }
+            else if (castObject.ServiceBrakes != null)
+            {
+                return -1;
             }
 
             if (ServiceBrakingTorque != null)
