@@ -236,15 +236,14 @@ namespace FenveZa.Services.Parameters.Gt8RawParameterFile
         public static void ToBigEndianBytesSTRING(byte[] Frame, ref int From, string Value)
 
         {
-            // The length prefix is the number of chars, and each char is cut down to its low byte.
-            // That round-trips through the UTF-8 reader only for text in the range 0 to 127.
-            ToBigEndianBytesUINT16(Frame, ref From, (ushort)Value.Length);
+            // The string is written as UTF-8 and the length prefix counts those bytes, which
+            // matches the UTF-8 decoding on read.
+            byte[] thestring = new UTF8Encoding().GetBytes(Value);
+            ToBigEndianBytesUINT16(Frame, ref From, (ushort)thestring.Length);
 
-            char[] thestring = Value.ToCharArray();
-
-            foreach (char c in thestring)
+            foreach (byte c in thestring)
             {
-                Frame[From] = (byte)c;
+                Frame[From] = c;
                 From++;
             }
         }
