@@ -21,13 +21,13 @@ namespace FenveZa.TorsaRex.EncoderCommsToolConnect
     }
 
     /// <summary>
-    /// The settings are handed over before DriveOnLine(true), so the tool already has the address,
-    /// port and baud rate when it is told the drive is online.
+    /// The settings are handed over before DriveOnLine, so the tool already has the address,
+    /// port and baud rate when it is told whether the drive is online.
     /// </summary>
     public override void OnViewInitialised()
     {
       ToolControl.DefineCommsSettings(ConnectDevice.ConnectionSettings.Address.IsIPAddress, ConnectDevice.ConnectionSettings.Address.IPAddress, ConnectDevice.ConnectionSettings.ComPort, ConnectDevice.ConnectionSettings.BaudRate, ConnectDevice.ConnectionSettings.Address.PrimaryAddressAsInteger);
-      ToolControl.DriveOnLine(true);
+      ToolControl.DriveOnLine(IsOnline);
     }
 
     /// <summary>
