@@ -15,10 +15,10 @@ namespace FenveZa.TorsaRex.USBMouseGatewayToolConnect
 
         public override void OnViewInitialised()
         {
-            // Settings go in before DriveOnLine(true), so the control already holds address, port,
-            // baud rate and node address when told the drive is online.
+            // Settings go in before DriveOnLine, so the control already holds address, port,
+            // baud rate and node address when told whether the drive is online.
             ToolControl.DefineCommsSettings(ConnectDevice.ConnectionSettings.Address.IsIPAddress, ConnectDevice.ConnectionSettings.Address.IPAddress, ConnectDevice.ConnectionSettings.ComPort, ConnectDevice.ConnectionSettings.BaudRate, ConnectDevice.ConnectionSettings.Address.PrimaryAddressAsInteger);
-            ToolControl.DriveOnLine(true);
+            ToolControl.DriveOnLine(IsOnline);
         }
 
         public override void OnlineChanged()
