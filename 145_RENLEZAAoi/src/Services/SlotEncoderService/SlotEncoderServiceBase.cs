@@ -116,9 +116,9 @@ public abstract class SlotEncoderServiceBase : BindableBase
             var encoderTypeParameterModel = encoderModel.TypeModels?.SingleOrDefault();
             if (encoderTypeParameterModel == null)
             {
-                // This returns rather than continues, so a port without a single type model also
-                // stops set-up for every port after it in the list.
-                return;
+                // Skips only this port; later ports still get their type and linear-feedback
+                // models.
+                continue;
             }
 
             // Only encoder types the helper marks as required remain selectable on this port.
@@ -134,8 +134,7 @@ public abstract class SlotEncoderServiceBase : BindableBase
             var linearFeedbackToggleModel = encoderModel.LinearFeedbackModels?.SingleOrDefault();
             if (linearFeedbackToggleModel == null)
             {
-                // A return here also skips the remaining ports, not just this one.
-                return;
+                continue;
             }
 
             linearFeedbackToggleModel.PropertyChanged -= OnP1LinearFeedbackParameterValueChanged;
