@@ -60,10 +60,10 @@ namespace RENLEZA.Aoi.Settings
         {
             get
             {
-                // Looks the symbol up by the enum's numeric value; no match gives an empty string.
-                // A null UserUnitSelected throws here.
+                // Looks the symbol up by the enum's numeric value; no match, or no unit selected,
+                // gives an empty string.
                 return _userUnitSymbols.FirstOrDefault(
-                    u => Equals(u.Key, (long) UserUnitSelected.Item))?.Value ?? string.Empty;
+                    u => UserUnitSelected != null && Equals(u.Key, (long) UserUnitSelected.Item))?.Value ?? string.Empty;
             }
         }
     }

@@ -55,7 +55,7 @@ namespace RENLEZA.Aoi.Settings.UserUnit
         public string UserUnitSelectedSymbol
         {
             // The symbol is looked up by key; with no match the result is an empty string.
-            get { return _userUnitSymbols.FirstOrDefault(u => Equals(u.Key, UserUnitSelected.Key))?.Value ?? string.Empty; }
+            get { return _userUnitSymbols.FirstOrDefault(u => UserUnitSelected != null && Equals(u.Key, UserUnitSelected.Key))?.Value ?? string.Empty; }
         }
         #endregion
     }
