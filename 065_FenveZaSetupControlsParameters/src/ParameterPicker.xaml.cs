@@ -133,6 +133,7 @@ namespace FenveZa.Setup.Controls.Parameters
         {
             if (Device != null)
             {
+                Device.ConfigurationStateChanged -= OnDeviceConfigurationStateChanged;
                 Device.ConfigurationStateChanged += OnDeviceConfigurationStateChanged;
             }
 

@@ -90,6 +90,7 @@ namespace FenveZa.Virgo.Common.DriveControls.Views
             if (ViewData != null)
             {
                 // Keeps the menu list up to date when the device's configuration completes.
+                ViewData.ConfigurationStateChanged -= OnViewDataConfigurationStateChanged;
                 ViewData.ConfigurationStateChanged += OnViewDataConfigurationStateChanged;
             }
 
