@@ -83,9 +83,9 @@ namespace FenveZa.Virgo.UI.Views.ParameterCompare.Helpers
 
                 var stringValue = value == null ? "" : value.ToString();
 
-                // Quoting covers only the delimiter and double quotes; with AlwaysQuoteFields
-                // false, a field holding a line break is written unquoted and splits the row.
-                if (AlwaysQuoteFields || stringValue.Contains(_delimiter) || stringValue.IndexOf('"') != -1)
+                // Quotes fields that hold the delimiter, a double quote or a line break.
+                if (AlwaysQuoteFields || stringValue.Contains(_delimiter) || stringValue.IndexOf('"') != -1
+                    || stringValue.IndexOf('\n') != -1 || stringValue.IndexOf('\r') != -1)
                 {
                     
                     // Inner quotes are doubled, so a"b becomes "a""b".
