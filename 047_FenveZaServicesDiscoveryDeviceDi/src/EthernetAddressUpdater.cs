@@ -220,9 +220,8 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
                     }
                 }
                 while (responseStatus == T_RESPONSE_STATUS.rsStatusTimeout && DateTime.Now < timeout);
-                // Returns true when the final response was not rsSuccess, so true here means no
-                // successful reply.
-                return (responseStatus != T_RESPONSE_STATUS.rsSuccess);
+                // True when the drive answered the identify request.
+                return (responseStatus == T_RESPONSE_STATUS.rsSuccess);
             }
         }
 
