@@ -19,6 +19,13 @@ namespace Core.Tests
         }
 
         [Fact]
+        public void DoubleValueRoundsHalvesAwayFromZero()
+        {
+            Assert.Equal(0.3m, new PValue(0.25, 1).Value);
+            Assert.Equal(-0.3m, new PValue(-0.25, 1).Value);
+        }
+
+        [Fact]
         public void PointerValueRoundTripsParameterNumber()
         {
             PValue pointer = ParameterNumber.CreatePValue(4, 13);
