@@ -1,9 +1,11 @@
 using System.IO;
 using System.Text;
+using System.Xml.Serialization;
 using FenveZa.Common.CommandLine;
 using FenveZa.Common.Utils;
 using FenveZa.Common.Utils.EndianExtensions;
 using FenveZa.Common.Utils.IO;
+using FenveZa.Data;
 using Xunit;
 
 namespace Core.Tests
@@ -35,6 +37,25 @@ namespace Core.Tests
                 crc = CRC32.FeedByteIntoCrc(crc, b);
             }
             Assert.Equal(0xCBF43926u, CRC32.FinaliseCrcCalculation(crc));
+        }
+
+        public class MetaDataHolder
+        {
+            public MetaData Meta = new MetaData();
+            public string Name;
+        }
+
+        [Fact]
+        public void EmptyMetaDataLeavesTheRestOfItsParentIntact()
+        {
+            var serializer = new XmlSerializer(typeof(MetaDataHolder));
+            var text = new StringWriter();
+            serializer.Serialize(text, new MetaDataHolder { Name = "Pump" });
+
+            var read = (MetaDataHolder)serializer.Deserialize(new StringReader(text.ToString()));
+
+            Assert.Empty(read.Meta);
+            Assert.Equal("Pump", read.Name);
         }
 
         [Fact]
