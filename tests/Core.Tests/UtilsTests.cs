@@ -39,6 +39,15 @@ namespace Core.Tests
             Assert.Equal(0xCBF43926u, CRC32.FinaliseCrcCalculation(crc));
         }
 
+        [Fact]
+        public void CsvFieldWithALineBreakStaysInItsRow()
+        {
+            var writer = new CsvWriter { Delimiter = "," };
+            writer.WriteRow("Note", "first line\nsecond line");
+
+            Assert.Equal("Note,\"first line\nsecond line\"" + System.Environment.NewLine, writer.ToString());
+        }
+
         public class MetaDataHolder
         {
             public MetaData Meta = new MetaData();
