@@ -8,9 +8,11 @@ using FenveZa.Connect.Extensions;
 using FenveZa.Connect.Extensions.Internal;
 using Xunit;
 
-// This test assembly is itself an extension (id, API version 3), blocked for the host "Blocked".
+// This test assembly is itself an extension (id, API version 3), blocked for the host "Blocked" and limited to
+// versions up to 5.2 of the host "Limited".
 [assembly: ConnectExtension("6f1d2a8e-4b57-4c1e-9a0b-2f3c5d7e9a11", ExtensionName = "Test extension", ApiVersion = 3)]
 [assembly: ConnectExtensionHostConstraint("Blocked", Blocked = true)]
+[assembly: ConnectExtensionHostConstraint("Limited", MaxVersion = "5.2")]
 
 namespace ShellApplication.Tests
 {
@@ -76,6 +78,14 @@ namespace ShellApplication.Tests
             twice.LoadFromDirectory(folder, recursive: true);
             Assert.False(twice.HasAny);
             Assert.Equal(ExtensionStatus.DuplicateId, twice.Extensions[ExtensionId].Status);
+        }
+
+        [Fact]
+        public void ExtensionWithATwoPartMaximumLoadsInAnyBuildOfThatVersion()
+        {
+            var host = new ExtensionsDirectoryCatalog(2, 4, false, "Limited", new Version(5, 2, 1, 3));
+            host.LoadFromDirectory(ExtensionFolder(), recursive: true);
+            Assert.Equal(ExtensionStatus.Loaded, host.Extensions[ExtensionId].Status);
         }
     }
 }
