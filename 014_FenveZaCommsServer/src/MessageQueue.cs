@@ -741,10 +741,10 @@ namespace FenveZa.CommsServer
             T_FILE_STATUS fileStatus;
             int fileHandle;
             // An open failure overwrites the NOT_FOUND default with the target's status only when
-            // the transport itself succeeded.
+            // the target itself refused the open.
             if (!OpenFile(address, T_FILE_MODE.INFO, request.TargetFileName, out retVal, out fileStatus, out fileHandle))
             {
-                if (retVal == T_RESPONSE_STATUS.OK)
+                if (retVal == T_RESPONSE_STATUS.FAILED_FILE_NOT_OPENED)
                 {
                     response.Status = fileStatus;
                 }
