@@ -1,4 +1,7 @@
+using System.Linq;
+using System.Net;
 using System.Text;
+using FenveZa.Connection;
 using FenveZa.CommsServer;
 using Xunit;
 
@@ -14,6 +17,13 @@ namespace Comms.Tests
             byte[] reversed = Encoding.ASCII.GetBytes("987654321");
             Assert.Equal(0xCBF43926u, CRC32.Calculate(forward, forward.Length));
             Assert.Equal(0xCBF43926u, CRC32.Calculate(reversed, reversed.Length, CRC32.T_CRC_DIRECTION.REVERSE_INCREMENT));
+        }
+
+        [Fact]
+        public void Crc32_InReverse_ChecksOnlyTheBlockFromTheOffset()
+        {
+            byte[] data = Encoding.ASCII.GetBytes("xx987654321");
+            Assert.Equal(0xCBF43926u, CRC32.Calculate(data, 2, data.Length, CRC32.T_CRC_DIRECTION.REVERSE_INCREMENT));
         }
 
         [Fact]
@@ -49,6 +59,40 @@ namespace Comms.Tests
             Assert.True(response.ParameterValues[0].OK);
             Assert.Equal(T_PARAMETER_ACCESS_STATUS.FAIL_DOES_NOT_EXIST, response.ParameterValues[1].Status);
             Assert.Equal(0x1234u, response.ParameterValues[1].Value.UINTData);
+        }
+
+        [Fact]
+        public void FileExistsRequest_SendsANonAsciiNameThatReadsBack()
+        {
+            byte[] bytes = ECMPFileExistsMessageRequest.CreateFileExistsMessage("/men\u00FC.txt").ToBytes();
+            int at = 0;
+            Assert.Equal("/men\u00FC.txt", ByteManipulators.FromBigEndianBytesSTRING(bytes, ref at));
+            Assert.Equal(bytes.Length, at);
+        }
+
+        [Fact]
+        public void WriteRequest_DecodesAsEncoded_WithAnEmptyStringAndNoDecimalPlaces()
+        {
+            var request = new ECMPWriteRequest(1, 2, new ParameterValue(""), 0);
+            request.Parameters.Add(new ParameterIDAndValueAndDPs(new ParameterID(3, 4), ParameterValue.CreateINT32Value(1234), -1));
+            byte[] bytes = new ECMPWriteMessageRequest { Request = request }.ToBytes();
+            int at = 0;
+            ECMPWriteRequest decoded = ECMPWriteMessageRequest.UserRequestFromBytes(bytes, ref at);
+            Assert.Equal(bytes.Length, at);
+            Assert.Equal("", decoded.Parameters[0].Value.STRINGData);
+            Assert.Equal(new ParameterID(3, 4), decoded.Parameters[1].ParameterID);
+            Assert.Equal(1234, decoded.Parameters[1].Value.INTData);
+            Assert.Equal(-1, decoded.Parameters[1].DecimalPlaces);
+        }
+
+        [Fact]
+        public void EcmpMessage_ForAnIPAddress_PutsThePayloadRightAfterTheHeader()
+        {
+            var read = new ECMPReadMessageRequest(300, 7);
+            byte[] message = new ECMPTxRxLayer().GetEcmpMessage(CommsAddress.CreateIPAddress(IPAddress.Loopback), read);
+            // bus scheme, slot, type, transaction, two size bytes, message id, no options
+            Assert.Equal(8 + read.ToBytes().Length, message.Length);
+            Assert.Equal(read.ToBytes(), message.Skip(8).ToArray());
         }
     }
 }
