@@ -35,6 +35,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
             { _decimalPlaces = DecimalPlaces; }
 
             _doubleType = true;
+            Text = _text;
         }
 
         public TextBoxData(int InitialValue, int Min, int Max)
@@ -45,6 +46,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
             _text = InitialValue.ToString();
 
             _doubleType = false;
+            Text = _text;
         }
 
         /// <summary>
