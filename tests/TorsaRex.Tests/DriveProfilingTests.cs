@@ -49,6 +49,15 @@ namespace TorsaRex.Tests
             Assert.False(dcLink.Run(profile.Power, 600, 780, false, profile.NumOfSamples));
         }
 
+        // Continuous operation at 0 Hz (the setting's default) has no electrical period: the profiler reports the
+        // profile as too long (-2) rather than crashing.
+        [Fact]
+        public void ContinuousProfile_AtZeroHertz_IsRefusedAsTooLong()
+        {
+            var ui = new DataFromUI { OutputFrequencyContinuous = 0 };
+            Assert.Equal(-2, new ProfileGenerator().Run(ui, false, CancellationToken.None, new Progress<int>()));
+        }
+
         [Fact]
         public void PowerLoss_SplitsSwitchingAndConductionLossesByCurrentDirection_AndChargesRectifierOrBrake()
         {
