@@ -63,6 +63,37 @@ namespace Standalone.Tests
             Assert.Equal("SPEED", text(52));
         }
 
+        // Two mnemonics whose items share one caption: the database's enumerated strings hold that caption once.
+        [Fact]
+        public void StringDatabase_CaptionSharedByTwoMnemonics_IsWrittenOnce()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                string data = Path.Combine(folder, "data.xml"), output = Path.Combine(folder, "strings.db");
+                XElement.Parse(@"<data><parameterDatabases><parameterDatabase>
+  <deviceName>UF951</deviceName><deviceType>Drive</deviceType><productId>951</productId><derivativeId>1</derivativeId>
+  <productVersion>1.0</productVersion><dbVersion>1.0</dbVersion>
+  <created>01/02/2024 10:00:00</created><modified>01/02/2024 10:00:00</modified><keypadFormat>1</keypadFormat>
+  <mnemonics><mnemonic name='OnOff'><items><item value='1' captionId='10' tooltipId='11'/></items></mnemonic>
+    <mnemonic name='RunStop'><items><item value='1' captionId='10' tooltipId='11'/></items></mnemonic></mnemonics>
+  <menus/><modes/>
+</parameterDatabase></parameterDatabases>
+<languages><language fullName='English' localeId='2057' exportName='ENGLISH' version='1.0' export='true'>
+  <strings><string id='10'>ON</string></strings></language></languages></data>").Save(data);
+
+                new KeypadStrings().GenerateStringDatabase(data, output, "ENGLISH", 2057, new Version(1, 0, 0, 0), 2);
+
+                byte[] bytes = File.ReadAllBytes(output);
+                Assert.Equal(1, BitConverter.ToUInt16(bytes, (int)BitConverter.ToUInt32(bytes, 40)));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
         [Fact]
         public void LanguageSavedSortedAndLoadedBack()
         {
