@@ -63,6 +63,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Converters.ParameterConverters
             else
             {
                 _userUnit = (parameter as BindingProxy)?.DataContext as UserUnit;
+                _precision = null;
             }
         }
     }
