@@ -214,7 +214,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
 
             // Products in the list above select the alternative first mapping entry and source
             // name used for SNIS 1 Bit 0.
-            var productCode = _mainViewModel.ParentDrive.Classifier.Product.Value;
+            var productCode = _mainViewModel.ParentDrive?.Classifier.Product.Value ?? 0;
             var hasSafePulsedOutputs = deviceProductsThatSupportPSO.Contains(productCode);
 
             var fsoeProfileKeywordsForMappables = new List<long>()
