@@ -533,8 +533,8 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
 
         internal void CopyDriveParametersToModule()
         {
-            // Do not copy parameters if source is not drive or drive online
-            if (!IsDriveEncoder || _parentDrive.IsOnline)
+            // Do not copy parameters if source is not drive, there is no drive or drive online
+            if (!IsDriveEncoder || _parentDrive == null || _parentDrive.IsOnline)
             {
                 return;
             }
