@@ -1,8 +1,11 @@
+using System;
 using System.Reflection;
 using System.Threading.Tasks;
 using FenveZa.Devices;
+using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.Virgo.ProjectActivity.Projects.Management;
+using FenveZa.Virgo.Views.Options.SafetyViews.Parameters;
 using FenveZa.Virgo.Views.Options.SafetyViews.Parameters.Factories;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup;
 using FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions;
@@ -53,6 +56,30 @@ namespace Safety.Tests
                 .SetValue(other, new OptionParameterFactory(other));
             other.FunctionsSetup.Initialise(other);
             Assert.Empty(other.FunctionsSetup.ActiveFunctions);
+        }
+
+        // The functions page, set up again (as on reopening the setup) and then closed, no longer answers a change of
+        // the network configuration.
+        [Fact]
+        public async Task ClosedFunctionsPageIgnoresANetworkChange_AfterBeingSetUpTwice()
+        {
+            var provider = await SampleDevices.Catalogue();
+            var drive = SampleDevices.ProjectDrive(provider.GetClassifier(5, 1));
+            var module = drive.SetOption(1, provider.GetClassifier(Products.SafetyFamily, 502));
+            module.Parameter("Sand1Activate").Value = new PValue(1);
+            SafetyServices.Install(new Mock<IProjectManager>().Object);
+            var setup = new SetupMainViewModel(module);
+            typeof(SetupMainViewModel).GetProperty("ParameterFactory", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(setup, new OptionParameterFactory(setup));
+            setup.FunctionsSetup.Initialise(setup);
+            setup.FunctionsSetup.Initialise(setup);
+
+            setup.FunctionsSetup.Dispose();
+
+            // The network page tells its listeners of the change (as its wait cursor cannot be shown here).
+            var networkChanged = (EventHandler)setup.NetworkSetup.GetType()
+                .GetField("NetworkConfigurationChanged", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(setup.NetworkSetup);
+            Assert.Null(Record.Exception(() => networkChanged?.Invoke(setup.NetworkSetup, EventArgs.Empty)));
         }
     }
 }
