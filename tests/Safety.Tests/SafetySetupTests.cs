@@ -81,5 +81,28 @@ namespace Safety.Tests
                 .GetField("NetworkConfigurationChanged", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(setup.NetworkSetup);
             Assert.Null(Record.Exception(() => networkChanged?.Invoke(setup.NetworkSetup, EventArgs.Empty)));
         }
+
+        // A setup value the module refuses to take stays an edit: undoing it returns to the value the module holds.
+        [Fact]
+        public void RefusedCommitKeepsTheModulesValue_UndoReturnsToIt()
+        {
+            var module = new Mock<IParameters>();
+            var parameter = new Mock<IParameter>();
+            parameter.Setup(p => p.Name).Returns("SlsSpeedLimit");
+            parameter.Setup(p => p.Minimum).Returns(new PValue(0));
+            parameter.Setup(p => p.Maximum).Returns(new PValue(100));
+            parameter.Setup(p => p.Value).Returns(new PValue(10));
+            parameter.Setup(p => p.SetValue(It.IsAny<PValue>())).Returns(ValueStatus.FailTimeout);
+            module.Setup(m => m.Parameter("SlsSpeedLimit")).Returns(parameter.Object);
+            var limit = new SafetyParameter("SlsSpeedLimit", module.Object, null);
+
+            limit.Value = new PValue(20);
+            Assert.True(limit.Commit() < 0);
+            Assert.True(limit.ModifiedByUser);
+
+            limit.UndoChanges();
+            Assert.Equal(10, limit.Value.AsInt);
+            Assert.False(limit.ModifiedByUser);
+        }
     }
 }
