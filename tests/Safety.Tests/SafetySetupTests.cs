@@ -104,5 +104,22 @@ namespace Safety.Tests
             Assert.Equal(10, limit.Value.AsInt);
             Assert.False(limit.ModifiedByUser);
         }
+
+        // A scope channel left at zero (no input chosen, which the setup accepts) is described by its value in the
+        // sign-off document's line for it.
+        [Fact]
+        public void ScopeChannelAtZeroIsDescribedByItsValue()
+        {
+            var module = new Mock<IParameters>();
+            var parameter = new Mock<IParameter>();
+            parameter.Setup(p => p.Name).Returns("ScopeCh1Source");
+            parameter.Setup(p => p.Maximum).Returns(new PValue(99.999m));
+            parameter.Setup(p => p.Value).Returns(new PValue(0));
+            module.Setup(m => m.Parameter("ScopeCh1Source")).Returns(parameter.Object);
+            var channel = new ScopeSelectorParameter("ScopeCh1Source", module.Object, null);
+
+            Assert.Null(channel.WarningMessage);
+            Assert.Equal(new PValue(0).ToString(), channel.DocumentationValueDescription);
+        }
     }
 }
