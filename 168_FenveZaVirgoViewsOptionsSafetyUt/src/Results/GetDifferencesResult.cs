@@ -47,7 +47,8 @@ namespace FenveZa.Virgo.Views.Options.SafetyUtilities.Results
                 _resultType = ResultType.NoErrors;
                 DifferenceCount = resultCode;
             }
-            else if ((resultCode & UserConfigErrBaseValue) == UserConfigErrBaseValue)
+            else if ((resultCode & UserConfigErrBaseValue) == UserConfigErrBaseValue
+                && (resultCode & UserConfigCompareErrBaseValue) != UserConfigCompareErrBaseValue)
             {
                 _resultType = ResultType.UserConfigErr;
                 var faults = resultCode & FaultCountMask;
@@ -58,8 +59,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyUtilities.Results
             {
                 _resultType = ResultType.UserConfigCompareErr;
                 var faultCode = resultCode & FaultCodeMask;
-                // Bits 8 to 23 carry the fault code, so 0x81001200 gives 0x12; since bit 16 must
-                // be clear to reach this branch, codes needing it are never reported here.
+                // Bits 8 to 23 carry the fault code, so 0x81012300 gives 0x0123.
                 FaultCode = (int)faultCode >> 8;
             }
             else
