@@ -309,6 +309,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
             if (result)
             {
                 _intervalTimeoutTimer.AutoReset = true;
+                _intervalTimeoutTimer.Interval = 2000.0;
                 _intervalTimeoutTimer.Start();
             }
 
