@@ -42,6 +42,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.VersionMigration
 		private IClassifier _targetClassifier;
 
 		private MigrationContext _migrationContext;
+		private int _migrationRequest;
 
 		public ICommand SaveMigrationDetailsCommand => _saveMigrationDetailsCommand ??= new DelegateCommand(SaveMigrationDetails, CanSaveMigrationDetails);
 		public ICommand ApplyMigrationCommand => _applyMigrationCommand ??= new DelegateCommand(ApplyMigration, CanApplyMigration);
@@ -136,14 +137,20 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.VersionMigration
 			// context captured when this method is called, so the MigrationContext setter runs
 			// there. If Migrate throws, task.Result rethrows it in the continuation wrapped in an
 			// AggregateException.
+			var request = ++_migrationRequest;
+			var target = TargetClassifier;
 			Task.Factory.StartNew(() =>
 			{
-				var result = new ModuleVersionMigrator().Migrate(Module, TargetClassifier);
+				var result = new ModuleVersionMigrator().Migrate(Module, target);
 				Working = false;
 				RaisePropertyChanged(nameof(Working));
 				return result;
 			})
-			.ContinueWith(task => MigrationContext = task.Result, TaskScheduler.FromCurrentSynchronizationContext());
+			.ContinueWith(task =>
+			{
+				if (request == _migrationRequest)
+					MigrationContext = task.Result;
+			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 
 		private bool CanApplyMigration()
