@@ -581,9 +581,8 @@ namespace FenveZa.Comms.UI.ViewModels
         private void DoRetryComms()
         {
             UpdateStatus = Strings.AddressUpdater.Retrying;
-            // A true result from CtCommsPing is handled as failure here and false as success; keep
-            // the branches as they are unless the meaning of that return value is confirmed.
-            if (_updater.CtCommsPing(IpAddress, RetryWaitTime))
+            // CtCommsPing returns true when the drive answers.
+            if (!_updater.CtCommsPing(IpAddress, RetryWaitTime))
             {
                 UpdateStatus = Strings.AddressUpdater.RetryFailed;
                 ShowTryAgainButton = true;
