@@ -659,9 +659,8 @@ namespace FenveZa.Comms.UI.ViewModels
                 // are converted first. A null MACAddress throws here and ends up as the generic
                 // update exception message.
                 var address = PhysicalAddress.Parse(MACAddress.Replace(':', '-'));
-                // Handlers are attached for every attempt and removed in UpdaterOnCompleted, so a
-                // retry after failure does not leave duplicate subscriptions. If UpdateAddress
-                // throws, they remain attached.
+                // Handlers are attached for every attempt and removed in UpdaterOnCompleted, or
+                // below if UpdateAddress throws, so a retry does not leave duplicate subscriptions.
                 _updater.StatusChanged += this.UpdaterOnStatusChanged;
                 _updater.Completed += this.UpdaterOnCompleted;
                 Working = true;
@@ -678,7 +677,9 @@ namespace FenveZa.Comms.UI.ViewModels
             }
             catch (Exception)
             {
-                // Working was already set to true before the throw and is not cleared here.
+                this._updater.StatusChanged -= this.UpdaterOnStatusChanged;
+                this._updater.Completed -= this.UpdaterOnCompleted;
+                Working = false;
                 UpdateStatus = Strings.AddressUpdater.UpdateException;
             }
         }
