@@ -17,7 +17,10 @@ namespace FenveZa.Comms.Helpers
             {
                 // Serial addresses are rebuilt from the server address's text, so comport is used
                 // here and tcpport is ignored.
-                CommsAddress.TryParse(address.ToString(), comport, out newAddr);
+                if (!CommsAddress.TryParse(address.ToString(), comport, out newAddr))
+                {
+                    throw new FormatException("Address text could not be parsed: " + address);
+                }
             }
             return newAddr;
         }
