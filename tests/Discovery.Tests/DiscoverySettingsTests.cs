@@ -27,6 +27,24 @@ namespace Discovery.Tests
             Directory.Delete(Path.GetDirectoryName(file), true);
         }
 
+        // A settings file without the excluded RTU ports element (older files, hand-edited ones) still loads.
+        [Fact]
+        public void SettingsFileWithoutExcludedRtuPortsLoads()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "DiscoverySettings.xml");
+            Assert.True(new DiscoverySettings { ScanRTU = false, StartRtuNode = 3, EndRtuNode = 9 }.Save(file));
+            var doc = System.Xml.Linq.XDocument.Load(file);
+            doc.Root.Element("ConnectionSettings").Element("ExcludedRTUSettings").Remove();
+            doc.Save(file);
+
+            var loaded = DiscoverySettings.Load(file, noDefault: true);
+
+            Assert.NotNull(loaded);
+            Assert.False(loaded.ScanRTU);
+            Assert.Equal(9, loaded.EndRtuNode);
+            Directory.Delete(Path.GetDirectoryName(file), true);
+        }
+
         [Fact]
         public void ValidateChecksWhatIsToBeScanned()
         {
