@@ -67,6 +67,21 @@ namespace CommonControls.Tests
         }
 
         [Fact]
+        public void EthernetPortMustBeANumberInRange()
+        {
+            var vm = new CommsAddressPropertiesViewModel(CommsAddress.CreateIPAddress("127.0.0.1", 0, 502)) { IsValidIPAddress = true };
+            Assert.True(vm.IsValid);
+
+            vm.TcpPortText = "70000";
+            Assert.False(vm.IsValid);
+            vm.TcpPortText = "port";
+            Assert.False(vm.IsValid);
+            vm.TcpPortText = "503";
+            Assert.True(vm.IsValid);
+            Assert.Equal(503, vm.NewCommsAddress.TcpPort);
+        }
+
+        [Fact]
         public void BluetoothAddressMustFitIn48Bits()
         {
             var vm = new CommsAddressPropertiesViewModel { AllowProtocolChange = true };
