@@ -108,9 +108,9 @@ namespace FenveZa.Connect.Views.ProjectOverview.ConnectionProperties.DriveName
 
         public bool Rename(IConnection connection, string newName)
         {
-            // Exact match, untrimmed, so "Pump " is not treated as equal to "Pump". DriveName must
-            // be set before this is called.
-            if (DriveName.Equals(newName))
+            // Exact match, untrimmed, so "Pump " is not treated as equal to "Pump". A name not yet
+            // read (null) never matches.
+            if (DriveName != null && DriveName.Equals(newName))
             {
                 return true;
             }
@@ -216,7 +216,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.ConnectionProperties.DriveName
 
         public bool Rename(IConnection connection, string newName)
         {
-            if (DriveName.Equals(newName))
+            if (DriveName != null && DriveName.Equals(newName))
             {
                 return true;
             }
