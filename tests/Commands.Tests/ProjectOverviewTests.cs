@@ -2,9 +2,14 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
+using FenveZa.Connect.Views.ProjectOverview.ConnectionProperties;
 using FenveZa.Connect.Views.ProjectOverview.Drives;
 using FenveZa.Connect.Views.ProjectOverview.Enums;
+using FenveZa.Devices;
+using FenveZa.Devices.Implementation;
+using FenveZa.Parameters.Values;
 using FenveZa.Virgo.Project.Drives.Management;
+using Moq;
 using Xunit;
 
 namespace Commands.Tests
@@ -36,6 +41,24 @@ namespace Commands.Tests
                     Assert.Equal(SlotSegmentCategory.Empty, overview.SlotOverview1.SlotSegmentCategory);
                 }
             }
+        }
+
+        // The overview's run speed for a drive in RFC-A mode that has no speed feedback parameter: the drive starting
+        // and then stopping leaves no caption, and neither step touches the monitor.
+        [Fact]
+        public void RunSpeed_DriveWithoutSpeedParameter_StartsAndStops()
+        {
+            var drive = new Mock<IDrive>();
+            drive.Setup(d => d.Mode).Returns(new Mode("RFC-A", 2));
+            var monitor = new Mock<IValueMonitor>();
+            var runSpeed = new ConnectedRunSpeed(drive.Object);
+            runSpeed.Initialise(monitor.Object);
+
+            runSpeed.IsRunState = true;
+            runSpeed.IsRunState = false;
+
+            Assert.Null(runSpeed.RunSpeedCaption);
+            monitor.VerifyNoOtherCalls();
         }
     }
 }
