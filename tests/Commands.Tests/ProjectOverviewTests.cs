@@ -3,10 +3,12 @@ using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using FenveZa.Connect.Views.ProjectOverview.ConnectionProperties;
+using FenveZa.Connect.Views.ProjectOverview.ConnectionProperties.DriveName;
 using FenveZa.Connect.Views.ProjectOverview.Drives;
 using FenveZa.Connect.Views.ProjectOverview.Enums;
 using FenveZa.Devices;
 using FenveZa.Devices.Implementation;
+using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.Virgo.Project.Drives.Management;
 using Moq;
@@ -59,6 +61,32 @@ namespace Commands.Tests
 
             Assert.Null(runSpeed.RunSpeedCaption);
             monitor.VerifyNoOtherCalls();
+        }
+
+        // A classifier 513 drive keeps its name in five parameters of two characters each; the overview reads each back
+        // and shows the name they spell.
+        [Fact]
+        public void DriveName_Classifier513_JoinsTheTwoCharacterParts()
+        {
+            var drive = new Mock<IDrive>();
+            var names = new[] { "DriveName12", "DriveName34", "DriveName56", "DriveName78", "DriveName910" };
+            for (var i = 0; i < names.Length; i++)
+            {
+                var parameterName = names[i];
+                var parameter = new Mock<IParameter>();
+                parameter.Setup(p => p.MenuNumber).Returns(11);
+                parameter.Setup(p => p.Number).Returns(70 + i);
+                drive.Setup(d => d.Parameter(parameterName)).Returns(parameter.Object);
+            }
+            var driveName = new ConnectedDriveNameHelium(drive.Object);
+
+            var name = "Pump 12   ";
+            for (var i = 0; i < names.Length; i++)
+            {
+                driveName.Update(new ParameterNumber(11, 70 + i), new PValue((long)((name[2 * i] << 8) + name[2 * i + 1])));
+            }
+
+            Assert.Equal("Pump 12", driveName.DriveName);
         }
     }
 }
