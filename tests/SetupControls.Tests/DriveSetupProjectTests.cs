@@ -143,5 +143,18 @@ namespace SetupControls.Tests
             Assert.Same(m700, ((IDeviceView)opened).ViewDevice);
             Assert.Same(toolInfo, opened.GetType().GetProperty("ActiveTool").GetValue(opened));
         }
+
+        // A Drive Setup view closed before any tool has become active (no tool opened) closes.
+        [Fact]
+        public async Task DriveSetupView_ClosedWithNoActiveTool_Closes()
+        {
+            await Program();
+            var view = (IViewEvents)Internal("ViewModels.DriveSetupViewModel");
+            var closing = new ViewClosingEventArgs(ViewClosingReason.UserRequested);
+
+            view.OnViewClosing(closing);
+
+            Assert.False(closing.Cancel);
+        }
     }
 }
