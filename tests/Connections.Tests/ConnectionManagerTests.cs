@@ -107,6 +107,19 @@ namespace Connections.Tests
             Assert.Equal(_drive.Drive.DatabaseVersion, identifier.DeviceIdentification.DatabaseVersion.CoreVersion);
         }
 
+        // A connection monitor started with no comms-loss holdoff and given one afterwards: a reported comms loss is
+        // then held back by the holdoff timer, not a null reference.
+        [Fact]
+        public void ConnectionMonitor_HoldoffSetAfterStart_ReportsCommsLoss()
+        {
+            using (var monitor = new ConnectionMonitor(new ConnectionSettings(_drive.Address), 0))
+            {
+                monitor.Start();
+                monitor.CommsLostHoldoff = 1000;
+                Assert.Null(Record.Exception(() => monitor.ReportCommsLoss()));
+            }
+        }
+
         [Fact]
         public void NullRequest_IsRefusedWithoutComms()
         {
