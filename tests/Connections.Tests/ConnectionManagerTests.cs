@@ -120,6 +120,24 @@ namespace Connections.Tests
             }
         }
 
+        // 041's eCMP file operations given a buffer with fewer valid bytes than its length: the drive's file gets just
+        // those bytes.
+        [Fact]
+        public void FileWriteBytes_PartOfABuffer_WritesOnlyThoseBytes()
+        {
+            var files = (ICommsFileOperations)System.Activator.CreateInstance(typeof(ConnectionManager).Assembly.GetType(
+                "FenveZa.Services.Connections.ConnectionManager.eCMP.ECMPFileOperations", true), new ConnectionSettings(_drive.Address));
+            var done = new TaskCompletionSource<bool>();
+            files.FileTransferComplete += (s, e) => done.TrySetResult(e.Ok);
+
+            Assert.True(files.WriteFileBytes(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }, 3, "/par/part", null));
+
+            Assert.True(done.Task.Wait(10000));
+            Assert.True(done.Task.Result);
+            Assert.True(_drive.Drive.TryGetFile("/par/part", out byte[] written));
+            Assert.Equal(new byte[] { 1, 2, 3 }, written);
+        }
+
         [Fact]
         public void NullRequest_IsRefusedWithoutComms()
         {
