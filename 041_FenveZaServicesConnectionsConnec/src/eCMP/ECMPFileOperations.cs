@@ -53,7 +53,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.eCMP
         public bool ReadFile(string sourceFile, string destinationFile, FileReadWriteOptions options)
         {
             // Only one transfer runs at a time: once a connection exists, every further read or
-            // write returns false until Cleanup runs, which happens only on Dispose.
+            // write returns false until Cleanup runs, on the response, a refused request or Dispose.
             if (_active) return false;
             // The source file is passed, but with writing false it never gets the longer
             // programming timeouts.
@@ -67,7 +67,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.eCMP
 
             // A true result means only that the request was queued (RUN_OK). The file content and
             // the final outcome arrive later through the comms events.
-            return _aSyncUser.FileReadDisk(_address, fileReadRequest) == T_STATUS.RUN_OK;
+            return Issued(_aSyncUser.FileReadDisk(_address, fileReadRequest));
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.eCMP
 
             // The bytes read are not returned here. Callers get them from the FileTransferComplete
             // event, as the remarks say.
-            return _aSyncUser.FileReadBytes(_address, fileReadRequest) == T_STATUS.RUN_OK;
+            return Issued(_aSyncUser.FileReadBytes(_address, fileReadRequest));
         }
 
         /// <summary>
@@ -114,7 +114,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.eCMP
 
             var fileWriteRequest = new FileWriteDiskMessageRequest(sourceFile, destinationFile, writeOptions);
 
-            return _aSyncUser.FileWriteDisk(_address, fileWriteRequest) == T_STATUS.RUN_OK;
+            return Issued(_aSyncUser.FileWriteDisk(_address, fileWriteRequest));
         }
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.eCMP
 
             var fileWriteRequest = new FileWriteBytesMessageRequest(bytesToSend, destinationFile, writeOptions);
 
-            return _aSyncUser.FileWriteBytes(_address, fileWriteRequest) == T_STATUS.RUN_OK;
+            return Issued(_aSyncUser.FileWriteBytes(_address, fileWriteRequest));
         }
 
         /// <summary>
@@ -336,6 +336,16 @@ namespace FenveZa.Services.Connections.ConnectionManager.eCMP
                 ASynchronousCommsUser.SetTimeouts(timeouts);
                 _restoreTimeouts = true;
             }
+        }
+
+        /// <summary>
+        /// A read or write request the comms user refuses gets no response, so the link is released here.
+        /// </summary>
+        private bool Issued(T_STATUS status)
+        {
+            if (status == T_STATUS.RUN_OK) return true;
+            Cleanup();
+            return false;
         }
 
         /// <summary>
