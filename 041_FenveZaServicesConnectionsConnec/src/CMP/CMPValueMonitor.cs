@@ -58,6 +58,8 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
                 _loopUser.Stop();
                 _loopUser.Dispose();
                 _loopUser = null;
+                if (IsActive)
+                    IsActive = false;
             }
             Log.Trace("ValueMonitor disposed for node [{0}]", _settings.Address);
         }
