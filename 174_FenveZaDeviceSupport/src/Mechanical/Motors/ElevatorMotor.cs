@@ -359,10 +359,10 @@ namespace FenveZa.DeviceSupport.Mechanical.Motors
         /// </summary>
         /// <returns></returns>
         public override bool ValidateMandatory() => base.ValidateMandatory() &&
-                                                    this.TryFindEntryItemByName("Roping", out MechanicalDeviceInfoStringItem entry1) &&
-                                                    this.TryFindEntryItemByName("SheaveDiameter", out MechanicalDeviceInfoStringItem entry2) &&
-                                                    this.TryFindEntryItemByName("CarSpeed", out MechanicalDeviceInfoStringItem entry3) &&
-                                                    this.TryFindEntryItemByName("CabinLoad", out MechanicalDeviceInfoStringItem entry4);
+                                                    this.TryFindParameterEntry("Ex00Roping", out MechanicalDeviceParameterItem entry1) &&
+                                                    this.TryFindParameterEntry("Ex00SheaveDiameter", out MechanicalDeviceParameterItem entry2) &&
+                                                    this.TryFindParameterEntry("Ex00NominalElevatorSpeed", out MechanicalDeviceParameterItem entry3) &&
+                                                    this.TryFindEntryItemByName("CabinLoad", out MechanicalDeviceInfoNumericItem entry4);
 
         #endregion
 
@@ -387,9 +387,9 @@ namespace FenveZa.DeviceSupport.Mechanical.Motors
                 return false;
 
             // Roping matches case-insensitively, while every numeric field must match exactly,
-            // with null equal only to null. TorqueNominal is not part of this check, although
-            // CompareTo orders by it.
+            // with null equal only to null. TorqueNominal is compared too, as CompareTo orders by it.
             return base.ParametersEqual(other) &&
+                   Nullable.Equals(TorqueNominal, otherMotor.TorqueNominal) &&
                    Nullable.Equals(TorqueMaximum, otherMotor.TorqueMaximum) &&
                    Nullable.Equals(CarSpeed, otherMotor.CarSpeed) &&
                    Nullable.Equals(CurrentAcceleration, otherMotor.CurrentAcceleration) &&
