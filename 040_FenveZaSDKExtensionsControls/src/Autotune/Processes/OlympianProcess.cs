@@ -195,7 +195,15 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Processes
         private void RunTrippedState()
         {
             // The step list is swapped before SetStartStep, so the old current step is no longer
-            // in Steps. It is therefore not deactivated and its State handler is not removed.
+            // in Steps; it is therefore deactivated and its State handler removed here first.
+            var previous = this.CurrentStep;
+            if (previous != null)
+            {
+                previous.Deactivate();
+                PropertyChangedEventManager.RemoveHandler(
+                    previous, this.StepStatePropertyChanged, nameof(IStep.State));
+            }
+
             this.Steps = new List<IStep> { new TrippedStep(this._connectViewHost) };
             foreach (var step in this.Steps)
             {
