@@ -80,5 +80,13 @@ namespace Scope.Tests
                 Assert.True(started);
             }
         }
+
+        [Fact]
+        public void StopAfterDuration_SetInSecondsAsTheTriggersTabBindsIt_StopsTheTraceThen()
+        {
+            var stop = new StopTrigger { TriggerMode = StopTriggerMode.StopAfterDuration, StopAfterDurationSeconds = 2 };
+            Assert.False(stop.Triggered(1999, 0));
+            Assert.True(stop.Triggered(2000, 0));
+        }
     }
 }
