@@ -2,7 +2,9 @@ using System;
 using System.Linq;
 using System.Reflection;
 using FenveZa.Connect.Extensions;
+using FenveZa.Devices;
 using FenveZa.Devices.Implementation;
+using FenveZa.Menus;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.SDK.Extensions.Controls.Autotune.Conditions;
@@ -11,6 +13,7 @@ using FenveZa.SDK.Extensions.Controls.Autotune.Configuration;
 using FenveZa.SDK.Extensions.Controls.Autotune.Enums;
 using FenveZa.SDK.Extensions.Controls.Autotune.Runners;
 using FenveZa.SDK.Extensions.Controls.Autotune.Types;
+using FenveZa.Slots;
 using Moq;
 using Xunit;
 
@@ -127,4 +130,33 @@ public class AutotuneEngineTests
 
     [Fact]
     public void Runner_DriveWithoutOverride_UsesControlWordAndItsEnable() => Run("ControlWordEnable", "ControlWord");
+
+    // The safety step's control word condition on a drive with an EtherCAT option in slot 4: its hint asks to disable
+    // EtherCAT, and once the option's drive control is disabled the tune may go ahead.
+    [Fact]
+    public void ControlWordEnable_BlocksTheTuneOnlyWhileEtherCatControlsTheDrive()
+    {
+        const int etherCat = 65967;
+        Set(("ControlWordEnable", 1));
+        var disableDriveControl = Add("DisableDriveControl");
+        var option = new Mock<IDevice>();
+        option.Setup(d => d.Classifier).Returns(new Classifier(Products.GetDeviceType(etherCat), Products.GetFamily(etherCat), Products.GetProduct(etherCat), 1));
+        option.Setup(d => d.SlotNumber).Returns(4);
+        var menu = new Mock<IMenu>();
+        menu.Setup(m => m.Type).Returns(MenuSubType.Control);
+        menu.Setup(m => m.SlotNumber).Returns(4);
+        menu.Setup(m => m.Parameter("DisableDriveControl")).Returns(disableDriveControl);
+        var drive = new Mock<IDevice>();
+        drive.Setup(d => d.Slots).Returns(new[] { Mock.Of<ISlot>(s => s.Device == option.Object) });
+        drive.Setup(d => d.Menus).Returns(new[] { menu.Object });
+        _device.Setup(d => d.UnderlyingDevice).Returns(drive.Object);
+        var condition = new ControlWordEnableCondition();
+        condition.Initialise(_host);
+
+        condition.Activate();
+        Assert.True(condition.IsTriggered);
+        disableDriveControl.SetValue(1);
+        condition.Activate();
+        Assert.False(condition.IsTriggered);
+    }
 }
