@@ -65,11 +65,9 @@ namespace FenveZa.CommsServer
 
             var resp = new SmlSectionResponse();
 
-            IEnumerator<KeyValuePair<CommsAddress, ECMPUserRequest>> requestEnumerator = null;
             if (requestSection != null)
             {
                 resp.Requests = requestSection.RequestList;
-                requestEnumerator = requestSection.RequestList.GetEnumerator();
             }
 
             for (int r = 0; r < reqCount; ++r)
@@ -105,8 +103,7 @@ namespace FenveZa.CommsServer
 
                 int lastResponseEnd = i;
 
-                // A non-zero reserved field skips decoding, and no request is used up for that
-                // entry.
+                // A non-zero reserved field skips decoding for that entry.
                 if (reserved != 0)
                 {
                     // Nothing else to do if this response was reserved for some internal use.
@@ -129,10 +126,10 @@ namespace FenveZa.CommsServer
 
                     response.TimeStamp = System.DateTime.Now;
 
-                    // Get the next request for this response, if available.
+                    // Get the request for this response, if available: requests are matched by the
+                    // response index decoded from the header.
                     ECMPUserRequest matchingRequest = null;
-                    // Requests are matched by the response index decoded from the header.
-                    if ((requestEnumerator != null) && (responseIndex < resp.Requests.Count))
+                    if (responseIndex < resp.Requests.Count)
                     {
                         matchingRequest = resp.Requests[responseIndex].Value;
                     }
