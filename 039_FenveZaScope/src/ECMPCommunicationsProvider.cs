@@ -62,15 +62,21 @@ namespace FenveZa.Scope
         /// </summary>
         private ECMPDevice GetDeviceForAddress(SeriesAddress address)
         {
-            foreach(ECMPDevice device in _devices)
-            {
-                if (device.Address.Equals(address)) return device;
-            }
+            ECMPDevice device = FindDeviceForAddress(address);
+            if (device != null) return device;
 
             ECMPDevice newDevice = new ECMPDevice(_connectionSettings);
             newDevice.Address = address;
             _devices.Add(newDevice);
             return newDevice;
+        }
+
+        /// <summary>
+        /// Returns null when no device has this address.
+        /// </summary>
+        private ECMPDevice FindDeviceForAddress(SeriesAddress address)
+        {
+            return _devices.FirstOrDefault(d => d.Address.Equals(address));
         }
 
         /// <summary>
@@ -872,7 +878,7 @@ namespace FenveZa.Scope
                 if (status == T_RESPONSE_STATUS.RESPONSE_LOST_CONNECTION)
                 {
                     // Looking up a device by address returns null if nothing matches.
-                    ECMPDevice device = _devices.FirstOrDefault(d => d.Address.Equals(new CommsSeriesAddress(handler.Address)));
+                    ECMPDevice device = FindDeviceForAddress(new CommsSeriesAddress(handler.Address));
                     if ((device != null) && (device.CommsUser != null))
                     {
                         device.CommsUser.Stop();
@@ -882,7 +888,7 @@ namespace FenveZa.Scope
                 {
                     if (status != T_RESPONSE_STATUS.RESPONSE_OK)
                     {
-                        ECMPDevice device = _devices.FirstOrDefault(d => d.Address.Equals(new CommsSeriesAddress(handler.Address)));
+                        ECMPDevice device = FindDeviceForAddress(new CommsSeriesAddress(handler.Address));
                         if ((device != null) && (device.DeviceState == ECMPDevice.T_DEVICE_STATE.SETUP)) //a comms error
                         {
                             if (device.MoveToNextScopeMethod())
