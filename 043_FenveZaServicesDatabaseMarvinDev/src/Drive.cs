@@ -794,23 +794,17 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 		{
 			get
 			{
-				// The offline twin's file takes priority over this drive's own provider. The
-				// getter throws instead of returning null for drives that have no parameter file.
-				if (OfflineDrive?.ValueProvider is IParameterFile)
-				{
-					return OfflineDrive.ValueProvider as IParameterFile;
-				}
-				else if (ValueProvider is IParameterFile)
-				{
-					return ValueProvider as IParameterFile;
-				}
-				else
-				{
-					// If there is no parameter file then there's nothing to save to, so we won't bother
-					throw new Exception("The drive has no file value provider");
-				}
+				// The getter throws instead of returning null for drives that have no parameter file.
+				// If there is no parameter file then there's nothing to save to, so we won't bother
+				return FileValueProvider ?? throw new Exception("The drive has no file value provider");
 			}
 		}
+
+		/// <summary>
+		/// The offline twin's file takes priority over this drive's own provider; null when neither is a
+		/// parameter file.
+		/// </summary>
+		private IParameterFile FileValueProvider => OfflineDrive?.ValueProvider as IParameterFile ?? ValueProvider as IParameterFile;
 
 		/// <inheritdoc />
 		public override string DisplayNameWithAddress
@@ -863,7 +857,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 			}
 
 			// Ensure that the parameter file is kept in sync
-			var pf = OfflineDrive?.ValueProvider as IParameterFile ?? ValueProvider as IParameterFile;
+			var pf = FileValueProvider;
 			if (pf != null)
 			{
 				pf.CommsAddress = Settings.Address;
