@@ -76,11 +76,8 @@ namespace Windows.Devices.Enumeration
     [System.Flags]
     public enum DevicePairingKinds
     {
-        None = 0,
         ConfirmOnly = 1,
-        DisplayPin = 2,
         ProvidePin = 4,
-        ConfirmPinMatch = 8,
     }
 
     public sealed class DeviceInformationCustomPairing
