@@ -20,6 +20,16 @@ namespace Safety.Tests
     {
         static SafetySetupTests() => StandIns.Install();
 
+        // The setup of a module, with the parameter factory it makes once the native safety library has checked the
+        // module's database (the library is not to be had here).
+        private static SetupMainViewModel NewSetup(IDevice module)
+        {
+            var setup = new SetupMainViewModel(module);
+            typeof(SetupMainViewModel).GetProperty("ParameterFactory", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(setup, new OptionParameterFactory(setup));
+            return setup;
+        }
+
         // The setup's functions page makes one template for each FUNCTION_<type>_<scope>_<order>_<count> group of
         // the module's menus and, from the module's configuration, lists the functions it has switched on, each
         // with its parameters.
@@ -32,11 +42,7 @@ namespace Safety.Tests
             module.Parameter("Sand1Activate").Value = new PValue(1);
             module.Parameter("Sand1InaInSource").Value = new PValue(20.004m);
             SafetyServices.Install(new Mock<IProjectManager>().Object);
-            var setup = new SetupMainViewModel(module);
-            // The parameter factory the setup makes once the native safety library has checked the module's
-            // database (the library is not to be had here).
-            typeof(SetupMainViewModel).GetProperty("ParameterFactory", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(setup, new OptionParameterFactory(setup));
+            var setup = NewSetup(module);
 
             setup.FunctionsSetup.Initialise(setup);
 
@@ -51,9 +57,7 @@ namespace Safety.Tests
 
             // Switched off in the configuration, the function is not listed.
             module.Parameter("Sand1Activate").Value = new PValue(0);
-            var other = new SetupMainViewModel(module);
-            typeof(SetupMainViewModel).GetProperty("ParameterFactory", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(other, new OptionParameterFactory(other));
+            var other = NewSetup(module);
             other.FunctionsSetup.Initialise(other);
             Assert.Empty(other.FunctionsSetup.ActiveFunctions);
         }
@@ -68,9 +72,7 @@ namespace Safety.Tests
             var module = drive.SetOption(1, provider.GetClassifier(Products.SafetyFamily, 502));
             module.Parameter("Sand1Activate").Value = new PValue(1);
             SafetyServices.Install(new Mock<IProjectManager>().Object);
-            var setup = new SetupMainViewModel(module);
-            typeof(SetupMainViewModel).GetProperty("ParameterFactory", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(setup, new OptionParameterFactory(setup));
+            var setup = NewSetup(module);
             setup.FunctionsSetup.Initialise(setup);
             setup.FunctionsSetup.Initialise(setup);
 
