@@ -75,7 +75,7 @@ namespace FenveZa.ExtendedMotorDatabase.Parameters.Mappings
     {
       // For RFC drives this might not be a single value, first need to check for just sensorless. This is special case only for rated current.
       // 4DCD sensorless is managed by the coriginal logic.
-      if (!entry.IsCustom && IsSensorLess(parameter))
+      if (entry != null && !entry.IsCustom && IsSensorLess(parameter))
       {
         var items = entry.Items
           .OfType<IParameterItem>()
