@@ -112,9 +112,9 @@ namespace FenveZa.Services.Files.Filestore.CTItems
             get
             {
                 DirectoryInfo folder = new DirectoryInfo(DirectoryPath);
-                // The attribute set is compared as a whole, so a folder carrying ReadOnly together
-                // with other flags does not equal ReadOnly alone.
-                return !(folder.Attributes == FileAttributes.ReadOnly);
+                // Only the ReadOnly flag is tested; any other attribute flags on the folder are
+                // ignored.
+                return (folder.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly;
             }
         }
 
