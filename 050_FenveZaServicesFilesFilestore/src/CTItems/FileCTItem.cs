@@ -234,7 +234,8 @@ namespace FenveZa.Services.Files.Filestore.CTItems
                 // keeps its old state.
                 FilePath = newFilePath;
                 Name = newName;
-                UpdateVisualStructure();
+                if (_vs != null)
+                    UpdateVisualStructure();
 
                 return true;
             }
