@@ -268,7 +268,10 @@ namespace FenveZa.Services.Files.Filestore.CTItems
                 FilePath = newFilePath;
                 Name = newName;
 
-                UpdateVisualStructure();
+                if (_vs != null)
+                {
+                    UpdateVisualStructure();
+                }
 
                 // A new link file named after the renamed target is written, then the old one
                 // removed; if that fails the old link is rewritten in place to point at the new
@@ -276,7 +279,10 @@ namespace FenveZa.Services.Files.Filestore.CTItems
                 if (CreateLinkFile(linkFile.DirectoryName, FilePath, out newFilePath))
                 {
                     LinkFileLocation = newFilePath;
-                    linkFile.Delete();
+                    if (!string.Equals(newFilePath, linkFile.FullName, StringComparison.OrdinalIgnoreCase))
+                    {
+                        linkFile.Delete();
+                    }
                 }
                 else if (!WriteLinkFile(LinkFileLocation, FilePath))
                 {
