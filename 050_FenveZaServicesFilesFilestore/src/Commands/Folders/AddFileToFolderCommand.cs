@@ -43,8 +43,8 @@ namespace FenveZa.Services.Files.Filestore.Commands.Folders
 
 		protected override bool OnCanExecute(CommandContext commandContext)
 		{
-            // Enabled only when IsReadOnly returns true for the folder.
-            return commandContext.Parameter is DirectoryCTItem && (commandContext.Parameter as DirectoryCTItem).IsReadOnly;
+            // Enabled only when IsReadOnly returns false for the folder.
+            return commandContext.Parameter is DirectoryCTItem && !(commandContext.Parameter as DirectoryCTItem).IsReadOnly;
 		}
 
 		protected override bool OnIsAvailable(CommandContext commandContext)
