@@ -160,10 +160,13 @@ namespace FenveZa.Services.Files.Filestore
                     Directory.CreateDirectory(Path);
                 }
 
-                // Assumes the tree has already been built; if StructureRoot or VisualStructures
-                // was never read, the root node is null here.
-                _filestoreRootNode.DirectoryPath = newpath;
-                _filestoreRootNode.Initialise();
+                // If StructureRoot or VisualStructures was never read, the tree is not built yet
+                // and will be built lazily from the new path.
+                if (_filestoreRootNode != null)
+                {
+                    _filestoreRootNode.DirectoryPath = newpath;
+                    _filestoreRootNode.Initialise();
+                }
             }
         }
 
