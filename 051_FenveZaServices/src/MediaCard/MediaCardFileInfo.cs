@@ -92,11 +92,10 @@ namespace FenveZa.Services.MediaCard
 		{
 			get
 			{
-				// This reads the cached header only. Before Type or ParameterFileHeader has been
-				// accessed it returns None, even for a valid file.
-				if (_parFileHeader.HasValue && _parFileHeader.Value.IsValid)
+				// This reads the header on first use and caches it, like ParameterFileHeader.
+				if (ParameterFileHeader.IsValid)
 				{
-					switch (_parFileHeader.Value.DriveMode)
+					switch (ParameterFileHeader.DriveMode)
 					{
 						case 1:
 							return ParameterFileType.Application;
@@ -138,9 +137,14 @@ namespace FenveZa.Services.MediaCard
 					return _configuration;
 				}
 
-				// LookupDbClassifierAndModel returns null for an invalid header, so lookup.Item1
-				// throws there. Check IsValid before using this property.
+				// LookupDbClassifierAndModel returns null for an invalid header, and this property
+				// then returns null.
 				var lookup = LookupDbClassifierAndModel();
+				if (lookup == null)
+				{
+					return null;
+				}
+
 				_configuration = ParameterFileHeader.GetDeviceConfiguration(lookup.Item1, lookup.Item2);
 				return _configuration;
 			}
