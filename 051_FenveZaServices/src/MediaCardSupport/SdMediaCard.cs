@@ -220,8 +220,7 @@ namespace FenveZa.Services.MediaCardSupport
 			// Filenames in the MCDF should be numbered - get numeric files first
 			if (types.HasFlag(FileType.ParameterFile))
 			{
-				// Returns straight after the parameter files, so ScopeData is only listed when the
-				// ParameterFile flag is absent.
+				// ScopeData files are added below when that flag is also set.
 				var files = Directory.GetFiles(MCDFPath, "???");
 				foreach (var f in files)
 				{
@@ -246,8 +245,6 @@ namespace FenveZa.Services.MediaCardSupport
 
 					fileList.Add(mfi);
 				}
-
-				return fileList;
 			}
 
 			if (types.HasFlag(FileType.ScopeData))
@@ -357,9 +354,8 @@ namespace FenveZa.Services.MediaCardSupport
 			try
 			{
 				File.Delete(fi.Path);
-				// If Files was never read, _files is null. The exception is caught and false is
-				// returned, although the file is already deleted.
-				_files.Remove(fi);
+				// If Files was never read, _files is null and there is nothing to remove.
+				_files?.Remove(fi);
 
 				if (Bootable && fi.FileNumber == 1)
 				{
@@ -588,6 +584,7 @@ namespace FenveZa.Services.MediaCardSupport
 			if (WriteControlFile())
 			{
 				State = MediaCardState.Valid;
+				IsValid = true;
 				return softPrepare;
 			}
 			
