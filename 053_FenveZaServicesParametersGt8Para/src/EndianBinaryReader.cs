@@ -30,8 +30,8 @@ namespace FenveZa.Services.Parameters.Gt8ParameterFile
             if (_byteOrder == ByteOrder.LittleEndian)
                 return base.ReadInt16();
 
-            // The result of the stream read is not checked. A short read at the end of the stream
-            // leaves old bytes in the buffer instead of throwing.
+            // The stream read is repeated until the requested bytes arrive. A short read at the end
+            // of the stream throws instead of leaving old bytes in the buffer.
             InternalFillBuffer(2);
             return (short)(_buffer[0] << 8 | _buffer[1]);
         }
@@ -137,7 +137,14 @@ namespace FenveZa.Services.Parameters.Gt8ParameterFile
             if (numBytes > _buffer.Length || numBytes <= 0)
                 throw new System.ArgumentException("numBytes");
 
-            this.BaseStream.Read(_buffer, 0, numBytes);
+            int offset = 0;
+            while (offset < numBytes)
+            {
+                int read = this.BaseStream.Read(_buffer, offset, numBytes - offset);
+                if (read == 0)
+                    throw new EndOfStreamException();
+                offset += read;
+            }
         }
 
         private byte[] _buffer;
