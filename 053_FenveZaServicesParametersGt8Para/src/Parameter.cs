@@ -112,7 +112,7 @@ namespace FenveZa.Services.Parameters.Gt8ParameterFile
         {
             get
             {
-                return _captionProperty.Value;
+                return _captionProperty == null ? null : _captionProperty.Value;
             }
             set
             {
