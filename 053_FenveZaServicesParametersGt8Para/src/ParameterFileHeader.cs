@@ -248,15 +248,15 @@ namespace FenveZa.Services.Parameters.Gt8ParameterFile
 
                 foreach (var kvp in slotdict)
                 {
-                    if (kvp.Value.Classifier != null)
+                    if (kvp.Value.Classifier != null && kvp.Value.Classifier.Product != null)
                     {
                         // Only slots 1 to 4 have header fields, so any other slot number is
                         // ignored.
                         switch (kvp.Key)
                         {
                             case 1:
-                                // Only the Classifier is null-checked here, so a slot whose
-                                // classifier has no Product would throw at this line.
+                                // A slot whose classifier has no Product is skipped above, so its
+                                // ID stays zero.
                                 hdr.Slot1Id = (uint)kvp.Value.Classifier.Product.Value;
                                 break;
                             case 2:
