@@ -3,9 +3,9 @@ namespace FenveZa.Services.Parameters.Gt8ParameterFile {
 	[Flags]
 	public enum ParameterFilter {
 		/// <summary>
-		/// None sets all eight low bits, so it overlaps every other flag.
+		/// None sets no bits, so it overlaps no other flag.
 		/// </summary>
-		None = 0xff,
+		None = 0x00,
 		Cloneable = 0x01,
 		NonDefault = 0x02,
 		IncludeMenuZero = 0x40,
