@@ -424,6 +424,10 @@ namespace FenveZa.Services.Parameters.Gt8ParameterFile
             {
                 result |= (int)FormatMask.PT;
             }
+            if (p.RatingDepedent)
+            {
+                result |= (int)FormatMask.RA;
+            }
             // Each field is shifted into place and then masked, so an out-of-range value is
             // truncated rather than spilling into neighbouring bits; for example a precision of 17
             // (0x11) is stored as 1.
