@@ -423,6 +423,7 @@ namespace FenveZa.Services.Parameters.Gt8ParameterFile
         public void Read(string filename)
         {
             _parameters.Clear();
+            Slots.Clear();
             using (var fs = new FileStream(filename, FileMode.Open, FileAccess.Read))
             {
                 using (var reader = new EndianBinaryReader(fs, ByteOrder.BigEndian))
@@ -842,6 +843,48 @@ namespace FenveZa.Services.Parameters.Gt8ParameterFile
                     if (p != null)
                     {
                         pf.AddParameter(new Parameter(p, false, false) { Value = record.ValueAsPValue(p.Precision, p.Signed) });
+                    }
+                }
+
+                if (_header.Slot1Id > 0)
+                {
+                    var slot1Digits = (int)_header.Slot1Id;
+                    pf.AddOption(1, new Classifier(slot1Digits - (slot1Digits % 100), slot1Digits, -1) { DeviceType = DeviceType.Option });
+                }
+
+                if (_header.Slot2Id > 0)
+                {
+                    var slot2Digits = (int)_header.Slot2Id;
+                    pf.AddOption(2, new Classifier(slot2Digits - (slot2Digits % 100), slot2Digits, -1) { DeviceType = DeviceType.Option });
+                }
+
+                if (_header.Slot3Id > 0)
+                {
+                    var slot3Digits = (int)_header.Slot3Id;
+                    pf.AddOption(3, new Classifier(slot3Digits - (slot3Digits % 100), slot3Digits, -1) { DeviceType = DeviceType.Option });
+                }
+
+                if (_header.Slot4Id > 0)
+                {
+                    var slot4Digits = (int)_header.Slot4Id;
+                    pf.AddOption(4, new Classifier(slot4Digits - (slot4Digits % 100), slot4Digits, -1) { DeviceType = DeviceType.Option });
+                }
+            }
+
+            foreach (var item in Slots)
+            {
+                var slot = pf.Slot(item.Key);
+                var file = item.Value;
+                if (slot != null)
+                {
+                    if (file.FileType == RawParameterFileType.Normal)
+                    {
+                        slot.ParameterValuesAreRaw = false;
+                        slot.ParameterSerialisationOptions = seropts;
+                        foreach (var par in file._parameters)
+                        {
+                            slot.AddParameter(((RawParameterRecord)par).AsParameter);
+                        }
                     }
                 }
             }
