@@ -39,6 +39,9 @@ namespace FenveZa.Services.Parameters
 
     private static readonly Logger Log = LogManager.GetCurrentClassLogger();
 
+    // Set by ParseConversionResult when the user cancelled the last conversion.
+    private bool _conversionCancelled;
+
     [Import]
     private Lazy<IDeviceManager> _deviceManager;
     
@@ -60,7 +63,7 @@ namespace FenveZa.Services.Parameters
     /// </returns>
     public bool IsValidParameterFile(string file)
     {
-      return LoadParFile(file) != null;
+      return this.ParFileReader.Load(file) == ParameterFileStatus.LOADED;
     }
 
     /// <summary>
@@ -196,17 +199,21 @@ namespace FenveZa.Services.Parameters
         string converterUserPrompt;
         if (this.RequiresConversion(file, targetDevice, out converterUserPrompt))
         {
+          _conversionCancelled = false;
           file = this.Convert(file, targetDevice);
 
           // Convert returns null on failure or cancellation, and also when neither conversion
-          // applies. Here it is only reached after RequiresConversion returned true.
+          // applies. Here it is only reached after RequiresConversion returned true. A cancelled
+          // conversion reports Cancelled; a failure has already shown its own dialog, so it
+          // reports Failed without another one.
           if (file == null)
           {
-            errorMessage = Strings.SR.ParFileLoadConversionFailure;
-            if (showErrorMessages)
+            if (_conversionCancelled)
             {
-              MessageDialog.Error(errorMessage);
+              errorMessage = string.Empty;
+              return ParameterFileLoadResult.Cancelled;
             }
+            errorMessage = Strings.SR.ParFileLoadConversionFailure;
             return ParameterFileLoadResult.Failed;
           }
         }
@@ -628,10 +635,14 @@ namespace FenveZa.Services.Parameters
       if (m200ToC200)
       {
         // When both conversions apply, the drive conversion runs first and its output feeds the
-        // SI-IO conversion. A null from the first step is passed on into the second.
+        // SI-IO conversion. A null from the first step is returned without running the second.
         if (siIoConversion)
         {
           var m200toc200Converted = ConvertM200ToC200(parameterFile, targetDevice as IDrive);
+          if (m200toc200Converted == null)
+          {
+            return null;
+          }
           return ConvertSiIoPlusToV2(m200toc200Converted, targetDevice as IDrive);
         }
         else if (!siIoConversion)
@@ -727,6 +738,7 @@ namespace FenveZa.Services.Parameters
     private IParameterFile ParseConversionResult(IParameterFileConverter pf, ParameterFileStatus fileStatus)
     {
       IParameterFile convertedParFile = null;
+      _conversionCancelled = fileStatus == ParameterFileStatus.ERR_USER_CANCELLED;
       switch (fileStatus)
       {
         case ParameterFileStatus.LOADED:
@@ -770,7 +782,7 @@ namespace FenveZa.Services.Parameters
 
     /// <summary>
     /// Without legacy support the file is returned even when Load failed, so a caller checking for
-    /// null, such as IsValidParameterFile, sees every path as valid. With legacy support, failures
+    /// null sees every path as valid. With legacy support, failures
     /// return null and convertible files come back converted.
     /// </summary>
     private IParameterFile LoadParFile(string path, IDrive drv = null, bool allowLegacy = false)
