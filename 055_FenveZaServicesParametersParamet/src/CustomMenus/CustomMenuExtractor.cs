@@ -90,10 +90,11 @@ namespace FenveZa.Services.Parameters.ParameterManager.CustomMenus
             thread.Start();
 
             // The wait is limited to one minute; on timeout the reader thread is aborted and
-            // _databaseFile keeps whatever it held, which may be a previous read.
+            // _databaseFile is cleared so no earlier read is returned.
             if (!_databaseReadCompleteEvent.WaitOne(1000 * 60))
             {
                 thread.Abort();
+                _databaseFile = null;
                 Logger.Info("Timed out reading device database.");
             }
             // A late transfer callback checks for null before setting the event, so clearing the
