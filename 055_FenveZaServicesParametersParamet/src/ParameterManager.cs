@@ -98,8 +98,8 @@ namespace FenveZa.Services.Parameters.ParameterManager
 
         /// <summary>
         /// Copies the live device's configuration and owner and gives each occupied slot a fresh
-        /// device of the same type, but subscribes to no events, so change notifications are never
-        /// relayed for this connection.
+        /// device of the same type, and subscribes to its change events so they are relayed with
+        /// this manager as sender.
         /// </summary>
         public void Connect(IDevice device)
         {
@@ -114,6 +114,11 @@ namespace FenveZa.Services.Parameters.ParameterManager
             if (_isInitialised == false)
             {
                 _dbDevice = _provider.CreateBasicDevice((IDeviceConfiguration)device);
+                ((INotifyPropertyChanged)(_dbDevice))
+                  .PropertyChanged += OnPropertyChanged;
+                ((IDeviceConfiguration)(_dbDevice)).ConfigurationStateChanged += OnConfigurationStateChanged;
+                _dbDevice.OnlineStateChanged += OnOnlineStateChanged;
+                _dbDevice.DestinationPropertyChanged += OnDestinationPropertyChanged;
                 _dbDevice.Owner = device.Owner;
                 // Empty slots are skipped, so the copy has devices only where the source has them;
                 // the slot numbers must exist on the new device for Slot(number) to succeed.
