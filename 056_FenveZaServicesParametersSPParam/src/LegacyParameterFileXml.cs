@@ -498,8 +498,9 @@ namespace FenveZa.Services.Parameters.SPParameterFileConverter
 
             // _sw is only created when a drive element is processed. A file with no drive element
             // reaches here with _sw null.
-            _sw.Flush();
-            _sw.Close();
+            _sw?.Flush();
+            _sw?.Close();
+            _sw = null;
 
             return (ParameterFileStatus)1;
         }
@@ -836,9 +837,8 @@ namespace FenveZa.Services.Parameters.SPParameterFileConverter
                     string gt8Param = mnu.ToString() + "." + prm.ToString("d3");
                     string comment = SR.GoodConvert;
 
-                    string[] menuLetter = { "P", "Q", "R", "S", "T", "U" };
-                    // The letter array covers only menus 70 to 75, so 76, 77 and 78 pass the range
-                    // test but go beyond menuLetter.
+                    string[] menuLetter = { "P", "Q", "R", "S", "T", "U", "V", "W", "X" };
+                    // The letter array covers menus 70 to 78, matching the range test.
                     string desc = "_" + menuLetter[mnu - 70] + prm.ToString() + "%";
 
                     AddGridItem(spMenuParam, spValue, desc, gt8Param, gt8Value, comment, "Y", "RW");
@@ -1554,31 +1554,31 @@ namespace FenveZa.Services.Parameters.SPParameterFileConverter
 
                     case 51:
                         // Cases 51 to 56 round to 1, 2, 3 or 6 decimals. They parse and format
-                        // with the current culture, unlike the invariant parsing used elsewhere.
-                        double num = Convert.ToDouble(gt8Value);
+                        // with the invariant culture, like the parsing used elsewhere.
+                        double num = Convert.ToDouble(gt8Value, NumberFormatInfo.InvariantInfo);
                         num = Math.Round(num, 1);
-                        SetArray(gt8Mnu, gt8Prm, num.ToString());
+                        SetArray(gt8Mnu, gt8Prm, num.ToString(CultureInfo.InvariantCulture));
                         status = "Y";
                         break;
 
                     case 52:
-                        num = Convert.ToDouble(gt8Value);
+                        num = Convert.ToDouble(gt8Value, NumberFormatInfo.InvariantInfo);
                         num = Math.Round(num, 2);
-                        SetArray(gt8Mnu, gt8Prm, num.ToString());
+                        SetArray(gt8Mnu, gt8Prm, num.ToString(CultureInfo.InvariantCulture));
                         status = "Y";
                         break;
 
                     case 53:
-                        num = Convert.ToDouble(gt8Value);
+                        num = Convert.ToDouble(gt8Value, NumberFormatInfo.InvariantInfo);
                         num = Math.Round(num, 3);
-                        SetArray(gt8Mnu, gt8Prm, num.ToString());
+                        SetArray(gt8Mnu, gt8Prm, num.ToString(CultureInfo.InvariantCulture));
                         status = "Y";
                         break;
 
                     case 56:
-                        num = Convert.ToDouble(gt8Value);
+                        num = Convert.ToDouble(gt8Value, NumberFormatInfo.InvariantInfo);
                         num = Math.Round(num, 6);
-                        SetArray(gt8Mnu, gt8Prm, num.ToString());
+                        SetArray(gt8Mnu, gt8Prm, num.ToString(CultureInfo.InvariantCulture));
                         status = "Y";
                         break;
 
