@@ -338,9 +338,9 @@ namespace FenveZa.Services.Parameters.SPParameterFileConverter.ViewModel
                 for (int a = 0; a < 100; ++a)
                 {
                     decimal v;
-                    // Only empty strings are treated as blank here. Unparseable text is skipped
+                    // Null and empty strings are treated as blank here. Unparseable text is skipped
                     // just as it is for drive values.
-                    if ((Gt8ExValues[b, a] == "") || (!decimal.TryParse(this.Gt8ExValues[b, a].Replace(decSep, "."), NumberStyles.Number, CultureInfo.InvariantCulture, out v)))
+                    if ((string.IsNullOrEmpty(Gt8ExValues[b, a])) || (!decimal.TryParse(this.Gt8ExValues[b, a].Replace(decSep, "."), NumberStyles.Number, CultureInfo.InvariantCulture, out v)))
                     {
                         continue;
                     }
