@@ -88,8 +88,8 @@ namespace FenveZa.Services.Printing.PrintSections
                 height = (int)dataRect.Height;
             }
 
-            // Adds 20% extra space during sizing. Print advances y only by the header height, so
-            // the extra becomes a gap before the next section.
+            // Adds 20% extra space during sizing. Print advances y only by the taller of header
+            // and data, so the extra becomes a gap before the next section.
             height = (int)(height * 1.2);
 
             StartNewPage(y + height, ref y, ref pageNumber);
@@ -109,8 +109,8 @@ namespace FenveZa.Services.Printing.PrintSections
                 g.DrawString(_header, HeaderFont, Brushes.Black, headerRect);
                 g.DrawString(_data, BasicFont, Brushes.Black, dataRect);
 
-                // Advances by the header height alone, even when wrapped data is taller.
-                y += (int)headerRect.Height;
+                // Advances by the taller of the header and the wrapped data.
+                y += (int)System.Math.Max(headerRect.Height, dataRect.Height);
             }
         }
     }
