@@ -406,8 +406,8 @@ namespace FenveZa.Services.Transfer.TransferManager.Advanced
 
                 try
                 {
-                    // Only cancellation is caught here; any other exception leaves the result at
-                    // its default value.
+                    // Cancellation gives a cancelled result; any other exception is reported as a
+                    // drive that cannot be reached.
                     result = ValidateInBackground();
                 }
                 catch (OperationCanceledException)
@@ -415,6 +415,11 @@ namespace FenveZa.Services.Transfer.TransferManager.Advanced
                     // Cancel
                     Logger.Debug("Cancelling preview");
                     result = PreviewResult.Cancelled;
+                }
+                catch (Exception ex)
+                {
+                    Logger.Error(ex, "Background validation failed");
+                    result = PreviewResult.DriveNotInHostMode;
                 }
             });
 
