@@ -25,6 +25,9 @@ namespace FenveZa.Services.Transfer.TransferManager
             Title = SR.ReadingCustomMenuDefsTitle;
             Type = TransferType.CustomMenuDownload;
             Device = device;
+            _device = device;
+            Settings = connectionSettings;
+            _targetConnectionSettings = connectionSettings;
         }
 
         private IConnectionManager _connectionManager;
