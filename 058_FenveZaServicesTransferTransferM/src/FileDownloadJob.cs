@@ -174,7 +174,7 @@ namespace FenveZa.Services.Transfer.TransferManager
             _connectionManager = IoC.GetInstance<IConnectionManager>();
 
             _connection = _connectionManager.GetConnection(_target, InitialConnectionState.AppControlMode);
-            _fileOps = ((ICommsOperationsProvider)_connection).FileOperations;
+            _fileOps = ((ICommsOperationsProvider)_connection)?.FileOperations;
 
             if (_fileOps == null)
             {
@@ -222,10 +222,11 @@ namespace FenveZa.Services.Transfer.TransferManager
             }
             else
             {
-                // On a failed start the handlers stay attached and the connection stays open; only
+                // On a failed start the handlers are detached, the connection is terminated and
                 // the timeouts are restored.
                 _connectionManager.DefaultTimeouts.FileWriteTimeout = _fileWriteTimeout;
                 _connectionManager.DefaultTimeouts.FileCloseTimeout = _fileCloseTimeout;
+                Cleanup();
                 return false;
             }
         }
