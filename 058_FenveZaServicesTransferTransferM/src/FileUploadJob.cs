@@ -136,8 +136,11 @@ namespace FenveZa.Services.Transfer.TransferManager
             // If connection fails to start, then _fileOps file transfer complete event doesn't get raised
             if (!ok)
             {
-                // The status handler stays attached here, so a later status change on this
-                // connection can still reach OnConnectionStatusChanged.
+                // All handlers are detached here, so a later status change on this
+                // connection no longer reaches OnConnectionStatusChanged.
+                _fileOps.FileTransferComplete -= OnFileTransferComplete;
+                _fileOps.FileTransferProgressChanged -= OnFileTransferProgressChanged;
+                _connection.StatusChanged -= OnConnectionStatusChanged;
                 _connection.Stop();
                 _fileOps = null;
                 return ok;
