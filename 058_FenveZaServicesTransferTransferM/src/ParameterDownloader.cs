@@ -586,6 +586,7 @@ namespace FenveZa.Services.Transfer.TransferManager
                         }
 
                         this.State = this.Result == TransferResult.Cancelled ? TransferState.Cancelled : TransferState.Completed;
+                        this.Cleanup();
                         return false;
                     }
                 }
@@ -1227,6 +1228,7 @@ namespace FenveZa.Services.Transfer.TransferManager
                 {
                     _fileOps.FileTransferComplete -= this.OnFileTransferComplete;
                     _fileOps.FileTransferProgressChanged -= this.OnFileTransferProgressChanged;
+                    _fileOps = null;
                 }
 
                 _deviceConnection.Terminate();
@@ -1368,7 +1370,7 @@ namespace FenveZa.Services.Transfer.TransferManager
             // set then the result should be Warnings.
             if (result == TransferResult.Success && _hadWarnings)
             {
-                result = this.TransferResultList.Any(x => x.Result == TransferResult.Warnings) ? TransferResult.Warnings : TransferResult.Success;
+                result = this.TransferResultList.Any(x => x.Result == TransferResult.Warnings || x.Result == TransferResult.Failure) ? TransferResult.Warnings : TransferResult.Success;
             }
 
             this.Result = result;
