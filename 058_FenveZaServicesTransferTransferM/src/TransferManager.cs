@@ -127,8 +127,12 @@ namespace FenveZa.Services.Transfer.TransferManager
                     State = TransferManagerState.Running;
 
                     // Start runs outside the lock. A job that completes inside Start re-enters
-                    // NextJob through TransferCompleted without deadlocking.
-                    nextJob.Start();
+                    // NextJob through TransferCompleted without deadlocking. A job that could not
+                    // start raises no completion, so the queue moves on from it here.
+                    if (!nextJob.Start() && _activeJob == nextJob)
+                    {
+                        NextJob();
+                    }
                 }
                 else
                 {
@@ -188,7 +192,7 @@ namespace FenveZa.Services.Transfer.TransferManager
             lock (_queueLock)
             {
                 // Get the start job flag.
-                startJob = PendingJobs.Count == 0;
+                startJob = PendingJobs.Count == 0 && _activeJob == null;
 
                 // enqueue the new job.
                 job.QueueId = NextQueueId;
@@ -251,12 +255,16 @@ namespace FenveZa.Services.Transfer.TransferManager
             if (_paused)
             {
                 _paused = false;
+                bool jobFinished = State == TransferManagerState.Paused;
 
                 // State is set to Running even when Kick then finds nothing to run. In that case
                 // NextJob moves it to Idle.
                 State = TransferManagerState.Running;
 
-                Kick();
+                if (jobFinished)
+                    NextJob();
+                else
+                    Kick();
             }
         }
 
@@ -266,12 +274,21 @@ namespace FenveZa.Services.Transfer.TransferManager
         /// </summary>
         public void CancelAllJobs()
         {
-            // The flag is read at the next job boundary, where the pending queue is cleared.
+            // With a job active, the flag is read at the next job boundary, where the pending
+            // queue is cleared; with none, the queue is cleared here.
             _cancel = true;
             // The active job is asked to cancel. Its completion then drives NextJob, which sees
             // the flag.
             if (_activeJob != null)
                 _activeJob.Cancel();
+            else
+            {
+                lock (_queueLock)
+                {
+                    PendingJobs.Clear();
+                    _cancel = false;
+                }
+            }
         }
 
         /// <summary>
