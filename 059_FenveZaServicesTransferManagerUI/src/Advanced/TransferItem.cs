@@ -671,6 +671,10 @@ namespace FenveZa.Services.TransferManager.UI.Advanced
     private void OnChildItem_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
     {
       this.RaisePropertyChanged(e.PropertyName);
+      if (e.PropertyName == nameof(this.TransferItemStatus))
+      {
+        this.UpdateTransferItemStatus();
+      }
     }
 
     /// <summary>
