@@ -129,10 +129,9 @@ namespace FenveZa.Services.TransferManager.UI.Commands
                             {
                                 if (onlinedrv.ConfigurationState == ConfigurationState.DriveStateQueried)
                                 {
-                                    // This passes drv, not onlinedrv, so the transfer and merge
-                                    // use the project device even after a connected instance was
-                                    // found.
-                                    this.DoTransfer(drv, drv as CTItem, parFile, silent);
+                                    // The read comes from the connected instance, while the
+                                    // project item still decides paths and menu merging.
+                                    this.DoTransfer(onlinedrv, drv as CTItem, parFile, silent);
                                 }
                                 else
                                 {
