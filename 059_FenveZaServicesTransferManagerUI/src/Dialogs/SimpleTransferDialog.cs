@@ -599,6 +599,7 @@ namespace FenveZa.Services.TransferManager.UI.Dialogs
             this._type = job.Type;
             this._direction = job.Direction;
             this._overridingTitle = dialogTitle;
+            this._closeOption = closeOptions;
 
             this.ShowDialogAndStart();
 
