@@ -112,10 +112,11 @@ namespace FenveZa.Services.UI.UserUnitManager
 					// Project failed to load / no devices in it
 					return new List<IDevice>();
 				}
-				// Each device is cast to ISlotAccessor without a check, so a device that is not
-				// one throws here. Options found in slots follow the top-level devices.
+				// Only devices that are an ISlotAccessor are searched for slots. Options found in
+				// slots follow the top-level devices.
 				var options = allDevices
-					.SelectMany(drive => ((ISlotAccessor)drive).Slots) // Get all slots for all (potential) drive devices,
+					.OfType<ISlotAccessor>()
+					.SelectMany(drive => drive.Slots) // Get all slots for all (potential) drive devices,
 					.Select(slot => slot.Device     ) // return the option in that slot.
 					.OfType<IOption>();
 				return allDevices.Concat(options);
@@ -333,8 +334,12 @@ namespace FenveZa.Services.UI.UserUnitManager
 				Log.Debug($"Undoing changes to user units for device {DeviceKey(device)}.");
 				// The entry has to go first because Add only merges. Without this, units added
 				// since the last save would stay after the reload.
-				this._userUnits.Remove(DeviceKey(device));
+				bool removed = this._userUnits.Remove(DeviceKey(device));
 				this.LoadUserUnitsFromDevice(device);
+				if (removed && !this._userUnits.ContainsKey(DeviceKey(device)))
+				{
+					this.UserUnitsChangedHousekeeping();
+				}
 			}
 		}
 
