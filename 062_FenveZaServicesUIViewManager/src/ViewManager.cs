@@ -114,7 +114,7 @@ namespace FenveZa.Services.UI.ViewManager
                 {
                     // A failing provider is logged and skipped, and the remaining providers still
                     // load.
-                    Logger.Error("Error initialising View Provider - " + viewProvider.Value.ProviderName + ". Error - " + ex.Message);
+                    Logger.Error("Error initialising View Provider - " + (viewProvider.IsValueCreated ? viewProvider.Value.ProviderName : "(not constructed)") + ". Error - " + ex.Message);
                 }
             }
         }
