@@ -40,7 +40,7 @@ namespace FenveZa.Services.UI.ViewManager.Workspace
         {
             get
             {
-                // This stays null until an activity id has matched a provider.
+                // This is null while the current activity id matches no provider.
                 if (this._activeProvider == null)
                 {
                     return null;
@@ -160,6 +160,7 @@ namespace FenveZa.Services.UI.ViewManager.Workspace
                 // Unhook from old Events - will get subbed to again when changed Service loads
                 this._activeProvider.WorkspaceChanging -= this.OnProviderWorkspaceChanging;
                 this._activeProvider.WorkspaceChanged -= this.OnProviderWorkspaceChanged;
+                this._activeProvider = null;
             }
         }
 
