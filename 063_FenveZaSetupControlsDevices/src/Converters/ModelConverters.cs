@@ -14,9 +14,9 @@ namespace FenveZa.Setup.Controls.Devices.Converters
         {
             var model = value as IModel;
             var internalName = model?.Property("InternalName") as IStringProperty;
-            // An internal name starting with "AL" is shown in place of the model name. Substring
-            // needs an internal name of at least two characters.
-            return internalName?.Value.Substring(0, 2) == "AL" ? internalName.Value : model?.Name;
+            // An internal name starting with "AL" is shown in place of the model name. Any other
+            // internal name, short or missing, falls back to the model name.
+            return internalName?.Value?.StartsWith("AL", StringComparison.Ordinal) == true ? internalName.Value : model?.Name;
         }
 
         public object ConvertBack(
