@@ -42,6 +42,8 @@ namespace FenveZa.Setup.Controls.Devices.DestinationConflicts.Selectors
             // The handlers are attached only when the template supplies PART_MaskedTextBox.
             if (Template.FindName("PART_MaskedTextBox", this) is MaskedTextBox maskedTextBox)
             {
+                maskedTextBox.TextChanging += OnMaskedTextBox_TextChanging;
+
                 maskedTextBox.KeyDown += (_, e) =>
                 {
                     base.OnKeyDown(e);
