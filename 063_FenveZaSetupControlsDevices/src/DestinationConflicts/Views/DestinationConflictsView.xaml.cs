@@ -18,6 +18,10 @@ namespace FenveZa.Setup.Controls.Devices.DestinationConflicts.Views
         {
             if (oldDevice != null)
             {
+                if (DataContext is DestinationConflictsViewModel oldViewModel)
+                {
+                    IsVisibleChanged -= oldViewModel.OnVisibleChanged;
+                }
                 // Cleared first, so if no new device is attached, the grid keeps no rows from the
                 // old one.
                 DataContext = null;
