@@ -149,6 +149,7 @@ namespace FenveZa.Setup.Controls.Devices.EtherCAT
                 // Only the low 16 bits are looked up. For example, 0x00014310 becomes 0x4310 and
                 // gives the excess-temperature text. A code missing from the table shows as an
                 // empty title.
+                if (ErrorHistory1 == null) return string.Empty;
                 ushort trip = (ushort)(ErrorHistory1.Value.AsUInt & 0xFFFF);
                 return TripCodes.TryGetValue(trip, out var ret) ? ret : string.Empty;
             }
