@@ -81,7 +81,7 @@ namespace FenveZa.Setup.Controls.Devices.EtherCAT.ObjectViewer
 
             // Each info string starting with "#" and at least 6 characters long names a mapped
             // object; its first 6 characters, e.g. "#x6064", give the index.
-            foreach (var item in ObjectType.Info?.Items?.OfType<ObjectInfoTypeSubItem>().Where(m => m.Info?.Items != null))
+            foreach (var item in ObjectType.Info?.Items?.OfType<ObjectInfoTypeSubItem>().Where(m => m.Info?.Items != null) ?? Enumerable.Empty<ObjectInfoTypeSubItem>())
             {
                 foreach (var values in item.Info.Items.OfType<string>())
                 {
