@@ -150,9 +150,10 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
         /// <returns></returns>
         public override Task OnDriveModeChanged()
         {
-            // This re-reads the parameter without unsubscribing the previous instance or
-            // subscribing the new one, so only OnDeviceChanged manages monitoring.
+            // Monitoring is moved from the previous parameter instance to the re-read one.
+            SetMonitoring(false);
             RefreshRampRateUnits(Device);
+            SetMonitoring(true);
             ConfigureForRampRateUnits();
             return base.OnDriveModeChanged();
         }
