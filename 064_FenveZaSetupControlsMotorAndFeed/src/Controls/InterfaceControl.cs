@@ -336,6 +336,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
         RaiseErrorDetectionValueChangedEvents();
         RaiseErrorDetectionVisibilityChangedEvents();
         UpdateEncoderTypeHelpId();
+        OnPropertyChanged("CanBeLinear");
       }
     }
 
