@@ -214,12 +214,11 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
             MinMaxCTParameter minMaxSlider = d as MinMaxCTParameter;
             if (minMaxSlider != null)
             {
-                // The old value's handler is removed by calling SetMonitoring. That call acts on
-                // the current Parameter, which by now is already the new value, so it does not act
-                // on the outgoing instance.
+                // The old value's handler is removed from the outgoing instance directly, because
+                // the current Parameter is by now already the new value.
                 if (e.OldValue is IParameter)
                 {
-                    minMaxSlider.SetMonitoring(false);
+                    ((IParameter)e.OldValue).PropertyChanged -= minMaxSlider.Parameter_PropertyChanged;
                 }
                 if (e.NewValue is IParameter)
                 {
