@@ -205,6 +205,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
                 SetNewDeviceParameters(newDevice);
                 GetNewDriveModelInfo(newDevice);
                 _settingsProvider = SettingsManager.GetDeviceSettings(newDevice);
+                _resistorSettingLoaded = false;
                 LoadDeviceSettings(newDevice);
             }
 
@@ -212,9 +213,8 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
         }
 
         /// <summary>
-        /// The saved choice is applied only once per view: after one successful load, later device
-        /// changes fall through and force No. A missing, empty or unparsable setting also leaves No
-        /// checked.
+        /// The saved choice is applied once for each device change. A missing, empty or unparsable
+        /// setting leaves No checked.
         /// </summary>
         private void LoadDeviceSettings(IDevice newDevice)
         {
