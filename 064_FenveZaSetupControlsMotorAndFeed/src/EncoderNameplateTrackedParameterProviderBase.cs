@@ -58,15 +58,19 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
 
                 if (ShouldTrack(NameplateManager, out IEncoderNameplate ien))
                 {
-                    // If several entries match, the last one wins. If none match, the default
-                    // pair's Value is used.
-                    value = ien.EncoderValues.LastOrDefault(ev => ev.Key.MenuNumber == menu && ev.Key.ParameterNumber == param).Value;
-                    // Nameplate entries are raw fixed-point values and are scaled here by the
-                    // parameter's precision and sign.
-                    value = PValue.FromFixedPoint(value.AsULong, baseParameter.Precision, baseParameter.Signed);
-                    // The parameter is marked as changed by the user so that a value taken from
-                    // the nameplate counts as modified.
-                    baseParameter.ModifiedByUser = true;
+                    // If several entries match, the last one wins. If none match, the value
+                    // stays Unknown.
+                    var matches = ien.EncoderValues.Where(ev => ev.Key.MenuNumber == menu && ev.Key.ParameterNumber == param).ToList();
+                    if (matches.Count > 0)
+                    {
+                        value = matches[matches.Count - 1].Value;
+                        // Nameplate entries are raw fixed-point values and are scaled here by the
+                        // parameter's precision and sign.
+                        value = PValue.FromFixedPoint(value.AsULong, baseParameter.Precision, baseParameter.Signed);
+                        // The parameter is marked as changed by the user so that a value taken from
+                        // the nameplate counts as modified.
+                        baseParameter.ModifiedByUser = true;
+                    }
                 }
 
                 tracked.TrackValue(value);
