@@ -109,6 +109,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
 
                 _limitSwitchStopMode = value;
                 OnPropertyChanged(nameof(LimitSwitchStopMode));
+                OnPropertyChanged(nameof(ShowRampInformation));
             }
         }
 
