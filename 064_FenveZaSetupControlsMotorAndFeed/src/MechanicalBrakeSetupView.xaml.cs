@@ -172,7 +172,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
         /// <param name="e"></param>
         private void ToggleButton_OnChecked(object sender, RoutedEventArgs e)
         {
-            if (mechanicalBrakeFittedYesRadio != null && mechanicalBrakeFittedNoRadio != null)
+            if (mechanicalBrakeFittedYesRadio != null && mechanicalBrakeFittedNoRadio != null && BrakeControlEnable != null)
             {
                 // The Yes radio writes true and the No radio writes false, so the parameter
                 // follows whichever radio was just checked.
