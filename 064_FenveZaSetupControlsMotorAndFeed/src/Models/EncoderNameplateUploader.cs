@@ -142,7 +142,16 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Models
                     Progress = 0;
                     // If we've failed to open the file, this is likely because the drive needs some time to make it available
                     // so let's try again in a few seconds
-                    DeferredAction.Create(() => this.Upload(ops, hookEvents: false)).Defer(TimeSpan.FromSeconds(SecondsToRetryAfterFailedOpen));
+                    DeferredAction.Create(() =>
+                    {
+                        if (!this.Upload(ops, hookEvents: false))
+                        {
+                            this._isRetryingAfterFailedOpen = false;
+                            Success = false;
+                            Progress = 100;
+                            UploadComplete = true;
+                        }
+                    }).Defer(TimeSpan.FromSeconds(SecondsToRetryAfterFailedOpen));
                     // Returns before setting UploadComplete so watchers keep waiting for the
                     // retried transfer.
                     return;
