@@ -97,9 +97,8 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Models
             {
                 if (provider != null)
                 {
-                    // Clearing always uses the User context, whatever context was passed for
-                    // writing.
-                    provider.ClearSetting(key, SettingContext.User);
+                    // Clearing uses the same context that was passed for writing.
+                    provider.ClearSetting(key, context);
                 }
                 Logger.Warn($"Setting {typeof(T)} cleared");
             }
