@@ -159,10 +159,11 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Models
                 CommsBaudRateParameter
             };
 
-            // SummaryParameters is null when the constructor found no option menu, and enumerating
-            // it then throws.
-            foreach (var p in SummaryParameters)
-                set.Add(p);
+            // SummaryParameters is null when the constructor found no option menu, and is then
+            // skipped.
+            if (SummaryParameters != null)
+                foreach (var p in SummaryParameters)
+                    set.Add(p);
 
             return set;
         }
@@ -294,9 +295,9 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Models
 
         public CustomEncoderMotorFeedback BuildCustomEncoderDevice(string customDeviceName, string assocMotorUid)
         {
-            // Throws when EncoderTypeParameter is null. Unrecognised encoder captions produce no
+            // A missing EncoderTypeParameter or an unrecognised encoder caption produces no
             // custom device.
-            if (GetEncoderType(EncoderTypeParameter.MnemonicCaption) == EncoderType.Unsupported)
+            if (GetEncoderType(EncoderTypeParameter?.MnemonicCaption) == EncoderType.Unsupported)
                 return null;
 
             var encDevice = (CustomEncoderMotorFeedback) new MechanicalDeviceBuilder(MechanicalDeviceType.PositionFeedback, true)
