@@ -78,6 +78,10 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.MotorDatabase
             {
                 Logger.Error(Properties.Resources.MotorDatabaseControlViewModel_ImportCustomMotorDatabase_IncorrectFormat, archiveFilePath);
             }
+            catch (InvalidDataException)
+            {
+                Logger.Error(Properties.Resources.MotorDatabaseControlViewModel_ImportCustomMotorDatabase_IncorrectFormat, archiveFilePath);
+            }
 
             return null;
         }
