@@ -240,16 +240,14 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Parameters
 
         private void OnDriveSlotChanged(object sender, SlotChangedEventArgs e)
         {
-            // Any change with an old option only removes that slot's models. Interfaces are read
-            // from the slot only when there was no old option.
+            // Any change with an old option first removes that slot's models. Interfaces are then
+            // read from the slot for whatever is now fitted.
             if (e.OldOption is not null)
             {
                 RemoveInterfaceModelsInSlotNumber(e.SlotNumber);
             }
-            else
-            {
-                AddInterfacesFromSlot(_device.Slot(e.SlotNumber));
-            }
+
+            AddInterfacesFromSlot(_device.Slot(e.SlotNumber));
 
             Requery();
         }
@@ -336,6 +334,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Parameters
                 }
             }
 
+            RemoveInterfaceModelsInSlotNumber(0);
             foreach (PositionInterfaceLocation loc in newInterfaceLocations)
             {
                 AddInterfaceModel(_device, loc);
