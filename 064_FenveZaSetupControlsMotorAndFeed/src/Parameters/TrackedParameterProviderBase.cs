@@ -55,7 +55,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Parameters
         {
             // Returns only parameters already tracked; unlike GetTrackedParameters it never
             // creates new entries for unknown names.
-            return GetParameters().Where(p => names.Contains(p.Name));
+            return GetParameters().Where(p => p != null && names.Contains(p.Name));
         }
 
         /// <summary>
