@@ -76,7 +76,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
                 // Arrays are indexed by (int)source - 1 because None has no set; this assumes
                 // ExpectedValues has been populated for the current device, otherwise it indexes
                 // past an empty array.
-                return ExpectedValues[(int)ReferenceSource-1].ExpectedValues;
+                return ExpectedValues[(int)ReferenceSource-1]?.ExpectedValues;
             }
         }
 
@@ -237,8 +237,8 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
         private void Selector_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Forwarded first so external listeners see the change before parameters are written;
-            // this throws if nobody has subscribed.
-            SelectionChanged(sender, e);
+            // it is skipped if nobody has subscribed.
+            SelectionChanged?.Invoke(sender, e);
             if (ExpectedValues != null)
             {
                 ReferenceSource? newReferenceSource = null;
@@ -256,7 +256,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
                         // parameters; the flag makes ParameterOnPropertyChanged ignore those so
                         // the partial write is not re-detected as a different source mid-update.
                         _midParameterUpdate = true;
-                        ExpectedValues[(int)newReferenceSource.Value - 1].MakeAllExpectedValue();
+                        ExpectedValues[(int)newReferenceSource.Value - 1]?.MakeAllExpectedValue();
                         _midParameterUpdate = false;
                     }
                 }
@@ -273,20 +273,20 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
             {
                 // Unsubscribe from the old set before subscribing to the new one so a parameter
                 // shared by both sets ends with exactly one handler, not two.
-                foreach (ExpectedValuePair expectedValue in ExpectedValues[(int)previousReferenceSource-1].ExpectedValues)
+                foreach (ExpectedValuePair expectedValue in ExpectedValues[(int)previousReferenceSource-1]?.ExpectedValues ?? new ExpectedValuePair[0])
                 {
                     if (expectedValue.Parameter != null)
                         expectedValue.Parameter.PropertyChanged -= ParameterOnPropertyChanged;
                 }
 
-                MonitorParametersOnLoop(ExpectedValues[(int)previousReferenceSource-1].ExpectedValues, false);
+                MonitorParametersOnLoop(ExpectedValues[(int)previousReferenceSource-1]?.ExpectedValues, false);
             }
 
             if (referenceSource != null && referenceSource != ReferenceSource.None)
             {
                 // Reads the set through the bound ReferenceSource rather than the argument, so it
                 // relies on the property already holding the new source.
-                foreach (ExpectedValuePair expectedValue in _currentExpectedValueSet)
+                foreach (ExpectedValuePair expectedValue in _currentExpectedValueSet ?? new ExpectedValuePair[0])
                 {
                     if (expectedValue.Parameter != null)
                         expectedValue.Parameter.PropertyChanged += ParameterOnPropertyChanged;
