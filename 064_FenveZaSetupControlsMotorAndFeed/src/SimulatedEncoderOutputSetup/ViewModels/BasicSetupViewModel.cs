@@ -635,7 +635,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.SimulatedEncoderOutputSetup.Vi
             string message = String.Empty;
 
             //check for relevant incompatibilities between DriveEncoderType and SimulationMode
-            int driveEncoderType = this._mainViewModel.BasicSetup.DriveEncoderType.Value.AsInt;            
+            int? driveEncoderType = this._mainViewModel.BasicSetup.DriveEncoderType?.Value.AsInt;            
             if (SimulationModeParameter != null)
             {
                 if (SimulationModeParameter.Value.AsInt == 0) //hardware
