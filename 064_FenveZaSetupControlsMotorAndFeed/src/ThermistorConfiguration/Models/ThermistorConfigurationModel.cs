@@ -116,13 +116,12 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.ThermistorConfiguration.Models
                 var thermistorType     = Device.Parameter($"AnalogueInput{AnalogNum}ThermistorType");
                 var tripThreshold      = Device.Parameter($"An{AnalogNum}ThermistorTripThreshold");
                 var resetThreshold     = Device.Parameter($"An{AnalogNum}ThermistorResetThreshold");
-                // A null classifier yields null limits, and the filter below would then throw when
-                // enumerated.
+                // A null classifier yields null limits, in which case no values are restricted.
                 var mnemonicLimits     = GetInputsMnemonicLimits(Device.Classifier);
 
                 // The filter is lazy; it is evaluated only when the cached parameter view model
                 // enumerates it.
-                var restrictedFaultDetectionValues = faultDetection?.MnemonicCaptionList
+                var restrictedFaultDetectionValues = mnemonicLimits == null ? null : faultDetection?.MnemonicCaptionList
                                                                     .Select(mnemonic => mnemonic.Value)
                                                                     .Where(value => value < mnemonicLimits.Item1 ||
                                                                                    value > mnemonicLimits.Item2);
@@ -141,7 +140,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.ThermistorConfiguration.Models
             var resetThreshold  = Device.Parameter("ThermistorResetThreshold");
             var mnemonicLimits  = GetInputsMnemonicLimits(Device.Classifier);
 
-            var restrictedFaultDetectionValues = faultDetection?.MnemonicCaptionList
+            var restrictedFaultDetectionValues = mnemonicLimits == null ? null : faultDetection?.MnemonicCaptionList
                                                                 .Select(mnemonic => mnemonic.Value)
                                                                 .Where(value => value < mnemonicLimits.Item1 ||
                                                                                value > mnemonicLimits.Item2);
