@@ -129,7 +129,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.ViewModels
 				SelectionChangingPreview?.Invoke(this, args);
 
 				// Check if we need to update the Motor Data Tab, if the Document Type is a Motor.
-				if (SelectedItem != null && typeof(T) == typeof(MotorViewModel))
+				if (!args.Cancel && SelectedItem != null && typeof(T) == typeof(MotorViewModel))
 				{
 					RequestUpdateMotorData?.Invoke(this, new SelectionChangingArgs(SelectedItem, value));
 				}
@@ -256,13 +256,13 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.ViewModels
 			var element = entityVm?.Entity;
 			if (element == null) return false;
 
-			// Whitespace is removed from the entity text but not from the query, so a quoted
-			// phrase that contains a space can only match text that has no spaces.
+			// Whitespace is removed from both the entity text and each query word, so a quoted
+			// phrase that contains a space can still match.
 			var entityString = Regex.Replace(entityVm.ToString(), "\\s+", "");
 
 			// An empty quoted phrase ("") matches everything, because IndexOf of an empty string
 			// returns 0.
-			var querySuccess = queryWords?.All(word => entityString.IndexOf(word, StringComparison.OrdinalIgnoreCase) != -1);
+			var querySuccess = queryWords?.All(word => entityString.IndexOf(Regex.Replace(word, "\\s+", ""), StringComparison.OrdinalIgnoreCase) != -1);
 			return querySuccess ?? true;
 		}
 
