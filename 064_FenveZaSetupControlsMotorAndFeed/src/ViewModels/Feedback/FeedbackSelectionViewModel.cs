@@ -156,12 +156,11 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.ViewModels.Feedback
             // Find all the devices that need to be removed.
             var matchingFeedbackDevices = customFeedbackDevices.Where(fbDev =>
             {
-                // Unlike the lookup above, this filter has no null check on the association list,
-                // so every custom device is expected to carry a non-null list.
+                // As in the lookup above, a device with a null association list is skipped.
                 var associatedDevices = ((EncoderMotorFeedback)fbDev).AssociatedMechanicalDevices;
                 // ToList fixes the set before removal so the provider does not enumerate the
                 // database while it is being changed.
-                return (associatedDevices.Count > 0 && associatedDevices.Contains(motorUid));
+                return (associatedDevices != null && associatedDevices.Count > 0 && associatedDevices.Contains(motorUid));
             }).ToList();
 
             DeviceSupportProvider.MechanicalDeviceProvider.RemoveCustomDevices(matchingFeedbackDevices);
