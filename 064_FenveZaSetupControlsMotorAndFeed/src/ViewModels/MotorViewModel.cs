@@ -453,9 +453,8 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.ViewModels
                     descriptionComponents.Add("Braked");
                 }
 
-                // The connector text is added only if ConnectorText has already been read once,
-                // because this check reads the cached field and not the property.
-                if (!string.IsNullOrEmpty(_connectorText))
+                // The connector text is added when the connector type has a display text.
+                if (!string.IsNullOrEmpty(ConnectorType) && !string.IsNullOrEmpty(ConnectorText))
                 {
                     descriptionComponents.Add(ConnectorText);
                 }
