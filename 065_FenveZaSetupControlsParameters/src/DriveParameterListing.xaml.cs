@@ -31,8 +31,8 @@ namespace FenveZa.Setup.Controls.Parameters
             set { SetValue(DiffToDefaultProperty, value); }
         }
         /// <summary>
-        /// Shared by Device and DiffToDefault. Any non-null new value rebuilds the lists, but drive
-        /// events are hooked only on the first assignment, when the old value is null.
+        /// Shared by Device and DiffToDefault. Any non-null new value rebuilds the lists, and drive
+        /// events are moved from the old device to the new one whenever Device changes.
         /// </summary>
         private static void OnChangedCallBack(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
@@ -41,10 +41,13 @@ namespace FenveZa.Setup.Controls.Parameters
                 if (sender is DriveParameterListing control)
                 {
                     control.PopulateMenusAndSlots();
-                    if (e.OldValue == null)
+                    if (e.Property == DeviceProperty)
                     {
-                        // A later Device replaced by another keeps the events of the first device
-                        // only, since this runs just once.
+                        // The events of a replaced device are released before the new one is hooked.
+                        if (e.OldValue is FenveZa.Devices.IDevice oldDevice)
+                        {
+                            control.UnhookDriveEvents(oldDevice);
+                        }
                         control.HookDriveEvents();
                     }
                 }
@@ -66,6 +69,15 @@ namespace FenveZa.Setup.Controls.Parameters
                 ((INotifyPropertyChanged)slot).PropertyChanged += SlotUpdated;
             }
             Device.ConfigurationStateChanged += DriveConfigurationStateUpdate;
+        }
+
+        private void UnhookDriveEvents(FenveZa.Devices.IDevice device)
+        {
+            foreach (var slot in device.Slots)
+            {
+                ((INotifyPropertyChanged)slot).PropertyChanged -= SlotUpdated;
+            }
+            device.ConfigurationStateChanged -= DriveConfigurationStateUpdate;
         }
 
         private void DriveConfigurationStateUpdate(FenveZa.Devices.ConfigurationState state)
