@@ -76,8 +76,8 @@ namespace FenveZa.Setup.Controls.Parameters.Internal
                 if (value == null)
                 {
                     // Nulling falls back to the first device with no parameter selected, or to no
-                    // device when the list is empty; the field is set directly so no refresh is
-                    // raised yet.
+                    // device when the list is empty; the field is set directly and the refresh is
+                    // raised once the parameter is cleared.
                     _selectedDevice = Devices.Any() ? Devices[0] : null;
 
                     if (_selectedDevice != null)
@@ -86,6 +86,8 @@ namespace FenveZa.Setup.Controls.Parameters.Internal
                     }
 
                     LastSelectedParameter = null;
+                    OnPropertyChanged(nameof(SelectedDevice));
+                    RefreshSubscribers();
                 }
                 //Only allow Parameter Host as soon as some kind of Options is selected
                 else if (!OptionsSupported && value.ParentMenu.SlotNumber != 0)
@@ -100,6 +102,8 @@ namespace FenveZa.Setup.Controls.Parameters.Internal
                     }
 
                     LastSelectedParameter = null;
+                    OnPropertyChanged(nameof(SelectedDevice));
+                    RefreshSubscribers();
                 }
                 else
                 {
