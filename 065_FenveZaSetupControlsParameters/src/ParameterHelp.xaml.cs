@@ -132,7 +132,7 @@ namespace FenveZa.Setup.Controls.Parameters
         {
             // Home and Trip Help stay inactive until a URL has been stored through Load before
             // initialisation.
-            if (_rootUrl != null)
+            if (_rootUrl != null && WebBrowser.CoreWebView2 != null)
             {
                 WebBrowser.CoreWebView2.Navigate(_tripRootUrl);
             }
@@ -140,7 +140,7 @@ namespace FenveZa.Setup.Controls.Parameters
 
         private void buttonHome_Click(object sender, RoutedEventArgs e)
         {
-            if (_rootUrl != null)
+            if (_rootUrl != null && WebBrowser.CoreWebView2 != null)
             {
                 WebBrowser.CoreWebView2.Navigate(_rootUrl);
             }
