@@ -42,9 +42,9 @@ namespace FenveZa.Setup.Controls.Parameters
         { 
             get
             { 
-                // Any non-zero count reports as Automatic; Automatic is recomputed from the
+                // A zero count reports as Automatic; Automatic is recomputed from the
                 // current value on every read.
-                return ValueAsDouble != 0;
+                return ValueAsDouble == 0;
             }
         }
         public PValue Maximum { get; private set; }
