@@ -47,9 +47,9 @@ namespace FenveZa.Setup.Controls.Parameters
     public SimpleParameterList()
     {
       InitializeComponent();
-      // Setting DataContext on the control itself also makes bindings a host puts on this control
-      // resolve against Context.
-      DataContext = Context;
+      // DataContext is set on the content root, so bindings a host puts on this control keep
+      // resolving against the host's own data context.
+      ((FrameworkElement) Content).DataContext = Context;
     }
 
     public event ParameterSelectionChangedHandler ParameterSelectionChanged;
