@@ -77,9 +77,9 @@ namespace FenveZa.Setup.Controls.Parameters.Terminal
 
             if (!ValidateTerminalCaption(group, parameterGrouping))
             {
-                // An invalid caption is only logged and processing continues, so the digit parsing
-                // below can still fail on it.
+                // An invalid caption is logged and the group gives no definition.
                 logger.Warn("Could not validate terminal caption");
+                return null;
             }
 
             // Terminal pointer parameter - this is what we need to control the drive.
