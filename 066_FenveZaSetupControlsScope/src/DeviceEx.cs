@@ -36,7 +36,7 @@ namespace FenveZa.Setup.Controls.Scope
         /// <param name="device">The device</param>
         public static bool IsAmcEnabled(this FenveZa.Devices.IDevice device)
         {
-            IParameter amcMacroParameter = device.Parameter(41, 1);
+            IParameter amcMacroParameter = device.Parameter(31, 1);
             // A missing parameter counts as disabled rather than as an error.
             return amcMacroParameter != null && amcMacroParameter.GetValue() == 1;
         }
