@@ -216,13 +216,13 @@ namespace FenveZa.Setup.Controls.Scope
                     {
                         // This may raise CycleTimeSeconds to the minimum. The nested callback then
                         // raises CycleTimeUpdated for that correction before this outer call
-                        // raises its event with the value originally set.
+                        // raises its event with the value now in effect.
                         ctl.ApplyMinimumsForCycleTimeChange();
 
                         if (ctl.CycleTimeUpdated != null)
                         {
                             double oldValue = (double)e.OldValue;
-                            double newValue = (double)e.NewValue;
+                            double newValue = ctl.CycleTimeSeconds;
                             if (oldValue != newValue)
                             {
                                 ctl.CycleTimeUpdated(ctl, oldValue, newValue);
@@ -363,15 +363,15 @@ namespace FenveZa.Setup.Controls.Scope
                         minimumsAltered = true;
                     }
 
-                    // Decel shrinks only in passes where accel did. Both drop by the same amount,
-                    // and decel never shrinks on its own.
-                    if (minimumsAltered && decelTimeSeconds - DELTA_ACCEL_TIME_SECONDS >= MIN_DECEL_TIME_SECONDS)
+                    // Decel shrinks by the same amount, and keeps shrinking on its own once accel
+                    // has reached its floor.
+                    if (decelTimeSeconds - DELTA_ACCEL_TIME_SECONDS >= MIN_DECEL_TIME_SECONDS)
                     {
                         decelTimeSeconds -= DELTA_ACCEL_TIME_SECONDS;
                         minimumsAltered = true;
                     }
 
-                    // Accel has reached its floor. Leaving the loop with minimumsAltered false
+                    // Both have reached their floors. Leaving the loop with minimumsAltered false
                     // selects the branch below, which computes the minimum from the current
                     // property values, not from the shrunk locals.
                     if(!minimumsAltered)
@@ -988,6 +988,11 @@ namespace FenveZa.Setup.Controls.Scope
         {
             // This order sets the z-order. DrawProfile adds the profile path first, so the axes,
             // speed lines and label added afterwards draw on top of it.
+            if (_lineXAxis != null)
+            {
+                DrawProfile();
+                return;
+            }
             CreateDrawingObjects();
             DrawProfile();
             AddDrawingObjectsToCanvas();
