@@ -169,7 +169,7 @@ namespace FenveZa.Setup.Controls.Scope
         public SeriesDataID CreateSeriesDataID()
         {
             // Without a parent device no slot can be given, so no ID is produced.
-            if (Parameter?.ParentMenu?.ParentDevice == null)
+            if (Parameter?.ParentMenu?.ParentDevice == null || (ParameterRight != null && ParameterRight.ParentMenu?.ParentDevice == null))
                 return null;
             CommsAddress commsAddress = GetCommsAddress();
 
@@ -252,7 +252,10 @@ namespace FenveZa.Setup.Controls.Scope
             {
                 if (slotNum > 0)
                     title = title + "S" + slotNum + ".";
-                title = title + "M" + (parameter.ParentMenu.Number).ToString("D2") + ".";
+                if (parameter.ParentMenu != null)
+                    title = title + "M" + (parameter.ParentMenu.Number).ToString("D2") + ".";
+                else
+                    title = title + "M" + (parameter.MenuNumber).ToString("D2") + ".";
                 title = title + "P" + (parameter.Number).ToString("D3");
                 if (bit != -1)
                     title = title + ".B" + bit.ToString("D2");
