@@ -811,12 +811,13 @@ namespace FenveZa.Setup.Controls.Scope
 
         /// <summary>
         /// 1-based position of the non-math channel whose left parameter is itemParameter. A null
-        /// parameter gives 0. If no channel matches, the result is the total count of Channels,
-        /// because math channels are counted but never matched.
+        /// parameter gives 0. If no channel matches, the result is also 0. Math channels are
+        /// counted but never matched.
         /// </summary>
         private int DetermineChannelIndex(IParameter itemParameter)
         {
             var result = 0;
+            var found = false;
             if (itemParameter != null && Channels != null)
             {
                 foreach (var channel in Channels)
@@ -828,13 +829,14 @@ namespace FenveZa.Setup.Controls.Scope
                         {
                             if (channelItem.Parameter == itemParameter)
                             {
+                                found = true;
                                 break;
                             }
                         }
                     }
                 }
             }
-            return result;
+            return found ? result : 0;
         }
 
         /// <summary>
@@ -941,10 +943,13 @@ namespace FenveZa.Setup.Controls.Scope
             try
             {
                 // The stored value is the multiple of 250 µs written by SaveMiscData, parsed here
-                // as an enum number. Numeric strings parse even when no member has that value. In
-                // that case the RecorderRate setter matches no case, RecorderRateIndex is left
-                // unchanged, and only a parse failure falls back to 1 ms.
-                RecorderRate = (ScopeRecorderRate)Enum.Parse(typeof(ScopeRecorderRate), recorderRateValue.ToString());
+                // as an enum number, except 1, which is Rate250us (member value 0). Numeric strings
+                // parse even when no member has that value. In that case the RecorderRate setter
+                // matches no case, RecorderRateIndex is left unchanged, and only a parse failure
+                // falls back to 1 ms.
+                RecorderRate = recorderRateValue == 1
+                    ? ScopeRecorderRate.Rate250us
+                    : (ScopeRecorderRate)Enum.Parse(typeof(ScopeRecorderRate), recorderRateValue.ToString());
             }
             catch
             {
