@@ -103,9 +103,8 @@ namespace FenveZa.Setup.Controls.Scope.Tabs.Tuning.Models
     /// </summary>
     public bool IsManualSetup
     {
-      // Throws when the setup method parameter is missing, unlike IsBandwidthSetup, which returns
-      // false.
-      get => SetupMethodParameter.Value == decimal.Zero;
+      // Returns false when the setup method parameter is missing, like IsBandwidthSetup.
+      get => SetupMethodParameter != null && SetupMethodParameter.Value == decimal.Zero;
       set
       {
         int pValue = value ? 0 : 1;
