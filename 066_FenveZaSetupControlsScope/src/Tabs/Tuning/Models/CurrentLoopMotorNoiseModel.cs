@@ -92,7 +92,11 @@ namespace FenveZa.Setup.Controls.Scope.Tabs.Tuning.Models
         }
 
         this._manuallyAssignGainRatio = value;
-        this.CurrentLoopIControl.IsEnabled = value;
+        PerformanceModel currentLoopIControl = this.CurrentLoopIControl;
+        if( currentLoopIControl != null )
+        {
+          currentLoopIControl.IsEnabled = value;
+        }
         this.OnPropertyChanged( nameof(this.ManuallyAssignGainRatio) );
       }
     }
@@ -114,8 +118,8 @@ namespace FenveZa.Setup.Controls.Scope.Tabs.Tuning.Models
     public CurrentLoopMotorNoiseModel( IDevice device )
     {
       this._device = device;
-      // Called before the null check below, so a null device fails here.
-      this.CurrentLoopFilterParameter = device.Parameter( CurrentLoopFilter.Item1, CurrentLoopFilter.Item2 );
+      // Called before the null check below, so a null device yields no filter parameter here.
+      this.CurrentLoopFilterParameter = device?.Parameter( CurrentLoopFilter.Item1, CurrentLoopFilter.Item2 );
 
       // Every parameter is monitored with this model as owner, so a single ClearMonitoring call in
       // Dispose stops them all.
