@@ -243,8 +243,8 @@ namespace FenveZa.Setup.Controls.Scope.Tabs.Tuning.Models
     /// <param name="value"> The option value. </param>
     private void SaveSetting( decimal value )
     {
-      // Throws if no settings provider was found for the device.
-      this._settingsProvider.WriteSetting( this._currentModeSettingIdentifier, value, SettingContext.Device );
+      // Nothing is written if no settings provider was found for the device.
+      this._settingsProvider?.WriteSetting( this._currentModeSettingIdentifier, value, SettingContext.Device );
     }
   }
 }
