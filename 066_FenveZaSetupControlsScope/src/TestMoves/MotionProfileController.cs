@@ -540,7 +540,8 @@ namespace FenveZa.Setup.Controls.Scope.TestMoves
             while (i < _cacheParameters.Count)
             {
                 if ((i + j) > _cacheParameters.Count) { j = _cacheParameters.Count - i; }
-                _cachedParameterValues.AddRange(_drive.ParameterValues(_cacheParameters.GetRange(i, j)));
+                List<int> values = _drive.ParameterValues(_cacheParameters.GetRange(i, j));
+                if (values != null) { _cachedParameterValues.AddRange(values); }
                 i += j;
             }
 
