@@ -65,9 +65,9 @@ namespace FenveZa.Setup.Controls.Scope.TestMoves
 
         /// <summary>
         /// True only when the parent tool is a scope manager whose OtherScopeIsActive returns
-        /// false.
+        /// true.
         /// </summary>
-        public bool OtherScopeActive => (_parentToolInfo != null && _parentToolInfo is IScopeManager) && !((IScopeManager)_parentToolInfo).OtherScopeIsActive();
+        public bool OtherScopeActive => (_parentToolInfo != null && _parentToolInfo is IScopeManager) && ((IScopeManager)_parentToolInfo).OtherScopeIsActive();
 
         public string StopButtonTip => string.Format("{0} ({1})", Properties.SR.TestMoveController_Stop,
                                                        StopKey.ToString());
