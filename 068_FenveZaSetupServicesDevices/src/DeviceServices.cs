@@ -334,6 +334,12 @@ namespace FenveZa.Setup.Services.Devices
 
             var connection = manager?.GetConnection(settings, InitialConnectionState.Open);
             var newDevice = DeviceSupportProvider.DeviceProvider.GetDevice(connection);
+            if (newDevice == null)
+            {
+                (connection as IDisposable)?.Dispose();
+                return null;
+            }
+
             newDevice.OpenValueProvider(connection);
 
             return newDevice;
