@@ -55,14 +55,16 @@ namespace FenveZa.Setup.Services.Devices.Proxies.DriveControl
 		}
 
 		/// <summary>
-		/// A failed ok on entry skips every write except the EtherCAT step, which gets ok by
-		/// reference.
+		/// A failed ok on entry skips every write except the EtherCAT step, whose success does not
+		/// undo that failure.
 		/// </summary>
 		public bool GetDriveControl(bool ok, bool? runPermit)
 		{
 			if (this.DriveProxy.ModuleHasDriveControl())
 			{
-				this.EtherCATControlDisabled = this.DriveProxy.SetEtherCATDriveControl(ref ok, true);
+				bool etherCatOk = ok;
+				this.EtherCATControlDisabled = this.DriveProxy.SetEtherCATDriveControl(ref etherCatOk, true);
+				ok = ok && etherCatOk;
 			}
 			// If the override enable reads back with OK status, the override path is used and user
 			// programs are left running.
