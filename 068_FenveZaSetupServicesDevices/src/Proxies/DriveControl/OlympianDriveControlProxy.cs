@@ -60,11 +60,13 @@ namespace FenveZa.Setup.Services.Devices.Proxies.DriveControl
 			if (ok)
 			{
 				// User programs are stopped before EtherCAT control is taken; the EtherCAT step
-				// still runs after a failed stop, using the ok value passed by reference.
+				// still runs after a failed stop, but its success does not undo that failure.
 				this.UserProgramDisabled = this.DriveProxy.StopUserPrograms(ref ok);
+				bool userProgramsStopped = ok;
 				if (this.DriveProxy.ModuleHasDriveControl())
 				{
 					this.EtherCATControlDisabled = this.DriveProxy.SetEtherCATDriveControl(ref ok, true);
+					ok = ok && userProgramsStopped;
 				}
 			}
 			if (ok)
