@@ -33,7 +33,7 @@ namespace FenveZa.Setup.Services.Devices.Proxies.DriveControl
 					if (ok)
 					{
 						base.UserProgramDisabled = base.DriveProxy.StopUserPrograms(ref ok);
-						if (base.DriveProxy.ModuleHasDriveControl())
+						if (ok && base.DriveProxy.ModuleHasDriveControl())
 						{
 							base.EtherCATControlDisabled = base.DriveProxy.SetEtherCATDriveControl(ref ok, true);
 						}
