@@ -64,7 +64,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Download
 		{
 			// Only re-enables a drive that the monitor itself disabled, and only while Enable is
 			// set.
-			if (DriveActiveMonitor.MonitorDisabledDrive && Enable)
+			if (DriveActiveMonitor != null && DriveActiveMonitor.MonitorDisabledDrive && Enable)
 			{
 				if (!DriveActiveMonitor.EnableDrive())
 				{
