@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using FenveZa.Common.Devices;
 using FenveZa.Connection;
@@ -83,36 +84,45 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Drives
       AppCommsOperations = SystemInstances.GetRequiredInstance<IAppCommsOperations>();
 
       // add to handle configuration state change to check the tools available for this device
-      Device.ConfigurationStateChanged += state => CheckDriveConfiguration?.Invoke(this, EventArgs.Empty);
+      Device.ConfigurationStateChanged += OnDeviceConfigurationStateChanged;
 
       // add to handle if drive taken online (i.e. ensure correct tools shown if drive config state is unknown
-      Device.OnlineStateChanged += (sender, state) =>
-      {
-        // Going offline does not recheck the tools; every other state change does, not only a
-        // change to Online.
-        if (state == OnlineState.Offline) { return; }
-
-        CheckDriveConfiguration?.Invoke(this, EventArgs.Empty);
-      };
+      Device.OnlineStateChanged += OnDeviceOnlineStateChanged;
 
       // add to handle changing of mode, trip action etc (i.e. to ensure correct monitors, tools etc are shown)
       // add to handle mode change and slot change
-      Device.PropertyChanged += (sender, args) =>
-      {
-        switch (args.PropertyName)
-        {
-          case "Mode":
-          case "Slots":
-            {
-              // Settings are cleared before subscribers recheck the configuration, so tools
-              // rebuilt for the new mode do not see values kept for the old one.
-              if (args.PropertyName == "Mode") { ClearSettingsOnModeChange(); }
+      Device.PropertyChanged += OnDevicePropertyChanged;
+    }
 
-              CheckDriveConfiguration?.Invoke(this, EventArgs.Empty);
-              break;
-            }
-        }
-      };
+    private void OnDeviceConfigurationStateChanged(ConfigurationState state)
+    {
+      CheckDriveConfiguration?.Invoke(this, EventArgs.Empty);
+    }
+
+    private void OnDeviceOnlineStateChanged(object sender, OnlineState state)
+    {
+      // Going offline does not recheck the tools; every other state change does, not only a
+      // change to Online.
+      if (state == OnlineState.Offline) { return; }
+
+      CheckDriveConfiguration?.Invoke(this, EventArgs.Empty);
+    }
+
+    private void OnDevicePropertyChanged(object sender, PropertyChangedEventArgs args)
+    {
+      switch (args.PropertyName)
+      {
+        case "Mode":
+        case "Slots":
+          {
+            // Settings are cleared before subscribers recheck the configuration, so tools
+            // rebuilt for the new mode do not see values kept for the old one.
+            if (args.PropertyName == "Mode") { ClearSettingsOnModeChange(); }
+
+            CheckDriveConfiguration?.Invoke(this, EventArgs.Empty);
+            break;
+          }
+      }
     }
 
     #endregion
@@ -369,6 +379,15 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Drives
     /// </summary>
     public virtual void Dispose()
     {
+      if (Device != null)
+      {
+        Device.ConfigurationStateChanged -= OnDeviceConfigurationStateChanged;
+        Device.OnlineStateChanged -= OnDeviceOnlineStateChanged;
+        Device.PropertyChanged -= OnDevicePropertyChanged;
+      }
+
+      CheckDriveConfiguration = null;
+
       NameplateManager?.Dispose();
 
       // Monitoring is stopped and tools are closed while Monitors and Tools are still set; the
