@@ -228,7 +228,9 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Monitoring
                     {
                         // A fresh monitor is created for each parameter, rather than reusing the
                         // instance that came from the dialog.
-                        monitoringCollection.Add(new ParameterMonitor(newParameterMonitor.Parameter));
+                        var addedMonitor = new ParameterMonitor(newParameterMonitor.Parameter);
+                        Monitors.Add(addedMonitor);
+                        monitoringCollection.Add(addedMonitor);
                     }
                 }
             }
