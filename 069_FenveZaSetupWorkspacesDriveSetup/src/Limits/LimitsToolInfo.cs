@@ -37,7 +37,8 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Limits
         /// </summary>
         public override void CheckToolStatus()
         {
-	        Visible = !(WorkspaceDrive.Device.Mode.Value == 4);
+	        var mode = WorkspaceDrive?.Device?.Mode;
+	        Visible = mode != null && !(mode.Value == 4);
         }
     }
 }
