@@ -83,7 +83,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Options.EtherCAT
 			    if (Equals(value, _diagnosticDeviceID)) return;
 		        // The display string is refreshed before the field is replaced, so it always
 		        // matches the new parameter.
-		        DeviceIDString = value.Value.ToString();
+		        DeviceIDString = value?.Value.ToString();
 			    _diagnosticDeviceID = value;
 			    OnPropertyChanged(nameof(DiagnosticDeviceID));
 			}
