@@ -202,10 +202,10 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Options.EtherCAT
                 // The deceleration rate and zero speed threshold belong to the parent drive.
                 // MotionStopBehaviour and NetworkLossThreshold belong to the option module itself.
                 EasyStopDecelerationRateParameter =
-                    DeviceControlsHelper.GetOptionParentDrive(newDevice).Parameter("DecelRate8");
+                    DeviceControlsHelper.GetOptionParentDrive(newDevice)?.Parameter("DecelRate8");
                 EasyStopDecelerationRateParameter?.SetMonitoring(this, true);
                 ZeroSpeedThresholdParameter =
-                    DeviceControlsHelper.GetOptionParentDrive(newDevice).Parameter("ZeroSpeedThreshold");
+                    DeviceControlsHelper.GetOptionParentDrive(newDevice)?.Parameter("ZeroSpeedThreshold");
                 ZeroSpeedThresholdParameter?.SetMonitoring(this, true);
 
                 NetworkLossThresholdParameter = newDevice.Parameter("NetworkLossThreshold");
