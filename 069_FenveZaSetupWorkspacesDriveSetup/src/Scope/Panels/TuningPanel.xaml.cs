@@ -104,6 +104,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Scope.Panels
 				ProfileSettings = TestMoveController?.Settings;
 				AllTabs = new PerformanceTabCollection(TestMoveController);
 			}
+			if (AllTabs != null)
 			foreach (TuningTab tuningTab in AllTabs.GetTuningTabs())
 			{
 				// Each tuning tab gets a command that opens the motor-load inertia tool.
