@@ -126,6 +126,12 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Scope
                 // CreateValue).
                 ConfigModel.Create = CreateValue;
                 ChannelDevice = new ParameterDevice(newDevice);
+                if (ScopeDefinition == null)
+                {
+                    // As in the constructor, the definition records over its tool's connection.
+                    ScopeDefinition = _scopeToolInfo?.CreateDefaultDefinition(newDevice);
+                    if (ScopeDefinition != null) ScopeDefinition.ParentToolInfo = _scopeToolInfo;
+                }
                 // Reinitialize Control with new definition now that Device is non-null
                 SetupControl();
             }
