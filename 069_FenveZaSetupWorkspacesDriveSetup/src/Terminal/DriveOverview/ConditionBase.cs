@@ -68,7 +68,17 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Terminal.DriveOverview
         /// <summary>
         /// True if the condition has been met (Green), false otherwise (Red)
         /// </summary>
-        public bool ConditionMet { get; protected set; }
+        public bool ConditionMet
+        {
+            get { return _conditionMet; }
+            protected set
+            {
+                _conditionMet = value;
+                OnPropertyChanged(nameof(ConditionMet));
+            }
+        }
+
+        private bool _conditionMet;
 
         /// <summary>
         /// Caption for the condition
