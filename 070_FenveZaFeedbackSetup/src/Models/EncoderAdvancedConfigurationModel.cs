@@ -26,11 +26,13 @@ namespace FenveZa.FeedbackSetup.Models
         { }
 
         /// <summary>
-        /// Unlike the other models this does not clear Parameters first, so every source change
-        /// adds another set of entries.
+        /// Like the other models this clears Parameters first, so every source change
+        /// replaces the previous set of entries.
         /// </summary>
         protected override void UpdateParametersFromParameterSource()
         {
+            Parameters.Clear();
+
             AdditionalPowerUpDelayParameter = AddParameterFromDefinition<AdditionalPowerUpDelayParameterDefinition>();
 
             FeedbackFilterParameter = AddParameterFromDefinition<FeedbackFilterParameterDefinition>();
