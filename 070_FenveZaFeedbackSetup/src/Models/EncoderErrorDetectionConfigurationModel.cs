@@ -170,9 +170,8 @@ namespace FenveZa.FeedbackSetup.Models
 		/// </summary>
 		public void DisableAllErrorDetection()
 		{
-			// Unlike SetBit, this dereferences the parameter without a null check, so it throws if
-			// no parameter has been loaded.
-			ErrorDetectionLevelParameter.SetValue(0.0m);
+			// As in SetBit, with no parameter loaded the write is silently dropped.
+			ErrorDetectionLevelParameter?.SetValue(0.0m);
 		}
 
 		/// <summary>
