@@ -70,9 +70,9 @@ namespace FenveZa.FeedbackSetup.Models
         {
             get
             {
-                // Fixed interfaces expose no axis selection, so the device type parameter is
-                // ignored for them.
-                if (!DeviceAxisTypeIsUserSelectable)
+                // Fixed interfaces expose no device type parameter, so the fixed default type is
+                // reported for them.
+                if (!DeviceTypeIsUserSelectable)
                 {
                     //simple fixed-type interface
                     return EncoderTypeForFixedInterfaces;
