@@ -427,7 +427,10 @@ namespace FenveZa.FeedbackSetup.ViewModels
             DatabaseControlViewModel.SelectionViewModel.SelectedFeedback = newEncoder;
             interfaceViewModel.ManualConfigurationMode = IsManual;
             // Raises a change for the model string itself rather than for a property name.
-            RaisePropertyChanged(model);
+            if (model != null)
+            {
+                RaisePropertyChanged(model);
+            }
 
             RaisePropertyChanged(nameof(IsStock));
             RaisePropertyChanged(nameof(IsCustom));
