@@ -98,20 +98,27 @@ namespace FenveZa.FeedbackSetup.ViewModels
             {
                 foreach (EncoderViewModel encoderVm in feedbacks)
                 {
-                    // Both branches break, so only the first code decides. For "A1, B2" with B2
-                    // preferred, the encoder still goes to the rest.
+                    // Any preferred code makes the encoder preferred. For "A1, B2" with B2
+                    // preferred, the encoder goes to the preferred group.
+                    bool isPreferred = false;
                     foreach (var code in SplitCodes(encoderVm.Codes))
                     {
                         if (_preferredFeedbackCodes.Contains(code))
                         {
-                            preferredFeedback.Add(encoderVm);
-                            encoderVm.IsPreferred = true;
+                            isPreferred = true;
                             break;
                         }
+                    }
 
+                    if (isPreferred)
+                    {
+                        preferredFeedback.Add(encoderVm);
+                        encoderVm.IsPreferred = true;
+                    }
+                    else
+                    {
                         restFeedback.Add(encoderVm);
                         encoderVm.IsPreferred = false;
-                        break;
                     }
 
                 }
