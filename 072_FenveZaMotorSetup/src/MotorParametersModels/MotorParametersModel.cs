@@ -325,7 +325,7 @@ namespace FenveZa.MotorSetup.MotorParametersModels
 
             if (includeAutotunedParameters)
             {
-                foreach (IParameter parameter in MotorAndAutotuneParameters)
+                foreach (IParameter parameter in MotorAndAutotuneParameters ?? MotorParameters)
                 {
                     if (!builder.Items.ContainsKey(parameter.Name))
                     {
