@@ -69,7 +69,7 @@ namespace FenveZa.MotorSetup.ThermistorConfiguration.Models
 				}
 				// Leaving an elevator input for a plain one sets the shared elevator selector to
 				// 0.
-				if (SelectedInterface is ThermistorInterfaceElevatorModel && value is ThermistorInterfaceModel)
+				if (!_isUpdatingInterfaces && SelectedInterface is ThermistorInterfaceElevatorModel && value is ThermistorInterfaceModel)
 				{
 					ElevatorThermistorInputSelect?.SetValue(0m);
 				}
@@ -118,6 +118,7 @@ namespace FenveZa.MotorSetup.ThermistorConfiguration.Models
 			// depends on IsEnabled.
 			ElevatorThermistorInputSelect?.GetValue();
 			base.Parameters.Clear();
+			Interfaces.Clear();
 			// The None entry exists only on elevator drives and always comes first.
 			if (IsElevatorDrive)
 			{
