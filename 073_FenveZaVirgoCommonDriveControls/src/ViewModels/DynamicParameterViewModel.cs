@@ -521,6 +521,15 @@ namespace FenveZa.Virgo.Common.DriveControls.ViewModels
                 Parameter = null;
             }
 
+            foreach (string key in DynamicProperties)
+            {
+                var linkedParameter = base[key] as INotifyPropertyChanged;
+                if (linkedParameter != null)
+                {
+                    linkedParameter.PropertyChanged -= OnAddedParameterPropertyChanged;
+                }
+            }
+
             base.Dispose();
         }
     }
