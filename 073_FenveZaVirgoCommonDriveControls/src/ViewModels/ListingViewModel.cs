@@ -728,6 +728,14 @@ namespace FenveZa.Virgo.Common.DriveControls.ViewModels
             // The parent menu is recomputed on every build, because the parameter set may have
             // changed.
             this.ParentMenu = GetParentMenu();
+            if (_observableParameters != null)
+            {
+                foreach (DynamicParameterViewModel oldViewModel in _observableParameters)
+                {
+                    oldViewModel.DynamicParameterChanged -= this.OnDynamicParameterChanged;
+                    oldViewModel.Dispose();
+                }
+            }
             if (_parameterList == null)
             {
                 // With no list, an existing collection is replaced by an empty one so the grid
@@ -1314,13 +1322,16 @@ namespace FenveZa.Virgo.Common.DriveControls.ViewModels
                 foreach (DynamicParameterViewModel parameterViewModel in _observableParameters)
                 {
                     // Old rows are disposed before the collection is cleared.
+                    parameterViewModel.DynamicParameterChanged -= this.OnDynamicParameterChanged;
                     parameterViewModel.Dispose();
                 }
                 _observableParameters.Clear();
                 if (_parameterList != null)
                 {
-                    foreach (DynamicParameterViewModel newRecord in (_parameterList.Select(parameter => new DynamicParameterViewModel(parameter)).ToList()))
+                    foreach (IParameter parameter in _parameterList.Where(p => p.Visible).ToList())
                     {
+                        DynamicParameterViewModel newRecord = new DynamicParameterViewModel(parameter);
+                        newRecord.DynamicParameterChanged += this.OnDynamicParameterChanged;
                         _observableParameters.Add(newRecord);
                     }
                 }
