@@ -769,6 +769,8 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
         public void TransferDerivativeImage()
         {
             _isDriveFirmware = false;
+            _downloadFailed = false;
+            _currentTry = 0;
 
             _startTime = DateTime.Now;
             GettingDefaultSettings?.Invoke(this, new EventArgs());
@@ -1528,6 +1530,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                     else
                     {
                         Logger.Warn("Failed to disable DHCP");
+                        ret = false;
                     }
                 }
             }
