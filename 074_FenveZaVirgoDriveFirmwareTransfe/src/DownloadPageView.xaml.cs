@@ -35,6 +35,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
 		private BackupAction _backupAction;
 
 		private ICommand _dialogActionCommand;
+		private ICommand _downloadButtonCommand;
 
 		/// <summary>
 		/// Constructor
@@ -73,6 +74,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
 					PercentProgress = 0;
 					// Restores the cursor on failure so BackOk becomes true again.
 					System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Arrow;
+					RaisePropertyChanged("BackOk");
 					break;
 				default:
 					break;
@@ -152,9 +154,13 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
 		{
 			get
 			{
-				// A new command is created on every read, so RaiseCanExecuteChanged cannot be sent
-				// to an instance a binding already holds.
-				return new DelegateCommand(DoDownloadAction, DoCanDownloadAction);
+				// The command is created once, so RaiseCanExecuteChanged reaches the instance a
+				// binding already holds.
+				if (_downloadButtonCommand == null)
+				{
+					_downloadButtonCommand = new DelegateCommand(DoDownloadAction, DoCanDownloadAction);
+				}
+				return _downloadButtonCommand;
 			}
 		}
 
@@ -170,8 +176,8 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
 			set
 			{
 				this._fileName = value;
-				// The result of CanExecute is discarded and no change is raised here.
-				this.DownloadButtonCommand.CanExecute(null);
+				// The download button depends on the file name, so its state is requeried here.
+				((DelegateCommand)this.DownloadButtonCommand).RaiseCanExecuteChanged();
 				this.RaisePropertyChanged("FileName");
 			}
 		}
@@ -419,6 +425,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
 		{
 			ShowProgress(programmingTime);
 			System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Arrow;
+			RaisePropertyChanged("BackOk");
 		}
 
 		/// <summary>
@@ -471,6 +478,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
 			// further effect on the values.
 			RaisePropertyChanged("ActionButtonImage");
 			RaisePropertyChanged("ButtonAction");
+			RaisePropertyChanged("BackOk");
 		}
 
 		/// <summary>
@@ -514,9 +522,11 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
 			}
 			catch (Exception ex)
 			{
-				// Only the cursor is restored here; ButtonAction stays Downloading, so DoCanAction
-				// and DoCanDownloadAction keep returning false after this error.
+				// The cursor is restored and ButtonAction set to Failed, so DoCanAction and
+				// DoCanDownloadAction can return true again after this error.
 				System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Arrow;
+				ButtonAction = DialogAction.Failed;
+				((DelegateCommand)this.DownloadButtonCommand).RaiseCanExecuteChanged();
 				MessageDialog.Error(SR.SeriousIssueCloseTool, SR.Error, ex.Message);
 			}
 		}
