@@ -174,7 +174,13 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                         }
 
                         //now make sure the state is correct
-                        await client.ReadAsync(STATE_GROUP, (uint)slavePort, readBuffer.AsMemory(), CancellationToken.None);
+                        var stateReadResult = await client.ReadAsync(STATE_GROUP, (uint)slavePort, readBuffer.AsMemory(), CancellationToken.None);
+                        if (stateReadResult.ErrorCode != AdsErrorCode.NoError)
+                        {
+                            Logger.Error("Failed to read device state: " + stateReadResult.ErrorCode.ToString());
+                            FileTransferFailed?.Invoke(this, new EventArgs());
+                            return;
+                        }
 
                         // Any state other than bootstrap counts as success, including one that is
                         // not OP.
@@ -252,7 +258,17 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                         // least four bytes long, which holds only while the marshalled path is
                         // four bytes or more.
                         UInt32 handle = BitConverter.ToUInt32(readBuffer, 0);
-                        using (FileStream fs = File.OpenRead(_fileName))
+                        FileStream fs;
+                        try
+                        {
+                            fs = File.OpenRead(_fileName);
+                        }
+                        catch (Exception ex)
+                        {
+                            Logger.Error("Failed to open firmware file: " + ex.Message);
+                            return false;
+                        }
+                        using (fs)
                         {
                             byte[] fileBuffer = new byte[BUFFER_SIZE];
                             int readLen;
