@@ -77,7 +77,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer.ZipArchiver
         /// <summary>The RatingTableArchive</summary>
         ~RatingTableArchive()
         {
-            // The finalizer only sets the disposed flag; it releases nothing.
+            // The finalizer calls Dispose, which sets the disposed flag and closes the zip file.
             if (!_disposed)
             {
                 Dispose();
@@ -249,6 +249,11 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer.ZipArchiver
             if (_disposed)
             {
                 return;
+            }
+            if (_zipFile != null)
+            {
+                _zipFile.Dispose();
+                _zipFile = null;
             }
             _disposed = true;
         }
