@@ -177,13 +177,16 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer.ZipArchiver
             var userDriveModel = new DriveModelEntry();
             foreach (var parameterEntry in ratingTableArchive.Index.ParameterMap)
             {
-                _connection.SynchronousReadParameter(0, parameterEntry.Menu, parameterEntry.Parameter,
-                    out parameterValue);
-                // A failed read is not checked, so its INTData is stored as the parameter value.
+                if (!_connection.SynchronousReadParameter(0, parameterEntry.Menu, parameterEntry.Parameter,
+                    out parameterValue))
+                {
+                    return false;
+                }
+                // Only a successful read's INTData is stored as the parameter value.
                 userDriveModel.SetParameterValue(parameterEntry.Name, parameterValue.INTData, true);
             }
 
-            // Only the version read is checked; failing it ends the run without raising a failure
+            // The version read is also checked; failing it ends the run without raising a failure
             // event.
             if (!_connection.SynchronousReadParameter(0, ratingTableArchive.Index.VersionNumberParameter.Menu,
                 ratingTableArchive.Index.VersionNumberParameter.Parameter, out parameterValue))
