@@ -72,7 +72,7 @@ namespace FenveZa.Services.Help.ContextHelp {
             if (context != null) {
                 string refId = $"{context}_{id}";
                 if (_fragmentCache.ContainsKey(refId)) {
-                    return _fragmentCache[refId];
+                    return wrapInTemplate ? ToHtmlDocument(_fragmentCache[refId]) : _fragmentCache[refId];
                 }
                 else if (_config.Refs.TryGetValue(refId, out source))
                     cacheIndex = refId;
@@ -81,7 +81,7 @@ namespace FenveZa.Services.Help.ContextHelp {
             if (source == null) {
                 // try to retrieve from cache
                 if (_fragmentCache.ContainsKey(id)) {
-                    return _fragmentCache[id];
+                    return wrapInTemplate ? ToHtmlDocument(_fragmentCache[id]) : _fragmentCache[id];
                 } else if (!_config.Refs.TryGetValue(id, out source)) {
                     return string.Empty;
                 }
@@ -113,14 +113,13 @@ namespace FenveZa.Services.Help.ContextHelp {
             var renderer = new HtmlRenderer(writer);
             renderer.LinkRewriter += OnRendererLinkRewriter;
 
+            // configure pipeline
+            var pipeline = new MarkdownPipelineBuilder().UseYamlFrontMatter().EnableTrackTrivia().UseAdvancedExtensions().Build();
+            // The pipeline sets up the renderer on every call, whether or not the file is cached.
+            pipeline.Setup(renderer);
+
             // Load markdown and create metadata
             if (!_mdCache.ContainsKey(uri)) {
-
-                // configure pipeline
-                var pipeline = new MarkdownPipelineBuilder().UseYamlFrontMatter().EnableTrackTrivia().UseAdvancedExtensions().Build();
-                // The pipeline sets up the renderer only on the first load of a file; later calls
-                // for a cached file render with a renderer that skipped this setup.
-                pipeline.Setup(renderer);
 
                 MarkdownDocument markdown = Markdown.Parse(File.ReadAllText(uri.LocalPath), pipeline);
                 ContextHelpFileMetadata metadata = ContextHelpFileMetadata.Create(markdown);
@@ -167,12 +166,13 @@ namespace FenveZa.Services.Help.ContextHelp {
             writer.Flush();
             string html = writer.ToString();
 
+            // The bare fragment is cached and the template is applied per call when requested.
+            // Dictionary.Add throws if the key is already present.
+            _fragmentCache.Add(cacheIndex, html);
+
             if (wrapInTemplate)
                 html = ToHtmlDocument(html);
 
-            // The fragment is cached whether or not it was wrapped in the template, so later calls
-            // get the first form. Dictionary.Add throws if the key is already present.
-            _fragmentCache.Add(cacheIndex, html);
             return html;
         }
 
