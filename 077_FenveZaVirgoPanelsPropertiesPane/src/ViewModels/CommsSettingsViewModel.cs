@@ -60,6 +60,7 @@ namespace FenveZa.Virgo.Panels.PropertiesPanel.ViewModels
                     // IsDefaultTcpPort is derived from Device, so both must be raised together.
                     RaisePropertyChanged(() => Device);
                     RaisePropertyChanged(() => IsDefaultTcpPort);
+                    RaisePropertyChanged(() => IsProjectDrive);
                 }
             }
         }
