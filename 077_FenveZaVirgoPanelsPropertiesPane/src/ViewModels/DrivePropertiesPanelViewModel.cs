@@ -76,6 +76,7 @@ namespace FenveZa.Virgo.Panels.PropertiesPanel.ViewModels
                     // A model change is only offered for a device that is offline when it is
                     // selected.
                     CanChangeDriveModel = _device != null && _device.OnlineState.Equals(OnlineState.Offline);
+                    _offline = _device == null || _device.OnlineState != OnlineState.Online;
 
                     // The cached commands read this field each time they run, so recreating it
                     // makes them act on the current device.
@@ -171,12 +172,11 @@ namespace FenveZa.Virgo.Panels.PropertiesPanel.ViewModels
         private void PopulateAdditionalInfo()
         {
             // Only value providers that expose connection info fill the grid. Otherwise the
-            // existing entries are not touched.
+            // grid is left empty.
+            AdditionalConnectionInfo.Clear();
             var connectionInfo = Device?.ValueProvider as IConnectionAdditionalInfo;
             if (connectionInfo != null)
             {
-                AdditionalConnectionInfo.Clear();
-
                 foreach (var item in connectionInfo.AdditionalInfo)
                 {
                     // Of the additional info, only the network node name is shown.
