@@ -51,7 +51,7 @@ namespace FenveZa.Virgo.Project.BasicFeatures.Commands
         protected void SelectSlotTab(ISlot slot)
         {
             var activeView = _workspaceManager.Value.ActiveView;
-            if (!activeView.ViewInfo.ViewId.Equals(ViewInfo.ViewId))
+            if (activeView == null || ViewInfo == null || !activeView.ViewInfo.ViewId.Equals(ViewInfo.ViewId))
             {
                 return;
             }
