@@ -131,9 +131,15 @@ namespace FenveZa.Virgo.Project.Drives.Commands
 
 			// generate new comms address
 			var newCommsAddress = this.GetNewCommsAddress(project, drive);
+			if (newCommsAddress == null)
+			{
+				Logger.Warn("Cannot execute command because no comms address could be generated");
+				return;
+			}
 
 			// The name and address are worked out before any file is touched; an empty name or the
-			// original address can come back when no unique value is found.
+			// original address can come back when no unique value is found, and a failure to work
+			// out the address stops the command above.
 			Logger.Info($"Duplicating drive '{drive.DisplayName}' at {drive.ConnectionSettings.Address.DisplayStringNoSlot} as '{newDriveName}' at {newCommsAddress.DisplayStringNoSlot}");
 			try
 			{
