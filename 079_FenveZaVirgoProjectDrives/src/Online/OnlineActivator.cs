@@ -187,10 +187,13 @@ namespace FenveZa.Virgo.Project.Drives.Online
                         }
                     }
 
-                    // Discards the clone attached earlier; otherwise the drive keeps a
-                    // disposed-free but unused offline copy after a failed attempt.
+                    // Discards the clone attached earlier; otherwise the drive keeps an unused
+                    // offline copy after a failed attempt. The clone shares the drive's value
+                    // provider, so, as going offline does, it is detached from it before it is
+                    // disposed and the drive keeps reading through it.
                     if (_drive.OfflineDrive != null)
                     {
+                        _drive.OfflineDrive.DetachValueProvider();
                         _drive.OfflineDrive.Dispose();
                         _drive.OfflineDrive = null;
                     }
