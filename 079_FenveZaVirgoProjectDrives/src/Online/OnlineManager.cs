@@ -338,7 +338,7 @@ namespace FenveZa.Virgo.Project.Drives.Online
                     return true;
                 case OnlineValidationResult.MissingParameters:
                     // We can resolve mismatches, show resolver dialog
-                    if (options != DriveOnlineOptions.ShowNoDialogs)
+                    if (!options.HasFlag(DriveOnlineOptions.ShowNoDialogs))
                     {
                         return ShowResolverDialog(onlineActivator);
                     }
