@@ -190,9 +190,9 @@ namespace FenveZa.Virgo.Project.Drives.Online
         {
             Logger.Info("Upload complete. Result: {0}", transferCompleteArgs.Result);
 
-            // A cancelled upload is merged like a successful one. Whatever values arrived before
-            // cancelling go into the target, while only other results show the warning.
-            if (transferCompleteArgs.Result == TransferResult.Success || transferCompleteArgs.Result == TransferResult.Cancel)
+            // Only a successful upload is merged into the target. Any other result, a cancel
+            // included, shows the warning.
+            if (transferCompleteArgs.Result == TransferResult.Success)
             {
                 // The merge copies values, preset and project data from the uploaded file into
                 // _targetDevice.
