@@ -38,6 +38,11 @@ namespace FenveZa.Virgo.Project.Projects.Management
         /// </summary>
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
+        /// <summary>
+        /// Asynchronous creation tasks whose project must not become current on completion.
+        /// </summary>
+        private readonly HashSet<CreateProjectTask> _inactiveCreationTasks = new HashSet<CreateProjectTask>();
+
         #region MEF Fields
 
         /// <summary>
@@ -212,12 +217,17 @@ namespace FenveZa.Virgo.Project.Projects.Management
                 if (newProject != null)
                 {
                     // Asynchronous templates return the project before it is populated. The
-                    // completion handler then saves it and always makes it current, whatever
-                    // setActive was, and the default folder is not updated.
+                    // completion handler then saves it and makes it current only when setActive
+                    // is true, and the default folder is not updated.
                     if (template.IsAsynchronous)
                     {
                         // Create an async task.
                         var task = new CreateProjectTask(template) { ProjectName = name, ProjectPath = path, NewProject = newProject };
+                        if (!setActive)
+                        {
+                            _inactiveCreationTasks.Add(task);
+                        }
+
                         task.TaskCompleted += ProjectCreationTaskCompleted;
                         task.Execute();
                     }
@@ -317,6 +327,8 @@ namespace FenveZa.Virgo.Project.Projects.Management
                 return;
             }
 
+            var setActive = !_inactiveCreationTasks.Remove(task);
+
             if (task.CancelledOrFailed)
             {
                 Logger.Info("Project population failed. Deleting the project.");
@@ -328,7 +340,7 @@ namespace FenveZa.Virgo.Project.Projects.Management
             else
             {
                 // Finish off
-                CompleteProjectCreation(task.NewProject, true);
+                CompleteProjectCreation(task.NewProject, setActive);
             }
         }
 
