@@ -83,6 +83,7 @@ namespace FenveZa.Virgo.Project.Projects.Management
             {
                 var isAllowed = false;
                 var isDenied = false;
+                var identity = WindowsIdentity.GetCurrent();
                 // Includes inherited rules; the ids come as SecurityIdentifier values.
                 var rules = Directory.GetAccessControl(folderPath).GetAccessRules(true, true, typeof(SecurityIdentifier));
 
@@ -92,6 +93,11 @@ namespace FenveZa.Virgo.Project.Projects.Management
                     // only Write is ignored.
                     var hasRequiredRights = ((FileSystemRights.Write | FileSystemRights.CreateDirectories | FileSystemRights.CreateFiles) & rule.FileSystemRights) == (FileSystemRights.Write | FileSystemRights.CreateDirectories | FileSystemRights.CreateFiles);
                     if (!hasRequiredRights)
+                    {
+                        continue;
+                    }
+
+                    if (!rule.IdentityReference.Equals(identity.User) && (identity.Groups == null || !identity.Groups.Contains(rule.IdentityReference)))
                     {
                         continue;
                     }
@@ -106,8 +112,8 @@ namespace FenveZa.Virgo.Project.Projects.Management
                             break;
                     }
                 }
-                // Writable only when some rule allows and none denies. Rules are not tied to the
-                // current user.
+                // Writable only when some rule for the current user or one of its groups allows
+                // and none denies.
                 return !isAllowed | isDenied;
             }
             catch (Exception ex)
