@@ -281,7 +281,7 @@ namespace FenveZa.Virgo.Project.Projects
         {
             get
             {
-                if (string.IsNullOrEmpty(_filename) || !File.Exists(_filePath))
+                if (string.IsNullOrEmpty(_filename) || !File.Exists(_filename))
                 {
                     return true;
                 }
