@@ -260,8 +260,8 @@ namespace FenveZa.Virgo.Project.Projects.Serialization
             }
 
             Requires.NotNull(path, "path");
-            // When the folder cannot be created, Save returns without writing anything and without
-            // raising an error.
+            // When the folder cannot be created, the exception from creating it propagates and
+            // nothing is written.
             if (!EnsureProjectFolderExists(path))
             {
                 return;
@@ -425,8 +425,8 @@ namespace FenveZa.Virgo.Project.Projects.Serialization
             }
             catch (Exception ex)
             {
-                Logger.Info(ex, "Failed to create folder");
-                return false;
+                Logger.Error(ex, "Failed to create folder");
+                throw;
             }
 
             return Directory.Exists(folder);
