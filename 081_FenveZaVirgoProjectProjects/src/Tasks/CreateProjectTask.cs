@@ -107,7 +107,7 @@ namespace FenveZa.Virgo.Project.Projects.Tasks
         /// </summary>
         public override void DoCancel()
         {
-            _newProjectTemplate.CancelProjectCreation();
+            _newProjectTemplate?.CancelProjectCreation();
             CancelledOrFailed = true;
         }
 
