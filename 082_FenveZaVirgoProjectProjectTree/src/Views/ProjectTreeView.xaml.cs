@@ -127,7 +127,7 @@ namespace FenveZa.Virgo.Project.ProjectTree.Views
                     if (treeListBox.SelectedItem is VisualStructure visualStructure
                         && visualStructure.DataObject is IRenamable renamable)
                     {
-                        _viewModel.RenameObject(renamable);
+                        _viewModel?.RenameObject(renamable);
                     }
                 }
             }
