@@ -224,11 +224,11 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.Activity
         /// </summary>
         public void OnActivation()
         {
-            // Subscribes only when this call is the one that creates the project manager, so
-            // repeated activations do not add the handler again. If something else created the
-            // manager first, the handler is never attached.
-            if (_projectManager != null && !_projectManager.IsValueCreated)
+            // Removes any earlier subscription before adding it, so repeated activations leave
+            // exactly one handler attached, whoever created the manager.
+            if (_projectManager != null)
             {
+                _projectManager.Value.CurrentProjectChanged -= OnProjectManager_CurrentProjectChanged;
                 _projectManager.Value.CurrentProjectChanged += OnProjectManager_CurrentProjectChanged;
             }
         }
