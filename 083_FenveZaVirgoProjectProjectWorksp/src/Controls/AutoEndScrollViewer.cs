@@ -16,6 +16,11 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.Controls
         /// Gets or sets the timer
         /// </summary>
         private DispatcherTimer _timer { get; set; }
+
+        /// <summary>
+        /// Whether the view was at the bottom after the last scroll not caused by new content
+        /// </summary>
+        private bool _isAtEnd = true;
         #endregion Properties
 
         #region Constructors
@@ -86,13 +91,26 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.Controls
         }
 
         /// <summary>
+        /// Records whether the view is at the bottom when a scroll is not caused by new content
+        /// </summary>
+        /// <param name="e">The event arguments</param>
+        protected override void OnScrollChanged(ScrollChangedEventArgs e)
+        {
+            base.OnScrollChanged(e);
+            if (e.ExtentHeightChange == 0)
+            {
+                _isAtEnd = this.VerticalOffset == this.ScrollableHeight;
+            }
+        }
+
+        /// <summary>
         /// Determines if user has scrolled or not by comparing the vertical offset and the height 
         /// </summary>
         private bool HasUserNotScrolled()
         {
-            // This is an exact floating-point comparison; an offset a fraction short of the bottom
-            // counts as scrolled by the user.
-            return this.VerticalOffset == this.ScrollableHeight;
+            // The comparison made on the last scroll is exact floating-point; an offset a fraction
+            // short of the bottom counts as scrolled by the user.
+            return _isAtEnd;
         }
 
         /// <summary>
