@@ -124,9 +124,13 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.Ribbon
                                     InferFromAssignedSizeClass
                         };
 
-            // AddListingsAndDiagrams rejects a null drive, so a device that is not an IDrive
-            // throws here, as does the cast in CreateControlsRibbonGroup.
-            AddListingsAndDiagrams(panel, device as IDrive);
+            // AddListingsAndDiagrams rejects a null drive, so it is only called for a device
+            // that is an IDrive.
+            var drive = device as IDrive;
+            if (drive != null)
+            {
+                AddListingsAndDiagrams(panel, drive);
+            }
 
             group = CreateParametersRibbonGroup(device);
 
@@ -157,8 +161,12 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.Ribbon
         /// <returns>IRibbonGroup</returns>
         private IRibbonGroup CreateControlsRibbonGroup(IDevice device)
         {
-            string driveTitle = global::FenveZa.Virgo.Project.ProjectWorkspace.Strings.SR.ControlsTabText + " - " +
-                ((IDrive)device).DisplayNameWithAddress;
+            string driveTitle = global::FenveZa.Virgo.Project.ProjectWorkspace.Strings.SR.ControlsTabText;
+            var drive = device as IDrive;
+            if (drive != null)
+            {
+                driveTitle += " - " + drive.DisplayNameWithAddress;
+            }
 
             IRibbonGroup group = CreateRibbonGroup(device, driveTitle,
                 PackUriHelper.CreateAssemblyRelativeUri("/Images/Drive.png"), typeof(ICommand),
