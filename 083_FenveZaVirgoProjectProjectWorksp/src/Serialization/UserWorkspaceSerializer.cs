@@ -4,6 +4,7 @@ using System.Linq;
 using FenveZa.Connect.Views.ProjectOverview.ViewModels;
 using FenveZa.Services.UI.Views;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 using NLog;
 
 namespace FenveZa.Virgo.Project.ProjectWorkspace.Serialization
@@ -24,6 +25,44 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.Serialization
             public bool UsePreserveReferences { get; set; }
 
             public T Data { get; set; }
+        }
+
+        /// <summary>
+        /// Restricts the types that may be created from type names stored in a workspace file.
+        /// </summary>
+        private sealed class WorkspaceSerializationBinder : DefaultSerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = base.BindToType(assemblyName, typeName);
+                if (!IsAllowed(type))
+                {
+                    throw new JsonSerializationException("Type not allowed in workspace file: " + typeName);
+                }
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsAllowed(type.GetElementType());
+                }
+                if (type.IsGenericType && !type.IsGenericTypeDefinition)
+                {
+                    return IsAllowed(type.GetGenericTypeDefinition()) && type.GetGenericArguments().All(IsAllowed);
+                }
+                if (type.IsPrimitive || type.IsEnum || type == typeof(object) || type == typeof(string) || type == typeof(decimal) ||
+                    type == typeof(DateTime) || type == typeof(DateTimeOffset) || type == typeof(TimeSpan) ||
+                    type == typeof(Guid) || type == typeof(Nullable<>))
+                {
+                    return true;
+                }
+                var assemblyName = type.Assembly.GetName().Name;
+                return assemblyName.StartsWith("FenveZa", StringComparison.Ordinal) ||
+                       type.Namespace == "System.Collections.Generic" ||
+                       type.Namespace == "System.Collections.ObjectModel";
+            }
         }
 
         /// <summary>
@@ -100,7 +139,8 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.Serialization
             var settings = new JsonSerializerSettings
             {
                 Formatting = Formatting.Indented,
-                TypeNameHandling = TypeNameHandling.All
+                TypeNameHandling = TypeNameHandling.All,
+                SerializationBinder = new WorkspaceSerializationBinder()
             };
 
             if (preserveReferencesHandling)
