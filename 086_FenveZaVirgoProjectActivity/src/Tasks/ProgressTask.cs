@@ -149,9 +149,9 @@ namespace FenveZa.Virgo.ProjectActivity.Tasks
                 // Do clean up if the Cancellation exception was thrown
                 catch (OperationCanceledException)
                 {
-                    // Only OperationCanceledException is caught. Other exceptions fault the task,
-                    // but the continuation still runs DoAfter, and the exception is never observed
-                    // here.
+                    // Only OperationCanceledException is caught. Other exceptions fault the task;
+                    // the continuation still runs DoAfter, then logs the exception and marks the
+                    // task as having errors.
                     DoCancel();
                 }
             });
@@ -163,6 +163,12 @@ namespace FenveZa.Virgo.ProjectActivity.Tasks
                 Log.Trace("Running DoAfter for " + ProgressTitle + " on Thread=" + System.Threading.Thread.CurrentThread.Name);
 
                 DoAfter();
+
+                if (t.IsFaulted)
+                {
+                    Log.Error("MainTask for " + ProgressTitle + " failed: " + t.Exception);
+                    HasErrorMessages = true;
+                }
 
                 // If any errors occurred, impose the manual clousure
                 UpdateOverlayManualClosure();
