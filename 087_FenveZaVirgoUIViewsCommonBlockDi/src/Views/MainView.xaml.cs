@@ -104,10 +104,11 @@ namespace FenveZa.Virgo.UI.Views.Common.BlockDiagrams.Views
 					Interval = TimeSpan.FromSeconds(3)
 				};
 
-				// The timer is not stopped after the first tick, but clearing the field lets the
+				// The timer is stopped after the first tick, and clearing the field lets the
 				// next error state start a new timer.
 				_commsLostTimer.Tick += (object o, EventArgs e) =>
 				{
+					((DispatcherTimer)o).Stop();
 					_commsLostTimer = null;
 
 					// The state is read again when the timer fires, so a device that recovered
@@ -124,6 +125,7 @@ namespace FenveZa.Virgo.UI.Views.Common.BlockDiagrams.Views
 			}
 			else if(_commsLostTimer != null || _commsLost)
 			{
+				_commsLostTimer?.Stop();
 				_commsLostTimer = null;
 				_commsLost = false;
 				this.WinFormsHost.Visibility = Visibility.Visible;
