@@ -114,9 +114,8 @@ namespace FenveZa.Virgo.UI.Views.Common.ParameterListings.Commands
 		protected static string GetFileName(string path)
 		{
 			var file = new FileInfo(path);
-			// TrimEnd removes any trailing characters that appear in the extension, not the
-			// extension as a whole unit.
-			return file.Name.TrimEnd(file.Extension.ToCharArray());
+			// The extension is removed as a whole unit, so the base name stays intact.
+			return Path.GetFileNameWithoutExtension(file.Name);
 		}
 	}
 }
