@@ -986,7 +986,10 @@ namespace FenveZa.Virgo.UI.Views.Common.ParameterListings.ViewModels
             }
             if (_viewModel != null)
             {
+                _ignoreTextFilterChangeEvent = true;
                 _viewModel.ClearFilterText();
+                _textFilterActive = false;
+                _ignoreTextFilterChangeEvent = false;
             }
             FilterChanged();
             ViewModel.Refresh(true);
