@@ -33,9 +33,13 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Converters
             // If the path is a string, convert it to a URI and do the same...
             if (value is string sValue)
             {
-                // new Uri throws UriFormatException on a relative or malformed string, and any
+                // A relative or malformed string yields NullObject, and any
                 // resulting Uri is sent to the database whatever its scheme.
-                return _deviceDatabase.GetImage(new Uri(sValue)) ?? NullObject;
+                if (!Uri.TryCreate(sValue, UriKind.Absolute, out var parsedUri))
+                {
+                    return NullObject;
+                }
+                return _deviceDatabase.GetImage(parsedUri) ?? NullObject;
             }
             // Otherwise we assume it's an absolute path that can be used with a BitmapImage source
             return value;
