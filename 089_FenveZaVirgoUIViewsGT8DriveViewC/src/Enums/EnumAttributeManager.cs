@@ -36,7 +36,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Enums
             // So the link from the enum value to the attributes can be done
             // using our old friend reflection
 
-            return typeof(TEnum).GetField(enumValue.ToString()).GetCustomAttributes(typeof(TAttribute), false).FirstOrDefault() as TAttribute;
+            return typeof(TEnum).GetField(enumValue.ToString())?.GetCustomAttributes(typeof(TAttribute), false).FirstOrDefault() as TAttribute;
         }
 
         /// <summary>
