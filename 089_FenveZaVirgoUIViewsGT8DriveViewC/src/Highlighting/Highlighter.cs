@@ -92,7 +92,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Highlighting
                     // Set to true for all of the elements unless the mouse is over this element, in which
                     // case set it to true for all the _other_ elements.
                     bool shouldHighlightElement = _mouseOverElement != null &&
-                        (element.Equals(_mouseOverElement) || _mouseOverElement.GetType() != element.GetType());
+                        (!element.Equals(_mouseOverElement) || _mouseOverElement.GetType() != element.GetType());
                     element.SetCurrentValue(HighlightingGrid.IsHighlightedProperty, shouldHighlightElement);
                     Logger.Trace("Setting highlight to {0} for element {1} with highlight key '{2}'", shouldHighlightElement, element.GetType().Name, _highlightKey);
                 }
