@@ -334,8 +334,9 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Highlighting
             border.Padding = element is ParameterEditBox ? new Thickness(0) : new Thickness(2);
 
             // Remove the element from the panel and then add a border
+            int childIndex = panel.Children.IndexOf(element);
             panel.Children.Remove(element);
-            panel.Children.Add(border);
+            panel.Children.Insert(childIndex, border);
             border.Child = element;
 
             // Setup the triggers
