@@ -118,9 +118,9 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Main.ViewModels
 
             foreach (var editableToolParameter in this.ToolParameters)
             {
-                // Only parameters whose state is exactly ValidUnmodifiable reach the view; every
-                // other status is dropped.
-                if (editableToolParameter.CheckParameterState(this) != UiValidStatus.ValidUnmodifiable)
+                // Parameters whose state is exactly ValidUnmodifiable are dropped; every
+                // other status reaches the view.
+                if (editableToolParameter.CheckParameterState(this) == UiValidStatus.ValidUnmodifiable)
                 {
                     continue;
                 }
