@@ -148,11 +148,15 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters
                 {
                     // The drive adjusted the value, so the local copy takes what the drive now
                     // holds.
-                    _localValue = dummyParameter.GetValue();
+                    _driveValue = dummyParameter.GetValue();
+                    Value = _driveValue;
                 }
 
-                // Set even on rejection, which makes the rejected value the drive copy.
-                _driveValue = _localValue;
+                // Only an accepted value becomes the drive copy.
+                if (returnValue >= 0)
+                {
+                    _driveValue = _localValue;
+                }
             }
 
             return returnValue;
