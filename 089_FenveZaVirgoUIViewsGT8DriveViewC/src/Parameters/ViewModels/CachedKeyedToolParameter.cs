@@ -89,7 +89,10 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.ViewModels
                     _localValue = dummyParameter.GetValue();
                 }
 
-                _lastSavedValue = _localValue;
+                if (returnValue >= 0)
+                {
+                    _lastSavedValue = _localValue;
+                }
             }
 
             return returnValue;
