@@ -219,6 +219,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
             {
                 // With no file or no manager the parameter list is dropped too, and every binding
                 // is refreshed in one go.
+                this._currentMenuItem = default(MenuSelectorItem);
                 this._parameters = null;
                 this.RaiseAllPropertiesChanged();
                 return;
