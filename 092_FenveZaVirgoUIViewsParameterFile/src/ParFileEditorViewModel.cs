@@ -605,7 +605,11 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
 
                 try
                 {
-                    ParFile.Save();
+                    if (ParFile.Save() != ParameterFileStatus.Ok)
+                    {
+                        DisplayFailedToSaveDialog();
+                        return;
+                    }
                     UpdateLastSavedInfo();
                     _modified = false;
                 }
@@ -884,9 +888,9 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
 
         private bool OnCanAddParameterToFile()
         {
-            // Throws if the macro navigation panel has not been created yet, because
+            // False until the macro navigation panel has been created, because
             // _macroParameterViewModel is only created lazily by MacroParameterPanel.
-            return _isMacroFile && _macroParameterViewModel.SelectedParameters != null && _macroParameterViewModel.SelectedParameters.Count > 0;
+            return _isMacroFile && _macroParameterViewModel != null && _macroParameterViewModel.SelectedParameters != null && _macroParameterViewModel.SelectedParameters.Count > 0;
         }
 
         private bool OnCanDeleteParameterFromFile()
@@ -1274,8 +1278,11 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
                 allowCancel ? MessageBoxButton.YesNoCancel : MessageBoxButton.YesNo, MessageBoxImage.Question,
                 MessageBoxResult.Yes);
 
-            if (result == MessageBoxResult.Yes)
-                ParFile.Save();
+            if (result == MessageBoxResult.Yes && ParFile.Save() != ParameterFileStatus.Ok)
+            {
+                DisplayFailedToSaveDialog();
+                return !allowCancel;
+            }
 
             return result != MessageBoxResult.Cancel;
         }
@@ -1382,7 +1389,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
                 return; // we don't want to ask the user anything when the drive is being reloaded...
             }
             
-            // Returns false only when the user picks Cancel. Choosing No closes without saving.
+            // Returns false when the user picks Cancel or saving fails. Choosing No closes without saving.
             if (!QuerySaveIfModified(true))
             {
                 args.Cancel = true;
