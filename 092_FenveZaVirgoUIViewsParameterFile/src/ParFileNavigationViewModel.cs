@@ -337,7 +337,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
                                                  ID = "MenusRoot"
                                              };
 
-            IDevice device = _parameterFile.ParameterManager.Device;
+            IDevice device = _parameterFile.ParameterManager?.Device;
 
             foreach (IMenu fileMenu in _parameterFile.Menus)
             {
@@ -393,9 +393,9 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
                 return fileSlotData.Classifier.DeviceName;
             }
 
-            // Assumes a parameter manager exists and returns a slot for this number.
-            ISlot slot = _parameterFile.ParameterManager.Slot(slotNumber);
-            if (slot.Device != null && slot.Device.Classifier != null)
+            // Uses the parameter manager's slot for this number when both exist.
+            ISlot slot = _parameterFile.ParameterManager?.Slot(slotNumber);
+            if (slot != null && slot.Device != null && slot.Device.Classifier != null)
             {
                 return slot.Device.Classifier.DeviceName;
             }
@@ -405,7 +405,7 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
 
         private IDevice GetOptionFromParameterManager(int slotNumber)
         {
-            ISlot slot = _parameterFile.ParameterManager.Slot(slotNumber);
+            ISlot slot = _parameterFile.ParameterManager?.Slot(slotNumber);
             if (slot != null)
             {
                 return slot.Device;
