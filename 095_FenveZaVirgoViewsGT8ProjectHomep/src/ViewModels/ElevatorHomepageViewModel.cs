@@ -319,7 +319,7 @@ namespace FenveZa.Virgo.Views.GT8.ProjectHomepage.ViewModels
 
                     // A panel is added only when its split button has menu entries, so a group
                     // with no matching menus shows no empty button.
-                    if(ribbonSplitButton.HasItems)
+                    if(ribbonSplitButton != null && ribbonSplitButton.HasItems)
                     {
                         items.Add(ribbonStackPanel);
                     }
@@ -345,7 +345,7 @@ namespace FenveZa.Virgo.Views.GT8.ProjectHomepage.ViewModels
                         ribbonStackPanel.Children.Add(ribbonSplitButton as UIElement);
                     }
 
-                    if (ribbonSplitButton.HasItems)
+                    if (ribbonSplitButton != null && ribbonSplitButton.HasItems)
                     {
                         items.Add(ribbonStackPanel);
                     }
