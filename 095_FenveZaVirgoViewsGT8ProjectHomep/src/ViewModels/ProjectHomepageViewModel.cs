@@ -77,7 +77,7 @@ namespace FenveZa.Virgo.Views.GT8.ProjectHomepage.ViewModels
 
     // True only when the device is a parameter accessor exposing OupStatus; a device of another
     // type gives false rather than throwing.
-    public bool SupportsDriveUserProgram => ((IDeviceParameterAccessor)Device)?.Parameter("OupStatus") != null;
+    public bool SupportsDriveUserProgram => (Device as IDeviceParameterAccessor)?.Parameter("OupStatus") != null;
 
     // Each command gets its own stack panel with one button; checkable commands are toggle buttons
     // whose parameter wraps the device as its tag.
