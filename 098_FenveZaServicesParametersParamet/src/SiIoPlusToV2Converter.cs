@@ -321,7 +321,9 @@ namespace FenveZa.Services.Parameters.ParameterFileConverters
         {
             int dOut2Source = v1ModuleFileSlotData.GetValue(1, 17).AsInt;
 
-            PValue dOut2Map = v1ModuleFileSlotData.GetValue(2, 27);
+            PValue dOut2Map = (dOut2Source > 0 && dOut2Source <= 11)
+                ? v1ModuleFileSlotData.GetValue(3, 36)
+                : v1ModuleFileSlotData.GetValue(2, 27);
 
             PValue newDOut2Map = ValidMapping(dOut2Map);
             // The mapping is written before the selector is checked, so parameter 94 is set even
