@@ -109,8 +109,16 @@ namespace FenveZa.Setup.Monitoring
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();
-                // Replace and Move leave the monitoring of the affected items untouched.
+                // Move leaves the monitoring of the affected items untouched.
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Replace:
+                    foreach (var item in e.OldItems.OfType<IMonitor>())
+                        item.StopMonitoring();
+                    if (State != MonitorState.Inactive)
+                    {
+                        foreach (var item in e.NewItems.OfType<IMonitor>())
+                            item.StartMonitoring();
+                    }
+                    break;
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Move:
                     break;
             }
@@ -118,6 +126,13 @@ namespace FenveZa.Setup.Monitoring
             // Base notification is raised last, so observers see added items already started and
             // removed items already stopped.
             base.OnCollectionChanged(e);
+        }
+
+        protected override void ClearItems()
+        {
+            foreach (var item in Items)
+                item.StopMonitoring();
+            base.ClearItems();
         }
 
         /// <summary>
