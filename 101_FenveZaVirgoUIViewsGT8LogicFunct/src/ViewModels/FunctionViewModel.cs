@@ -608,7 +608,8 @@ namespace FenveZa.Virgo.UI.Views.GT8.LogicFunction.ViewModels
             int driveDelaySign = Math.Sign(driveDelay);
             // For example, a drive value of -5 gives a delay of 5 and a sign of -1, which selects
             // DelayOutputOff. A value of 0 selects DelayOff.
-            this.UnsignedOutputDelay = Math.Abs(driveDelay);
+            _unsignedOutputDelay = Math.Abs(driveDelay);
+            this.RaisePropertyChanged(() => UnsignedOutputDelay);
             // This is never null, because the three modes cover the signs -1, 0 and +1.
             this.DelayMode = this.DelayModes.FirstOrDefault(m => Math.Sign(m.SignedDelayMultiplier) == driveDelaySign);
         }
