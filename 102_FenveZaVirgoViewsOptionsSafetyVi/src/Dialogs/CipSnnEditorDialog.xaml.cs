@@ -63,6 +63,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Dialogs
                 _snnDateTime = value;
                 if (IsTimeBased)
                     RefreshSnn();
+                OnPropertyChanged(nameof(SnnDateTime));
             }
         }
 
