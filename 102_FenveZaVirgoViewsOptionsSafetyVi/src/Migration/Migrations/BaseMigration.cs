@@ -22,7 +22,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Migration.Migrations
         {
             // The migration checks the module version itself, because it may be reached directly
             // without the exact lookup done by the migrator.
-            if (context.SourceModule.Classifier.Version.Value != (int)this.FromVersion)
+            if (context.SourceModule?.Classifier.Version.Value != (int)this.FromVersion)
             {
                 context.Result = MigrationResult.MigrationFailed_UnexpectedModuleVersion;
                 return;
