@@ -37,7 +37,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Migration
 
             IList<IMigration> migrations = NecessaryMigrations(result);
 
-            if (migrations?.Any() != true)
+            if (migrations?.Any(migration => migration != null) != true)
             {
                 result.Result = MigrationResult.NoMigrationPossible;
             }
