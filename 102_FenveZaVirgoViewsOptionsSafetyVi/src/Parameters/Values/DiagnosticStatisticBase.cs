@@ -95,7 +95,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters.Values
                 // alive through their event subscriptions.
                 WeakEventListener<DiagnosticStatisticBase, object, PropertyChangedEventArgs> propertyChangedListener = new WeakEventListener<DiagnosticStatisticBase, object, PropertyChangedEventArgs>(this)
                 {
-                    OnEventAction = OnParameter_PropertyChanged
+                    OnEventAction = (instance, sender, args) => instance.OnParameter_PropertyChanged(instance, sender, args)
                 };
 
                 parameter.PropertyChanged += new PropertyChangedEventHandler(propertyChangedListener.OnEvent);
