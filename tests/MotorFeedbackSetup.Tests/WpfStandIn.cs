@@ -13,7 +13,17 @@ internal static class WpfStandIn
             "PresentationCore:enum System.Windows.Visibility", "PresentationFramework:enum System.Windows.MessageBoxResult",
             "PresentationFramework:enum System.Windows.MessageBoxButton", "PresentationFramework:enum System.Windows.MessageBoxImage",
             "PresentationCore:System.Windows.Media.Brush", "PresentationCore:System.Windows.Media.Imaging.BitmapImage",
-            "PresentationFramework:System.Windows.Thickness");
+            "PresentationFramework:System.Windows.Thickness", "PresentationFramework:enum System.Windows.ResourceDictionaryLocation");
         Wpf.StandInWaitCursor();
+        // 064's assembly carries ThemeInfo, which its string resources read (the neutral language among its attributes):
+        // the attribute with the (location, location) constructor it names.
+        var module = Wpf.Module("PresentationFramework");
+        var location = module.GetType("System.Windows.ResourceDictionaryLocation");
+        var themeInfo = module.DefineType("System.Windows.ThemeInfoAttribute", System.Reflection.TypeAttributes.Public, typeof(System.Attribute));
+        var il = themeInfo.DefineConstructor(System.Reflection.MethodAttributes.Public, System.Reflection.CallingConventions.Standard, new[] { location, location }).GetILGenerator();
+        il.Emit(System.Reflection.Emit.OpCodes.Ldarg_0);
+        il.Emit(System.Reflection.Emit.OpCodes.Call, typeof(System.Attribute).GetConstructor(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, System.Type.EmptyTypes, null));
+        il.Emit(System.Reflection.Emit.OpCodes.Ret);
+        themeInfo.CreateType();
     }
 }
