@@ -41,12 +41,17 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Drives
 
             if (DriveItem != null)
             {
-                DriveItem.FilePathChanged += (sender, args) => OnPropertyChanged(nameof(DeviceDataFolder));
+                DriveItem.FilePathChanged += OnDriveItemFilePathChanged;
             }
 
             // This subscription is to a shared service and is removed in Dispose, so the drive can
             // be released.
             TransferManager.ActiveJobChanged += OnTransferManagerJobChanged;
+        }
+
+        private void OnDriveItemFilePathChanged(object sender, FilePathChangedEventArgs args)
+        {
+            OnPropertyChanged(nameof(DeviceDataFolder));
         }
 
         /// <summary>
@@ -154,6 +159,11 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Drives
         public override void Dispose()
         {
             TransferManager.ActiveJobChanged -= OnTransferManagerJobChanged;
+            // Removed before the base clears Device, while DriveItem still resolves.
+            if (DriveItem != null)
+            {
+                DriveItem.FilePathChanged -= OnDriveItemFilePathChanged;
+            }
             base.Dispose();
         }
     }
