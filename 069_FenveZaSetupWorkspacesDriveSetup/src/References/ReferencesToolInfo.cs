@@ -45,7 +45,8 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.References
         {
 	        // Recomputed from the live device mode on every status check, so a mode change shows
 	        // or hides the tool.
-	        Visible = SupportedModes.Contains(WorkspaceDrive.Device.Mode.Value);
+	        var mode = WorkspaceDrive?.Device?.Mode;
+	        Visible = mode != null && SupportedModes.Contains(mode.Value);
 			base.CheckToolStatus();
         }
     }
