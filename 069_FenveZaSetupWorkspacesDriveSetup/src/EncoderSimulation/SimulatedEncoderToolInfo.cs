@@ -46,7 +46,8 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.EncoderSimulation
         {
             // Shown only when the drive supports feedback and its mode is not 4, the same mode
             // exclusion the factory applies.
-            Visible = DriveSupportFeedback() && !(WorkspaceDrive.Device.Mode.Value == 4);
+            var mode = WorkspaceDrive?.Device?.Mode;
+            Visible = mode != null && DriveSupportFeedback() && !(mode.Value == 4);
             base.CheckToolStatus();
         }
     }
