@@ -9,7 +9,8 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.EncoderSimulation
 
         public override void CheckToolStatus()
         {
-            Visible = !(WorkspaceDrive.Device.Mode.Value == 4);
+            var mode = WorkspaceDrive?.Device?.Mode;
+            Visible = mode != null && !(mode.Value == 4);
         }
 
         public UniversalEncoderSimulatedEncoderToolInfo(IWorkspaceDrive device, Devices.IDevice option)
