@@ -140,9 +140,9 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Performance
         /// <returns>Visible or not</returns>
         public bool GetDeviceSupportsPerformanceTuning()
         {
-            // Mode value 4 hides the tool whatever parameters exist. Otherwise the tool is visible
-            // only when the device has "ControlWordOverride".
-            if ((int)WorkspaceDrive.Device.Mode.Value == 4)
+            // A missing mode or mode value 4 hides the tool whatever parameters exist. Otherwise
+            // the tool is visible only when the device has "ControlWordOverride".
+            if (WorkspaceDrive?.Device?.Mode == null || (int)WorkspaceDrive.Device.Mode.Value == 4)
             {
                 return false;
             }
