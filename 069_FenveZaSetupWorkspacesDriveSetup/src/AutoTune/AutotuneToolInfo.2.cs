@@ -80,9 +80,9 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.AutoTune
         /// </summary>
         public override void CheckToolStatus()
         {
-            // Mode value 4 hides the tool and skips the base status check, so nothing the base
-            // check sets can show it again.
-            if (WorkspaceDrive.Device.Mode.Value == 4)
+            // A missing mode or mode value 4 hides the tool and skips the base status check, so
+            // nothing the base check sets can show it again.
+            if (WorkspaceDrive?.Device?.Mode == null || WorkspaceDrive.Device.Mode.Value == 4)
                 Visible = false;
             else
                 base.CheckToolStatus();
