@@ -86,7 +86,9 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.ViewModels
                 ModifiedByUser = returnValue < 0;
                 if (returnValue == IncompletelyAccepted || returnValue == ChangesLimited)
                 {
-                    _localValue = dummyParameter.GetValue();
+                    // The setter notifies and marks modified; the value comes from the drive.
+                    Value = dummyParameter.GetValue();
+                    ModifiedByUser = false;
                 }
 
                 if (returnValue >= 0)
