@@ -350,9 +350,9 @@ namespace FenveZa.Virgo.Views.GT8.ProjectHomepage.ViewModels
                         panel.Children.Add( menuSplit as UIElement );
                     }
 
-                    // If TryGetInstance returned null, this line throws. A split button with no
-                    // menu items is left out so that no empty button appears.
-                    if ( menuSplit.HasItems )
+                    // A missing split button, or one with no menu items, is left out so that no
+                    // empty button appears.
+                    if ( menuSplit != null && menuSplit.HasItems )
                     {
                         returnList.Add( panel );
                     }
@@ -375,7 +375,7 @@ namespace FenveZa.Virgo.Views.GT8.ProjectHomepage.ViewModels
 
                     // Same rule as for parameter listings: an empty block diagram button is not
                     // added.
-                    if ( menuSplit.HasItems )
+                    if ( menuSplit != null && menuSplit.HasItems )
                     {
                         returnList.Add( panel );
                     }
