@@ -274,8 +274,7 @@ namespace FenveZa.Virgo.Views.GT8.ProjectHomepage.ViewModels
 
                     button = IoC.TryGetInstance<IRibbonFilteredMenuSplitButton>();
                     parent = IoC.TryGetInstance<IRibbonStackPanel>();
-                    // The button is only initialised when the container returns a UIElement. If it
-                    // returns null, the HasItems check that follows dereferences it.
+                    // The button is only initialised when the container returns a UIElement.
                     if (button is UIElement)
                     {
                         button.InitialiseAsParameterListing(this.Device, menuList);
@@ -285,7 +284,7 @@ namespace FenveZa.Virgo.Views.GT8.ProjectHomepage.ViewModels
 
                     // The stack panel is added only when the split button ended up with entries,
                     // so a device without listings or diagrams shows no empty button.
-                    if (button.HasItems)
+                    if (button != null && button.HasItems)
                     {
                         items.Add(parent);
                     }
@@ -314,7 +313,7 @@ namespace FenveZa.Virgo.Views.GT8.ProjectHomepage.ViewModels
                         parent.Children.Add(button as UIElement);
                     }
 
-                    if (button.HasItems)
+                    if (button != null && button.HasItems)
                     {
                         items.Add(parent);
                     }
