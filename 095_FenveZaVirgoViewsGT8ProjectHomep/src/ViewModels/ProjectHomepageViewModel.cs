@@ -119,7 +119,7 @@ namespace FenveZa.Virgo.Views.GT8.ProjectHomepage.ViewModels
 
         // A parameter panel is only added when the split button has items, so a drive without
         // parameter listings shows no empty button.
-        if (parTemp.HasItems)
+        if (parTemp != null && parTemp.HasItems)
         {
           elements.Add(panel1);
         }
@@ -136,7 +136,7 @@ namespace FenveZa.Virgo.Views.GT8.ProjectHomepage.ViewModels
           panel2.Children.Add(d);
         }
 
-        if (diagTemp.HasItems)
+        if (diagTemp != null && diagTemp.HasItems)
         {
           elements.Add(panel2);
         }
@@ -296,7 +296,7 @@ namespace FenveZa.Virgo.Views.GT8.ProjectHomepage.ViewModels
         stack.Children.Add(setupToolthSplitButton as UIElement);
       }
 
-      if (setupToolthSplitButton.HasItems)
+      if (setupToolthSplitButton != null && setupToolthSplitButton.HasItems)
       {
         elements.Add(stack);
       }
