@@ -670,7 +670,11 @@ namespace FenveZa.Virgo.UI.Views.ParameterFileEditor.ViewModels
                 {
                     try
                     {
-                        ParFile.SaveAs(saveFileDlg.FileName);
+                        if (ParFile.SaveAs(saveFileDlg.FileName) != ParameterFileStatus.Ok)
+                        {
+                            DisplayFailedToSaveDialog();
+                            return;
+                        }
                         _modified = false;
                         UpdateLastSavedInfo();
 
