@@ -43,4 +43,23 @@ public class NavigationTreeTests
 
         Assert.Equal(new[] { "ViewNotes", "AllParametersNode", "OptionsRoot" }, tree.Select(n => n.ID));
     }
+
+    // A parameter file with no parameter manager: menus and options are named from the file alone.
+    [Fact]
+    public void ParameterFileWithoutParameterManagerNamesMenusAndOptionFromTheFile()
+    {
+        var option = Mock.Of<IFileSlotData>(s => s.SlotNumber == 2 && s.DisplayName == "" && s.Classifier.DeviceName == ""
+                                                 && s.Classifier.Family.Value == 7 && s.Menus == new[] { Menu(15, 1) });
+        var file = File("c.parfile", ParameterFileType.Full);
+        file.SetupGet(f => f.ParameterManager).Returns((IParameterManager)null);
+        file.SetupGet(f => f.Slots).Returns(new[] { option });
+        file.Setup(f => f.Slot(2)).Returns(option);
+
+        var tree = new ParFileNavigationViewModel(null, file.Object).TreeItems;
+
+        Assert.Equal(new[] { "Menu 1" }, tree.Single(n => n.ID == "MenusRoot").Select(n => n.Text));
+        var slot = tree.Single(n => n.ID == "OptionsRoot").Single();
+        Assert.Equal(("SlotNode", 2), (slot.ID, slot.Index));
+        Assert.Equal(new[] { "Menu 15" }, slot.Select(n => n.Text));
+    }
 }
