@@ -73,6 +73,26 @@ namespace Autotune.Tests
             Assert.Equal(new[] { 1m, 1m, 1m, 5m, 6.034m }, new[] { "L1Source1Invert", "L1Source2Invert", "L1OutputInvert", "L1Delay", "L1Source1" }.Select(n => Value(drive, n)));
         }
 
+        // The drive's delay turns from 0 (delay off) to 5 while the view is open and the view reads it again: the view
+        // shows it and writes nothing else back.
+        [Fact]
+        public async Task LogicFunction_DelayReadFromDriveWhileDelayOff_IsShownAndNotOverwritten()
+        {
+            var drive = await M700();
+            drive.Parameter("L1Delay").Value = new PValue(0m);
+            var view = (LogicFunctionMainViewModel)ProjectViewTests.Open("Virgo.UI.Views.GT8.LogicFunction", drive);
+            var function = view.Functions.First();
+            drive.RequestValues(view.ViewParameters);
+            Assert.Equal(("DelayOff", 0), (function.DelayMode.Id, function.UnsignedOutputDelay));
+
+            drive.Parameter("L1Delay").Value = new PValue(5m);
+            ((ICachedToolParameter)function.DelayParameter).RefreshCachedValue();
+
+            Assert.Equal(("DelayOn", 5), (function.DelayMode.Id, function.UnsignedOutputDelay));
+            view.CommitData();
+            Assert.Equal(5m, Value(drive, "L1Delay"));
+        }
+
         [Fact]
         public async Task MotorisedPot_TwoPotInputsOnOneTerminal_BlockCommitUntilOneMoves()
         {
