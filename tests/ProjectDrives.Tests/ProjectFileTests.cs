@@ -107,5 +107,24 @@ namespace ProjectDrives.Tests
             Assert.Equal(T_RESPONSE_STATUS.OK, SynchronousCommunications.Read(FenveZa.CommsServer.Protocol.EthernetProtocol(), address, new ECMPReadRequest(DriveFixture.Menu, DriveFixture.Parameter), out var read));
             Assert.Equal(DriveFixture.Value, read.ParameterValues[0].Value.INTData);
         }
+
+        // A project opened from its file, whose folder can no longer be made when it is saved (a file now stands where the
+        // folder was), is not reported as saved: Save throws rather than returning as if the project had been written.
+        [Fact]
+        public async Task ProjectSavedWhereItsFolderCannotBeMade_SaveFails()
+        {
+            var container = await Compose();
+            var folder = Path.Combine(Root, "Moved");
+            if (File.Exists(folder)) File.Delete(folder);
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            Directory.CreateDirectory(Path.Combine(folder, "devices"));
+            var file = Path.Combine(folder, "Moved.ctproject");
+            File.WriteAllText(file, "<Virgo.Project Version=\"1\" Guid=\"" + System.Guid.NewGuid() + "\" Creation=\"\"><Description/><Author/><Notes/><Location/></Virgo.Project>");
+            var project = container.GetExportedValue<IProjectFactory>().CreateProjectFromFiles(file);
+            Directory.Delete(folder, true);
+            File.WriteAllText(folder, string.Empty);
+
+            Assert.ThrowsAny<IOException>(() => project.Save());
+        }
     }
 }
