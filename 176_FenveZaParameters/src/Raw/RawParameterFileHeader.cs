@@ -271,7 +271,7 @@ namespace FenveZa.Parameters.Raw
 
                 foreach (var slot in slotConfigs)
                 {
-                    if (slot.Value.Classifier != null)
+                    if (slot.Value.Classifier != null && slot.Value.Classifier.Product != null)
                     {
                         // Only slots 1 to 4 have header fields. Other slot numbers are ignored.
                         switch (slot.Key)
