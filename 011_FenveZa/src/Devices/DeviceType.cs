@@ -8,8 +8,9 @@ namespace FenveZa.Devices
         Unknown = -1,
         Drive = 0,
         Option = 1,
-        SlotOption,
-        ControlModule,
+        // The name 176's raw parameter files give an option in a slot, which a parameter file adds as an option.
+        SlotOption = Option,
+        ControlModule = 3,
         PowerModule,
         PowerStructure,
         Inverter,

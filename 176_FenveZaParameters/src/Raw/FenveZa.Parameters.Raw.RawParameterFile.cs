@@ -349,9 +349,10 @@ namespace FenveZa.Parameters.Raw
 
         public void Read(string filename)
         {
-            // Only the parameter list is cleared. Option slots already present are kept, and
-            // adding a slot number again throws.
+            // The parameter list and the option slots are cleared, so a second read starts
+            // afresh.
             _parameters.Clear();
+            Slots.Clear();
             using (FileStream input = new FileStream(filename, FileMode.Open, FileAccess.Read))
             {
                 using (EndianBinaryReader reader = new EndianBinaryReader(input, ByteOrder.BigEndian))
@@ -820,6 +821,53 @@ namespace FenveZa.Parameters.Raw
                             Value = record.ValueAsPValueWithPrecision(parameter.Precision, parameter.Signed)
                         });
                     }
+                }
+                if (_header.Slot1Id > 0)
+                {
+                    int slotId = (int)_header.Slot1Id;
+                    parameterFile.AddOption(1, new Classifier(slotId - slotId % 100, slotId, -1)
+                    {
+                        DeviceType = DeviceType.SlotOption
+                    });
+                }
+                if (_header.Slot2Id > 0)
+                {
+                    int slotId = (int)_header.Slot2Id;
+                    parameterFile.AddOption(2, new Classifier(slotId - slotId % 100, slotId, -1)
+                    {
+                        DeviceType = DeviceType.SlotOption
+                    });
+                }
+                if (_header.Slot3Id > 0)
+                {
+                    int slotId = (int)_header.Slot3Id;
+                    parameterFile.AddOption(3, new Classifier(slotId - slotId % 100, slotId, -1)
+                    {
+                        DeviceType = DeviceType.SlotOption
+                    });
+                }
+                if (_header.Slot4Id > 0)
+                {
+                    int slotId = (int)_header.Slot4Id;
+                    parameterFile.AddOption(4, new Classifier(slotId - slotId % 100, slotId, -1)
+                    {
+                        DeviceType = DeviceType.SlotOption
+                    });
+                }
+            }
+            foreach (KeyValuePair<int, RawParameterFile> slot in Slots)
+            {
+                IFileSlotData fileSlotData = parameterFile.Slot(slot.Key);
+                RawParameterFile value = slot.Value;
+                if (fileSlotData == null || (value.FileType != RawParameterFileType.Normal && value.FileType != RawParameterFileType.Optimised))
+                {
+                    continue;
+                }
+                fileSlotData.ParameterValuesAreRaw = false;
+                fileSlotData.ParameterSerialisationOptions = seropts;
+                foreach (RawParameterRecord parameter in value._parameters)
+                {
+                    ((IModifiableParameterSet)fileSlotData).AddParameter(parameter.AsParameter);
                 }
             }
             return parameterFile.SaveAs(filename);
