@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using FenveZa.Devices;
+using FenveZa.Devices.Implementation;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Raw;
+using FenveZa.Parameters.Values;
 using Xunit;
 
 namespace Parameters.Tests
@@ -42,6 +45,23 @@ namespace Parameters.Tests
             File.WriteAllBytes(path, new byte[] { 0x50, 0x41, 0x52, 0, 0, 0, 0, 1 });
             Assert.False(RawParameterFileHeader.Read(path).IsValid);
             Assert.Throws<EndOfStreamException>(() => RawParameterFile.Load(path));
+        }
+
+        // A macro file carries its option slot settings as blocks after the drive's records; a
+        // conversion checked against the drive's parameter set keeps them in the option's slot.
+        [Fact]
+        public void MacroFileConvertedAgainstTheDrive_KeepsOptionSlotSettings()
+        {
+            var xml = new ParameterFile(new TestDevice((1, 1, 50m, 0m)));
+            var option = xml.AddOption(1, new Classifier(300, 301, -1) { DeviceType = DeviceType.Option });
+            ((IModifiableParameterSet)option).AddParameter(new Parameter(15, 4, new PValue(7m)) { Default = new PValue(0m), Name = "P15_4" });
+            string path = ParameterFileTests.TempFile("options.mac"), converted = ParameterFileTests.TempFile("options.parfile");
+
+            RawParameterFile.CreateFromParameterFileWithOptions(xml, RawParameterFileType.Macro).Write(path, true);
+            var raw = RawParameterFile.Load(path);
+            Assert.Equal(ParameterFileStatus.Ok, raw.ConvertToParameterFile(converted, new TestDevice((1, 1, 0m, 0m))));
+
+            Assert.Equal(7m, ParameterFile.LoadFile(converted).Slot(1).Parameter(15, 4).Value.Value);
         }
     }
 }
