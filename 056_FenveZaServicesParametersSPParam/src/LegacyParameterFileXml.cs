@@ -1119,14 +1119,14 @@ namespace FenveZa.Services.Parameters.SPParameterFileConverter
                         SetArray(gt8Mnu, gt8Prm, gt8Value);
                         if (gt8Mnu == 5 && gt8Prm == 30)
                         {
-                            double val1 = Convert.ToDouble(Gt8Values[5, 29]);
-                            double val2 = Convert.ToDouble(gt8Value);
+                            double val1 = Convert.ToDouble(Gt8Values[5, 29], NumberFormatInfo.InvariantInfo);
+                            double val2 = Convert.ToDouble(gt8Value, NumberFormatInfo.InvariantInfo);
                             double result = (val1 + val2) / 2;
                             result = Math.Round(result, 1);
-                            SetArray(5, 62, result.ToString());
-                            result = (Convert.ToDouble(gt8Value) + 100) / 2;
+                            SetArray(5, 62, result.ToString(CultureInfo.InvariantCulture));
+                            result = (Convert.ToDouble(gt8Value, NumberFormatInfo.InvariantInfo) + 100) / 2;
                             result = Math.Round(result, 1);
-                            SetArray(5, 63, result.ToString());
+                            SetArray(5, 63, result.ToString(CultureInfo.InvariantCulture));
                         }
 
                         status = "Y";
