@@ -49,5 +49,33 @@ namespace FileServices.Tests
             Assert.Equal(Products.UnidriveM700, file.Classifier.Product.Value);
             Assert.Empty(file.Slots);
         }
+
+        [Fact]
+        public void SpParameterFile_OptionMenu76ValueConvertedIntoTheApplicationsSlot()
+        {
+            // An SM-Applications option (id 304) holding a value of menu 76, which the option menu range 70 to 78 takes.
+            var source = Path.Combine(Path.GetTempPath(), "FileServicesTestsMenu76.xml");
+            File.WriteAllText(source, "<CTSoftParamFile decsep=\".\">\n"
+                + "  <drive type=\"UnidriveSP\" mode=\"1\" name=\"Conveyor\" OEMreg=\"0\" voltage=\"400\" current=\"4.7\">\n"
+                + "    <parameter num=\"1.06\" value=\"1500\" />\n"
+                + "    <option id=\"304\">\n"
+                + "      <parameter num=\"76.05\" value=\"12\" />\n"
+                + "    </option>\n"
+                + "  </drive>\n"
+                + "</CTSoftParamFile>\n");
+            var drive = Drive.Of(new Classifier(DeviceType.Drive, Products.GT8Family, Products.UnidriveM700) { FirmwareVersion = 0x01100000 });
+
+            var legacy = new LegacyParameterFileXml(source, false, drive);
+            Assert.Equal(ParameterFileStatus.OK, legacy.ConvertLegacyFile(out var converted, drive));
+
+            var viewModel = new ParConverterViewModel(false) { OutputParfile = converted };
+            System.Array.Copy(legacy.Gt8Values, viewModel.Gt8Values, viewModel.Gt8Values.Length);
+            System.Array.Copy(legacy.Gt8ExValues, viewModel.Gt8ExValues, viewModel.Gt8ExValues.Length);
+            viewModel.WriteOutputFile(legacy.SourceDriveType, legacy.DriveName, legacy.DriveMode, legacy.DriveRegion, legacy.DriveVoltage, legacy.DriveCurrent, legacy.DecimalSeparator);
+
+            var file = new ParameterFile();
+            Assert.Equal(ParameterFileStatus.Ok, file.Load(converted));
+            Assert.Equal(12m, file.Slot(3).Parameter(76, 5).Value.Value);
+        }
     }
 }
