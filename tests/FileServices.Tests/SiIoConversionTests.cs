@@ -77,5 +77,33 @@ namespace FileServices.Tests
             // The source file is left as it was.
             Assert.True(file.Slot(1).Classifier.IsOneOf(Products.SiIoPlus));
         }
+
+        [Fact]
+        public void SiIoPlusV1Output2DrivenFromMenu3_KeepsTheMenu3Mapping()
+        {
+            // Output 2's source selector (1.17) of 5 takes the source (3.33) and mapping (3.36) of the V1's menu 3 block.
+            var file = new ParameterFile();
+            file.Create("siio", new Classifier(DeviceType.Drive, Products.OlympianFamily, 4));
+            file.AddParameters(new[] { 0, 1 }.Select(n => new Parameter(15, n, new PValue(7))));
+            var v1 = file.AddOption(1, new Classifier(DeviceType.Option, Products.IOExpansionFamily, 209));
+            v1.SetValue(1, 17, new PValue(5));
+            v1.SetValue(2, 27, new PValue(2222));
+            v1.SetValue(3, 33, new PValue(4));
+            v1.SetValue(3, 36, new PValue(1234));
+
+            var option = Fake.Of<IDevice>(m => m == "get_Classifier" ? new Classifier(DeviceType.Option, Products.IOExpansionFamily, 212)
+                : m == "get_SlotNumber" ? (object)1 : m == "get_Parameters" ? new IParameter[0] : null);
+            var slot = Fake.Of<ISlot>(m => option);
+            var menu = Fake.Of<IMenu>(m => m == "get_Type" ? MenuSubType.OptionSetup : m == "get_Parameters"
+                ? new IParameter[0] : (object)(m == "get_SlotNumber" ? 1 : 15));
+            var drive = Fake.Of<IDrive>(m => m == "get_Classifier" ? file.Classifier : m == "Slot" ? slot : m == "get_Menus" ? new[] { menu } : (object)menu);
+
+            var converter = new SiIoPlusToV2Converter();
+            Assert.Equal(ParameterFileStatus.Ok, converter.Convert(file, drive));
+
+            var values = converter.ConvertedParameterFile.Slot(0);
+            Assert.Equal(4m, values.GetValue(15, 93).Value);
+            Assert.Equal(1.234m, values.GetValue(15, 94).Value);
+        }
     }
 }
