@@ -71,6 +71,17 @@ namespace SetupControls.Tests
             Assert.False(wrapper.IsTargetSelected);
             Assert.Null(wrapper.TargetParameter);
         }
+
+        [Fact]
+        public void TerminalTool_LeavesOutAGroupWithNoCaption_AndListsTheOthers()
+        {
+            var digital = new[] { P("T24", "DigitalIO4Source", true), P("T24", "DigitalIO4Mode") };
+            var nocaption = new[] { P("", "DigitalIO5Source", true), P("", "DigitalIO5Mode") };
+            var device = new Mock<FenveZa.Devices.IDevice>();
+            device.Setup(d => d.ParameterSearch("Group==Terminal*")).Returns(digital.Concat(nocaption).ToArray());
+
+            Assert.Equal(new[] { 24 }, new TerminalDefinitionSource().GetTerminals(device.Object).Select(t => t.Index));
+        }
     
         [Fact]
         public void Picker_SelectsTheParameterOnItsDeviceAndMenu_OnlyInSlot0WithoutOptions()
