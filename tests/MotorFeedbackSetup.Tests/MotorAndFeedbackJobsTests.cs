@@ -98,6 +98,25 @@ namespace MotorFeedbackSetup.Tests
         }
 
         [Fact]
+        public async Task ManualMotorSavedWithItsAutotunedValues_IsSavedOnADriveWithNoAutotunedParameters()
+        {
+            var drive = await ConnectDrive();
+            var setup = new MotorAndFeedbackSetupViewModel(drive, null, CachedParameters(drive), new Dictionary<string, object>());
+            setup.OnViewActivated();
+            var page = setup.MotorSetupViewModel;
+
+            // The user sets the motor up by hand and saves it under a name, ticking "include autotuned values": the
+            // S100 has no autotuned parameters, so the motor is saved with its motor parameters.
+            page.IsManual = true;
+            page.CustomMotorNameFromManual = "Hand set";
+            page.IncludeAutotuneParameters = true;
+            page.CreateCustomMotorFromManualSettings();
+
+            var saved = Assert.Single(DeviceSupportProvider.MechanicalDeviceProvider.AllMotors, m => m.Manufacturer == "Hand set");
+            Assert.True(saved.IsCustom);
+        }
+
+        [Fact]
         public async Task EncoderChosenForAPositionInterface_WritesItsParameters()
         {
             var drive = await ConnectDrive();
