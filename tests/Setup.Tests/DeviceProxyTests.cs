@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using FenveZa.Devices;
 using FenveZa.Devices.Implementation;
 using FenveZa.Setup;
 using FenveZa.Setup.Services.Devices;
 using FenveZa.Setup.Services.Devices.Proxies;
 using FenveZa.Setup.Services.Instances;
 using FenveZa.Setup.Tuning;
+using FenveZa.Slots;
+using Moq;
 using Parameters.Tests;
 using Xunit;
 
@@ -39,6 +42,35 @@ namespace Setup.Tests
 
             Assert.True(proxy.RelinquishDriveControl(true));
             Assert.Equal(new[] { 0m, 0m, 1m, 0m }, new[] { Value(6, 86), Value(6, 85), Value(6, 43), Value(6, 42) });
+        }
+
+        // A drive with an EtherCAT module in slot 1.
+        private sealed class SlottedDevice : TestDevice, IDevice
+        {
+            public SlottedDevice(IDevice module, params (int menu, int param, decimal value, decimal def)[] parameters) : base(parameters) =>
+                Slots = new[] { Mock.Of<ISlot>(s => s.Number == 1 && s.Device == module) };
+
+            public new IEnumerable<ISlot> Slots { get; }
+        }
+
+        [Fact]
+        public void Gt8AutoTune_WhoseChecksFailed_DoesNotTakeControlOfTheDrive_WhenItsEtherCATModuleHeldControl()
+        {
+            var instances = new InstanceManager();
+            instances.RegisterInstance<IDeviceServices>(new DeviceServices());
+            Core.Initialise(instances, "Setup", "inst", "data", "devices", "progdata", "user", new System.Version(1, 0));
+            var module = Mock.Of<IDevice>(d => d.Classifier == new Classifier(DeviceType.Option, 400, 435, -1, null, null));
+            // 15.33 is 0: the EtherCAT module in slot 1 holds drive control.
+            var drive = new SlottedDevice(module, (6, 86, 0m, 0m), (6, 85, 0m, 0m), (15, 33, 0m, 0m));
+            drive.Classifier = new Classifier(0, 1, -1);
+            decimal Value(int menu, int number) => drive.Parameter(menu, number).Value.Value;
+
+            var proxy = Core.DeviceServices.GetDeviceProxy<IAutoTuneProxy>(drive);
+
+            // The auto-tune's checks of the drive failed (ok is false): the module's control is taken back, but the control
+            // word override is left off and the drive is not enabled.
+            Assert.False(proxy.GetDriveControl(false, true));
+            Assert.Equal(new[] { 0m, 0m, 1m }, new[] { Value(6, 86), Value(6, 85), Value(15, 33) });
         }
     }
 }
