@@ -35,5 +35,34 @@ namespace ShellApplication.Tests
             Assert.Equal(string.Empty, help.GetHelp("speed"));
             Assert.Same(help, service.GetContextHelpProvider("drives"));
         }
+
+        // Sections after the first of a help file come from the file parsed once and kept: they render with the same
+        // extensions (a pipe table becomes a table), and a section first asked for bare can later be asked for as a
+        // whole page in the help template, and the other way round.
+        [Fact]
+        public void LaterSectionsOfAParsedFileRenderTablesAndTakeTheTemplateWhenAsked()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "Help-" + Guid.NewGuid());
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "help.yaml"), "provider: markdig\nhtmlTemplate: page.html\nharvestRefs:\n  - drive.md\n");
+            File.WriteAllText(Path.Combine(dir, "page.html"), "<html><body>$content$</body></html>");
+            File.WriteAllText(Path.Combine(dir, "drive.md"),
+                "---\nid: drive\ncontextualiseIds: true\n---\n" +
+                "## Speed {#speed}\n\n| Mode | Limit |\n|------|-------|\n| RFC | 1500 |\n\n## Torque {#torque}\n\n| Mode | Limit |\n|------|-------|\n| Open loop | 175 |\n");
+
+            var service = new HelpService();
+            service.RegisterContextHelpSource("tables", Path.Combine(dir, "help.yaml"));
+            var help = service.GetContextHelpProvider("tables");
+
+            string speed = help.GetHelp("speed", "drive");
+            Assert.Contains("<td>1500</td>", speed);
+            string torquePage = help.GetHelp("torque", "drive", true);
+            Assert.StartsWith("<html><body>", torquePage);
+            Assert.Contains("<td>175</td>", torquePage);
+
+            string torque = help.GetHelp("torque", "drive");
+            Assert.Equal("<html><body>" + torque + "</body></html>", torquePage);
+            Assert.Equal("<html><body>" + speed + "</body></html>", help.GetHelp("speed", "drive", true));
+        }
     }
 }
