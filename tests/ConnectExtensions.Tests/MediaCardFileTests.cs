@@ -28,4 +28,25 @@ public class MediaCardFileTests
             Directory.Delete(mcdf, true);
         }
     }
+
+    // The card manager shows the drive type of the selected file: a user program has no parameter header, so it is for
+    // no known drive (and not for a supported one) rather than failing.
+    [Fact]
+    public void AUserProgramOnACardIsForNoKnownDrive()
+    {
+        var mcdf = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+        try
+        {
+            File.WriteAllBytes(Path.Combine(mcdf, "010"), new byte[] { 0, 0, 0, 0, 0, 0, 0, 8, 0, 0xF3, 0x30, 0x30 });
+            var program = new MediaCardFileInfo(new FileInfo(Path.Combine(mcdf, "010")));
+
+            Assert.Equal(FileType.UserProgramFile, program.Type);
+            Assert.Null(program.GetClassifier());
+            Assert.False(program.IsForSupportedDevice);
+        }
+        finally
+        {
+            Directory.Delete(mcdf, true);
+        }
+    }
 }
