@@ -25,5 +25,19 @@ namespace FileServices.Tests
             Assert.Null(manager.ActiveJob);
             Assert.Equal(new ITransferJob[] { first, second }, manager.Jobs.ToArray());
         }
+
+        [Fact]
+        public void JobAddedAfterCancellingAnIdleQueueStillRuns()
+        {
+            var manager = new TransferManager();
+            var job = new CompoundJob();
+
+            manager.CancelAllJobs();
+            manager.AddJob(job);
+
+            Assert.Equal(TransferState.Completed, job.State);
+            Assert.Equal(TransferResult.Success, job.Result);
+            Assert.Equal(TransferManagerState.Idle, manager.State);
+        }
     }
 }
