@@ -389,6 +389,7 @@ namespace FenveZa.Services.Transfer.TransferManager
                         }
 
                         this.State = (this.Result == TransferResult.Cancelled) ? TransferState.Cancelled : TransferState.Completed;
+                        this.Cleanup();
                         return false;
                     }
                 } 
