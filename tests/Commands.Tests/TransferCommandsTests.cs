@@ -75,6 +75,34 @@ namespace Commands.Tests
             Assert.False(Shell.Available(transfer, file.Object));
         }
 
+        // Drive to file from a drive and file pair (the parameter compare, the media card and the connect extension pass one):
+        // with the project drive offline, the file is read from the connected instance found for it, which is let go afterwards.
+        [Fact]
+        public void DriveToFile_FromAPairWithTheProjectDriveOffline_ReadsTheConnectedDrive()
+        {
+            var container = Shell.Compose(typeof(TransferPhysicalDriveToFileCommand));
+            var dialog = new Mock<ISimpleTransferDialog>();
+            var finder = new Mock<IConnectedDriveFinder>();
+            container.ComposeExportedValue(dialog.Object);
+            container.ComposeExportedValue(finder.Object);
+            container.ComposeExportedValue(Mock.Of<ITransferFileSaver>());
+            container.ComposeExportedValue(Mock.Of<IFilestorePathHelper>());
+            container.ComposeExportedValue(Mock.Of<IParameterFileService>());
+            var command = Shell.Command<TransferPhysicalDriveToFileCommand>(container);
+            var offline = Shell.Device<IDrive>(Products.UnidriveM200);
+            var connected = new Mock<IDevice>();
+            connected.Setup(d => d.ConfigurationState).Returns(ConfigurationState.DriveStateQueried);
+            connected.Setup(d => d.Slots).Returns(new FenveZa.Slots.ISlot[0]);
+            finder.Setup(f => f.FindConnectedDrive(offline.Object, true)).Returns(connected.Object);
+            var file = new Mock<IParameterFile>().Object;
+
+            Shell.Execute(command, new System.Collections.Generic.KeyValuePair<IDevice, IParameterFile>(offline.Object, file));
+
+            dialog.Verify(d => d.TransferParameterFile(TransferDirection.PhysicalDeviceToFile, file, connected.Object, It.IsAny<CloseDialogOptions>()));
+            dialog.Verify(d => d.TransferParameterFile(It.IsAny<TransferDirection>(), It.IsAny<IParameterFile>(), offline.Object, It.IsAny<CloseDialogOptions>()), Times.Never);
+            connected.Verify(d => d.Dispose());
+        }
+
         // Deploy web pages (069's option dashboard, 096's option homepage name it): offered for an option module, the image
         // the user picks is written to the module by the transfer dialog's web pages job.
         [Fact]
