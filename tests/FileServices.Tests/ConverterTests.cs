@@ -37,10 +37,7 @@ namespace FileServices.Tests
             // 1.06 maps to 1.006, 0.10 has no counterpart, 99.01 is not in the mapping.
             Assert.Equal(new[] { "Y", "N", "N" }, new List<ParConverterViewModel.ErrorItem>(legacy.Errors).ConvertAll(e => e.GoodPar));
 
-            var viewModel = new ParConverterViewModel(false) { OutputParfile = converted };
-            System.Array.Copy(legacy.Gt8Values, viewModel.Gt8Values, viewModel.Gt8Values.Length);
-            System.Array.Copy(legacy.Gt8ExValues, viewModel.Gt8ExValues, viewModel.Gt8ExValues.Length);
-            viewModel.WriteOutputFile(legacy.SourceDriveType, legacy.DriveName, legacy.DriveMode, legacy.DriveRegion, legacy.DriveVoltage, legacy.DriveCurrent, legacy.DecimalSeparator);
+            WriteThroughConverterView(legacy, converted);
 
             var file = new ParameterFile();
             Assert.Equal(ParameterFileStatus.Ok, file.Load(converted));
@@ -68,14 +65,20 @@ namespace FileServices.Tests
             var legacy = new LegacyParameterFileXml(source, false, drive);
             Assert.Equal(ParameterFileStatus.OK, legacy.ConvertLegacyFile(out var converted, drive));
 
-            var viewModel = new ParConverterViewModel(false) { OutputParfile = converted };
-            System.Array.Copy(legacy.Gt8Values, viewModel.Gt8Values, viewModel.Gt8Values.Length);
-            System.Array.Copy(legacy.Gt8ExValues, viewModel.Gt8ExValues, viewModel.Gt8ExValues.Length);
-            viewModel.WriteOutputFile(legacy.SourceDriveType, legacy.DriveName, legacy.DriveMode, legacy.DriveRegion, legacy.DriveVoltage, legacy.DriveCurrent, legacy.DecimalSeparator);
+            WriteThroughConverterView(legacy, converted);
 
             var file = new ParameterFile();
             Assert.Equal(ParameterFileStatus.Ok, file.Load(converted));
             Assert.Equal(12m, file.Slot(3).Parameter(76, 5).Value.Value);
+        }
+
+        // The converter view writes the output file from the grids the legacy file filled, as 056's ParConverter does.
+        private static void WriteThroughConverterView(LegacyParameterFileXml legacy, string converted)
+        {
+            var viewModel = new ParConverterViewModel(false) { OutputParfile = converted };
+            System.Array.Copy(legacy.Gt8Values, viewModel.Gt8Values, viewModel.Gt8Values.Length);
+            System.Array.Copy(legacy.Gt8ExValues, viewModel.Gt8ExValues, viewModel.Gt8ExValues.Length);
+            viewModel.WriteOutputFile(legacy.SourceDriveType, legacy.DriveName, legacy.DriveMode, legacy.DriveRegion, legacy.DriveVoltage, legacy.DriveCurrent, legacy.DecimalSeparator);
         }
     }
 }
