@@ -38,7 +38,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Migration.Migrations
 		{
 			// Guards the chain: a snapshot whose source module is not at FromVersion is rejected
 			// before any target module exists.
-			if (snapshot.StartModule.Classifier.Version.Value != (int)FromVersion)
+			if (snapshot.StartModule?.Classifier.Version.Value != (int)FromVersion)
 			{
 				snapshot.Result = MigrationResult.MigrationFailed_UnexpectedModuleVersion;
 				return;
