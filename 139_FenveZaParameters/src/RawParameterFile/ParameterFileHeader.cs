@@ -290,7 +290,7 @@ namespace FenveZa.Parameters.RawParameterFile
 				
 				foreach (var slot in optionDeviceConfigs)
 				{
-					if (slot.Value.Classifier != null)
+					if (slot.Value.Classifier != null && slot.Value.Classifier.Product != null)
 					{
 						// Only slots 1 to 4 have header fields; option devices in any other slot
 						// are dropped.

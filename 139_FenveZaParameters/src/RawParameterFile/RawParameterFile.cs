@@ -366,9 +366,9 @@ namespace FenveZa.Parameters.RawParameterFile
     /// <param name="filename">Path to raw parameter file</param>
     public void Read(string filename)
     {
-      // The list is cleared so that reading again replaces the records. Slots are not cleared, so
-      // re-reading a file with options into the same instance adds slots that may clash.
+      // The list and the option slots are cleared so that reading again replaces them.
       _parameters.Clear();
+      Slots.Clear();
 
       using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read))
       {
@@ -822,6 +822,46 @@ namespace FenveZa.Parameters.RawParameterFile
                               {
                                 Value = pr.ValueAsPValue(p.Precision, p.Signed)
                               });
+          }
+        }
+
+        if (_header.Slot1Id > 0)
+        {
+          int slot1Id = (int)_header.Slot1Id;
+          file.AddOption(1, new Classifier(slot1Id - (slot1Id % 100), slot1Id, -1) { DeviceType = DeviceType.Option });
+        }
+
+        if (_header.Slot2Id > 0)
+        {
+          int slot2Id = (int)_header.Slot2Id;
+          file.AddOption(2, new Classifier(slot2Id - (slot2Id % 100), slot2Id, -1) { DeviceType = DeviceType.Option });
+        }
+
+        if (_header.Slot3Id > 0)
+        {
+          int slot3Id = (int)_header.Slot3Id;
+          file.AddOption(3, new Classifier(slot3Id - (slot3Id % 100), slot3Id, -1) { DeviceType = DeviceType.Option });
+        }
+
+        if (_header.Slot4Id > 0)
+        {
+          int slot4Id = (int)_header.Slot4Id;
+          file.AddOption(4, new Classifier(slot4Id - (slot4Id % 100), slot4Id, -1) { DeviceType = DeviceType.Option });
+        }
+      }
+
+      foreach (var kvp in Slots)
+      {
+        IFileSlotData slot = file.Slot(kvp.Key);
+        RawParameterFile slotFile = kvp.Value;
+        if ((slot != null) && (slotFile.FileType == RawParameterFileType.Normal))
+        {
+          slot.ParameterValuesAreRaw = false;
+          slot.ParameterSerialisationOptions = seropts;
+
+          foreach (RawParameterRecord pr in slotFile._parameters)
+          {
+            slot.AddParameter(pr.AsParameter);
           }
         }
       }
