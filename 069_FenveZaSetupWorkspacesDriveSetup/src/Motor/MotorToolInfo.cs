@@ -64,12 +64,13 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Motor
         }
 
         /// <summary>
-        /// Hidden while the device mode's enum value is 4. Mode must implement IEnum, or the cast
-        /// throws InvalidCastException.
+        /// Hidden while the device reports no mode or its mode's enum value is 4. Mode must
+        /// implement IEnum, or the cast throws InvalidCastException.
         /// </summary>
         public override void CheckToolStatus()
         {
-            this.Visible = !(((IEnum)this.WorkspaceDrive.Device.Mode).Value == 4L);
+            var mode = (IEnum)this.WorkspaceDrive?.Device?.Mode;
+            this.Visible = mode != null && !(mode.Value == 4L);
         }
 
         /// <summary>
