@@ -49,15 +49,16 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Download
 		}
 
 		/// <summary>
-		/// Download tool is hidden while the drive is in backup mode.
+		/// Download tool is hidden while the drive is in backup mode or reports no mode.
 		/// </summary>
 		public override void CheckToolStatus()
 		{
 			// Recomputed on every status check, so the tool reappears once Mode leaves
 			// BackupDriveMode.
-			bool isDeviceBackMode = WorkspaceDrive.Device.Mode.Value == BackupDriveMode;
+			var mode = WorkspaceDrive?.Device?.Mode;
+			bool isDeviceBackMode = mode?.Value == BackupDriveMode;
 
-			Visible = !isDeviceBackMode;
+			Visible = mode != null && !isDeviceBackMode;
 		}
 	}
 }
