@@ -19,7 +19,7 @@ namespace FenveZa.FeedbackSetup.Models
     public class EncoderTypeConfigurationModel : EncoderConfigurationModelBase
     {
         /// <summary>
-        /// Interfaces without an axis selection always report this value, the enum default.
+        /// Interfaces without a device type parameter always report this value, the enum default.
         /// </summary>
         private const EncoderType EncoderTypeForFixedInterfaces = default;
         private const bool EncoderAxisIsLinearForFixedInterfaces = false;
