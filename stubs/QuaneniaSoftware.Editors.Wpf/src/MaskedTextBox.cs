@@ -29,7 +29,10 @@ namespace QuaneniaSoftware.Windows.Controls.Editors
 				_text = changing.Cancel ? _text : changing.NewValue ?? string.Empty;
 				if (Text != _text)
 				{
+					// Setting the text moves the caret to the start; it stays where the typing left it.
+					int caret = CaretIndex;
 					Text = _text;
+					CaretIndex = System.Math.Min(caret, _text.Length);
 					return;
 				}
 			}
