@@ -89,11 +89,13 @@ namespace FenveZa.Services.Parameters.ParameterManager.CustomMenus
             System.Threading.Thread thread = new System.Threading.Thread(ReadDatabase) { Name = "CustomMenuExtractorThread" };
             thread.Start();
 
-            // The wait is limited to one minute; on timeout the reader thread is aborted and
-            // _databaseFile is cleared so no earlier read is returned.
+            // The wait is limited to one minute; on timeout the reader thread is aborted, the
+            // completion handler detached and _databaseFile cleared, so no earlier read is
+            // returned, now or by a later call.
             if (!_databaseReadCompleteEvent.WaitOne(1000 * 60))
             {
                 thread.Abort();
+                CommsFileOperations.FileTransferComplete -= FileTransferComplete;
                 _databaseFile = null;
                 Logger.Info("Timed out reading device database.");
             }
