@@ -20,7 +20,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.EncoderSimulation
         /// </summary>
         public override bool IsToolSupported(IDevice device)
         {
-            return device.Classifier.DeviceType == DeviceType.Drive && !(device.Mode.Value == 4);
+            return device.Classifier.DeviceType == DeviceType.Drive && !(device.Mode?.Value == 4);
         }
 
         public override IToolInfo CreateToolInfo(IWorkspaceDrive device)
