@@ -20,7 +20,7 @@ class UniversalEncoderSimulatedEncoderOutputToolFactory : SimulatedEncoderOutput
 
     public override bool IsToolSupported(IDevice device)
     {
-        return device.Classifier.IsOneOf(65642) && !(device.Mode.Value == 4);
+        return device.Classifier.IsOneOf(65642) && !(device.Mode?.Value == 4);
     }
 
 	public override IToolInfo CreateToolInfo(IWorkspaceDrive device, IDevice option)
