@@ -442,7 +442,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Scope
 			// Performance tuning is disabled in this device mode
 			if (this.WorkspaceDrive.Device != null)
 			{
-				if (this.WorkspaceDrive.Device.Mode.Value == 4L)
+				if (this.WorkspaceDrive.Device.Mode?.Value == 4L)
 					return false;
 			}
 			// Outside that mode, tuning is offered only when a performance tuning tool is
