@@ -32,7 +32,7 @@ namespace FenveZa.Setup.Controls.Parameters
         }
         /// <summary>
         /// Shared by Device and DiffToDefault. Any non-null new value rebuilds the lists, and drive
-        /// events are moved from the old device to the new one whenever Device changes.
+        /// events are moved from the old device to the new one whenever Device changes to another device.
         /// </summary>
         private static void OnChangedCallBack(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
