@@ -585,41 +585,7 @@ namespace FenveZa.Parameters.Raw
                 {
                     parameterFile.AddParameter(parameter.AsParameter);
                 }
-                // A zero slot id in the header means no option is recorded for that slot.
-                if (_header.Slot1Id > 0)
-                {
-                    int slotId = (int)_header.Slot1Id;
-                    // The first classifier argument is the slot id with its last two decimal
-                    // digits cleared. Example: id 1234 gives 1200 and 1234.
-                    parameterFile.AddOption(1, new Classifier(slotId - slotId % 100, slotId, -1)
-                    {
-                        DeviceType = DeviceType.SlotOption
-                    });
-                }
-                if (_header.Slot2Id > 0)
-                {
-                    int slotId = (int)_header.Slot2Id;
-                    parameterFile.AddOption(2, new Classifier(slotId - slotId % 100, slotId, -1)
-                    {
-                        DeviceType = DeviceType.SlotOption
-                    });
-                }
-                if (_header.Slot3Id > 0)
-                {
-                    int slotId = (int)_header.Slot3Id;
-                    parameterFile.AddOption(3, new Classifier(slotId - slotId % 100, slotId, -1)
-                    {
-                        DeviceType = DeviceType.SlotOption
-                    });
-                }
-                if (_header.Slot4Id > 0)
-                {
-                    int slotId = (int)_header.Slot4Id;
-                    parameterFile.AddOption(4, new Classifier(slotId - slotId % 100, slotId, -1)
-                    {
-                        DeviceType = DeviceType.SlotOption
-                    });
-                }
+                AddHeaderOptions(parameterFile);
             }
             else if (_type == RawParameterFileType.Optimised)
             {
@@ -705,54 +671,9 @@ namespace FenveZa.Parameters.Raw
                 {
                     parameterFile.AddParameter(parameter.AsParameter);
                 }
-                if (_header.Slot1Id > 0)
-                {
-                    int slotId = (int)_header.Slot1Id;
-                    parameterFile.AddOption(1, new Classifier(slotId - slotId % 100, slotId, -1)
-                    {
-                        DeviceType = DeviceType.SlotOption
-                    });
-                }
-                if (_header.Slot2Id > 0)
-                {
-                    int slotId = (int)_header.Slot2Id;
-                    parameterFile.AddOption(2, new Classifier(slotId - slotId % 100, slotId, -1)
-                    {
-                        DeviceType = DeviceType.SlotOption
-                    });
-                }
-                if (_header.Slot3Id > 0)
-                {
-                    int slotId = (int)_header.Slot3Id;
-                    parameterFile.AddOption(3, new Classifier(slotId - slotId % 100, slotId, -1)
-                    {
-                        DeviceType = DeviceType.SlotOption
-                    });
-                }
-                if (_header.Slot4Id > 0)
-                {
-                    int slotId = (int)_header.Slot4Id;
-                    parameterFile.AddOption(4, new Classifier(slotId - slotId % 100, slotId, -1)
-                    {
-                        DeviceType = DeviceType.SlotOption
-                    });
-                }
+                AddHeaderOptions(parameterFile);
             }
-            foreach (KeyValuePair<int, RawParameterFile> slot in Slots)
-            {
-                IFileSlotData fileSlotData = parameterFile.Slot(slot.Key);
-                RawParameterFile value = slot.Value;
-                if (fileSlotData == null || (value.FileType != RawParameterFileType.Normal && value.FileType != RawParameterFileType.Optimised))
-                {
-                    continue;
-                }
-                fileSlotData.ParameterValuesAreRaw = false;
-                fileSlotData.ParameterSerialisationOptions = seropts;
-                foreach (RawParameterRecord parameter in value._parameters)
-                {
-                    ((IModifiableParameterSet)fileSlotData).AddParameter(parameter.AsParameter);
-                }
-            }
+            AddSlotParameters(parameterFile, seropts);
             return parameterFile.SaveAs(filename);
         }
 
@@ -822,39 +743,55 @@ namespace FenveZa.Parameters.Raw
                         });
                     }
                 }
-                if (_header.Slot1Id > 0)
-                {
-                    int slotId = (int)_header.Slot1Id;
-                    parameterFile.AddOption(1, new Classifier(slotId - slotId % 100, slotId, -1)
-                    {
-                        DeviceType = DeviceType.SlotOption
-                    });
-                }
-                if (_header.Slot2Id > 0)
-                {
-                    int slotId = (int)_header.Slot2Id;
-                    parameterFile.AddOption(2, new Classifier(slotId - slotId % 100, slotId, -1)
-                    {
-                        DeviceType = DeviceType.SlotOption
-                    });
-                }
-                if (_header.Slot3Id > 0)
-                {
-                    int slotId = (int)_header.Slot3Id;
-                    parameterFile.AddOption(3, new Classifier(slotId - slotId % 100, slotId, -1)
-                    {
-                        DeviceType = DeviceType.SlotOption
-                    });
-                }
-                if (_header.Slot4Id > 0)
-                {
-                    int slotId = (int)_header.Slot4Id;
-                    parameterFile.AddOption(4, new Classifier(slotId - slotId % 100, slotId, -1)
-                    {
-                        DeviceType = DeviceType.SlotOption
-                    });
-                }
+                AddHeaderOptions(parameterFile);
             }
+            AddSlotParameters(parameterFile, seropts);
+            return parameterFile.SaveAs(filename);
+        }
+
+        /// <summary>Adds the options the header names for slots 1 to 4.</summary>
+        private void AddHeaderOptions(ParameterFile parameterFile)
+        {
+            // A zero slot id in the header means no option is recorded for that slot.
+            if (_header.Slot1Id > 0)
+            {
+                int slotId = (int)_header.Slot1Id;
+                // The first classifier argument is the slot id with its last two decimal
+                // digits cleared. Example: id 1234 gives 1200 and 1234.
+                parameterFile.AddOption(1, new Classifier(slotId - slotId % 100, slotId, -1)
+                {
+                    DeviceType = DeviceType.SlotOption
+                });
+            }
+            if (_header.Slot2Id > 0)
+            {
+                int slotId = (int)_header.Slot2Id;
+                parameterFile.AddOption(2, new Classifier(slotId - slotId % 100, slotId, -1)
+                {
+                    DeviceType = DeviceType.SlotOption
+                });
+            }
+            if (_header.Slot3Id > 0)
+            {
+                int slotId = (int)_header.Slot3Id;
+                parameterFile.AddOption(3, new Classifier(slotId - slotId % 100, slotId, -1)
+                {
+                    DeviceType = DeviceType.SlotOption
+                });
+            }
+            if (_header.Slot4Id > 0)
+            {
+                int slotId = (int)_header.Slot4Id;
+                parameterFile.AddOption(4, new Classifier(slotId - slotId % 100, slotId, -1)
+                {
+                    DeviceType = DeviceType.SlotOption
+                });
+            }
+        }
+
+        /// <summary>Adds each normal or optimised option slot file's parameters to its slot of the converted file.</summary>
+        private void AddSlotParameters(ParameterFile parameterFile, ParameterSerialisationOptions seropts)
+        {
             foreach (KeyValuePair<int, RawParameterFile> slot in Slots)
             {
                 IFileSlotData fileSlotData = parameterFile.Slot(slot.Key);
@@ -870,7 +807,6 @@ namespace FenveZa.Parameters.Raw
                     ((IModifiableParameterSet)fileSlotData).AddParameter(parameter.AsParameter);
                 }
             }
-            return parameterFile.SaveAs(filename);
         }
 
         public ParameterFileStatus AddToParameterFile(string parameterFile, IDevice referenceDevice, int slotNumber)
