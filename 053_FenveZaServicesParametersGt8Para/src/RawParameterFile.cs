@@ -628,32 +628,7 @@ namespace FenveZa.Services.Parameters.Gt8ParameterFile
                     pf.AddParameter(((MacroParameterRecord)record).AsParameter);
                 }
 
-                // A slot id of 0 means no option is declared for that slot.
-                if (_header.Slot1Id > 0)
-                {
-                    var slot1Digits = (int)_header.Slot1Id;
-                    // The slot id is split at the hundreds for the first argument. For example, an
-                    // id of 4312 gives 4300 and 4312.
-                    pf.AddOption(1, new Classifier(slot1Digits - (slot1Digits % 100), slot1Digits, -1) { DeviceType = DeviceType.Option });
-                }
-
-                if (_header.Slot2Id > 0)
-                {
-                    var slot2Digits = (int)_header.Slot2Id;
-                    pf.AddOption(2, new Classifier(slot2Digits - (slot2Digits % 100), slot2Digits, -1) { DeviceType = DeviceType.Option });
-                }
-
-                if (_header.Slot3Id > 0)
-                {
-                    var slot3Digits = (int)_header.Slot3Id;
-                    pf.AddOption(3, new Classifier(slot3Digits - (slot3Digits % 100), slot3Digits, -1) { DeviceType = DeviceType.Option });
-                }
-
-                if (_header.Slot4Id > 0)
-                {
-                    var slot4Digits = (int)_header.Slot4Id;
-                    pf.AddOption(4, new Classifier(slot4Digits - (slot4Digits % 100), slot4Digits, -1) { DeviceType = DeviceType.Option });
-                }
+                AddHeaderOptions(pf);
             }
             else
             {
@@ -722,29 +697,7 @@ namespace FenveZa.Services.Parameters.Gt8ParameterFile
                     pf.AddParameter(((MacroParameterRecord)record).AsParameter);
                 }
 
-                if (_header.Slot1Id > 0)
-                {
-                    var slot1Digits = (int)_header.Slot1Id;
-                    pf.AddOption(1, new Classifier(slot1Digits - (slot1Digits % 100), slot1Digits, -1) { DeviceType = DeviceType.Option });
-                }
-
-                if (_header.Slot2Id > 0)
-                {
-                    var slot2Digits = (int)_header.Slot2Id;
-                    pf.AddOption(2, new Classifier(slot2Digits - (slot2Digits % 100), slot2Digits, -1) { DeviceType = DeviceType.Option });
-                }
-
-                if (_header.Slot3Id > 0)
-                {
-                    var slot3Digits = (int)_header.Slot3Id;
-                    pf.AddOption(3, new Classifier(slot3Digits - (slot3Digits % 100), slot3Digits, -1) { DeviceType = DeviceType.Option });
-                }
-
-                if (_header.Slot4Id > 0)
-                {
-                    var slot4Digits = (int)_header.Slot4Id;
-                    pf.AddOption(4, new Classifier(slot4Digits - (slot4Digits % 100), slot4Digits, -1) { DeviceType = DeviceType.Option });
-                }
+                AddHeaderOptions(pf);
             }
             else
             {
@@ -752,23 +705,7 @@ namespace FenveZa.Services.Parameters.Gt8ParameterFile
                 return ParameterFileStatus.InvalidFormat;
             }
 
-            foreach (var item in Slots)
-            {
-                var slot = pf.Slot(item.Key);
-                var file = item.Value;
-                if (slot != null)     
-                {
-                    if (file.FileType == RawParameterFileType.Normal)
-                    {
-                        slot.ParameterValuesAreRaw = false;
-                        slot.ParameterSerialisationOptions = seropts;
-                        foreach (var par in file._parameters)
-                        {
-                            slot.AddParameter(((RawParameterRecord)par).AsParameter);
-                        }
-                    }
-                }
-            }
+            AddSlotParameters(pf, seropts);
 
             var status = pf.SaveAs(filename);
             return status;
@@ -846,31 +783,49 @@ namespace FenveZa.Services.Parameters.Gt8ParameterFile
                     }
                 }
 
-                if (_header.Slot1Id > 0)
-                {
-                    var slot1Digits = (int)_header.Slot1Id;
-                    pf.AddOption(1, new Classifier(slot1Digits - (slot1Digits % 100), slot1Digits, -1) { DeviceType = DeviceType.Option });
-                }
-
-                if (_header.Slot2Id > 0)
-                {
-                    var slot2Digits = (int)_header.Slot2Id;
-                    pf.AddOption(2, new Classifier(slot2Digits - (slot2Digits % 100), slot2Digits, -1) { DeviceType = DeviceType.Option });
-                }
-
-                if (_header.Slot3Id > 0)
-                {
-                    var slot3Digits = (int)_header.Slot3Id;
-                    pf.AddOption(3, new Classifier(slot3Digits - (slot3Digits % 100), slot3Digits, -1) { DeviceType = DeviceType.Option });
-                }
-
-                if (_header.Slot4Id > 0)
-                {
-                    var slot4Digits = (int)_header.Slot4Id;
-                    pf.AddOption(4, new Classifier(slot4Digits - (slot4Digits % 100), slot4Digits, -1) { DeviceType = DeviceType.Option });
-                }
+                AddHeaderOptions(pf);
             }
 
+            AddSlotParameters(pf, seropts);
+
+            var status = pf.SaveAs(filename);
+            return status;
+        }
+
+        /// <summary>Adds the options the header names for slots 1 to 4.</summary>
+        private void AddHeaderOptions(ParameterFile pf)
+        {
+            // A slot id of 0 means no option is declared for that slot.
+            if (_header.Slot1Id > 0)
+            {
+                var slot1Digits = (int)_header.Slot1Id;
+                // The slot id is split at the hundreds for the first argument. For example, an
+                // id of 4312 gives 4300 and 4312.
+                pf.AddOption(1, new Classifier(slot1Digits - (slot1Digits % 100), slot1Digits, -1) { DeviceType = DeviceType.Option });
+            }
+
+            if (_header.Slot2Id > 0)
+            {
+                var slot2Digits = (int)_header.Slot2Id;
+                pf.AddOption(2, new Classifier(slot2Digits - (slot2Digits % 100), slot2Digits, -1) { DeviceType = DeviceType.Option });
+            }
+
+            if (_header.Slot3Id > 0)
+            {
+                var slot3Digits = (int)_header.Slot3Id;
+                pf.AddOption(3, new Classifier(slot3Digits - (slot3Digits % 100), slot3Digits, -1) { DeviceType = DeviceType.Option });
+            }
+
+            if (_header.Slot4Id > 0)
+            {
+                var slot4Digits = (int)_header.Slot4Id;
+                pf.AddOption(4, new Classifier(slot4Digits - (slot4Digits % 100), slot4Digits, -1) { DeviceType = DeviceType.Option });
+            }
+        }
+
+        /// <summary>Adds each normal option slot file's parameters to its slot of the converted file.</summary>
+        private void AddSlotParameters(ParameterFile pf, ParameterSerialisationOptions seropts)
+        {
             foreach (var item in Slots)
             {
                 var slot = pf.Slot(item.Key);
@@ -888,9 +843,6 @@ namespace FenveZa.Services.Parameters.Gt8ParameterFile
                     }
                 }
             }
-
-            var status = pf.SaveAs(filename);
-            return status;
         }
 
         /// <summary>
