@@ -604,32 +604,7 @@ namespace FenveZa.Parameters.RawParameterFile
           file.AddParameter(pr.AsParameter);
         }
 
-        if (_header.Slot1Id > 0)
-        {
-          int slot1Id = (int)_header.Slot1Id;
-          // The first classifier field is the slot id rounded down to a multiple of 100. For
-          // example, id 4105 gives 4100 with 4105 as the second field. A zero id means the slot is
-          // empty and adds no option.
-          file.AddOption(1, new Classifier(slot1Id - (slot1Id % 100), slot1Id, -1) { DeviceType = DeviceType.Option });
-        }
-
-        if (_header.Slot2Id > 0)
-        {
-          int slot2Id = (int)_header.Slot2Id;
-          file.AddOption(2, new Classifier(slot2Id - (slot2Id % 100), slot2Id, -1) { DeviceType = DeviceType.Option });
-        }
-
-        if (_header.Slot3Id > 0)
-        {
-          int slot3Id = (int)_header.Slot3Id;
-          file.AddOption(3, new Classifier(slot3Id - (slot3Id % 100), slot3Id, -1) { DeviceType = DeviceType.Option });
-        }
-
-        if (_header.Slot4Id > 0)
-        {
-          int slot4Id = (int)_header.Slot4Id;
-          file.AddOption(4, new Classifier(slot4Id - (slot4Id % 100), slot4Id, -1) { DeviceType = DeviceType.Option });
-        }
+        AddHeaderOptions(file);
       }
       else
       {
@@ -697,50 +672,14 @@ namespace FenveZa.Parameters.RawParameterFile
           file.AddParameter(pr.AsParameter);
         }
 
-        if (_header.Slot1Id > 0)
-        {
-          int slot1Id = (int)_header.Slot1Id;
-          file.AddOption(1, new Classifier(slot1Id - (slot1Id % 100), slot1Id, -1) { DeviceType = DeviceType.Option });
-        }
-
-        if (_header.Slot2Id > 0)
-        {
-          int slot2Id = (int)_header.Slot2Id;
-          file.AddOption(2, new Classifier(slot2Id - (slot2Id % 100), slot2Id, -1) { DeviceType = DeviceType.Option });
-        }
-
-        if (_header.Slot3Id > 0)
-        {
-          int slot3Id = (int)_header.Slot3Id;
-          file.AddOption(3, new Classifier(slot3Id - (slot3Id % 100), slot3Id, -1) { DeviceType = DeviceType.Option });
-        }
-
-        if (_header.Slot4Id > 0)
-        {
-          int slot4Id = (int)_header.Slot4Id;
-          file.AddOption(4, new Classifier(slot4Id - (slot4Id % 100), slot4Id, -1) { DeviceType = DeviceType.Option });
-        }
+        AddHeaderOptions(file);
       }
       else
       {
         return ParameterFileStatus.Error_InvalidRawFileType;
       }
 
-      foreach (var kvp in Slots)
-      {
-        IFileSlotData slot = file.Slot(kvp.Key);
-        RawParameterFile slotFile = kvp.Value;
-        if ((slot != null) && (slotFile.FileType == RawParameterFileType.Normal))
-        {
-          slot.ParameterValuesAreRaw = false;
-          slot.ParameterSerialisationOptions = seropts;
-
-          foreach (RawParameterRecord pr in slotFile._parameters)
-          {
-            slot.AddParameter(pr.AsParameter);
-          }
-        }
-      }
+      AddSlotParameters(file, seropts);
 
       ParameterFileStatus retVal = file.SaveAs(filename);
       return retVal;
@@ -825,31 +764,49 @@ namespace FenveZa.Parameters.RawParameterFile
           }
         }
 
-        if (_header.Slot1Id > 0)
-        {
-          int slot1Id = (int)_header.Slot1Id;
-          file.AddOption(1, new Classifier(slot1Id - (slot1Id % 100), slot1Id, -1) { DeviceType = DeviceType.Option });
-        }
-
-        if (_header.Slot2Id > 0)
-        {
-          int slot2Id = (int)_header.Slot2Id;
-          file.AddOption(2, new Classifier(slot2Id - (slot2Id % 100), slot2Id, -1) { DeviceType = DeviceType.Option });
-        }
-
-        if (_header.Slot3Id > 0)
-        {
-          int slot3Id = (int)_header.Slot3Id;
-          file.AddOption(3, new Classifier(slot3Id - (slot3Id % 100), slot3Id, -1) { DeviceType = DeviceType.Option });
-        }
-
-        if (_header.Slot4Id > 0)
-        {
-          int slot4Id = (int)_header.Slot4Id;
-          file.AddOption(4, new Classifier(slot4Id - (slot4Id % 100), slot4Id, -1) { DeviceType = DeviceType.Option });
-        }
+        AddHeaderOptions(file);
       }
 
+      AddSlotParameters(file, seropts);
+
+      ParameterFileStatus retVal = file.SaveAs(filename);
+      return retVal;
+    }
+
+    /// <summary>Adds the options the header names for slots 1 to 4.</summary>
+    private void AddHeaderOptions(ParameterFile.ParameterFile file)
+    {
+      if (_header.Slot1Id > 0)
+      {
+        int slot1Id = (int)_header.Slot1Id;
+        // The first classifier field is the slot id rounded down to a multiple of 100. For
+        // example, id 4105 gives 4100 with 4105 as the second field. A zero id means the slot is
+        // empty and adds no option.
+        file.AddOption(1, new Classifier(slot1Id - (slot1Id % 100), slot1Id, -1) { DeviceType = DeviceType.Option });
+      }
+
+      if (_header.Slot2Id > 0)
+      {
+        int slot2Id = (int)_header.Slot2Id;
+        file.AddOption(2, new Classifier(slot2Id - (slot2Id % 100), slot2Id, -1) { DeviceType = DeviceType.Option });
+      }
+
+      if (_header.Slot3Id > 0)
+      {
+        int slot3Id = (int)_header.Slot3Id;
+        file.AddOption(3, new Classifier(slot3Id - (slot3Id % 100), slot3Id, -1) { DeviceType = DeviceType.Option });
+      }
+
+      if (_header.Slot4Id > 0)
+      {
+        int slot4Id = (int)_header.Slot4Id;
+        file.AddOption(4, new Classifier(slot4Id - (slot4Id % 100), slot4Id, -1) { DeviceType = DeviceType.Option });
+      }
+    }
+
+    /// <summary>Adds each normal option slot file's parameters to its slot of the converted file.</summary>
+    private void AddSlotParameters(ParameterFile.ParameterFile file, ParameterSerialisationOptions seropts)
+    {
       foreach (var kvp in Slots)
       {
         IFileSlotData slot = file.Slot(kvp.Key);
@@ -865,9 +822,6 @@ namespace FenveZa.Parameters.RawParameterFile
           }
         }
       }
-
-      ParameterFileStatus retVal = file.SaveAs(filename);
-      return retVal;
     }
 
     public ParameterFileStatus AddToParameterFile(string parameterFile, IDevice referenceDevice, int slotNumber)
