@@ -940,12 +940,7 @@ namespace FenveZa.Virgo.UI.Views.Common.ParameterListings.ViewModels
             // and parameter), and anything else, which clears every filter.
             if (filter.MenuNumber >= -1 && filter.ParameterNumber == -1 && string.IsNullOrEmpty(filter.FilterText))
             {
-                // Clearing the text raises TextFilterChanged. Without this guard, that handler
-                // would restore _previousFilters over the filter being applied here.
-                _ignoreTextFilterChangeEvent = true;
-                _viewModel.ClearFilterText();
-                _textFilterActive = false;
-                _ignoreTextFilterChangeEvent = false;
+                ClearTextFilter();
                 CurrentFilters.Clear();
                 CurrentFilters.Add(filter);
             }
@@ -962,6 +957,18 @@ namespace FenveZa.Virgo.UI.Views.Common.ParameterListings.ViewModels
             this.FilterChanged();
             ViewModel.Refresh(true);
             Logger.Debug("ApplyFilter Finished");
+        }
+
+        /// <summary>
+        /// Clears the search text and ends the text filter. Clearing the text raises TextFilterChanged; without the
+        /// guard, that handler would restore _previousFilters over the filters being applied.
+        /// </summary>
+        private void ClearTextFilter()
+        {
+            _ignoreTextFilterChangeEvent = true;
+            _viewModel.ClearFilterText();
+            _textFilterActive = false;
+            _ignoreTextFilterChangeEvent = false;
         }
 
         public void ApplyFilters(IEnumerable<FenveZa.Services.UI.Views.IParameterFilter> filters)
@@ -986,10 +993,7 @@ namespace FenveZa.Virgo.UI.Views.Common.ParameterListings.ViewModels
             }
             if (_viewModel != null)
             {
-                _ignoreTextFilterChangeEvent = true;
-                _viewModel.ClearFilterText();
-                _textFilterActive = false;
-                _ignoreTextFilterChangeEvent = false;
+                ClearTextFilter();
             }
             FilterChanged();
             ViewModel.Refresh(true);
