@@ -283,7 +283,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.ImportExport
                     config.SelectedChanged -= OnPairedConfig_SelectedChanged;
                 }
             }
-            PairedConfigs = FindPairedConfigs();
+            PairedConfigs = FindPairedConfigs() ?? new PairedConfig[0];
             foreach (var config in PairedConfigs)
             {
                 config.SelectedChanged += OnPairedConfig_SelectedChanged;
@@ -765,8 +765,8 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.ImportExport
             // Projects are compared by full project file path with case ignored, since the same
             // file can be opened as different instances. For example, C:\P\A plus the extension
             // equals c:\p\a plus the extension.
-            string path1 = GetProjectPath(project1).ToLowerInvariant();
-            string path2 = GetProjectPath(project2).ToLowerInvariant();
+            string path1 = GetProjectPath(project1)?.ToLowerInvariant();
+            string path2 = GetProjectPath(project2)?.ToLowerInvariant();
             return path1 == path2;
         }
 
