@@ -174,10 +174,12 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
                 // Default the parameters rememebring that all references to the function will be removed.
                 this.AndInputAParameter.DefaultValue();
                 this.AndInputBParameter.DefaultValue();
-                // Only input B and the AND output carry internal links. Input A is defaulted but
-                // never linked.
+                // Input B, the AND output, the control selector and the stopped output carry
+                // internal links. Input A is defaulted but never linked.
                 this.AndInputBParameter.InternalConnection = null;
                 this.AndOutputParameter.InternalConnection = null;
+                this.ControlSelectorParameter.InternalConnection = null;
+                this.StoppedParameter.InternalConnection = null;
             }
 
             this.SsActivateParameter.ParameterValueChanged -= this.SsActivateParameter_ParameterValueChanged;
@@ -488,6 +490,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
                 this.ControlSelectorParameter.Value = this.AndInputAParameter.Value;
                 // The control selector goes back to a plain input with no link to the AND output.
                 this.ControlSelectorParameter.InternalConnection = null;
+                this.AndOutputParameter.InternalConnection = null;
                 this.RemoveInput(this.AndInputAParameter);
                 this.AddInput(this.ControlSelectorParameter);
 
