@@ -387,6 +387,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
                     // path, including the input-list swap.
                     CommandSourceParameter.Value = AndInputAParameter.Value;
                     CommandSourceParameter.InternalConnection = null;
+                    AndOutputParameter.InternalConnection = null;
                     AddInput(CommandSourceParameter);
                     RemoveInput(AndInputAParameter);
                     AndInputBParameter.DefaultValue();
@@ -411,6 +412,11 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
                     CommandSourceParameter.DefaultValue();
                     CommandSourceParameter.InternalConnection = null;
                     StoppedParameter.InternalConnection = null;
+
+                    // Reinstate context from StoActivate
+                    CommandSourceParameter.Context = AndActivateParameter.Context;
+                    StoForceToSafeParameter.Context = AndActivateParameter.Context;
+                    StoActivateParameter.Context = AndActivateParameter.Context;
                 }
             }
         }
