@@ -316,6 +316,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Views
 
             // Switching from Linear Ramp starts in the single rate S-Ramp mode
             _currentSrampMode = 0;
+            _vm.SrampModeInt = _currentSrampMode;
             _vm.SrampEnable.Value = true;
 
             // Force sramp control to update view
