@@ -61,12 +61,15 @@ namespace FenveZa.DeviceSupport.Olympian.Plugins.HS.Method
                         ret = OlympianUnits.Hertz;
                     }
 
-                    // Runs even when ret is still Blank, so the target then takes its strings from
-                    // the Blank unit entry.
-                    bool response = ConvertUnit(device, unitIndex, ret);
-                    if (!response)
+                    // Runs only when a unit was resolved, so the target keeps its own strings
+                    // while ret is still Blank.
+                    if (ret != OlympianUnits.Blank)
                     {
-                        Log.Warn("UnitConversion.ConvertUnit failed: source " + ret.ToString() + ", target " + unitIndex.ToString());
+                        bool response = ConvertUnit(device, unitIndex, ret);
+                        if (!response)
+                        {
+                            Log.Warn("UnitConversion.ConvertUnit failed: source " + ret.ToString() + ", target " + unitIndex.ToString());
+                        }
                     }
                 }
             }
