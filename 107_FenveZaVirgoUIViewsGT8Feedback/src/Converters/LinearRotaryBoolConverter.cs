@@ -7,7 +7,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Feedback.Converters
     using FenveZa.Parameters.Values;
 
     /// <summary>
-    /// Checks for a bool, not a PValue, so a bound PValue always converts to false.
+    /// Maps a bound PValue to the checked state of the linear or rotary radio button.
     /// </summary>
     [ValueConversion(typeof(PValue), typeof(bool))]
     internal class LinearRotaryBoolConverter : IValueConverter
@@ -15,6 +15,8 @@ namespace FenveZa.Virgo.UI.Views.GT8.Feedback.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // "linear" PValue is 1
+            if (value is PValue)
+                value = ((PValue)value).AsBool;
             if (parameter is string && (string)parameter == "Linear")
             {
                 // With the "Linear" parameter the bool passes through; any other or missing
@@ -36,10 +38,10 @@ namespace FenveZa.Virgo.UI.Views.GT8.Feedback.Converters
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // True maps to PValue 1 and false to PValue 0, whatever the parameter.
+            // With the "Linear" parameter true maps to PValue 1 and false to PValue 0; otherwise inverted.
             if(value is bool)
             {
-                if((bool)value)
+                if((bool)value == (parameter is string && (string)parameter == "Linear"))
                     return new PValue(1);
                 return new PValue(0);
             }
