@@ -64,6 +64,8 @@ namespace FenveZa.Virgo.UI.Views.GT8.Feedback.FeedbackDevices
                 result.Add(driveP2FeedbackDevice);
             }
 
+            AddFeedbackDevicesForSlots(result);
+
             return result;
         }
 
