@@ -22,7 +22,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.ElevatorMachine.Terminals
         private readonly ParameterFactory _parameterFactory;
 
         private IParameter[] _terminalPointerParameters;
-        private List<Terminal> _terminals;
+        private List<Terminal> _terminals = new List<Terminal>();
 
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
@@ -44,7 +44,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.ElevatorMachine.Terminals
         public IEnumerable<Terminal> Terminals
         {
             // Captions come from each terminal's group, so the list is shown in caption order, not
-            // in the order of PointerParameterNames; _terminals is null until Build has run.
+            // in the order of PointerParameterNames; the list is empty until Build has run.
             get { return _terminals.OrderBy(t => t.Caption); }
         }
 
@@ -89,8 +89,6 @@ namespace FenveZa.Virgo.UI.Views.GT8.ElevatorMachine.Terminals
                 Logger.Error(ex, "Failed to build terminals");
             }
 
-            // If BuildTerminalPointerParameters threw before BuildTerminals ran, _terminals is
-            // still null at this point.
             Logger.Info("Created {0} terminals", _terminals.Count);
         }
 
