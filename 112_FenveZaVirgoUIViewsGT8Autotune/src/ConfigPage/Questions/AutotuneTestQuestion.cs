@@ -105,8 +105,8 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.ConfigPage.Questions
 					if (driveMode == DriveModeType.RFC_A)
 					{
 						// A feedback mode of 0 gives Stationary. Any other value, or a missing
-						// parameter, gives Rotating.
-						SelectedAnswer = rfcFeedbackMode?.Value == 0M ? AutotuneTestType.Stationary : AutotuneTestType.Rotating;
+						// parameter, gives FullStationary.
+						SelectedAnswer = rfcFeedbackMode?.Value == 0M ? AutotuneTestType.Stationary : AutotuneTestType.FullStationary;
 					}
 					else
 						SelectedAnswer = AutotuneTestType.Basic;
