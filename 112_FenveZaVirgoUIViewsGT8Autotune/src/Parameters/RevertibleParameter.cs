@@ -68,6 +68,10 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.Parameters
                     this.Value = newValue;
                 }
             }
+            else if (!this.Value.Equals(newValue))
+            {
+                this.Value = newValue;
+            }
         }
 
         /// <summary>
