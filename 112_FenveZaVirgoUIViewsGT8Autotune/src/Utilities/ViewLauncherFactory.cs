@@ -27,7 +27,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.Utilities
         /// </summary>
         public ViewInfoAndCommand CreateLauncher(IDevice drive, string viewId)
         {
-            var view = _projectWorkspace.Value?.ViewManager?.GetViewInfo(viewId);
+            var view = _projectWorkspace?.Value?.ViewManager?.GetViewInfo(viewId);
             var deviceView = view as IDeviceViewInfo;
             if(deviceView != null && deviceView.IsViewApplicableForDevice(drive))
             {
@@ -39,7 +39,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.Utilities
         public IEnumerable <ViewInfoAndCommand> CreateLaunchers(IDevice drive, string[] viewIds)
         {
             // Null here means no workspace or view manager, distinct from an empty list.
-            var viewManager = _projectWorkspace.Value?.ViewManager;
+            var viewManager = _projectWorkspace?.Value?.ViewManager;
             if(viewManager == null)
             {
                 return null;
