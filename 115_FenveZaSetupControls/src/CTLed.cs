@@ -91,6 +91,7 @@ namespace FenveZa.Setup.Controls
                 // The interval is read once here, so changing FlashingInterval does not affect a
                 // timer that is already running. DispatcherTimer ticks on the creating thread's
                 // dispatcher, so the handler may set dependency properties.
+                _timer?.Stop();
                 _timer = new DispatcherTimer()
                 {
                     Interval = FlashingInterval
