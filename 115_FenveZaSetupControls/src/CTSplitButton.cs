@@ -24,7 +24,13 @@ namespace FenveZa.Setup.Controls
         /// </summary>
         public static DependencyProperty SideSelectedProperty =
             DependencyProperty.Register(nameof(SideSelected), typeof(SelectionSideEnum), typeof(CTSplitButton),
-                new FrameworkPropertyMetadata(SelectionSideEnum.Left, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+                new FrameworkPropertyMetadata(SelectionSideEnum.Left, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
+                    OnSideSelectedChanged));
+
+        private static void OnSideSelectedChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((CTSplitButton)d).SetCurrentValue(IsCheckedProperty, (SelectionSideEnum)e.NewValue == SelectionSideEnum.Right);
+        }
 
         public ImageSource LeftImageSource
         {
