@@ -29,6 +29,8 @@ namespace FenveZa.Setup.Controls
     public class CTListBoxItem : ListBoxItem, INotifyPropertyChanged
     {
         private FrameworkElement _helpBlob;
+        private DependencyObject _helpTagSource;
+        private object _helpTrigger;
 
         public static readonly DependencyProperty SeekHelpTagProperty =
             DependencyProperty.Register("SeekHelpTag", typeof(bool), typeof(CTListBoxItem), new PropertyMetadata(false, OnSeekHelpChanged));
@@ -94,7 +96,12 @@ namespace FenveZa.Setup.Controls
                     _helpBlob.SetBinding(ControlContextHelp.HelpIdProperty, new Binding { Path = new PropertyPath("(0)", ControlContextHelp.HelpIdProperty), Source = ctrl });
                     _helpBlob.SetBinding(ControlContextHelp.HelpSourceProperty, new Binding { Path = new PropertyPath("(0)", ControlContextHelp.HelpSourceProperty), Source = ctrl });
                     _helpBlob.SetBinding(ControlContextHelp.HelpContextProperty, new Binding { Path = new PropertyPath("(0)", ControlContextHelp.HelpContextProperty), Source = ctrl });
-                    _helpBlob.SetValue(ControlContextHelp.HelpTriggerProperty, ControlContextHelp.GetHelpTrigger(ctrl));
+                    if (!ReferenceEquals(ctrl, _helpTagSource))
+                    {
+                        _helpTagSource = ctrl;
+                        _helpTrigger = ControlContextHelp.GetHelpTrigger(ctrl);
+                    }
+                    _helpBlob.SetValue(ControlContextHelp.HelpTriggerProperty, _helpTrigger);
                     ctrl.SetValue(ControlContextHelp.HelpTriggerProperty, HelpTriggers.None);
                     _helpBlob.Visibility = Visibility.Visible;
                 }
