@@ -13,6 +13,8 @@ namespace FenveZa.Setup.Controls
     /// </summary>
     public partial class NotificationDisplay : UserControl, INotificationDisplay
     {
+        private Storyboard activeStoryBoard;
+
         public NotificationDisplay()
         {
             InitializeComponent();
@@ -80,7 +82,12 @@ namespace FenveZa.Setup.Controls
         {
             // make the Toast fade after a few seconds
             var storyBoard = new Storyboard();
-            storyBoard.Completed += FadeControl_Completed;
+            activeStoryBoard = storyBoard;
+            storyBoard.Completed += (sender, e) =>
+            {
+                if (activeStoryBoard == storyBoard)
+                    FadeControl_Completed(sender, e);
+            };
             // persistTime is in milliseconds. Zero starts the fade at once.
             var displayTime = new Duration(TimeSpan.FromMilliseconds(persistTime));
             var fadeDuration = new Duration(TimeSpan.FromMilliseconds(500));
