@@ -266,9 +266,9 @@ namespace FenveZa.Virgo.Views.Options.MCiViews.ViewModels
 
         internal void RefreshIpAddress()
         {
-            // Throws if the selected IP parameter is null, e.g. offline before ETHERNET_CFG exists
-            // or online without a status menu.
-            IPAddressParameter.GetValue();
+            // Skips the read if the selected IP parameter is null, e.g. offline before ETHERNET_CFG
+            // exists or online without a status menu.
+            IPAddressParameter?.GetValue();
             RaisePropertyChanged(() => IPAddressParameter);
             RaisePropertyChanged(() => DHCPEnabledParameter);
         }
