@@ -43,8 +43,8 @@ namespace FenveZa.Virgo.Views.Options.MCiViews.Views
                 }
             };
             // Detaching on unload stops the monitors and unhooks the online event; _vm is still
-            // null if the first Loaded threw, so this handler would throw then.
-            Unloaded += (o, e) => { _vm.SetDevice(null); };
+            // null if the first Loaded threw, so there is nothing to detach then.
+            Unloaded += (o, e) => { if (_vm != null) _vm.SetDevice(null); };
         }
 
         public IDevice Device
