@@ -332,9 +332,9 @@ namespace FenveZa.DeviceSupport.Helium.Plugins.Base.Variable
 
             // Maximum is 100 * sqrt(1.5² - (1 - pf²)) / pf. The root's argument is 1.25 + pf²,
             // never negative. A power factor of 0.85 gives 100 * sqrt(1.9725) / 0.85 = about
-            // 165.23, and 1.0 gives 150. A power factor of 0 divides by zero in double, and the
-            // cast to decimal then throws OverflowException.
-            if (ratedPowerFactor != null && ratedPowerFactor.Value.StatusOk)
+            // 165.23, and 1.0 gives 150. A power factor of 0 keeps the default maximum and logs
+            // the warning.
+            if (ratedPowerFactor != null && ratedPowerFactor.Value.StatusOk && ratedPowerFactor.Value.AsDouble != 0)
             {
                 // Set local variables
                 double ratedPowerFactorValue = ratedPowerFactor.Value.AsDouble;
