@@ -80,10 +80,13 @@ namespace FenveZa.DatabaseClient
           if (expression != null)
           {
             var expressionObject = new ExpressionObject(Device, Parameter);
-            if (expressionObject.Parse(expression.Value))
+            double parsedValue;
+            if (expressionObject.Parse(expression.Value) &&
+                Double.TryParse(expressionObject.Value, NumberStyles.Float | NumberStyles.AllowThousands,
+                                CultureInfo.InvariantCulture, out parsedValue))
             {
               return new PValue(
-                Convert.ToDouble(expressionObject.Value, CultureInfo.InvariantCulture),
+                parsedValue,
                 Parameter.Precision);
             }
             return _value;
