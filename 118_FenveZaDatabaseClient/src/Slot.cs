@@ -570,7 +570,15 @@ namespace FenveZa.DatabaseClient
                 if (handled == false)
                 {
                     // disconnect if failed
+                    SlotDevice.CloseValueProvider();
+                    ISlot drive = SlotDevice.Slot(1);
+                    if (drive != null)
+                    {
+                        drive.Device = null;
+                    }
                     (SlotDevice as Device).DeviceRelationship = DatabaseClient.Device.Relationship.Parent;
+                    (SlotDevice as Device).ParentDrive = null;
+                    (SlotDevice as Device).SlotNumber = 0;
                     SlotDevice = null;
                 }
             }
