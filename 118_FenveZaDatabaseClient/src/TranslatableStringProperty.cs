@@ -114,7 +114,7 @@ namespace FenveZa.DatabaseClient
                 if (this.Overridable == true)
                 {
                     // raise the change is the string changed.
-                    this.Overridden = (value != this.BaseValue);
+                    this.Overridden = (value != this.Device.Text(this.Id));
                     _value = value;
                     // The change is raised on every set, even when the text is unchanged.
                     this.RaisePropertyChanged(this.Name);
