@@ -362,7 +362,7 @@ namespace FenveZa.Virgo.Drive.UniM.UI.ConnectionChange.ViewModel
             PingReply reply = e.Reply;
             // Only a reply from the exact target address counts as a conflict. A timeout or an
             // unreachable host leaves the status as ConnectionOK.
-            if (reply.Address.ToString() == this._newIpAddress.ToString())
+            if (reply != null && reply.Address.ToString() == this._newIpAddress.ToString())
             {
                 this.ConnectionCheckStatus = ConnectionCheckStatus.IPAddressConflict;
             }
