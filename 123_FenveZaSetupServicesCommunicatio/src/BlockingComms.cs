@@ -361,7 +361,7 @@ namespace FenveZa.Setup.Services.Communications.ECMP
                 return false;
             }
             int paramCount = menu.Length;
-            KNM_OBJ[] objList = new KNM_OBJ[10];
+            KNM_OBJ[] objList = new KNM_OBJ[Math.Max(10, paramCount)];
             for (int i = 0; i < paramCount; i++)
             {
                 KNM_OBJ temp = new KNM_OBJ();
@@ -435,7 +435,7 @@ namespace FenveZa.Setup.Services.Communications.ECMP
                 return null;
             }
             int paramCount = menu.Length;
-            KNM_OBJ[] objList = new KNM_OBJ[10];
+            KNM_OBJ[] objList = new KNM_OBJ[Math.Max(10, paramCount)];
             for (int i = 0; i < paramCount; i++)
             {
                 KNM_OBJ temp = new KNM_OBJ();
@@ -771,8 +771,6 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 
         public T_RESPONSE_STATUS Write(ECMPWriteRequest req, out ECMPWriteResponse response)
         {
-            SynchronousComms.Instance.GetRequestResponse(_mProtocol, _mAddress, req);
-
             ECMPUserResponse rawResp;
             var status = GetResponse(_mProtocol, _mAddress, req, out rawResp);
 
