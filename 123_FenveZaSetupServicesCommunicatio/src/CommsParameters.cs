@@ -92,6 +92,7 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 				0, //MIN_MENU may not count MENU 0, so just use 0 in case it does
 				0, //we don't need a parameter
 				out infoResponse);
+			ParameterInformation.Status = responseStatus;
 
 			if (responseStatus == T_RESPONSE_STATUS.Success)
 			{
@@ -114,6 +115,7 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 				0, //MAX_MENU may not count MENU 0, so just use 0 in case it does
 				0, //we don't need a parameter
 				out infoResponse);
+			ParameterInformation.Status = responseStatus;
 
 			if (responseStatus == T_RESPONSE_STATUS.Success)
 			{
@@ -136,6 +138,7 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 				Menu,
 				0, //no parameter needed for info on parameter number range within a Menu
 				out infoResponse);
+			ParameterInformation.Status = responseStatus;
 
 			if (responseStatus == T_RESPONSE_STATUS.Success)
 			{
@@ -159,6 +162,7 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 				Menu,
 				0, //no parameter needed for info on parameter number range within a Menu
 				out infoResponse);
+			ParameterInformation.Status = responseStatus;
 
 			if (responseStatus == T_RESPONSE_STATUS.Success)
 			{
@@ -181,6 +185,7 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 				Menu,
 				Parameter,
 				out infoResponse);
+			ParameterInformation.Status = responseStatus;
 
 			if (responseStatus == T_RESPONSE_STATUS.Success)
 			{
@@ -226,6 +231,7 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 				Menu,
 				Parameter,
 				out infoResponse);
+			ParameterInformation.Status = responseStatus;
 
 			if (responseStatus == T_RESPONSE_STATUS.Success)
 			{
@@ -248,6 +254,7 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 				Menu,
 				Parameter,
 				out infoResponse);
+			ParameterInformation.Status = responseStatus;
 
 			if (responseStatus == T_RESPONSE_STATUS.Success)
 			{
@@ -270,6 +277,7 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 				Menu,
 				Parameter,
 				out infoResponse);
+			ParameterInformation.Status = responseStatus;
 
 			if (responseStatus == T_RESPONSE_STATUS.Success)
 			{
