@@ -45,15 +45,17 @@ namespace FenveZa.Setup.Services.Communications.ECMP
         {
             CommsDevice.Status = T_RESPONSE_STATUS.RESPONSE_OK;
             var device = DeviceForSlot(value.Id.Slot); 
+            bool ok = false;
             _loop.SyncDo(() =>
             {
                 // The status is reset again inside the loop because other queued actions may have
                 // changed the shared static status.
                 CommsDevice.Status = T_RESPONSE_STATUS.RESPONSE_OK;
                 device.WriteParameter(value.Id.Menu, value.Id.Parameter, (double)value.Value);
+                ok = CommsDevice.Status == T_RESPONSE_STATUS.RESPONSE_OK;
                 return true;
             });
-            return CommsDevice.Status == T_RESPONSE_STATUS.RESPONSE_OK;
+            return ok;
         }
 
         public ParameterNumberAndValue ReadParameter(ParameterNumber parameterId)
@@ -128,14 +130,21 @@ namespace FenveZa.Setup.Services.Communications.ECMP
         }
 
         /// <summary>
-        /// This always returns true. Status is set by the drive call and is not checked here.
+        /// Returns true when the drive call leaves the status ok.
         /// </summary>
         public bool WriteFile(string destinationPath, byte[] contents)
         {
             CommsDevice.Status = T_RESPONSE_STATUS.RESPONSE_OK;
 
-            _drive.WriteFile(destinationPath, contents);
-            return true;
+            bool ok = false;
+            _loop.SyncDo(() =>
+            {
+                CommsDevice.Status = T_RESPONSE_STATUS.RESPONSE_OK;
+                _drive.WriteFile(destinationPath, contents);
+                ok = CommsDevice.Status == T_RESPONSE_STATUS.RESPONSE_OK;
+                return true;
+            });
+            return ok;
         }
 
         /// <summary>
