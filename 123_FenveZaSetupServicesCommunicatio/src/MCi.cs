@@ -154,9 +154,8 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 
 			mComms.Offline();
 
-			// This checks the inherited Status, not the status that was just returned in
-			// outStatus.
-			if ((Status == T_RESPONSE_STATUS.Success) && (theresponse != null) && (theresponse.ResetStatus == ResetStatus.Success))
+			// This checks the status that was just returned in outStatus.
+			if ((outStatus == T_RESPONSE_STATUS.Success) && (theresponse != null) && (theresponse.ResetStatus == ResetStatus.Success))
 				return true;
 
 
