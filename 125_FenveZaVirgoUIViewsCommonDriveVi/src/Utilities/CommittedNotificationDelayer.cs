@@ -24,7 +24,9 @@ namespace FenveZa.Virgo.UI.Views.Common.DriveViewHost.Utilities
             {
                 // Captured on the calling thread so the continuation, and the event, run back on
                 // that scheduler rather than the pool.
-                TaskScheduler uiScheduler = TaskScheduler.Current;
+                TaskScheduler uiScheduler = SynchronizationContext.Current != null
+                    ? TaskScheduler.FromCurrentSynchronizationContext()
+                    : TaskScheduler.Current;
 
                 var delayTask = new Task(() => DoDelay(delayMilliseconds.Value));
 
