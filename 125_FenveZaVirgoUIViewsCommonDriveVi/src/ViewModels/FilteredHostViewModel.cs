@@ -399,7 +399,7 @@ namespace FenveZa.Virgo.UI.Views.Common.DriveViewHost.ViewModels
 			}
 
 			// Clear the monitoring request for the device associated with this instance of the view
-			ViewDevice.ClearMonitoring(HostedView);
+			ViewDevice?.ClearMonitoring(HostedView);
 
 			// Unhook from hosted view events
 			if (HostedView != null)
@@ -554,6 +554,11 @@ namespace FenveZa.Virgo.UI.Views.Common.DriveViewHost.ViewModels
 			foreach (ISlot slot in device.Slots)
 			{
 				slot.PropertyChanged -= this.OnSlotPropertyChanged;
+
+				if (slot.Device != null)
+				{
+					slot.Device.PropertyChanged -= OnDrivePropertyChanged;
+				}
 			}
 
 			// Going through the setter also clears the overlay, because the setter calls
