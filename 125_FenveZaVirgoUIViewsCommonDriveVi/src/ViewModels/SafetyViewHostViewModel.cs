@@ -690,10 +690,9 @@ namespace FenveZa.Virgo.UI.Views.Common.DriveViewHost.ViewModels
 
 				if (HostedView.ViewInfo is IDeviceViewInfo cView)
 				{
-					// _incompatibleMode is updated here, but UpdateOverlay is not called, so the
-					// overlay reflects the new mode only on the next comms-failure or online-state
-					// change.
+					// _incompatibleMode is updated here and the overlay is refreshed for the new mode.
 					_incompatibleMode = !cView.CompatibleModes.Contains((DeviceModes)device.Mode.Value);
+					UpdateOverlay();
 				}
 			}
 		}
