@@ -90,8 +90,8 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Coordinators.Motor
         {
             get
             {
-                // Built once and cached on first read, so the motor type chosen at that moment
-                // decides the list.
+                // Cached on first read and cleared when the selected motor type changes, so the
+                // motor type chosen when it is built decides the list.
                 if (_nameplateModels != null)
                 {
                     return _nameplateModels;
@@ -139,8 +139,8 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Coordinators.Motor
         {
             if (e.PropertyName == nameof(_motorSelectionService.SelectedMotorType))
             {
-                // Only raises the notification; NameplateModels returns its cached list once it
-                // has been built, so the list is not rebuilt here.
+                // Clears the cached list so NameplateModels rebuilds it for the new motor type.
+                _nameplateModels = null;
                 RaisePropertyChanged(nameof(NameplateModels));
             }
         }
