@@ -252,11 +252,11 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Coordinators
         public IEnumerable<IParameterModel> PumpCleaningConfigurationModels =>
             this._pumpCleaningConfigurationModels ?? (this._pumpCleaningConfigurationModels = new Dictionary<CleanOnConfigurationField, Func<bool>>
             {
-                { CleanOnConfigurationField.CmdqCleanOnIntervalTime, () => this._cleanOnIntervalEnableParameter.Value == (PValue)1m },
-                { CleanOnConfigurationField.CmdqCleanOnLoadCurrentLowThreshold, () => this._cleanOnLoadCurrentEnableParameter.Value == (PValue)1m },
-                { CleanOnConfigurationField.CmdqCleanOnLoadCurrentHighThreshold, () => this._cleanOnLoadCurrentEnableParameter.Value == (PValue)1m },
-                { CleanOnConfigurationField.CmdqCleanOnLoadCurrentDelay, () => this._cleanOnLoadCurrentEnableParameter.Value == (PValue)1m },
-                { CleanOnConfigurationField.MotorThermalTimeConstant1, () =>  this._cleanOnMotorOverloadParameter.Value == (PValue)1m }
+                { CleanOnConfigurationField.CmdqCleanOnIntervalTime, () => this._cleanOnIntervalEnableParameter != null && this._cleanOnIntervalEnableParameter.Value == (PValue)1m },
+                { CleanOnConfigurationField.CmdqCleanOnLoadCurrentLowThreshold, () => this._cleanOnLoadCurrentEnableParameter != null && this._cleanOnLoadCurrentEnableParameter.Value == (PValue)1m },
+                { CleanOnConfigurationField.CmdqCleanOnLoadCurrentHighThreshold, () => this._cleanOnLoadCurrentEnableParameter != null && this._cleanOnLoadCurrentEnableParameter.Value == (PValue)1m },
+                { CleanOnConfigurationField.CmdqCleanOnLoadCurrentDelay, () => this._cleanOnLoadCurrentEnableParameter != null && this._cleanOnLoadCurrentEnableParameter.Value == (PValue)1m },
+                { CleanOnConfigurationField.MotorThermalTimeConstant1, () =>  this._cleanOnMotorOverloadParameter != null && this._cleanOnMotorOverloadParameter.Value == (PValue)1m }
             }.Where(pair => pair.Value()).Aggregate(new List<IParameterModel>(), (list, pair) =>
             {
                 // Each field enabled by its mode can produce several models, which are flattened
