@@ -91,11 +91,13 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Coordinators
         {
             // The low-flow threshold shows the flow scaling unit. Dropping the cache lets the next
             // read pick up the new symbol. The analog min/max models are built with the same
-            // symbol but are not refreshed here.
+            // symbol and are refreshed the same way.
             if (Equals(e.PropertyName, nameof(IVolumeAndFlowScalingSetting.FlowScalingUnitSelectedSymbol)))
             {
                 this._lowFlowStopModels = null;
                 this.RaisePropertyChanged(nameof(this.LowFlowStopModels));
+                this._volumeScalingAnalogMinMaxModels = null;
+                this.RaisePropertyChanged(nameof(this.VolumeScalingAnalogMinMaxModels));
             }
         }
 

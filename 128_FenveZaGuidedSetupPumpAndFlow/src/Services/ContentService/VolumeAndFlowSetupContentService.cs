@@ -112,6 +112,11 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.ContentService
             {
                 RaisePropertyChanged(nameof(LowFlowStopContent));
             }
+
+            if (Equals(e.PropertyName, nameof(_coordinator.VolumeScalingAnalogMinMaxModels)))
+            {
+                RaisePropertyChanged(nameof(VolumeScalingAnalogMinMaxContent));
+            }
         }
 
         /// <summary>
