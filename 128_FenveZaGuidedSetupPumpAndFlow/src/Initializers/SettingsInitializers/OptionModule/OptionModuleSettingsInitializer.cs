@@ -114,7 +114,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Initializers.SettingsInitializers.Opti
 
             // An empty slot is preferred, highest number first; otherwise the lowest-numbered slot
             // that can take the wanted encoder, replacing whatever it held.
-            var emptySlotOrMismatchedClassifier = this._optionModuleService.OptionModuleWithReasonSelectorModels.OrderByDescending(s => s.SlotNumber).FirstOrDefault(s => s.IsEmpty) ??
+            var emptySlotOrMismatchedClassifier = this._optionModuleService.OptionModuleWithReasonSelectorModels.OrderByDescending(s => s.SlotNumber).FirstOrDefault(s => s.IsEmpty && s.AvailableOptionModules.Any(m => m.IsOneOf(encoderToAdd))) ??
                                                   this._optionModuleService.OptionModuleWithReasonSelectorModels.OrderBy(s => s.SlotNumber).FirstOrDefault(s => s.AvailableOptionModules.Any(m => m.IsOneOf(encoderToAdd)));
 
             var matchingEncoder = emptySlotOrMismatchedClassifier?.AvailableOptionModules.FirstOrDefault(m => m.IsOneOf(encoderToAdd));
@@ -213,7 +213,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Initializers.SettingsInitializers.Opti
             }
 
             var emptySlotOrMismatchedClassifier =
-                this._optionModuleService.OptionModuleWithReasonSelectorModels.OrderByDescending(s => s.SlotNumber).FirstOrDefault(s => s.IsEmpty);
+                this._optionModuleService.OptionModuleWithReasonSelectorModels.OrderByDescending(s => s.SlotNumber).FirstOrDefault(s => s.IsEmpty && s.AvailableOptionModules.Any(m => m.IsOneOf(SiEthernet)));
 
             if (emptySlotOrMismatchedClassifier == null)
             {
