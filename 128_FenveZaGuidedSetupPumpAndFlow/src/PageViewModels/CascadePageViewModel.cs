@@ -45,7 +45,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.PageViewModels
                 AssistSoftStartersQuestionViewModel.SelectedValue = coordinator.NumberOfSoftStartersInThisSystem;
 
                 // The handler runs only when the mapped question exists; the coordinator handler
-                // still dereferences this property and assumes it is not null.
+                // skips its update when this property is null.
                 AssistSoftStartersQuestionViewModel.PropertyChanged += AssistSoftStartersQuestionViewModelOnPropertyChanged;
             }
         }
@@ -62,7 +62,8 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.PageViewModels
 
         private void CoordinatorOnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (Equals(e.PropertyName, nameof(ICascadeSetupCoordinator.NumberOfSoftStartersInThisSystem)))
+            if (Equals(e.PropertyName, nameof(ICascadeSetupCoordinator.NumberOfSoftStartersInThisSystem))
+                && AssistSoftStartersQuestionViewModel != null)
             {
                 // Writing the same value back here raises the question's change, which the
                 // question handler pushes to the coordinator again; the loop ends only if one side
