@@ -42,6 +42,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Coordinators
             _userUnitSetting = userUnitSetting;
 
             _userUnitSetting.PropertyChanged += UserUnitSettingOnPropertyChanged;
+            _pumpConfiguration.PropertyChanged += PumpConfigurationOnPropertyChanged;
 
             _flowCompensationEnableParameter = cachedParameterRepository.Parameter(FlowCompensationEnable.CmdqFlowCompensationEnable);
             // The initial selection mirrors the drive's enable parameter; with no parameter it
@@ -174,6 +175,14 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Coordinators
                 // Clearing the cache first makes the next read reapply the newly selected unit
                 // symbol.
                 RaisePropertyChanged("DiagramModels");
+            }
+        }
+
+        private void PumpConfigurationOnPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (Equals(e.PropertyName, nameof(IPumpConfiguration.CurrentPumpControlType)))
+            {
+                RaisePropertyChanged(nameof(NumberOfPumpsSetupApplicable));
             }
         }
 

@@ -69,8 +69,8 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.PageViewModels
         }
 
         /// <summary>
-        /// Read straight from the coordinator on each access; no handler here raises its change, so
-        /// the view sees new values only when it reads again.
+        /// Read straight from the coordinator on each access; its change is raised when the
+        /// coordinator reports NumberOfPumpsSetupApplicable changing.
         /// </summary>
         public bool NumberOfPumpsSetupVisible
         {
@@ -114,11 +114,15 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.PageViewModels
 
         private void CoordinatorOnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            // Only FlowCompensationSetupApplicable is forwarded; other coordinator changes are
-            // ignored.
+            // Only FlowCompensationSetupApplicable and NumberOfPumpsSetupApplicable are forwarded;
+            // other coordinator changes are ignored.
             if (Equals(e.PropertyName, nameof(IFlowCompensationCoordinator.FlowCompensationSetupApplicable)))
             {
                 RaisePropertyChanged(nameof(SetupParametersVisible));
+            }
+            else if (Equals(e.PropertyName, nameof(IFlowCompensationCoordinator.NumberOfPumpsSetupApplicable)))
+            {
+                RaisePropertyChanged(nameof(NumberOfPumpsSetupVisible));
             }
         }
 
