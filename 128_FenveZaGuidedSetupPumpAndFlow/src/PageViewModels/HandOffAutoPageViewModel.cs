@@ -44,8 +44,8 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.PageViewModels
 			IMultipleChoiceQuestionModel handModeTimeoutQuestion = _contentService.HandModeTimeoutQuestion;
 			HandModeTimeoutQuestionViewModel = _mapper.Map<IMultipleChoiceQuestionViewModel>(handModeTimeoutQuestion);
 			// The mapper may return null for a question, so the question is neither seeded nor
-			// wired. The coordinator handler later assigns SelectedValue on two of these questions
-			// without a null check.
+			// wired. The coordinator handler checks for null before assigning SelectedValue on two
+			// of these questions.
 			if (HandModeTimeoutQuestionViewModel != null)
 			{
 				// The initial value is assigned before the handler is attached, so seeding does
@@ -207,12 +207,12 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.PageViewModels
 			// Pushes coordinator changes into the question. The question's handler then writes the
 			// same value back to the coordinator. This only stops looping if one of the two
 			// setters ignores an unchanged value.
-			if (Equals(e.PropertyName, nameof(_coordinator.IsControlWordWatchdogRequired)))
+			if (ControlWordWatchdogRequiredQuestionViewModel != null && Equals(e.PropertyName, nameof(_coordinator.IsControlWordWatchdogRequired)))
 			{
 				ControlWordWatchdogRequiredQuestionViewModel.SelectedValue = _coordinator.IsControlWordWatchdogRequired;
 			}
 
-			if (Equals(e.PropertyName, nameof(_coordinator.IsPowerUpInAutoRequired)))
+			if (PowerUpInAutoQuestionViewModel != null && Equals(e.PropertyName, nameof(_coordinator.IsPowerUpInAutoRequired)))
 			{
 				PowerUpInAutoQuestionViewModel.SelectedValue = _coordinator.IsPowerUpInAutoRequired;
 			}
