@@ -182,6 +182,11 @@ namespace FenveZa.Services.Discovery
         {
             if (updateOnlyEnabledProtocols)
             {
+                if (_defaultSettings == null)
+                {
+                    LoadDefaults();
+                }
+
                 if (settings.ScanRTU)
                 {
                     _defaultSettings.ScanRTU = true;
