@@ -173,8 +173,8 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorisedPot.ViewModels
             // The base commit runs first, so the device is reset only after the data has been
             // written. The base result is returned whether or not a reset runs.
             var dataResult = base.CommitData();
-            // The reset happens only while the device is offline.
-            if (_dataCommittalDeviceResetter != null && ViewDevice.OnlineState == OnlineState.Offline)
+            // The reset happens only while the device is online.
+            if (_dataCommittalDeviceResetter != null && ViewDevice.OnlineState != OnlineState.Offline)
             {
                 _dataCommittalDeviceResetter.Execute();
             }
