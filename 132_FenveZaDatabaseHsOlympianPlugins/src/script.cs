@@ -861,9 +861,12 @@ namespace FenveZa.Database.HsOlympianPlugins.Variable
                     {
                         if (selectMotorParameters.AsBool)
                         {
-                            // This reads .Value without checking StatusOk on the clamp parameter
-                            // itself; only the motor-select flag is checked.
-                            min = device.Menu(21).Parameter("M2MinimumReferenceClamp").Value.Value;
+                            // The motor 2 minimum clamp is used only when it can be read.
+                            PValue m2MinClamp = device.Menu(21).Parameter("M2MinReferenceClamp").Value;
+                            if (m2MinClamp.StatusOk)
+                            {
+                                min = m2MinClamp.Value;
+                            }
                         }
                         else
                         {
