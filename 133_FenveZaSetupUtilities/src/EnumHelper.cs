@@ -21,7 +21,10 @@ namespace FenveZa.Setup.Utilities
             // TryParse sets the out value to default(T) when it fails, which overwrites the preset
             // value, and parsing ignores case. A numeric string such as "7" parses even when no
             // member has that value.
-            Enum.TryParse(S, true, out returnValue);
+            if (!Enum.TryParse(S, true, out returnValue))
+            {
+                returnValue = Default;
+            }
             return returnValue;
         }
     }
