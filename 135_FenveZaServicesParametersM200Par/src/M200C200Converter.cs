@@ -48,9 +48,11 @@ namespace FenveZa.Services.Parameters.M200ParameterFileConverter
         {
             bool bC200 = false;
             FenveZa.Parameters.ParameterFile.ParameterFile oldFile = new FenveZa.Parameters.ParameterFile.ParameterFile();
-            // The load status is not checked. A file that fails to load is still converted from
-            // whatever this object then holds.
-            oldFile.Load(paramFilePath);
+            // A file that fails to load is not converted, and null is returned.
+            if (oldFile.Load(paramFilePath) != ParameterFileStatus.Success)
+            {
+                return null;
+            }
 
             FenveZa.Parameters.ParameterFile.ParameterFile newFile = new FenveZa.Parameters.ParameterFile.ParameterFile { FileType = ParameterFileType.Complete, DisplayName = drv.DisplayName };
             //To ensure that exported names are in fixed length (16 chars) format
@@ -194,6 +196,7 @@ namespace FenveZa.Services.Parameters.M200ParameterFileConverter
             //Store converted file in C200 directory
             string dirToSave = drv.DirectoryName + "\\" + strParsedName + "\\Parameter Files\\" + strParsedName + "-(" + dateTime + ").parfile";
             newFile.SaveAs(dirToSave);
+            _convertedFile = dirToSave;
             return newFile;
 
 
