@@ -23,8 +23,8 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
       }
 
       /// <summary>
-      /// 3200 stays in force when the mode is null or not listed, a parameter is missing or not OK,
-      /// or RampRateUnits is not seconds.
+      /// 0 when the mode is null or not open loop or RFC. In those modes 3200 stays in force when a
+      /// parameter is missing or not OK, or RampRateUnits is not seconds.
       /// </summary>
       public decimal Maximum(IDevice device)
       {
@@ -73,7 +73,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
                         {
                            // With motor 2 parameters selected, the motor 2 clamp is used in place
                            // of MaxReferenceClamp.
-                           maxReferenceClampValPar = device?.Parameter("M2MaxReferenceClamp").Value;
+                           maxReferenceClampValPar = device?.Parameter("M2MaxReferenceClamp")?.Value;
 
                            if (maxReferenceClampValPar != null)
                            {
@@ -136,7 +136,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
                            }
                            else
                            {
-                              maxReferenceClampValPar = device?.Parameter("M2MaxReferenceClamp").Value;
+                              maxReferenceClampValPar = device?.Parameter("M2MaxReferenceClamp")?.Value;
 
                               if (maxReferenceClampValPar != null)
                               {
