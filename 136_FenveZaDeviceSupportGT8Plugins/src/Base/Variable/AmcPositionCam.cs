@@ -36,7 +36,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
                     }
                     else
                     {
-                        minimum = -scalingParam.Value.AsDecimal + 1;
+                        minimum = -rollOverLimit.Value.AsDecimal + 1;
                     }
                 }
                 else
