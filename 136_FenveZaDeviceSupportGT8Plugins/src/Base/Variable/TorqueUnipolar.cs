@@ -42,7 +42,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
           if (polesParam.Value.AsInt == 0)
           {
             IParameter speed = device?.Parameter("RatedSpeed");
-            if (speed != null && speed.Value.StatusOk)
+            if (speed != null && speed.Value.StatusOk && speed.Value.AsDecimal != 0)
             {
               pole = (int)(60 * frequency.Value.AsDecimal / speed.Value.AsDecimal);
               // A speed above 60 × f truncates to 0, so at least 1 is used. For example, 50 and
