@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using FenveZa.Devices;
 using FenveZa.Extensions;
@@ -31,9 +32,9 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Elevator.Variable
                 }
                 else if (((IPropertyAccessor) ((IDeviceConfiguration) device).Model).Property("NDDriveRatedCurrentA") is IStringProperty defaultMaximumSpeed && !string.IsNullOrEmpty(defaultMaximumSpeed.Value))
                 {
-                    // Convert.ToDecimal uses the current culture and throws FormatException on
+                    // Convert.ToDecimal uses the invariant culture and throws FormatException on
                     // non-numeric text.
-                    refValue = Convert.ToDecimal(defaultMaximumSpeed.Value);
+                    refValue = Convert.ToDecimal(defaultMaximumSpeed.Value, CultureInfo.InvariantCulture);
                 }
 
                 refValue.Clamp(99999.999M, 0);
