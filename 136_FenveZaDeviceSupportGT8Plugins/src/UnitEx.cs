@@ -24,7 +24,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins
 
             if (device.Mode.Name.ToLowerInvariant().Contains("rfc"))
                 linearSelect = device.Menu(1)?.Parameter("LinearSpeedSelect");
-            return false;
+            return linearSelect != null;
         }
 
         /// <returns>true when the mode is RFC and LinearSpelect is true</returns>
