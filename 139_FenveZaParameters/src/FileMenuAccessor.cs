@@ -67,6 +67,7 @@ namespace FenveZa.Parameters
                         lastMenuNumber = num;
                         _menus.Add(num, currentMenu);
                     }
+                    lastMenuNumber = num;
                     currentMenu.AddParameter(p);
                     
                 }
