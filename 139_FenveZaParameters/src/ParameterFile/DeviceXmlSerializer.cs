@@ -890,7 +890,7 @@ namespace FenveZa.Parameters.ParameterFile
             {
                 if (dfdOnly)
                 {
-                    if (item.Visible && item.Cloneable && item.Writeable && (item.NoDefault || item.Value == item.Default))
+                    if (item.Visible && item.Cloneable && item.Writeable && (item.NoDefault || item.Value != item.Default))
                     {
                         AddParameterInternal(item, dontSetModifiedFlag, false);
                     }
