@@ -165,9 +165,11 @@ namespace FenveZa.Parameters.ParameterFile
             {
                 xp.Add(new XAttribute("value", p.Value.ToString(CultureInfo.InvariantCulture)));
 
-                // When Standard is set, the limits block below writes "dpos" and "fixedpoint"
-                // itself. XElement throws on a duplicate attribute name, so they are skipped here.
-                if (fixedPointValue && (serializeOptions & ParameterSerialisationOptions.Standard) == 0)
+                // When Standard is set, or user limits are written, the limits block below writes
+                // "dpos" and "fixedpoint" itself. XElement throws on a duplicate attribute name,
+                // so they are skipped here.
+                if (fixedPointValue && (serializeOptions & ParameterSerialisationOptions.Standard) == 0
+                    && !(isUserCustomised && (serializeOptions & ParameterSerialisationOptions.IncludeUserLimits) != 0))
                 {
                     xp.Add(new XAttribute("fixedpoint", "True"));
                     xp.Add(new XAttribute("dpos", p.Precision));
