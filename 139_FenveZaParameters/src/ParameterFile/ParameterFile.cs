@@ -567,7 +567,7 @@ namespace FenveZa.Parameters.ParameterFile
                         var p = (Parameter)param;
                         // When defaults are requested and the device value has a bad status, the
                         // stored default is used instead.
-                        p.InternalValue = ((updateDefaults && !parameter.Value.StatusOk)) ? param.Default : param.Value;
+                        p.InternalValue = ((updateDefaults && !parameter.Value.StatusOk)) ? param.Default : parameter.Value;
                     }
                 }
                 // finally force the accessors to get updated
@@ -609,7 +609,7 @@ namespace FenveZa.Parameters.ParameterFile
                                     else if (updateCurrentValue)
                                     {
                                         var p = (Parameter)param;
-                                        p.InternalValue = ((updateDefaults && !parameter.Value.StatusOk)) ? param.Default : param.Value;
+                                        p.InternalValue = ((updateDefaults && !parameter.Value.StatusOk)) ? param.Default : parameter.Value;
                                     }
                                 }
                                 // finally force the accessors to get updated
