@@ -267,9 +267,9 @@ namespace FenveZa.Parameters.RawParameterFile
 			format |= (p.UnitId << (int) FormatMask.UnitsShift) & (int) FormatMask.UNITSX;
 			format |= (p.Precision << (int)FormatMask.DecimalPlacesShift) & (int)FormatMask.DPX;
 
-			// This groups as (Drp with default 1) or unsigned. A Drp parameter that is also
-			// unsigned therefore gets BU regardless of its default.
-			if (p.Type == ParameterType.Drp && p.Default == 1 || !p.Signed)
+			// For Drp parameters BU carries the default (1 or 0); for all others it marks an
+			// unsigned parameter.
+			if (p.Type == ParameterType.Drp ? p.Default == 1 : !p.Signed)
 			{
 				format |= (int) FormatMask.BU;
 			}
