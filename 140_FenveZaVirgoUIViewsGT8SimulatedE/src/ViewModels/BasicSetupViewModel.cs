@@ -113,6 +113,11 @@ namespace FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.ViewModels
                 Strings.ABGray,
                 Strings.FDBinary
             };
+
+        /// <summary>
+        /// The options list that the output mode was last reset for.
+        /// </summary>
+        private List<string> _lastOutputOptions;
         #endregion
 
         #region constructor
@@ -605,10 +610,15 @@ namespace FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.ViewModels
                 // value is reset.
                 RaisePropertyChanged(() => OutputOptionsList);
 
-                // Every call resets the output mode to 0, so a format picked under the other list
-                // does not carry over.
-                SimulationOutputModeParameter.Value = new PValue(0);
-                RaisePropertyChanged(() => SimulationOutputModeParameter);
+                // The output mode is reset to 0 when the options list changes, so a format picked
+                // under the other list does not carry over.
+                List<string> options = OutputOptionsList;
+                if (options != _lastOutputOptions)
+                {
+                    _lastOutputOptions = options;
+                    SimulationOutputModeParameter.Value = new PValue(0);
+                    RaisePropertyChanged(() => SimulationOutputModeParameter);
+                }
             }
         }
     }
