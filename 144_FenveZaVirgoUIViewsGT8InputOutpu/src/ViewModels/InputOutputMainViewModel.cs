@@ -75,9 +75,8 @@ namespace FenveZa.Virgo.UI.Views.GT8.InputOutput.ViewModels
                     Logger.Debug("Changing IsDriveOnline from {0} to {1}", _isDriveOnline, value);
                     _isDriveOnline = value;
 
-                    // Only terminals visible at this moment get the new state. Terminals hidden
-                    // now keep the value they had.
-                    foreach (Terminal terminal in Terminals)
+                    // Every terminal, hidden ones included, gets the new state.
+                    foreach (Terminal terminal in _terminals)
                     {
                         terminal.IsDriveOnline = value;
                     }
@@ -99,10 +98,10 @@ namespace FenveZa.Virgo.UI.Views.GT8.InputOutput.ViewModels
             RefreshParameterValidity();
 
             // A mode change can hide the selected terminal, so the selection moves to the first
-            // terminal still visible.
+            // terminal still visible, or to null when none is visible.
             if (SelectedTerminal != null && !SelectedTerminal.IsVisible)
             {
-                SelectedTerminal = Terminals.First();
+                SelectedTerminal = Terminals.FirstOrDefault();
             }
 
             // Terminals is computed on read, so its bindings only refresh when all properties are
