@@ -37,7 +37,7 @@ namespace RENLEZA.Aoi.Coordinators.F600
             _handModeReferenceSelectParameter = cachedParameterRepository.Parameter(HandOffAutoHandReferencesField.CmdqHandModeRefSelect);
 
             // Cached parameters may be absent, so subscriptions are made only when found; every
-            // later use null-guards except the hand reference select.
+            // later use null-guards.
             if (_autoInputModeParameter != null)
                 ((INotifyPropertyChanged)_autoInputModeParameter).PropertyChanged += AutoInputModeParameterOnPropertyChanged;
 
@@ -141,9 +141,9 @@ namespace RENLEZA.Aoi.Coordinators.F600
 
                 var hrm = _parameterModelFactory.Build<HandOffAutoHandReferencesField>(HandOffAutoHandReferencesField.CmdqHandModeRefSelect).ToList();
 
-                // Dereferences the select parameter without a null check, so reading this throws
-                // if that parameter is absent from the cache.
-                if (_handModeReferenceSelectParameter.Value == (PValue)0m)
+                // A select parameter absent from the cache counts as not 0, so no preset fields
+                // are added.
+                if (_handModeReferenceSelectParameter?.Value == (PValue)0m)
                 {
                     // With select value 0 the preset reference fields are appended after the
                     // select field.
