@@ -207,17 +207,16 @@ public sealed class PumpCleanSetupCoordinator : CoordinatorBase, IPumpCleanSetup
                 // only.
                 var fieldUiVisibilityFuncs = new Dictionary<CleanOnConfigurationField, Func<bool>>
                 {
-                    {CleanOnConfigurationField.CmdqCleanOnIntervalTime, () => _cleanOnIntervalEnableParameter.Value == (PValue)1m},
-                    {CleanOnConfigurationField.CmdqCleanOnLoadCurrentLowThreshold, () => _cleanOnLoadCurrentEnableParameter.Value == (PValue)1m},
-                    {CleanOnConfigurationField.CmdqCleanOnLoadCurrentHighThreshold, () => _cleanOnLoadCurrentEnableParameter.Value == (PValue)1m},
-                    {CleanOnConfigurationField.CmdqCleanOnLoadCurrentDelay, () => _cleanOnLoadCurrentEnableParameter.Value == (PValue)1m},
-                    {CleanOnConfigurationField.MotorThermalTimeConstant1, () => _cleanOnMotorOverloadParameter.Value == (PValue)1m},
+                    {CleanOnConfigurationField.CmdqCleanOnIntervalTime, () => _cleanOnIntervalEnableParameter != null && _cleanOnIntervalEnableParameter.Value == (PValue)1m},
+                    {CleanOnConfigurationField.CmdqCleanOnLoadCurrentLowThreshold, () => _cleanOnLoadCurrentEnableParameter != null && _cleanOnLoadCurrentEnableParameter.Value == (PValue)1m},
+                    {CleanOnConfigurationField.CmdqCleanOnLoadCurrentHighThreshold, () => _cleanOnLoadCurrentEnableParameter != null && _cleanOnLoadCurrentEnableParameter.Value == (PValue)1m},
+                    {CleanOnConfigurationField.CmdqCleanOnLoadCurrentDelay, () => _cleanOnLoadCurrentEnableParameter != null && _cleanOnLoadCurrentEnableParameter.Value == (PValue)1m},
+                    {CleanOnConfigurationField.MotorThermalTimeConstant1, () => _cleanOnMotorOverloadParameter != null && _cleanOnMotorOverloadParameter.Value == (PValue)1m},
                 };
 
                 var parameterModels = new List<IParameterModel>();
-                // These checks read the enable parameters directly with no null test. This relies
-                // on the rest of the page offering threshold fields only when at least one trigger
-                // exists.
+                // A trigger missing from the repository counts as off, so its threshold fields
+                // are not listed.
                 foreach (var keyValuePair in fieldUiVisibilityFuncs.Where(pair => pair.Value()))
                 {
                     parameterModels.AddRange(_parameterModelFactory.Build<CleanOnConfigurationField>(keyValuePair.Key));
