@@ -79,12 +79,14 @@ namespace RENLEZA.Aoi.Coordinators.F600
             _userUnitSetting = userUnitSetting;
 
             // Only the IO lists are cleared, since their input choices depend on the selected
-            // device. The other lists stay cached. No PropertyChanged is raised here, so views see
-            // new IO lists only on their next read.
+            // device. The other lists stay cached. PropertyChanged is raised so views read the
+            // new IO lists.
             optionModuleService.OptionModuleSelectedDeviceChanged += (sender, args) =>
             {
                 _pipeFillingIoModels = null;
                 _levelSwitchesIoModels = null;
+                RaisePropertyChanged(nameof(PipeFillingIoModels));
+                RaisePropertyChanged(nameof(LevelSwitchesIoModels));
             }; 
 
             // A stored choice of 1 means "yes". Anything else, including the default 0 when
