@@ -41,7 +41,7 @@ namespace RENLEZA.Aoi.Coordinators.H300
             // rebuilt on the next read after a module change.
             optionModuleService.OptionModuleSelectedDeviceChanged += (sender, args) => _fireModeIoModels = null;
 
-            _fireModeRequired = _settingsProvider.ReadDeviceSetting(_fireModeRequiredSelectionSetting, 0L);
+            _fireModeRequired = _settingsProvider.ReadDeviceSetting(_fireModeRequiredSelectionSetting, -1L);
 
             // Runs the change handler at start-up so a stored 0 reapplies defaults and
             // applicability is raised before the page is shown.
