@@ -121,8 +121,9 @@ namespace RENLEZA.Aoi.Coordinators.Motor.F600
         private void MotorSelectionServiceOnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName != nameof(IMotorSelectionService<FenveZa.Common.Devices.DriveModes, MotorType>.SelectedMotorType)) return;
-            // The cached nameplate list is not cleared, so a re-read after a motor type change
-            // returns the list built first.
+            // The cached nameplate list is cleared, so a re-read after a motor type change
+            // builds the list for the new type.
+            _nameplateModels = null;
             RaisePropertyChanged(nameof(NameplateModels));
         }
     }
