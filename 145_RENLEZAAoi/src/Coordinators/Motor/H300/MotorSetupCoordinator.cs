@@ -106,8 +106,9 @@ namespace RENLEZA.Aoi.Coordinators.Motor.H300
         private void MotorSelectionServiceOnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName != nameof(IMotorSelectionService<FenveZa.Common.Devices.DriveModes, MotorType>.SelectedMotorType)) return;
-            // Raising NameplateModels does not clear the cached list, so bindings re-read the same
-            // models built for the first motor type.
+            // The cached list is cleared before raising NameplateModels, so bindings re-read
+            // models built for the current motor type.
+            _nameplateModels = null;
             RaisePropertyChanged(nameof(NameplateModels));
         }
     }
