@@ -9,7 +9,7 @@ namespace RENLEZA.Aoi.ExtensionMethods
         /// 28 is the largest scale a decimal can hold.
         /// </summary>
         private const int MaxPrecisionDigits = 28;
-        private const int MaxDoublePrecisionDigits = 308;
+        private const int MaxDoublePrecisionDigits = 15;
 
         /// <summary>
         /// The value as a parameter value, for writing to a parameter.
