@@ -134,6 +134,7 @@ namespace RENLEZA.Aoi.GuidedSetup.H300
             if (!ConnectDevice.IsOnline &&
                 !ConnectDevice.Mode.Equals(_currentDriveMode))
             {
+                _currentDriveMode = ConnectDevice.Mode;
                 Reload();
             }
         }
