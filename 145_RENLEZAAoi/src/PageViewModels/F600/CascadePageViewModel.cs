@@ -58,7 +58,10 @@ namespace RENLEZA.Aoi.PageViewModels.F600
                 // Pushing the coordinator value back into the question raises the question's
                 // change, which writes it back to the coordinator; this only ends if the
                 // coordinator does not raise a change for an unchanged value.
-                AssistSoftStartersQuestionViewModel.SelectedValue = _coordinator.NumberOfSoftStartersInThisSystem;
+                if (AssistSoftStartersQuestionViewModel != null)
+                {
+                    AssistSoftStartersQuestionViewModel.SelectedValue = _coordinator.NumberOfSoftStartersInThisSystem;
+                }
             }
         }
 
