@@ -184,11 +184,14 @@ namespace RENLEZA.Aoi.PageViewModels.F600
             }
             if (Equals(e.PropertyName, "IsControlWordWatchdogRequired"))
             {
-                // Pushes a coordinator-side change back into the question. This throws if the
-                // watchdog question model was null, because the view model was never created. A
+                // Pushes a coordinator-side change back into the question. Nothing is pushed if the
+                // watchdog question view model was never created. A
                 // loop with the question handler is avoided only if setting an equal SelectedValue
                 // raises no change.
-                ControlWordWatchdogRequiredQuestionViewModel.SelectedValue = _coordinator.IsControlWordWatchdogRequired;
+                if (ControlWordWatchdogRequiredQuestionViewModel != null)
+                {
+                    ControlWordWatchdogRequiredQuestionViewModel.SelectedValue = _coordinator.IsControlWordWatchdogRequired;
+                }
             }
         }
 
