@@ -63,6 +63,7 @@ namespace RENLEZA.Aoi.PageViewModels.PlcCm
             if (catchASpinningMotor != null)
             {
                 catchASpinningMotor.PropertyChanged += CatchMotorValue_OnValueChanged;
+                SpinStartBoostModelVisible = catchASpinningMotor.Value.AsInt > 0;
             }
             // Runs once at construction against the mode read at that moment; a later mode change
             // does not relabel the captions.
