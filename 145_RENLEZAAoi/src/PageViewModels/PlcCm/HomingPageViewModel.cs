@@ -48,6 +48,9 @@ public sealed class HomingPageViewModel : PageViewModelBase
     private bool _sensorVisible;
     private NullableKeyValuePair<decimal, string> _selectedItemHomingMode;
     private IHomingFreezeConfigurationControlViewModel _homingFreezeConfigurationControlViewModel;
+    private IIoParameterModel _ioParameterModelNegativeSensor;
+    private IIoParameterModel _ioParameterModelPositiveSensor;
+    private IIoParameterModel _ioParameterModelSensor;
 
     public HomingPageViewModel(
 
@@ -172,11 +175,23 @@ public sealed class HomingPageViewModel : PageViewModelBase
         RaisePropertyChanged(nameof(HomingFreezeConfigurationVisible));
     }
 
-    public IIoParameterModel IoParameterModelNegativeSensor { get; set; }
+    public IIoParameterModel IoParameterModelNegativeSensor
+    {
+        get => _ioParameterModelNegativeSensor;
+        set => SetProperty(ref _ioParameterModelNegativeSensor, value);
+    }
 
-    public IIoParameterModel IoParameterModelPositiveSensor { get; set; }
+    public IIoParameterModel IoParameterModelPositiveSensor
+    {
+        get => _ioParameterModelPositiveSensor;
+        set => SetProperty(ref _ioParameterModelPositiveSensor, value);
+    }
 
-    public IIoParameterModel IoParameterModelSensor { get; set; }
+    public IIoParameterModel IoParameterModelSensor
+    {
+        get => _ioParameterModelSensor;
+        set => SetProperty(ref _ioParameterModelSensor, value);
+    }
 
     public bool HomingModeVisible
     {
