@@ -49,8 +49,20 @@ namespace RENLEZA.Aoi.PageViewModels.PlcCm
         private bool _isSettingsVisibleVisible;
         private bool _isMechanicalSettingsVisible;
         
-        public IIoParameterModel IoParameterModelBrakeControl { get; set; }
-        public IIoParameterModel IoParameterModelBrakeRelease { get; set; }
+        private IIoParameterModel _ioParameterModelBrakeControl;
+        private IIoParameterModel _ioParameterModelBrakeRelease;
+
+        public IIoParameterModel IoParameterModelBrakeControl
+        {
+            get => _ioParameterModelBrakeControl;
+            set => SetProperty(ref _ioParameterModelBrakeControl, value);
+        }
+
+        public IIoParameterModel IoParameterModelBrakeRelease
+        {
+            get => _ioParameterModelBrakeRelease;
+            set => SetProperty(ref _ioParameterModelBrakeRelease, value);
+        }
 
         public MechanicalBrakePageViewModel(
             IPageViewModelAggregateService aggregateService,
