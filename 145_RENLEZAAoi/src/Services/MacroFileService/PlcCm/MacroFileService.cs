@@ -229,8 +229,8 @@ namespace RENLEZA.Aoi.Services.MacroFileService.PlcCm
             }
 
             // Building the file and saving it are kept in separate try blocks so the failure
-            // message says which stage failed. Only IOException is caught while saving; other
-            // exceptions propagate.
+            // message says which stage failed. Any exception while saving is reported as a failed
+            // response.
             try
             {
                 ParameterFileStatus parameterFileStatus = file.SaveAs(fileName);
@@ -239,7 +239,7 @@ namespace RENLEZA.Aoi.Services.MacroFileService.PlcCm
                     ? MacroFileServiceResponse.Succeeded(Resources.MacroFileService_Export_succeeded)
                     : MacroFileServiceResponse.Failed(string.Format(Resources.MacroFileService_Export_Save_failed__ErrorCode, parameterFileStatus.ToString()), null);
             }
-            catch (IOException ex)
+            catch (Exception ex)
             {
                 Logger.Error(ex, ex.Message);
                 return MacroFileServiceResponse.Failed(string.Format(
