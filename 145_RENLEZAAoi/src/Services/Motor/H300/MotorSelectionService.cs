@@ -64,7 +64,13 @@ namespace RENLEZA.Aoi.Services.Motor.H300
         /// <value>
         /// The type of the selected drive mode.
         /// </value>
-        public EnumComboItemDataModel<DriveModes> SelectedDriveMode { get; set; } = null;
+        public EnumComboItemDataModel<DriveModes> SelectedDriveMode
+        {
+            get => selectedDriveMode;
+            set => SetProperty(ref selectedDriveMode, value);
+        }
+
+        private EnumComboItemDataModel<DriveModes> selectedDriveMode = null;
 
         /// <summary>
         /// Gets or sets the type of the selected motor.
@@ -72,6 +78,12 @@ namespace RENLEZA.Aoi.Services.Motor.H300
         /// <value>
         /// The type of the selected motor.
         /// </value>
-        public EnumComboItemDataModel<MotorType> SelectedMotorType { get; set; } = null;
+        public EnumComboItemDataModel<MotorType> SelectedMotorType
+        {
+            get => selectedMotorType;
+            set => SetProperty(ref selectedMotorType, value);
+        }
+
+        private EnumComboItemDataModel<MotorType> selectedMotorType = null;
     }
 }
