@@ -777,10 +777,10 @@ namespace RENLEZA.Aoi.Services
                 .GetParameterViewModel(UnitConfigField.AmcSlaveUserUnitsRatioDenominator)?
                 .SetValue(calculatedDenominator);
 
-            // In the rotary case the distance and counts are taken the other way round from the
-            // linear case, matching which term holds counts.
-            this.ValueDistancePerRevolution = calculatedDenominator;
-            this.ValueActualCpor = calculatedNumerator;
+            // As in the linear case, the numerator holds the distance and the denominator holds
+            // the counts.
+            this.ValueDistancePerRevolution = calculatedNumerator;
+            this.ValueActualCpor = calculatedDenominator;
 
             if (_feedbackService.IsDualEncoder)
             {
