@@ -71,6 +71,7 @@ namespace RENLEZA.Aoi.ViewModels.Encoder.PlcCm
                 autoConfParameter.PropertyChanged += SetParametersIsEnabled;
             }
             AutoConfigurationVisible = AutoConfigurationParametersViewModel?.Parameters?.Any() ?? false;
+            RaisePropertyChanged(nameof(AutoConfigurationVisible));
 
             if (encoderBitsModels != null)
             {
