@@ -51,7 +51,7 @@ namespace FenveZa.Setup.Services.Instances
 
         internal TService GetInstance<TService>(string instanceName = "")
         {
-            return (TService) GetInstance(typeof(TService), "");
+            return (TService) GetInstance(typeof(TService), instanceName);
         }
 
         internal object GetInstance(Type serviceType, string instanceName = "")
@@ -110,12 +110,12 @@ namespace FenveZa.Setup.Services.Instances
                         list.Add((TService)entry);
                 }
                 //In range, but requires more discvery
-                else if (cacheType.IsAssignableFrom(type))
+                else if (type.IsAssignableFrom(cacheType) || cacheType.IsAssignableFrom(type))
                 {
                     foreach (var service in this[cacheType])
                     {
                         //  cache Type is actualy assignable
-                        if (service.ObjectType.IsAssignableFrom(type) ||
+                        if (type.IsAssignableFrom(service.ObjectType) ||
                             service.ObjectType == type)
                         {
                             list.Add((TService)service.GetObject());
