@@ -353,7 +353,13 @@ namespace FenveZa.Connect.Views.KeypadTool.ViewModels
             else
             {
                 // Update the language's standard slot - the user might have changed it
-                _stringsFile.LanguageSlot = CurrentKeypadInfo.SelectedSlotForProgramming.SlotIndex;
+                var selSlot = CurrentKeypadInfo.SelectedSlotForProgramming;
+                if (selSlot == null)
+                {
+                    MessageDialog.Warning(SR.MustSelectASlot);
+                    return;
+                }
+                _stringsFile.LanguageSlot = selSlot.SlotIndex;
 
                 // Check the font file version, update if required
                 if (_fontFile == null || _fontFile.FontVersion < Fonts.Version)
@@ -589,7 +595,7 @@ namespace FenveZa.Connect.Views.KeypadTool.ViewModels
 
                 // A file built for a different schema than the keypad supports is refused, and the
                 // handler is cleaned up so its extracted files are not left behind.
-                if(handler.StringsFile.SchemaVersion != CurrentKeypadInfo.SupportedSchemaVersion)
+                if(CurrentKeypadInfo != null && handler.StringsFile.SchemaVersion != CurrentKeypadInfo.SupportedSchemaVersion)
                 {
                     SelectedLanguageFile = SR.KeypadFileIncompatible;
                     handler.Cleanup();
