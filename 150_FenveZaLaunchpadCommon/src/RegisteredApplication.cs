@@ -295,9 +295,12 @@ namespace FenveZa.Launchpad.Common
                 // This function handles deserialization.
                 using (var ms = new MemoryStream(value))
                 {
-                    // The Bitmap is created while the stream is still open, inside the using
-                    // block, and the stream is disposed right after.
-                    Image = new Bitmap(ms);
+                    // The Bitmap is read while the stream is still open and copied, so the copy
+                    // does not depend on the stream, which is disposed right after.
+                    using (var loaded = new Bitmap(ms))
+                    {
+                        Image = new Bitmap(loaded);
+                    }
                 }
             }
         }
@@ -383,8 +386,8 @@ namespace FenveZa.Launchpad.Common
         public string GetLocaleName()
         {
             // Matches cultures the same way as GetLocaleCategory. ToString depends on this method,
-            // so a null Localizations list also makes ToString throw.
-            foreach (Localization localization in Localizations)
+            // so a null Localizations list falls back to Name.
+            foreach (Localization localization in Localizations ?? new List<Localization>())
             {
                 if (string.Equals(localization.Culture, EnvironmentHelper.CurrentSpecificCulture) || string.Equals(localization.Culture, EnvironmentHelper.CurrentGeneralCulture))
                 {
