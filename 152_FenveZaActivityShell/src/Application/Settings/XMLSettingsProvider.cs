@@ -198,6 +198,8 @@ namespace FenveZa.ActivityShell.Application.Settings
           else if (t == typeof(string) && internalSetting.Default != null)
               sv.Default = String.Empty;
           sv.Type    = t;
+          if (string.IsNullOrEmpty(internalSetting.Status) == false)
+            sv.Status = (SettingStatus)Enum.Parse(typeof(SettingStatus), internalSetting.Status);
           sv.IsDirty = false;
 
           // Indexer assignment lets a later duplicate key replace an earlier one instead of
