@@ -191,7 +191,7 @@ namespace FenveZa.Virgo.UI.Views.Scope.ViewModels
             {
                 // The card path only starts the upload command; the status, channel parameters and
                 // LoadingData for that path are not set here.
-                if (SelectFileFromNVMediaCard)
+                if (SelectFileFromNVMediaCard && MainViewModel.ViewDevice.OnlineState == OnlineState.Online)
                 {
                     // First clear the the data in chart.
                     _mainViewModel.Chart.ClearTheData();
