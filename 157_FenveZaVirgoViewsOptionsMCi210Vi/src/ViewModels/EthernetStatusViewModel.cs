@@ -257,9 +257,9 @@ namespace FenveZa.Virgo.Views.Options.MCi210Views.ViewModels
 
         internal void RefreshIpAddress()
         {
-            // This reads whichever address parameter matches the current online state. It throws
-            // if that parameter was never created because the menu was missing.
-            IPAddressParameter.GetValue();
+            // This reads whichever address parameter matches the current online state. The read is
+            // skipped if that parameter was never created because the menu was missing.
+            IPAddressParameter?.GetValue();
             RaisePropertyChanged(() => IPAddressParameter);
             RaisePropertyChanged(() => DHCPEnabledParameter);
         }
