@@ -38,7 +38,10 @@ namespace FenveZa.Virgo.Views.Options.MCi210Views.Views
                           {
                               // Detaching stops monitoring and unhooks the online-state handler
                               // while the view is off screen.
-                              _vm.SetDevice(null);
+                              if (_vm != null)
+                              {
+                                  _vm.SetDevice(null);
+                              }
                           };
         }
 
