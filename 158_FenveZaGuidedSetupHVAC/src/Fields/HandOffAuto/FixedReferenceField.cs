@@ -9,9 +9,9 @@ namespace FenveZa.GuidedSetup.HVAC.Fields.HandOffAuto
   public enum FixedReferenceField
   {
     /// <summary>
-    /// Its identifier is 2.21, the same as DecelRate1.
+    /// Its identifier is 1.21.
     /// </summary>
-    [ParameterId("2.21")]
+    [ParameterId("1.21")]
     PresetReference1,
   }
 }
