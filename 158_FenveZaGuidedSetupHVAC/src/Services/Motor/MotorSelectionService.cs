@@ -32,8 +32,8 @@ namespace FenveZa.GuidedSetup.HVAC.Services.Motor
                 case MotorControlType.InductionOpenLoop:
                     SelectedMotorType = DataTypeHelper.CreateEnumComboItemDataModel(MotorType.Induction,
                         Resources.MotorSelectionService_MotorType_Induction);
-                    // The selection is a fresh item built here rather than one taken from
-                    // ItemsDriveModes, so it is not the same instance as any item in that
+                    // The selection is a fresh item built here and then added to
+                    // ItemsDriveModes, so it is the same instance as the item in that
                     // collection.
                     SelectedDriveMode = DataTypeHelper.CreateEnumComboItemDataModel(DriveModes.OpenLoop,
                         Resources.MotorSelectionService_DriveMode_OpenLoop);
@@ -46,6 +46,12 @@ namespace FenveZa.GuidedSetup.HVAC.Services.Motor
                     SelectedDriveMode = DataTypeHelper.CreateEnumComboItemDataModel(DriveModes.ServoOpenLoop,
                         Resources.MotorSelectionService_DriveMode_RfcS);
                     break;
+            }
+
+            if (SelectedMotorType != null)
+            {
+                ItemsMotorTypes.Add(SelectedMotorType);
+                ItemsDriveModes.Add(SelectedDriveMode);
             }
         }
 
