@@ -19,6 +19,10 @@ namespace FenveZa.Virgo.Project.Dialogs.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             var model = value as IModel;
+            if (model == null)
+            {
+                return String.Empty;
+            }
             var internalName = model.Property("InternalName") as IStringProperty;
             if (internalName?.Value != null && internalName.Value.StartsWith("AL", StringComparison.Ordinal))
             {
