@@ -41,7 +41,7 @@ namespace FenveZa.Virgo.Project.Dialogs.Converters
                     }
                     catch
                     {
-                        return stringProperty;
+                        return 0.0m;
                     }
                 }
                 return 0.0m;
