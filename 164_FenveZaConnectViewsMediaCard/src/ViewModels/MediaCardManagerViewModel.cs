@@ -280,6 +280,7 @@ namespace FenveZa.Connect.Views.MediaCard.ViewModels
                 CurrentProject.DeviceDeleted -= CurrentProjectOnDeviceDeleted;
                 CurrentProject.DeviceReloaded -= CurrentProjectOnDeviceReloaded;
             }
+            MediaCardManager.MediaCardsChanged -= OnCardsChanged;
             base.OnViewClosed();
         }
 
@@ -816,7 +817,7 @@ namespace FenveZa.Connect.Views.MediaCard.ViewModels
                     var opened = ParameterFile.LoadFile(file);
                     // Family 500 slots are comms modules. Their data is cleared in the temp copy
                     // before the drive is created from it.
-                    foreach (var communicationsSlotData in opened.Slots.Where(t => t.Classifier.Family.Value == 500))
+                    foreach (var communicationsSlotData in opened.Slots.Where(t => t.Classifier != null && t.Classifier.Family.Value == 500))
                     {
                         ((IModifiableParameterSet)communicationsSlotData).Clear();
                     }
@@ -879,11 +880,14 @@ namespace FenveZa.Connect.Views.MediaCard.ViewModels
         /// </summary>
         private void RefreshCardProperties()
         {
-            // Does nothing when the card is null or has no files, so the previous SelectedFile
-            // stays.
+            // Clears SelectedFile when the card is null or has no files.
             if (_selectedCard != null && _selectedCard.Files.Count > 0)
             {
                 SelectedFile = _selectedCard.Files[0];
+            }
+            else
+            {
+                SelectedFile = null;
             }
         }
 
@@ -920,7 +924,7 @@ namespace FenveZa.Connect.Views.MediaCard.ViewModels
             CurrentProject.DeviceAdded += CurrentProjectOnDeviceAdded;
             CurrentProject.DeviceDeleted += CurrentProjectOnDeviceDeleted;
             CurrentProject.DeviceReloaded += CurrentProjectOnDeviceReloaded;
-            // This handler is never detached in OnViewClosed.
+            // This handler is detached in OnViewClosed.
             MediaCardManager.MediaCardsChanged += OnCardsChanged;
             RefreshAvailableCards();
             RefreshProjectDevices();
@@ -1010,7 +1014,7 @@ namespace FenveZa.Connect.Views.MediaCard.ViewModels
                 }
 
                 // We don't want the comms module data to be loaded on offline drives.
-                foreach (var communicationsSlotData in pFile.Slots.Where(t => t.Classifier.Family.Value == 500))
+                foreach (var communicationsSlotData in pFile.Slots.Where(t => t.Classifier != null && t.Classifier.Family.Value == 500))
                 {
                     ((IModifiableParameterSet)communicationsSlotData).Clear();
                 }
