@@ -150,8 +150,8 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.MotorDatabase
 
         /// <summary>
         /// The element order must match Read only by name, not by position, because every item is
-        /// looked up by element name. CarSpeed is written as N0, so fractional car speeds are
-        /// rounded and may get comma grouping. BrakingTorque and Weight are written without a
+        /// looked up by element name. CarSpeed is written without a format, so fractional car
+        /// speeds are kept. BrakingTorque and Weight are written without a
         /// format, so they keep whatever scale the decimal holds.
         /// </summary>
         public XElement Write()
@@ -168,7 +168,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.MotorDatabase
                 SetItem("Roping", this.Roping),
                 SetItem("CabinLoad", this.CabinLoad.ToString(CultureInfo.InvariantCulture)),
                 SetItem("MaxCabinWeight", this.MaxCabinWeight.ToString(CultureInfo.InvariantCulture)),
-                SetItem("Speed", this.CarSpeed.ToString("N0", CultureInfo.InvariantCulture)),
+                SetItem("Speed", this.CarSpeed.ToString(CultureInfo.InvariantCulture)),
                 SetItem("SheaveDiameter", this.SheaveDiameter.ToString(CultureInfo.InvariantCulture)),
                 SetItem("UsableWidth", this.UsableWidth.ToString(CultureInfo.InvariantCulture)),
                 SetItem("ShaftLoad", this.ShaftLoad.ToString(CultureInfo.InvariantCulture)),
@@ -446,7 +446,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.MotorDatabase
         }
 
         /// <summary>
-        /// Write clears IsEdited first. CarSpeed is rounded by N0. BrakingTorque,
+        /// Write clears IsEdited first. CarSpeed, BrakingTorque,
         /// ServiceBrakingTorque and Weight are written with no fixed format.
         /// </summary>
         public XElement Write()
@@ -463,7 +463,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.MotorDatabase
                 SetItem("Roping", this.Roping),
                 SetItem("CabinLoad", this.CabinLoad.ToString(CultureInfo.InvariantCulture)),
                 SetItem("MaxCabinWeight", this.MaxCabinWeight.ToString(CultureInfo.InvariantCulture)),
-                SetItem("Speed", this.CarSpeed.ToString("N0", CultureInfo.InvariantCulture)),
+                SetItem("Speed", this.CarSpeed.ToString(CultureInfo.InvariantCulture)),
                 SetItem("SheaveDiameter", this.SheaveDiameter.ToString(CultureInfo.InvariantCulture)),
                 SetItem("UsableWidth", this.UsableWidth.ToString(CultureInfo.InvariantCulture)),
                 SetItem("ShaftLoad", this.ShaftLoad.ToString(CultureInfo.InvariantCulture)),
