@@ -24,12 +24,12 @@ namespace FenveZa.GuidedSetup.SolarPump.Controls
             DependencyProperty.Register(nameof(UserFontSize), typeof(int), typeof(BigDisplayList), new PropertyMetadata(24));
 
         /// <summary>
-        /// The default metadata value is null although the type is Orientation, so the getter
-        /// depends on a binding or an explicit value.
+        /// The default metadata value is the default Orientation, unless a binding or an explicit
+        /// value sets another.
         /// </summary>
         public static readonly DependencyProperty UserListOrientationProperty =
             DependencyProperty.Register(nameof(UserListOrientation), typeof(Orientation), typeof(BigDisplayList),
-                new PropertyMetadata(null));
+                new PropertyMetadata(default(Orientation)));
 
         /// <summary>
         /// Width limit for the items, 245 by default, the same as BigDisplayPar.ControlMaxWidth.
