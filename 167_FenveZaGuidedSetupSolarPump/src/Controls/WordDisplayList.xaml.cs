@@ -18,12 +18,12 @@ namespace FenveZa.GuidedSetup.SolarPump.Controls
             new PropertyMetadata(null));
 
         /// <summary>
-        /// The default metadata value is null although the property type is Orientation, a value
-        /// type; reading it through the getter relies on a value being set.
+        /// The default metadata value is the default Orientation, as the property type Orientation
+        /// is a value type.
         /// </summary>
         public static readonly DependencyProperty UserListOrientationProperty =
             DependencyProperty.Register(nameof(UserListOrientation), typeof(Orientation), typeof(WordDisplayList),
-                new PropertyMetadata(null));
+                new PropertyMetadata(default(Orientation)));
 
         public WordDisplayList()
         {
