@@ -537,8 +537,6 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
 
                 if (_controlInputModeParameter?.Value == (PValue)3)
                 {
-                    _controlWordWatchdogTimeParameter?.SetValue((PValue)0.0m);
-
                     if (IsControlWordWatchdogRequired == 0)
                     {
                         _controlWordWatchdogTimeParameter?.SetValue((PValue)0.0m);
@@ -553,8 +551,6 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                     {
                         result.ResetSelectedItem();
                     }
-
-                    IsControlWordWatchdogRequired = 0;
                 }
 
                 RaisePropertyChanged(nameof(TerminalIoSetupApplicable));
