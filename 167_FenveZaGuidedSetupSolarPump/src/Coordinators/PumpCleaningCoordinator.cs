@@ -59,6 +59,7 @@ public sealed class PumpCleaningCoordinator : CoordinatorBase, IPumpCleaningCoor
         // manual-clean models are dropped and rebuilt on the next read.
         optionModuleService.OptionModuleSelectedDeviceChanged += (sender, args) => {
             _manualCleanInputContentModels = null;
+            RaisePropertyChanged(nameof(ManualCleanInputContentModels));
         };
 
         _cleaningIntervalTimeParameter = cachedParameterRepository.Parameter(TimeIntervalCleaningField.CleaningIntervalTime);

@@ -98,6 +98,9 @@ namespace FenveZa.GuidedSetup.SolarPump.PageViewModels
                 case nameof(IPumpCleaningCoordinator.PumpCleaningMonitoringBitsContentModels):
                     RaisePropertyChanged(nameof(PumpCleaningBoolIndicationStatusList));
                     break;
+                case nameof(IPumpCleaningCoordinator.ManualCleanInputContentModels):
+                    RaisePropertyChanged(nameof(ManualCleanInputContentViewModel));
+                    break;
             }
         }
 
