@@ -346,7 +346,9 @@ namespace FenveZa.GuidedSetup.SolarPump
             Settings.ClearAllDeviceSettings();
 
             // Rebuilds the kernel against the cleared state; this must come before the import,
-            // which resolves the provider from the new kernel.
+            // which resolves the provider from the new kernel. The old kernel is disposed first, so
+            // its coordinators stop following the device.
+            _bootstrapper.Dispose();
             _bootstrapper.Initialize(this);
 
             try

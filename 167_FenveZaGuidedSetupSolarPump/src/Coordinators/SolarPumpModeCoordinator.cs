@@ -30,7 +30,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
     /// method and power supply type. Each choice is kept in the shared configuration, and every
     /// change is written to both the live (monitored) and the cached parameter repositories.
     /// </summary>
-    public class SolarPumpModeCoordinator : CoordinatorBase, ISolarPumpModeCoordinator
+    public class SolarPumpModeCoordinator : CoordinatorBase, ISolarPumpModeCoordinator, IDisposable
     {
         private bool _initializing;
         private readonly ISolarPumpConfiguration _pumpSolarConfiguration;
@@ -79,7 +79,8 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
 
             // Any online or offline transition rebuilds the lists, because the drive mode and
             // classifier that drive the motor options may have changed.
-            connectDevice.OnlineStateChanged += (sender, args) => Initialize();
+            connectDevice.OnlineStateChanged -= ConnectDeviceOnOnlineStateChanged;
+            connectDevice.OnlineStateChanged += ConnectDeviceOnOnlineStateChanged;
 
             // Order matters here. Initialize picks the selections, which sets the configuration
             // properties, which can trigger parameter writes through
@@ -363,6 +364,11 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
             Initialize();
         }
 
+        private void ConnectDeviceOnOnlineStateChanged(object sender, EventArgs e)
+        {
+            Initialize();
+        }
+
         private void PumpConfigurationOnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             switch (e.PropertyName)
@@ -494,5 +500,10 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
         }
 
         #endregion
+
+        public void Dispose()
+        {
+            _connectDevice.OnlineStateChanged -= ConnectDeviceOnOnlineStateChanged;
+        }
     }
 }
