@@ -122,13 +122,12 @@ namespace FenveZa.GuidedSetup.SolarPump.Initializers.SettingsInitializers.Option
             // 4 - Find empty equipped slot
             var motorOptionModuleWithEmptySlot =
                 _optionModuleService.OptionModuleWithReasonSelectorModels.OrderByDescending(s => s.SlotNumber)
-                    .FirstOrDefault(s => s.IsEmpty);
+                    .FirstOrDefault(s => s.IsEmpty && s.AvailableOptionModules.Any(m => m.IsOneOf(encoderToAdd)));
 
             // 5 -  Find the lowest slot offering the lead encoder, and select the lead encoder on that slot
             if (motorOptionModuleWithEmptySlot == null)
             {
-                // Reached only when no slot is empty; an empty slot that does not offer the wanted
-                // encoder still wins and then ends with no selection.
+                // Reached only when no empty slot offers the wanted encoder.
                 motorOptionModuleWithEmptySlot = _optionModuleService.OptionModuleWithReasonSelectorModels
                     .OrderBy(s => s.SlotNumber).FirstOrDefault(s =>
                         s.AvailableOptionModules.Any(m => m.IsOneOf(encoderToAdd)));
