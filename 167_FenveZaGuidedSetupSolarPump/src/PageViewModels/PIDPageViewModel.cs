@@ -144,17 +144,17 @@ namespace FenveZa.GuidedSetup.SolarPump.PageViewModels
                     RaisePropertyChanged(nameof(PumpPIDLowThresholdViewModelVisible));
                     break;
 
-                // Assumes the question view model is not null. If the mapper returned null in the
-                // constructor, this line throws NullReferenceException when the coordinator raises
-                // the property.
+                // The mapper may have returned null in the constructor, so the value is set only
+                // when the question view model exists.
                 case nameof(IPIDCoordinator.IsPumpPIDHighThresholdRequired):
-                    PumpPIDHighThresholdRequiredQuestionViewModel.SelectedValue = _coordinator.IsPumpPIDHighThresholdRequired;
+                    if (PumpPIDHighThresholdRequiredQuestionViewModel != null)
+                        PumpPIDHighThresholdRequiredQuestionViewModel.SelectedValue = _coordinator.IsPumpPIDHighThresholdRequired;
                     break;
 
-                // Assumes the question view model is not null; if it is, this line throws when the
-                // coordinator raises the property.
+                // The value is set only when the question view model exists.
                 case nameof(IPIDCoordinator.IsPumpPIDLowThresholdRequired):
-                    PumpPIDLowThresholdRequiredQuestionViewModel.SelectedValue = _coordinator.IsPumpPIDLowThresholdRequired;
+                    if (PumpPIDLowThresholdRequiredQuestionViewModel != null)
+                        PumpPIDLowThresholdRequiredQuestionViewModel.SelectedValue = _coordinator.IsPumpPIDLowThresholdRequired;
                     break;
 
                 default:
