@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -181,7 +182,7 @@ namespace FenveZa.GuidedSetup.SolarPump
                     {
                         // A missing default or dpos becomes 0; an unparsable one also becomes 0,
                         // since the TryParse result is ignored.
-                        double.TryParse(parameterElement.Attribute("default")?.Value ?? "0", out var defaultValue);
+                        double.TryParse(parameterElement.Attribute("default")?.Value ?? "0", NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var defaultValue);
                         int.TryParse(parameterElement.Attribute("dpos")?.Value ?? "0", out var decimalPlace);
 
                         returnData.Add(new Tuple<int, int, PValue>(menu, number, new PValue(defaultValue, decimalPlace, dataType)));
