@@ -34,14 +34,14 @@ namespace FenveZa.Database.ElevatorPlugins.Method
                     // passes the defaults selector itself rather than a drive mode.
                     if (enumMode.Value == GT8ElevatorControl.LoadUs) 
                     {
-                        if (scope == DefaultScope.All)
+                        if (scope == DefaultScope.ExceptOptions)
                             param1 = GT8ElevatorControl.LoadUsExceptOptions;
                         else
                             param1 = GT8ElevatorControl.LoadUs;
                     }
                     else 
                     {
-                        if (scope == DefaultScope.All)
+                        if (scope == DefaultScope.ExceptOptions)
                             param1 = GT8ElevatorControl.LoadStandardExceptOptions;
                         else
                             param1 = GT8ElevatorControl.LoadStandard;
