@@ -49,14 +49,14 @@ namespace FenveZa.Database.ElevatorPlugins.Property
                         // defaults if it was LoadUs, standard defaults otherwise.
                         if (enumOldMode.Value == GT8ElevatorControl.LoadUs)
                         {
-                            if (scope == DefaultScope.All)
+                            if (scope == DefaultScope.ExceptOptions)
                                 param1 = GT8ElevatorControl.ChangeModeLoadUsExceptOptions;
                             else
                                 param1 = GT8ElevatorControl.ChangeModeLoadUs;
                         }
                         else
                         {
-                            if (scope == DefaultScope.All)
+                            if (scope == DefaultScope.ExceptOptions)
                                 param1 = GT8ElevatorControl.ChangeModeLoadStandardExceptOptions;
                             else
                                 param1 = GT8ElevatorControl.ChangeModeLoadStandard;
