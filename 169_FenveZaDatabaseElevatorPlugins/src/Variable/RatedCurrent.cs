@@ -59,8 +59,8 @@ namespace FenveZa.Database.ElevatorPlugins.Variable
                     if (rfcNomDriveRatedCurrentProperty is IStringProperty
                         && !string.IsNullOrEmpty(rfcNomDriveRatedCurrentProperty.Value))
                     {
-                        // The string form is converted with the current culture's number format.
-                        systemValue = System.Convert.ToDecimal(rfcNomDriveRatedCurrentProperty.Value);
+                        // The string form is converted with the invariant culture's number format.
+                        systemValue = System.Convert.ToDecimal(rfcNomDriveRatedCurrentProperty.Value, System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
 
