@@ -178,7 +178,9 @@ namespace FenveZa.ActivityShell.Application.Settings
                     sv.Value = Convert.ChangeType(ins_setting.Value, t);
                     sv.Default = Convert.ChangeType(ins_setting.Default, t);
                     sv.Type = t;
-                    // Status stays at Default whatever the file holds.
+                    // Status is restored from the file when present.
+                    if (!string.IsNullOrEmpty(ins_setting.Status))
+                        sv.Status = (SettingStatus)Enum.Parse(typeof(SettingStatus), ins_setting.Status);
                     sv.IsDirty = false;
                     // Uses the indexer, so a key repeated in the file keeps its last occurrence
                     // instead of throwing.
