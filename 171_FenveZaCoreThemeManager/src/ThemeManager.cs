@@ -21,7 +21,7 @@ namespace FenveZa.Core.ThemeManager
     /// factory, not this class, so SetTheme iterates whatever composition supplied here.
     /// </summary>
     [ImportMany("AssemblyTheme")]
-    private List<Lazy<ResourceDictionary, IExportAssemblyThemeAttributeView>> _assemblyThemes;
+    private List<Lazy<ResourceDictionary, IExportAssemblyThemeAttributeView>> _assemblyThemes = new List<Lazy<ResourceDictionary, IExportAssemblyThemeAttributeView>>();
     private ThemeFactory _factory;
     private string _currentThemeName = "";
     private string _themeDirectory = "";
