@@ -370,6 +370,10 @@ namespace FenveZa.Launchpad.Controls
             /// </summary>
             private void CreateGlowBorder()
             {
+                if (this._glowBorderBitmap != null)
+                {
+                    this._glowBorderBitmap.Dispose();
+                }
                 this._glowBorderBitmap = new Bitmap(this.Size.Width, this.Size.Height, PixelFormat.Format32bppArgb);
                 if (this._activeGlowBorderPen1 != null)
                 {
@@ -466,6 +470,15 @@ namespace FenveZa.Launchpad.Controls
 
             protected override void Dispose(bool disposing)
             {
+                if (disposing)
+                {
+                    this._parentForm.Activated -= new EventHandler(this._parentForm_Activated);
+                    this._parentForm.Closed -= new EventHandler(this._parentForm_Closed);
+                    this._parentForm.Deactivate -= new EventHandler(this._parentForm_Deactivate);
+                    this._parentForm.Move -= new EventHandler(this._parentForm_Move);
+                    this._parentForm.SizeChanged -= new EventHandler(this._parentForm_SizeChanged);
+                    this._parentForm.Shown -= new EventHandler(this._parentForm_Shown);
+                }
                 if (disposing && (this.components != null))
                 {
                     this.components.Dispose();
