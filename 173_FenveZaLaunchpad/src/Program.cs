@@ -44,6 +44,10 @@ namespace FenveZa.Launchpad
             Application.SetCompatibleTextRenderingDefault(false);
             LoadFavourites();
             string[] args = Environment.GetCommandLineArgs();
+            if(!Directory.Exists(EnvironmentHelper.DatabaseFolderAllUsers))
+            {
+                Directory.CreateDirectory(EnvironmentHelper.DatabaseFolderAllUsers);
+            }
             _fileSystemWatcher = new FileSystemWatcher
                                  {
                                      Path = EnvironmentHelper.DatabaseFolderAllUsers, 
