@@ -1037,7 +1037,7 @@ namespace FenveZa.DeviceSupport
                         try
                         {
                             Container = new ContainerConfiguration()
-                                .WithAssemblies(_assemblies.Values)
+                                .WithAssemblies(_assemblies.Values.Where(a => buildOptions.AllowUnsignedAssemblies || (a.GetName().GetPublicKey() is { } key && key.SequenceEqual(_publicKey))))
                                 .CreateContainer();
                         }
                         catch (Exception ex)
