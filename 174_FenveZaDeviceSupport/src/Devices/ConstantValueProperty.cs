@@ -373,7 +373,7 @@ namespace FenveZa.DeviceSupport.Devices
                 // Operators are tried in the order +, -, *, / and only the first found is split
                 // on, with no precedence: "2*3+4" splits at "+". An index of 0 is not accepted, so
                 // a leading sign such as "-5" is not an operator.
-                if ((operatorIndex = expressionText.IndexOf("+")) > 0 || (operatorIndex = expressionText.IndexOf("-")) > 0 || (operatorIndex = expressionText.IndexOf("*")) > 0 || (operatorIndex = expressionText.IndexOf("/")) > 0)
+                if ((operatorIndex = IndexOfOutsideBrackets(expressionText, '+')) > 0 || (operatorIndex = IndexOfOutsideBrackets(expressionText, '-')) > 0 || (operatorIndex = IndexOfOutsideBrackets(expressionText, '*')) > 0 || (operatorIndex = IndexOfOutsideBrackets(expressionText, '/')) > 0)
                 {
                     operatorLength = 1; // Only one character for the operators
                 }
@@ -393,6 +393,29 @@ namespace FenveZa.DeviceSupport.Devices
                 }
 
                 return splitExpression;
+            }
+
+            private static int IndexOfOutsideBrackets(string text, char op)
+            {
+                int depth = 0;
+                for (int i = 0; i < text.Length; i++)
+                {
+                    char c = text[i];
+                    if (c == '(')
+                    {
+                        depth++;
+                    }
+                    else if (c == ')')
+                    {
+                        depth--;
+                    }
+                    else if (c == op && depth == 0)
+                    {
+                        return i;
+                    }
+                }
+
+                return -1;
             }
 
             public bool Parse(string expressionText)
