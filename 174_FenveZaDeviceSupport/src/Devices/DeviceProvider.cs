@@ -249,11 +249,11 @@ namespace FenveZa.DeviceSupport.Devices
                   {
                     // An entry newer than the requested firmware is taken only when nothing is
                     // chosen yet. Later entries at or below the request replace a chosen entry
-                    // only if their firmware is higher, and equal firmware is settled by the
-                    // higher Version.Value.
+                    // only if the chosen entry is newer than the request or their firmware is higher,
+                    // and equal firmware is settled by the higher Version.Value.
                     if (version1.FirmwareVersion <= firmwareVersion || classifierToReturn == null)
                     {
-                      if (classifierToReturn == null || classifierToReturn.FirmwareVersion == 0)
+                      if (classifierToReturn == null || classifierToReturn.FirmwareVersion == 0 || classifierToReturn.FirmwareVersion > firmwareVersion)
                       {
                         Log.Info("GetClassifierForFirmware: Found Version:" + version1.Version.Value + ", FirmwareVersion:" + version1.FirmwareVersion);
                         classifierToReturn = version1;
