@@ -49,11 +49,11 @@ namespace FenveZa.DeviceSupport.Devices
     public static IEnumerable<IGroup> GetParameterFunctionalGroups(this IParameters source)
     {
       List<IGroup> groups = new List<IGroup>();
-      // Only visible parameters are considered, but every group of such a parameter is collected,
-      // not just the "_func_" ones. Duplicates are dropped and the first-seen order is kept.
+      // Only visible parameters are considered, and only the "_func_" groups of such a parameter
+      // are collected. Duplicates are dropped and the first-seen order is kept.
       foreach (IParameter parameter in source.ParameterSearch(@"Group==_func_*").Where(p => p.Visible))
       {
-        foreach (IGroup group in parameter.Groups)
+        foreach (IGroup group in parameter.GetParameterFunctionalGroups())
         {
           if (!groups.Contains(group))
           {
