@@ -243,7 +243,8 @@ namespace FenveZa.DeviceSupport.Devices.Internal.Database
 
         /// <summary>
         /// Rebuilds the family/product/version index from every database file. The derived caches
-        /// are cleared first so that no entry built from the previous index survives. Each file is
+        /// are cleared once the new index is in place so that no entry built from the previous
+        /// index survives. Each file is
         /// read forward-only with XmlReader, so the reads must follow the document order: Device,
         /// then Project beneath it, then the Properties sibling, then its Property children.
         /// Reordering them would make the later reads find nothing.
@@ -252,9 +253,7 @@ namespace FenveZa.DeviceSupport.Devices.Internal.Database
         {
             Trace.Assert(FamiliesCache != null, "Families dictionary not initialised");
 
-            ClearCache();
-
-            FamiliesCache.Clear();
+            var families = new Dictionary<int, DatabaseClassifier>();
             try
             {
                 var sw = Stopwatch.StartNew();
@@ -350,11 +349,11 @@ namespace FenveZa.DeviceSupport.Devices.Internal.Database
                                 // The first file of a family creates the entry. Later files reuse
                                 // that entry and add their own products and versions to it through
                                 // DatabaseFamily.BuildContent.
-                                lock (FamiliesCache)
+                                lock (families)
                                 {
-                                    if (!FamiliesCache.TryGetValue(classifier.Family.Value, out var dbClassifierFamily))
+                                    if (!families.TryGetValue(classifier.Family.Value, out var dbClassifierFamily))
                                     {
-                                        FamiliesCache.Add(classifier.Family.Value, classifier);
+                                        families.Add(classifier.Family.Value, classifier);
                                     }
                                     else
                                         classifier = dbClassifierFamily;
@@ -383,11 +382,14 @@ namespace FenveZa.DeviceSupport.Devices.Internal.Database
             {
                 Log.Error(ex, "Database build content failed.");
             }
+
+            FamiliesCache = families;
+            ClearCache();
         }
 
         /// <summary>
-        /// The returned sequence is a live view of the family index, so it reflects any later
-        /// rebuild.
+        /// The returned sequence is a view of the family index current at the call; a later
+        /// rebuild replaces the index instead of changing it.
         /// </summary>
         internal static IEnumerable<DatabaseClassifier> GetFamilies()
         {
@@ -451,9 +453,10 @@ namespace FenveZa.DeviceSupport.Devices.Internal.Database
         {
             get
             {
-                if (_optionsDevices == null)
+                var optionsDevices = _optionsDevices;
+                if (optionsDevices == null)
                 {
-                    _optionsDevices = new List<IClassifier>();
+                    optionsDevices = new List<IClassifier>();
                     foreach (var family in GetFamilies())
                     {
                         foreach (var product in GetProducts(family))
@@ -461,12 +464,13 @@ namespace FenveZa.DeviceSupport.Devices.Internal.Database
                             foreach (var version in GetVersions(product))
                             {
                                 if (version.DeviceType == DeviceType.Option)
-                                    _optionsDevices.Add(version);
+                                    optionsDevices.Add(version);
                             }
                         }
                     }
+                    _optionsDevices = optionsDevices;
                 }
-                return _optionsDevices;
+                return optionsDevices;
             }
         }
 
