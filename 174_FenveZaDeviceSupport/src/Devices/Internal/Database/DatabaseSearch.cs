@@ -57,6 +57,8 @@ namespace FenveZa.DeviceSupport.Devices.Internal.Database
             var ret = new List<DatabaseParameterReference>();
 
             // Fills the term lists that SearchParameter reads for each parameter.
+            _groupArg.Clear();
+            _propertiesArg.Clear();
             ParseSearchString(searchString);
 
             foreach (var parameter in _parameterDictionary.Values)
