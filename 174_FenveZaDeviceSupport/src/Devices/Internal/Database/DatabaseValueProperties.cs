@@ -21,7 +21,7 @@ namespace FenveZa.DeviceSupport.Devices.Internal.Database
 
             if (DeviceSupportProvider.CachingEnabled)
             {
-                var key = string.Format("{0}/{1}", value, unique.Properties.GetHashCode());
+                var key = string.Format("{0}/{1}", value, string.Join(",", unique.Properties.Select(p => p.GetHashCode())));
 
                 DatabaseValueProperties unique_cached;
 
