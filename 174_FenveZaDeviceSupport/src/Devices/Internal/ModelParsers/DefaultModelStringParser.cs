@@ -25,8 +25,11 @@ namespace FenveZa.DeviceSupport.Devices.Internal.ModelParsers
             {
                 return null;
             }
-            // Throws if those 8 characters are not an integer.
-            int modelNumber = Convert.ToInt32(modelString.Substring(5, 8));
+            // Returns null if those 8 characters are not an integer.
+            if (!int.TryParse(modelString.Substring(5, 8), out int modelNumber))
+            {
+                return null;
+            }
             // Example: 12345678 gives drive type 12, module count digit 3 and current 45678.
             var drivetype = modelNumber / 1000000 % 100;
             var numMod = modelNumber / 100000 % 10;
