@@ -539,7 +539,7 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
                     {
                         // The raw stored value is interpreted using the live parameter's precision
                         // and signedness, not anything held in this image.
-                        par.Value = PValue.FromFixedPoint(PowerDownSave.Data8Bit[offset], par.Precision, par.Signed);
+                        par.Value = PValue.FromFixedPoint(par.Signed ? SignExtend(PowerDownSave.Data8Bit[offset], 8) : PowerDownSave.Data8Bit[offset], par.Precision, par.Signed);
                     }
                 }
             }
@@ -597,7 +597,7 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
                     IParameter par = rl.GetParameter(RAMType.UserSave, 8, offset);
                     if (par != null)
                     {
-                        par.Value = PValue.FromFixedPoint(UserSave.Data8Bit[offset], par.Precision, par.Signed);
+                        par.Value = PValue.FromFixedPoint(par.Signed ? SignExtend(UserSave.Data8Bit[offset], 8) : UserSave.Data8Bit[offset], par.Precision, par.Signed);
                     }
                 }
             }
@@ -673,8 +673,11 @@ namespace FenveZa.DeviceSupport.Devices.NvStorage
                     then.InputPhases = inputPhasesProperty.Value.AsInt;
                 }
             }
-            // If Mode is null, the cast of a null int? throws InvalidOperationException.
-            then.DriveMode = (int)dev.Mode?.Value;
+            // If Mode is null, DriveMode keeps its default.
+            if (dev.Mode != null)
+            {
+                then.DriveMode = (int)dev.Mode.Value;
+            }
 
             // initialise all save arrays
             var rl = new NvRamLocations(dev);
