@@ -21,7 +21,7 @@ namespace FenveZa.DeviceSupport.Devices
       UpdateBusy = false;
       Device = device;
       Parameter = parameter;
-      // _value stays unset until GetValue or SetValue first runs. GetValue then seeds it from the
+      // _value stays unset until GetValue or SetValue first runs. Either then seeds it from the
       // parameter default.
       _mustInitialise = true;  //Lazily initlaise property
     }
@@ -155,6 +155,10 @@ namespace FenveZa.DeviceSupport.Devices
 
     internal void SetValue(PValue value, bool raiseEvent, bool inhibitTimeUpdate = false, bool fromLoop = false)
     {
+      if (_mustInitialise)
+      {
+        _value = BaseValue;
+      }
       // Notify when a good value differs, when the status alone changes, or on the first set after
       // lazy construction, so listeners always get one initial notice.
       bool changedToSend = (value != _value && value.StatusOk) ||
