@@ -579,9 +579,8 @@ namespace FenveZa.DeviceSupport.Diagnostics
                     }
                 }
 
-                // Status is refreshed after alarms so the fallback branches see the updated
-                // ActiveAlarms. IsTripped is itself derived from ActiveStatus, so in the fallback
-                // it still reflects the status from before this refresh.
+                // Status is refreshed after alarms and trips so the fallback branches see the
+                // updated ActiveAlarms and active trip.
                 if (refreshFlags.HasFlag(DriveHealthRefreshFlags.DriveStatus))
                 {
                     Log.Info("Refreshing status");
@@ -598,7 +597,7 @@ namespace FenveZa.DeviceSupport.Diagnostics
                             Status statusFromStatusRepository = _dataLoader.StatusFlags?.FirstOrDefault(s => s.Id == statusFlagsParameterValue.AsInt);
                             ActiveStatus = statusFromStatusRepository ?? Status.CreateUnknownStatus(statusFlagsParameterValue.AsInt);
                         }
-                        else if (IsTripped)
+                        else if (_activeTrip is not null)
                         {
                             ActiveStatus = Status.ActiveTrip;
                         }
@@ -798,9 +797,10 @@ namespace FenveZa.DeviceSupport.Diagnostics
                     int menuNumber        = CalculateMenuNumber(dataLoader.StatusFlagsParameter, slot.Device, _drive);
                     int parameterNumber   = dataLoader.StatusFlagsParameter.ParameterNumber;
 
-                    // The status parameter is always read through the drive, using the menu number
-                    // computed for it.
-                    IParameter statusFlagsParameter = _drive.Parameter(menuNumber, parameterNumber);
+                    // For Core references the parameter is read from the slot device, otherwise
+                    // through the drive, using the menu number computed for it.
+                    IParameter statusFlagsParameter = (dataLoader.StatusFlagsParameter.ParameterReferenceSlotMenuType == ParameterReferenceSlotMenuType.Core ? slot.Device : _drive)
+                        .Parameter(menuNumber, parameterNumber);
                     if (statusFlagsParameter is not null && statusFlagsParameter.Visible)
                     {
                         PValue statusFlagsParameterValue = statusFlagsParameter.Value;
