@@ -72,7 +72,7 @@ namespace FenveZa.DeviceSupport.Diagnostics
             // Set once an entry holds no trip. From then on the remaining entries are blanked, not
             // read: with 10 entries and none at index 3, indexes 3 to 9 end up empty.
             bool readMoreTrips = false;
-            for (int i = 0; i < _tripFlagsTripEventParameters.Count; i++)
+            for (int i = 0; i < (_tripFlagsTripEventParameters?.Count ?? 0); i++)
             {
                 if (readMoreTrips)
                 {
@@ -117,11 +117,11 @@ namespace FenveZa.DeviceSupport.Diagnostics
             }
             foreach (var subtripParameter in _subtripParameters)
             {
-                subtripParameter.SetMonitoring(this, on);
+                subtripParameter?.SetMonitoring(this, on);
             }
             foreach (var tripTimeParameter in _tripTimeParameters)
             {
-                tripTimeParameter.SetMonitoring(this, on);
+                tripTimeParameter?.SetMonitoring(this, on);
             }
         }
 
@@ -206,9 +206,18 @@ namespace FenveZa.DeviceSupport.Diagnostics
                 // listen for changes
                 for (var i = 0; i < this._tripLog.Length; ++i)
                 {
-                    this._subtripParameters[i].PropertyChanged += this.OnTripParameterPropertyChanged;
-                    dateParameters[i].PropertyChanged += this.OnTripParameterPropertyChanged;
-                    this._tripTimeParameters[i].PropertyChanged += this.OnTripParameterPropertyChanged;
+                    if (this._subtripParameters[i] != null)
+                    {
+                        this._subtripParameters[i].PropertyChanged += this.OnTripParameterPropertyChanged;
+                    }
+                    if (dateParameters[i] != null)
+                    {
+                        dateParameters[i].PropertyChanged += this.OnTripParameterPropertyChanged;
+                    }
+                    if (this._tripTimeParameters[i] != null)
+                    {
+                        this._tripTimeParameters[i].PropertyChanged += this.OnTripParameterPropertyChanged;
+                    }
                 }
             }
             else
@@ -268,8 +277,14 @@ namespace FenveZa.DeviceSupport.Diagnostics
                         .Select(t => t.Date?.ToParameter(_drive)).ToArray();
                     for (var i = 0; i < this._tripLog.Length; ++i)
                     {
-                        this._subtripParameters[i].PropertyChanged -= this.OnTripParameterPropertyChanged;
-                        this._tripTimeParameters[i].PropertyChanged -= this.OnTripParameterPropertyChanged;
+                        if (this._subtripParameters[i] != null)
+                        {
+                            this._subtripParameters[i].PropertyChanged -= this.OnTripParameterPropertyChanged;
+                        }
+                        if (this._tripTimeParameters[i] != null)
+                        {
+                            this._tripTimeParameters[i].PropertyChanged -= this.OnTripParameterPropertyChanged;
+                        }
                         if (dateParameters[i] != null)
                         {
                             dateParameters[i].PropertyChanged -= this.OnTripParameterPropertyChanged;
