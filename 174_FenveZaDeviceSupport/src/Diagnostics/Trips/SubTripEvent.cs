@@ -94,9 +94,8 @@ namespace FenveZa.DeviceSupport.Diagnostics.Trips
         /// </returns>
         public static bool operator ==(SubTripEvent left, SubTripEvent right)
         {
-            // This returns false whenever either side is null, including when both are. So !=
-            // between two nulls is true.
-            return !(left is null) && !(right is null) && EqualityComparer<SubTripEvent>.Default.Equals(left, right);
+            // Two nulls are equal; a null and a non-null are not. So != between two nulls is false.
+            return EqualityComparer<SubTripEvent>.Default.Equals(left, right);
         }
 
         /// <summary>
