@@ -247,7 +247,7 @@ namespace FenveZa.DeviceSupport.Diagnostics
 				.SetFunction("PD", parValueD)
 				.SetFunction("PD", parValue2D);
 
-			foreach (var variable in Variables)
+			foreach (var variable in Variables ?? new Dictionary<string, string>())
 			{
 				var v = variable.Value;
 				// Matches P5.12, PD5.12, P_name or PD_name; the D prefix selects the decimal
