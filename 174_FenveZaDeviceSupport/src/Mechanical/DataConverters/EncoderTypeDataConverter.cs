@@ -276,9 +276,10 @@ namespace FenveZa.DeviceSupport.Mechanical.DataConverters
                             {
                                 if (device.Family.Value == 100 && device.IsOneOf((int) ProductCodes.Unislave))
                                 {
-                                    // Always uses the interface 1 table, whatever the position
-                                    // interface.
-                                    outValue = StringFromEncoderType(SiUniversalEncoderP1DeviceTypes.FirstOrDefault(vp => vp.Value == value).Key);
+                                    // Interface 2 uses its own table; any other position interface
+                                    // uses the interface 1 table.
+                                    var table = CurrentPositionInterface(positionInterface) == 2 ? SiUniversalEncoderP2DeviceTypes : SiUniversalEncoderP1DeviceTypes;
+                                    outValue = StringFromEncoderType(table.FirstOrDefault(vp => vp.Value == value).Key);
                                 }
                             }
                         }
