@@ -299,9 +299,9 @@ namespace FenveZa.DeviceSupport.Mechanical
         public void AddCustomDevices(IEnumerable<IMechanicalDevice> customDevices)
         {
             var entries = this.CustomDataCheck(customDevices);
-            // Duplicates are only checked against the existing index, not among the new entries
-            // themselves, so two equal entries in one call are both added.
-            var duplicates = this.ListDuplicateDevices(entries).ToList();
+            // Duplicates are checked against the existing index and among the new entries
+            // themselves.
+            var duplicates = this.ListDuplicateDevices(entries).Concat(entries.GroupBy(m => m, new MechanicalDevicePrimaryKeyComparer()).Where(g => g.Count() > 1).Select(g => g.Key)).ToList();
             if (duplicates.Any())
             {
                 var duplicatesString = string.Join(",", duplicates);
