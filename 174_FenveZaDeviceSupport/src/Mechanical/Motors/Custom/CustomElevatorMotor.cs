@@ -55,10 +55,9 @@ namespace FenveZa.DeviceSupport.Mechanical.Motors.Custom
             // which puts user-defined variants after catalogue entries.
             if (!(other is ICustomMotor)) { return -1; }
 
-            // A custom motor of another custom kind also sorts ahead of this one. Two such motors
-            // therefore each return -1 against the other, so the ordering is not symmetric between
-            // them.
-            if (!(other is IElevatorCustomMotor)) { return -1; }
+            // Only a custom NA elevator motor gets here, and its own comparison puts it ahead of a
+            // plain elevator motor, so this one sorts after it and the ordering is symmetric.
+            if (!(other is IElevatorCustomMotor)) { return 1; }
 
             // Both motors are custom elevator motors with equal base fields, so this returns zero.
             return base_ret;
