@@ -268,7 +268,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Motors
                 return false;
 
             //tests if every parameter of this motor exists for the other motor
-            foreach (var name in Items.OfType<MechanicalDeviceParameterItem>().Select(p => p.ParameterName))
+            foreach (var name in Items.OfType<MechanicalDeviceParameterItem>().Select(p => p.Name))
             {
                 var thisExists = TryFindEntryItemByName<MechanicalDeviceParameterItem>(name, out var thisParameter);
                 var otherExists = motor.TryFindEntryItemByName<MechanicalDeviceParameterItem>(name, out var otherParameter);
