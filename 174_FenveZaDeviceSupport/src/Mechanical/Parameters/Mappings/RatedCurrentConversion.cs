@@ -123,8 +123,8 @@ namespace FenveZa.DeviceSupport.Mechanical.Parameters.Mappings
                 var paramItems = entry.Items.OfType<MechanicalDeviceParameterItem>().Where(
                     p => p.ParameterName == parameter.Name);
 
-                // With a single matching item in sensorless mode, no value is returned and the
-                // method falls through to Unknown.
+                // With a single matching item in sensorless mode, that item's value is returned
+                // below.
                 if (paramItems.Count() > 1)
                 {
                     // The item name is matched case-insensitively against the word sensorless, and
@@ -137,12 +137,17 @@ namespace FenveZa.DeviceSupport.Mechanical.Parameters.Mappings
                     }
                     else
                     {
-                        // Despite the message, no item is used after this warning; the method
-                        // returns Unknown.
+                        // After this warning the first matching item is used.
                         Log.Warn($"{entry} contains multiple RatedCurrent parameter mappings but " +
                             $"none contain the work sensorless (different case handled). " + 
                             $"The first will be used.");
                     }
+                }
+
+                var firstItem = paramItems.FirstOrDefault();
+                if (firstItem != null)
+                {
+                    return firstItem.PValue;
                 }
             }
             else
