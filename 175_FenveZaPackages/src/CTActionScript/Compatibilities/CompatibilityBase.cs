@@ -97,8 +97,7 @@ public class SoftwareCompatibility : CompatibilityBase
     {
         // The running software version is fixed here rather than read from the connection.
         var currentVersion = new SemanticVersion(2, 20, 1, 0);
-        // This is a strict comparison, so a package whose minimum equals the current version
-        // counts as incompatible.
-        return MinimumVersion < currentVersion;
+        // A package whose minimum equals the current version counts as compatible.
+        return !(currentVersion < MinimumVersion);
     }
 }
