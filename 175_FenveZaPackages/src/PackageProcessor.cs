@@ -20,6 +20,7 @@ public class PackageProcessor : IDisposable
 {
     readonly string _zipPath;
     readonly IConnection _connection;
+    readonly string _extractPath;
 
     public CTActionScript.CtActionScript CtActionScript { get; private set; }
     public Manifest Manifest { get; private set; }
@@ -42,8 +43,8 @@ public class PackageProcessor : IDisposable
     public Progress<ActionProgressReport> Progress { get; }
     public int TotalActions { get; private set; }
     /// <summary>
-    /// Static, so every instance shares it and the last constructed processor decides the folder
-    /// for all of them.
+    /// Static, so every instance shares it; it holds the folder of the last constructed or
+    /// executing processor, which the script's file actions read.
     /// </summary>
     public static string ExtractPath { get; private set; }
 
@@ -68,7 +69,8 @@ public class PackageProcessor : IDisposable
     public PackageProcessor(string zipPath, IConnection connection)
     {
         _zipPath = zipPath;
-        ExtractPath = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(zipPath));
+        _extractPath = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(zipPath));
+        ExtractPath = _extractPath;
         _connection = connection;
         Progress = new Progress<ActionProgressReport>();
         OverallStatus = Status.Ready;
@@ -76,41 +78,41 @@ public class PackageProcessor : IDisposable
 
     void ProcessManifest()
     {
-        if (ExtractPath == null)
+        if (_extractPath == null)
             return;
 
-        var infoPath = Path.Combine(ExtractPath, Strings.ProcessorStrings.PackageInfo);
+        var infoPath = Path.Combine(_extractPath, Strings.ProcessorStrings.PackageInfo);
         Manifest = Manifest.ParseFromXml(infoPath) ?? throw new NullReferenceException("Failed to process package.info file.");
     }
 
     void ProcessActionScript(CancellationToken cancellationToken)
     {
-        if (ExtractPath == null)
+        if (_extractPath == null)
             return;
 
-        var actionScriptPath = Path.Combine(ExtractPath, Strings.ProcessorStrings.CtActionScriptXml);
+        var actionScriptPath = Path.Combine(_extractPath, Strings.ProcessorStrings.CtActionScriptXml);
         CtActionScript =
             CTActionScript.CtActionScript.ParseFromXml(actionScriptPath, cancellationToken) ??
             throw new NullReferenceException("Failed to process CtActionScript file.");
     }
     void UnzipPackage()
     {
-        if (ExtractPath == null)
+        if (_extractPath == null)
             return;
 
         // Clearing the folder first stops files left by an earlier run with the same zip name from
         // being read as part of this package.
-        if (Directory.Exists(ExtractPath))
-            Directory.Delete(ExtractPath, true);
+        if (Directory.Exists(_extractPath))
+            Directory.Delete(_extractPath, true);
 
-        Directory.CreateDirectory(ExtractPath);
+        Directory.CreateDirectory(_extractPath);
 
         using var zip = new ZipFile(_zipPath);
         zip.Password = Strings.ProcessorStrings.TopSecretPassword;
         // The check runs before ExtractAll so that nothing is written when any entry would resolve
         // outside the target folder.
-        EnsureEntriesStayInside(zip, ExtractPath);
-        zip.ExtractAll(ExtractPath);
+        EnsureEntriesStayInside(zip, _extractPath);
+        zip.ExtractAll(_extractPath);
     }
 
     static void EnsureEntriesStayInside(ZipFile zip, string targetPath)
@@ -162,6 +164,7 @@ public class PackageProcessor : IDisposable
         {
             try
             {
+                ExtractPath = _extractPath;
                 CtActionScript.FileTransferProgressUpdated += Script_FileTransferProgressUpdated;
                 await CtActionScript.ExecuteScript(_connection, Progress, _cancellationTokenSource);
                 // The script's status text already begins with ": ", so this gives strings like
