@@ -1210,10 +1210,10 @@ namespace FenveZa.Parameters
             foreach (var m in menus)
             {
                 // With dfdOnly, only parameters that are cloneable and writeable, and that either
-                // have no default or have a value equal to it, are kept. Otherwise every parameter
+                // have no default or have a value different from it, are kept. Otherwise every parameter
                 // of the menu is taken.
                 var parsOfMenu = from p in ((IMenuParameterAccessor)m).Parameters
-                                 where dfdOnly == false || (p.Cloneable && p.Writeable && (p.NoDefault || p.Value == p.Default))
+                                 where dfdOnly == false || (p.Cloneable && p.Writeable && (p.NoDefault || p.Value != p.Default))
                                  select p;
 
                 foreach (var p in parsOfMenu) AddParameterInternal(p, dontSetModifiedFlag);
