@@ -34,7 +34,7 @@ namespace FenveZa.Parameters
         /// <summary>
         /// The collection of menu names
         /// </summary>
-        public IEnumerable<string> MenuNames => Menus.Select(m => m.Caption).ToList();
+        public IEnumerable<string> MenuNames => Menus.Select(m => m.Name).ToList();
 
         /// <summary>
         /// The collection of menu numbers
