@@ -886,7 +886,7 @@ namespace FenveZa.Parameters
 
                 // Missing directories are created before saving; creation failures are not caught
                 // here and propagate to the caller.
-                if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(FullPath)))
+                if (!string.IsNullOrEmpty(System.IO.Path.GetDirectoryName(FullPath)) && !System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(FullPath)))
                 {
                     System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(FullPath));
                 }
