@@ -220,7 +220,7 @@ namespace FenveZa.Parameters
                 if (p.Default.StatusOk)
                     e.Add(new XAttribute("default", p.Default));
                 
-                e.Add(new XAttribute("dpos", p.Precision));
+                e.SetAttributeValue("dpos", p.Precision);
 
                 e.Add(new XAttribute("datatype", EncodeDataType(p)));
 
@@ -242,7 +242,7 @@ namespace FenveZa.Parameters
                 e.Add(new XAttribute("type", p.Type.ToString()));
 
                 if (fixedPointValue)
-                    e.Add(new XAttribute("fixedpoint", fixedPointValue.ToString()));
+                    e.SetAttributeValue("fixedpoint", fixedPointValue.ToString());
             }
 
             return e;
@@ -263,7 +263,7 @@ namespace FenveZa.Parameters
 
             foreach (string att in attributes)
             {
-                switch (att)
+                switch (att.Trim())
                 {
                     // Access tokens set both flags, so when several appear the last one wins.
                     case "RO":
