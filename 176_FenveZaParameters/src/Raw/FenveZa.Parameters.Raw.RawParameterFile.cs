@@ -867,9 +867,9 @@ namespace FenveZa.Parameters.Raw
                 ((IModifiableParameterSet)fileSlotData).Clear();
             }
             fileSlotData.Classifier = classifier;
-            if (_type == RawParameterFileType.Normal)
+            if (_type == RawParameterFileType.Normal || _type == RawParameterFileType.Optimised)
             {
-                foreach (RpfParameterRecord parameter in _parameters)
+                foreach (RawParameterRecord parameter in _parameters)
                 {
                     ((IModifiableParameterSet)fileSlotData).AddParameter(parameter.AsParameter);
                 }
@@ -919,9 +919,9 @@ namespace FenveZa.Parameters.Raw
             {
                 fileSlotData.Classifier = classifier;
             }
-            if (_type == RawParameterFileType.Normal)
+            if (_type == RawParameterFileType.Normal || _type == RawParameterFileType.Optimised)
             {
-                foreach (RpfParameterRecord record in _parameters)
+                foreach (RawParameterRecord record in _parameters)
                 {
                     ((IModifiableParameterSet)fileSlotData).AddParameter(record.AsParameter);
                 }
