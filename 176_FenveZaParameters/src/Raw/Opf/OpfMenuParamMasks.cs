@@ -57,8 +57,13 @@ namespace FenveZa.Parameters.Raw.Opf
             get { return this.HighestParNumber == 255; }
             set
             {
-                // Setting false only resets the highest number to 0. Bits already set in _masks
-                // stay, so parameter 0 would still be sent if it was set.
+                // Setting false resets the highest number to 0 and clears every bit in _masks,
+                // so no parameter is sent.
+                if (!value)
+                {
+                    Array.Clear(this._masks, 0, this._masks.Length);
+                }
+
                 this.HighestParNumber = value ? 255 : 0;
             }
         }
