@@ -41,8 +41,20 @@ namespace RENLEZA.Aoi.Services.Motor.F600
 
         public ObservableCollection<EnumComboItemDataModel<MotorType>> ItemsMotorTypes { get; } = new ObservableCollection<EnumComboItemDataModel<MotorType>>();
 
-        public EnumComboItemDataModel<DriveModes> SelectedDriveMode { get; set; }
+        public EnumComboItemDataModel<DriveModes> SelectedDriveMode
+        {
+            get => selectedDriveMode;
+            set => SetProperty(ref selectedDriveMode, value);
+        }
 
-        public EnumComboItemDataModel<MotorType> SelectedMotorType { get; set; }
+        private EnumComboItemDataModel<DriveModes> selectedDriveMode;
+
+        public EnumComboItemDataModel<MotorType> SelectedMotorType
+        {
+            get => selectedMotorType;
+            set => SetProperty(ref selectedMotorType, value);
+        }
+
+        private EnumComboItemDataModel<MotorType> selectedMotorType;
     }
 }
