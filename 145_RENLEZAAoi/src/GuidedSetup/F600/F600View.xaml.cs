@@ -89,6 +89,7 @@ namespace RENLEZA.Aoi.GuidedSetup.F600
             if (!ConnectDevice.IsOnline &&
                 !ConnectDevice.Mode.Equals(_currentDriveMode))
             {
+                _currentDriveMode = ConnectDevice.Mode;
                 Reload();
             }
         }
