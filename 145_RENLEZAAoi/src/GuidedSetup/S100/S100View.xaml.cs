@@ -75,6 +75,7 @@ namespace RENLEZA.Aoi.GuidedSetup.S100
             if (!ConnectDevice.IsOnline &&
                 !ConnectDevice.Mode.Equals(_currentDriveMode))
             {
+                _currentDriveMode = ConnectDevice.Mode;
                 Reload();
             }
         }
