@@ -284,15 +284,15 @@ namespace RENLEZA.Aoi.PageViewModels.HandOffAuto.F600
             }
             // Setting SelectedValue raises the question's own change handler, which writes the
             // same value back into the coordinator; this stops only if the coordinator raises
-            // nothing when the value is unchanged. This assumes the question was created, because
-            // a null view model here throws.
-            if (Equals(e.PropertyName, "IsControlWordWatchdogRequired"))
+            // nothing when the value is unchanged. Nothing is pushed to a question that was not
+            // created.
+            if (Equals(e.PropertyName, "IsControlWordWatchdogRequired") && ControlWordWatchdogRequiredQuestionViewModel != null)
             {
                 ControlWordWatchdogRequiredQuestionViewModel.SelectedValue = _coordinator.IsControlWordWatchdogRequired;
             }
             // The hand mode timeout answer is not synced back this way, so coordinator-side
             // changes to it do not reach the question.
-            if (Equals(e.PropertyName, "IsPowerUpInAutoRequired"))
+            if (Equals(e.PropertyName, "IsPowerUpInAutoRequired") && PowerUpInAutoQuestionViewModel != null)
             {
                 PowerUpInAutoQuestionViewModel.SelectedValue = _coordinator.IsPowerUpInAutoRequired;
             }
