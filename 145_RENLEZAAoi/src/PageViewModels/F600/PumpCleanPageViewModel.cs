@@ -75,7 +75,7 @@ namespace RENLEZA.Aoi.PageViewModels.F600
 			if (Equals(e.PropertyName, nameof(_coordinator.CanThePumpRunBackwardsQuestionApplicable)))
 				RaisePropertyChanged(nameof(CanThePumpRunBackwardsQuestionVisible));
 
-			if (Equals(e.PropertyName, nameof(_coordinator.CanThePumpRunBackwards)))
+			if (Equals(e.PropertyName, nameof(_coordinator.CanThePumpRunBackwards)) && CanThePumpRunBackwardsQuestionViewModel != null)
 			{
 				// The coordinator can change this answer on its own; here it is copied without an
 				// equality check, relying on the question and coordinator to stop the echo when
