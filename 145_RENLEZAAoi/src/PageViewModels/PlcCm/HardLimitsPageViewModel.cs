@@ -38,16 +38,19 @@ namespace RENLEZA.Aoi.PageViewModels.PlcCm
             InitializeParametersIo();
         }
 
+        private IIoParameterModel _ioParameterModelForward;
+        private IIoParameterModel _ioParameterModelReverse;
+
         public IIoParameterModel IoParameterModelForward
         {
-            get; 
-            private set;
+            get => _ioParameterModelForward;
+            private set => SetProperty(ref _ioParameterModelForward, value);
         }
         
         public IIoParameterModel IoParameterModelReverse
         {
-            get; 
-            private set;
+            get => _ioParameterModelReverse;
+            private set => SetProperty(ref _ioParameterModelReverse, value);
         }
 
         /// <summary>
