@@ -63,6 +63,7 @@ public sealed class PumpCleanSetupCoordinator : CoordinatorBase, IPumpCleanSetup
                 // A different selected device can expose different inputs, so the input list is
                 // dropped and built again on the next read.
                 _manualCleanIoModels = null;
+                RaisePropertyChanged(nameof(ManualCleanIoModels));
             };
 
             _cleanOnIntervalEnableParameter = cachedParameterRepository.Parameter(AutomatedCleaningModeField.CmdqCleanOnIntervalEnable);
