@@ -76,6 +76,7 @@ namespace RENLEZA.Aoi.Coordinators.F600
                 // A change of option module drops the cached IO models so the next read builds
                 // them against the new module.
                 _pulsedFlowMeterIoModels = null;
+                RaisePropertyChanged(nameof(FlowMeterIoModels));
             };
 
             _flowMeterTypeParameter = cachedParameterRepository.Parameter(FlowMeterSourceField.CmdqFlowMeterSourceSelect);
