@@ -59,6 +59,7 @@ namespace RENLEZA.Aoi.Coordinators.HandOffAuto.F600
                 // A different option module changes which terminals exist, so the cached list is
                 // dropped and rebuilt on the next read.
                 _handAndAutoTerminalIoModels = null;
+                RaisePropertyChanged(nameof(HandAndAutoTerminalIoModels));
             };
 
             // Both selections default to 0 (off) when the device has no stored setting yet.
