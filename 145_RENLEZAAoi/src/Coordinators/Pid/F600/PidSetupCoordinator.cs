@@ -80,11 +80,11 @@ namespace RENLEZA.Aoi.Coordinators.Pid.F600
             _parameterHelper = parameterHelper;
             _inputOutputFunctions = inputOutputFunctions;
             // Option module selection can change which digital inputs exist, so the setpoint IO
-            // models are dropped and rebuilt on next read. No property change is raised here, so a
-            // bound view sees the new list only when it reads the property again.
+            // models are dropped, and the change is raised so a bound view reads the new list.
             optionModuleService.OptionModuleSelectedDeviceChanged += (sender, args) =>
             {
                 _setpointIoModels = null;
+                RaisePropertyChanged(nameof(SetpointIoModels));
             };
             // Each stored choice defaults to 0 when the device setting is absent. These reads come
             // before any handler is attached, so loading them writes nothing back.
