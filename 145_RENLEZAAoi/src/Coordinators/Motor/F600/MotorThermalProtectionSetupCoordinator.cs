@@ -46,7 +46,7 @@ namespace RENLEZA.Aoi.Coordinators.Motor.F600
 
             // A change of option-module device drops the cached IO models so the next read
             // rebuilds them for the new device.
-            optionModuleService.OptionModuleSelectedDeviceChanged += (sender, args) => { _thermalProtectionIoModels = null; };
+            optionModuleService.OptionModuleSelectedDeviceChanged += (sender, args) => { _thermalProtectionIoModels = null; RaisePropertyChanged(nameof(ThermalProtectionIoModels)); };
             // Without a stored device setting, thermal protection starts as required (1). The
             // field is set directly, so the change handler does not run and the enable parameter
             // is not written at startup.
