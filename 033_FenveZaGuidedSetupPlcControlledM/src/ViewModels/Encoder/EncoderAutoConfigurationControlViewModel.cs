@@ -83,6 +83,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.ViewModels.Encoder
                 autoConfigParam.PropertyChanged += SetParametersIsEnabled;
 
             AutoConfigurationVisible = AutoConfigurationParametersViewModel?.Parameters?.Any() == true;
+            RaisePropertyChanged(nameof(AutoConfigurationVisible));
 
             if (encoderBitsModels != null)
             {
