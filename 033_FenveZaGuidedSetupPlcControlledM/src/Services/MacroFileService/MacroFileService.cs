@@ -179,8 +179,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services.MacroFileService
 
                 try
                 {
-                        // Only IOException is caught here; other exceptions from SaveAs reach the
-                        // caller.
+                        // Any exception from SaveAs is reported as a failed response.
                         var status = macroParameterFile.SaveAs(outputPath);
 
                     if (status == ParameterFileStatus.Success)
@@ -188,7 +187,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services.MacroFileService
 
                     return MacroFileServiceResponse.Failed(string.Format(Resources.MacroFileService_Export_Save_failed__ErrorCode, status.ToString()), null);
                 }
-                catch (IOException ioException)
+                catch (Exception ioException)
                 {
                     Logger.Error(ioException, ioException.Message);
                     return MacroFileServiceResponse.Failed(string.Format(Resources.MacroFileService_Export_Save_failed__Exception, ioException.Message), ioException);
