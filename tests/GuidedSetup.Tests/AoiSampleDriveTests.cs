@@ -15,6 +15,8 @@ using RENLEZA.Aoi.Models;
 using RENLEZA.Aoi.Services.DriveModeService;
 using RENLEZA.Aoi.Services.TabNavigationService;
 using RENLEZA.Aoi.ViewModels;
+using FenveZa.Connect.Extensions;
+using Moq;
 using Xunit;
 
 // 145's F600, H300 and S100 guided setups on their sample drives, as the program offers and builds them: each view's
@@ -153,6 +155,42 @@ public class AoiSampleDriveTests
             "Pid1Destination", "Pid1Enable", "Pid1RefSource", "Dio01SourceDestination"));
     }
 
+    // H300 on a drive with no stored fire mode answer: the question starts unanswered (-1, not "No"), so the fire mode
+    // reference the drive holds is kept rather than reset to its default as a "No" resets it.
+    [Fact]
+    public async Task H300_WithNoStoredFireModeAnswer_AsksTheQuestion_AndKeepsTheDrivesFireModeReference()
+    {
+        var view = await SampleDriveView.Open(0, 10);
+        view.Drive.Parameter("FireModeReference").Value = 5m;
+        // As the host's settings give a device setting the drive does not hold: the default asked for.
+        Mock.Get(view.Settings).Setup(s => s.ReadSetting(It.IsAny<string>(), It.IsAny<long>(), SettingContext.Device))
+            .Returns((string n, long v, SettingContext c) => v);
+        var setup = new RENLEZA.Aoi.Ninject.Bootstrapper.H300.Bootstrapper();
+        setup.Initialize(view);
+        var kernel = setup.Kernel;
+
+        var fireMode = kernel.Get<RENLEZA.Aoi.Coordinators.H300.IFireModeCoordinator>();
+        Assert.Equal(-1, fireMode.FireModeRequired);
+        Assert.Equal(5m, fireMode.FireModeModels.Single().Value.AsDecimal);
+    }
+
+    // F600 and H300: a motor type chosen after the motor page read the nameplate gives the nameplate of that type (an
+    // induction motor's rated frequency, a servo motor's thermal time constant).
+    [Theory]
+    [InlineData(23)]
+    [InlineData(10)]
+    public async Task TheNameplate_FollowsAMotorTypeChosenAfterItWasRead(int product)
+    {
+        var kernel = product == 23 ? (await OpenF600()).Item2 : await OpenH300();
+        var selection = kernel.Get<RENLEZA.Aoi.Services.Motor.IMotorSelectionService<FenveZa.Common.Devices.DriveModes, RENLEZA.Motors.MotorType>>();
+        var motor = kernel.Get<RENLEZA.Aoi.Coordinators.Motor.IMotorSetupCoordinator>();
+
+        selection.SelectedMotorType = RENLEZA.Aoi.Helpers.DataTypeHelper.CreateEnumComboItemDataModel(RENLEZA.Motors.MotorType.Induction, "Induction");
+        Assert.Contains("RatedFrequency", motor.NameplateModels.Select(m => m.Name));
+        selection.SelectedMotorType = RENLEZA.Aoi.Helpers.DataTypeHelper.CreateEnumComboItemDataModel(RENLEZA.Motors.MotorType.Servo, "Servo");
+        Assert.Equal(new[] { false, true }, new[] { "RatedFrequency", "MotorThermalTimeConstant1" }.Select(motor.NameplateModels.Select(m => m.Name).Contains));
+    }
+
     // S100: keypad start with a hardware enable (enable/run configuration 9) and binary presets (reference
     // configuration 4, at which the speed page asks no speed limits); its summary saves to the project.
     [Fact]
@@ -197,6 +235,14 @@ public class AoiSampleDriveTests
         var wizard = kernel.Get<RENLEZA.Aoi.GuidedSetup.F600.F600ViewModel>();
         wizard.Initialize(view.CommandManager);
         return (view.Drive, kernel);
+    }
+
+    /// <summary>145's H300 setup on the sample H300, as H300View builds it: the setup's kernel.</summary>
+    private static async Task<IKernel> OpenH300()
+    {
+        var setup = new RENLEZA.Aoi.Ninject.Bootstrapper.H300.Bootstrapper();
+        setup.Initialize(await SampleDriveView.Open(0, 10));
+        return setup.Kernel;
     }
 
     /// <summary>Presses Next from the first page to the summary, making the page's choice on each page that has one; the pages it showed.</summary>
