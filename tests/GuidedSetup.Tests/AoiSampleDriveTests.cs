@@ -155,6 +155,22 @@ public class AoiSampleDriveTests
             "Pid1Destination", "Pid1Enable", "Pid1RefSource", "Dio01SourceDestination"));
     }
 
+    // F600: another option module chosen while the start/stop page shows the level switch inputs: the page announces new
+    // level switch and pipe filling input lists, built for the new module.
+    [Fact]
+    public async Task F600_AnotherOptionModuleChosen_RenewsTheStartStopPagesInputLists()
+    {
+        var (_, kernel) = await OpenF600();
+        var page = kernel.Get<RENLEZA.Aoi.PageViewModels.F600.StartStopPageViewModel>();
+        Assert.NotNull(page.LevelSwitchesIoContentViewModel);
+        var renewed = new List<string>();
+        page.PropertyChanged += (s, e) => renewed.Add(e.PropertyName);
+
+        var slot = kernel.Get<RENLEZA.Aoi.Services.OptionModuleService.IOptionModuleService>().OptionModuleSelectorModels.First(m => m.AvailableOptionModules.Count > 1);
+        slot.SelectedDevice = slot.AvailableOptionModules.Last(m => !Equals(m, slot.SelectedDevice));
+        Assert.Equal(new[] { "PipeFillingIoContentViewModel", "LevelSwitchesIoContentViewModel" }, renewed.Where(p => p.EndsWith("IoContentViewModel")));
+    }
+
     // H300 on a drive with no stored fire mode answer: the question starts unanswered (-1, not "No"), so the fire mode
     // reference the drive holds is kept rather than reset to its default as a "No" resets it.
     [Fact]
