@@ -96,12 +96,16 @@ namespace Safety.Tests
             var target = Assert.Single((IEnumerable<IClassifier>)view.Get(tool, "TargetVersions", "ItemsSource"));
             Assert.Equal(1050000, target.Version.Value);
             // Chosen on the UI thread, whose synchronization context the tool's migration reports back to.
+            var reported = new TaskCompletionSource<bool>();
+            tool.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(tool.MigrationContext)) reported.TrySetResult(true); };
             var thread = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             view.Set(tool, "TargetVersions", "SelectedItem", target);
             SynchronizationContext.SetSynchronizationContext(thread);
+            await Task.WhenAny(reported.Task, Task.Delay(5000));
             // The tool migrates on a worker through the migrator, which finds its migrations among this assembly's types
-            // (Mono cannot load them all): its result is the v1.4-to-v1.5 migration it runs for this target.
+            // (Mono cannot load them all, so it reports no result here): its result is the v1.4-to-v1.5 migration it
+            // runs for this target.
             var migration = new MigrationContext(module, target);
             new MigrateV1_4_to_V1_5().Migrate(migration);
             tool.MigrationContext = migration;

@@ -135,21 +135,26 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.VersionMigration
 			Working = true;
 			// Migration runs on a worker thread. The result is assigned on the synchronization
 			// context captured when this method is called, so the MigrationContext setter runs
-			// there. If Migrate throws, task.Result rethrows it in the continuation wrapped in an
-			// AggregateException.
+			// there. If Migrate throws, the context is cleared, so no earlier migration can be applied.
 			var request = ++_migrationRequest;
 			var target = TargetClassifier;
 			Task.Factory.StartNew(() =>
 			{
-				var result = new ModuleVersionMigrator().Migrate(Module, target);
-				Working = false;
-				RaisePropertyChanged(nameof(Working));
-				return result;
+				try
+				{
+					return new ModuleVersionMigrator().Migrate(Module, target);
+				}
+				finally
+				{
+					Working = false;
+					RaisePropertyChanged(nameof(Working));
+				}
 			})
 			.ContinueWith(task =>
 			{
+				var exception = task.Exception;
 				if (request == _migrationRequest)
-					MigrationContext = task.Result;
+					MigrationContext = exception == null ? task.Result : null;
 			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 
