@@ -117,6 +117,38 @@ namespace Safety.Tests
             Assert.Same(migrated, tool.ViewDevice);
         }
 
+        // A migration the migrator cannot make for the target chosen (the drive's offline copy lacks the module) ends
+        // the tool's work and clears its earlier result, so that result can no longer be applied.
+        [Fact]
+        public async Task FailedMigrationClearsTheEarlierResult_NothingToApply()
+        {
+            var module = await Module();
+            var provider = await SampleDevices.Catalogue();
+            module.ParentDrive.OfflineDrive = SampleDevices.ProjectDrive(provider.GetClassifier(5, 1));
+            _ = SafetyServices.Data.Value;
+            var services = SafetyServices.Install(new Mock<IProjectManager>().Object,
+                typeof(VersionMigrationViewModel), typeof(DeviceManager), typeof(MarvinDeviceDatabase), typeof(UserUnitManager));
+            var tool = services.GetExportedValue<object>("Virgo.Views.Options.SafetyViews.SafetyVersionTool") as VersionMigrationViewModel;
+            tool.AssociatedObject = module;
+            tool.Initialise();
+            var view = new ViewBindings("VersionMigrationView");
+            var target = Assert.Single((IEnumerable<IClassifier>)view.Get(tool, "TargetVersions", "ItemsSource"));
+            var earlier = new MigrationContext(module, target);
+            new MigrateV1_4_to_V1_5().Migrate(earlier);
+            tool.MigrationContext = earlier;
+            Assert.True(((ICommand)view.Get(tool, "ApplyMigration", "Command")).CanExecute(null));
+
+            var thread = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            view.Set(tool, "TargetVersions", "SelectedItem", target);
+            SynchronizationContext.SetSynchronizationContext(thread);
+            for (int i = 0; i < 100 && (tool.Working || tool.MigrationContext != null); i++) await Task.Delay(50);
+
+            Assert.False(tool.Working);
+            Assert.Null(tool.MigrationContext);
+            Assert.False(((ICommand)view.Get(tool, "ApplyMigration", "Command")).CanExecute(null));
+        }
+
         // The login the register dialog submits needs a name and a password entered twice (six characters at least);
         // without a name it is refused.
         [Fact]
