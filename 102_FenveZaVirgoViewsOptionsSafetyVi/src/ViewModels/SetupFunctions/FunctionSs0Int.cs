@@ -201,6 +201,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
                     this.CommandSourceParameter.Value = this.StoppedParameter.Address;
                     this.CommandSourceParameter.InternalConnection = this.StoppedParameter;
                     this.StoppedParameter.InternalConnection = this.CommandSourceParameter;
+                    this.AndOutputParameter.InternalConnection = null;
                     this.ForceToSafeParameter.DefaultValue();
 
                     this.CommandSourceParameter.Context = this.StoppedParameter.Context;
