@@ -305,6 +305,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
                     // swaps the command source back into the input list.
                     CommandSourceParameter.Value = AndInputAParameter.Value;
                     CommandSourceParameter.InternalConnection = null;
+                    AndOutputParameter.InternalConnection = null;
                     AddInput(CommandSourceParameter);
                     RemoveInput(AndInputAParameter);
                     AndInputBParameter.DefaultValue();
@@ -326,6 +327,9 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
                 CommandSourceParameter.DefaultValue();
                 CommandSourceParameter.InternalConnection = null;
                 StoppedParameter.InternalConnection = null;
+                CommandSourceParameter.Context = AndActivateParameter.Context;
+                StoForceToSafeParameter.Context = AndActivateParameter.Context;
+                StoActivateParameter.Context = AndActivateParameter.Context;
             }
         }
 
