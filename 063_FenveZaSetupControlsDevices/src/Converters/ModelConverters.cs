@@ -58,12 +58,12 @@ namespace FenveZa.Setup.Controls.Devices.Converters
                     try
                     {
                         // Parsing uses the current culture because no format provider is given. If
-                        // it fails, the property object itself is returned, not a number.
+                        // it fails, 0 is returned.
                         return System.Convert.ToDecimal(stringProperty.Value);
                     }
                     catch
                     {
-                        return stringProperty;
+                        return 0.0M;
                     }
                 }
             }
