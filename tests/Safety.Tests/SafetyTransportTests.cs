@@ -53,6 +53,29 @@ namespace Safety.Tests
             Assert.Equal(TransportStatus.Ready, same.TransportStatus);
         }
 
+        // Choosing the current project once none is open any more lists no drives and says that no project is chosen.
+        [Fact]
+        public async Task ChoosingTheCurrentProjectWhenNoneIsOpen_ListsNoDrives()
+        {
+            var provider = await SampleDevices.Catalogue();
+            var drive = SampleDevices.ProjectDrive(provider.GetClassifier(5, 1));
+            var module = drive.SetOption(1, provider.GetClassifier(Products.SafetyFamily, 502));
+            var project = new Mock<IProject>();
+            project.Setup(p => p.Devices).Returns(new IDevice[] { drive });
+            IProject current = project.Object;
+            var projects = new Mock<IProjectManager>();
+            projects.Setup(p => p.CurrentProject).Returns(() => current);
+            SafetyServices.Install(projects.Object);
+            var import = new ImportDialogViewModel(module.SafetyManager());
+
+            current = null;
+            import.SelectCurrentProjectCommand.Execute(null);
+
+            Assert.Null(import.PairedProject);
+            Assert.Empty(import.PairedConfigs);
+            Assert.Equal("No project selected", import.WarningMessage);
+        }
+
         /// <summary>A drive whose safety slot holds a safety module of the classifier given.</summary>
         private static IDrive SourceDrive(IClassifier moduleClassifier, string name, ConnectionSettings settings)
         {
