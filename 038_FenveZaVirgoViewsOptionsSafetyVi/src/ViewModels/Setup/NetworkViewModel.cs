@@ -275,6 +275,15 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
                 _networkConfiguration.IoConfigurationChanged -= OnIoConfigurationChanged;
                 _networkConfiguration.ValidationPropertiesChanged -= OnNetworkConfiguration_ValidationPropertiesChanged;
                 _networkConfiguration = null;
+
+                // Clear the cached modules and selection so the rebuild re-applies the selection
+                // from the slot parameter and hands the module to the new configuration.
+                _supportedFieldbusModules = null;
+                if (_selectedFieldbusModule != null)
+                {
+                    _selectedFieldbusModule.PropertyChanged -= OnSelectedFieldbusModule_PropertyChanged;
+                    _selectedFieldbusModule = null;
+                }
             }
 
             // Get and initialise the current network configuration.
