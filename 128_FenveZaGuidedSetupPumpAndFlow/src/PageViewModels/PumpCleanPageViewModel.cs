@@ -76,7 +76,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.PageViewModels
 			if (Equals(e.PropertyName, nameof(_coordinator.CanThePumpRunBackwardsQuestionApplicable)))
 				RaisePropertyChanged(nameof(CanThePumpRunBackwardsQuestionVisible));
 
-			if (Equals(e.PropertyName, nameof(_coordinator.CanThePumpRunBackwards)))
+			if (CanThePumpRunBackwardsQuestionViewModel != null && Equals(e.PropertyName, nameof(_coordinator.CanThePumpRunBackwards)))
 			{
 				// The coordinator can change this answer on its own; here it is copied without an
 				// equality check, relying on the question and coordinator to stop the echo when
