@@ -144,7 +144,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.PageViewModels
 			{
 				// The equality check stops the loop: setting the question raises SelectedValue,
 				// whose handler writes the coordinator, which would raise again.
-				if (HighTripQuestionViewModel.SelectedValue != _coordinator.TripTheDriveIfPidGoesTooHigh)
+				if (HighTripQuestionViewModel != null && HighTripQuestionViewModel.SelectedValue != _coordinator.TripTheDriveIfPidGoesTooHigh)
 					HighTripQuestionViewModel.SelectedValue = _coordinator.TripTheDriveIfPidGoesTooHigh;
 			}
 
