@@ -14,7 +14,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.Motor
 
     /// <summary>
     /// The F600 motor selection follows the pump's motor control type: induction control types
-    /// select the induction motor, permanent magnet ones the servo motor; the lists stay empty.
+    /// select the induction motor, permanent magnet ones the servo motor; the lists hold the selections.
     /// </summary>
     public sealed class MotorSelectionService : BindableBase, IMotorSelectionService<DriveModes, MotorType>
     {
@@ -36,6 +36,12 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.Motor
                     SelectedMotorType = DataTypeHelper.CreateEnumComboItemDataModel(MotorType.Servo, Shared.Properties.Resources.MotorSelectionService_MotorType_Servo);
                     SelectedDriveMode = DataTypeHelper.CreateEnumComboItemDataModel(DriveModes.RfcS, Shared.Properties.Resources.MotorSelectionService_DriveMode_RfcS);
                     break;
+            }
+
+            if (SelectedMotorType != null)
+            {
+                ItemsMotorTypes.Add(SelectedMotorType);
+                ItemsDriveModes.Add(SelectedDriveMode);
             }
         }
 
