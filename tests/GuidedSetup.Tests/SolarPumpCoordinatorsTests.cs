@@ -10,6 +10,7 @@ using FenveZa.GuidedSetup.Shared.Services.DocumenationService;
 using FenveZa.GuidedSetup.Shared.Services.TabNavigationService;
 using FenveZa.GuidedSetup.SolarPump;
 using FenveZa.GuidedSetup.SolarPump.Configuration;
+using FenveZa.GuidedSetup.SolarPump.Coordinators;
 using FenveZa.GuidedSetup.SolarPump.Enums;
 using FenveZa.GuidedSetup.SolarPump.Ninject;
 using FenveZa.GuidedSetup.SolarPump.PageViewModels;
@@ -121,6 +122,22 @@ public class SolarPumpCoordinatorsTests
             ((CommandFlowItem)((SummaryPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel).FlowItems.First()).Command.Execute(null);
             Assert.Equal(new[] { 30.013m, 30.058m, 30.077m }, new[] { "Dio04SourceDestination", "AnalogueInput1Destination", "Dio05SourceDestination" }.Select(n => view.Drive.Parameter(n).Value.AsDecimal));
         });
+    }
+
+    // Control word (3) is the control input mode whose watchdog applies: a required watchdog keeps its timeout there,
+    // and another mode switches it off.
+    [Fact]
+    public void ControlWordMode_KeepsTheRequiredWatchdog_OtherModesSwitchItOff()
+    {
+        var drive = new HvacSolarPumpDrive("ControlInputMode", "PumpControlWordWatchdogTimeout", "PumpControlWord", "PumpStatusWord", "PumpAlarmWord");
+        var autoAndManual = drive.Kernel(new SolarPumpModules()).Get<IAutoAndManualCoordinator>();
+        var mode = drive.Parameters.Parameter("ControlInputMode");
+
+        autoAndManual.IsControlWordWatchdogRequired = 1;
+        mode.Value = 3;
+        Assert.Equal((1L, 5m), (autoAndManual.IsControlWordWatchdogRequired, drive.Value("PumpControlWordWatchdogTimeout")));
+        mode.Value = 2;
+        Assert.Equal((0L, 0m), (autoAndManual.IsControlWordWatchdogRequired, drive.Value("PumpControlWordWatchdogTimeout")));
     }
 
     /// <summary>
