@@ -1,9 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
 using FenveZa.GuidedSetup.PumpAndFlow.Configuration;
 using FenveZa.GuidedSetup.PumpAndFlow.Coordinators;
 using FenveZa.GuidedSetup.PumpAndFlow.Enums;
 using FenveZa.GuidedSetup.PumpAndFlow.Initializers.ProjectInitializers;
 using FenveZa.GuidedSetup.PumpAndFlow.Ninject;
+using FenveZa.GuidedSetup.PumpAndFlow.Settings;
 using FenveZa.GuidedSetup.Shared.Initializers.ProjectInitializers;
 using FenveZa.GuidedSetup.Shared.Initializers.SettingsInitializers;
 using FenveZa.GuidedSetup.Shared.PageDescriptor;
@@ -17,7 +19,8 @@ public class PumpAndFlowCoordinatorsTests
 {
     private readonly HvacSolarPumpDrive _drive = new HvacSolarPumpDrive("CmdqHandOffAutoInputMode", "CmdqControlWordWatchdogTime", "CmdqKeypadPowerupInAuto",
         "Pid1Enable", "Pid1RefInvert", "Pid1FbkInvert", "Pid1DifferentialGain", "CmdqNumberOfPumps", "CmdqSleepDetectSpeedThreshold",
-        "CmdqAssistSleepDetectSpeedThreshold", "CmdqLevelSwitchMode", "CmdqDryWellLowLoadMode", "CmdqPidUnitSelect");
+        "CmdqAssistSleepDetectSpeedThreshold", "CmdqLevelSwitchMode", "CmdqDryWellLowLoadMode", "CmdqPidUnitSelect", "CmdqFlowMeterAnalogMinScaling",
+        "CmdqFlowMeterAnalogMaxScaling");
     private readonly IKernel _kernel;
 
     public PumpAndFlowCoordinatorsTests() => _kernel = _drive.Kernel(new PumpAndFlowModules(_drive.View.Object));
@@ -111,6 +114,36 @@ public class PumpAndFlowCoordinatorsTests
         dryWell.IsDryWellDetectionRequired = 0;
         Assert.Equal(0m, _drive.Value("CmdqDryWellLowLoadMode"));
         Assert.False(dryWell.DryWellConfigurationApplicable);
+    }
+
+    [Fact]
+    public void AnalogFlowMeterMinMax_TakeTheFlowScalingUnitChosenAfterTheyWereShown()
+    {
+        var scaling = _kernel.Get<IVolumeAndFlowScalingSetting>();
+        var volumeAndFlow = _kernel.Get<IVolumeAndFlowSetupCoordinator>();
+        var raised = new List<string>();
+        volumeAndFlow.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+        var shown = volumeAndFlow.VolumeScalingAnalogMinMaxModels.First().UnitSymbol;
+
+        scaling.FlowScalingUnitSelected = scaling.FlowScalingUnits.Last();
+        Assert.NotEqual(shown, scaling.FlowScalingUnitSelectedSymbol);
+        Assert.Contains(nameof(IVolumeAndFlowSetupCoordinator.VolumeScalingAnalogMinMaxModels), raised);
+        Assert.Equal(new[] { scaling.FlowScalingUnitSelectedSymbol, scaling.FlowScalingUnitSelectedSymbol },
+            volumeAndFlow.VolumeScalingAnalogMinMaxModels.Select(m => m.UnitSymbol));
+    }
+
+    [Fact]
+    public void PumpControlTypeChosenAfterTheFlowCompensationStep_TellsItWhetherThePumpCountApplies()
+    {
+        var configuration = _kernel.Get<IPumpConfiguration>();
+        var flowCompensation = _kernel.Get<IFlowCompensationCoordinator>();
+        configuration.CurrentPumpControlType = PumpControlType.SinglePump;
+        var raised = new List<string>();
+        flowCompensation.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+
+        configuration.CurrentPumpControlType = PumpControlType.Cascade;
+        Assert.Contains(nameof(IFlowCompensationCoordinator.NumberOfPumpsSetupApplicable), raised);
+        Assert.True(flowCompensation.NumberOfPumpsSetupApplicable);
     }
 
     [Fact]
