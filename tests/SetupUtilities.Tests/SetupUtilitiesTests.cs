@@ -19,6 +19,13 @@ public class SetupUtilitiesTests
     }
 
     [Fact]
+    public void EnumTextThatNamesNoMemberGivesTheDefault()
+    {
+        Assert.Equal(System.DayOfWeek.Friday, EnumHelper.ToEnum("friday", System.DayOfWeek.Monday));
+        Assert.Equal(System.DayOfWeek.Friday, EnumHelper.ToEnum("Fryday", System.DayOfWeek.Friday));
+    }
+
+    [Fact]
     public void DefaultIpCommsAddressCarriesSlot()
     {
         var address = IpAddressHelper.CreateDefaultIpCommsAddress(2);
