@@ -127,7 +127,7 @@ namespace FenveZa.Parameters
         }
 
         /// <summary>
-        /// These are captions, while lookup by name compares against Name.
+        /// These are names, which lookup by name compares against.
         /// </summary>
         public IEnumerable<string> MenuNames
         {
@@ -136,7 +136,7 @@ namespace FenveZa.Parameters
                 List<string> captions = new List<string>();
                 foreach (var m in _menus)
                 {
-                    captions.Add(m.Value.Caption);
+                    captions.Add(m.Value.Name);
                 }
                 return captions;
             }
