@@ -611,6 +611,11 @@ namespace FenveZa.Comms.Discovery
 			// copied only for enabled protocols. In full mode, the defaults become a clone.
 			if (updateOnlyEnabledProtocols)
 			{
+				if (_defaultSettings == null)
+				{
+					LoadDefaults(file);
+				}
+
 				if (settings.ScanRTU)
 				{
 					_defaultSettings.ScanRTU = true;
@@ -648,8 +653,6 @@ namespace FenveZa.Comms.Discovery
 			{
 				_defaultsFile = file;
 			}
-			// Throws if _defaultSettings is null, which is the case when neither LoadDefaults nor
-			// Default has run before a partial update.
 			SaveDefaults();
 		}
 
