@@ -51,6 +51,16 @@ namespace Parameters.Tests
             Assert.Equal(name, (string)XDocument.Load(path).Root.Attribute("type"));
         }
 
+        // A file of the differences from default keeps the changed values and leaves out those at their default.
+        [Fact]
+        public void SerializeDevice_DifferencesFromDefaultOnly_KeepsTheChangedParameters()
+        {
+            var file = new ParameterFile();
+            file.SerializeDevice(new TestDevice((1, 1, 50m, 0m), (1, 2, 3m, 3m)), true, true);
+            Assert.Equal(50m, file[1, 1].Value.Value);
+            Assert.Null(file[1, 2]);
+        }
+
         [Fact]
         public void Load_RefusesMissingAndMalformedFiles()
         {

@@ -33,6 +33,23 @@ namespace Parameters.Tests
             Assert.Equal(1234m, converted.Slot(0).Parameter(2, 3).Value.Value);
         }
 
+        // An optimised file's records go into a parameter file's slot as a normal file's do.
+        [Fact]
+        public void OptimisedFile_AddsToAndMergesIntoAParameterFile()
+        {
+            var xml = new ParameterFile(new TestDevice((1, 1, 50m, 0m), (2, 3, 1234m, 0m)));
+            var raw = RawParameterFile.CreateFromParameterFile(xml, RawParameterFileType.Optimised);
+
+            var added = new ParameterFile(new TestDevice((5, 5, 9m, 0m)));
+            Assert.Equal(ParameterFileStatus.Ok, raw.AddToParameterFile(added, xml.Classifier, null, 0));
+            Assert.Equal(1234m, added.Slot(0).Parameter(2, 3).Value.Value);
+
+            var merged = new ParameterFile(new TestDevice((5, 5, 9m, 0m)));
+            Assert.Equal(ParameterFileStatus.Ok, raw.MergeIntoParameterFile(merged));
+            Assert.Equal(50m, merged.Slot(0).Parameter(1, 1).Value.Value);
+            Assert.Equal(9m, merged.Slot(0).Parameter(5, 5).Value.Value);
+        }
+
         [Fact]
         public void Read_RefusesWrongTypeAndTruncatedFiles()
         {
