@@ -41,6 +41,16 @@ namespace Setup.Tests
             Assert.Null(parent.GetInstance<IOverlayManager>());
         }
 
+        [Fact]
+        public void GetInstances_FindsAnInstanceRegisteredUnderItsInterface()
+        {
+            var instances = new InstanceManager();
+            var manager = new NotificationManager();
+            instances.RegisterInstance<INotificationManager>(manager);
+
+            Assert.Same(manager, Assert.Single(instances.GetInstances<INotificationManager>()));
+        }
+
         private sealed class TraceManager : ITelemetryTraceManager
         {
             public List<string> Calls { get; } = new List<string>();
