@@ -29,5 +29,26 @@ namespace Comms.Tests
                 comms.CmpOffline();
             }
         }
+
+        [Fact]
+        public void BlockingComms_CmpListsOfMoreThanTenParameters()
+        {
+            int[] menus = new int[11], parameters = new int[11], values = new int[11];
+            for (int i = 0; i < 11; i++)
+            {
+                menus[i] = DriveFixture.Menu + 1;
+                parameters[i] = i + 1;
+                values[i] = 100 + i;
+                _drive.Drive.Set(menus[i], parameters[i], 0);
+            }
+
+            using (var comms = new BlockingComms(Protocol.EthernetProtocol(), _drive.Address, 0))
+            {
+                comms.CMPOnline();
+                Assert.True(comms.CmpWriteParameterList(menus, parameters, values));
+                Assert.Equal(values, comms.CmpParameterValueList(menus, parameters));
+                comms.CmpOffline();
+            }
+        }
     }
 }
