@@ -7,6 +7,7 @@ using FenveZa.Devices;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Main.ViewModels;
+using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Contracts;
 using FenveZa.Virgo.UI.Views.GT8.LogicFunction.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.MotorisedPot.DigitalInputs;
@@ -128,6 +129,24 @@ namespace Autotune.Tests
 
             view.CommitData();
             Assert.Equal((3.029m, 2m, 0m), (Value(view.ViewDevice, "EncSimulationSource"), Value(view.ViewDevice, "EncSimulationMode"), Value(view.ViewDevice, "EncSimulationOutputMode")));
+        }
+
+        // With the output on in a calculated mode and a data format chosen, changing the source or the encoder type keeps the
+        // format; only a change between the hardware and calculated option lists resets it.
+        [Fact]
+        public async Task SimulatedEncoder_SourceOrEncoderTypeChange_KeepsTheChosenDataFormat()
+        {
+            var view = await OpenEncoderView(encoderType: 0m);
+            CheckOutputOn(view);
+            var basic = Of(view, "BasicSetup");
+            ((ICachedToolParameter)Of(basic, "SimulationModeParameter")).Value = new PValue(2m);
+            ((ICommand)Of(basic, "SimulationModesSelectionChangedCommand")).Execute(null);
+            ((ICachedToolParameter)Of(basic, "SimulationOutputModeParameter")).Value = new PValue(2m);
+
+            ((ParameterSelectionWrapper)Of(basic, "SimulationSourceParameterWrapper")).SelectTargetParameter("P2Position");
+            ((ICommand)Of(basic, "EncoderTypeSelectionChangedCommand")).Execute(null);
+            view.CommitData();
+            Assert.Equal(2m, Value(view.ViewDevice, "EncSimulationOutputMode"));
         }
 
         // Encoder types with no hardware output (3, 4, 5, 12...) cannot simulate one: the output is switched off again
