@@ -83,7 +83,7 @@ namespace Autotune.Tests
 
             controlWord.SaveOriginalValueAndAmendCurrentValue(5);
             controlWord.SaveOriginalValueAndAmendCurrentValue(7);
-            Assert.Equal(5, controlWord.Value.AsInt);
+            Assert.Equal(7, controlWord.Value.AsInt);
             controlWord.RestoreOriginalValue();
             Assert.Equal(3, controlWord.Value.AsInt);
         }
