@@ -41,5 +41,21 @@ namespace MotorSetupView.Tests
             Assert.Equal(3.2m, list[2].CurrentNominal);
             Assert.Equal(6, list[2].Poles);
         }
+
+        // Elevator car speeds are in m/s (the motor map writes them as mm/s): a custom 1.6 m/s motor reads back as 1.6.
+        [Fact]
+        public void CustomElevatorMotor_KeepsAFractionalCarSpeed()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "MotorSetupView.Tests", Guid.NewGuid().ToString("N"));
+            string main = Path.Combine(root, "main"), custom = Path.Combine(root, "custom");
+            var motors = new Motors();
+            motors.Read(main, custom, MotorType.Elevator, 1m);
+            motors.AddMotor(new ElevatorMotor(false) { Model = "Lift", CarSpeed = 1.6m });
+            motors.Write(custom);
+
+            var reread = new Motors();
+            reread.Read(main, custom, MotorType.Elevator, 1m);
+            Assert.Equal(1.6m, reread.MotorList.Cast<IElevatorMotor>().Single().CarSpeed);
+        }
     }
 }
