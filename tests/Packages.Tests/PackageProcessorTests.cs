@@ -130,13 +130,29 @@ namespace Packages.Tests
         [InlineData("<DeviceCompatibility Product='2'/>", DeviceType.Drive, 3, 2, 0, false)]
         [InlineData("<DeviceCompatibility Product='7'/>", DeviceType.ControlModule, 0, 0, 7, true)]
         [InlineData("<DeviceCompatibility Family='3' Product='2'/>", DeviceType.Option, 3, 2, 2, false)]
-        [InlineData("<SoftwareCompatibility MinimumVersion='2.20.1.0'/>", DeviceType.Drive, 3, 2, 0, false)]
+        [InlineData("<SoftwareCompatibility MinimumVersion='2.20.1.0'/>", DeviceType.Drive, 3, 2, 0, true)]
+        [InlineData("<SoftwareCompatibility MinimumVersion='2.20.2.0'/>", DeviceType.Drive, 3, 2, 0, false)]
         public async Task OnlyACompatibleDeviceRunsTheScript(string compatibility, DeviceType type, int family, int product, int optionId, bool runs)
         {
             var processor = await Run(Package(compatibility, "<Action Name='DeleteFile'><Action.Value><FilePath Path='/x'/></Action.Value></Action>"), Drive(type, family, product, optionId).Object);
 
             Assert.Equal(runs ? "Complete: Package execution successful." : "Failed: Device is incompatible with this CTPackage.", processor.CurrentStatus);
             Assert.Equal(runs ? 1 : 0, _calls.Count);
+        }
+
+        // A second processor made before the first one runs keeps its own folder: the first one writes its own file.
+        [Fact]
+        public async Task EachProcessorRunsFromItsOwnFolder()
+        {
+            var first = new PackageProcessor(Package(DriveCompat, "<Action Name='FileWriteTransfer' ContinueOnError='false'>" + Write), Drive().Object);
+            var second = new PackageProcessor(Package(DriveCompat, Delay, extraEntry: "other.bin"), Drive().Object);
+
+            await first.ProcessPackage();
+            await second.ProcessPackage();
+            await first.ExecuteProcess();
+
+            Assert.Equal("Complete: Package execution successful.", first.CurrentStatus);
+            Assert.Equal(new[] { "Write FW /flash/firmware.bin" }, _calls);
         }
 
         [Theory]
