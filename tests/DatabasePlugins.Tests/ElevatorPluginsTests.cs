@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using FenveZa.Devices;
 using FenveZa.Parameters.Values;
 using Xunit;
 
@@ -6,6 +7,21 @@ namespace DatabasePlugins.Tests
 {
     public class ElevatorPluginsTests : DeviceTests
     {
+        // Over comms, defaults load with the options (1233) unless the scope leaves them out (1234).
+        [Theory]
+        [InlineData(DefaultScope.All, 1233)]
+        [InlineData(DefaultScope.Drive, 1233)]
+        [InlineData(DefaultScope.ExceptOptions, 1234)]
+        public void DefaultsLoadTheOptionsUnlessTheScopeLeavesThemOut(DefaultScope scope, int command)
+        {
+            var values = new Dictionary<int, decimal>();
+            var device = OpenDevice(2, "x", "", "1:" + Parameter(1, 0, "ParameterMm00"), "10:" + Parameter(10, 38, "UserTrip"));
+            device.OpenValueProvider(Drive<ICommsValueProvider>(values).Object);
+
+            Method("Elevator", "Default").Method(device, new Enum(1233), scope);
+            Assert.Equal(command, values[100]);
+        }
+
         [Fact]
         public void GeneralSpeedUnitBecomesRpmInRfcA()
         {

@@ -17,5 +17,15 @@ namespace DatabasePlugins.Tests
             Assert.Equal(true, Method("Helium", "Reset").Method(device, null, null));
             Assert.Equal(0x2001, (int)values[401]);
         }
+
+        // A rated power factor of 0 leaves the motor current range at its largest maximum.
+        [Fact]
+        public void ZeroPowerFactorKeepsTheLargestMotorCurrent()
+        {
+            var device = OpenDevice(1, "x", "", "5:" + Parameter(5, 10, "RatedPowerFactor"));
+            device.OpenValueProvider(Drive<IValueProvider>(new Dictionary<int, decimal> { [510] = 0 }).Object);
+
+            Assert.Equal(1000m, Variable("Helium", "VM_MOTOR_CURRENT").Maximum(device));
+        }
     }
 }
