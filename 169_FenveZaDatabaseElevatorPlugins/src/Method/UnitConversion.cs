@@ -166,7 +166,7 @@ namespace FenveZa.Database.ElevatorPlugins.Method
                     }
 
                     // convert the unit
-                    if (!ConvertUnit(device, value, unit))
+                    if (unit != GT8ElevatorUnits.Blank && !ConvertUnit(device, value, unit))
                     {
                         Log.Warn("UnitConversion.ConvertUnit failed: source {0}, target {1}", unit, value);
                     }
