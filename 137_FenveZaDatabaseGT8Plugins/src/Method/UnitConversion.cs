@@ -236,9 +236,9 @@ namespace FenveZa.Database.GT8Plugins.Method
                     }
 
                     // Copies the concrete unit's strings into the general unit (target index,
-                    // source destination). This also runs when destination is Blank, and a failure
-                    // is only logged.
-                    if (!ConvertUnit(device, index, destination))
+                    // source destination). Skipped when destination is Blank, and a failure is
+                    // only logged.
+                    if (destination != GT8Units.Blank && !ConvertUnit(device, index, destination))
                     {
                         Log.Warn("UnitConversion.ConvertUnit failed: source " + destination + ", target " + index);
                     }
