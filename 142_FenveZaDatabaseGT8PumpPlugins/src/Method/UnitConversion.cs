@@ -302,7 +302,7 @@ namespace FenveZa.Database.GT8PumpPlugins.Method
                         // The arguments are passed in the order (target, source), so the concrete
                         // unit's text is written onto the generic unit. The generic unit then
                         // shows the concrete unit's text, and the concrete index is returned.
-                        if (!ConvertUnit(device, sourceUnit, targetUnit))
+                        if (targetUnit != GT8PumpUnits.Blank && !ConvertUnit(device, sourceUnit, targetUnit))
                         {
                             Log.Warn("UnitConversion.ConvertUnit failed: source " + targetUnit + ", target " + sourceUnit);
                         }
