@@ -84,7 +84,7 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
         public object Method(IDevice device, object arg1, object arg2)
         {
             // Stays Blank for unknown indices and for any mode other than RfcS. The conversion
-            // below is still attempted with Blank as the source.
+            // below is then skipped.
             long blank = GT8LanterixUnits.Blank;
             try
             {
@@ -189,7 +189,7 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
                     }
                     // Source and target are passed as (index, blank) to match ConvertUnit's
                     // (target, source) order. Swapping them would overwrite the concrete unit.
-                    if (!this.ConvertUnit(device, index, blank))
+                    if (blank != GT8LanterixUnits.Blank && !this.ConvertUnit(device, index, blank))
                     {
                         // A failed copy is only logged. The chosen index is still returned.
                         Log.Warn("UnitConversion.ConvertUnit failed: source " + blank.ToString() + ", target " + index.ToString());
