@@ -40,10 +40,10 @@ namespace DatabaseClient.Tests
             "<Property Name='Value' Value='0' Type='2' Ovrd='True'><Binding Menu='1' Parameter='7'/></Property></Properties>" +
             "</Parameter></Parameters></Menu></Menus></Device>";
 
-        private DeviceProvider Open()
+        private DeviceProvider Open(string deviceFile = DeviceFile)
         {
             Directory.CreateDirectory(_directory);
-            File.WriteAllText(Path.Combine(_directory, "Device.xml"), DeviceFile);
+            File.WriteAllText(Path.Combine(_directory, "Device.xml"), deviceFile);
             return new DeviceProvider(LocalDatabase.Open(_directory, out _host));
         }
 
@@ -86,6 +86,18 @@ namespace DatabaseClient.Tests
             Assert.Equal(new[] { 3 }, customMenu.ParameterNumbers);
             Assert.Equal("Ramp", customMenu.Parameter(3).Caption);
             Assert.Equal(250m, customMenu.Parameter(3).Value.AsDecimal);
+        }
+
+        // A condition that picks a word, not a number, leaves the stored maximum.
+        [Fact]
+        public void ConditionPickingAWordKeepsTheStoredMaximum()
+        {
+            var provider = Open(DeviceFile.Replace("<Property Name='Maximum' Value='3000' Type='2' Ovrd='False'/>",
+                "<Property Name='Maximum' Value='3000' Type='2' Ovrd='False'><If Property='DeviceName' Op='!=' Name='M600'><Expression Value='Unlimited'/></If></Property>"));
+            var database = new ChannelFactory<IDatabase>(new BasicHttpBinding(), _host.Description.Endpoints[0].Address).CreateChannel();
+            var classifier = database.GetVersions("test", database.GetProducts("test", database.GetFamilies("test").Single()).Single()).Single();
+
+            Assert.Equal(3000m, provider.GetDevice(classifier).Parameter(1, 7).Maximum.AsDecimal);
         }
     }
 }
