@@ -342,10 +342,10 @@ namespace FenveZa.Launchpad.Common
         /// <returns>The category in the most culturally appropriate language if available, otherwise Category.</returns>
         public string GetLocaleCategory()
         {
-            // Localizations must not be null here, or the loop throws. The first entry that
+            // A null Localizations list falls back to Category. The first entry that
             // matches either culture wins, so list order decides. For example, with "de" listed
             // before "de-AT", a user in "de-AT" gets "de".
-            foreach (Localization localization in Localizations)
+            foreach (Localization localization in Localizations ?? new List<Localization>())
             {
                 // Culture names are compared case-sensitively and exactly, so "EN-us" never
                 // matches "en-US".
@@ -368,7 +368,7 @@ namespace FenveZa.Launchpad.Common
         {
             // Matches cultures the same way as GetLocaleCategory, so the same entry order rules
             // apply.
-            foreach (Localization localization in Localizations)
+            foreach (Localization localization in Localizations ?? new List<Localization>())
             {
                 if (string.Equals(localization.Culture, EnvironmentHelper.CurrentSpecificCulture) || string.Equals(localization.Culture, EnvironmentHelper.CurrentGeneralCulture))
                 {
