@@ -74,4 +74,17 @@ public class LauncherTests
         }
         Directory.Delete(dir, true);
     }
+
+    // A definition without localizations (one made in code, or read by a serializer that leaves the list unset) names,
+    // describes and groups itself by its own Name, Description and Category, as the scan and the list ask it to.
+    [Fact]
+    public void DefinitionWithoutLocalizations_FallsBackToNameAndCategory()
+    {
+        RegisteredApplication app = Def(Guid.NewGuid(), "Scope", "1.0", Path.GetTempPath());
+        app.Localizations = null;
+
+        Assert.Equal("Tools", app.GetLocaleCategory());
+        Assert.Equal("Scope", app.ToString());
+        Assert.Equal("d", app.GetLocaleDescription());
+    }
 }
