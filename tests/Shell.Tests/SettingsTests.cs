@@ -59,5 +59,21 @@ namespace Shell.Tests
             Assert.Throws<UnknownSchemaException>(() => new XMLSettingsProvider(file, guid).Load());
             Assert.False(new SettingsManager { SettingsProvider = new XMLSettingsProvider(file, guid) }.Load());
         }
+
+        // A user-set value read back from the file keeps its status, so saving the loaded settings without defaults keeps it.
+        [Fact]
+        public void LoadedUserSetValueIsKeptBySaveNonDefaults()
+        {
+            string file = Path.Combine(UserFolder.Path, "Other.xml");
+            Guid guid = Guid.NewGuid();
+            UserFolder.Clear();
+            var provider = new XMLSettingsProvider(file, guid);
+            provider.Save(new SettingsCollection { new SettingValue("Culture", "de", "en"), new SettingValue("Banner", 1, 1) });
+
+            SettingsCollection loaded = provider.Load();
+            Assert.Equal(SettingStatus.UserSet, loaded["Culture"].Status);
+            provider.SaveNonDefaults(loaded);
+            Assert.Equal("de", Assert.Single(provider.Load().Values).Value);
+        }
     }
 }
