@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using FenveZa.Connect.Views.MediaCard;
@@ -60,6 +61,32 @@ namespace Commands.Tests
 
             viewModel.OnViewDeactivated();
             manager.Verify(m => m.StopMonitor());
+        }
+
+        // When the cards change to one that holds no files, no file of the card that went stays selected; once the view is
+        // closed, card changes no longer reach it.
+        [Fact]
+        public void CardsChangedToAnEmptyCard_ClearSelectedFile_AndAClosedViewNoLongerFollowsCards()
+        {
+            var file = Mock.Of<IMediaCardFileInfo>();
+            var cards = new List<IMediaCard> { Mock.Of<IMediaCard>(c => c.Files == new ObservableCollection<IMediaCardFileInfo> { file }) };
+            var manager = new Mock<IMediaCardManager>();
+            manager.Setup(m => m.GetMediaCards(It.IsAny<MediaCardLocations>(), It.IsAny<MediaCardType>(), It.IsAny<MediaCardSearchFlags>())).Returns(() => cards.ToList());
+            var project = new Mock<IProject>();
+            project.Setup(p => p.Devices).Returns(new IDevice[0]);
+            var viewModel = new MediaCardManagerViewModel { MediaCardManager = manager.Object, ProjectManager = Mock.Of<IProjectManager>(m => m.CurrentProject == project.Object) };
+            viewModel.OnImportsSatisfied();
+            Assert.Same(file, viewModel.SelectedFile);
+
+            cards[0] = Mock.Of<IMediaCard>(c => c.Files == new ObservableCollection<IMediaCardFileInfo>());
+            manager.Raise(m => m.MediaCardsChanged += null, new MediaCardsChangedEventArgs(null, null));
+            Assert.Same(cards[0], viewModel.SelectedCard);
+            Assert.Null(viewModel.SelectedFile);
+
+            viewModel.OnViewClosed();
+            cards.Add(cards[0]);
+            manager.Raise(m => m.MediaCardsChanged += null, new MediaCardsChangedEventArgs(null, null));
+            Assert.Single(viewModel.AvailableCards);
         }
     }
 }
