@@ -24,8 +24,11 @@ namespace FenveZa.DatabaseClient.ModelParsers
                 return null;
             }
 
-            // Throws if the eight characters are not a number.
-            int modelNumber = Convert.ToInt32(modelString.Substring(5, 8));
+            // Returns null if the eight characters are not a number.
+            if (!int.TryParse(modelString.Substring(5, 8), out int modelNumber))
+            {
+                return null;
+            }
             var driveType = modelNumber / 1000000 % 100;
             var moduleDigit = modelNumber / 100000 % 10;
             var current = modelNumber % 100000;
