@@ -225,7 +225,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
 
             // Only parameter items of this entry are checked; a parameter present only on the
             // other motor does not make them unequal.
-            foreach (string name in Items.OfType<IParameterItem>().Select(p => p.ParameterName))
+            foreach (string name in Items.OfType<IParameterItem>().Select(p => p.Name))
             {
                 bool found = this.TryFindEntryItemByName(name, out IParameterItem entry1);
 
