@@ -102,5 +102,25 @@ namespace DeviceSupport.Tests
 
             Assert.Equal("Safe stop", health.SlotHealth.Single(s => s.SlotNumber == 1).ActiveStatus.Caption);
         }
+
+        // The option's status reference (15.1) is of the Core menu type, so the slot's status is the option's own
+        // 15.1, not the drive's menu 15 (here left at 0).
+        [Fact]
+        public async Task DriveHealth_SlotStatusOfACoreReference_IsReadFromTheOption()
+        {
+            Assert.True(await DeviceSupportProvider.BuildAsync(Options(allowUnsigned: true)));
+            var provider = DeviceSupportProvider.DeviceProvider;
+            var drive = (IDrive)System.Activator.CreateInstance(System.Type.GetType("FenveZa.Services.Database.MarvinDeviceData.Drive, FenveZa.Services.Database.MarvinDeviceData", true));
+            drive.GetType().GetMethod("Initialise", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(IClassifier) }, null)
+                .Invoke(drive, new object[] { provider.GetClassifier(9, 1) });
+            var option = drive.SetOption(1, provider.GetClassifier(9, 2));
+            ((IDevicePluginSupport)drive.GetType().GetProperty("UnderlyingDevice", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(drive))
+                .RaiseConfigurationStateChanged(ConfigurationState.Configured);
+
+            var health = drive.GetDriveHealth();
+            option.Parameter(15, 1).Value = new PValue(2m);
+
+            Assert.Equal("Safe stop", health.SlotHealth.Single(s => s.SlotNumber == 1).ActiveStatus.Caption);
+        }
     }
 }
