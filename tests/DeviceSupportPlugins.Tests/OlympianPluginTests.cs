@@ -26,18 +26,23 @@ namespace DeviceSupportPlugins.Tests
             public event ParameterValuesRequest ParameterValuesReturn { add { } remove { } }
         }
 
-        [Fact]
-        public async Task SpeedReferenceRange_IsSetByTheReferenceClampsThroughThePlugIn()
+        // Every plug-in assembly of the newer generation (all unsigned here); TestData/olympian.xdb is an Olympian (family 1) drive.
+        private static BuildOptions Options(bool allowUnsigned)
         {
-            // Every plug-in assembly of the newer generation is composed; TestData/olympian.xdb is an Olympian (family 1) drive.
-            var options = new BuildOptions { AllowScanningForXdbs = true };
+            var options = new BuildOptions { AllowScanningForXdbs = true, AllowUnsignedAssemblies = allowUnsigned };
             options.ScanPaths.Add(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData"));
             options.Assemblies.Add(FenveZa.DeviceSupport.Olympian.AssemblyLookup.Assembly);
             options.Assemblies.Add(FenveZa.DeviceSupport.Helium.AssemblyLookup.Assembly);
             options.Assemblies.Add(FenveZa.DeviceSupport.Options.AssemblyLookup.Assembly);
             options.Assemblies.Add(FenveZa.DeviceSupport.GT8.AssemblyLookup.Assembly);
             options.Assemblies.Add(FenveZa.DeviceSupport.OlympianRefresh.AssemblyLookup.Assembly);
-            Assert.True(await DeviceSupportProvider.BuildAsync(options));
+            return options;
+        }
+
+        [Fact]
+        public async Task SpeedReferenceRange_IsSetByTheReferenceClampsThroughThePlugIn()
+        {
+            Assert.True(await DeviceSupportProvider.BuildAsync(Options(allowUnsigned: true)));
             var device = DeviceSupportProvider.DeviceProvider.GetDevice(DeviceSupportProvider.DeviceProvider.GetClassifier(1, 3));
             var values = new Values { [1006] = 300, [1007] = -400, [1008] = 1 };
             device.OpenValueProvider(values);
@@ -51,6 +56,17 @@ namespace DeviceSupportPlugins.Tests
             values[1008] = 0;
             values[1006] = 1200;
             Assert.Equal(550m, preset.Maximum.AsDecimal);
+        }
+
+        // With unsigned assemblies disallowed, the unsigned plug-ins are not composed: the clamps leave the range at the drive's 550.
+        [Fact]
+        public async Task SpeedReferenceRange_IgnoresTheUnsignedPlugIn_WhenUnsignedAssembliesAreDisallowed()
+        {
+            Assert.True(await DeviceSupportProvider.BuildAsync(Options(allowUnsigned: false)));
+            var device = DeviceSupportProvider.DeviceProvider.GetDevice(DeviceSupportProvider.DeviceProvider.GetClassifier(1, 3));
+            device.OpenValueProvider(new Values { [1006] = 300, [1007] = -400, [1008] = 1 });
+
+            Assert.Equal(550m, device.Parameter("Preset1").Maximum.AsDecimal);
         }
     }
 }
