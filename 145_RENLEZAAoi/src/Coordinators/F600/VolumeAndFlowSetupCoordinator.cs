@@ -100,6 +100,8 @@ namespace RENLEZA.Aoi.Coordinators.F600
             {
                 _lowFlowStopModels = null;
                 RaisePropertyChanged( () => LowFlowStopModels );
+                _volumeScalingAnalogMinMaxModels = null;
+                RaisePropertyChanged( () => VolumeScalingAnalogMinMaxModels );
             }
         }
 
@@ -179,8 +181,8 @@ namespace RENLEZA.Aoi.Coordinators.F600
 
                 foreach (var parameterModel in volumeScalingAnalogMinMaxModels)
                 {
-                    // The unit is copied once, when the models are built, and these models are
-                    // never rebuilt.
+                    // The unit is copied when the models are built; they are rebuilt when the
+                    // flow unit symbol changes.
                     parameterModel.UnitSymbol = _volumeAndFlowScalingSetting.FlowScalingUnitSelectedSymbol;
                 }
 

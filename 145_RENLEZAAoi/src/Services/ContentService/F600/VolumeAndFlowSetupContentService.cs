@@ -113,6 +113,11 @@ namespace RENLEZA.Aoi.Services.ContentService.F600
             {
                 RaisePropertyChanged(nameof(LowFlowStopContent));
             }
+
+            if (Equals(e.PropertyName, nameof(_coordinator.VolumeScalingAnalogMinMaxModels)))
+            {
+                RaisePropertyChanged(nameof(VolumeScalingAnalogMinMaxContent));
+            }
         }
 
         /// <summary>
