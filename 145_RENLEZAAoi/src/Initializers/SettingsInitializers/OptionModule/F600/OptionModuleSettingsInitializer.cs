@@ -105,7 +105,7 @@ namespace RENLEZA.Aoi.Initializers.SettingsInitializers.OptionModule.F600
 
             var draft = _optionModuleService.OptionModuleWithReasonSelectorModels
                                             .OrderByDescending(s => s.SlotNumber)
-                                            .FirstOrDefault(s => s.IsEmpty);
+                                            .FirstOrDefault(s => s.IsEmpty && s.AvailableOptionModules.Any(m => m.IsOneOf(encoderToAdd)));
 
             if (draft == null)
             {
@@ -185,7 +185,7 @@ namespace RENLEZA.Aoi.Initializers.SettingsInitializers.OptionModule.F600
 
             // The highest empty slot is used first. If there is none, the lowest slot that offers
             // Ethernet is overwritten, skipping the encoder slot so the encoder is not replaced.
-            var draft = _optionModuleService.OptionModuleWithReasonSelectorModels.OrderByDescending(s => s.SlotNumber).FirstOrDefault(s => s.IsEmpty);
+            var draft = _optionModuleService.OptionModuleWithReasonSelectorModels.OrderByDescending(s => s.SlotNumber).FirstOrDefault(s => s.IsEmpty && s.AvailableOptionModules.Any(m => m.IsOneOf(SIEthernet)));
             if (draft == null)
             {
                 TryGetEncoderSlotLocation(out var slotToIgnore);
