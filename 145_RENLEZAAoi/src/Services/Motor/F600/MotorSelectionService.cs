@@ -12,7 +12,7 @@ namespace RENLEZA.Aoi.Services.Motor.F600
 
     /// <summary>
     /// The F600 motor selection follows the pump's motor control type: induction control types
-    /// select the induction motor, permanent magnet ones the servo motor; the lists stay empty.
+    /// select the induction motor, permanent magnet ones the servo motor; the lists hold the selections.
     /// </summary>
     public sealed class MotorSelectionService : BindableBase, IMotorSelectionService<DriveModes, MotorType>
     {
@@ -34,6 +34,12 @@ namespace RENLEZA.Aoi.Services.Motor.F600
                     SelectedMotorType = DataTypeHelper.CreateEnumComboItemDataModel(MotorType.Servo, Resources.MotorSelectionService_MotorType_Servo);
                     SelectedDriveMode = DataTypeHelper.CreateEnumComboItemDataModel(DriveModes.RfcS, Resources.MotorSelectionService_DriveMode_RfcS);
                     break;
+            }
+
+            if (SelectedMotorType != null)
+            {
+                ItemsMotorTypes.Add(SelectedMotorType);
+                ItemsDriveModes.Add(SelectedDriveMode);
             }
         }
 
