@@ -22,9 +22,8 @@ namespace RENLEZA.Aoi.Services.Motor.H300
         public MotorSelectionService(IPumpConfiguration pumpConfiguration)
         {
             // Only induction open loop and permanent magnet sensorless set an initial selection.
-            // Any other control type leaves both selections null, and the item collections always
-            // start empty, so bound combo boxes show nothing selected until something else assigns
-            // them.
+            // Any other control type leaves both selections null and the item collections empty;
+            // otherwise the item collections hold the selections.
             switch (pumpConfiguration.CurrentMotorControlType)
             {
                 case MotorControlType.InductionOpenLoop:
@@ -39,6 +38,12 @@ namespace RENLEZA.Aoi.Services.Motor.H300
                     SelectedMotorType = DataTypeHelper.CreateEnumComboItemDataModel(MotorType.Servo, Resources.MotorSelectionService_MotorType_Servo);
                     SelectedDriveMode = DataTypeHelper.CreateEnumComboItemDataModel(DriveModes.Servo, Resources.MotorSelectionService_DriveMode_RfcS);
                     break;
+            }
+
+            if (SelectedMotorType != null)
+            {
+                ItemsMotorTypes.Add(SelectedMotorType);
+                ItemsDriveModes.Add(SelectedDriveMode);
             }
         }
 
