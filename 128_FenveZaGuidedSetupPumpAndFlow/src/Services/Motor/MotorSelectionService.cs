@@ -49,8 +49,20 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.Motor
 
         public ObservableCollection<EnumComboItemDataModel<MotorType>> ItemsMotorTypes { get; } = new ObservableCollection<EnumComboItemDataModel<MotorType>>();
 
-        public EnumComboItemDataModel<DriveModes> SelectedDriveMode { get; set; }
+        public EnumComboItemDataModel<DriveModes> SelectedDriveMode
+        {
+            get => _selectedDriveMode;
+            set => SetProperty(ref _selectedDriveMode, value);
+        }
 
-        public EnumComboItemDataModel<MotorType> SelectedMotorType { get; set; }
+        private EnumComboItemDataModel<DriveModes> _selectedDriveMode;
+
+        public EnumComboItemDataModel<MotorType> SelectedMotorType
+        {
+            get => _selectedMotorType;
+            set => SetProperty(ref _selectedMotorType, value);
+        }
+
+        private EnumComboItemDataModel<MotorType> _selectedMotorType;
     }
 }
