@@ -56,10 +56,22 @@ namespace FenveZa.GuidedSetup.HVAC.Services.Motor
         }
 
         /// <summary>
-        /// Auto-properties with no change notification, so a later assignment does not notify
-        /// bindings even though the class is a BindableBase.
+        /// A later assignment raises PropertyChanged, so bindings and the motor setup coordinator hear it.
         /// </summary>
-        public EnumComboItemDataModel<DriveModes> SelectedDriveMode { get; set; }
-        public EnumComboItemDataModel<MotorType> SelectedMotorType { get; set; }
+        public EnumComboItemDataModel<DriveModes> SelectedDriveMode
+        {
+            get => _selectedDriveMode;
+            set => SetProperty(ref _selectedDriveMode, value);
+        }
+
+        private EnumComboItemDataModel<DriveModes> _selectedDriveMode;
+
+        public EnumComboItemDataModel<MotorType> SelectedMotorType
+        {
+            get => _selectedMotorType;
+            set => SetProperty(ref _selectedMotorType, value);
+        }
+
+        private EnumComboItemDataModel<MotorType> _selectedMotorType;
     }
 }
