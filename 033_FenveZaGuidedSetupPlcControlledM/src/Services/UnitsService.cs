@@ -990,10 +990,10 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.Services
             amcSlaveUnitsConfigUserUnitsRatioDenominator?.SetValue(denominator);
 
 
-            // For rotary axes, the rationalized denominator is reported as distance per revolution
-            // and the numerator as actual CPOR.
-            ValueDistancePerRevolution = denominator;
-            ValueActualCpor = numerator;
+            // As for linear axes, the rationalized numerator is reported as distance per revolution
+            // and the denominator as actual CPOR.
+            ValueDistancePerRevolution = numerator;
+            ValueActualCpor = denominator;
 
             if (_feedbackService.IsDualEncoder)
             {
