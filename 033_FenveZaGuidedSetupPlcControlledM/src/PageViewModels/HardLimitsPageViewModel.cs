@@ -31,12 +31,24 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
             InitializeParametersIo();
         }
 
+        private IIoParameterViewModel _ioParameterViewModelForward;
+        private IIoParameterViewModel _ioParameterViewModelReverse;
+
         /// <summary>
-        /// The properties are replaced on each rebuild, so holders of an older instance keep the
-        /// stale model.
+        /// The properties are replaced on each rebuild and raise PropertyChanged, so bindings take
+        /// the new model.
         /// </summary>
-        public IIoParameterViewModel IoParameterViewModelForward { get; private set; }
-        public IIoParameterViewModel IoParameterViewModelReverse { get; private set; }
+        public IIoParameterViewModel IoParameterViewModelForward
+        {
+            get => _ioParameterViewModelForward;
+            private set => SetProperty(ref _ioParameterViewModelForward, value);
+        }
+
+        public IIoParameterViewModel IoParameterViewModelReverse
+        {
+            get => _ioParameterViewModelReverse;
+            private set => SetProperty(ref _ioParameterViewModelReverse, value);
+        }
 
         public void InitializeParametersIo()
         {
