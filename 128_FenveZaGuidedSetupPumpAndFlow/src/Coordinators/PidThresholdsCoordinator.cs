@@ -264,12 +264,12 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Coordinators
                 // Which fields show depends on the current low mode. Mode 1 adds the delay and the
                 // low threshold, mode 2 adds the delay and the at-setpoint band, and any other
                 // value shows the mode field alone.
-                if (_pidFeedbackLowModeParameter.Value == (PValue)1.0M)
+                if (_pidFeedbackLowModeParameter?.Value == (PValue)1.0M)
                 {
                     fieldsEnumerable.Add(PidThresholdsLowSetupField.CmdqPidFeedbackLowDelay);
                     fieldsEnumerable.Add(PidThresholdsLowSetupField.CmdqPidFeedbackLowThresholdUu);
                 }
-                if (_pidFeedbackLowModeParameter.Value == (PValue)2.0M)
+                if (_pidFeedbackLowModeParameter?.Value == (PValue)2.0M)
                 {
                     fieldsEnumerable.Add(PidThresholdsLowSetupField.CmdqPidFeedbackLowDelay);
                     fieldsEnumerable.Add(PidThresholdsLowSetupField.CmdqPidAtSetpointBandUu);
