@@ -97,6 +97,9 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                 _flowSwitchIoContentModels = null;
                 _tankLevelHighSwitchIoContentModels = null;
                 _timerSchedulingInputIoContentModels = null;
+                RaisePropertyChanged(nameof(FlowSwitchIoContentModels));
+                RaisePropertyChanged(nameof(TankLevelHighSwitchIoContentModels));
+                RaisePropertyChanged(nameof(TimerSchedulingInputIoContentModels));
             };
 
             _wakeAndSleepPreSleepBoostParameter = cachedParameterRepository.Parameter(PreSleepBoostSetupField.PID_PreSleepBoost);

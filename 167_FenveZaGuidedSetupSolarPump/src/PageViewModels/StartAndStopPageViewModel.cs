@@ -226,6 +226,18 @@ namespace FenveZa.GuidedSetup.SolarPump.PageViewModels
                 case nameof(IStartAndStopCoordinator.StartAndStopMonitoringContentModels):
                     RaisePropertyChanged(nameof(StartAndStopMonitoringContentViewModel));
                     break;
+
+                case nameof(IStartAndStopCoordinator.FlowSwitchIoContentModels):
+                    RaisePropertyChanged(nameof(FlowSwitchIoContentViewModel));
+                    break;
+
+                case nameof(IStartAndStopCoordinator.TankLevelHighSwitchIoContentModels):
+                    RaisePropertyChanged(nameof(TankLevelHighSwitchIoContentViewModel));
+                    break;
+
+                case nameof(IStartAndStopCoordinator.TimerSchedulingInputIoContentModels):
+                    RaisePropertyChanged(nameof(TimerSchedulingInputIoContentViewModel));
+                    break;
             }
         }
 
