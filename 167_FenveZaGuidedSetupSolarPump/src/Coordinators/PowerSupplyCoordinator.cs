@@ -91,6 +91,10 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                 _aCPowerSupplyIOContentModels = null;
                 _irradiationSensorAnaInContentModels = null;
                 _irradiationSensorDigOutContentModels = null;
+                RaisePropertyChanged(nameof(DCPreChargeIOContentModels));
+                RaisePropertyChanged(nameof(ACPowerSupplyIOContentModels));
+                RaisePropertyChanged(nameof(IrradiationSensorAnaInContentModels));
+                RaisePropertyChanged(nameof(IrradiationSensorDigOutContentModels));
             };
 
             _connectDevice.OnlineStateChanged += OnDeviceOnlineStateChanged;

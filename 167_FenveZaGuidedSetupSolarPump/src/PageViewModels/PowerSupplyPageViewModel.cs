@@ -138,6 +138,19 @@ namespace FenveZa.GuidedSetup.SolarPump.PageViewModels
                 case nameof(IPowerSupplyCoordinator.PowerSupplyMonitoringContentModels):
                     RaisePropertyChanged(nameof(PowerSupplyMonitoringContentViewModel));
                     break;
+
+                case nameof(IPowerSupplyCoordinator.DCPreChargeIOContentModels):
+                    RaisePropertyChanged(nameof(DCPreChargeIOContentViewModel));
+                    break;
+                case nameof(IPowerSupplyCoordinator.ACPowerSupplyIOContentModels):
+                    RaisePropertyChanged(nameof(ACPowerSupplyIOContentViewModel));
+                    break;
+                case nameof(IPowerSupplyCoordinator.IrradiationSensorAnaInContentModels):
+                    RaisePropertyChanged(nameof(IrradiationSensorAnaInContentViewModel));
+                    break;
+                case nameof(IPowerSupplyCoordinator.IrradiationSensorDigOutContentModels):
+                    RaisePropertyChanged(nameof(IrradiationSensorDigOutContentViewModel));
+                    break;
             }
         }
 
