@@ -63,6 +63,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                 // Reset-input models depend on the chosen option module's device, so a device
                 // change drops the cache and the next read rebuilds them.
                 _volumeResetInputContentModels = null;
+                RaisePropertyChanged(nameof(VolumeResetInputContentModels));
             };
 
             _stopOnVolumeThresholdParameter = monitoredParameterRepository

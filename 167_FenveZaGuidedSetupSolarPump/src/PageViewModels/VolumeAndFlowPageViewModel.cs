@@ -139,6 +139,10 @@ namespace FenveZa.GuidedSetup.SolarPump.PageViewModels
                     // here makes the view rebuild it from the new models.
                     RaisePropertyChanged(nameof(VolumeAndFlowMonitoringContentViewModel));
                     break;
+
+                case nameof(IVolumeAndFlowCoordinator.VolumeResetInputContentModels):
+                    RaisePropertyChanged(nameof(VolumeResetInputContentViewModel));
+                    break;
             }
         }
 
