@@ -71,6 +71,8 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                     {
                         _autoAndManualTerminalIoModels = null;
                         _notStopTerminalIoModels = null;
+                        RaisePropertyChanged(nameof(AutoAndManualTerminalIoModels));
+                        RaisePropertyChanged(nameof(NotStopTerminalIoModels));
                     };
 
             _controlWordWatchdogTimeParameter =

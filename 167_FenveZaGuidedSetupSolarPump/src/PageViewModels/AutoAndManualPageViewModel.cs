@@ -151,6 +151,14 @@ namespace FenveZa.GuidedSetup.SolarPump.PageViewModels
             {
                 RaisePropertyChanged(nameof(AutoAndManualWordMonitoringContentViewModel));
             }
+            if (Equals(e.PropertyName, nameof(IAutoAndManualCoordinator.AutoAndManualTerminalIoModels)))
+            {
+                RaisePropertyChanged(nameof(AutoAndManualTerminalConfigurationContentViewModel));
+            }
+            if (Equals(e.PropertyName, nameof(IAutoAndManualCoordinator.NotStopTerminalIoModels)))
+            {
+                RaisePropertyChanged(nameof(NotStopTerminalConfigurationContentViewModel));
+            }
             // This pushes the coordinator's value back into the question. The question then raises
             // SelectedValue, which writes the same value to the coordinator again. The loop stops
             // only if the coordinator raises no notification for an unchanged value. Unlike the
