@@ -69,6 +69,7 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
             optionModuleService.OptionModuleSelectedDeviceChanged += (sender, args) =>
             {
                 _dryWellSwitchIoDetectionContentModels = null;
+                RaisePropertyChanged(nameof(DryWellSwitchIoDetectionContentModels));
             };
             _dryWellThresholdNoFlowParameter = cachedParameterRepository.Parameter(DryWellLoadDetectField.DryWellThresholdNoFlow);
             _dryWellThresholdMaxFlowParameter = cachedParameterRepository.Parameter(DryWellLoadDetectField.DryWellThresholdMaxFlow);

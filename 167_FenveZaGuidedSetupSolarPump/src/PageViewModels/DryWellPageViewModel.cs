@@ -122,6 +122,9 @@ namespace FenveZa.GuidedSetup.SolarPump.PageViewModels
                 case nameof(IDryWellCoordinator.DryWellMonitoringBitsContentModels):
                     RaisePropertyChanged(nameof(DryWellBoolIndicationStatusList));
                     break;
+                case nameof(IDryWellCoordinator.DryWellSwitchIoDetectionContentModels):
+                    RaisePropertyChanged(nameof(DryWellSwitchIoDetectionContentViewModel));
+                    break;
             }
         }
 
