@@ -93,6 +93,7 @@ public sealed class PIDCoordinator : CoordinatorBase, IPIDCoordinator
         optionModuleService.OptionModuleSelectedDeviceChanged += (sender, args) =>
         {
             _pumpPidAnalogFeedbackContentModels = null;
+            RaisePropertyChanged(nameof(PumpPIDAnalogFeedbackContentModels));
         };
 
         _pumpPidHighThresholdParameter =

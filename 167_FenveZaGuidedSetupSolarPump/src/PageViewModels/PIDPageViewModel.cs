@@ -132,6 +132,10 @@ namespace FenveZa.GuidedSetup.SolarPump.PageViewModels
                     RaisePropertyChanged(nameof(PumpPIDMonitoringContentViewModel));
                     break;
 
+                case nameof(IPIDCoordinator.PumpPIDAnalogFeedbackContentModels):
+                    RaisePropertyChanged(nameof(PumpPIDAnalogFeedbackContentViewModel));
+                    break;
+
                 case nameof(IPIDCoordinator.PumpPIDFeedbackLossSpeedApplicable):
                     RaisePropertyChanged(nameof(PIDFeedbackLossSpeedVisible));
                     break;
