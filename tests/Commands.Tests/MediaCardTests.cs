@@ -47,11 +47,7 @@ namespace Commands.Tests
         {
             var cards = new List<IMediaCard>();
             var manager = new Mock<IMediaCardManager>();
-            manager.Setup(m => m.GetMediaCards(It.IsAny<MediaCardLocations>(), It.IsAny<MediaCardType>(), It.IsAny<MediaCardSearchFlags>())).Returns(() => cards.ToList());
-            var project = new Mock<IProject>();
-            project.Setup(p => p.Devices).Returns(new IDevice[0]);
-            var viewModel = new MediaCardManagerViewModel { MediaCardManager = manager.Object, ProjectManager = Mock.Of<IProjectManager>(m => m.CurrentProject == project.Object) };
-            viewModel.OnImportsSatisfied();
+            var viewModel = CardManagerViewModel(manager, cards);
 
             viewModel.OnViewActivated();
             manager.Verify(m => m.StartMonitor());
@@ -71,11 +67,7 @@ namespace Commands.Tests
             var file = Mock.Of<IMediaCardFileInfo>();
             var cards = new List<IMediaCard> { Mock.Of<IMediaCard>(c => c.Files == new ObservableCollection<IMediaCardFileInfo> { file }) };
             var manager = new Mock<IMediaCardManager>();
-            manager.Setup(m => m.GetMediaCards(It.IsAny<MediaCardLocations>(), It.IsAny<MediaCardType>(), It.IsAny<MediaCardSearchFlags>())).Returns(() => cards.ToList());
-            var project = new Mock<IProject>();
-            project.Setup(p => p.Devices).Returns(new IDevice[0]);
-            var viewModel = new MediaCardManagerViewModel { MediaCardManager = manager.Object, ProjectManager = Mock.Of<IProjectManager>(m => m.CurrentProject == project.Object) };
-            viewModel.OnImportsSatisfied();
+            var viewModel = CardManagerViewModel(manager, cards);
             Assert.Same(file, viewModel.SelectedFile);
 
             cards[0] = Mock.Of<IMediaCard>(c => c.Files == new ObservableCollection<IMediaCardFileInfo>());
@@ -87,6 +79,17 @@ namespace Commands.Tests
             cards.Add(cards[0]);
             manager.Raise(m => m.MediaCardsChanged += null, new MediaCardsChangedEventArgs(null, null));
             Assert.Single(viewModel.AvailableCards);
+        }
+
+        // The media card view of an empty project, over a card reader that finds the cards listed.
+        private static MediaCardManagerViewModel CardManagerViewModel(Mock<IMediaCardManager> manager, List<IMediaCard> cards)
+        {
+            manager.Setup(m => m.GetMediaCards(It.IsAny<MediaCardLocations>(), It.IsAny<MediaCardType>(), It.IsAny<MediaCardSearchFlags>())).Returns(() => cards.ToList());
+            var project = new Mock<IProject>();
+            project.Setup(p => p.Devices).Returns(new IDevice[0]);
+            var viewModel = new MediaCardManagerViewModel { MediaCardManager = manager.Object, ProjectManager = Mock.Of<IProjectManager>(m => m.CurrentProject == project.Object) };
+            viewModel.OnImportsSatisfied();
+            return viewModel;
         }
     }
 }

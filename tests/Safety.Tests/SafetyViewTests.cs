@@ -79,18 +79,25 @@ namespace Safety.Tests
             }
         }
 
-        // The version tool offers the module's newer versions; the chosen one, migrated, replaces the module in its slot.
-        [Fact]
-        public async Task VersionMigrationAppliesTheChosenTarget()
+        // The shell's version tool on the module, as the program composes it.
+        private static VersionMigrationViewModel VersionTool(IOption module)
         {
-            var module = await Module();
-            module.Parameter("Sand1InaInSource").Value = new PValue(20.004m);
             _ = SafetyServices.Data.Value; // the shell's data folder, where applying a migration backs the drive up
             var services = SafetyServices.Install(new Mock<IProjectManager>().Object,
                 typeof(VersionMigrationViewModel), typeof(DeviceManager), typeof(MarvinDeviceDatabase), typeof(UserUnitManager));
             var tool = services.GetExportedValue<object>("Virgo.Views.Options.SafetyViews.SafetyVersionTool") as VersionMigrationViewModel;
             tool.AssociatedObject = module;
             tool.Initialise();
+            return tool;
+        }
+
+        // The version tool offers the module's newer versions; the chosen one, migrated, replaces the module in its slot.
+        [Fact]
+        public async Task VersionMigrationAppliesTheChosenTarget()
+        {
+            var module = await Module();
+            module.Parameter("Sand1InaInSource").Value = new PValue(20.004m);
+            var tool = VersionTool(module);
             var view = new ViewBindings("VersionMigrationView");
 
             var target = Assert.Single((IEnumerable<IClassifier>)view.Get(tool, "TargetVersions", "ItemsSource"));
@@ -125,12 +132,7 @@ namespace Safety.Tests
             var module = await Module();
             var provider = await SampleDevices.Catalogue();
             module.ParentDrive.OfflineDrive = SampleDevices.ProjectDrive(provider.GetClassifier(5, 1));
-            _ = SafetyServices.Data.Value;
-            var services = SafetyServices.Install(new Mock<IProjectManager>().Object,
-                typeof(VersionMigrationViewModel), typeof(DeviceManager), typeof(MarvinDeviceDatabase), typeof(UserUnitManager));
-            var tool = services.GetExportedValue<object>("Virgo.Views.Options.SafetyViews.SafetyVersionTool") as VersionMigrationViewModel;
-            tool.AssociatedObject = module;
-            tool.Initialise();
+            var tool = VersionTool(module);
             var view = new ViewBindings("VersionMigrationView");
             var target = Assert.Single((IEnumerable<IClassifier>)view.Get(tool, "TargetVersions", "ItemsSource"));
             var earlier = new MigrationContext(module, target);
