@@ -161,10 +161,11 @@ namespace FenveZa.GuidedSetup.SolarPump.PageViewModels
             }
             // This pushes the coordinator's value back into the question. The question then raises
             // SelectedValue, which writes the same value to the coordinator again. The loop stops
-            // only if the coordinator raises no notification for an unchanged value. Unlike the
-            // constructor, this branch does not check for a null question. Run-delay changes on
-            // the coordinator are not mirrored back here.
-            if (Equals(e.PropertyName, nameof(IAutoAndManualCoordinator.IsControlWordWatchdogRequired)))
+            // only if the coordinator raises no notification for an unchanged value. As in the
+            // constructor, a null question is skipped. Run-delay changes on the coordinator are not
+            // mirrored back here.
+            if (Equals(e.PropertyName, nameof(IAutoAndManualCoordinator.IsControlWordWatchdogRequired))
+                && ControlWordWatchdogRequiredQuestionViewModel != null)
             {
                 ControlWordWatchdogRequiredQuestionViewModel.SelectedValue =
                     _coordinator.IsControlWordWatchdogRequired;
