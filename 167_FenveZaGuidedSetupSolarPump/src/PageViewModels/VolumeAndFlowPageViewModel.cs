@@ -128,10 +128,10 @@ namespace FenveZa.GuidedSetup.SolarPump.PageViewModels
                 // same value back to the coordinator; the loop ends only if the coordinator raises
                 // nothing for an unchanged value.
                 case nameof(IVolumeAndFlowCoordinator.IsStopOnVolumeThresholdRequired):
-                    // No null check here, unlike the constructor, so a null mapping fails when
-                    // this property changes.
-                    StopOnVolumeThresholdRequiredQuestionViewModel.SelectedValue =
-                        _coordinator.IsStopOnVolumeThresholdRequired;
+                    // As in the constructor, a null mapping is skipped.
+                    if (StopOnVolumeThresholdRequiredQuestionViewModel != null)
+                        StopOnVolumeThresholdRequiredQuestionViewModel.SelectedValue =
+                            _coordinator.IsStopOnVolumeThresholdRequired;
                     break;
 
                 case nameof(IVolumeAndFlowCoordinator.VolumeAndFlowMonitoringContentModels):
