@@ -334,6 +334,7 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 				Menu,
 				Parameter,
                 out infoResponse);
+			ParameterInformation.Status = responseStatus;
 
 			if (responseStatus == T_RESPONSE_STATUS.Success)
 			{
