@@ -50,10 +50,12 @@ namespace FenveZa.Database.GT8Plugins.Variable
                         {
                             if (pval03.AsBool)
                             {
-                                Parameters.Values.PValue pval04 = ((Menus.IMenuAccessor)device).Menu(21).Parameter("M2MinimumReferenceClamp").Value;
-                                // This value is used without a status check; the clamp below still
-                                // bounds it.
-                                min = pval04.Value;
+                                Parameters.Values.PValue pval04 = ((Menus.IMenuAccessor)device).Menu(21).Parameter("M2MinReferenceClamp").Value;
+                                // The motor 2 minimum clamp is used only when it can be read.
+                                if (pval04.StatusOk)
+                                {
+                                    min = pval04.Value;
+                                }
                             }
                             else
                             {
