@@ -61,14 +61,14 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
               // it stands.
               if (motor2.Value.AsBool)
               {
-                minClampParam = device?.Parameter("M2MinimumReferenceClamp");
+                minClampParam = device?.Parameter("M2MinReferenceClamp");
                 if (minClampParam != null && minClampParam.Value.StatusOk)
                 {
                   value = minClampParam.Value.AsDecimal;
                 }
                 else
                 {
-                  Log.Warn("Parameter M2MinimumReferenceClamp does not exist, cannot evaluate VM_SPEED_FREQ_KEYPAD_REF, using default range");
+                  Log.Warn("Parameter M2MinReferenceClamp does not exist, cannot evaluate VM_SPEED_FREQ_KEYPAD_REF, using default range");
                 }
               }
               else
