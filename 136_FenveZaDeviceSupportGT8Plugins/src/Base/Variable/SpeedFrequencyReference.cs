@@ -48,15 +48,15 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
           {
             if (motor2Param.Value.AsBool)
             {
-              maxClampParam = device?.Parameter("M2MinimumReferenceClamp");
-              maxClampParam2 = device?.Parameter("M2MaximumReferenceClamp");
+              maxClampParam = device?.Parameter("M2MinReferenceClamp");
+              maxClampParam2 = device?.Parameter("M2MaxReferenceClamp");
               if (maxClampParam != null && maxClampParam.Value.StatusOk && maxClampParam2 != null && maxClampParam2.Value.StatusOk)
               {
                 value = ((Math.Abs(maxClampParam.Value.AsDecimal) > Math.Abs(maxClampParam2.Value.AsDecimal)) ? Math.Abs(maxClampParam.Value.AsDecimal) : Math.Abs(maxClampParam2.Value.AsDecimal));
               }
               else
               {
-                Log.Warn("Parameter M2MinimumReferenceClamp or M2MaximumReferenceClamp do not exist, cannot evaluate VM_SPEED_FREQ_REF, using default range");
+                Log.Warn("Parameter M2MinReferenceClamp or M2MaxReferenceClamp do not exist, cannot evaluate VM_SPEED_FREQ_REF, using default range");
               }
             }
             else
@@ -76,14 +76,14 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
           else if (motor2Param.Value.AsBool)
           {
             // Without negative clamp, the maximum clamp of the active motor is used as it stands.
-            maxClampParam = device?.Parameter("M2MaximumReferenceClamp");
+            maxClampParam = device?.Parameter("M2MaxReferenceClamp");
             if (maxClampParam != null && maxClampParam.Value.StatusOk)
             {
               value = maxClampParam.Value.AsDecimal;
             }
             else
             {
-              Log.Warn("Parameter M2MaximumReferenceClamp does not exist, cannot evaluate VM_SPEED_FREQ_REF, using default range");
+              Log.Warn("Parameter M2MaxReferenceClamp does not exist, cannot evaluate VM_SPEED_FREQ_REF, using default range");
             }
           }
           else
