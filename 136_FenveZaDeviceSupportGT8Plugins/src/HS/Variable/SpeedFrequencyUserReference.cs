@@ -74,14 +74,14 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.HS.Variable
                                 {
                                     if (motor2Enabled.Value.AsBool)
                                     {
-                                        IParameter minimumReferenceM2Clamp = device?.Parameter("M2MinimumReferenceClamp");
+                                        IParameter minimumReferenceM2Clamp = device?.Parameter("M2MinReferenceClamp");
                                         if (minimumReferenceM2Clamp != null && minimumReferenceM2Clamp.Value.StatusOk)
                                         {
                                             refValue = minimumReferenceM2Clamp.Value.AsDecimal;
                                         }
                                         else
                                         {
-                                            Log.Warn("Parameter M2MinimumReferenceClamp does not exist, cannot evaluate VM_SPEED_FREQ_USER_REFS, using default range");
+                                            Log.Warn("Parameter M2MinReferenceClamp does not exist, cannot evaluate VM_SPEED_FREQ_USER_REFS, using default range");
                                         }
                                     }
                                     else
