@@ -60,14 +60,14 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.HS.Variable
 						{
 							if (selectM2Parameters.Value.AsBool)
 							{
-								if (device?.Parameter("M2MinimumReferenceClamp") is IParameter m2MinReferenceClamp
+								if (device?.Parameter("M2MinReferenceClamp") is IParameter m2MinReferenceClamp
 									&& m2MinReferenceClamp.Value.StatusOk)
 								{
 									minimumValue = m2MinReferenceClamp.Value.AsDecimal;
 								}
 								else
 								{
-									Log.Warn("Parameter M2MinimumReferenceClamp does not exist, cannot evaluate VM_SPEED_FREQ_KEYPAD_REF, using default range");
+									Log.Warn("Parameter M2MinReferenceClamp does not exist, cannot evaluate VM_SPEED_FREQ_KEYPAD_REF, using default range");
 								}
 							}
 							else
