@@ -76,8 +76,8 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.HS.Variable
                                 {
                                     // Only the magnitudes are compared, so which clamp goes into
                                     // which variable does not change the result.
-                                    IParameter maximumReferenceM2Clamp = device?.Parameter("M2MinimumReferenceClamp");
-                                    IParameter negativeReferenceM2Clamp = device?.Parameter("M2MaximumReferenceClamp");
+                                    IParameter maximumReferenceM2Clamp = device?.Parameter("M2MinReferenceClamp");
+                                    IParameter negativeReferenceM2Clamp = device?.Parameter("M2MaxReferenceClamp");
                                     if (maximumReferenceM2Clamp != null && maximumReferenceM2Clamp.Value.StatusOk && negativeReferenceM2Clamp != null && negativeReferenceM2Clamp.Value.StatusOk)
                                     {
                                         if (Math.Abs(negativeReferenceM2Clamp.Value.AsDecimal) > Math.Abs(maximumReferenceM2Clamp.Value.AsDecimal))
@@ -91,7 +91,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.HS.Variable
                                     }
                                     else
                                     {
-                                       Log.Warn("Parameter M2MinimumReferenceClamp or M2MaximumReferenceClamp do not exist, cannot evaluate VM_SPEED_FREQ_REF, using default range");
+                                       Log.Warn("Parameter M2MinReferenceClamp or M2MaxReferenceClamp do not exist, cannot evaluate VM_SPEED_FREQ_REF, using default range");
                                     }
                                 }
                                 else
@@ -121,14 +121,14 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.HS.Variable
                                 // is taken as stored, with no absolute value applied.
                                 if (motor2Enabled.Value.AsBool)
                                 {
-                                    IParameter maximumReferenceM2Clamp = device?.Parameter("M2MaximumReferenceClamp");
+                                    IParameter maximumReferenceM2Clamp = device?.Parameter("M2MaxReferenceClamp");
                                     if (maximumReferenceM2Clamp != null && maximumReferenceM2Clamp.Value.StatusOk)
                                     {
                                         refValue = maximumReferenceM2Clamp.Value.AsDecimal;
                                     }
                                     else
                                     {
-                                       Log.Warn("Parameter M2MaximumReferenceClamp does not exist, cannot evaluate VM_SPEED_FREQ_REF, using default range");
+                                       Log.Warn("Parameter M2MaxReferenceClamp does not exist, cannot evaluate VM_SPEED_FREQ_REF, using default range");
                                     }
                                 }
                                 else
