@@ -58,7 +58,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
                         {
                             // Motor 2 uses its own clamp parameter, which is in menu 21 rather
                             // than menu 1.
-                            PValue valueMaxReferenceClamp2 = device.Menu(21).Parameter("M2MaxReferenceClamp").Value;
+                            PValue valueMaxReferenceClamp2 = device.Menu(21)?.Parameter("M2MaxReferenceClamp")?.Value ?? new PValue(ValueStatus.ParameterNotFound);
 
                             if (valueMaxReferenceClamp2.StatusOk)
                             {
@@ -98,7 +98,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
                         }
                         else if (valueSelectMotor2Parameters.AsBool)
                         {
-                            PValue valueMaxReferenceClamp2 = device.Menu(21).Parameter("M2MaxReferenceClamp").Value;
+                            PValue valueMaxReferenceClamp2 = device.Menu(21)?.Parameter("M2MaxReferenceClamp")?.Value ?? new PValue(ValueStatus.ParameterNotFound);
 
                             if (valueMaxReferenceClamp2.StatusOk)
                             {
