@@ -138,9 +138,9 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Elevator.Method
                }
 
                // Do conversion
-               if (UnitEx.ConvertUnit(device, target, returnValue) == false)
+               if (returnValue != GT8Units.Blank && UnitEx.ConvertUnit(device, target, returnValue) == false)
                {
-                  // ConvertUnit is also called when no unit was resolved (Blank). A false result
+                  // ConvertUnit is skipped when no unit was resolved (Blank). A false result
                   // is only logged, and the resolved unit is still returned.
                   Log.Warn("UnitConversion.ConvertUnit failed: source " + returnValue + ", target " + target);
                }
