@@ -162,9 +162,8 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Pump.Method
                         }
                         // x is the target and destinationUnit the source, so the concrete unit's
                         // strings land on x. An unrecognised x or a mode outside OpenLoop, RfcA
-                        // and RfcS leaves destinationUnit Blank, and the copy is still attempted
-                        // from Blank.
-                        if (!device.ConvertUnit(x, destinationUnit))
+                        // and RfcS leaves destinationUnit Blank, and the copy is then skipped.
+                        if (destinationUnit != GT8Units.Blank && !device.ConvertUnit(x, destinationUnit))
                             Log.Warn("UnitConversion.ConvertUnit failed: source " + destinationUnit.ToString() + ", target " + x.ToString());
                     }
                 }
