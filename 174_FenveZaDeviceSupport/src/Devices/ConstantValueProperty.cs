@@ -152,11 +152,12 @@ namespace FenveZa.DeviceSupport.Devices
                 if (expression != null)
                 {
                     var expressionObject = new ExpressionObject(_device, _parameter);
-                    if (expressionObject.Parse(expression.Value))
+                    if (expressionObject.Parse(expression.Value) &&
+                        double.TryParse(expressionObject.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double parsedValue))
                     {
                         // Converted through double, so the parsed decimal text can lose precision
                         // beyond double range.
-                        return new PValue(Convert.ToDouble(expressionObject.Value, CultureInfo.InvariantCulture), _parameter.Precision);
+                        return new PValue(parsedValue, _parameter.Precision);
                     }
                 }
 
