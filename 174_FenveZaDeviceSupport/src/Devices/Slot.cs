@@ -508,7 +508,15 @@ namespace FenveZa.DeviceSupport.Devices
                 // An option that cannot be identified is detached from the slot.
                 if (!valueChanged)
                 {
+                    SlotDevice.CloseValueProvider();
+                    var slot = SlotDevice.Slot(1);
+                    if (slot != null)
+                    {
+                        slot.Device = null;
+                    }
                     ((Device)SlotDevice).DeviceRelationship = FenveZa.DeviceSupport.Devices.Device.Relationship.Parent;
+                    ((Device)SlotDevice).ParentDrive = null;
+                    ((Device)SlotDevice).SlotNumber = 0;
                     IDataObject dataObject = SlotDevice as IDataObject;
                     if (dataObject != null)
                     {
