@@ -108,7 +108,7 @@ namespace FenveZa.DeviceSupport.Devices
                 {
                     // The override flag is updated even when the text is unchanged.
                     // PropertyChanged fires only when the stored override text actually changes.
-                    Overridden = value != BaseValue;
+                    Overridden = value != Device.Text(Id);
                     if (_value != value)
                     {
                         _value = value;
