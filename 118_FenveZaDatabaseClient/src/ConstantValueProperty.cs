@@ -421,12 +421,12 @@ namespace FenveZa.DatabaseClient
         var length = 0;
         // Only one split is made, and the operators are tried in the order +, -, *, /, so the
         // first '+' wins over any earlier '*'. For example, "(2 * 3) + 4" splits into "(2 * 3)",
-        // "+" and "4", giving 10. The split does not look at parentheses, so a nested operation
-        // has to be in parentheses and must not contain the operator that is chosen for the split.
-        if ((pos = expressionText.IndexOf("+")) >= 0 ||
-            (pos = expressionText.IndexOf("-")) >= 0 ||
-            (pos = expressionText.IndexOf("*")) >= 0 ||
-            (pos = expressionText.IndexOf("/")) >= 0)
+        // "+" and "4", giving 10. Operators inside parentheses are skipped, so a nested operation
+        // has to be in parentheses.
+        if ((pos = IndexOfOutsideBrackets(expressionText, '+')) >= 0 ||
+            (pos = IndexOfOutsideBrackets(expressionText, '-')) >= 0 ||
+            (pos = IndexOfOutsideBrackets(expressionText, '*')) >= 0 ||
+            (pos = IndexOfOutsideBrackets(expressionText, '/')) >= 0)
         {
           length = 1;
         }
@@ -441,6 +441,27 @@ namespace FenveZa.DatabaseClient
           components.Add(expressionText);
         }
         return components;
+      }
+
+      private static int IndexOfOutsideBrackets(string text, char op)
+      {
+        var depth = 0;
+        for (var i = 0; i < text.Length; i++)
+        {
+          if (text[i] == '(')
+          {
+            depth++;
+          }
+          else if (text[i] == ')')
+          {
+            depth--;
+          }
+          else if (text[i] == op && depth == 0)
+          {
+            return i;
+          }
+        }
+        return -1;
       }
 
       public bool Parse(string expressionText)
