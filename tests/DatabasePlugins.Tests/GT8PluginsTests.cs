@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using FenveZa.Parameters.Values;
 using Xunit;
 
 namespace DatabasePlugins.Tests
@@ -17,6 +19,20 @@ namespace DatabasePlugins.Tests
             Assert.Equal("Hz", parameter.UnitSymbol);
             // VM_SWITCHING_FREQUENCY (GT8 plug-in) gives 0..6.
             Assert.Equal(6m, parameter.Maximum.AsDecimal);
+        }
+
+        // In RFC-A with motor 2 selected and neither bipolar nor negative clamp on, a parameter whose minimum is the
+        // VM_SPEED_FREQ_USER_REFS variable starts at motor 2's minimum clamp (21.02).
+        [Fact]
+        public void UserReferenceMinimumIsMotor2MinimumClamp()
+        {
+            var device = OpenDevice(2, "x", "", "1:" + Parameter(1, 7, "MinReferenceClamp") + Parameter(1, 8, "NegReferenceClampEnable") +
+                Parameter(1, 10, "BipolarReferenceEnable") + Parameter(1, 21, "Preset1", "<Property Name='Minimum' Value='0' Type='2' Ovrd='False'>" +
+                "<Reference Type='Variable' Name='VM_SPEED_FREQ_USER_REFS' Minimum='0' Maximum='0'/></Property>"),
+                "11:" + Parameter(11, 45, "SelectMotor2Parameters"), "21:" + Parameter(21, 2, "M2MinReferenceClamp"));
+            device.OpenValueProvider(Drive<IValueProvider>(new Dictionary<int, decimal> { [107] = -10, [108] = 0, [110] = 0, [1145] = 1, [2102] = -20 }).Object);
+
+            Assert.Equal(-20m, device.Parameter(1, 21).Minimum.AsDecimal);
         }
     }
 }
