@@ -60,6 +60,17 @@ namespace DeviceSupport.Tests
             Assert.Same(parameter, device.Parameter("MaxSpeed"));
         }
 
+        // TestData/drive.xdb 1.07: a maximum of 3000 whose condition (this product) picks a word, not a number; the
+        // stored maximum stays.
+        [Fact]
+        public async Task GetDevice_ConditionPickingAWord_KeepsTheStoredMaximum()
+        {
+            Assert.True(await DeviceSupportProvider.BuildAsync(Options(allowUnsigned: false)));
+            var provider = DeviceSupportProvider.DeviceProvider;
+
+            Assert.Equal(3000m, provider.GetDevice(provider.GetClassifier(9, 1)).Parameter(1, 7).Maximum.AsDecimal);
+        }
+
         [Fact]
         public async Task BuildAsync_MotorFilesInScanPathAreSystemEntries_InSavePathCustom()
         {
