@@ -90,21 +90,29 @@ namespace DeviceSupport.Tests
             Assert.Equal(400, motors[0].Voltage);
         }
 
-        // The drive health of a project drive (043) with the test option in slot 1: the option's status parameter
-        // (TestData/diagnostics/testoption, 15.1) is watched, and when it changes the slot's status is read again
-        // from the drive's menu 15 (whose own change nothing watches).
-        [Fact]
-        public async Task DriveHealth_RefreshesSlotStatus_WhenTheOptionsStatusParameterChanges()
+        // The project drive (043) with the test option in slot 1.
+        private static async Task<(IDrive, IOption)> ProjectDriveWithTestOption()
         {
             Assert.True(await DeviceSupportProvider.BuildAsync(Options(allowUnsigned: true)));
             var provider = DeviceSupportProvider.DeviceProvider;
             var drive = (IDrive)System.Activator.CreateInstance(System.Type.GetType("FenveZa.Services.Database.MarvinDeviceData.Drive, FenveZa.Services.Database.MarvinDeviceData", true));
             drive.GetType().GetMethod("Initialise", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(IClassifier) }, null)
                 .Invoke(drive, new object[] { provider.GetClassifier(9, 1) });
-            var option = drive.SetOption(1, provider.GetClassifier(9, 2));
-            // As a connected drive's comms do once its menus are read: only then does drive health refresh.
+            return (drive, drive.SetOption(1, provider.GetClassifier(9, 2)));
+        }
+
+        private static void Configured(IDrive drive) =>
             ((IDevicePluginSupport)drive.GetType().GetProperty("UnderlyingDevice", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(drive))
                 .RaiseConfigurationStateChanged(ConfigurationState.Configured);
+
+        // The drive health of a project drive with the test option in slot 1: the option's status parameter
+        // (TestData/diagnostics/testoption, 15.1) is watched, and when it changes the slot's status is read again.
+        [Fact]
+        public async Task DriveHealth_RefreshesSlotStatus_WhenTheOptionsStatusParameterChanges()
+        {
+            var (drive, option) = await ProjectDriveWithTestOption();
+            // As a connected drive's comms do once its menus are read: only then does drive health refresh.
+            Configured(drive);
 
             var health = drive.GetDriveHealth();
             Assert.Equal("Ready", health.SlotHealth.Single(s => s.SlotNumber == 1).ActiveStatus.Caption);
@@ -119,14 +127,8 @@ namespace DeviceSupport.Tests
         [Fact]
         public async Task DriveHealth_SlotStatusOfACoreReference_IsReadFromTheOption()
         {
-            Assert.True(await DeviceSupportProvider.BuildAsync(Options(allowUnsigned: true)));
-            var provider = DeviceSupportProvider.DeviceProvider;
-            var drive = (IDrive)System.Activator.CreateInstance(System.Type.GetType("FenveZa.Services.Database.MarvinDeviceData.Drive, FenveZa.Services.Database.MarvinDeviceData", true));
-            drive.GetType().GetMethod("Initialise", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(IClassifier) }, null)
-                .Invoke(drive, new object[] { provider.GetClassifier(9, 1) });
-            var option = drive.SetOption(1, provider.GetClassifier(9, 2));
-            ((IDevicePluginSupport)drive.GetType().GetProperty("UnderlyingDevice", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(drive))
-                .RaiseConfigurationStateChanged(ConfigurationState.Configured);
+            var (drive, option) = await ProjectDriveWithTestOption();
+            Configured(drive);
 
             var health = drive.GetDriveHealth();
             option.Parameter(15, 1).Value = new PValue(2m);
