@@ -125,20 +125,21 @@ namespace FenveZa.Parameters.Raw.Opf
             }
 
             // Normal byte count items - look for small integers.
-            if (uVal <= 127)
+            bool negative = (double)value < 0d;
+            if (uVal <= 127 || (negative && uVal == 128))
             {
                 // Signed byte
                 return 1;
             }
 
-            if (uVal <= 65535)
+            if (uVal <= 65535 && (!negative || uVal <= 32768))
             {
                 // Short
                 return 2;
             }
 
             // Size code 3 is a 24-bit big-endian value, up to 16777215.
-            if (uVal < 16777216)
+            if (uVal < 16777216 && (!negative || uVal <= 8388608))
             {
                 // 3-byte
                 return 3;
@@ -349,7 +350,7 @@ namespace FenveZa.Parameters.Raw.Opf
 
                 // Check following flags - must be the same since they should be set while reading params
                 // from a device. Also value must be zero for 0-byte integers that have no room!
-                if (gen3PreviousParam._decimalPlaces == this._decimalPlaces && gen3PreviousParam._signed == this._signed && gen3PreviousParam.DataSize == this.DataSize)
+                if (gen3PreviousParam.Value.Precision == this.Value.Precision && gen3PreviousParam._signed == this._signed && gen3PreviousParam._writeable == this._writeable && gen3PreviousParam.DataSize == this.DataSize)
                 {
                     // A zero-size format shares its value with the previous record. Inheriting
                     // only works when both values are equal.
@@ -390,7 +391,7 @@ namespace FenveZa.Parameters.Raw.Opf
                 // last thing being written becomes true/false for the value so don't overwrite it.
                 // Format bits are [W(1bit)][Decimals(3 bits)][Reserved(1 bit)][Size(3 bits)].
                 int formatData = this._writeable ? 0x80 : 0;
-                formatData |= this._decimalPlaces << 4;
+                formatData |= this.Value.Precision << 4;
 
                 // We've already decided we don't sign it if it can't be signed, so update the flag byte.
                 dataSize = this.GetSizeForValue(this.Value);
