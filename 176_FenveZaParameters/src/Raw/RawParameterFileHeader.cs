@@ -238,14 +238,15 @@ namespace FenveZa.Parameters.Raw
 
                 // The version value holds the database version in its upper decimal digits. For
                 // example, 1020304 gives 102, which packs to (1 << 8) + 2 = 0x0102. The low four
-                // digits are dropped.
+                // digits pack the same way into the customisation version.
                 var record = device.Version.Value;
 
                 int databaseVersion = record / 10000;
 
-                _ = record % 10000;
+                int customisationVersion = record % 10000;
 
                 header.DatabaseVersion = (uint)(((databaseVersion / 100) << 8) + (databaseVersion % 100));
+                header.DatabaseCustomisationVersion = (uint)(((customisationVersion / 100) << 8) + (customisationVersion % 100));
                 
                 var slotConfigs = new Dictionary<int, IDeviceConfiguration>();
 
