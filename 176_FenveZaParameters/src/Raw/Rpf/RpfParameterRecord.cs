@@ -92,11 +92,19 @@ namespace FenveZa.Parameters.Raw.Rpf
                             break;
 
                         case 8:
-                            // A 64-bit value has no decimal-places branch, so Format.DecimalPlaces
-                            // is never passed for Size 8.
-                            value = this.Format.BU
-                                ? new PValue(this.Value)
-                                : new PValue((long)this.Value);
+                            if (this.Format.DecimalPlaces == 0)
+                            {
+                                value = this.Format.BU
+                                    ? new PValue(this.Value)
+                                    : new PValue((long)this.Value);
+                            }
+                            else
+                            {
+                                value = this.Format.BU
+                                    ? new PValue(this.Value, this.Format.DecimalPlaces)
+                                    : new PValue((long)this.Value, this.Format.DecimalPlaces);
+                            }
+
                             break;
                     }
                 }
