@@ -43,7 +43,7 @@ namespace FenveZa.Parameters.Internal.Compare
                 {
                     diffItems.Add(new CompareDifference( CompareCategory.Region, target.Region.Caption, source.Region.Caption));
                 }
-                if (source.Model?.Name != target.Model?.Name && source.Model.Name != string.Empty && target.Model.Name != string.Empty)
+                if (source.Model != null && target.Model != null && source.Model.Name != target.Model.Name && source.Model.Name != string.Empty && target.Model.Name != string.Empty)
                 {
                     diffItems.Add(new CompareDifference(CompareCategory.Model, target.Model.Name, source.Model.Name));
                 }
@@ -98,7 +98,7 @@ namespace FenveZa.Parameters.Internal.Compare
                             continue;
                         }
 
-                        ConfigurationComparison(sourceSlot.Device, targetSlot.Device, ref diffItems);
+                        ConfigurationComparison(targetSlot.Device, sourceSlot.Device, ref diffItems);
                     }
                 }
 
