@@ -80,7 +80,7 @@ namespace FenveZa.Parameters.Internal
 
                 if ((double)p.Value > (double)p.Maximum)
                 {
-                    p.Value = p.Minimum;
+                    p.Value = p.Maximum;
                 }
             }
 
