@@ -89,7 +89,7 @@ namespace FenveZa.Parameters.Internal.Merge
 
 						case "None":
 							typeRestriction = MergeDeviceTypeRestriction.None;
-							break;
+							return true;
 
 						default:
 							// ClassifierCheck not present or value not recognised, use default.
@@ -173,6 +173,8 @@ namespace FenveZa.Parameters.Internal.Merge
 			foreach (var fileOption in source.Slots)
 			{
 				var slot = target.Slot(fileOption.SlotNumber);
+				if (slot == null)
+					continue;
 				// A device that fails the type check is treated like an empty slot and goes to the
 				// device provider branch.
 				if (slot.Device != null && InternalCheckTargetTypesMatch(slot.Device, fileOption, typeRestriction))
@@ -295,7 +297,7 @@ namespace FenveZa.Parameters.Internal.Merge
 						IFileSlotData sourceOption = source.Slot(slotNumber);
 						// A target slot with a null classifier is kept even when the source slot
 						// differs.
-						if (sourceOption == null || (classifier != null && !sourceOption.Classifier.Equals(classifier)))
+						if (sourceOption == null || (classifier != null && sourceOption.Classifier != null && !sourceOption.Classifier.Equals(classifier)))
 							target.RemoveOption(slotNumber);
 					}
 			}
