@@ -202,9 +202,9 @@ namespace FenveZa.Parameters.Internal
             format |= (p.DisplayFormat << 17) & (0xF << 17);
             format |= (p.UnitId << 22) & (0xFF << 22);
             format |= (p.Precision << 8) & (0xF << 8);
-            // && binds before ||, so bit 0 is set for any unsigned parameter, or for a bit
-            // parameter whose default is 1.
-            if (p.Type == ParameterType.Bit && p.Default == (PValue)1m || !p.Signed)
+            // For a bit parameter bit 0 is set when its default is 1; for other types it is set
+            // when the parameter is unsigned.
+            if (p.Type == ParameterType.Bit ? p.Default == (PValue)1m : !p.Signed)
             {
                 format |= 1 << 0;
             }
