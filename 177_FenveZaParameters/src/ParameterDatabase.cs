@@ -521,8 +521,8 @@ namespace FenveZa.Parameters
             while ((key = Database.ReadUInt16(diffTableOffset)) != 0xFFFF)
             {
                 // Each difference entry is laid out as a 2-byte key, a count byte, a size byte and
-                // 2 further bytes, followed by a big-endian parameter number and a 4-byte default
-                // only when the key matches and the count is non-zero.
+                // 2 further bytes, followed by count pairs of a big-endian parameter number and a
+                // 4-byte default.
                 diffTableOffset += 2;
 
                 int numDiffs = Database[diffTableOffset++];
@@ -530,7 +530,12 @@ namespace FenveZa.Parameters
 
                 diffTableOffset += 2;
 
-                if (key == optionId && numDiffs > 0)
+                if (key != optionId)
+                {
+                    diffTableOffset += numDiffs * 6;
+                }
+
+                for (int diff = 0; key == optionId && diff < numDiffs; diff++)
                 {
                     ushort parameterNumber = Database.FromBigEndian<ushort>(ref diffTableOffset);
 
