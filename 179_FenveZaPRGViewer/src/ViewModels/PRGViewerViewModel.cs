@@ -140,9 +140,11 @@ namespace FenveZa.PRG_Viewer.ViewModels
 		public void BrowserAddressChangedCallback(string address)
 		{
 			var searchItem = HttpUtility.UrlDecode(address);
-			// Only reselects when the URL belongs to a different device, which stops a loop
-			// through SelectedDevice and WebUrl.
-			if (_browserCache.ContainsKey(searchItem) &&
+			// Only reselects when the browser has left the selected device's own page (WebUrl) for a
+			// page another device opened first; the device check also stops a loop through
+			// SelectedDevice and WebUrl.
+			if (searchItem != HttpUtility.UrlDecode(WebUrl) &&
+				_browserCache.ContainsKey(searchItem) &&
 				SelectedDevice.Name != _browserCache[searchItem].Item2 &&
 				DeviceCategories.ContainsKey(_browserCache[searchItem].Item1))
 			{
