@@ -47,7 +47,7 @@ internal class ComPortLatencySetter
         {
             var key = FindKeyForComPortName(ftdiKey, comPortName);
             key?.SetValue("LatencyTimer", latencyTime1Ms, RegistryValueKind.DWord);
-            return true;
+            return key != null;
         }
 
         Log.Error("Could not find FTDI bus key when attempting to set COM port latency.");
