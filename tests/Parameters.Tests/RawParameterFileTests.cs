@@ -4,6 +4,7 @@ using FenveZa.Devices;
 using FenveZa.Devices.Implementation;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Raw;
+using FenveZa.Parameters.Raw.Opf;
 using FenveZa.Parameters.Values;
 using Xunit;
 
@@ -79,6 +80,39 @@ namespace Parameters.Tests
             Assert.Equal(ParameterFileStatus.Ok, raw.ConvertToParameterFile(converted, new TestDevice((1, 1, 0m, 0m))));
 
             Assert.Equal(7m, ParameterFile.LoadFile(converted).Slot(1).Parameter(15, 4).Value.Value);
+        }
+
+        // A signed value below the 16-bit range, and a value with decimals in a record built from
+        // its number alone, read back as written.
+        [Fact]
+        public void OptimisedFile_KeepsLargeNegativeAndDecimalValues()
+        {
+            var device = new TestDevice();
+            var parameters = new[] { new Parameter(1, 1, new PValue(-40000m)) { Signed = true, Writeable = true } };
+            string path = ParameterFileTests.TempFile("negative.opf");
+            RawParameterFile.CreateFromParameters(device, parameters, RawParameterFileType.Optimised, ParameterFilter.None).Write(path);
+            Assert.Equal(-40000m, RawParameterFile.Load(path).GetParameterValue(1, 1).Value);
+
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            var first = new OpfParameterRecord(2, 1) { Value = new PValue(1.5m) };
+            first.Serialize(writer, null);
+            new OpfParameterRecord(2, 2) { Value = new PValue(0.25m) }.Serialize(writer, first);
+            stream.Position = 0;
+            var reader = new BinaryReader(stream);
+            var read = OpfParameterRecord.Deserialize(reader, null);
+            Assert.Equal(1.5m, read.Value.Value);
+            Assert.Equal(0.25m, OpfParameterRecord.Deserialize(reader, read).Value.Value);
+        }
+
+        // A schema 0 optimised file keeps the customisation part of the drive's database version.
+        [Fact]
+        public void OptimisedSchema0File_KeepsDatabaseCustomisationVersion()
+        {
+            var device = new TestDevice { Version = new FenveZa.Devices.Implementation.Version("01.02.03.04", 1020304) };
+            string path = ParameterFileTests.TempFile("version.opf");
+            RawParameterFile.CreateFromParameterFile(new ParameterFile(device), RawParameterFileType.Optimised, opfSchema: 0).Write(path);
+            Assert.Equal(1020304, RawParameterFileHeader.Read(path).FullDatabaseVersion);
         }
     }
 }
