@@ -51,6 +51,21 @@ namespace Parameters.Tests
             Assert.Equal(9m, merged.Slot(0).Parameter(5, 5).Value.Value);
         }
 
+        // A 64-bit value with decimal places is written scaled, so it must read back scaled.
+        [Fact]
+        public void NormalFile_Reads64BitValueWithDecimalPlaces()
+        {
+            var xml = new ParameterFile(new TestDevice((3, 94, 1.25m, 0m)));
+            var p = (Parameter)xml.Slot(0).Parameter(3, 94);
+            p.Size = 64;
+            p.Precision = 2;
+            string path = ParameterFileTests.TempFile("wide.rpf");
+
+            RawParameterFile.CreateFromParameterFile(xml, RawParameterFileType.Normal).Write(path);
+
+            Assert.Equal(1.25m, RawParameterFile.Load(path).GetParameterValue(3, 94).Value);
+        }
+
         [Fact]
         public void Read_RefusesWrongTypeAndTruncatedFiles()
         {
