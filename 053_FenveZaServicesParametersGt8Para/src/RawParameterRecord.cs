@@ -72,9 +72,7 @@ namespace FenveZa.Services.Parameters.Gt8ParameterFile
                             break;
 
                         case 8:
-                            // Eight-byte values ignore the decimal places in the format and are
-                            // always created with precision 0.
-                            result = Format.BU == true ? new PValue(Value, 0, ValueStatus.Valid) : new PValue((long)Value, 0, ValueStatus.Valid);
+                            result = Format.BU == true ? new PValue(Value, Format.DecimalPlaces, ValueStatus.Valid) : new PValue((long)Value, Format.DecimalPlaces, ValueStatus.Valid);
                             break;
                     }
                 }

@@ -232,8 +232,7 @@ namespace FenveZa.Parameters.RawParameterFile
 							}
 							break;
 						case 8:
-							// 8-byte values ignore the decimal places in the format.
-							p = Format.BU ? new PValue(Value, 0, ValueStatus.Ok) : new PValue(unchecked((long) Value), 0, ValueStatus.Ok);
+							p = Format.BU ? new PValue(Value, Format.DecimalPlaces, ValueStatus.Ok) : new PValue(unchecked((long) Value), Format.DecimalPlaces, ValueStatus.Ok);
 							break;
 					}
 				}
