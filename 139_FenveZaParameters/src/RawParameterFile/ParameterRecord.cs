@@ -41,15 +41,14 @@ namespace FenveZa.Parameters.RawParameterFile
 			var thisValue = (Menu << 16) + Parameter;
 			var otherValue = (other.Menu << 16) + other.Parameter;
 
-			// Returns -1 when this key is larger, so sorting orders records from the highest menu
-			// and parameter down.
+			// Sorting orders records from the lowest menu and parameter up.
 			if (otherValue < thisValue)
 			{
-				return -1;
+				return 1;
 			}
 			if (otherValue > thisValue)
 			{
-				return 1;
+				return -1;
 			}
 			return 0;
 		}
