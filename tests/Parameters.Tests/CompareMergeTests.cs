@@ -29,6 +29,17 @@ namespace Parameters.Tests
         }
 
         [Fact]
+        public void Compare_DriveWithoutModel_WithDriveWithModel()
+        {
+            var source = new TestDevice((1, 1, 50m, 0m));
+            var target = new TestDevice((1, 1, 50m, 0m));
+            target.SetModelString("M400-03400078A", 1, 1);
+
+            Assert.Equal(CompareResults.Ok, ParameterManager.Compare(source, target, out var diffs));
+            Assert.Empty(diffs);
+        }
+
+        [Fact]
         public void Merge_FileIntoDeviceAndFile_AndCustomMenusIntoFile()
         {
             var device = new TestDevice((1, 1, 50m, 0m), (1, 2, 3m, 3m));
