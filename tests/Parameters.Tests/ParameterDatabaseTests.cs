@@ -66,6 +66,20 @@ namespace Parameters.Tests
         }
 
         [Fact]
+        public void Database_CustomisedMaximumBelowValue_ClampsValueToMaximum()
+        {
+            // A derivative customisation lowers the maximum of 1.1 (value 10.0) to 5.0.
+            var custom = new byte[36];
+            custom[0] = 1; Put(custom, 1, 3, 2); custom[3] = 4; Put(custom, 12, 1, 2);
+            custom[14] = 1; custom[15] = 1; custom[16] = custom[17] = custom[18] = 0xFF; custom[19] = 0x04;
+            Put(custom, 28, 50, 4);
+
+            var db = ParameterManager.CreateParameterDatabase(Database(), custom);
+
+            Assert.Equal(5.0m, db.Parameter(1, 1).Value.Value);
+        }
+
+        [Fact]
         public void CreateParameterDatabase_RefusesBadCrc()
         {
             var b = Database();
