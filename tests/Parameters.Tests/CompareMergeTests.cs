@@ -1,4 +1,6 @@
 using System.Linq;
+using FenveZa.Devices;
+using FenveZa.Devices.Implementation;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
 using Xunit;
@@ -60,6 +62,43 @@ namespace Parameters.Tests
             var menu = target.Menu(20);
             Assert.True(menu.IsUserCustomised);
             Assert.Equal(5m, menu.Parameters.Single().Value.Value);
+        }
+
+        // A file asking for no classifier check merges into a drive of another family.
+        [Fact]
+        public void Merge_AutoDetect_FileWithClassifierCheckNone_MergesIntoOtherFamily()
+        {
+            var device = new TestDevice((1, 1, 50m, 0m));
+            var file = new ParameterFile(new TestDevice((1, 1, 60m, 0m))) { Classifier = new Classifier(7, 8, -1) { DeviceType = DeviceType.Drive } };
+            file.SetProperty("ClassifierCheck", "None");
+
+            Assert.Equal(MergeResults.Ok, ParameterManager.Merge(file, device, MergeOptions.DriveOnly, MergeDeviceTypeRestriction.AutoDetect));
+            Assert.Equal(60m, device[1, 1].Value.Value);
+        }
+
+        // A file option in a slot the drive lacks is passed over; the drive's values still merge.
+        [Fact]
+        public void Merge_FileOptionInSlotTheDriveLacks_MergesDriveValues()
+        {
+            var device = new TestDevice((1, 1, 50m, 0m));
+            var file = new ParameterFile(new TestDevice((1, 1, 60m, 0m)));
+            file.AddOption(1, new Classifier(300, 301, -1) { DeviceType = DeviceType.Option });
+
+            Assert.Equal(MergeResults.Ok, ParameterManager.Merge(file, device, MergeOptions.DriveAndMatchingOptions, deviceProvider: new TestDeviceProvider()));
+            Assert.Equal(60m, device[1, 1].Value.Value);
+        }
+
+        // A source file slot without a classifier leaves the target file's option in place.
+        [Fact]
+        public void Merge_FileSlotWithoutClassifier_KeepsTargetOption()
+        {
+            var target = new ParameterFile(new TestDevice((1, 1, 0m, 0m)));
+            target.AddOption(1, new Classifier(300, 301, -1) { DeviceType = DeviceType.Option });
+            var source = new ParameterFile(new TestDevice((1, 1, 60m, 0m)));
+            source.AddOption(1, null);
+
+            Assert.Equal(MergeResults.Ok, ParameterManager.Merge(source, target, MergeOptions.DriveAndOptions));
+            Assert.Equal(300, target.Slot(1).Classifier.Family.Value);
         }
     }
 }
