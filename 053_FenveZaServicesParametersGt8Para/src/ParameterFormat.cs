@@ -434,9 +434,9 @@ namespace FenveZa.Services.Parameters.Gt8ParameterFile
             result |= ((p.DisplayFormat << (int)FormatMask.DisplayFormatShift) & (int)FormatMask.DFX);
             result |= ((p.UnitId << (int)FormatMask.UnitsShift) & (int)FormatMask.UNITSX);
             result |= ((p.Precision << (int)FormatMask.DecimalPlacesShift) & (int)FormatMask.DPX);
-            // BU is set when a Logic parameter defaults to 1 or when any parameter is unsigned; a
-            // Logic parameter that is not Signed therefore also gets BU even with a default of 0.
-            if (((p.Type == FenveZa.Parameters.ParameterType.Logic) && (p.Default == (FenveZa.Parameters.Values.PValue)1m)) || !p.Signed)
+            // BU is set when a Logic parameter defaults to 1, or when a parameter of any other type
+            // is unsigned.
+            if ((p.Type == FenveZa.Parameters.ParameterType.Logic) ? (p.Default == (FenveZa.Parameters.Values.PValue)1m) : !p.Signed)
             {
                 result |= (int)FormatMask.BU;
             }

@@ -173,11 +173,11 @@ namespace FenveZa.Parameters.Raw
             format |= (p.UnitId << 22) & 0x3FC00000;
             format |= (p.Precision << 8) & 0x00000F00;
 
-            // BU bit should only be set if a bit parameter defaulting to one or
-            // if unsigned value is within bounds
-            if ((p.Type == ParameterType.Bit &&
-                    p.Default == (PValue)decimal.One)
-                || (!p.Signed))
+            // BU bit is set for a bit parameter defaulting to one, or for an
+            // unsigned parameter of any other type
+            if (p.Type == ParameterType.Bit
+                    ? p.Default == (PValue)decimal.One
+                    : !p.Signed)
                 format |= 0x00000001;
 
             return new ParameterFormat(format);
