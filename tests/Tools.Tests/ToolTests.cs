@@ -59,7 +59,7 @@ public class ToolTests
     }
 
     [Fact]
-    public void SerialLatencySetter_SetsLatencyOnMatchingPort_AndFailsWithoutArgument()
+    public void SerialLatencySetter_SetsLatencyOnMatchingPort_AndFailsOnUnknownPortOrWithoutArgument()
     {
         var reg = Temp();
         var port = Path.Combine(reg, "LocalMachine", "system", "currentcontrolset", "enum", "ftdibus", "vid_0403+pid_6001+a1", "0000", "device parameters");
@@ -67,6 +67,8 @@ public class ToolTests
         File.WriteAllText(Path.Combine(port, "values.xml"), "<values><value name=\"PortName\" type=\"string\">COM7</value></values>");
         var exe = "SerialLatencySetter.exe";
 
+        Assert.Equal(1, Run(exe, reg, "8"));
+        Assert.DoesNotContain("LatencyTimer", File.ReadAllText(Path.Combine(port, "values.xml")));
         Assert.Equal(0, Run(exe, reg, "7"));
         Assert.Contains("name=\"LatencyTimer\"\ntype=\"int\">1<", File.ReadAllText(Path.Combine(port, "values.xml")));
         Assert.Equal(1, Run(exe, reg));
