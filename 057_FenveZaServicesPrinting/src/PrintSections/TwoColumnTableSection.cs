@@ -155,8 +155,9 @@ namespace FenveZa.Services.Printing.PrintSections
         {
             var spacer = Column1Spacer(g);
             var columnSpacer = Column2Spacer(g);
-            var width = Column1Width(g) - 2 * spacer;
-            var width2 = PrintMargins.Width - (int)Column1Width(g) - 2 * columnSpacer;
+            var column1Width = Column1Width(g);
+            var width = column1Width - 2 * spacer;
+            var width2 = PrintMargins.Width - (int)column1Width - 2 * columnSpacer;
             var size1 = MeasureString(g, _column1Values[row], Column1Font, width);
             var rect1 = size1.Height + 2 * spacer;
             var size2 = MeasureString(g, _column2Values[row], Column2Font, width2);
