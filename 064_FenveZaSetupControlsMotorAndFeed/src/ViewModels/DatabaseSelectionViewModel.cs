@@ -256,13 +256,13 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.ViewModels
 			var element = entityVm?.Entity;
 			if (element == null) return false;
 
-			// Whitespace is removed from both the entity text and each query word, so a quoted
-			// phrase that contains a space can still match.
+			// Whitespace is removed from both the entity text (here) and each query word (in
+			// SplitSearchTermIntoWords), so a quoted phrase that contains a space can still match.
 			var entityString = Regex.Replace(entityVm.ToString(), "\\s+", "");
 
 			// An empty quoted phrase ("") matches everything, because IndexOf of an empty string
 			// returns 0.
-			var querySuccess = queryWords?.All(word => entityString.IndexOf(Regex.Replace(word, "\\s+", ""), StringComparison.OrdinalIgnoreCase) != -1);
+			var querySuccess = queryWords?.All(word => entityString.IndexOf(word, StringComparison.OrdinalIgnoreCase) != -1);
 			return querySuccess ?? true;
 		}
 
@@ -274,6 +274,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.ViewModels
 		/// will be split into three queries "Big", "Motors" and "TA50", whereas
 		/// 	"Big Motors" TA50
 		/// will be split into two queries "Big Motors" and "TA50"
+		/// Whitespace is then removed from each query, so the first is matched as "BigMotors".
 		/// </summary>
 		/// <param name="searchTerm">A string of terms to be split</param>
 		private IEnumerable<string> SplitSearchTermIntoWords(string searchTerm)
@@ -284,7 +285,9 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.ViewModels
 				.Select((element, index) => index % 2 == 0 // If even index
 					? element.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries) // Split the item
 					: new[] { element }) // Keep the entire portion that is within quotes
-				.SelectMany(element => element).ToList();
+				.SelectMany(element => element)
+				.Select(word => Regex.Replace(word, "\\s+", ""))
+				.ToList();
 		}
 
 		private bool CanAddEntity(T entityVm)
