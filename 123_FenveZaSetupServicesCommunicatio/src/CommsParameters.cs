@@ -99,8 +99,6 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 				return infoResponse.MenuValue;
 			}
 
-			ParameterInformation.Status = responseStatus;
-
 			return 0;
 		}
 
@@ -121,8 +119,6 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 			{
 				return infoResponse.MenuValue;
 			}
-
-			ParameterInformation.Status = responseStatus;
 
 			return 0;
 		}
@@ -146,8 +142,6 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 				return infoResponse.MenuValue;
 			}
 
-			ParameterInformation.Status = responseStatus;
-
 			return 0;
 		}
 
@@ -169,8 +163,6 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 				return infoResponse.MenuValue;
 			}
 
-			ParameterInformation.Status = responseStatus;
-
 			return 0;
 		}
 
@@ -191,8 +183,6 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 			{
 				return new ParameterFormat(infoResponse.ParamFormat);
 			}
-
-			ParameterInformation.Status = responseStatus;
 
 			return null;
 		}
@@ -238,8 +228,6 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 				return IntValue(infoResponse.ParamValue);
 			}
 
-			ParameterInformation.Status = responseStatus;
-
 			return 0;
 		}
 
@@ -261,8 +249,6 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 				return IntValue(infoResponse.ParamValue);
 			}
 
-			ParameterInformation.Status = responseStatus;
-
 			return 0;
 		}
 
@@ -283,8 +269,6 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 			{
 				return infoResponse.DataType;
 			}
-
-			ParameterInformation.Status = responseStatus;
 
 			// On failure this returns the enum's default member, which cannot be told apart from a
 			// real result of that type.
