@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using FenveZa.CommsServer;
 using FenveZa.Connection;
@@ -45,13 +46,21 @@ namespace FenveZa.Setup.Services.Communications.ECMP
         {
             CommsDevice.Status = T_RESPONSE_STATUS.RESPONSE_OK;
             var device = DeviceForSlot(value.Id.Slot); 
+            return SyncDoAndCheckStatus(() => device.WriteParameter(value.Id.Menu, value.Id.Parameter, (double)value.Value));
+        }
+
+        /// <summary>
+        /// Runs the drive call on the loop and returns true when it leaves the status ok.
+        /// </summary>
+        private bool SyncDoAndCheckStatus(Action call)
+        {
             bool ok = false;
             _loop.SyncDo(() =>
             {
                 // The status is reset again inside the loop because other queued actions may have
                 // changed the shared static status.
                 CommsDevice.Status = T_RESPONSE_STATUS.RESPONSE_OK;
-                device.WriteParameter(value.Id.Menu, value.Id.Parameter, (double)value.Value);
+                call();
                 ok = CommsDevice.Status == T_RESPONSE_STATUS.RESPONSE_OK;
                 return true;
             });
@@ -136,15 +145,7 @@ namespace FenveZa.Setup.Services.Communications.ECMP
         {
             CommsDevice.Status = T_RESPONSE_STATUS.RESPONSE_OK;
 
-            bool ok = false;
-            _loop.SyncDo(() =>
-            {
-                CommsDevice.Status = T_RESPONSE_STATUS.RESPONSE_OK;
-                _drive.WriteFile(destinationPath, contents);
-                ok = CommsDevice.Status == T_RESPONSE_STATUS.RESPONSE_OK;
-                return true;
-            });
-            return ok;
+            return SyncDoAndCheckStatus(() => _drive.WriteFile(destinationPath, contents));
         }
 
         /// <summary>
