@@ -22,6 +22,8 @@ namespace FenveZa.Services.Help.ContextHelp {
         private static readonly List<string> ImageFileExtensions = new List<string> { ".png", ".gif", ".jpg", ".avi" };
         private readonly Dictionary<Uri, Tuple<ContextHelpFileMetadata, MarkdownDocument>> _mdCache;
         private Dictionary<string, string> _fragmentCache;
+        // Built once and reused for every parse and renderer setup; a built pipeline does not change.
+        private readonly MarkdownPipeline _pipeline = new MarkdownPipelineBuilder().UseYamlFrontMatter().EnableTrackTrivia().UseAdvancedExtensions().Build();
 
         private string _htmlTemplate;
 
@@ -113,15 +115,13 @@ namespace FenveZa.Services.Help.ContextHelp {
             var renderer = new HtmlRenderer(writer);
             renderer.LinkRewriter += OnRendererLinkRewriter;
 
-            // configure pipeline
-            var pipeline = new MarkdownPipelineBuilder().UseYamlFrontMatter().EnableTrackTrivia().UseAdvancedExtensions().Build();
             // The pipeline sets up the renderer on every call, whether or not the file is cached.
-            pipeline.Setup(renderer);
+            _pipeline.Setup(renderer);
 
             // Load markdown and create metadata
             if (!_mdCache.ContainsKey(uri)) {
 
-                MarkdownDocument markdown = Markdown.Parse(File.ReadAllText(uri.LocalPath), pipeline);
+                MarkdownDocument markdown = Markdown.Parse(File.ReadAllText(uri.LocalPath), _pipeline);
                 ContextHelpFileMetadata metadata = ContextHelpFileMetadata.Create(markdown);
 
                 _mdCache.Add(uri, new Tuple<ContextHelpFileMetadata, MarkdownDocument>(metadata, markdown));
