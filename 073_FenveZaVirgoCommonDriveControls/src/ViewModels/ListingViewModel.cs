@@ -722,20 +722,28 @@ namespace FenveZa.Virgo.Common.DriveControls.ViewModels
             }
         }
 
+        /// <summary>
+        /// Unhooks and disposes every row. The collection itself is left as it is.
+        /// </summary>
+        private void ReleaseParameterViewModels()
+        {
+            if (_observableParameters != null)
+            {
+                foreach (DynamicParameterViewModel parameterViewModel in _observableParameters)
+                {
+                    parameterViewModel.DynamicParameterChanged -= this.OnDynamicParameterChanged;
+                    parameterViewModel.Dispose();
+                }
+            }
+        }
+
         private void CreateParameterViewModels()
         {
             EnsureNotEditingItem();
             // The parent menu is recomputed on every build, because the parameter set may have
             // changed.
             this.ParentMenu = GetParentMenu();
-            if (_observableParameters != null)
-            {
-                foreach (DynamicParameterViewModel oldViewModel in _observableParameters)
-                {
-                    oldViewModel.DynamicParameterChanged -= this.OnDynamicParameterChanged;
-                    oldViewModel.Dispose();
-                }
-            }
+            ReleaseParameterViewModels();
             if (_parameterList == null)
             {
                 // With no list, an existing collection is replaced by an empty one so the grid
@@ -1319,12 +1327,8 @@ namespace FenveZa.Virgo.Common.DriveControls.ViewModels
                 }
                 _currentSelections.Clear();
                 CurrentItem = null;
-                foreach (DynamicParameterViewModel parameterViewModel in _observableParameters)
-                {
-                    // Old rows are disposed before the collection is cleared.
-                    parameterViewModel.DynamicParameterChanged -= this.OnDynamicParameterChanged;
-                    parameterViewModel.Dispose();
-                }
+                // Old rows are disposed before the collection is cleared.
+                ReleaseParameterViewModels();
                 _observableParameters.Clear();
                 if (_parameterList != null)
                 {
@@ -1484,11 +1488,7 @@ namespace FenveZa.Virgo.Common.DriveControls.ViewModels
             }
             if (_observableParameters != null)
             {
-                foreach (DynamicParameterViewModel parameterViewModel in _observableParameters)
-                {
-                    parameterViewModel.DynamicParameterChanged -= this.OnDynamicParameterChanged;
-                    parameterViewModel.Dispose();
-                }
+                ReleaseParameterViewModels();
                 _observableParameters.Clear();
             }
             if (_allParametersView != null)
