@@ -38,11 +38,6 @@ namespace FenveZa.Virgo.Project.Projects.Management
         /// </summary>
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
-        /// <summary>
-        /// Asynchronous creation tasks whose project must not become current on completion.
-        /// </summary>
-        private readonly HashSet<CreateProjectTask> _inactiveCreationTasks = new HashSet<CreateProjectTask>();
-
         #region MEF Fields
 
         /// <summary>
@@ -222,12 +217,7 @@ namespace FenveZa.Virgo.Project.Projects.Management
                     if (template.IsAsynchronous)
                     {
                         // Create an async task.
-                        var task = new CreateProjectTask(template) { ProjectName = name, ProjectPath = path, NewProject = newProject };
-                        if (!setActive)
-                        {
-                            _inactiveCreationTasks.Add(task);
-                        }
-
+                        var task = new CreateProjectTask(template) { ProjectName = name, ProjectPath = path, NewProject = newProject, SetActive = setActive };
                         task.TaskCompleted += ProjectCreationTaskCompleted;
                         task.Execute();
                     }
@@ -327,8 +317,6 @@ namespace FenveZa.Virgo.Project.Projects.Management
                 return;
             }
 
-            var setActive = !_inactiveCreationTasks.Remove(task);
-
             if (task.CancelledOrFailed)
             {
                 Logger.Info("Project population failed. Deleting the project.");
@@ -340,7 +328,7 @@ namespace FenveZa.Virgo.Project.Projects.Management
             else
             {
                 // Finish off
-                CompleteProjectCreation(task.NewProject, setActive);
+                CompleteProjectCreation(task.NewProject, task.SetActive);
             }
         }
 

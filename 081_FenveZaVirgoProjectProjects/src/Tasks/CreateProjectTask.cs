@@ -12,7 +12,7 @@ namespace FenveZa.Virgo.Project.Projects.Tasks
 
     /// <summary>
     /// Progress task for project creation. DoMain only populates through the template. NewProject,
-    /// ProjectName and ProjectPath are assigned from outside.
+    /// ProjectName, ProjectPath and SetActive are assigned from outside.
     /// </summary>
     internal class CreateProjectTask : ProgressTask
     {
@@ -57,6 +57,15 @@ namespace FenveZa.Virgo.Project.Projects.Tasks
         }
 
         public IProject NewProject
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Whether the project becomes current when the task completes.
+        /// </summary>
+        public bool SetActive
         {
             get;
             set;
