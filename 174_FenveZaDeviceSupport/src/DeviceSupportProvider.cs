@@ -1033,11 +1033,16 @@ namespace FenveZa.DeviceSupport
                             }
                         }
 
+                        // The whole public key is compared byte for byte with the embedded
+                        // signing key. An unsigned assembly has a null or empty key and is
+                        // not trusted.
+                        bool IsTrusted(Assembly a) => buildOptions.AllowUnsignedAssemblies || (a.GetName().GetPublicKey() is { } key && key.SequenceEqual(_publicKey));
+
                         // Load plugins as part of these assemblies
                         try
                         {
                             Container = new ContainerConfiguration()
-                                .WithAssemblies(_assemblies.Values.Where(a => buildOptions.AllowUnsignedAssemblies || (a.GetName().GetPublicKey() is { } key && key.SequenceEqual(_publicKey))))
+                                .WithAssemblies(_assemblies.Values.Where(IsTrusted))
                                 .CreateContainer();
                         }
                         catch (Exception ex)
@@ -1048,16 +1053,9 @@ namespace FenveZa.DeviceSupport
                         // Process all Resources in assemblies
                         foreach (var assembly in _assemblies.Values)
                         {
-                            if (!buildOptions.AllowUnsignedAssemblies)
+                            if (!IsTrusted(assembly))
                             {
-                                var publicKey = assembly.GetName().GetPublicKey();
-                                // The whole public key is compared byte for byte with the embedded
-                                // signing key. An unsigned assembly has a null or empty key and is
-                                // skipped.
-                                if (publicKey == null || !publicKey.SequenceEqual(_publicKey))
-                                {
-                                    continue;
-                                }
+                                continue;
                             }
 
                             var assemblyName = assembly.GetName().Name!.ToLower();
