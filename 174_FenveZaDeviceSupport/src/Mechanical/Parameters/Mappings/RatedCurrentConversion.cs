@@ -143,22 +143,14 @@ namespace FenveZa.DeviceSupport.Mechanical.Parameters.Mappings
                             $"The first will be used.");
                     }
                 }
-
-                var firstItem = paramItems.FirstOrDefault();
-                if (firstItem != null)
-                {
-                    return firstItem.PValue;
-                }
             }
-            else
+
+            // All other cases, and a sensorless lookup with no 'sensorless' item, use the first
+            // item with the matching parameter name.
+            var item = GetParameterEntry(entry, parameter);
+            if (item != null)
             {
-                // Custom entries, and all non-sensorless cases, use the first item with the
-                // matching parameter name.
-                var item = GetParameterEntry(entry, parameter);
-                if (item != null)
-                {
-                    return item.PValue;
-                }
+                return item.PValue;
             }
 
             // Else - conversion is not defined.
