@@ -161,6 +161,11 @@ namespace FenveZa.Parameters.ParameterFile
         {
             var xp = new XElement("parameter");
             xp.Add(new XAttribute("num", string.Format("{0}.{1}", p.MenuNumber, p.Number)));
+
+            // User limits are written only for a parameter that the caller marks as user
+            // customised.
+            var includeLimits = isUserCustomised && (serializeOptions & ParameterSerialisationOptions.IncludeUserLimits) != 0;
+
             if ((serializeOptions & ParameterSerialisationOptions.IncludeValue) != 0)
             {
                 xp.Add(new XAttribute("value", p.Value.ToString(CultureInfo.InvariantCulture)));
@@ -169,7 +174,7 @@ namespace FenveZa.Parameters.ParameterFile
                 // "dpos" and "fixedpoint" itself. XElement throws on a duplicate attribute name,
                 // so they are skipped here.
                 if (fixedPointValue && (serializeOptions & ParameterSerialisationOptions.Standard) == 0
-                    && !(isUserCustomised && (serializeOptions & ParameterSerialisationOptions.IncludeUserLimits) != 0))
+                    && !includeLimits)
                 {
                     xp.Add(new XAttribute("fixedpoint", "True"));
                     xp.Add(new XAttribute("dpos", p.Precision));
@@ -180,10 +185,6 @@ namespace FenveZa.Parameters.ParameterFile
             {
                 xp.Add(new XAttribute("displayvalue", p.Value.ToString(p)));
             }
-
-            // User limits are written only for a parameter that the caller marks as user
-            // customised.
-            var includeLimits = isUserCustomised && (serializeOptions & ParameterSerialisationOptions.IncludeUserLimits) != 0;
 
             // Only include description and keypad when using the standard set of serialisation options
             var includeAllLimits = includeLimits || ((serializeOptions & ParameterSerialisationOptions.Standard) != 0 && (serializeOptions & ParameterSerialisationOptions.MinMax) == 0);
