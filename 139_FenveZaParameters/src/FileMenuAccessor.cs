@@ -64,7 +64,6 @@ namespace FenveZa.Parameters
                     if (!_menus.TryGetValue(num, out currentMenu))
                     {
                         currentMenu = new FileMenu(num, p.ParentMenu);
-                        lastMenuNumber = num;
                         _menus.Add(num, currentMenu);
                     }
                     lastMenuNumber = num;
