@@ -17,15 +17,9 @@ namespace FenveZa.Setup.Utilities
         /// <returns>The enum value of the specified string, or the specified default value.</returns>
         public static T ToEnum<T>(string S, T Default) where T : struct
         {
-            T returnValue = Default;            
-            // TryParse sets the out value to default(T) when it fails, which overwrites the preset
-            // value, and parsing ignores case. A numeric string such as "7" parses even when no
-            // member has that value.
-            if (!Enum.TryParse(S, true, out returnValue))
-            {
-                returnValue = Default;
-            }
-            return returnValue;
+            // Parsing ignores case. A numeric string such as "7" parses even when no member has
+            // that value.
+            return Enum.TryParse(S, true, out T value) ? value : Default;
         }
     }
 }
