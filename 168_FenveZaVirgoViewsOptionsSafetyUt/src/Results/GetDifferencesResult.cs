@@ -47,20 +47,19 @@ namespace FenveZa.Virgo.Views.Options.SafetyUtilities.Results
                 _resultType = ResultType.NoErrors;
                 DifferenceCount = resultCode;
             }
-            else if ((resultCode & UserConfigErrBaseValue) == UserConfigErrBaseValue
-                && (resultCode & UserConfigCompareErrBaseValue) != UserConfigCompareErrBaseValue)
-            {
-                _resultType = ResultType.UserConfigErr;
-                var faults = resultCode & FaultCountMask;
-                // Bits 8 to 15 carry the fault count, so 0x80010500 gives 5 faults.
-                FaultCount = (int)faults >> 8;
-            }
             else if ((resultCode & UserConfigCompareErrBaseValue) == UserConfigCompareErrBaseValue)
             {
                 _resultType = ResultType.UserConfigCompareErr;
                 var faultCode = resultCode & FaultCodeMask;
                 // Bits 8 to 23 carry the fault code, so 0x81012300 gives 0x0123.
                 FaultCode = (int)faultCode >> 8;
+            }
+            else if ((resultCode & UserConfigErrBaseValue) == UserConfigErrBaseValue)
+            {
+                _resultType = ResultType.UserConfigErr;
+                var faults = resultCode & FaultCountMask;
+                // Bits 8 to 15 carry the fault count, so 0x80010500 gives 5 faults.
+                FaultCount = (int)faults >> 8;
             }
             else
                 _resultType = ResultType.UnknownError;
