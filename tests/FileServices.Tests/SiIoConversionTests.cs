@@ -31,6 +31,16 @@ namespace FileServices.Tests
             public override IMessage Invoke(IMessage msg) => new ReturnMessage(_answer(((IMethodCallMessage)msg).MethodName), null, 0, null, (IMethodCallMessage)msg);
         }
 
+        // A drive of the classifier given, holding an SI-IO V2 in slot 1, set up by its menu 15 with the parameters given.
+        private static IDrive DriveWithSiIoV2(IClassifier classifier, params IParameter[] menu15)
+        {
+            var option = Fake.Of<IDevice>(m => m == "get_Classifier" ? new Classifier(DeviceType.Option, Products.IOExpansionFamily, 212)
+                : m == "get_SlotNumber" ? (object)1 : m == "get_Parameters" ? new IParameter[0] : null);
+            var slot = Fake.Of<ISlot>(m => option);
+            var menu = Fake.Of<IMenu>(m => m == "get_Type" ? MenuSubType.OptionSetup : m == "get_Parameters" ? menu15 : (object)(m == "get_SlotNumber" ? 1 : 15));
+            return Fake.Of<IDrive>(m => m == "get_Classifier" ? classifier : m == "Slot" ? slot : m == "get_Menus" ? new[] { menu } : (object)menu);
+        }
+
         [Fact]
         public void SiIoPlusV1File_ConvertedForDriveWithSiIoV2()
         {
@@ -53,12 +63,7 @@ namespace FileServices.Tests
             v1.SetValue(2, 22, new PValue(70000));
 
             // The target drive holds an SI-IO V2 in slot 1, set up by its menu 15.
-            var option = Fake.Of<IDevice>(m => m == "get_Classifier" ? new Classifier(DeviceType.Option, Products.IOExpansionFamily, 212)
-                : m == "get_SlotNumber" ? (object)1 : m == "get_Parameters" ? new IParameter[0] : null);
-            var slot = Fake.Of<ISlot>(m => option);
-            var menu = Fake.Of<IMenu>(m => m == "get_Type" ? MenuSubType.OptionSetup : m == "get_Parameters"
-                ? new IParameter[] { new Parameter(15, 3, new PValue(0)), new Parameter(15, 6, new PValue(0)) } : (object)(m == "get_SlotNumber" ? 1 : 15));
-            var drive = Fake.Of<IDrive>(m => m == "get_Classifier" ? file.Classifier : m == "Slot" ? slot : m == "get_Menus" ? new[] { menu } : (object)menu);
+            var drive = DriveWithSiIoV2(file.Classifier, new Parameter(15, 3, new PValue(0)), new Parameter(15, 6, new PValue(0)));
 
             Assert.True(service.RequiresConversion(file, drive, out _));
             var converted = service.Convert(file, drive);
@@ -91,12 +96,7 @@ namespace FileServices.Tests
             v1.SetValue(3, 33, new PValue(4));
             v1.SetValue(3, 36, new PValue(1234));
 
-            var option = Fake.Of<IDevice>(m => m == "get_Classifier" ? new Classifier(DeviceType.Option, Products.IOExpansionFamily, 212)
-                : m == "get_SlotNumber" ? (object)1 : m == "get_Parameters" ? new IParameter[0] : null);
-            var slot = Fake.Of<ISlot>(m => option);
-            var menu = Fake.Of<IMenu>(m => m == "get_Type" ? MenuSubType.OptionSetup : m == "get_Parameters"
-                ? new IParameter[0] : (object)(m == "get_SlotNumber" ? 1 : 15));
-            var drive = Fake.Of<IDrive>(m => m == "get_Classifier" ? file.Classifier : m == "Slot" ? slot : m == "get_Menus" ? new[] { menu } : (object)menu);
+            var drive = DriveWithSiIoV2(file.Classifier);
 
             var converter = new SiIoPlusToV2Converter();
             Assert.Equal(ParameterFileStatus.Ok, converter.Convert(file, drive));
