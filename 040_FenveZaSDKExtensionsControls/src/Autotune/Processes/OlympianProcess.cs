@@ -111,14 +111,9 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Processes
             var step = this._enumerator.MoveNext() ? this._enumerator.Current : null;
 
             // CurrentStep is still the old step here because IsCurrent has not been moved yet;
-            // moving the loop below above this block would skip the deactivation.
-            if (this.CurrentStep != null)
-            {
-                // Deactivate early so it doesn't show in the diagnostics log after the UI has moved on
-                this.CurrentStep.Deactivate();
-                PropertyChangedEventManager.RemoveHandler(
-                    this.CurrentStep, this.StepStatePropertyChanged, nameof(IStep.State));
-            }
+            // moving the loop below above this call would skip the deactivation.
+            // Deactivate early so it doesn't show in the diagnostics log after the UI has moved on
+            this.DeactivateCurrentStep();
 
             if (step != null)
             {
@@ -138,6 +133,17 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Processes
 
             // Delay this until the view is visible
             step?.Activate();
+        }
+
+        private void DeactivateCurrentStep()
+        {
+            var current = this.CurrentStep;
+            if (current != null)
+            {
+                current.Deactivate();
+                PropertyChangedEventManager.RemoveHandler(
+                    current, this.StepStatePropertyChanged, nameof(IStep.State));
+            }
         }
 
         private void SetStartStep()
@@ -196,13 +202,7 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Processes
         {
             // The step list is swapped before SetStartStep, so the old current step is no longer
             // in Steps; it is therefore deactivated and its State handler removed here first.
-            var previous = this.CurrentStep;
-            if (previous != null)
-            {
-                previous.Deactivate();
-                PropertyChangedEventManager.RemoveHandler(
-                    previous, this.StepStatePropertyChanged, nameof(IStep.State));
-            }
+            this.DeactivateCurrentStep();
 
             this.Steps = new List<IStep> { new TrippedStep(this._connectViewHost) };
             foreach (var step in this.Steps)

@@ -124,13 +124,8 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Processes
 
             // The old step is found through IsCurrent before the loop below resets it. Reordering
             // these steps would lose the reference to the outgoing step.
-            if (this.CurrentStep != null)
-            {
-                // Deactivate early so it doesn't show in the diagnostics log after the UI has moved on
-                this.CurrentStep.Deactivate();
-                PropertyChangedEventManager.RemoveHandler(
-                    this.CurrentStep, this.StepStatePropertyChanged, nameof(IStep.State));
-            }
+            // Deactivate early so it doesn't show in the diagnostics log after the UI has moved on
+            this.DeactivateCurrentStep();
 
             if (step != null)
             {
@@ -150,6 +145,17 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Processes
 
             // Delay this until the view is visible
             step?.Activate();
+        }
+
+        private void DeactivateCurrentStep()
+        {
+            var current = this.CurrentStep;
+            if (current != null)
+            {
+                current.Deactivate();
+                PropertyChangedEventManager.RemoveHandler(
+                    current, this.StepStatePropertyChanged, nameof(IStep.State));
+            }
         }
 
         private void SetStartStep()
@@ -207,13 +213,7 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Processes
         {
             // After this swap the previous current step is gone from Steps, so SetNextStep cannot
             // deactivate it or detach its handler; that is done here before the swap.
-            var previous = this.CurrentStep;
-            if (previous != null)
-            {
-                previous.Deactivate();
-                PropertyChangedEventManager.RemoveHandler(
-                    previous, this.StepStatePropertyChanged, nameof(IStep.State));
-            }
+            this.DeactivateCurrentStep();
 
             this.Steps = new List<IStep> { new TrippedStep(this._connectViewHost) };
             foreach (var step in this.Steps)
