@@ -18,12 +18,8 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Panels
             var projectManager = FenveZa.Core.IoC.GetInstance<IProjectManager>();
             projectManager.CurrentProjectChanged += OnProjectManagerCurrentProjectChanged;
             InitializeComponent();
-            var currentProject = projectManager.CurrentProject;
-            if (currentProject != null)
-            {
-                currentProject.CurrentDeviceChanged += OnProjectCurrentDeviceChanged;
-                SetDevice(currentProject.CurrentDevice);
-            }
+            // A project already open is taken up as if it had just become current.
+            OnProjectManagerCurrentProjectChanged(projectManager, new ProjectChangedEventArgs(null, projectManager.CurrentProject));
         }
 
         public IWorkspaceDrive WorkspaceDrive
