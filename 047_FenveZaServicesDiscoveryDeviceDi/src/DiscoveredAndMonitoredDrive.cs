@@ -714,11 +714,7 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
                 || !this.MonitoringOptions.HasFlag(DeviceMonitoringOptions.DeviceStatusOnceMonitoringEnabled))
             {
                 Log.Debug<CommsAddress>("Performing one-shot status update for device {0}", this.CommsDiscoveredDrive.Address);
-                if (this.initialStatusUpdateCommsUser != null)
-                {
-                    this.initialStatusUpdateCommsUser.Response -= this.OnStatusCommsResponse;
-                    this.initialStatusUpdateCommsUser.Dispose();
-                }
+                this.ReleaseStatusCommsUser();
 
                 this.initialStatusUpdateCommsUser = new ASynchronousCommsUser();
                 this.initialStatusUpdateCommsUser.Response += this.OnStatusCommsResponse;
@@ -752,12 +748,22 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
                 this.asynCommsUser.Dispose();
             }
 
-            if (this.initialStatusUpdateCommsUser != null)
+            this.ReleaseStatusCommsUser();
+        }
+
+        /// <summary>
+        /// Unhooks and disposes the one-shot status comms user, if there is one, and clears the field.
+        /// </summary>
+        private void ReleaseStatusCommsUser()
+        {
+            if (this.initialStatusUpdateCommsUser == null)
             {
-                this.initialStatusUpdateCommsUser.Response -= this.OnStatusCommsResponse;
-                this.initialStatusUpdateCommsUser.Dispose();
-                this.initialStatusUpdateCommsUser = null;
+                return;
             }
+
+            this.initialStatusUpdateCommsUser.Response -= this.OnStatusCommsResponse;
+            this.initialStatusUpdateCommsUser.Dispose();
+            this.initialStatusUpdateCommsUser = null;
         }
 
         private void CheckForWarnings()
