@@ -433,34 +433,22 @@ namespace FenveZa.Scope
         public void ClearTriggerMarkersBefore(double time)
         {
             // Removes every marker in each chart's list that is before time, wherever it is in the
-            // list. They are taken from the Plot inside the loop but from the list only after it,
-            // because the list cannot change while it is being enumerated.
+            // list: start and stop markers are each in ascending order but not together, so every
+            // marker is checked. They are taken from the Plot inside the loop but from the list only
+            // after it, because the list cannot change while it is being enumerated.
             if (_plots.Count > 0)
             {
                 foreach (var plot in _plots)
                 {
-                    int numToRemove = 0;
-
                     foreach (Plottables.VerticalLine triggerMarker in plot.Markers)
                     {
                         if (triggerMarker.X < time)
                         {
                             plot.Plot.Remove(triggerMarker);
-                            numToRemove++;
-                        }
-                        else
-                        {
-                            // start and stop markers are each in ascending
-                            // order but not together, so keep checking the
-                            // remaining trigger markers.
-                            continue;
                         }
                     }
 
-                    if (numToRemove > 0)
-                    {
-                        plot.Markers.RemoveAll(m => ((Plottables.VerticalLine)m).X < time);
-                    }
+                    plot.Markers.RemoveAll(m => ((Plottables.VerticalLine)m).X < time);
                 }
             }
         }
