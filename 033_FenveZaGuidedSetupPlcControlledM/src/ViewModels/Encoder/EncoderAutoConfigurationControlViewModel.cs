@@ -82,9 +82,6 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.ViewModels.Encoder
             if (autoConfigParam != null)
                 autoConfigParam.PropertyChanged += SetParametersIsEnabled;
 
-            AutoConfigurationVisible = AutoConfigurationParametersViewModel?.Parameters?.Any() == true;
-            RaisePropertyChanged(nameof(AutoConfigurationVisible));
-
             if (encoderBitsModels != null)
             {
                 // Alternative field names are tried in order, and the first one present wins.
@@ -144,7 +141,8 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.ViewModels.Encoder
 
         public ICommand ButtonCommand { get; private set; }
 
-        public bool AutoConfigurationVisible { get; private set; }
+        // Derived, so the AutoConfigurationParametersViewModel setter's notice carries the new value.
+        public bool AutoConfigurationVisible => AutoConfigurationParametersViewModel?.Parameters?.Any() == true;
 
         public IParameterContentViewModel AutoConfigurationParametersViewModel
         {
