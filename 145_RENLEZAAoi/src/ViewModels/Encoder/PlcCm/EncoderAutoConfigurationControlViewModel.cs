@@ -70,8 +70,6 @@ namespace RENLEZA.Aoi.ViewModels.Encoder.PlcCm
             {
                 autoConfParameter.PropertyChanged += SetParametersIsEnabled;
             }
-            AutoConfigurationVisible = AutoConfigurationParametersViewModel?.Parameters?.Any() ?? false;
-            RaisePropertyChanged(nameof(AutoConfigurationVisible));
 
             if (encoderBitsModels != null)
             {
@@ -126,7 +124,8 @@ namespace RENLEZA.Aoi.ViewModels.Encoder.PlcCm
 
         #region GUI Properties
 
-        public bool AutoConfigurationVisible { get; private set; }
+        // Derived, so the AutoConfigurationParametersViewModel setter's notice carries the new value.
+        public bool AutoConfigurationVisible => AutoConfigurationParametersViewModel?.Parameters?.Any() ?? false;
 
         public IParameterContentViewModel AutoConfigurationParametersViewModel
         {
