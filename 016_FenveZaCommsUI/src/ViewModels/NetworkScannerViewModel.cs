@@ -544,11 +544,7 @@ namespace FenveZa.Comms.UI.ViewModels
 			{
 				// On a failed start, no completion event is expected, so the state shows the error
 				// directly.
-				_discovery.DiscoveryStarted -= DiscoveryOnDiscoveryStarted;
-				_discovery.DiscoveryCompleted -= DiscoveryOnDiscoveryCompleted;
-				_discovery.LookingForNode -= DiscoveryOnLookingForNode;
-				_discovery.LookingOnNetwork -= DiscoveryOnLookingOnNetwork;
-				_discovery.NodeDiscovered -= DiscoveryOnNodeDiscovered;
+				DetachDiscoveryHandlers();
 				ScanningState = ScanningStates.ErrorCantStart;
 			}
 		}
@@ -565,17 +561,25 @@ namespace FenveZa.Comms.UI.ViewModels
 		}
 
 		/// <summary>
+		/// Detaches the handlers that Start attached.
+		/// </summary>
+		private void DetachDiscoveryHandlers()
+		{
+			_discovery.DiscoveryStarted -= DiscoveryOnDiscoveryStarted;
+			_discovery.DiscoveryCompleted -= DiscoveryOnDiscoveryCompleted;
+			_discovery.LookingForNode -= DiscoveryOnLookingForNode;
+			_discovery.LookingOnNetwork -= DiscoveryOnLookingOnNetwork;
+			_discovery.NodeDiscovered -= DiscoveryOnNodeDiscovered;
+		}
+
+		/// <summary>
 		/// Runs once per Start. It detaches the handlers that Start attached, so the next Start
 		/// does not subscribe them twice.
 		/// </summary>
 		void DiscoveryOnDiscoveryCompleted(object sender, EventArgs eventArgs)
 		{
 			// Remove attached handlers to prevent further message processing
-			_discovery.DiscoveryStarted -= DiscoveryOnDiscoveryStarted;
-			_discovery.DiscoveryCompleted -= DiscoveryOnDiscoveryCompleted;
-			_discovery.LookingForNode -= DiscoveryOnLookingForNode;
-			_discovery.LookingOnNetwork -= DiscoveryOnLookingOnNetwork;
-			_discovery.NodeDiscovered -= DiscoveryOnNodeDiscovered;
+			DetachDiscoveryHandlers();
 
 			// Completed versus CompletedNothingFound is decided from the discovery service's own
 			// list, not from Drives.
