@@ -63,32 +63,15 @@ namespace FenveZa.CommsServer
 					// what on earth is going on
 					throw new Exception("Address formats are inconsisted within IPAddressRange##" + this.ToString());
 				}
-				for (int a = l[0]; a <= u[0]; a++)
+				// Only the first four bytes are used, so an IPv6 range lists IPv4 addresses. The bounds
+				// are read as big-endian numbers and every value from lower to upper is listed in
+				// ascending order; a lower bound above the upper gives an empty list. The ulong counter
+				// cannot wrap after 255.255.255.255.
+				uint lo = (uint)l[0] << 24 | (uint)l[1] << 16 | (uint)l[2] << 8 | l[3];
+				uint hi = (uint)u[0] << 24 | (uint)u[1] << 16 | (uint)u[2] << 8 | u[3];
+				for (ulong v = lo; v <= hi; v++)
 				{
-					byte[] nl = new byte[4];
-					nl[0] = (byte)a;
-					for (int b = (a == l[0]) ? l[1] : 0; b <= ((a == u[0]) ? u[1] : 255); b++)
-					{
-						byte[] nl2 = new byte[4];
-						nl2[0] = nl[0];
-						nl2[1] = (byte)b;
-						for (int c = (a == l[0] && b == l[1]) ? l[2] : 0; c <= ((a == u[0] && b == u[1]) ? u[2] : 255); c++)
-						{
-							byte[] nl3 = new byte[4];
-							nl3[0] = nl2[0];
-							nl3[1] = nl2[1];
-							nl3[2] = (byte)c;
-							for (int d = (a == l[0] && b == l[1] && c == l[2]) ? l[3] : 0; d <= ((a == u[0] && b == u[1] && c == u[2]) ? u[3] : 255); d++)
-							{
-								byte[] thisIP = new byte[4];
-								thisIP[0] = nl3[0];
-								thisIP[1] = nl3[1];
-								thisIP[2] = nl3[2];
-								thisIP[3] = (byte)d;
-								returnList.Add(new IPAddress(thisIP));
-							}
-						}
-					}
+					returnList.Add(new IPAddress(new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }));
 				}
 				return returnList;
 			}
