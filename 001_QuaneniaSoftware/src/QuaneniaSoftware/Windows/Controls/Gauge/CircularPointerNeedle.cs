@@ -104,7 +104,7 @@ protected override void OnRender(DrawingContext drawingContext){
                     Geometry knob = GeometryBuilder.a(new SegmentedRing(new Rect(center.X - extent, center.Y - extent, extent * 2d, extent * 2d), 3d, 20));
                     DrawNeedleGeometry(drawingContext, knob, pen, angle);
                     Geometry indicator = new EllipseGeometry(new Rect(center.X + extent - ascent - 10d, center.Y - ascent / 2d, ascent, ascent));
-                    Brush indicatorBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.a(Colors.Black, 2f, (byte)68), ColorHelper.a(Colors.Black, 3f, (byte)51), LinearGradientType.BottomRightToTopLeft);
+                    Brush indicatorBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.a(Colors.Black, 2f, 68), ColorHelper.a(Colors.Black, 3f, 51), LinearGradientType.BottomRightToTopLeft);
                     if (indicatorBrush.CanFreeze)
                         indicatorBrush.Freeze();
                     drawingContext.DrawGeometry(indicatorBrush, null, indicator);

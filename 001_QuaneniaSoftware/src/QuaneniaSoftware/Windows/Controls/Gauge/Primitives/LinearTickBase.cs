@@ -91,7 +91,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 
 						value = scaleMinimum;
 						if (isLogarithmic)
-							value += Math.Pow(interval, (double)power++);
+							value += Math.Pow(interval, power++);
 						index = 0;
 						do {
 							// Only values strictly inside the scale are added here, because the
@@ -102,7 +102,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 									values.Add(value);
 							}
 							if (isLogarithmic)
-								value = scaleMinimum + Math.Pow(interval, (double)power++);
+								value = scaleMinimum + Math.Pow(interval, power++);
 							else
 								value = scaleMinimum + ++index * interval;
 						} while (!(value > scaleMaximum));
@@ -117,7 +117,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 
 						value = scaleMaximum;
 						if (isLogarithmic)
-							value -= Math.Pow(interval, (double)power++);
+							value -= Math.Pow(interval, power++);
 						index = 0;
 						do {
 							if ((value > scaleMinimum && value < scaleMaximum) || (minimumTickVisibility == TickVisibility.OnInterval && DoubleHelper.AreClose(value, scaleMinimum))) {
@@ -125,7 +125,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 									values.Add(value);
 							}
 							if (isLogarithmic)
-								value = scaleMaximum - Math.Pow(interval, (double)power++);
+								value = scaleMaximum - Math.Pow(interval, power++);
 							else
 								value = scaleMaximum - ++index * interval;
 						} while (!(value < scaleMinimum));
@@ -151,7 +151,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 										values.Add(value);
 								}
 								if (isLogarithmic)
-									value = -Math.Pow(interval, (double)power++);
+									value = -Math.Pow(interval, power++);
 								else
 									value = -(++index * interval);
 							} while (!(value < scaleMinimum));
@@ -173,7 +173,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 									}
 								}
 								if (isLogarithmic)
-									value = Math.Pow(interval, (double)power++);
+									value = Math.Pow(interval, power++);
 								else
 									value = ++index * interval;
 							} while (!(value > scaleMaximum));

@@ -164,7 +164,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 				return;
 			}
 			DoubleCollection doubleCollection = linearTickLabelBase.GetValues();
-			Pen pen = (Pen) null;
+			Pen pen = null;
 			if (linearTickLabelBase.BorderBrush != null && linearTickLabelBase.BorderWidth != 0.0)
 			{
 				pen = new Pen();
@@ -322,8 +322,8 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 			LinearTickLabelBase.ForegroundProperty = CircularTickLabelBase.ForegroundProperty.AddOwner(typeof(LinearTickLabelBase), 
 			    new FrameworkPropertyMetadata(Brushes.WhiteSmoke, FrameworkPropertyMetadataOptions.AffectsRender));
 			LinearTickLabelBase.RoundModeProperty = CircularTickLabelBase.RoundModeProperty.AddOwner(typeof(LinearTickLabelBase), 
-			    new FrameworkPropertyMetadata((object)RoundMode.RoundSignificantDigits, FrameworkPropertyMetadataOptions.AffectsRender));
-			LinearTickLabelBase.TextFormatProperty = CircularTickLabelBase.TextFormatProperty.AddOwner(typeof(LinearTickLabelBase), new FrameworkPropertyMetadata((object)"{0}", FrameworkPropertyMetadataOptions.AffectsRender));
+			    new FrameworkPropertyMetadata(RoundMode.RoundSignificantDigits, FrameworkPropertyMetadataOptions.AffectsRender));
+			LinearTickLabelBase.TextFormatProperty = CircularTickLabelBase.TextFormatProperty.AddOwner(typeof(LinearTickLabelBase), new FrameworkPropertyMetadata("{0}", FrameworkPropertyMetadataOptions.AffectsRender));
 		}
 	}
 }

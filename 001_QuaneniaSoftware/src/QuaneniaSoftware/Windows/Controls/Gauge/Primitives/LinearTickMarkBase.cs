@@ -28,7 +28,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 		/// Identifies the <see cref="CircularTickMarkBase.ImageSource"/> dependency property.
 		/// </summary>
 		public static readonly DependencyProperty ImageSourceProperty =
-			CircularTickMarkBase.ImageSourceProperty.AddOwner(typeof(LinearTickMarkBase), new FrameworkPropertyMetadata((ImageSource)null, FrameworkPropertyMetadataOptions.AffectsRender));
+			CircularTickMarkBase.ImageSourceProperty.AddOwner(typeof(LinearTickMarkBase), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender));
 
 		/// <summary>
 		/// Identifies the <c>TickMarkAscent</c> dependency property.
