@@ -405,11 +405,11 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid {
 		public PropertyGrid()
 		{
 			this._categoryEditors = new CategoryEditorCollection();
-			((ObservableCollection<CategoryEditor>)this._categoryEditors).CollectionChanged += new NotifyCollectionChangedEventHandler(this.OnCategoryEditorsCollectionChanged);
+            _categoryEditors.CollectionChanged += new NotifyCollectionChangedEventHandler(this.OnCategoryEditorsCollectionChanged);
 			this._propertyEditors = new PropertyEditorCollection();
-			((ObservableCollection<PropertyEditor>)this._propertyEditors).CollectionChanged += new NotifyCollectionChangedEventHandler(this.OnPropertyEditorsCollectionChanged);
+            _propertyEditors.CollectionChanged += new NotifyCollectionChangedEventHandler(this.OnPropertyEditorsCollectionChanged);
 			this._properties = new PropertyDataAccessorCollection(this);
-			((ObservableCollection<IPropertyDataAccessor>)this._properties).CollectionChanged += new NotifyCollectionChangedEventHandler(this.OnPropertiesCollectionChanged);
+            _properties.CollectionChanged += new NotifyCollectionChangedEventHandler(this.OnPropertiesCollectionChanged);
 			this.CreateDefaultColumns();
 			this.CreateDefaultSorting();
 			this._itemsSourceUpdateRequired = true;
@@ -529,7 +529,7 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid {
 				IsCategorized = this.IsCategorized,
 				MiscCategoryTitle = this.MiscCategoryTitle,
 				ParentAccessor = null,
-				Properties = ((DeferrableObservableCollection<IPropertyDataAccessor>)this.Properties).ToArray(),
+				Properties = Properties.ToArray(),
 				PropertyExpandability = this.PropertyExpandability
 			};
 		}

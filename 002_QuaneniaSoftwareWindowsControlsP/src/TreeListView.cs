@@ -26,7 +26,7 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid {
     /// </summary>
     public static readonly DependencyProperty ColumnsProperty =
       DependencyProperty.Register("Columns", typeof(TreeListViewColumnCollection), typeof(TreeListView),
-      new FrameworkPropertyMetadata((TreeListViewColumnCollection)null, FrameworkPropertyMetadataOptions.AffectsMeasure,
+      new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsMeasure,
       OnStaticColumnsPropertyChanged, OnStaticCoerceColumnsProperty));
 
 
@@ -35,21 +35,21 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid {
     /// </summary>
     public static readonly DependencyProperty IndentationIncrementProperty =
       DependencyProperty.Register("IndentationIncrement", typeof(double), typeof(TreeListView),
-      new FrameworkPropertyMetadata((double)0d));
+      new FrameworkPropertyMetadata(0d));
 
     /// <summary>
     /// Identifies the <see cref="IsHeaderVisible"/> dependency property.
     /// </summary>
     public static readonly DependencyProperty IsHeaderVisibleProperty =
       DependencyProperty.Register("IsHeaderVisible", typeof(bool), typeof(TreeListView),
-      new FrameworkPropertyMetadata((bool)true));
+      new FrameworkPropertyMetadata(true));
 
     /// <summary>
     /// Identifies the <see cref="SplitterStyle"/> dependency property.
     /// </summary>
     public static readonly DependencyProperty SplitterStyleProperty =
       DependencyProperty.Register("SplitterStyle", typeof(Style), typeof(TreeListView),
-      new FrameworkPropertyMetadata((PropertyChangedCallback)null));
+      new FrameworkPropertyMetadata(null));
 
 
     private Binding columnsBinding, indentationIncrementBinding, splitterStyleBinding;

@@ -27,7 +27,7 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 			"BackgroundHeader",
 			typeof(Brush),
 			typeof(TreeListViewSplitter),
-			new FrameworkPropertyMetadata((PropertyChangedCallback)null)
+			new FrameworkPropertyMetadata(null)
 		);
 
 		// Define the BackgroundNormal dependency property
@@ -36,7 +36,7 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 			"BackgroundNormal",
 			typeof(Brush),
 			typeof(TreeListViewSplitter),
-			new FrameworkPropertyMetadata((PropertyChangedCallback)null)
+			new FrameworkPropertyMetadata(null)
 		);
 
 		// Define the IsInHeader dependency property
@@ -54,7 +54,7 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 			"PreviewStyle",
 			typeof(Style),
 			typeof(TreeListViewSplitter),
-			new FrameworkPropertyMetadata((PropertyChangedCallback)null)
+			new FrameworkPropertyMetadata(null)
 		);
 
 		// Define the ResizeBehavior dependency property
