@@ -378,7 +378,7 @@ namespace FenveZa.Comms.CMPInterop
         return false;
 
       // AddRequest runs on the worker thread, so the queue and state need no locks.
-      commsDispatcher.BeginInvoke((Action<CommsRequest>) AddRequest, priority, request);
+      commsDispatcher.BeginInvoke(AddRequest, priority, request);
       return true;
     }
 
