@@ -360,7 +360,7 @@ namespace FenveZa.ActivityShell.Application.MessageService
       // caller waits for the user's answer.
       if (!System.Windows.Application.Current.Dispatcher.CheckAccess())
       {
-        return (MessageBoxResult) System.Windows.Application.Current.Dispatcher.Invoke(new Func<MessageBoxResult>(
+        return System.Windows.Application.Current.Dispatcher.Invoke(new Func<MessageBoxResult>(
           () => MessageBox(messageBoxText, caption, button, icon, defaultResult, flags)
         ));
       }
@@ -506,7 +506,7 @@ namespace FenveZa.ActivityShell.Application.MessageService
     {
       if (!System.Windows.Application.Current.Dispatcher.CheckAccess())
       {
-        return (MessageBoxResult) System.Windows.Application.Current.Dispatcher.Invoke(new Func<MessageBoxResult>(
+        return System.Windows.Application.Current.Dispatcher.Invoke(new Func<MessageBoxResult>(
           () => MessageBox(messageBoxText,
             caption,
             messageBoxDetail,
@@ -570,7 +570,7 @@ namespace FenveZa.ActivityShell.Application.MessageService
       // suppression flag.
       if (!System.Windows.Application.Current.Dispatcher.CheckAccess())
       {
-        return (MessageBoxResult) System.Windows.Application.Current.Dispatcher.Invoke(new Func<MessageBoxResult>(
+        return System.Windows.Application.Current.Dispatcher.Invoke(new Func<MessageBoxResult>(
           () => MessageBox(ex, messageBoxText, caption, button, icon, defaultResult)
         ));
       }
