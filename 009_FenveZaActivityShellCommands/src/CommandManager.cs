@@ -272,7 +272,7 @@ namespace FenveZa.ActivityShell.Commands
          {
             // Adds the command once if its runtime type implements the requested interface; the
             // Where on interfaces yields at most one match per command.
-            outputList.AddRange(((object) command).GetType().GetInterfaces().Where(i => i == type).Select(i => command));
+            outputList.AddRange(command.GetType().GetInterfaces().Where(i => i == type).Select(i => command));
          }
 
          // Falls back to matching OwnerType only when no command implements the type, so the two
