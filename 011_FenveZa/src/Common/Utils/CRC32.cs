@@ -41,18 +41,18 @@ namespace FenveZa.Common.Utils
 
                 if (direction == CrcDirection.Forward)
                 {
-                    data_i = ((byte)data[i]);
+                    data_i = data[i];
                 }
                 else
                 {
-                    data_i = ((byte)data[(end - 1) - (i - offset)]);
+                    data_i = data[(end - 1) - (i - offset)];
                 }
 
                 crc = FeedByteIntoCrc(crc, data_i);
 
             }
 
-            crc = (uint)FinaliseCrcCalculation(crc);
+            crc = FinaliseCrcCalculation(crc);
 
             return crc;
         }

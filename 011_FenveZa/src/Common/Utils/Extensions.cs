@@ -56,7 +56,7 @@ namespace FenveZa.Common.Utils
         {
             // C# evaluates operands left to right, so the first from++ fetches the high byte. The
             // short cast sign-extends: FF FE reads as -2.
-            return (short)((short)((frame[from++] << 8) | frame[from++]));
+            return (short)((frame[from++] << 8) | frame[from++]);
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace FenveZa.Common.Utils
 
         public static ushort FromBigEndianBytesUINT16(byte[] frame, ref int from)
         {
-            return (ushort)((ushort)((frame[from++] << 8) | frame[from++]));
+            return (ushort)((frame[from++] << 8) | frame[from++]);
         }
 
 

@@ -63,7 +63,7 @@ namespace FenveZa.Devices.Implementation
 		public override bool Equals(object obj)
 		{
 			// An object that is not an IMode compares unequal, even an IEnum with the same Value.
-			return Equals((IEnum)(obj as IMode));
+			return Equals(obj as IMode);
 		}
 
 		public override int GetHashCode()

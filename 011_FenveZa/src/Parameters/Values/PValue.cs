@@ -329,7 +329,7 @@ namespace FenveZa.Parameters.Values
         public PValue(int value)
             : this()
         {
-            _v = (decimal)value;
+            _v = value;
             _precision = 0;
             _status = ValueStatus.Ok;
             _dataType = ValueDataType.Int32;
@@ -442,7 +442,7 @@ namespace FenveZa.Parameters.Values
         public PValue(sbyte value)
             : this()
         {
-            _v = (decimal)value;
+            _v = value;
             _precision = 0;
             _status = ValueStatus.Ok;
             _dataType = ValueDataType.Int8;
@@ -451,7 +451,7 @@ namespace FenveZa.Parameters.Values
         public PValue(byte value)
             : this()
         {
-            _v = (decimal)value;
+            _v = value;
             _precision = 0;
             _status = ValueStatus.Ok;
             _dataType = ValueDataType.UInt8;
@@ -460,7 +460,7 @@ namespace FenveZa.Parameters.Values
         public PValue(short value)
             : this()
         {
-            _v = (decimal)value;
+            _v = value;
             _precision = 0;
             _status = ValueStatus.Ok;
             _dataType = ValueDataType.Int16;
@@ -469,7 +469,7 @@ namespace FenveZa.Parameters.Values
         public PValue(ushort value)
             : this()
         {
-            _v = (decimal)value;
+            _v = value;
             _precision = 0;
             _status = ValueStatus.Ok;
             _dataType = ValueDataType.UInt16;
@@ -478,7 +478,7 @@ namespace FenveZa.Parameters.Values
         public PValue(IEnum value)
             : this()
         {
-            _v = (decimal)value.Value;
+            _v = value.Value;
             _precision = 0;
             _status = ValueStatus.Ok;
             _dataType = ValueDataType.Number;
@@ -1077,14 +1077,14 @@ namespace FenveZa.Parameters.Values
                 case ParameterDisplayFormat.MenuParamNumeric:
                     {
                         // Stored as decimal point
-                        long rate = (long)(this.FixedPointValue / 1000);
+                        long rate = this.FixedPointValue / 1000;
                         long frac = this.FixedPointValue % 1000;
                         return $"{rate % 100:D2}.{frac:D3}";
                     }
                 case ParameterDisplayFormat.MenuParamAlphaNumeric:
                     {
                         // Stored as decimal point
-                        long rate = (long)(this.FixedPointValue / 1000);
+                        long rate = this.FixedPointValue / 1000;
                         long frac = this.FixedPointValue % 1000;
                         int n1 = (int)(rate % 100);
                         // 0 to 25 map to A to Z. From 26 on, two letters are used. Example: 27

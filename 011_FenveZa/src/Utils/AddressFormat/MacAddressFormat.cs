@@ -41,7 +41,7 @@ namespace FenveZa.Utils.AddressFormat {
             int sLength = str.Length;
             // A length that is not a multiple of chunkSize leaves a shorter last chunk, e.g. 13
             // characters give 7 chunks.
-            double chunks = Math.Ceiling((double)sLength / (double)chunkSize);
+            double chunks = Math.Ceiling(sLength / (double)chunkSize);
             string[] outpt = new string[(int)chunks];
             for (int ii = 0; ii < chunks; ii++) {
                 int aChunk = Math.Min(chunkSize, sLength - (ii * chunkSize));

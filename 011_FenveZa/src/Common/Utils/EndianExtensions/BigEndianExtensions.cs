@@ -205,10 +205,10 @@ namespace FenveZa.Common.Utils.EndianExtensions
                 case TypeCode.UInt64:
                     // Each byte is widened before it is shifted, because an int shift by 32 or
                     // more would use the count modulo 32.
-                    return (T)Convert.ChangeType((((ulong)(uint)data[offset++] << 56) + ((ulong)(uint)data[offset++] << 48) + ((ulong)(uint)data[offset++] << 40) + ((ulong)(uint)data[offset++] << 32) + ((ulong)(uint)data[offset++] << 24) + ((ulong)(uint)data[offset++] << 16) + ((ulong)(uint)data[offset++] << 8) + (uint)data[offset++]), typeof(T));
+                    return (T)Convert.ChangeType((((ulong)(uint)data[offset++] << 56) + ((ulong)(uint)data[offset++] << 48) + ((ulong)(uint)data[offset++] << 40) + ((ulong)(uint)data[offset++] << 32) + ((ulong)(uint)data[offset++] << 24) + ((ulong)(uint)data[offset++] << 16) + ((ulong)(uint)data[offset++] << 8) + data[offset++]), typeof(T));
 
                 case TypeCode.Int64:
-                    return (T)Convert.ChangeType(((((long)(uint)data[offset++] << 56) + ((long)(uint)data[offset++] << 48) + ((long)(uint)data[offset++] << 40) + ((long)(uint)data[offset++] << 32) + ((long)(uint)data[offset++] << 24) + ((long)(uint)data[offset++] << 16) + ((long)(uint)data[offset++] << 8) + (uint)data[offset++])), typeof(T));
+                    return (T)Convert.ChangeType(((((long)(uint)data[offset++] << 56) + ((long)(uint)data[offset++] << 48) + ((long)(uint)data[offset++] << 40) + ((long)(uint)data[offset++] << 32) + ((long)(uint)data[offset++] << 24) + ((long)(uint)data[offset++] << 16) + ((long)(uint)data[offset++] << 8) + data[offset++])), typeof(T));
 
                 default:
                     throw new ArgumentOutOfRangeException();
