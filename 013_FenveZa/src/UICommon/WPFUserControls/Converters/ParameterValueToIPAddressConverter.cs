@@ -30,10 +30,10 @@ namespace FenveZa.UICommon.WPFUserControls.Converters
       var uvalue = pvalue.AsUInt;
 
       // The parameter holds the first octet in its high byte.
-      uint b1 = (((uint)uvalue >> 24) & 0xFF);
-      uint b2 = (((uint)uvalue >> 16) & 0xFF);
-      uint b3 = (((uint)uvalue >> 8) & 0xFF);
-      uint b4 = (((uint)uvalue) & 0xFF);
+      uint b1 = ((uvalue >> 24) & 0xFF);
+      uint b2 = ((uvalue >> 16) & 0xFF);
+      uint b3 = ((uvalue >> 8) & 0xFF);
+      uint b4 = (uvalue & 0xFF);
 
       // IPAddress(long) reads its argument in network byte order, lowest byte first, so the bytes
       // are reversed to put b1 first; 0xC0A80001 displays as 192.168.0.1.
@@ -83,7 +83,7 @@ namespace FenveZa.UICommon.WPFUserControls.Converters
       var resultValue = new PValue(((uint)ipBytes[0] << 24) +
                                    ((uint)ipBytes[1] << 16) +
                                    ((uint)ipBytes[2] << 8) +
-                                   (uint)ipBytes[3]);
+                                   ipBytes[3]);
       return resultValue;
     }
   }

@@ -21,7 +21,7 @@ namespace FenveZa.UICommon.WPFUserControls.Converters
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             int poles;
-            return _polesConverter.ConvertBack(int.TryParse(value as string, out poles) ? (object)poles : value, targetType, parameter, culture);
+            return _polesConverter.ConvertBack(int.TryParse(value as string, out poles) ? poles : value, targetType, parameter, culture);
         }
     }
 }
