@@ -27,7 +27,7 @@ namespace FenveZa.CommsServer
         {
             // The sbyte cast sign-extends, so 0xFF reads as -1 and not 255.
             var v = (sbyte)Frame[From++];
-            Value = (int)v;
+            Value = v;
         }
 
         /// <summary>
@@ -548,7 +548,7 @@ namespace FenveZa.CommsServer
             UInt32 bottom16 = SwapByteOrder((UInt16)(value & 0xffff));
             UInt32 top16 = SwapByteOrder((UInt16)((value >> 16) & 0xffff));
 
-            return (UInt32)((bottom16 << 16) | top16);
+            return (bottom16 << 16) | top16;
         }
 
         /// <summary>

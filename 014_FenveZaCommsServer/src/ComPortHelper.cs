@@ -264,8 +264,8 @@ namespace FenveZa.CommsServer
             // Application code to check information about each bus.
             deviceName.Capacity = MaxDevLen;
             // Retrieve the friendly name of the device information element.
-            if (!SetupDiGetDeviceRegistryPropertyA(deviceInfoSet, deviceInfo, (uint)SpdrpFriendlyname, 0, deviceName, MaxDevLen, IntPtr.Zero)
-                && !SetupDiGetDeviceRegistryPropertyA(deviceInfoSet, deviceInfo, (uint)SpdrpDevicedesc, 0, deviceName, MaxDevLen, IntPtr.Zero))
+            if (!SetupDiGetDeviceRegistryPropertyA(deviceInfoSet, deviceInfo, SpdrpFriendlyname, 0, deviceName, MaxDevLen, IntPtr.Zero)
+                && !SetupDiGetDeviceRegistryPropertyA(deviceInfoSet, deviceInfo, SpdrpDevicedesc, 0, deviceName, MaxDevLen, IntPtr.Zero))
             {
                 SetupDiDestroyDeviceInfoList(deviceInfoSet);
                 throw new InvalidOperationException(string.Format("Incorrect device name {0}", deviceName));

@@ -217,7 +217,7 @@ namespace FenveZa.CommsServer
 							// One byte is written before the four address bytes; FromBytes skips
 							// it in the same way. Only IPv4 round-trips, because the parser reads
 							// exactly four address bytes.
-							data.Add((byte)0);
+							data.Add(0);
 							foreach (byte b in TransportAddress.GetAddressBytes())
 								data.Add(b);
 

@@ -137,13 +137,13 @@ namespace FenveZa.CommsServer
                                     rspObj.Response.LinkDirection = (T_CYCLIC_LINK_LINK_DIRECTION)data[from++];
                                     break;
                                 case T_CYCLIC_LINK_ATTRIBUTE.SYNCHRONISED:
-                                    rspObj.Response.Synchronised = data[from++] != (byte)0;
+                                    rspObj.Response.Synchronised = data[from++] != 0;
                                     break;
                                 case T_CYCLIC_LINK_ATTRIBUTE.MOTION_ENGINE_CYCLE_OFFSET:
                                     // The four bytes are swapped after BitConverter reads them,
                                     // turning the big-endian wire value into a host value on
                                     // little-endian machines.
-                                    rspObj.Response.MotionEngineCycleOffset = (uint)(ByteManipulators.SwapByteOrder(BitConverter.ToUInt32(data, from)));
+                                    rspObj.Response.MotionEngineCycleOffset = ByteManipulators.SwapByteOrder(BitConverter.ToUInt32(data, from));
                                     from += 4;
                                     break;
                                 case T_CYCLIC_LINK_ATTRIBUTE.RX_TIMEOUT_HANDLER:
@@ -222,7 +222,7 @@ namespace FenveZa.CommsServer
                                     rspObj.Response.LinkTag = linkTag;
                                     break;
                                 case T_CYCLIC_LINK_ATTRIBUTE.GLOBAL_LINK_STATUS:
-                                    rspObj.Response.GlobalLinkStatus = (uint)ByteManipulators.FromBigEndianBytesUINT32(data, ref from);
+                                    rspObj.Response.GlobalLinkStatus = ByteManipulators.FromBigEndianBytesUINT32(data, ref from);
                                     break;
                                 case T_CYCLIC_LINK_ATTRIBUTE.RESET_LINK_STATUS_COUNTERS:
                                     rspObj.Response.ResetLinkStatusCounters = data[from++];
@@ -245,7 +245,7 @@ namespace FenveZa.CommsServer
                                     // overwrites the earlier one in the dictionary.
                                     if (attrib >= T_CYCLIC_LINK_ATTRIBUTE.RX_START_COUNTER && attrib <= T_CYCLIC_LINK_ATTRIBUTE.RX_SYNC_INPUT_COUNTER)
                                     {
-                                        rspObj.Response.StatusCounters[attrib] = (uint)ByteManipulators.FromBigEndianBytesUINT16(data, ref from);
+                                        rspObj.Response.StatusCounters[attrib] = ByteManipulators.FromBigEndianBytesUINT16(data, ref from);
                                     }
                                     else
                                     {

@@ -16,7 +16,7 @@ namespace FenveZa.CommsServer
             // Capacity is sized to cover every counter attribute from RX_START_COUNTER to
             // RX_SYNC_INPUT_COUNTER inclusive. The dictionary holds only the counters the reply
             // actually contained.
-            StatusCounters = new Dictionary<T_CYCLIC_LINK_ATTRIBUTE, uint>((int)(T_CYCLIC_LINK_ATTRIBUTE.RX_SYNC_INPUT_COUNTER - T_CYCLIC_LINK_ATTRIBUTE.RX_START_COUNTER) + 1);
+            StatusCounters = new Dictionary<T_CYCLIC_LINK_ATTRIBUTE, uint>(T_CYCLIC_LINK_ATTRIBUTE.RX_SYNC_INPUT_COUNTER - T_CYCLIC_LINK_ATTRIBUTE.RX_START_COUNTER + 1);
         }
 
         /// <summary>

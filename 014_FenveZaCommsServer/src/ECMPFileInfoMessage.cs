@@ -100,7 +100,7 @@ namespace FenveZa.CommsServer
 
             Result.Response.Status = (T_FILE_STATUS)(sbyte)Frame[From]; From++;
             // The attribute count is an unsigned byte, so 0 to 255 attributes can be parsed.
-            int AttribCount = (int)Frame[From]; From++;
+            int AttribCount = Frame[From]; From++;
 
             Result.Response.FileAttributes = new FileAttributeValue[AttribCount];
             // Each attribute parser advances From, so attributes must be read strictly in order.

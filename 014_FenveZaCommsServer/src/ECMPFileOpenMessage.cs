@@ -53,7 +53,7 @@ namespace FenveZa.CommsServer
             // Response layout: signed status byte, then a 2-byte big-endian file handle (0 to
             // 65535).
             ByteManipulators.FromBigEndianBytesUINT16(Frame, ref From, out TheHandle);
-            Result.FileHandle = (int)TheHandle;
+            Result.FileHandle = TheHandle;
 
 
             return new ECMPFileOpenMessageResponse { Response = Result };

@@ -84,9 +84,9 @@ namespace FenveZa.CommsServer
             var DataToSend = new byte[1024];
             int From = 0;
 
-            DataToSend[From] = (byte)AccessMode.ToByte(); From++;
+            DataToSend[From] = AccessMode.ToByte(); From++;
             // The second byte is always zero; RelativeToFileHandle is never sent.
-            DataToSend[From] = (byte)0; From++;
+            DataToSend[From] = 0; From++;
             ByteManipulators.ToBigEndianBytesSTRING(DataToSend, ref From, FileName);
 
             // The result is trimmed to the bytes actually written.

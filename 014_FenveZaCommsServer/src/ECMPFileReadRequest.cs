@@ -21,7 +21,7 @@ namespace FenveZa.CommsServer
                 if (value < 0)
                 {
                     // Bad request; use default read request size instead.
-                    mRequestedBytes = (int)ECMPTxRxLayer.MaxResponseSizeDefault;
+                    mRequestedBytes = ECMPTxRxLayer.MaxResponseSizeDefault;
                     return;
                 }
 

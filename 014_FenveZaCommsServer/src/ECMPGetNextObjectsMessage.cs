@@ -37,7 +37,7 @@ namespace FenveZa.CommsServer
             int From = 1;
             Request.ParameterID.ToBytes(MessageBytes, ref From);
             // Requests a single next object per call.
-            MessageBytes[From] = (byte)1;
+            MessageBytes[From] = 1;
             return MessageBytes;
         }
 

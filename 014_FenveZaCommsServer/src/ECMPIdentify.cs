@@ -37,7 +37,7 @@ namespace FenveZa.CommsServer
 
             // The option data length is only used to skip data for categories this parser does not
             // decode; for known categories the fixed field sizes below are trusted instead.
-            int optionDataLength = (int)frame[from++];
+            int optionDataLength = frame[from++];
 
             // Stays 0 for CANopen profile and unknown categories, so OptionID reads 0 in those
             // cases.
@@ -48,8 +48,8 @@ namespace FenveZa.CommsServer
                 case T_IDENTIFY_CATEGORY.DRIVE:
                     // Drive identity is product type byte, derivative byte, then a big-endian
                     // 16-bit option id, four bytes in all.
-                    identifyMessageResponse.Response.ProductType = (int)frame[from++];
-                    identifyMessageResponse.Response.DriveDerivative = (int)frame[from++];
+                    identifyMessageResponse.Response.ProductType = frame[from++];
+                    identifyMessageResponse.Response.DriveDerivative = frame[from++];
                     ByteManipulators.FromBigEndianBytesUINT16(frame, ref from, out optionID);
                     break;
                 case T_IDENTIFY_CATEGORY.OPTION_MODULE:

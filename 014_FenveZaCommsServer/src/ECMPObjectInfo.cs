@@ -307,7 +307,7 @@ namespace FenveZa.CommsServer
                     // than the others.
                     if (scheme == T_PARAMETER_ADDRESSING_SCHEME.CANOPEN_OD)
                     {
-                        buff[buffPos++] = (byte)0;
+                        buff[buffPos++] = 0;
                     }
                     else
                     {
@@ -322,7 +322,7 @@ namespace FenveZa.CommsServer
 
                     if (scheme == T_PARAMETER_ADDRESSING_SCHEME.CANOPEN_OD)
                     {
-                        buff[buffPos++] = (byte)0;
+                        buff[buffPos++] = 0;
                     }
                     else
                     {

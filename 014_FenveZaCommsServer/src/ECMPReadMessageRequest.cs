@@ -105,7 +105,7 @@ namespace FenveZa.CommsServer
             T_PARAMETER_ADDRESSING_SCHEME Scheme = (T_PARAMETER_ADDRESSING_SCHEME)b[from++];
             byte ParamQty = b[from++];
             // A count of zero gives an empty request with no IDs read.
-            List<ParameterID> plist = new List<ParameterID>((int)ParamQty);
+            List<ParameterID> plist = new List<ParameterID>(ParamQty);
 
             // Extra IDs from the list
             for (int i = 0; i < ParamQty; i++)

@@ -87,7 +87,7 @@ namespace FenveZa.CommsServer
             // Reads the fields in the same order that ToBytes writes them.
             T_PARAMETER_ADDRESSING_SCHEME Scheme = (T_PARAMETER_ADDRESSING_SCHEME)b[from++];
             byte ParamQty = b[from++];
-            List<ParameterID> plist = new List<ParameterID>((int)ParamQty);
+            List<ParameterID> plist = new List<ParameterID>(ParamQty);
 
             // Extra IDs from the list
             for (int i = 0; i < ParamQty; i++)

@@ -178,7 +178,7 @@ namespace FenveZa.CommsServer
                                 }
                             }
 
-                            RecordedValues.Values.Add((double)RecordedValue);
+                            RecordedValues.Values.Add(RecordedValue);
                         }
 
                         MessageResponse.Response.RecordedValues.Add(RecordedValues);

@@ -94,7 +94,7 @@ namespace FenveZa.CommsServer
                 ref int From
             )
         {
-            int Count = (int)b[From++];
+            int Count = b[From++];
 
             List<ParameterRecorderDefinition> Parameters = new List<ParameterRecorderDefinition>();
 

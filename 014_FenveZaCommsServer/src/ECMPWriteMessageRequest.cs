@@ -118,7 +118,7 @@ namespace FenveZa.CommsServer
       byte noOfParameters = b[from];
       from++;
 
-      List<ParameterIDAndValueAndDPs> myParameters = new List<ParameterIDAndValueAndDPs>((int)noOfParameters);
+      List<ParameterIDAndValueAndDPs> myParameters = new List<ParameterIDAndValueAndDPs>(noOfParameters);
 
       for (int i = 0; i < noOfParameters; i++)
       {

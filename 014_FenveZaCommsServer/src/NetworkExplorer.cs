@@ -670,12 +670,12 @@ namespace FenveZa.CommsServer
                                 if (localKeypadFitted)
                                 {
                                     ECMPWriteResponse wrResp;
-                                    user.Write(addrLocalSlot, new ECMPWriteRequest(0, 2, (int)origButtonFlash, 0), out wrResp);
+                                    user.Write(addrLocalSlot, new ECMPWriteRequest(0, 2, origButtonFlash, 0), out wrResp);
                                 }
                                 if(remoteKeypadFitted)
                                 {
                                     ECMPWriteResponse wrResp;
-                                    user.Write(addrRemoteSlot, new ECMPWriteRequest(0, 2, (int)origRemoteButtonFlash, 0), out wrResp);
+                                    user.Write(addrRemoteSlot, new ECMPWriteRequest(0, 2, origRemoteButtonFlash, 0), out wrResp);
                                 }
                             }
                         }
@@ -987,7 +987,7 @@ namespace FenveZa.CommsServer
             // The CompanyID used is 0x20d3 https://www.bluetooth.com/specifications/assigned-numbers/ but the .Net framework above wants a short value
             // 0x20d3 = 8419
             BluetoothLEManufacturerData manufacturerData = new BluetoothLEManufacturerData();
-            manufacturerData.CompanyId = (ushort)8419;
+            manufacturerData.CompanyId = 8419;
 
             // Only adverts that carry manufacturer data with this company ID reach
             // Watcher_Received.
@@ -1723,11 +1723,11 @@ namespace FenveZa.CommsServer
             {
                 if (pvs.ParameterValues[0].Status == T_PARAMETER_ACCESS_STATUS.OK)
                 {
-                    netmask = new IPAddress((long)ByteManipulators.SwapByteOrder(pvs.ParameterValues[0].Value.UINTData)).ToString();
+                    netmask = new IPAddress(ByteManipulators.SwapByteOrder(pvs.ParameterValues[0].Value.UINTData)).ToString();
                 }
                 if (pvs.ParameterValues[1].Status == T_PARAMETER_ACCESS_STATUS.OK)
                 {
-                    gateway = new IPAddress((long)ByteManipulators.SwapByteOrder(pvs.ParameterValues[1].Value.UINTData)).ToString();
+                    gateway = new IPAddress(ByteManipulators.SwapByteOrder(pvs.ParameterValues[1].Value.UINTData)).ToString();
                 }
                 if (pvs.ParameterValues[2].Status == T_PARAMETER_ACCESS_STATUS.OK)
                 {
@@ -1754,7 +1754,7 @@ namespace FenveZa.CommsServer
                     {
                         uiIp = pvs.ParameterValues[4].Value.UINTData;
                     }
-                    ipAddress = new IPAddress((long)ByteManipulators.SwapByteOrder(uiIp)).ToString();
+                    ipAddress = new IPAddress(ByteManipulators.SwapByteOrder(uiIp)).ToString();
                 }
                 CommsAddress interfaceAddress = CommsAddress.CreateIPAddress(ipAddress);
                 interfaceAddress.MACAddress = macAddress;

@@ -640,11 +640,11 @@ namespace FenveZa.CommsServer
                 case T_PARAMETER_ACCESS_DATA.BOOLEAN_TYPE:
                     if (BOOLEANData == true)
                     {
-                        Frame[From] = (byte)1;
+                        Frame[From] = 1;
                     }
                     else
                     {
-                        Frame[From] = (byte)0;
+                        Frame[From] = 0;
                     }
                    From++;
                    break;
@@ -656,7 +656,7 @@ namespace FenveZa.CommsServer
                     break;
 
                 case T_PARAMETER_ACCESS_DATA.UINT8_TYPE:
-                    Frame[From] = (byte)(byte)UINTData;
+                    Frame[From] = (byte)UINTData;
                     From++;
                     break;
 
@@ -707,7 +707,7 @@ namespace FenveZa.CommsServer
                     }
                     else
                     {
-                        ByteManipulators.ToBigEndianBytesUINT16(Frame, ref From, (UInt16)0);
+                        ByteManipulators.ToBigEndianBytesUINT16(Frame, ref From, 0);
                     }
                     break;
                 case T_PARAMETER_ACCESS_DATA.STRING_OCTET_TYPE:
@@ -721,7 +721,7 @@ namespace FenveZa.CommsServer
                     }
                     else
                     {
-                        ByteManipulators.ToBigEndianBytesUINT16(Frame, ref From, (UInt16)0);
+                        ByteManipulators.ToBigEndianBytesUINT16(Frame, ref From, 0);
                     }
                     break;
 

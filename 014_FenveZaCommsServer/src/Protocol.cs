@@ -82,7 +82,7 @@ namespace FenveZa.CommsServer
 				return true;
 			// Serial ports match only when both the COM port and the baud rate match. The same COM
 			// port at two baud rates gives two distinct Protocol values.
-			if (((int)Value == (int)T_PROTOCOL.RTU) && ((int)B.Value == (int)T_PROTOCOL.RTU))
+			if ((Value == (int)T_PROTOCOL.RTU) && (B.Value == (int)T_PROTOCOL.RTU))
 				return (BaudRate == B.BaudRate) && (ComPort == B.ComPort);
 			// Custom protocols are told apart only by their GUID.
 			if ((Value == T_PROTOCOL.CUSTOM) && (B.Value == T_PROTOCOL.CUSTOM))

@@ -53,7 +53,7 @@ namespace FenveZa.CommsServer
                     switch (channelHeaderResponse.DataSize)
                     {
                         case Scope01ChannelDefinition.T_DATA_SIZE.DISABLED:
-                            dataResponse = (double)0.0;
+                            dataResponse = 0.0;
                             break;
 
                         case Scope01ChannelDefinition.T_DATA_SIZE.BIT_1:
@@ -79,7 +79,7 @@ namespace FenveZa.CommsServer
                                 // An 8-bit value is scaled as though it were the top byte of a
                                 // 32-bit value. For example, temp 2 with Scaling 16777216 gives
                                 // 2.0.
-                                dataResponse = (double)(temp * 16777216.0 / channelHeaderResponse.Scaling);
+                                dataResponse = temp * 16777216.0 / channelHeaderResponse.Scaling;
                             }
                             break;
 
@@ -93,13 +93,13 @@ namespace FenveZa.CommsServer
                             {
                                 // A 16-bit value is scaled as though it were the top half of a
                                 // 32-bit value. For example, temp 3 with Scaling 65536 gives 3.0.
-                                dataResponse = (double)(temp * 65536.0 / channelHeaderResponse.Scaling);
+                                dataResponse = temp * 65536.0 / channelHeaderResponse.Scaling;
                             }
                             break;
 
                         case Scope01ChannelDefinition.T_DATA_SIZE.SIGNED_32_BIT:
                             ByteManipulators.FromBigEndianBytesINT32(frame, ref from, out temp);
-                            dataResponse = channelHeaderResponse.Scaling == 0 ? (double)temp : (double)(temp * 1.0 / channelHeaderResponse.Scaling);
+                            dataResponse = channelHeaderResponse.Scaling == 0 ? temp : (double)(temp * 1.0 / channelHeaderResponse.Scaling);
                             break;
 
                         case Scope01ChannelDefinition.T_DATA_SIZE.SIGNED_32_BIT_COMPOSITE:

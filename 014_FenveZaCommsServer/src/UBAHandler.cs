@@ -68,7 +68,7 @@ namespace FenveZa.CommsServer
             {
                 int len = CrcLen;
                 byte[] data = new byte[len];
-                Buffer.BlockCopy(_data, 16 + (int)len,
+                Buffer.BlockCopy(_data, 16 + len,
                     data, 0, len);
                 return data;
             }
@@ -83,8 +83,8 @@ namespace FenveZa.CommsServer
             {
                 int len = AppLen;
                 byte[] data = new byte[len];
-                Buffer.BlockCopy(_data, 16 + 2 * (int)CrcLen,
-                    data, 0, (int)AppLen);
+                Buffer.BlockCopy(_data, 16 + 2 * CrcLen,
+                    data, 0, AppLen);
                 return data;
             }
         }

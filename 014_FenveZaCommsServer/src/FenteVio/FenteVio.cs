@@ -23,7 +23,7 @@ namespace FenteVio
         {
             // The runtime supplies the body of this accessor through COM, so no managed
             // implementation may be added here.
-            [DispId(17), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+            [DispId(17), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
             [return: MarshalAs(UnmanagedType.BStr)]
             get;
         }
@@ -34,7 +34,7 @@ namespace FenteVio
         {
             // The BStr return is marshalled into a managed string and the native copy is freed by
             // the interop layer.
-            [DispId(19), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+            [DispId(19), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
             [return: MarshalAs(UnmanagedType.BStr)]
             get;
         }
@@ -45,7 +45,7 @@ namespace FenteVio
         {
             // Declared with DispId 21 and not 20, so gaps between DispIds are not free slots to
             // reuse.
-            [DispId(21), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+            [DispId(21), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
             get;
         }
     }
@@ -75,7 +75,7 @@ namespace FenteVio
         ///Type: BSTR*
         [DispId(2)]
         [return: MarshalAs(UnmanagedType.VariantBool)]
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
         bool GetNodeConfiguration([In, MarshalAs(UnmanagedType.BStr)] string MasterMACAddress, [In, MarshalAs(UnmanagedType.BStr)] string NodeMACAddress, out int Relay, out bool DHCPEnabled, out bool DHCPAcquired, [Out, MarshalAs(UnmanagedType.BStr)] out string NodeIPAddress, [Out, MarshalAs(UnmanagedType.BStr)] out string Netmask, [Out, MarshalAs(UnmanagedType.BStr)] out string Gateway, out int GroupID, out int NodeId, [Out, MarshalAs(UnmanagedType.BStr)] out string Type);
     }
 
@@ -97,7 +97,7 @@ namespace FenteVio
         [DispId(1)]
         string MACAddress
         {
-            [DispId(1), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+            [DispId(1), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
             [return: MarshalAs(UnmanagedType.BStr)]
             get;
         }
@@ -105,7 +105,7 @@ namespace FenteVio
         [DispId(2)]
         string TypeName
         {
-            [DispId(2), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+            [DispId(2), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
             [return: MarshalAs(UnmanagedType.BStr)]
             get;
         }
@@ -113,7 +113,7 @@ namespace FenteVio
         [DispId(3)]
         string Name
         {
-            [DispId(3), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+            [DispId(3), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
             [return: MarshalAs(UnmanagedType.BStr)]
             get;
         }
@@ -121,7 +121,7 @@ namespace FenteVio
         [DispId(4)]
         string IPAddress
         {
-            [DispId(4), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+            [DispId(4), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
             [return: MarshalAs(UnmanagedType.BStr)]
             get;
         }
@@ -129,7 +129,7 @@ namespace FenteVio
         [DispId(5)]
         string Netmask
         {
-            [DispId(5), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+            [DispId(5), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
             [return: MarshalAs(UnmanagedType.BStr)]
             get;
         }
@@ -137,7 +137,7 @@ namespace FenteVio
         [DispId(6)]
         string Gateway
         {
-            [DispId(6), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+            [DispId(6), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
             [return: MarshalAs(UnmanagedType.BStr)]
             get;
         }
@@ -145,21 +145,21 @@ namespace FenteVio
         [DispId(7)]
         int EthernetGroupID
         {
-            [DispId(7), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+            [DispId(7), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
             get;
         }
 
         [DispId(8)]
         int EthernetNodeID
         {
-            [DispId(8), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+            [DispId(8), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
             get;
         }
 
         [DispId(9)]
         bool DHCPEnabled
         {
-            [DispId(9), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+            [DispId(9), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
             get;
         }
 
@@ -170,7 +170,7 @@ namespace FenteVio
         [DispId(10)]
         bool DHCPAquired
         {
-            [DispId(10), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+            [DispId(10), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
             get;
         }
 
@@ -185,7 +185,7 @@ namespace FenteVio
         ///Password: BSTR->OLECHAR*
         [DispId(11)]
         [return: MarshalAs(UnmanagedType.VariantBool)]
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
         bool SetConfiguration([In] bool EnableDHCP, [In, MarshalAs(UnmanagedType.BStr)] string NodeIPAddress, [In, MarshalAs(UnmanagedType.BStr)] string Netmask, [In, MarshalAs(UnmanagedType.BStr)] string Gateway, [In] int GroupID, [In] int NodeId, [In, MarshalAs(UnmanagedType.BStr)] string Username, [In, MarshalAs(UnmanagedType.BStr)] string Password);
     }
 
@@ -203,21 +203,21 @@ namespace FenteVio
         [DispId(12)]
         int DeviceTypeId
         {
-            [DispId(12), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+            [DispId(12), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
             get;
         }
 
         [DispId(13)]
         int DeviceId
         {
-            [DispId(13), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+            [DispId(13), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
             get;
         }
 
         [DispId(14)]
         string DiscoveryAdapterMAC
         {
-            [DispId(14), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc((short)64)]
+            [DispId(14), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), TypeLibFunc(64)]
             [return: MarshalAs(UnmanagedType.BStr)]
             get;
         }
