@@ -70,7 +70,7 @@ namespace FenveZa.Comms.Discovery
             get
             {
                 ulong serial;
-                return ulong.TryParse(CommsDiscoveredDrive?.SerialNumber, out serial) ? serial : (ulong?)null;
+                return ulong.TryParse(CommsDiscoveredDrive?.SerialNumber, out serial) ? serial : null;
             }
         }
 

@@ -314,7 +314,7 @@ namespace FenveZa.Comms.Helpers
                     // Pumping the current dispatcher at Background priority lets queued UI work
                     // run while this waits on a UI thread.
                     Dispatcher.CurrentDispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background,
-                        (Action)delegate () { });
+                        delegate () { });
                     Thread.Sleep(50);
                 }
                 catch (Exception)
