@@ -119,15 +119,15 @@ namespace FenveZa.Comms.UI.DriveModels
                 {
                     case SortBy.Protocol:
 
-                        if ((((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Protocol.Value) == Protocol.T_PROTOCOL.RTU)
+                        if ((DiscoveredAndMonitoredDrive.CommsDiscoveredDrive.Protocol.Value) == Protocol.T_PROTOCOL.RTU)
                         {
 
                             // The COM port is part of the title, so each port forms its own group.
-                            return Strings.SR.RTUString + ((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Protocol.ComPort;
+                            return Strings.SR.RTUString + DiscoveredAndMonitoredDrive.CommsDiscoveredDrive.Protocol.ComPort;
                             
                         }
 
-                        if ((((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Protocol.Value) == Protocol.T_PROTOCOL.ETHERNET)
+                        if ((DiscoveredAndMonitoredDrive.CommsDiscoveredDrive.Protocol.Value) == Protocol.T_PROTOCOL.ETHERNET)
                         {
                             return Strings.SR.EthernetString;
                         }
@@ -157,15 +157,15 @@ namespace FenveZa.Comms.UI.DriveModels
                 // Protocols other than the two below give an empty address.
                 var address = "";
 
-                if ((((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Protocol.Value) == Protocol.T_PROTOCOL.RTU)
+                if ((DiscoveredAndMonitoredDrive.CommsDiscoveredDrive.Protocol.Value) == Protocol.T_PROTOCOL.RTU)
                 {
                     address = String.Format(Strings.SR.COMString,
-                        ((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Protocol.ComPort,
-                        ((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Address.PrimaryAddressAsString);
+                        DiscoveredAndMonitoredDrive.CommsDiscoveredDrive.Protocol.ComPort,
+                        DiscoveredAndMonitoredDrive.CommsDiscoveredDrive.Address.PrimaryAddressAsString);
                 }
-                else if ((((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Protocol.Value) == Protocol.T_PROTOCOL.ETHERNET)
+                else if ((DiscoveredAndMonitoredDrive.CommsDiscoveredDrive.Protocol.Value) == Protocol.T_PROTOCOL.ETHERNET)
                 {
-                    address = ((DiscoveredNode)DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Address.PrimaryAddressAsString;  
+                    address = DiscoveredAndMonitoredDrive.CommsDiscoveredDrive.Address.PrimaryAddressAsString;  
                 }
 
                 return address;
@@ -213,7 +213,7 @@ namespace FenveZa.Comms.UI.DriveModels
         {
             get
             {
-                return ((DiscoveredNode) DiscoveredAndMonitoredDrive.CommsDiscoveredDrive).Protocol.Value.ToString();
+                return DiscoveredAndMonitoredDrive.CommsDiscoveredDrive.Protocol.Value.ToString();
             }
         }
 

@@ -761,7 +761,7 @@ namespace FenveZa.Comms.UI.ViewModels
 
 			// Sorted by address text. The cast requires every accepted drive to wrap a
 			// DiscoveredNode.
-			_discoveredDrives.Sort((d1, d2) => Connection.CommsAddress.Compare(((DiscoveredNode)d1.CommsDiscoveredDrive).Address.ToString(), ((DiscoveredNode)d2.CommsDiscoveredDrive).Address.ToString()));
+			_discoveredDrives.Sort((d1, d2) => Connection.CommsAddress.Compare(d1.CommsDiscoveredDrive.Address.ToString(), d2.CommsDiscoveredDrive.Address.ToString()));
 		}
 
 		private void GetDiscoveryResults()
