@@ -281,7 +281,7 @@ namespace FenveZa.Connect.Extensions.Impl
 
 				if (_device != null)
 				{
-					(_device as IDeviceConfiguration).Mode = value;
+					_device.Mode = value;
 				}
 			}
 		}
@@ -300,7 +300,7 @@ namespace FenveZa.Connect.Extensions.Impl
 
 				if (_device != null)
 				{
-					(_device as IDeviceConfiguration).Region = value;
+					_device.Region = value;
 				}
 			}
 		}
@@ -319,7 +319,7 @@ namespace FenveZa.Connect.Extensions.Impl
 
 				if (_device != null)
 				{
-					(_device as IDeviceConfiguration).Model = value;
+					_device.Model = value;
 				}
 			}
 		}
@@ -339,7 +339,7 @@ namespace FenveZa.Connect.Extensions.Impl
 
 				if (_device != null)
 				{
-					(_device as IDeviceConfiguration).Language = value;
+					_device.Language = value;
 				}
 			}
 		}
@@ -359,7 +359,7 @@ namespace FenveZa.Connect.Extensions.Impl
 
 				if (_device != null)
 				{
-					(_device as IDeviceConfiguration).Version = value;
+					_device.Version = value;
 				}
 			}
 		}
@@ -807,7 +807,7 @@ namespace FenveZa.Connect.Extensions.Impl
 			}
 
 			// already online
-			if (((IDeviceBase)drv).IsOnline)
+			if (drv.IsOnline)
 			{
 				return true;
 			}
