@@ -335,7 +335,7 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup
                 }
 
                 Device.OnlineStateChanged -= OnDeviceOnlineStateChanged;
-                (Device as INotifyPropertyChanged).PropertyChanged -= OnDevicePropertyChanged;
+                Device.PropertyChanged -= OnDevicePropertyChanged;
                 Device.ConfigurationStateChanged -= OnDeviceConfigurationStateChanged;
                 if (WorkspaceDrive?.DriveHealth != null)
                 {

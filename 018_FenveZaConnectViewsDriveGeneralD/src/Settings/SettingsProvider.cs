@@ -39,7 +39,7 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Settings
       _device = device;
       _namespace = ns;
       _appSettings = IoC.GetInstance<ISettings>("UserSettings");
-      ((INotifyPropertyChanged)_device).PropertyChanged += (sender, args) =>
+            _device.PropertyChanged += (sender, args) =>
       {
         // A property collection reset on the device is passed on as a Drive-context Reset, so
         // consumers re-read their defaults.

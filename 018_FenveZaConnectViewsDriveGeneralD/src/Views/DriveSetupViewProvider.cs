@@ -53,7 +53,7 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Views
             {
                 foreach (var arg in arguments)
                 {
-                    ((IDictionary<string, object>)view.Arguments)[arg.Key] = arg.Value;
+                    view.Arguments[arg.Key] = arg.Value;
                 }
             }
 
