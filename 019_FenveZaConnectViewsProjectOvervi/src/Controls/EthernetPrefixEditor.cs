@@ -276,7 +276,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.Controls
                 // Coercion has already capped the value at 255, so the byte cast does not overflow
                 // for large numbers; a negative number such as "-1" still parses and wraps, giving
                 // 255.
-                eep._bytes[partIndex] = !string.IsNullOrEmpty(text) && int.TryParse(text, out partValue) ? (byte?)(byte)partValue : null;
+                eep._bytes[partIndex] = !string.IsNullOrEmpty(text) && int.TryParse(text, out partValue) ? (byte)partValue : null;
                 // Writes the same text back into the property, so the stored text and the part
                 // index stay in step.
                 eep.UpdateTextPart(text, partIndex);

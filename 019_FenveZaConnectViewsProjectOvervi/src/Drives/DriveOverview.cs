@@ -363,7 +363,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.Drives
                         ISlot slot = this.ProjectDrive.Slot(slotSegment.OfflineSlotNumber.Value);
                         if (slot != null)
                         {
-                            clickedContext = slot as object;
+                            clickedContext = slot;
                         }
                     }
                 }
@@ -378,14 +378,14 @@ namespace FenveZa.Connect.Views.ProjectOverview.Drives
                             ISlot slot = this.ProjectDrive.Slot(slotOverview.OfflineSlotNumber.Value);
                             if (slot != null)
                             {
-                                clickedContext = slot as object;
+                                clickedContext = slot;
                             }
                         }
                     }
                     else
                     {
                         //Use the drive if neither a segment or slot was double-clicked.
-                        clickedContext = this.ProjectDrive as object;
+                        clickedContext = ProjectDrive;
                     }
                 }
             }

@@ -66,7 +66,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.ViewModels
             {
                 // The comparison is by reference, so assigning a distinct but equal prefix object
                 // still raises PropertyChanged.
-                if ((object)_updateAddressPrefix != (object)value)
+                if (_updateAddressPrefix != value)
                 {
                     _updateAddressPrefix = value;
                     RaisePropertyChanged(nameof(UpdateAddressPrefix));

@@ -20,7 +20,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.ConnectionProperties.DriveName
         internal static IConnectedDriveName Create(IDrive drive)
         {
             return Products.IsOneOf(drive.Classifier, 513)
-                ? (IConnectedDriveName)new ConnectedDriveNameHelium(drive)
+                ? new ConnectedDriveNameHelium(drive)
                 : new ConnectedDriveName(drive);
         }
     }
@@ -138,7 +138,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.ConnectionProperties.DriveName
                 var parameterNumbers = SimpleMonitoredProperties.ToArray();
                 for (int i = 0; i < 5; i++)
                 {
-                    nameCalls.Add(parameterNumbers[i].MonitoredParameterNumber, (PValue)(decimal)nameChunks[i]);
+                    nameCalls.Add(parameterNumbers[i].MonitoredParameterNumber, (PValue)nameChunks[i]);
                 }
 
                 var setResult = connection.SetValues(nameCalls);
@@ -251,7 +251,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.ConnectionProperties.DriveName
                 var parameterNumbers = SimpleMonitoredProperties.ToArray();
                 for (int i = 0; i < 4; i++)
                 {
-                    nameCalls.Add(parameterNumbers[i].MonitoredParameterNumber, (PValue)(decimal)nameChunks[i]);
+                    nameCalls.Add(parameterNumbers[i].MonitoredParameterNumber, (PValue)nameChunks[i]);
                 }
 
                 var setResult = connection.SetValues(nameCalls);

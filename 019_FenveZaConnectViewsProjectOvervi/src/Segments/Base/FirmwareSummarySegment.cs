@@ -133,7 +133,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.Segments.Base
         {
             // If there's only one firmware version, don't show a caption.
             this.Caption = this.ProductSummary?.FirmwareCount > 1 ? 
-                string.Format(Strings.SR.FirmwareSummary_Caption, this.ProductSummary.FirmwareCount) : (string) null;
+                string.Format(Strings.SR.FirmwareSummary_Caption, this.ProductSummary.FirmwareCount) : null;
         }
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.Segments.Base
         protected override string CreateToolTipMessage()
         {
             return this.ProductSummary?.FirmwareCount > 1 ? string.Format(Strings.SR.FirmwareSummary_ToolTip,
-                this.ProductSummary.FirmwareCount, this.ProductSummary.ProductName) : (string) null;
+                this.ProductSummary.FirmwareCount, this.ProductSummary.ProductName) : null;
         }
     }
 }

@@ -180,7 +180,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.Segments.Base
 
         protected virtual string CreateToolTipMessage()
         {
-            return (string) null;
+            return null;
         }
 
         protected abstract void RefreshCaption();
