@@ -95,7 +95,7 @@ namespace FenveZa.TorsaRex.DriveProfilingTool
                 for (int i = 0; i < NumOfSamples; i++)
                 {
                     Load_Percentage[i] = (double)inputData.ContinuousLoad;
-                    Frequency[i] = (double)inputData.OutputFrequencyContinuous;
+                    Frequency[i] = inputData.OutputFrequencyContinuous;
                 }
             }
 
