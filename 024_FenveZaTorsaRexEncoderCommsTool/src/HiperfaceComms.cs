@@ -160,7 +160,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                                 _tc.UpdateEncoderCommsOutputTextBox("Getting data field information", false, true);
                             }
                             comm = new byte[] { 255, 78 };
-                            if ((SendCommandStatus = SendCommand(comm, out resp, (byte)5, out cnt)) != SendCommandStatus.OK)
+                            if ((SendCommandStatus = SendCommand(comm, out resp, 5, out cnt)) != SendCommandStatus.OK)
                             {
                                 ErrorString = SendCommandErrorMessages[(int)SendCommandStatus];
                                 EncoderState = States.Error;
@@ -184,7 +184,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                             // in order from 0 upward. With 3 fields it gives 0, 1, 2.
                             byte FieldNumber = (byte)(((NumberOfDataFields > 16) ? 16 : NumberOfDataFields) - Counter);
                             comm[2] = FieldNumber;
-                            if ((SendCommandStatus = SendCommand(comm, out resp, (byte)5, out cnt)) != SendCommandStatus.OK)
+                            if ((SendCommandStatus = SendCommand(comm, out resp, 5, out cnt)) != SendCommandStatus.OK)
                             {
                                 ErrorString = SendCommandErrorMessages[(int)SendCommandStatus];
                                 EncoderState = States.Error;
@@ -245,7 +245,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                     case States.GetPosition:
                         //Get position command (0x42)
                         comm = new byte[] { 255, 66 };
-                        if ((SendCommandStatus = SendCommand(comm, out resp, (byte)7, out cnt)) != SendCommandStatus.OK)
+                        if ((SendCommandStatus = SendCommand(comm, out resp, 7, out cnt)) != SendCommandStatus.OK)
                         {
                             ErrorString = SendCommandErrorMessages[(int)SendCommandStatus];
                             EncoderState = States.Error;
@@ -263,7 +263,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                     case States.ReadSerialNumber:
                         //Read serial number command
                         comm = new byte[] { 255, 86 };
-                        if ((SendCommandStatus = SendCommand(comm, out resp, (byte)40, out cnt)) != SendCommandStatus.OK)
+                        if ((SendCommandStatus = SendCommand(comm, out resp, 40, out cnt)) != SendCommandStatus.OK)
                         {
                             ErrorString = SendCommandErrorMessages[(int)SendCommandStatus];
                             EncoderState = States.Error;
@@ -448,7 +448,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                                 // above 8 blocks pass the memory check but wrap in the three-bit
                                 // code.
                                 CreateCommBuffer[3] = (byte)(0xc0 + (((byte)(TotalMemory - 1)) & 0x07)); // Read/Write/Optional
-                                if ((SendCommandStatus = SendCommand(CreateCommBuffer, out comm, (byte)5, out cnt)) != SendCommandStatus.OK)
+                                if ((SendCommandStatus = SendCommand(CreateCommBuffer, out comm, 5, out cnt)) != SendCommandStatus.OK)
                                 {
                                     ErrorString = SendCommandErrorMessages[(int)SendCommandStatus];
                                     EncoderState = States.Error;
@@ -509,7 +509,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                             {
                                 DeletedFieldStatus = DataFieldStatus[DeletedFieldNumber];
                             }
-                            else if ((SendCommandStatus = SendCommand(new byte[] { 255, 76, DeletedFieldNumber }, out resp, (byte)5, out cnt)) == SendCommandStatus.OK)
+                            else if ((SendCommandStatus = SendCommand(new byte[] { 255, 76, DeletedFieldNumber }, out resp, 5, out cnt)) == SendCommandStatus.OK)
                             {
                                 DeletedFieldStatus = resp[3];
                             }
@@ -521,11 +521,11 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                             }
                             _tc.UpdateEncoderCommsOutputTextBox("Deleting data field number: " + DeletedFieldNumber, false, true);
                             byte[] DeleteCommBuffer = new byte[] { 255, 77, 0, 0, 0x55 };
-                            DeleteCommBuffer[2] = (byte)DeletedFieldNumber;
+                            DeleteCommBuffer[2] = DeletedFieldNumber;
                             // The delete reuses the create command and sends the field's current
                             // status with the top bit cleared.
                             DeleteCommBuffer[3] = (byte)(DeletedFieldStatus & 0x7f);  // Writable
-                            if ((SendCommandStatus = SendCommand(DeleteCommBuffer, out comm, (byte)5, out cnt)) != SendCommandStatus.OK)
+                            if ((SendCommandStatus = SendCommand(DeleteCommBuffer, out comm, 5, out cnt)) != SendCommandStatus.OK)
                             {
                                 ErrorString = SendCommandErrorMessages[(int)SendCommandStatus];
                                 EncoderState = States.Error;
@@ -652,9 +652,9 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                                 byte DeletedFieldNumber = (byte)(NumberOfDataFields - 1);
                                 _tc.UpdateNameplateStatusTextBox("Deleting data field number: " + DeletedFieldNumber);
                                 byte[] DeleteCommBuffer = new byte[] { 255, 77, 0, 0, 0x55 };
-                                DeleteCommBuffer[2] = (byte)DeletedFieldNumber;
+                                DeleteCommBuffer[2] = DeletedFieldNumber;
                                 DeleteCommBuffer[3] = (byte)(DataFieldStatus[DeletedFieldNumber] & 0x7f);  // Writable
-                                if ((SendCommandStatus = SendCommand(DeleteCommBuffer, out comm, (byte)5, out cnt)) != SendCommandStatus.OK)
+                                if ((SendCommandStatus = SendCommand(DeleteCommBuffer, out comm, 5, out cnt)) != SendCommandStatus.OK)
                                 {
                                     ErrorString = SendCommandErrorMessages[(int)SendCommandStatus];
                                     EncoderState = States.Error;
@@ -680,7 +680,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                                 _tc.UpdateNameplateStatusTextBox("Creating data field number: " + NumberOfDataFields);
                                 byte[] CreateCommBuffer = new byte[] { 255, 77, 0, 0xc7, 0x55 };   //0xc7 is to create 128 byte datafield
                                 CreateCommBuffer[2] = (byte)NumberOfDataFields;
-                                if ((SendCommandStatus = SendCommand(CreateCommBuffer, out comm, (byte)5, out cnt)) != SendCommandStatus.OK)
+                                if ((SendCommandStatus = SendCommand(CreateCommBuffer, out comm, 5, out cnt)) != SendCommandStatus.OK)
                                 {
                                     ErrorString = SendCommandErrorMessages[(int)SendCommandStatus];
                                     EncoderState = States.Error;
@@ -965,7 +965,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
             // The address is aligned down to an 8-byte boundary and 8 bytes are always requested.
             // A reply is 14 bytes, with the data at offsets 5 to 12.
             byte[] comm = new byte[6] { 255, 74, datafield, (byte)(address & 0xf8), 8, 85 };
-            if (SendCommand(comm, out byte[] syncpos, (byte)14, out int cnt) != SendCommandStatus.OK)
+            if (SendCommand(comm, out byte[] syncpos, 14, out int cnt) != SendCommandStatus.OK)
             {
                 return false;
             }
@@ -997,7 +997,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                 comm[i + 6] = writeData[i];
             }
 
-            if (SendCommand(comm, out byte[] syncpos, (byte)6, out int cnt) != SendCommandStatus.OK)
+            if (SendCommand(comm, out byte[] syncpos, 6, out int cnt) != SendCommandStatus.OK)
             {
                 return false;
             }

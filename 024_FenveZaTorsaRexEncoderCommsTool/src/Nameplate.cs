@@ -27,7 +27,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
         /// <summary>The nameplate of the rows whose menu is set; size is its length in bytes.</summary>
         public byte[] ConvertNameplateParametersToByteArray(int[,] nameplateParameters, out int size)
         {
-            var bytes = new List<byte>(Keyword) { 0, 0, (byte)(Format >> 8), (byte)Format };
+            var bytes = new List<byte>(Keyword) { 0, 0, Format >> 8, (byte)Format };
             int count = 0;
             for (int row = 0; nameplateParameters != null && row < nameplateParameters.GetLength(0); row++)
             {

@@ -80,7 +80,7 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
                     // Truncates toward zero rather than rounding. With 2 places, 3.149 becomes
                     // 314.9, then 314, then 3.14; -3.149 becomes -3.14.
                     decimal Power = (decimal)Math.Pow(10, _decimalPlaces);
-                    decimal Trunc = (decimal)Math.Truncate(Power * (decimal)ValueString);
+                    decimal Trunc = Math.Truncate(Power * (decimal)ValueString);
 
                     _Value = (double)(Trunc / Power);
                 }
