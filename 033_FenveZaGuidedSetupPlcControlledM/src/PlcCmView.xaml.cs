@@ -78,7 +78,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion
                 driveModeService.DriveModeChanging += DriveModeServiceOnDriveModeChanging;
                 driveModeService.DriveModeChangeCompleted += DriveModeServiceOnDriveModeChangeCompleted;
 
-                _currentDriveMode = Settings.ReadDeviceSetting<IMode>(SettingNameDriveMode, ((IDeviceConfiguration)ConnectDevice).Mode);
+                _currentDriveMode = Settings.ReadDeviceSetting<IMode>(SettingNameDriveMode, ConnectDevice.Mode);
 
                 // Any change to the axis configuration triggers a full Reset of parameters,
                 // settings and tabs.
@@ -110,7 +110,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion
         {
             // Reloads only when the device is offline and its mode differs from the last recorded
             // one.
-            if (!ConnectDevice.IsOnline && !((IDeviceConfiguration)ConnectDevice).Mode.Equals(_currentDriveMode))
+            if (!ConnectDevice.IsOnline && !ConnectDevice.Mode.Equals(_currentDriveMode))
             {
                 Reload();
             }
@@ -201,9 +201,9 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion
             {
                 Settings.Import(_settingsToRestore);
                 _settingsToRestore.Clear();
-                Settings.WriteDeviceSetting(SettingNameDriveMode, ((IDeviceConfiguration)ConnectDevice).Mode.ToString());
+                Settings.WriteDeviceSetting(SettingNameDriveMode, ConnectDevice.Mode.ToString());
                 // This is null when no mode of the underlying device has the same Value.
-                _currentDriveMode = ConnectDevice.UnderlyingDevice.Modes.FirstOrDefault(m => m.Value == ((IDeviceConfiguration)ConnectDevice).Mode.Value);
+                _currentDriveMode = ConnectDevice.UnderlyingDevice.Modes.FirstOrDefault(m => m.Value == ConnectDevice.Mode.Value);
             }
 
             Settings.WriteDeviceSetting(SettingSystemInitialized, true.ToString());

@@ -281,7 +281,7 @@ public abstract partial class CyclicDataPageViewModelBase : PageViewModelBase
     {
         // ChangedItem must implement ISupportsPrimarySelection, or the cast throws. A deselected
         // module clears the device, so later writes have no target.
-        _selectedEthernetDevice = ((ISupportsPrimarySelection)e.ChangedItem).IsSelectedAsPrimary
+        _selectedEthernetDevice = e.ChangedItem.IsSelectedAsPrimary
             ? ((IOptionModuleSelectorModel)e.ChangedItem)?.Slot?.Device
             : null;
 

@@ -141,8 +141,8 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
         private static ViewModel.IParameterContentViewModel GetViewModel<T>(Factory.IParameterModelFactory parameterModelFactory, IMapper mapper, IParameterContentModelFactory parameterContentModelFactory) where T : System.Enum
         {
             List<IParameterModel> parameterModels = parameterModelFactory.Build<T>().ToList();
-            IParameterContentModel contentModel = parameterContentModelFactory.Build(parameterModels, string.Empty, string.Empty, (IContextHelpModel)null);
-            return mapper.Map<ViewModel.IParameterContentViewModel>((object)contentModel);
+            IParameterContentModel contentModel = parameterContentModelFactory.Build(parameterModels, string.Empty, string.Empty, null);
+            return mapper.Map<ViewModel.IParameterContentViewModel>(contentModel);
         }
     }
 }

@@ -81,8 +81,8 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
             // attached.
             ParametersFreeze = ProcessParameters(ParameterContentModelFactory<HomingSetupViewFreezeField>);
 
-            ((INotifyPropertyChanged)ParametersFreeze
-                .GetParameterViewModel(HomingSetupViewFreezeField.AmcHomeOnFreeze)).PropertyChanged +=
+            ParametersFreeze
+                .GetParameterViewModel(HomingSetupViewFreezeField.AmcHomeOnFreeze).PropertyChanged +=
                 OnAmcHomeOnFreezeChanged;
 
             ParametersHardStop = ProcessParameters(ParameterContentModelFactory<HomingSetupViewHardStopField>);

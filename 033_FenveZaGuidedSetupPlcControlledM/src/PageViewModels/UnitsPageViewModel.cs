@@ -319,7 +319,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
                 RotaryRolloverVisible = false;
                 // A hidden rollover is forced to 0. A value entered while it was visible therefore
                 // does not stay in the parameter.
-                RotaryRolloverParameter.SetValue((PValue)(decimal)0);
+                RotaryRolloverParameter.SetValue((PValue)0);
                 return;
             }
 
@@ -606,11 +606,11 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
                 SetProperty(ref _selectedValueNormalizationTurns, value);
                 // The write is skipped when there is no parameter or it already holds the value,
                 // for example when the value was just read from that parameter.
-                if (_speedFeedbackNormalizationTurns != null && _speedFeedbackNormalizationTurns.Value != (PValue)(decimal)value)
+                if (_speedFeedbackNormalizationTurns != null && _speedFeedbackNormalizationTurns.Value != (PValue)value)
                 {
                     // A long converts to decimal without loss, so the parameter receives the exact
                     // turn count.
-                    _speedFeedbackNormalizationTurns.SetValue((PValue)(decimal)value);
+                    _speedFeedbackNormalizationTurns.SetValue((PValue)value);
                 }
             }
         }

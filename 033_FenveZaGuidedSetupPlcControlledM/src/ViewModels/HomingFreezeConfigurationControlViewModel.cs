@@ -163,9 +163,9 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.ViewModels
                 || _findParameterByNameFunc(nameof(EncoderAdvancedAmcFreezeF2.F2FreezeTriggerSrc))?.Value.Value == Position1Trigger2)
             {
                 // A freeze mode outside the offered list is moved to the first entry.
-                if (commonFreezeMode != null && commonFreezeMode.MnemonicCaptionList.All(x => (decimal)x.Value != commonFreezeMode.Value))
+                if (commonFreezeMode != null && commonFreezeMode.MnemonicCaptionList.All(x => x.Value != commonFreezeMode.Value))
                 {
-                    commonFreezeMode.SetValue((decimal)commonFreezeMode.MnemonicCaptionList.First().Value);
+                    commonFreezeMode.SetValue(commonFreezeMode.MnemonicCaptionList.First().Value);
                 }
 
                 AmcSlaveFreezeSelectConfigSourceParametersVisible = true;

@@ -71,9 +71,9 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.ViewModels.Motor
             new MotorInductionViewModel
             {
                 RatedCurrent = motor.Current.Nominal,
-                NumberOfMotorPoles = (decimal)motor.Poles,
+                NumberOfMotorPoles = motor.Poles,
                 RatedSpeed = motor.Speed,
-                RatedVoltage = (decimal)motor.Voltage,
+                RatedVoltage = motor.Voltage,
                 RatedFrequency = motor.Frequency,
                 RatedPowerFactor = motor.PowerFactor,
                 Model = motor.Model,

@@ -84,10 +84,10 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.ViewModels.Motor
                 RatedCurrent = motor.Current.Nominal,
                 Ke = motor.Ke,
                 TorquePerAmpRfcs = motor.Kt,
-                NumberOfMotorPoles = (decimal)motor.Poles,
+                NumberOfMotorPoles = motor.Poles,
                 RatedSpeed = motor.Speed,
                 MotorThermalTimeConstant1 = motor.ThermalTC,
-                RatedVoltage = (decimal)motor.Voltage,
+                RatedVoltage = motor.Voltage,
                 Model = motor.Model,
                 Power = motor.Power
             };

@@ -29,12 +29,12 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.ViewModels.OptionModule
         /// ConvertFromString returns null.
         /// </summary>
         public override Brush Background => IsSelectedAsPrimary ? new SolidColorBrush((Color)(ColorConverter.ConvertFromString("#5fba7d") ?? Colors.LightSeaGreen)) : new SolidColorBrush(Colors.Transparent);
-        public bool IsSelectableAsPrimary => ((ISupportsPrimarySelection)_model).IsValidAsPrimary;
+        public bool IsSelectableAsPrimary => _model.IsValidAsPrimary;
 
         public bool IsSelectedAsPrimary
         {
-            get => ((ISupportsPrimarySelection)_model).IsSelectedAsPrimary;
-            set => ((ISupportsPrimarySelection)_model).IsSelectedAsPrimary = value;
+            get => _model.IsSelectedAsPrimary;
+            set => _model.IsSelectedAsPrimary = value;
         }
 
         private void ModelOnPropertyChanged(object sender, PropertyChangedEventArgs e)
