@@ -63,7 +63,7 @@ namespace FenveZa.GuidedSetup.Shared.Helpers
             }
 
             var repository = _slotParameterRepositoryFactory.MenuRepository(slotNumber, portNumber);
-            return repository != null ? repository.Parameter : (Func<string, FenveZa.Parameters.IParameter>)(s => null);
+            return repository != null ? repository.Parameter : (s => null);
         }
 
         public string DefaultEncoderName(EncoderDrivePortOrder encoderDrivePortOrder)

@@ -39,7 +39,7 @@ namespace FenveZa.GuidedSetup.Shared.Repositories
                     // member, TryParse leaves the value at default, so the key becomes that
                     // default plus 100.
                     Enum.TryParse(x.ToString(), out EncoderParameter encoderField);
-                    return (((EncoderParameter)encoderField) + 100).ToString();
+                    return (encoderField + 100).ToString();
                 });
         }
 

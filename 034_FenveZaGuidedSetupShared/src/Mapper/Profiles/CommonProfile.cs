@@ -161,7 +161,7 @@ namespace FenveZa.GuidedSetup.Shared.Mapper.Profiles
             var builder = new ParameterViewModel.Builder()
             {
                 ParameterModel = source,
-                ContextHelp = (IContextHelpModel)source
+                ContextHelp = source
             };
 
             return builder.Build();
