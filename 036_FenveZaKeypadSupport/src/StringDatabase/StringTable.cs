@@ -77,7 +77,7 @@ namespace FenveZa.KeypadSupport.StringDatabase
             // bits set. With a limit of 10, a 14-byte string keeps 10 bytes, or 9.
             if (bytes.Length > MaximumStringDataLength && MaximumStringDataLength >= 2)
             {
-                var maxBytesForString = (int)MaximumStringDataLength - 1;
+                var maxBytesForString = MaximumStringDataLength - 1;
                 if ((bytes[MaximumStringDataLength] & 0xC0) == 0xC0)
                 {
                     maxBytesForString--;
