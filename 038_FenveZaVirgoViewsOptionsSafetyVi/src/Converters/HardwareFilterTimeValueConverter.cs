@@ -16,14 +16,14 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return value is PValue pValue && pValue.StatusOk ? pValue.AsDecimal / StepsPerMillisecond : (object)null;
+            return value is PValue pValue && pValue.StatusOk ? pValue.AsDecimal / StepsPerMillisecond : null;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             return decimal.TryParse(System.Convert.ToString(value, culture), NumberStyles.Number, culture, out decimal milliseconds)
                 ? new PValue(decimal.Round(milliseconds * StepsPerMillisecond))
-                : (object)Binding.DoNothing;
+                : Binding.DoNothing;
         }
     }
 }

@@ -26,7 +26,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Converters
         {
             return value is bool selected && selected && TryGetMemberValue(parameter, out long memberValue)
                 ? new PValue(memberValue)
-                : (object)Binding.DoNothing;
+                : Binding.DoNothing;
         }
 
         private static bool TryGetMemberValue(object parameter, out long memberValue)

@@ -111,7 +111,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters
             string defaultExcludeType = "SINOS")
         {
             // The cast always succeeds because this is already an OutputSelectorParameter.
-            var earlierOutputSelector = this as OutputSelectorParameter;
+            var earlierOutputSelector = this;
 
             if (outputs == null || outputs.Count == 0)
             {

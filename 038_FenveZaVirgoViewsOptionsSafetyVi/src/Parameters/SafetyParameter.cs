@@ -856,7 +856,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters
         private void UpdateMnemonicCaption()
         {
             // When no entry matches, the previous caption is kept rather than cleared.
-            var match = this.MnemonicCaptionList?.FirstOrDefault(c => (PValue)(decimal)c.Value == this._cachedValue);
+            var match = this.MnemonicCaptionList?.FirstOrDefault(c => (PValue)c.Value == this._cachedValue);
             if (match != null && this._mnemonicCaption != match.Name)
             {
                 this._mnemonicCaption = match.Name;
@@ -869,7 +869,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters
         /// </summary>
         private void UpdateMnemonicHelp()
         {
-            var match = this.MnemonicHelpList?.FirstOrDefault(c => (PValue)(decimal)c.Value == this._cachedValue);
+            var match = this.MnemonicHelpList?.FirstOrDefault(c => (PValue)c.Value == this._cachedValue);
             if (match != null && this._mnemonicHelp != match.Name)
             {
                 this._mnemonicHelp = match.Name;
@@ -882,7 +882,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters
         /// </summary>
         private void UpdateMnemonicToolTip()
         {
-            var match = this.MnemonicToolTipList?.FirstOrDefault(c => (PValue)(decimal)c.Value == this._cachedValue);
+            var match = this.MnemonicToolTipList?.FirstOrDefault(c => (PValue)c.Value == this._cachedValue);
             if (match != null && this._mnemonicToolTip != match.Name)
             {
                 this._mnemonicToolTip = match.Name;

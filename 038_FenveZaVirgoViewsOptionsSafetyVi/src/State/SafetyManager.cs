@@ -471,7 +471,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
         public SetupMainViewModel GetSetupViewModel()
         {
             var viewModel = new SetupMainViewModel(this.SafetyOption);
-            ((DriveViewModelBase)viewModel).Initialise();
+            viewModel.Initialise();
             return viewModel;
         }
 
@@ -1672,7 +1672,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
             {
                 int lastTrip = this.SetupMenuManager.ModuleTripCodeParameter.GetValue().AsInt;
                 result = 
-                    (this.SetupMenuManager.SafetyStateParameter.GetValue() == (decimal)0) &&
+                    (this.SetupMenuManager.SafetyStateParameter.GetValue() == 0) &&
                     (lastTrip != 1);
             }
 
@@ -2856,10 +2856,10 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
                     // 0x123456789ABCDEF0. The parts are added rather than ORed, so each read value
                     // must fit in 16 bits or it overlaps the next part.
                     this.OnlineConfigurationSignature =
-                         ((ulong)results[0].AsULong << 48)
-                        + ((ulong)results[1].AsULong << 32)
+                         (results[0].AsULong << 48)
+                        + (results[1].AsULong << 32)
                         + ((ulong)results[2].AsUInt << 16)
-                        + ((ulong)results[3].AsUInt);
+                        + results[3].AsUInt;
                     return true;
                 }
             }

@@ -22,7 +22,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.State
 
         public SlotFolderManager(IOption safetyOption)
         {
-            _slotNumber = ((IDevice)safetyOption).SlotNumber;
+            _slotNumber = safetyOption.SlotNumber;
             _parentDrive = safetyOption.ParentDrive;
 
             // Only CTItem drives raise path changes; other drives leave SlotDirectoryInfo null for

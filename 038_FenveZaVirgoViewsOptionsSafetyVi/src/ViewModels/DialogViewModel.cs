@@ -90,7 +90,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
                     RaisePropertyChanged(() => OperationText);
                     
                     // Force a render so that the new text is shown
-                    Dispatcher.CurrentDispatcher.Invoke(DispatcherPriority.Render, (Action)(() => { }));
+                    Dispatcher.CurrentDispatcher.Invoke(DispatcherPriority.Render, () => { });
                 }
             }
         }

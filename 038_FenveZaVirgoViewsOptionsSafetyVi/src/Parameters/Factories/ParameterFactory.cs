@@ -226,7 +226,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Parameters.Factories
 
             if (parameterValid)
             {
-                ViewParameters.Add((IParameter)toolParameter);
+                ViewParameters.Add(toolParameter);
             }
 
             return parameterValid;

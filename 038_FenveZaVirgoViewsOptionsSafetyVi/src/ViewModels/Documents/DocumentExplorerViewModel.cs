@@ -142,7 +142,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Documents
 
             // Documents is replaced rather than changed in place, so the binding must be told to
             // re-read it.
-            this.RaisePropertyChanged((Expression<Func<object>>)(() => this.Documents));
+            this.RaisePropertyChanged(() => this.Documents);
         }
 
         private bool CanOpen()

@@ -114,7 +114,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
 			}
 			else
 			{
-				byte[] lidBytes = ((StructWrapper<LidBlock>)lidClone).ToBytes();
+				byte[] lidBytes = lidClone.ToBytes();
 
 				// The request carries the current block for securing the channel and the clone's
 				// bytes as the payload, so both versions must be passed.

@@ -154,7 +154,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
                     ArchiveEncryptedParameterFile(builder.SignoffStartTime);
 
                     IPropertyCollection safetyOnlineOption =
-                        (IPropertyCollection)GetSafetyOption(OnlineState.Online);
+                        GetSafetyOption(OnlineState.Online);
 
                     // Set this property in the options file as we now know the signature state is correct
                     safetyOnlineOption.SetProperty("Safety.SignedOffSignature",
@@ -202,7 +202,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Operations
                     ArchiveEncryptedParameterFile(builder.SignoffStartTime);
 
                     IPropertyCollection safetyOnlineOption =
-                        (IPropertyCollection)GetSafetyOption(OnlineState.Online);
+                        GetSafetyOption(OnlineState.Online);
 
                     // Set this property in the options file as we now know the signature state is correct
                     safetyOnlineOption.SetProperty("Safety.SignedOffSignature",

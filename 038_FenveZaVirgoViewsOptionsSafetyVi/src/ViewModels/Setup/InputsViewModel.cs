@@ -284,7 +284,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
             var validatableMappables =
                 NetworkInputsDiagramModel.SafeBoolNetworkInputs
                                          .Where((p, i) => i < 16)
-                                         .Select(p => (p as NetworkInput).OutputParameter)
+                                         .Select(p => p.OutputParameter)
                                          .Where(op => op.SelectedInputParameters.Count() > 0);
 
             // Check for individual items in that list ...

@@ -221,7 +221,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
                     // The current mode is captured here so that OnParentDrive_PropertyChanged can
                     // compare the old mode against the new one.
                     _driveMode = drive.Mode;
-                    ((INotifyPropertyChanged)drive).PropertyChanged += OnParentDrive_PropertyChanged;
+                    drive.PropertyChanged += OnParentDrive_PropertyChanged;
                 }
             }
 
@@ -286,7 +286,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
             IDrive drive = (ViewDevice as IOption)?.ParentDrive;
             if (drive != null)
             {
-                ((INotifyPropertyChanged)drive).PropertyChanged -= OnParentDrive_PropertyChanged;
+                drive.PropertyChanged -= OnParentDrive_PropertyChanged;
             }
 
             NetworkSetup?.Dispose();
@@ -638,7 +638,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
             // the loop, so the parameters after it are still committed.
             foreach (ISafetyParameter viewParameter in ViewParameters.OfType<ISafetyParameter>().Where(p => p.ModifiedByUser))
             {
-                if (((ICachedToolParameter)viewParameter).Commit() < 0)
+                if (viewParameter.Commit() < 0)
                 {
                     Logger.Warn("Modified parameter {0} could not be commited, backup file may be invalid so it will be removed.", viewParameter.Identifier);
                     commitSuccess = false;
@@ -762,7 +762,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
         {
             foreach (var parameter in ViewParameters.OfType<ISafetyParameter>())
             {
-                ((ICachedToolParameter)parameter).RefreshCachedValue();
+                parameter.RefreshCachedValue();
             }
         }
 

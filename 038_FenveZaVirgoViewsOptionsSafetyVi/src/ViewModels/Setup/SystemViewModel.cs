@@ -105,7 +105,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
                     // Writing the parameter back raises its ParameterValueChanged event, which
                     // lands in the auto reset handler; that handler sets this property to the same
                     // value, so the equality guard above stops the loop.
-                    SystemAutoResetParameter.Value = (PValue)(decimal)(value == true ? 1 : 0);
+                    SystemAutoResetParameter.Value = (PValue)(value == true ? 1 : 0);
 
                     RaisePropertyChanged(() => IsSystemAutoReset);
                     RaisePropertyChanged(() => IsDisplayWarning);
@@ -142,7 +142,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.Setup
                     _isSystemResetOnStartup = value;
                     // As with auto reset, the write-back re-enters through the parameter's change
                     // handler, and the equality guard ends the round trip.
-                    SystemResetOnStartupParameter.Value = (PValue)(decimal)(value == true ? 1 : 0);
+                    SystemResetOnStartupParameter.Value = (PValue)(value == true ? 1 : 0);
 
                     RaisePropertyChanged(() => IsSystemResetOnStartup);
                     RaisePropertyChanged(() => IsDisplayWarning);
