@@ -986,7 +986,7 @@ namespace FenveZa.Scope
                                         // A byte 3 value of -128 marks the three-sample layout.
                                         // Bytes 0 to 2 are then placed at 166.6, 83.3 and 0 ms
                                         // before the record timestamp, and byte 3 is not used.
-                                        if (byte3 == (sbyte)-128) //4 WORD mode
+                                        if (byte3 == -128) //4 WORD mode
                                         {
                                             double value2, value3, value4;
                                             value2 = byte0 * 16777216.0 / scaling;

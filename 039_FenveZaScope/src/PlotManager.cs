@@ -1113,7 +1113,7 @@ namespace FenveZa.Scope
                                 {
                                     // We are not dragging the cursor
                                     // Get the cursor under the mouse and see if we should use a DragLeft/DragRight
-                                    var cursorUnderMouse = GetSpanUnderMouse(plot.Plot, (float)pixel.X, (float)pixel.Y);
+                                    var cursorUnderMouse = GetSpanUnderMouse(plot.Plot, pixel.X, pixel.Y);
 
                                     if (cursorUnderMouse == null)
                                     {

@@ -376,7 +376,7 @@ namespace FenveZa.Scope
                     uint bits = (uint)value;
                     bits &= (uint)(1 << _seriesDataID.SpecificBit);
                     bits >>= _seriesDataID.SpecificBit;
-                    value = (double)bits;
+                    value = bits;
                 }
             }
 
@@ -408,7 +408,7 @@ namespace FenveZa.Scope
                             // Scaling runs in decimal to limit rounding error, and a factor of 0
                             // is treated as no scaling rather than zeroing the data.
                             if (scalingFactor != 0 && scalingFactor != Decimal.One)
-                                convertedY = (Double)((decimal)convertedY * (decimal)scalingFactor);
+                                convertedY = (Double)((decimal)convertedY * scalingFactor);
                             convertedY += yAxisOffset;
                             _yValues[index] = convertedY;
                             index += 1;
@@ -469,7 +469,7 @@ namespace FenveZa.Scope
                             if (!ignoreBitOffset)
                                 ExtractBit(ref convertedY);
                             if (scalingFactor != 0 && scalingFactor != Decimal.One)
-                                convertedY = (Double)((decimal)convertedY * (decimal)scalingFactor);
+                                convertedY = (Double)((decimal)convertedY * scalingFactor);
                             convertedY += yAxisOffset;
                             _yValues[startIndex + index] = convertedY;
                             index += 1;
