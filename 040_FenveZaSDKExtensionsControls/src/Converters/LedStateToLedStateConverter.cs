@@ -11,7 +11,7 @@ namespace FenveZa.SDK.Extensions.Controls.Converters
         {
             // A value that is not a LedState, including null, is treated as (LedState)0 instead of
             // failing the cast.
-            var state = value is LedState ledState ? ledState : (LedState)0;
+            var state = value is LedState ledState ? ledState : 0;
             // Maps the SDK state to the Quanenia Gauge LED state with the same name.
             switch (state)
             {

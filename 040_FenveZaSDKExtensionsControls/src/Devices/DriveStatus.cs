@@ -258,7 +258,7 @@ namespace FenveZa.SDK.Extensions.Controls.Devices
 
         private void ConnectDevice_ConfigurationChanged(object sender, EventArgs e)
         {
-            if (((IDeviceConfiguration)ConnectDevice).ConfigurationState == ConfigurationState.Complete)
+            if (ConnectDevice.ConfigurationState == ConfigurationState.Complete)
             {
                 GenerateNewStatusParameters();
             }

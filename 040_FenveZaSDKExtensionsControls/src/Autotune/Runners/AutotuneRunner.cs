@@ -53,7 +53,7 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Runners
             {
                 Logger.Debug("Setting parameter 'AutoTune' to {0}", autotuneType);
 
-                _autotuneParameter.SetValue((PValue)(decimal)autotuneType);
+                _autotuneParameter.SetValue((PValue)autotuneType);
 
                 // Remove before add ensures only one handler stays attached when ActivateAutotune
                 // is called more than once.

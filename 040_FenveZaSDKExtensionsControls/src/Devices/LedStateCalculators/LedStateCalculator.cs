@@ -22,7 +22,7 @@ namespace FenveZa.SDK.Extensions.Controls.Devices.LedStateCalculators
         /// <param name="parameter">The parameter.</param>
         protected LedStateCalculator([NotNull] IParameter parameter)
         {
-            ((INotifyPropertyChanged)parameter).PropertyChanged += (sender, args) =>
+            parameter.PropertyChanged += (sender, args) =>
                 {
                     // Any change to the parameter's Value is reported as a State change, whether
                     // or not the computed state differs.
