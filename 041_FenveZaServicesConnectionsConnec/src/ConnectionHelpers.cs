@@ -29,7 +29,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
             // The settings store the protocol as an int, so it is cast back to the Connection enum
             // before matching; any value outside the four handled cases yields null, and callers
             // must check for it.
-            switch ((Connection.Protocol)settings.Protocol)
+            switch (settings.Protocol)
             {
                 case Connection.Protocol.RTU:
                     // Only RTU carries serial settings; the stored baud int is cast straight to
@@ -97,7 +97,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
             int dpos = parameterValue.DecimalPlaces;
             // The cast assumes ValueAndStatus.Value holds a ParameterValue; any other type throws
             // InvalidCastException here.
-            return CreatePValue((ParameterValue)parameterValue.ValueAndStatus.Value, dpos, status);
+            return CreatePValue(parameterValue.ValueAndStatus.Value, dpos, status);
         }
 
         /// <summary>
@@ -271,24 +271,24 @@ namespace FenveZa.Services.Connections.ConnectionManager
                 case ParameterValue.T_PARAMETER_ACCESS_DATA.CMP_INT8:
                     // dpos is cut to its low byte, so values outside 0 to 255 wrap; for example
                     // 257 becomes 1.
-                    return new PValue(parameterValue.INTData, (Int32)(byte)dpos, status);
+                    return new PValue(parameterValue.INTData, (byte)dpos, status);
 
                 case ParameterValue.T_PARAMETER_ACCESS_DATA.CMP_UINT8:
                     // The unsigned field is narrowed to the declared width first, so any higher
                     // bits are dropped before widening to Int32.
-                    return new PValue((Int32)(byte)parameterValue.UINTData, (Int32)(byte)dpos, status);
+                    return new PValue((byte)parameterValue.UINTData, (byte)dpos, status);
 
                 case ParameterValue.T_PARAMETER_ACCESS_DATA.CMP_UINT16:
-                    return new PValue((Int32)(UInt16)parameterValue.UINTData, (Int32)(byte)dpos, status);
+                    return new PValue((UInt16)parameterValue.UINTData, (byte)dpos, status);
 
                 case ParameterValue.T_PARAMETER_ACCESS_DATA.CMP_UINT32:
-                    return new PValue(parameterValue.UINTData, (Int32)(byte)dpos, status);
+                    return new PValue(parameterValue.UINTData, (byte)dpos, status);
 
                 case ParameterValue.T_PARAMETER_ACCESS_DATA.CMP_INT64:
-                    return new PValue(parameterValue.INT64Data, (Int32)(byte)dpos, status);
+                    return new PValue(parameterValue.INT64Data, (byte)dpos, status);
 
                 case ParameterValue.T_PARAMETER_ACCESS_DATA.CMP_UINT64:
-                    return new PValue(parameterValue.UINT64Data, (Int32)(byte)dpos, status);
+                    return new PValue(parameterValue.UINT64Data, (byte)dpos, status);
 
                 // Floating-point reads are not converted: they are logged and returned as an
                 // unknown PValue just like unrecognised types.

@@ -81,21 +81,21 @@ namespace FenveZa.Services.Connections.ConnectionManager
         {
             if (_connection == null)
                 throw new InvalidOperationException("Comms driver has not been established.");
-            return ((IValueProvider)_connection).GetValue(menuNumber, parameterNumber);
+            return _connection.GetValue(menuNumber, parameterNumber);
         }
 
         public bool RequestValue(int menuNumber, int parameterNumber)
         {
             if (_connection == null)
                 throw new InvalidOperationException("Comms driver has not been established.");
-            return ((IValueProvider) _connection).RequestValue(menuNumber, parameterNumber);
+            return _connection.RequestValue(menuNumber, parameterNumber);
         }
 
         public ValueStatus SetValue(int menuNumber, int parameterNumber, PValue value)
         {
             if (_connection == null)
                 throw new InvalidOperationException("Comms driver has not been established.");
-            return ((IValueProvider) _connection).SetValue(menuNumber, parameterNumber, value);
+            return _connection.SetValue(menuNumber, parameterNumber, value);
         }
 
         public IValueProvider GetSlotValueProvider(int slotNumber)
@@ -103,7 +103,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
             if (_connection == null)
                 throw new InvalidOperationException("Comms driver has not been established.");
 
-            return ((IValueProvider) _connection).GetSlotValueProvider(slotNumber);
+            return _connection.GetSlotValueProvider(slotNumber);
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
         /// </summary>
         public bool State
         {
-            get { return _connection != null && ((IValueProvider) _connection).State; }
+            get { return _connection != null && _connection.State; }
         }
 
         public event ParameterValueRequest ParameterValueReturn;
@@ -121,21 +121,21 @@ namespace FenveZa.Services.Connections.ConnectionManager
         {
             if (_connection == null)
                 throw new InvalidOperationException("Comms driver has not been established.");
-            return ((IValueProvider) _connection).SetValues(parametersAndValues);
+            return _connection.SetValues(parametersAndValues);
         }
 
         public bool RequestValues(IEnumerable<ParameterNumber> parameters)
         {
             if (_connection == null)
                 throw new InvalidOperationException("Comms driver has not been established.");
-            return ((IValueProvider) _connection).RequestValues(parameters);
+            return _connection.RequestValues(parameters);
         }
 
         public ValueList GetValues(IEnumerable<ParameterNumber> parameters)
         {
             if (_connection == null)
                 throw new InvalidOperationException("Comms driver has not been established.");
-            return ((IValueProvider) _connection).GetValues(parameters);
+            return _connection.GetValues(parameters);
         }
 
         #endregion
@@ -147,7 +147,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
         /// </summary>
         public ConnectionStatus Status
         {
-            get { return _connection == null ? ConnectionStatus.Offline : ((IConnectionStatusInfo)_connection).Status; }
+            get { return _connection == null ? ConnectionStatus.Offline : _connection.Status; }
         }
 
         public event EventHandler<ConnectionStatusChangedEventArgs> StatusChanged;
@@ -161,14 +161,14 @@ namespace FenveZa.Services.Connections.ConnectionManager
         {
             if (_connection == null)
                 throw new InvalidOperationException("Comms driver has not been established.");
-            return ((ICommsNodeIdentification) _connection).Identify(connection);
+            return _connection.Identify(connection);
         }
 
         public IdentificationStatus RequeryIdentity(out CommsNodeIdentification newid, IConnection connection = null)
         {
             if (_connection == null)
                 throw new InvalidOperationException("Comms driver has not been established.");
-            return ((ICommsNodeIdentification) _connection).RequeryIdentity(out newid, connection);
+            return _connection.RequeryIdentity(out newid, connection);
         }
 
         public CommsNodeIdentification DeviceIdentification
@@ -177,7 +177,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
             {
                 if (_connection == null)
                     throw new InvalidOperationException("Comms driver has not been established.");
-                return ((ICommsNodeIdentification) _connection).DeviceIdentification;
+                return _connection.DeviceIdentification;
             }
         }
 
@@ -187,7 +187,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
             {
                 if (_connection == null)
                     throw new InvalidOperationException("Comms driver has not been established.");
-                return ((ICommsNodeIdentification) _connection).IdentificationStatus;
+                return _connection.IdentificationStatus;
             }
         }
 
@@ -211,7 +211,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
         {
             // Returns null rather than throwing before Go, so callers must check for a null
             // monitor.
-            return _connection == null ? null : ((IValueMonitorProvider)_connection).GetMonitor(caller);
+            return _connection == null ? null : _connection.GetMonitor(caller);
         }
 
         #endregion
@@ -271,7 +271,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
         {
             get
             {
-                return _connection == null ? null : ((ICommsOperationsProvider)_connection).FileOperations;
+                return _connection == null ? null : _connection.FileOperations;
             }
         }
 
@@ -279,7 +279,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
         {
             get
             {
-                return _connection == null ? null : ((ICommsOperationsProvider)_connection).Operations;
+                return _connection == null ? null : _connection.Operations;
             }
         }
 
@@ -288,7 +288,7 @@ namespace FenveZa.Services.Connections.ConnectionManager
 
         public IValueProviderRawRead RawReadValueProvider
         {
-            get { return _connection == null ? null : ((ICommsValueProvider)_connection).RawReadValueProvider; }
+            get { return _connection == null ? null : _connection.RawReadValueProvider; }
         }
 
         void CreateConnection()
@@ -332,9 +332,9 @@ namespace FenveZa.Services.Connections.ConnectionManager
                     // changed together.
                     _connection = new ECMPConnection(_connectionManager, Settings, _identifier);
                 }
-                ((ICommsValueProvider)_connection).ParameterValueReturn += ParameterValueReturnHandler;
-                ((ICommsValueProvider)_connection).ParameterValuesReturn += ParameterValuesReturnHandler;
-                ((IConnectionStatusInfo)_connection).StatusChanged += StatusChangedHandler;
+                _connection.ParameterValueReturn += ParameterValueReturnHandler;
+                _connection.ParameterValuesReturn += ParameterValuesReturnHandler;
+                _connection.StatusChanged += StatusChangedHandler;
             }
         }
 
@@ -342,9 +342,9 @@ namespace FenveZa.Services.Connections.ConnectionManager
         {
             if (_connection != null)
             {
-                ((ICommsValueProvider)_connection).ParameterValuesReturn -= ParameterValuesReturnHandler;
-                ((ICommsValueProvider)_connection).ParameterValueReturn -= ParameterValueReturnHandler;
-                ((IConnectionStatusInfo)_connection).StatusChanged -= StatusChangedHandler;
+                _connection.ParameterValuesReturn -= ParameterValuesReturnHandler;
+                _connection.ParameterValueReturn -= ParameterValueReturnHandler;
+                _connection.StatusChanged -= StatusChangedHandler;
                 _connection = null;
             }
         }

@@ -103,14 +103,14 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
                 return PValue.CreateUnknownPValue();
             }
 
-            CommsResponse response = _cmpComms.ReadParameterSync(((object)Settings.Address).ToString(), menuNumber, parameterNumber);
+            CommsResponse response = _cmpComms.ReadParameterSync(Settings.Address.ToString(), menuNumber, parameterNumber);
 
             if (response is ReadResponse)
             {
                 ReadResponse rResp = (ReadResponse)response;
                 // The status of the read response is mapped onto the value, so a reply the device
                 // rejected still returns a PValue and not the unknown value.
-                return new PValue(rResp.Value, rResp.Exponent, CMPHelpers.ConvertValueStatus(((CommsResponse)rResp).Status));
+                return new PValue(rResp.Value, rResp.Exponent, CMPHelpers.ConvertValueStatus(rResp.Status));
             }
 
             // Any other response type, including a timeout, gives the unknown value rather than an
@@ -133,7 +133,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
 
             // Asynchronous: the value arrives later through ParameterValueReturn, and true only
             // means the request was queued.
-            bool status = _cmpComms.ReadParameter(((object)Settings.Address).ToString(), menuNumber, parameterNumber);
+            bool status = _cmpComms.ReadParameter(Settings.Address.ToString(), menuNumber, parameterNumber);
             
             return status;
         }
@@ -182,7 +182,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
             }
 
             FixedPointValue pValue = value.AsFixedPoint;
-            CommsResponse response = _cmpComms.WriteParameterSync(((object)Settings.Address).ToString(), menuNumber, parameterNumber, pValue.Value, pValue.Dpos);
+            CommsResponse response = _cmpComms.WriteParameterSync(Settings.Address.ToString(), menuNumber, parameterNumber, pValue.Value, pValue.Dpos);
 
             // No answer within the wait (a null response) is reported as a timeout, as SetValues does.
             return response == null ? ValueStatus.ResponseTimeout : CMPHelpers.ConvertValueStatus(response.Status);
@@ -228,7 +228,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
                 // Per-parameter results keep the order of the response, and any entry that failed
                 // is reported as DeviceNotPresent.
                 List<ValueStatus> list = (from o in response.Values select o.Ok ? ValueStatus.Ok : ValueStatus.DeviceNotPresent).ToList();
-                return new ValueStatusList(CMPHelpers.ConvertValueStatus(((CommsResponse)response).Status), list);
+                return new ValueStatusList(CMPHelpers.ConvertValueStatus(response.Status), list);
             }
 
             // Any response other than WriteListResponse, including a timeout reply, is reported as
@@ -255,7 +255,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
                 parNums.Add(new FenveZa.Comms.CMPInterop.ParameterNumber(pn.Menu, pn.Parameter));
             }
             
-            bool status = _cmpComms.Request(new ReadListRequest(((object)Settings.Address).ToString(), parNums.ToArray()));
+            bool status = _cmpComms.Request(new ReadListRequest(Settings.Address.ToString(), parNums.ToArray()));
 
             return status;
         }
@@ -282,7 +282,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
             }
 
             CommsResponse response = _cmpComms.RequestSync(
-                new ReadListRequest(((object)Settings.Address).ToString(), parNums.ToArray()), 5000);
+                new ReadListRequest(Settings.Address.ToString(), parNums.ToArray()), 5000);
 
             if (response is ReadListResponse)
             {
@@ -640,7 +640,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
                 if (handler != null)
                 {
                     handler(rResp.ReadRequest.Menu, rResp.ReadRequest.Parameter,
-                        new PValue(rResp.Value, rResp.Exponent, CMPHelpers.ConvertValueStatus(((CommsResponse)rResp).Status)));
+                        new PValue(rResp.Value, rResp.Exponent, CMPHelpers.ConvertValueStatus(rResp.Status)));
                 }
             }
             else if (e.Response is ReadListResponse)

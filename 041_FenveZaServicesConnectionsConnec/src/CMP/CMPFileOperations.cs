@@ -150,7 +150,7 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
                 xferStatus = FileTransferStatus.Success;
                 // Every read or write response is reported as a completed transfer; the drive's
                 // verdict is carried only in status.
-                switch((StatusCodes) e.Response.Status)
+                switch(e.Response.Status)
                 {
                     // Both codes are reported to callers as a flash-protected file.
                     case StatusCodes.DriveIoInProgress:
