@@ -447,7 +447,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 
 		public ulong SerialNumber
 		{
-			get { return this._dbDevice == null ? ((ulong)0) : this._dbDevice.SerialNumber; }
+			get { return this._dbDevice == null ? 0 : this._dbDevice.SerialNumber; }
 		}
 
 		public int SlotNumber
@@ -697,7 +697,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 
 		public object Owner
 		{
-			get { return this._dbDevice == null ? (object)null : this._dbDevice.Owner; }
+			get { return this._dbDevice == null ? null : this._dbDevice.Owner; }
 			set
 			{
 				if ((this._dbDevice != null))
@@ -811,12 +811,12 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 
 		public IClassifier Classifier
 		{
-			get { return this._dbDevice == null ? (IClassifier)null : this._dbDevice.Classifier; }
+			get { return this._dbDevice == null ? null : this._dbDevice.Classifier; }
 		}
 
 		public IEnum Language
 		{
-			get { return this._dbDevice == null ? (IEnum)null : this._dbDevice.Language; }
+			get { return this._dbDevice == null ? null : this._dbDevice.Language; }
 			set
 			{
 				if ((this._dbDevice != null))
@@ -828,7 +828,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 
 		public IMode Mode
 		{
-			get { return this._dbDevice == null ? (IMode)null : this._dbDevice.Mode; }
+			get { return this._dbDevice == null ? null : this._dbDevice.Mode; }
 			set
 			{
 				// Assigning the mode performs a full SetMode with the current region and the Drive
@@ -841,7 +841,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 
 		public IModel Model
 		{
-			get { return this._dbDevice == null ? (IModel)null : this._dbDevice.Model; }
+			get { return this._dbDevice == null ? null : this._dbDevice.Model; }
 			set
 			{
 				if ((this._dbDevice != null))
@@ -853,7 +853,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 
 		public IRegion Region
 		{
-			get { return this._dbDevice == null ? (IRegion)null : this._dbDevice.Region; }
+			get { return this._dbDevice == null ? null : this._dbDevice.Region; }
 			set
 			{
 				if ((this._dbDevice != null))
@@ -881,7 +881,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 				{
 					return ((IFileValueProvider)this.ValueProvider).Classifier.Version;
 				}
-				return this._dbDevice == null ? (IVersion)null : this._dbDevice.Version;
+				return this._dbDevice == null ? null : this._dbDevice.Version;
 			}
 			set
 			{
@@ -909,12 +909,12 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 
 		public IMenu Menu(string menuName)
 		{
-			return this._dbDevice == null ? (IMenu)null : this._dbDevice.Menu(menuName);
+			return this._dbDevice == null ? null : this._dbDevice.Menu(menuName);
 		}
 
 		public IMenu Menu(int menuNumber)
 		{
-			return this._dbDevice == null ? (IMenu)null : this._dbDevice.Menu(menuNumber);
+			return this._dbDevice == null ? null : this._dbDevice.Menu(menuNumber);
 		}
 
 		public IEnumerable<string> MenuNames
@@ -1134,7 +1134,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 			if ((this._dbDevice != null))
 			{
 				this.RemoveDeviceChangedHandlers();
-				((IDisposable)this._dbDevice).Dispose();
+                _dbDevice.Dispose();
 				this._dbDevice = null;
 			}
 		}

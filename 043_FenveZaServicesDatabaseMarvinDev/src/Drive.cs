@@ -448,7 +448,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 					var fileSlot = pf.Slot(slot.Number);
 					// A file slot is rewritten only when it holds the same option type, ignoring
 					// version. Otherwise the file slot's stored values are left untouched.
-					if (fileSlot != null && ((IFileValueProvider)fileSlot).Classifier.EqualsIgnoreVersion(op.Classifier))
+					if (fileSlot != null && fileSlot.Classifier.EqualsIgnoreVersion(op.Classifier))
 					{
 						// Can't remove while enumerating
 						foreach (string currentValue in fileSlot.PropertyCollection.Select(p => p.Name).ToList())
@@ -896,7 +896,7 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 			// An option id of 0 means clearing the slot.
 			if (optionId == 0)
 			{
-				return SetOption(slotNumber, (IClassifier)null);
+				return SetOption(slotNumber, null);
 			}
 
 			var options = IoC.GetInstance<IDeviceManager>().GetAvailableSlotOptions(slot, true);
