@@ -97,7 +97,7 @@ public class DefaultOptionCommand : DeviceControlCommand
 					return;
 				}
 				// The result of Default decides whether the parent drive is saved below.
-				bool flag = device.Default((IEnum)device.Region);
+				bool flag = device.Default(device.Region);
 				if (device is IOption option && flag)
 				{
 					// The save goes through the parent drive and is skipped when the option has no
