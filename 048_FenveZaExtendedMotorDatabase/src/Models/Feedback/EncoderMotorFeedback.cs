@@ -65,7 +65,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
 
         public int? EncoderTypeIndex
         {
-            get => this.EncoderType == EncoderType.None ? null as int? : (int)this.EncoderType;
+            get => this.EncoderType == EncoderType.None ? null : (int)this.EncoderType;
             set => this.EncoderType = value.HasValue ? (EncoderType)value.Value : EncoderType.None;
         }
 
@@ -87,7 +87,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("Supply Voltage", out IInfoStringItem item)
                 ? SupplyVoltageConverter.FromBaseStringToDeviceIndex(item.Value, this.Classifier, this.PositionInterface)
-                : null as int?;
+                : null;
             set
             {
                 if (this.EntryModifier.AddStringItem("Supply Voltage", string.Empty, SupplyVoltageConverter.FromDeviceToBaseString(value, this.Classifier, this.PositionInterface)))
@@ -101,7 +101,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("AutoConfiguration", out IParameterItem autoConfig)
                 ? autoConfig.Value > 0
-                : null as bool?;
+                : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("AutoConfiguration", "AutoConfigSelect", value == true ? 1 : 0))
@@ -115,7 +115,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("CommsBits", out IParameterItem commsBits)
                 ? commsBits.Value
-                : null as decimal?;
+                : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("CommsBits", "CommsBits", value))
@@ -129,7 +129,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("Baud Rate", out IInfoStringItem item)
                 ? BaudRateConverter.FromBaseStringToDeviceIndex(item.Value, this.Classifier, this.PositionInterface)
-                : null as int?;
+                : null;
             set
             {
                 if (this.EntryModifier.AddStringItem("Baud Rate", string.Empty, BaudRateConverter.FromDeviceToBaseString(value, this.Classifier, this.PositionInterface)))
@@ -143,7 +143,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("TerminationSelect", out IParameterItem termSelect)
                 ? termSelect.Value
-                : null as decimal?;
+                : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("TerminationSelect", "", value))
@@ -157,7 +157,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("Resolver Poles", out IParameterItem poles)
                 ? PolesConverter.ConvertToDevicePolesPairs((int)poles.Value)
-                : null as int?;
+                : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("Resolver Poles", "ResolverPoles", PolesConverter.RevertPolePairsToTotalPoles(value)))
@@ -171,7 +171,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("Resolver Excitation", out IInfoStringItem item)
                 ? ResolverExcitationConverter.FromBaseStringToDeviceIndex(item.Value, this.Classifier, this.PositionInterface)
-                : null as int?;
+                : null;
             set
             {
                 if (this.EntryModifier.AddStringItem("Resolver Excitation", string.Empty, ResolverExcitationConverter.FromDeviceToBaseString(value, this.Classifier, this.PositionInterface)))
@@ -193,7 +193,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("LinesperRevolution", out IParameterItem lines)
                 ? (int)lines.Value
-                : null as int?;
+                : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("LinesperRevolution", "RotaryLinesPerRev", value))
@@ -207,7 +207,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("IsLinear", out IInfoNumericItem item)
                 ? item.Value == 1
-                : null as bool?;
+                : null;
             set
             {
                 if (this.EntryModifier.AddNumericItem("IsLinear", value == true ? 1 : 0))
@@ -221,7 +221,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("LinearCommsPitch", out IParameterItem pitch)
                 ? (int)pitch.Value
-                : null as int?;
+                : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("LinearCommsPitch", "LinearCommsPitch", value))
@@ -235,7 +235,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("LinearLinePitch", out IParameterItem pitch)
                 ? (int)pitch.Value
-                : null as int?;
+                : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("LinearLinePitch", "LinearLinePitch", value))
@@ -249,7 +249,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("LinearCommsAndLinePitchUnits", out IParameterItem pitch)
                 ? (int)pitch.Value
-                : null as int?;
+                : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("LinearCommsAndLinePitchUnits", "LinearCommsAndLinePitchUnits", value))
@@ -263,7 +263,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("ErrorDetectionLevel", out IParameterItem item)
                 ? (int)item.Value
-                : null as int?;
+                : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("ErrorDetectionLevel", "ErrorDetectionLevel", value))
@@ -277,7 +277,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("AdditionalPowerUpDelay", out IParameterItem value)
             ? value.Value
-            : null as decimal?;
+            : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("AdditionalPowerUpDelay", "AdditionalPowerUpDelay", value))
@@ -291,7 +291,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("FeedbackFilter", out IParameterItem item)
                 ? (int)item.Value
-                : null as int?;
+                : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("FeedbackFilter", "FeedbackFilter", value))
@@ -305,7 +305,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("NormalisationTurns", out IParameterItem item)
             ? (int)item.Value
-            : null as int?;
+            : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("NormalisationTurns", "NormalisationTurns", value))
@@ -319,7 +319,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("FeedbackReverse", out IParameterItem item)
             ? item.Value == 1
-            : null as bool?;
+            : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("FeedbackReverse", "FeedbackReverse", value == true ? 1 : 0))
@@ -333,7 +333,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("CalculationTime", out IParameterItem item)
                 ? (int)item.Value
-                : null as int?;
+                : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("CalculationTime", "CalculationTime", value))
@@ -347,7 +347,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
         {
             get => this.TryFindEntryItemByName("AdditionalConfiguration", out IParameterItem item)
                 ? (int)item.Value
-                : null as int?;
+                : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("AdditionalConfiguration", "AdditionalConfiguration", value))

@@ -32,7 +32,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
         public int? Voltage
         {
             // The rated voltage is read as an integer from the stored parameter value.
-            get => this.TryFindParameterEntry("RatedVoltage", out IParameterItem item) ? (int?)item.PValue.AsInt : null;
+            get => this.TryFindParameterEntry("RatedVoltage", out IParameterItem item) ? item.PValue.AsInt : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("Voltage", "RatedVoltage", value))
@@ -48,7 +48,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
         [RatedCurrentMapping]
         public decimal? CurrentNominal
         {
-            get => this.TryFindParameterEntry("RatedCurrent", out IParameterItem item) ? (decimal?)item.Value : null;
+            get => this.TryFindParameterEntry("RatedCurrent", out IParameterItem item) ? item.Value : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("CurrentNominal", "RatedCurrent", value))
@@ -66,7 +66,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
         {
             // Either NumberOfMotorPoles or NumberOfPoles is accepted when reading, but writes
             // always go to NumberOfMotorPoles.
-            get => this.TryFindParameterEntry(new[] { "NumberOfMotorPoles", "NumberOfPoles" }, out IParameterItem item) ? (int?)item.PValue.AsInt : null;
+            get => this.TryFindParameterEntry(new[] { "NumberOfMotorPoles", "NumberOfPoles" }, out IParameterItem item) ? item.PValue.AsInt : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("Poles", "NumberOfMotorPoles", value))
@@ -112,7 +112,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
         public decimal? Speed
         {
             // The getter looks up the item name Speed, while the setter maps it to RatedSpeed.
-            get => this.TryFindEntryItemByName("Speed", out IParameterItem item) ? (decimal?)item.Value : null;
+            get => this.TryFindEntryItemByName("Speed", out IParameterItem item) ? item.Value : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("Speed", "RatedSpeed", value))
@@ -127,7 +127,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
         /// </summary>
         public decimal? Power
         {
-            get => this.TryFindEntryItemByName("Power", out IInfoNumericItem item) ? (decimal?)item.Value : null;
+            get => this.TryFindEntryItemByName("Power", out IInfoNumericItem item) ? item.Value : null;
             set
             {
                 if (this.EntryModifier.AddNumericItem("Power", value))

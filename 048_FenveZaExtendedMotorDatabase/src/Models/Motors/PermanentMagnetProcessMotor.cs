@@ -31,7 +31,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
         {
             // Read as a parameter item by name but written through AddNumericItem, so the item
             // kind read and written differ.
-            get => this.TryFindEntryItemByName("CurrentNominal_Sensorless", out IParameterItem item) ? (decimal?)item.Value : null;
+            get => this.TryFindEntryItemByName("CurrentNominal_Sensorless", out IParameterItem item) ? item.Value : null;
             set
             {
                 if (this.EntryModifier.AddNumericItem("CurrentNominal_Sensorless", value))
@@ -54,7 +54,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
             {
                 // Unlike the hybrid motor, this reads by item name rather than by mapped parameter
                 // entry.
-                return this.TryFindEntryItemByName("OverCurrentPercentage", out IParameterItem item) ? (decimal?)item.Value : null;
+                return this.TryFindEntryItemByName("OverCurrentPercentage", out IParameterItem item) ? item.Value : null;
             }
 
             set
@@ -75,7 +75,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
         [ParameterMapping("Ke")]
         public decimal? Ke
         {
-            get => this.TryFindParameterEntry("Ke", out IParameterItem item) ? (decimal?)item.Value : null;
+            get => this.TryFindParameterEntry("Ke", out IParameterItem item) ? item.Value : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("Ke", "Ke", value))
@@ -93,7 +93,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
         {
             // The item name SwitchingFreqency is spelt this way in both getter and setter, and
             // stored data is looked up by it, so it must stay identical in both.
-            get => this.TryFindEntryItemByName("SwitchingFreqency", out IParameterItem item) ? (decimal?)item.Value : null;
+            get => this.TryFindEntryItemByName("SwitchingFreqency", out IParameterItem item) ? item.Value : null;
             set
             {
                 // Stored under SwitchingFreqency but mapped to the drive parameter
@@ -111,7 +111,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
         [ParameterMapping("VoltageHeadroom")]
         public decimal? VoltageHeadroom
         {
-            get => this.TryFindEntryItemByName("VoltageHeadroom", out IParameterItem item) ? (decimal?)item.Value : null;
+            get => this.TryFindEntryItemByName("VoltageHeadroom", out IParameterItem item) ? item.Value : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("VoltageHeadroom", "VoltageHeadroom", value))
@@ -127,7 +127,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
         [ParameterMapping("MotorThermalTimeConstant1")]
         public decimal? MotorThermalTimeConstant1
         {
-            get => this.TryFindEntryItemByName("MotorThermalTimeConstant1", out IParameterItem item) ? (decimal?)item.Value : null;
+            get => this.TryFindEntryItemByName("MotorThermalTimeConstant1", out IParameterItem item) ? item.Value : null;
             set
             {
                 if (this.EntryModifier.AddParameterItem("MotorThermalTimeConstant1", "MotorThermalTimeConstant1", value))

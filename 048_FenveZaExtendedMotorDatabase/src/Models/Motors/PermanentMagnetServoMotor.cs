@@ -27,7 +27,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
             get {
                 return TryFindEntryItemByName<IParameterItem>("CurrentStall", out var item)
                            ? item.Value
-                           : (decimal?)null;
+                           : null;
             }
 
             set {
@@ -49,7 +49,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
             get {
                 return TryFindParameterEntry("TorquePerAmpRfcs", out var item)
                            ? item.Value
-                           : (decimal?)null;
+                           : null;
             }
             set {
                 if (EntryModifier.AddParameterItem(nameof(Kt), "TorquePerAmpRfcs", value))
@@ -61,7 +61,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
         [ParameterMapping("Ke")]
         public decimal? Ke {
             get {
-                return TryFindParameterEntry("Ke", out var item) ? item.Value : (decimal?)null;
+                return TryFindParameterEntry("Ke", out var item) ? item.Value : null;
             }
             set {
                 if (EntryModifier.AddParameterItem(nameof(Ke), "Ke", value))
@@ -75,7 +75,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
             get {
                 return TryFindParameterEntry("MotorThermalTimeConstant1", out var item)
                            ? item.Value
-                           : (decimal?)null;
+                           : null;
             }
             set {
                 if (EntryModifier.AddParameterItem(
@@ -91,7 +91,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
             get {
                 return TryFindEntryItemByName("TorqueNominal", out IInfoNumericItem item)
                            ? item.Value
-                           : (decimal?)null;
+                           : null;
             }
             set {
                 if (EntryModifier.AddNumericItem(nameof(TorqueNominal), value))
