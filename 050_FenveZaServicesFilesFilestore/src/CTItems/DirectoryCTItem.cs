@@ -210,7 +210,7 @@ namespace FenveZa.Services.Files.Filestore.CTItems
         /// <remarks>All sub-directories are populated also by the PopulateDirectories method</remarks>
         private void Populate()
         {
-            ((List<CTItem>)Children).Clear();
+            Children.Clear();
 
             // The order only decides whether files or subfolders appear first under the folder in
             // the tree.
