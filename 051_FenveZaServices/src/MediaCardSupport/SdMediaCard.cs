@@ -462,7 +462,7 @@ namespace FenveZa.Services.MediaCardSupport
 
 			cf[0] = (byte)(ReadOnly ? 1 : 0);
 			cf[1] = (byte)(SuppressWarnings ? 1 : 0);
-			cf[2] = (byte)UniMFileGeneration;
+			cf[2] = UniMFileGeneration;
 			// Remaining bytes are reserved
 
 			try
