@@ -230,7 +230,7 @@ namespace FenveZa.Services.Parameters
       // A "ClassifierCheck" property stored in the file overrides the restriction chosen above.
       // Any value other than "Family", "Full" or "None", or an absent property, keeps the
       // restriction derived from the file type and load options.
-      string classifierMatching = ((PropertyCollection.IPropertyCollection) file).GetPropertyValue("ClassifierCheck", string.Empty);
+      string classifierMatching = file.GetPropertyValue("ClassifierCheck", string.Empty);
 
       switch (classifierMatching)
       {
@@ -337,7 +337,7 @@ namespace FenveZa.Services.Parameters
         // passed explicit ones. It is read after the slot confirmation, so the SetupSlots check
         // above uses the caller's or default options, not the file's. The value must parse as a
         // MergeOptions name; an empty or unparsable value is ignored.
-        string mergeOptionsParameterValue = ((PropertyCollection.IPropertyCollection) file).GetPropertyValue("MergeFlags", (string) null);
+        string mergeOptionsParameterValue = file.GetPropertyValue("MergeFlags", null);
 
         MergeOptions parsedMergeOptions;
         if (!string.IsNullOrEmpty(mergeOptionsParameterValue) && System.Enum.TryParse(mergeOptionsParameterValue, out parsedMergeOptions))
