@@ -62,9 +62,9 @@ namespace FenveZa.Services.Parameters.ParameterManager
             {
                 // The null check above already throws, so this branch is always taken.
                 _dbDevice = _provider.CreateBasicDevice(classifier);
-                ((INotifyPropertyChanged)(_dbDevice))
+                _dbDevice
                   .PropertyChanged += OnPropertyChanged;
-                ((IDeviceConfiguration)(_dbDevice)).ConfigurationStateChanged += OnConfigurationStateChanged;
+                _dbDevice.ConfigurationStateChanged += OnConfigurationStateChanged;
                 _dbDevice.OnlineStateChanged += OnOnlineStateChanged;
                 _dbDevice.DestinationPropertyChanged += OnDestinationPropertyChanged;
                 _isInitialised = true;
@@ -81,9 +81,9 @@ namespace FenveZa.Services.Parameters.ParameterManager
             if (valueProvider != null)
             {
                 _dbDevice = _provider.CreateBasicDevice(valueProvider);
-                ((INotifyPropertyChanged)(_dbDevice))
+                _dbDevice
                   .PropertyChanged += OnPropertyChanged;
-                ((IDeviceConfiguration)(_dbDevice)).ConfigurationStateChanged += OnConfigurationStateChanged;
+                _dbDevice.ConfigurationStateChanged += OnConfigurationStateChanged;
                 _dbDevice.OnlineStateChanged += OnOnlineStateChanged;
                 _dbDevice.DestinationPropertyChanged += OnDestinationPropertyChanged;
                 // File slot data carries its own owner, which replaces the owner the new device
@@ -113,22 +113,22 @@ namespace FenveZa.Services.Parameters.ParameterManager
             }
             if (_isInitialised == false)
             {
-                _dbDevice = _provider.CreateBasicDevice((IDeviceConfiguration)device);
-                ((INotifyPropertyChanged)(_dbDevice))
+                _dbDevice = _provider.CreateBasicDevice(device);
+                _dbDevice
                   .PropertyChanged += OnPropertyChanged;
-                ((IDeviceConfiguration)(_dbDevice)).ConfigurationStateChanged += OnConfigurationStateChanged;
+                _dbDevice.ConfigurationStateChanged += OnConfigurationStateChanged;
                 _dbDevice.OnlineStateChanged += OnOnlineStateChanged;
                 _dbDevice.DestinationPropertyChanged += OnDestinationPropertyChanged;
                 _dbDevice.Owner = device.Owner;
                 // Empty slots are skipped, so the copy has devices only where the source has them;
                 // the slot numbers must exist on the new device for Slot(number) to succeed.
-                foreach (var slot in ((ISlotAccessor)device).Slots)
+                foreach (var slot in device.Slots)
                 {
                     if (slot.Device != null)
                     {
-                        var newDevice = _provider.CreateBasicDevice(((IDeviceConfiguration)slot.Device).Classifier);
+                        var newDevice = _provider.CreateBasicDevice(slot.Device.Classifier);
                         newDevice.Owner = _dbDevice.Owner;
-                        ((ISlotAccessor)_dbDevice).Slot(slot.Number).Device = newDevice;
+                        _dbDevice.Slot(slot.Number).Device = newDevice;
                     }
                 }
                 _isInitialised = true;
@@ -150,9 +150,9 @@ namespace FenveZa.Services.Parameters.ParameterManager
                 throw new System.InvalidOperationException("ParameterManager already initialised");
             }
             _dbDevice = _provider.CreateBasicDevice(configuration);
-            ((INotifyPropertyChanged)(_dbDevice))
+            _dbDevice
               .PropertyChanged += OnPropertyChanged;
-            ((IDeviceConfiguration)(_dbDevice)).ConfigurationStateChanged += OnConfigurationStateChanged;
+            _dbDevice.ConfigurationStateChanged += OnConfigurationStateChanged;
             _dbDevice.OnlineStateChanged += OnOnlineStateChanged;
             _dbDevice.DestinationPropertyChanged += OnDestinationPropertyChanged;
             _isInitialised = true;
@@ -406,7 +406,7 @@ namespace FenveZa.Services.Parameters.ParameterManager
         {
             get {
                 return
-                  ((IDeviceConfiguration)_dbDevice).ConfigurationState;
+                  _dbDevice.ConfigurationState;
             }
         }
 
@@ -415,7 +415,7 @@ namespace FenveZa.Services.Parameters.ParameterManager
             get
             {
                 return
-                  ((IDeviceConfiguration)_dbDevice).Classifier;
+                  _dbDevice.Classifier;
             }
         }
 
@@ -424,11 +424,11 @@ namespace FenveZa.Services.Parameters.ParameterManager
             get
             {
                 return
-                  ((IDeviceConfiguration)_dbDevice).Language;
+                  _dbDevice.Language;
             }
             set
             {
-                ((IDeviceConfiguration)_dbDevice).Language = value;
+                _dbDevice.Language = value;
             }
         }
 
@@ -437,11 +437,11 @@ namespace FenveZa.Services.Parameters.ParameterManager
             get
             {
                 return
-                  ((IDeviceConfiguration)_dbDevice).Mode;
+                  _dbDevice.Mode;
             }
             set
             {
-                ((IDeviceConfiguration)_dbDevice).Mode = value;
+                _dbDevice.Mode = value;
             }
         }
 
@@ -450,11 +450,11 @@ namespace FenveZa.Services.Parameters.ParameterManager
             get
             {
                 return
-                  ((IDeviceConfiguration)_dbDevice).Model;
+                  _dbDevice.Model;
             }
             set
             {
-                ((IDeviceConfiguration)_dbDevice).Model = value;
+                _dbDevice.Model = value;
             }
         }
 
@@ -463,11 +463,11 @@ namespace FenveZa.Services.Parameters.ParameterManager
             get
             {
                 return
-                  ((IDeviceConfiguration)_dbDevice).Region;
+                  _dbDevice.Region;
             }
             set
             {
-                ((IDeviceConfiguration)_dbDevice).Region = value;
+                _dbDevice.Region = value;
             }
         }
 
@@ -476,11 +476,11 @@ namespace FenveZa.Services.Parameters.ParameterManager
             get
             {
                 return
-                  ((IDeviceConfiguration)_dbDevice).Version;
+                  _dbDevice.Version;
             }
             set
             {
-                ((IDeviceConfiguration)_dbDevice).Version = value;
+                _dbDevice.Version = value;
             }
         }
 
@@ -489,23 +489,23 @@ namespace FenveZa.Services.Parameters.ParameterManager
             get
             {
                 return
-                  ((IDeviceConfiguration)_dbDevice).Type;
+                  _dbDevice.Type;
             }
         }
 
         public bool SetMode(IEnum mode, IEnum region, DefaultScope scope)
         {
-            return ((IDeviceConfiguration)_dbDevice).SetMode(mode, region, scope);
+            return _dbDevice.SetMode(mode, region, scope);
         }
 
         public ISlot Slot(int slotNumber)
         {
-            return ((ISlotAccessor)_dbDevice).Slot(slotNumber);
+            return _dbDevice.Slot(slotNumber);
         }
 
         public IEnumerable<ISlot> Slots
         {
-            get { return ((ISlotAccessor)_dbDevice).Slots; }
+            get { return _dbDevice.Slots; }
         }
 
         public void ClearMonitoring(Object user)
@@ -515,27 +515,27 @@ namespace FenveZa.Services.Parameters.ParameterManager
 
         public IMenu Menu(string menuName)
         {
-            return ((IMenuAccessor)_dbDevice).Menu(menuName);
+            return _dbDevice.Menu(menuName);
         }
 
         public IMenu Menu(int menuNumber)
         {
-            return ((IMenuAccessor)_dbDevice).Menu(menuNumber);
+            return _dbDevice.Menu(menuNumber);
         }
 
         public IEnumerable<string> MenuNames
         {
-            get { return ((IMenuAccessor)_dbDevice).MenuNames; }
+            get { return _dbDevice.MenuNames; }
         }
 
         public IEnumerable<int> MenuNumbers
         {
-            get { return ((IMenuAccessor)_dbDevice).MenuNumbers; }
+            get { return _dbDevice.MenuNumbers; }
         }
 
         public IEnumerable<IMenu> Menus
         {
-            get { return ((IMenuAccessor)_dbDevice).Menus; }
+            get { return _dbDevice.Menus; }
         }
 
         public IMenu this[string menuName]
@@ -553,17 +553,17 @@ namespace FenveZa.Services.Parameters.ParameterManager
 
         public IEnumerable<IParameter> ParameterSearch(string searchString)
         {
-            return ((IDeviceParameterAccessor)_dbDevice).ParameterSearch(searchString);
+            return _dbDevice.ParameterSearch(searchString);
         }
 
         public IParameter Parameter(int menuNumber, int parameterNumber)
         {
-            return ((IDeviceParameterAccessor)_dbDevice).Parameter(menuNumber, parameterNumber);
+            return _dbDevice.Parameter(menuNumber, parameterNumber);
         }
 
         public IEnumerable<IParameter> Parameters
         {
-            get { return ((IDeviceParameterAccessor)_dbDevice).Parameters; }
+            get { return _dbDevice.Parameters; }
         }
 
         /// <summary>
@@ -587,17 +587,17 @@ namespace FenveZa.Services.Parameters.ParameterManager
 
         public IParameter Parameter(string parameterName)
         {
-            return ((IDeviceParameterAccessor)_dbDevice).Parameter(parameterName);
+            return _dbDevice.Parameter(parameterName);
         }
 
         public IEnumerable<IProperty> Properties
         {
-          get { return ((IPropertyAccessor)_dbDevice).Properties; }
+          get { return _dbDevice.Properties; }
         }
 
         public IProperty Property(string name)
         {
-          return ((IPropertyAccessor)_dbDevice).Property(name);
+          return _dbDevice.Property(name);
         }
 
         /// <summary>
@@ -631,8 +631,8 @@ namespace FenveZa.Services.Parameters.ParameterManager
         {
             if (_dbDevice != null)
             {
-                ((INotifyPropertyChanged)(_dbDevice)).PropertyChanged -= OnPropertyChanged;
-                ((IDeviceConfiguration)(_dbDevice)).ConfigurationStateChanged -= OnConfigurationStateChanged;
+                _dbDevice.PropertyChanged -= OnPropertyChanged;
+                _dbDevice.ConfigurationStateChanged -= OnConfigurationStateChanged;
                 _dbDevice.OnlineStateChanged -= OnOnlineStateChanged;
                 _dbDevice.DestinationPropertyChanged -= OnDestinationPropertyChanged;
                 _dbDevice.Dispose();
@@ -641,17 +641,17 @@ namespace FenveZa.Services.Parameters.ParameterManager
 
         public ValueStatusList SetValues(IDictionary<IParameter, PValue> parametersAndValues)
         {
-            return ((IParameterBlockValues)(_dbDevice)).SetValues(parametersAndValues);
+            return _dbDevice.SetValues(parametersAndValues);
         }
 
         public IEnumerable<PValue> GetValues(IEnumerable<IParameter> parameters)
         {
-            return ((IParameterBlockValues)(_dbDevice)).GetValues(parameters);
+            return _dbDevice.GetValues(parameters);
         }
 
         public bool RequestValues(IEnumerable<IParameter> parameters)
         {
-            return ((IParameterBlockValues)(_dbDevice)).RequestValues(parameters);
+            return _dbDevice.RequestValues(parameters);
         }
 
         /// <summary>
@@ -662,11 +662,11 @@ namespace FenveZa.Services.Parameters.ParameterManager
         {
             add
             {
-                ((IParameterBlockValues)(_dbDevice)).RequestValuesComplete += value;
+                _dbDevice.RequestValuesComplete += value;
             }
             remove
             {
-                ((IParameterBlockValues)(_dbDevice)).RequestValuesComplete -= value;
+                _dbDevice.RequestValuesComplete -= value;
             }
         }
 
