@@ -688,7 +688,7 @@ namespace FenveZa.Services.Parameters.SPParameterFileConverter
             {
                 // With no size in the file, the frame size comes from the drive passed to the
                 // constructor, which must implement IDeviceConfiguration.
-                driveSize = ((IDeviceConfiguration)drive).Model.FrameSize;
+                driveSize = drive.Model.FrameSize;
             }
             else
             {

@@ -274,7 +274,7 @@ namespace FenveZa.Services.Parameters.SPParameterFileConverter.ViewModel
 
             // Int32.Parse is not guarded. Non-numeric or null mode text throws before anything is
             // saved, so no output file is written.
-            pf.Mode = new Mode("" ,(long)Int32.Parse(spMode) );
+            pf.Mode = new Mode("" , Int32.Parse(spMode));
 
             // Set the Row Value for the Region
             long region = (spRegion == "1") ? SixtyHertzDefaultCode: FiftyHertzDefaultCode ;
