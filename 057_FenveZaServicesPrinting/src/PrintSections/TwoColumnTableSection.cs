@@ -243,7 +243,7 @@ namespace FenveZa.Services.Printing.PrintSections
 
                     // Inset by the cell padding
                     rowRect1.Offset(column1Spacer, column1Spacer); 
-                    rowRect1.Width = (int)_rightcolumnX;
+                    rowRect1.Width = _rightcolumnX;
 
                     // Width without the cell padding
                     rowRect1.Width -= 2 * column1Spacer;            
