@@ -89,7 +89,7 @@ namespace FenveZa.Services.Transfer.TransferManager
                     return _targetConnectionSettings.Address.Slot > 0
                                ? string.Format(SR.ParameterUploadTitleWithSource,
                                                string.Format(SR.SlotNSource,
-                                                             (int)_targetConnectionSettings.Address.Slot))
+                                                             _targetConnectionSettings.Address.Slot))
                                : string.Format(SR.ParameterUploadTitleWithSource,
                                                SR.DriveSource);
                 }

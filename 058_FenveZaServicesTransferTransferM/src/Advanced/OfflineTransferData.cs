@@ -79,7 +79,7 @@ namespace FenveZa.Services.Transfer.TransferManager.Advanced
       if (_tempOnlineConnection is IDisposable)
       {
         Logger.Debug("Disposing of temporary connection");
-        (_tempOnlineConnection as IDisposable).Dispose();
+        _tempOnlineConnection.Dispose();
       }
     }
 
