@@ -94,8 +94,7 @@ namespace FenveZa.Services.TransferManager.UI.Dialogs
         /// </summary>
         public void TryAddFileToFilestore(Guid filestoreId, IDevice drv, string filepath)
         {
-            var filestoreProv = (drv as CTItem)?.GetChild<IFilestoreServiceProvider>(filestoreId)
-                as IFilestoreServiceProvider;
+            var filestoreProv = (drv as CTItem)?.GetChild<IFilestoreServiceProvider>(filestoreId);
 
             if (filestoreProv?.Filestore != null)
             {

@@ -70,7 +70,7 @@ namespace FenveZa.Services.TransferManager.UI.ViewModels
             var drives = new[] { RootItem }.Concat(_factory.FindChildrenRecursively(RootItem)).OfType<DriveTransferItem>().ToArray();
             DriveItems = drives;
             TransferConfig = direction == TransferDirection.Upload
-                ? (AdvancedTransferConfigViewModel)new AdvancedUploadConfigViewModel()
+                ? new AdvancedUploadConfigViewModel()
                 : new AdvancedDownloadConfigViewModel(_fileOpener, _parameterFileService);
 
             if (DriveItems.Any())
