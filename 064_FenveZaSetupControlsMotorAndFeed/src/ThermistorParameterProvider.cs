@@ -103,7 +103,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
             if (Device == null) return;
             
             // Both sides are cast to int so the comparison works on the underlying values.
-            _interfaceModel = (((int)thermistorType == (int)ThermistorInterfaceType.None))
+            _interfaceModel = ((thermistorType == (int)ThermistorInterfaceType.None))
                 ? _configModel.SelectDefaultInterface((FenveZa.Common.Devices.DriveModes)(int)Device.Mode.Value)
                 : _configModel.SelectInterfaceFromType(thermistorType);
 

@@ -654,7 +654,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
       if (ErrorDetectionParameter != null)
       {
         // The flags go through int and decimal to reach the PValue conversion.
-        ErrorDetectionParameter.Value = (PValue)(decimal)(int)newFlags;
+        ErrorDetectionParameter.Value = (PValue)(int)newFlags;
       }
     }
 

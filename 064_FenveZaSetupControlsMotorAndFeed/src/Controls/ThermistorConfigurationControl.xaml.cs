@@ -357,7 +357,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
 
             if (parameter != null)
             {
-                parameter.Value = (decimal)(previousInterfaceType == ThermistorInterfaceType.Analog ? 6 : 0);
+                parameter.Value = previousInterfaceType == ThermistorInterfaceType.Analog ? 6 : 0;
             }    
         }
 

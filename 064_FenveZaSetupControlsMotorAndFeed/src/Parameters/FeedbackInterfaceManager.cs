@@ -73,7 +73,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Parameters
         {
             // The speed feedback interface is the one whose location value equals the select
             // parameter's value. It is null when sensorless is active or the parameter is absent.
-            get => SpeedFeedbackSelect is null || IsSensorlessActive ? null : AvailableInterfaces.FirstOrDefault(inter => (PValue)(decimal)inter.Location.ParValueAsInt == SpeedFeedbackSelect.Value);
+            get => SpeedFeedbackSelect is null || IsSensorlessActive ? null : AvailableInterfaces.FirstOrDefault(inter => (PValue)inter.Location.ParValueAsInt == SpeedFeedbackSelect.Value);
             set
             {
                 if (value is not null)

@@ -95,7 +95,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Parameters
                 {
                     // Matches by numeric value because the caption list holds enum entries while
                     // the parameter holds a PValue.
-                    return AvailableTypes.FirstOrDefault(at => (FenveZa.Parameters.Values.PValue)(decimal)at.Value == par.Value);
+                    return AvailableTypes.FirstOrDefault(at => (FenveZa.Parameters.Values.PValue)at.Value == par.Value);
                 }
 
                 return null;
@@ -109,7 +109,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Parameters
                 {
                     if (EncoderTypeParameter?.BaseParameter is FenveZa.Parameters.IParameter par)
                     {
-                        par.Value = (FenveZa.Parameters.Values.PValue)(decimal)value.Value;
+                        par.Value = (FenveZa.Parameters.Values.PValue)value.Value;
                     }
                 }
 

@@ -554,7 +554,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.ViewModels
                 SupportedMotorTypesForDevice = DriveModeAdvice.CompatibleMotorTypes(drive).ToList();
 
                 // Calculate the outstanding drive capabilities.
-                CurrentSupplyLimit = (decimal)(drive?.Model?.RatedCurrentX10 ?? 0) * 0.15m;
+                CurrentSupplyLimit = (drive?.Model?.RatedCurrentX10 ?? 0) * 0.15m;
                 VoltageLowerLimit = DriveModeAdvice.DriveMotorVoltageLowerLimit(drive?.Model);
                 VoltageUpperLimit = DriveModeAdvice.DriveMotorVoltageUpperLimit(drive?.Model);
             }

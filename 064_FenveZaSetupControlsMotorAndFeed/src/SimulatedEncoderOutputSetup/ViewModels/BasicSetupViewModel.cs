@@ -384,12 +384,12 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.SimulatedEncoderOutputSetup.Vi
             if(DriveEncoderType != null)
             {
                 DriveEncoderType.SetMonitoring(this, false);
-                ((INotifyPropertyChanged)DriveEncoderType).PropertyChanged -= DriveEncoderType_PropertyChanged;
+                DriveEncoderType.PropertyChanged -= DriveEncoderType_PropertyChanged;
             }
             if(SimulationModeParameter != null)
             {
                 SimulationModeParameter.SetMonitoring(this, false);
-                ((INotifyPropertyChanged)SimulationModeParameter).PropertyChanged -= SimulationModeParameter_PropertyChanged;
+                SimulationModeParameter.PropertyChanged -= SimulationModeParameter_PropertyChanged;
             }
             EditDeviceTypeMonitors(false);
         }
@@ -434,12 +434,12 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.SimulatedEncoderOutputSetup.Vi
                 if (DriveEncoderType != null)
                 {
                     DriveEncoderType.SetMonitoring(this, true);
-                    ((INotifyPropertyChanged)DriveEncoderType).PropertyChanged += DriveEncoderType_PropertyChanged;
+                    DriveEncoderType.PropertyChanged += DriveEncoderType_PropertyChanged;
                 }
                 if (SimulationModeParameter != null)
                 {
                     SimulationModeParameter.SetMonitoring(this, true);
-                    ((INotifyPropertyChanged)SimulationModeParameter).PropertyChanged += SimulationModeParameter_PropertyChanged;
+                    SimulationModeParameter.PropertyChanged += SimulationModeParameter_PropertyChanged;
                 }
                 // Runs last, so the list reflects the loaded format and the current source.
                 PopulateSimulationModes();
@@ -527,7 +527,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.SimulatedEncoderOutputSetup.Vi
                     var slotTypeParameter = Device.Parameter(selection.Menu, selection.Parameter + 9);
                     if (slotTypeParameter != null)
                     {
-                        ((INotifyPropertyChanged)slotTypeParameter).PropertyChanged += SelectedInterfaceDeviceType_PropertyChanged;
+                        slotTypeParameter.PropertyChanged += SelectedInterfaceDeviceType_PropertyChanged;
                         _sourceEncoderType = slotTypeParameter;
                     }
                 }
@@ -536,7 +536,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.SimulatedEncoderOutputSetup.Vi
             {
                 if(_sourceEncoderType != null)
                 {
-                    ((INotifyPropertyChanged)_sourceEncoderType).PropertyChanged -= SelectedInterfaceDeviceType_PropertyChanged;
+                    _sourceEncoderType.PropertyChanged -= SelectedInterfaceDeviceType_PropertyChanged;
                 }                
             }
         }

@@ -157,7 +157,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.ViewModels.Feedback
             var matchingFeedbackDevices = customFeedbackDevices.Where(fbDev =>
             {
                 // As in the lookup above, a device with a null association list is skipped.
-                var associatedDevices = ((EncoderMotorFeedback)fbDev).AssociatedMechanicalDevices;
+                var associatedDevices = fbDev.AssociatedMechanicalDevices;
                 // ToList fixes the set before removal so the provider does not enumerate the
                 // database while it is being changed.
                 return (associatedDevices != null && associatedDevices.Count > 0 && associatedDevices.Contains(motorUid));

@@ -30,7 +30,7 @@ namespace FenveZa.MotorSetup.Converters
 
             // The double cast requires the bound value to be a boxed int. A boxed decimal, double
             // or string throws InvalidCastException here.
-            return ConvertDisplayValueToResistance((decimal)(int)value, thermistorTypeTuple);
+            return ConvertDisplayValueToResistance((int)value, thermistorTypeTuple);
         }
 
         protected decimal ConvertResistanceToDisplayValue(decimal resistanceOhms, Tuple<int, int> thermistorType)
