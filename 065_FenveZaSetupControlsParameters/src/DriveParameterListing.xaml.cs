@@ -66,7 +66,7 @@ namespace FenveZa.Setup.Controls.Parameters
         {
             foreach(var slot in Device.Slots)
             {
-                ((INotifyPropertyChanged)slot).PropertyChanged += SlotUpdated;
+                slot.PropertyChanged += SlotUpdated;
             }
             Device.ConfigurationStateChanged += DriveConfigurationStateUpdate;
         }
@@ -75,7 +75,7 @@ namespace FenveZa.Setup.Controls.Parameters
         {
             foreach (var slot in device.Slots)
             {
-                ((INotifyPropertyChanged)slot).PropertyChanged -= SlotUpdated;
+                slot.PropertyChanged -= SlotUpdated;
             }
             device.ConfigurationStateChanged -= DriveConfigurationStateUpdate;
         }
@@ -286,7 +286,7 @@ namespace FenveZa.Setup.Controls.Parameters
         {
             // Only a top-level device fills the list; for any other device the list is simply left
             // empty.
-            FenveZa.Devices.IDevice device = Device as FenveZa.Devices.IDevice;
+            FenveZa.Devices.IDevice device = Device;
             listDevices.Items.Clear();
 
             if (device != null && device.Classifier.DeviceType == FenveZa.Devices.DeviceType.TopLevel)

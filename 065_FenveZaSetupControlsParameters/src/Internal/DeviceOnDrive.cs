@@ -30,7 +30,7 @@ namespace FenveZa.Setup.Controls.Parameters.Internal
       get => this._selectedParameter;
       set
       {
-        if (object.Equals((object) value, (object) this._selectedParameter))
+        if (object.Equals(value, _selectedParameter))
           return;
         this._selectedParameter = value;
         this.OnPropertyChanged("SelectedParameter");
@@ -44,7 +44,7 @@ namespace FenveZa.Setup.Controls.Parameters.Internal
       get => this._selectedMenu;
       set
       {
-        if (object.Equals((object) value, (object) this._selectedMenu))
+        if (object.Equals(value, _selectedMenu))
           return;
         this._selectedMenu = value;
         this.OnPropertyChanged("SelectedMenu");
