@@ -973,8 +973,8 @@ namespace FenveZa.Setup.Controls.Scope
                         canvasDrawing.Children.Add(_profilePath);
                     }
                     // Path points are relative to the plot's top-left corner.
-                    _profilePath.SetValue(Canvas.LeftProperty, (Double)LeftPixel);
-                    _profilePath.SetValue(Canvas.TopProperty, (Double)TopPixel);
+                    _profilePath.SetValue(Canvas.LeftProperty, LeftPixel);
+                    _profilePath.SetValue(Canvas.TopProperty, TopPixel);
                 }
 
                 PositionEditors();

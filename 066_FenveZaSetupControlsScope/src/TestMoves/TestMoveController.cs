@@ -163,9 +163,9 @@ namespace FenveZa.Setup.Controls.Scope.TestMoves
                     // Green when in control and motion is possible, orange when in control but
                     // motion is not possible, dark gray when not in control. A new brush is
                     // created on each read.
-                    return IsMotionPossible ? (Brush)new SolidColorBrush(Color.FromArgb(255, 00, 155, 74)) : new SolidColorBrush(Colors.Orange);
+                    return IsMotionPossible ? new SolidColorBrush(Color.FromArgb(255, 00, 155, 74)) : new SolidColorBrush(Colors.Orange);
                 }
-                return (Brush)new SolidColorBrush(Colors.DarkGray);
+                return new SolidColorBrush(Colors.DarkGray);
             }
         }
 

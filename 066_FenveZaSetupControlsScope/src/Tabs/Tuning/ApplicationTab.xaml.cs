@@ -241,7 +241,7 @@ namespace FenveZa.Setup.Controls.Scope.Tabs.Tuning
                                 reverseOutputPhaseSequence.SetValue((Parameters.Values.PValue)0m);
                                 // The cast throws if IsSensorless returns null. Feedback reversal
                                 // is written only for drives with a sensor.
-                                if (!(bool)Device.IsSensorless())
+                                if (!Device.IsSensorless())
                                 {
                                     p1FeedbackReverse.SetValue((Parameters.Values.PValue)0m);
                                 }
@@ -254,7 +254,7 @@ namespace FenveZa.Setup.Controls.Scope.Tabs.Tuning
                             if (reverseOutputPhaseSequence.GetValue().AsInt != 1)
                             {
                                 reverseOutputPhaseSequence.SetValue((Parameters.Values.PValue)1m);
-                                if (!(bool)Device.IsSensorless())
+                                if (!Device.IsSensorless())
                                 {
                                     p1FeedbackReverse.SetValue((Parameters.Values.PValue)1m);
                                 }

@@ -177,8 +177,8 @@ namespace FenveZa.Setup.Controls.Scope.Tabs.Tuning
         {
           if( slot.Device != null )
           {
-            hasEtherCatOption = ( ((IDeviceConfiguration)slot.Device).Classifier.IsOneOf( CommProducts.SP9_WarpDrive ) ||
-                                  ((IDeviceConfiguration)slot.Device).Classifier.IsOneOf( CommProducts.SP9_FireWire ) ) || hasEtherCatOption;
+            hasEtherCatOption = (slot.Device.Classifier.IsOneOf( CommProducts.SP9_WarpDrive ) ||
+                                  slot.Device.Classifier.IsOneOf( CommProducts.SP9_FireWire ) ) || hasEtherCatOption;
           }
         }
         if( hasEtherCatOption )

@@ -62,9 +62,9 @@ namespace FenveZa.Setup.Controls.Scope.Tabs.Tuning.Models
       get => BandwidthParameter?.Value.AsInt ?? 0;
       set
       {
-        if( BandwidthParameter != null && BandwidthParameter.Value != (decimal)value )
+        if( BandwidthParameter != null && BandwidthParameter.Value != value)
         {
-          BandwidthParameter.Value = (decimal)value;
+          BandwidthParameter.Value = value;
           OnPropertyChanged( "BandwidthValue" );
         }
       }
@@ -82,9 +82,9 @@ namespace FenveZa.Setup.Controls.Scope.Tabs.Tuning.Models
         // The method is not changed while motor inertia is zero, because the inertia-based setup
         // needs it; this line also needs MotorInertiaParameter to be non-null when the setup
         // parameter exists.
-        if( SetupMethodParameter != null && SetupMethodParameter.Value != (decimal)pValue && MotorInertiaParameter.Value != decimal.Zero )
+        if( SetupMethodParameter != null && SetupMethodParameter.Value != pValue && MotorInertiaParameter.Value != decimal.Zero )
         {
-          SetupMethodParameter.Value = (decimal)pValue;
+          SetupMethodParameter.Value = pValue;
           // 70 is written only when switching to inertia-based setup and the bandwidth still
           // equals its default.
           if( pValue == 1 && BandwidthParameter != null && BandwidthParameter.Value == BandwidthParameter.Default )
@@ -108,9 +108,9 @@ namespace FenveZa.Setup.Controls.Scope.Tabs.Tuning.Models
       set
       {
         int pValue = value ? 0 : 1;
-        if( SetupMethodParameter != null && SetupMethodParameter.Value != (decimal)pValue )
+        if( SetupMethodParameter != null && SetupMethodParameter.Value != pValue)
         {
-          SetupMethodParameter.Value = (decimal)pValue;
+          SetupMethodParameter.Value = pValue;
           OnPropertyChanged( "IsManualSetup" );
           OnPropertyChanged( "IsBandwidthSetup" );
         }
@@ -155,7 +155,7 @@ namespace FenveZa.Setup.Controls.Scope.Tabs.Tuning.Models
         BandwidthParameter = device.Parameter( 3, 20 );
         // Integer division rounds the current value up to a whole hundred with 50 of headroom, for
         // example 70 gives (220/100)*100 = 200 and 260 gives 400.
-        this.CurrentMaxBandwidth = (decimal)( ( ( this.BandwidthValue + 150 ) / 100 ) * 100 );
+        this.CurrentMaxBandwidth = ((this.BandwidthValue + 150) / 100) * 100;
       }
     }
   }

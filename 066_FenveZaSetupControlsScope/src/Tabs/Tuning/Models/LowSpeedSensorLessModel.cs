@@ -225,7 +225,7 @@ namespace FenveZa.Setup.Controls.Scope.Tabs.Tuning.Models
       SaveSetting( _noLoadValue );
       // The current is 20 when the RFC low speed mode is zero, otherwise 50; Loaded uses 20 or
       // 100.
-      this.LowSpeedSensorlessModeCurrent.Value.Value = (decimal)( this.RfcLowSpeedMode.Value == decimal.Zero ? 20 : 50 );
+      this.LowSpeedSensorlessModeCurrent.Value.Value = this.RfcLowSpeedMode.Value == decimal.Zero ? 20 : 50;
     }
 
     /// <summary>
@@ -234,7 +234,7 @@ namespace FenveZa.Setup.Controls.Scope.Tabs.Tuning.Models
     private void SetLoadedValues()
     {
       SaveSetting( _loadedValue );
-      this.LowSpeedSensorlessModeCurrent.Value.Value = (decimal)( this.RfcLowSpeedMode.Value == decimal.Zero ? 20 : 100 );
+      this.LowSpeedSensorlessModeCurrent.Value.Value = this.RfcLowSpeedMode.Value == decimal.Zero ? 20 : 100;
     }
 
     /// <summary>
