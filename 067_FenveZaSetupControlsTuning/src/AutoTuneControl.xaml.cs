@@ -433,12 +433,12 @@ public partial class AutoTuneControl : DeviceControlBase
         {
             if (_controlMode != null)
             {
-                ((INotifyPropertyChanged)ControlMode).PropertyChanged -= ControlModeOnPropertyChanged;
+                ControlMode.PropertyChanged -= ControlModeOnPropertyChanged;
             }
             _controlMode = value;
             if (_controlMode != null)
             {
-                ((INotifyPropertyChanged)ControlMode).PropertyChanged += ControlModeOnPropertyChanged;
+                ControlMode.PropertyChanged += ControlModeOnPropertyChanged;
             }
         }
     }
@@ -549,7 +549,7 @@ public partial class AutoTuneControl : DeviceControlBase
     {
         if (base.Device != null)
         {
-            switch ((DriveModes)(int)((IEnum)((IDeviceConfiguration)base.Device).Mode).Value)
+            switch ((DriveModes)(int)Device.Mode.Value)
             {
             case DriveModes.OpenLoop:
                 SetupType = T_SETUP_TYPE.OPEN_LOOP;
@@ -641,9 +641,9 @@ public partial class AutoTuneControl : DeviceControlBase
         // Only these two mode values look up a control-mode parameter. Families 1 and 3 use
         // "ControlMode" and all others use "OpenLoopControlMode". For any other mode, ControlMode
         // stays null.
-        if (((IEnum)((IDeviceConfiguration)WorkspaceDrive.Device).Mode).Value == 1L || ((IEnum)((IDeviceConfiguration)WorkspaceDrive.Device).Mode).Value == 5L)
+        if (WorkspaceDrive.Device.Mode.Value == 1L || WorkspaceDrive.Device.Mode.Value == 5L)
         {
-            switch (((IDeviceConfiguration)WorkspaceDrive.Device).Classifier.Family.Value)
+            switch (WorkspaceDrive.Device.Classifier.Family.Value)
             {
             case 1:
             case 3:
@@ -999,7 +999,7 @@ public partial class AutoTuneControl : DeviceControlBase
             {
                 // Standard help is keyed by device family name and is left unchanged when there is
                 // no device.
-                AutoTuneTypesHelpId = "autotune-types-" + ((IDeviceConfiguration)base.Device).Classifier.Family.Name;
+                AutoTuneTypesHelpId = "autotune-types-" + Device.Classifier.Family.Name;
             }
             break;
         case AutoTuneMode.Inertia:
