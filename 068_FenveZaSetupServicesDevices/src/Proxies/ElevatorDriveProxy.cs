@@ -85,12 +85,12 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 
         public override bool WriteControlWord(int value)
         {
-            return WriteParameter(6, 51, (decimal)value);
+            return WriteParameter(6, 51, value);
         }
 
         public override bool WriteAutotune(int value)
         {
-            return WriteParameter(1, 11, (decimal)value);
+            return WriteParameter(1, 11, value);
         }
 
         /// <summary>
@@ -104,11 +104,11 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 
             if (enable)
             {
-                parameterValue = (decimal)(parameterValue.AsInt | BitMask);
+                parameterValue = parameterValue.AsInt | BitMask;
             }
             else
             {
-                parameterValue = (decimal)(parameterValue.AsInt & ~BitMask);
+                parameterValue = parameterValue.AsInt & ~BitMask;
             }
 
             return WriteParameter(6, 51, parameterValue);
@@ -122,12 +122,12 @@ namespace FenveZa.Setup.Services.Devices.Proxies
         public override PValue ReadControlWordEnable()
         {
             // A null enum value stands in for "not available" on this drive family.
-            return new PValue((IEnum)null);
+            return new PValue(null);
         }
 
         public override PValue ReadControlWordOverrideEnable()
         {
-            return new PValue((IEnum)null);
+            return new PValue(null);
         }
 
         public override PValue ReadRun()
@@ -166,7 +166,7 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 
         public override bool WriteTestLoad(int value)
         {
-            return WriteParameter(1, 49, (decimal)value);
+            return WriteParameter(1, 49, value);
         }
 
         public override PValue ReadActive()
@@ -263,12 +263,12 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 
         public override bool WriteOnboardUserProgramEnable(int value)
         {
-            return WriteParameter(29, 1, (decimal)value);
+            return WriteParameter(29, 1, value);
         }
 
         public override bool WriteParameter0(int value)
         {
-            return WriteParameter(0, 0, (decimal)value);
+            return WriteParameter(0, 0, value);
         }
 
         public override bool Reset()

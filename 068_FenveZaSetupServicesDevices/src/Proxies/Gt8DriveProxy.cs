@@ -80,7 +80,7 @@ namespace FenveZa.Setup.Services.Devices.Proxies
             val = SetBit(val, 13, reset);
             val = SetBit(val, 14, watchdog);
 
-            return WriteParameter(6, 85, (decimal)val);
+            return WriteParameter(6, 85, val);
         }
 
         public override bool StopUserPrograms(ref bool ok)
@@ -116,7 +116,7 @@ namespace FenveZa.Setup.Services.Devices.Proxies
             {
                 // Writing 2 enables the override and also disables the user program, 1 enables the
                 // override alone, and 0 turns the override off.
-                result = WriteParameter(6, 86, (decimal)(disableUserProgramOnEnable ? 2 : 1));
+                result = WriteParameter(6, 86, disableUserProgramOnEnable ? 2 : 1);
             }
             else
             {
@@ -128,7 +128,7 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 
         public override bool WriteControlWord(int value)
         {
-            return WriteParameter(6, 42, (decimal)value);
+            return WriteParameter(6, 42, value);
         }
 
         public override bool WriteUserEnable(bool value)
@@ -143,7 +143,7 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 
         public override bool WriteAutotune(int value)
         {
-            return WriteParameter(5, 12, (decimal)value);
+            return WriteParameter(5, 12, value);
         }
 
         public override bool Reset()
@@ -153,7 +153,7 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 
         public override bool WriteMinimalMovementPhasingTestMode(int value)
         {
-            return WriteParameter(5, 13, (decimal)value);
+            return WriteParameter(5, 13, value);
         }
 
         public override bool ReadSTOStatus()
@@ -185,12 +185,12 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 
         public override bool WriteRampMode(int value)
         {
-            return WriteParameter(2, 4, (decimal)value);
+            return WriteParameter(2, 4, value);
         }
 
         public override bool WriteTestLoad(int value)
         {
-            return WriteParameter(5, 21, (decimal)value);
+            return WriteParameter(5, 21, value);
         }
 
         public override PValue ReadDriveEnable()
@@ -222,12 +222,12 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 
         public override bool WriteOnboardUserProgramEnable(int value)
         {
-            return WriteParameter(11, 47, (decimal)value);
+            return WriteParameter(11, 47, value);
         }
 
         public override bool WriteParameter0(int value)
         {
-            return WriteParameter(0, 0, (decimal)value);
+            return WriteParameter(0, 0, value);
         }
 
         public override PValue ReadActive()

@@ -85,12 +85,12 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 
 		public override bool WriteRampMode(int value)
 		{
-			return this.WriteParameter(2, 4, (PValue)(decimal)value);
+			return this.WriteParameter(2, 4, (PValue)value);
 		}
 
 		public override bool WriteTestLoad(int value)
 		{
-			return this.WriteParameter(5, 21, (PValue)(decimal)value);
+			return this.WriteParameter(5, 21, (PValue)value);
 		}
 
 		/// <summary>
@@ -131,12 +131,12 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 
 		public override bool WriteOnboardUserProgramEnable(int value)
 		{
-			return this.WriteParameter(11, 47, (PValue)(decimal)value);
+			return this.WriteParameter(11, 47, (PValue)value);
 		}
 
 		public override bool WriteParameter0(int value)
 		{
-			return this.WriteParameter(0, 0, (PValue)(decimal)value);
+			return this.WriteParameter(0, 0, (PValue)value);
 		}
 
 		public override bool Reset()
@@ -151,7 +151,7 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 
 		public override bool WriteControlWord(int value)
 		{
-			return this.WriteParameter(6, 42, (PValue)(decimal)value);
+			return this.WriteParameter(6, 42, (PValue)value);
 		}
 
 		public override bool WriteMinimalMovementPhasingTestMode(int value)
@@ -161,7 +161,7 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 
 		public override bool WriteAutotune(int value)
 		{
-			return this.WriteParameter(5, 12, (PValue)(decimal)value);
+			return this.WriteParameter(5, 12, (PValue)value);
 		}
 
 		public override bool WriteControlWordEnable(bool enable)
@@ -210,7 +210,7 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 		/// </summary>
 		public override PValue ReadControlWordOverrideEnable()
 		{
-			return new PValue((FenveZa.Parameters.IEnum)null);
+			return new PValue(null);
 		}
 
 		public override PValue ReadRun()

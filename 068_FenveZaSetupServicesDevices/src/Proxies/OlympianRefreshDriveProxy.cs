@@ -46,13 +46,13 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 			num = DriveProxyBase.SetBit(num, 9, jogReverse);
 			num = DriveProxyBase.SetBit(num, 13, reset);
 			num = DriveProxyBase.SetBit(num, 14, watchdog);
-			return this.WriteParameter(6, 85, (PValue)(decimal)num);
+			return this.WriteParameter(6, 85, (PValue)num);
 		}
 
 		public override bool WriteControlWordOverrideEnable(bool enable, bool disableUserProgramOnEnable)
 		{
 			// Enabling writes 2, not 1; disableUserProgramOnEnable is ignored here.
-			return this.WriteParameter(6, 86, (PValue)(decimal)((!enable) ? 0 : 2));
+			return this.WriteParameter(6, 86, (PValue)((!enable) ? 0 : 2));
 		}
 
 		public override PValue ReadControlWordOverrideEnable()

@@ -117,7 +117,7 @@ namespace FenveZa.Setup.Services.Devices.Proxies.AutoTune
                         // A disconnected read ends the wait without clearing ok, so the method
                         // goes on to send RUNNING and poll the autotune state. Any other bad
                         // status counts as a startup failure.
-                        if ((Status)activeparam.Status == Status.Disconnected)
+                        if (activeparam.Status == Status.Disconnected)
                         {
                             break;
                         }
