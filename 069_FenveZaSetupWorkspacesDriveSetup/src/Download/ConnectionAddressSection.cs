@@ -41,7 +41,7 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Download
 		{
 			if (drive?.Device?.ValueProvider is IParameterFile paramFileValueProvider)
 			{
-				return ((IFileValueProvider)paramFileValueProvider).CommsAddress;
+				return paramFileValueProvider.CommsAddress;
 			}
 
 			if (drive?.Device?.ValueProvider is IConnection connectionValueProvider)

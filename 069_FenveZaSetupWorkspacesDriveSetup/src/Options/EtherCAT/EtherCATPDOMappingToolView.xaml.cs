@@ -221,11 +221,11 @@ namespace FenveZa.Setup.Workspaces.DriveSetup.Tools.Options.EtherCAT
                     // parent drive, and any other slot reads from that slot's device on the parent
                     // drive.
                     if (this.Device.SlotNumber == Slot)
-                        Param = Device.Parameter((int)PNO, (int)Menu);
+                        Param = Device.Parameter(PNO, Menu);
                     else if (Slot == 0)
-                        Param = DeviceControlsHelper.GetOptionParentDrive(Device).Parameter((int)PNO, (int)Menu);
+                        Param = DeviceControlsHelper.GetOptionParentDrive(Device).Parameter(PNO, Menu);
                     else
-                        Param = DeviceControlsHelper.GetOptionParentDrive(Device).Slot(Slot).Device.Parameter((int)PNO, (int)Menu);
+                        Param = DeviceControlsHelper.GetOptionParentDrive(Device).Slot(Slot).Device.Parameter(PNO, Menu);
 
                     if (Param != null)
                         return Param.Caption;
