@@ -230,7 +230,7 @@ namespace FenveZa.FeedbackSetup.ViewModels
         /// </summary>
         private void UpdateVisibilities()
         {
-            RaisePropertyChanged((string)null);
+            RaisePropertyChanged(null);
         }
 
         public void DisableAllErrorDetection()

@@ -122,8 +122,8 @@ namespace FenveZa.FeedbackSetup.ParameterDefinitions.Base
 
             // T must have a public constructor taking (IParameter, string, EncoderType[]);
             // otherwise Activator throws at run time, not at compile time.
-            return (IParameter)(T)Activator.CreateInstance(typeof(T),
-                new object[] { parameter, InterfaceCaption, EncoderTypes});
+            return (T)Activator.CreateInstance(typeof(T),
+                new object[] { parameter, InterfaceCaption, EncoderTypes });
         }
     }
 }
