@@ -61,7 +61,7 @@ namespace FenveZa.MotorSetup.Converters
         {
             // The edited value must arrive as a boxed int, so a decimal or string from the view
             // throws on the cast.
-            return ConvertDisplayValueToResistance((decimal)((int)value), decimal.Parse(parameter as string));
+            return ConvertDisplayValueToResistance((int)value, decimal.Parse(parameter as string));
         }
 
         protected decimal ConvertResistanceToDisplayValue(decimal resistanceOhms, decimal thermistorType)

@@ -528,7 +528,7 @@ namespace FenveZa.MotorSetup.ViewModels
       IMode newMode = Device.Modes.FirstOrDefault(
         deviceMode => (DriveModes)(int)deviceMode.Value == UserModeMotorSelection?.Mode) ?? Device.Mode;
 
-      if ((long)Device.Mode.Value != newMode?.Value)
+      if (Device.Mode.Value != newMode?.Value)
       {
         UserIsChangingDriveMode = true;
 
@@ -635,11 +635,11 @@ namespace FenveZa.MotorSetup.ViewModels
 
     private void UpdateSelectedMotorTypeToMatchSelectedMotor()
     {
-      Application.Current.Dispatcher?.BeginInvoke((Action)(() =>
+      Application.Current.Dispatcher?.BeginInvoke(() =>
       {
-        var newMotorType = this.SelectedMotor?.Type ?? this.MotorParameters?.MotorType ?? MechanicalDeviceType.None;
-        this.SelectedMotorType = newMotorType;
-      }));
+          var newMotorType = this.SelectedMotor?.Type ?? this.MotorParameters?.MotorType ?? MechanicalDeviceType.None;
+          this.SelectedMotorType = newMotorType;
+      });
     }
 
     private void MotorParametersViewModelChangedCallback()
@@ -1043,7 +1043,7 @@ namespace FenveZa.MotorSetup.ViewModels
     {
       foreach (IParameter parameter in _parametersWithChangedHandlers)
       {
-        ((INotifyPropertyChanged)parameter).PropertyChanged -= CachedParameterViewModelChangedHandler;
+                parameter.PropertyChanged -= CachedParameterViewModelChangedHandler;
       }
 
       _parametersWithChangedHandlers.Clear();

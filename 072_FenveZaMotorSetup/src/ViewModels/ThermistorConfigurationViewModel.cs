@@ -105,7 +105,7 @@ namespace FenveZa.MotorSetup.ViewModels
             // A null interface looks up the enum's zero value, which must be a key in the table or
             // the indexer throws. A missing fault detection value becomes int.MinValue, which has
             // no entry and so gives empty text.
-            get => _faultDetectionStrings[((ThermistorInterfaceType?) SelectedInterface?.Type).GetValueOrDefault()]
+            get => _faultDetectionStrings[(SelectedInterface?.Type).GetValueOrDefault()]
                 .TryGetValue(SelectedInterface?.FaultDetection?.Value.AsInt ?? int.MinValue, out string value)
                     ? value
                     : string.Empty;
