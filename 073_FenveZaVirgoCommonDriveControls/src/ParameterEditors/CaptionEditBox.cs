@@ -193,7 +193,7 @@ namespace FenveZa.Virgo.Common.DriveControls.ParameterEditors
                 // The direct cast throws InvalidCastException for a parameter that does not also
                 // implement IPropertyAccessor, while a missing or non-string property only gives
                 // null.
-                var caption = ((IPropertyAccessor)parameter).Property("Caption") as IStringProperty;
+                var caption = parameter.Property("Caption") as IStringProperty;
                 if (caption != null)
                 {
                     // BaseValue is taken as the caption before editing, which is why it serves as

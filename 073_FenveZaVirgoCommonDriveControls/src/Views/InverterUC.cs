@@ -69,7 +69,7 @@ namespace FenveZa.Virgo.Common.DriveControls.Views
         {
             if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == "Value")
             {
-                Dispatcher.BeginInvoke((System.Action)Refresh);
+                Dispatcher.BeginInvoke(Refresh);
             }
         }
 
