@@ -1234,7 +1234,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                 {
                     // The region value is truncated to 16 bits before writing. For example, 70000
                     // becomes 70000 − 65536 = 4464.
-                    var model = new ParameterValue((int)(ushort)Device.Region.Value);
+                    var model = new ParameterValue((ushort)Device.Region.Value);
                     SynchronousWriteParameter(0, 4, 1, model);
                 }
                 else

@@ -434,7 +434,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
 		public void PowerDownloadFinished()
 		{
 			// Wait for 10 seconds for drive to restart.
-			BlockingWaitDialog.Block((uint)10000, SR.Waiting_for_drive);
+			BlockingWaitDialog.Block(10000, SR.Waiting_for_drive);
 			// After the restart wait the main file download is requested, which repeats the
 			// FileName check and shows a warning if no file is set.
 			DoDownloadAction();
@@ -489,7 +489,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
 		{
 			device.SaveToValueProvider(true);
 			// The 5000 ms wait blocks the page while the drive writes its settings to memory.
-			BlockingWaitDialog.Block((uint)5000, SR.WaitingForEEPROMSave);
+			BlockingWaitDialog.Block(5000, SR.WaitingForEEPROMSave);
 		}
 
 		/// <summary>

@@ -133,7 +133,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                 {
                     if (FileModuleType == ProductCodes.DriveBase || FileModuleType == ProductCodes.DriveStd || FileModuleType == ProductCodes.DrivePrem)
                     {
-                        if ((int)SlotSelection == 0)
+                        if (SlotSelection == 0)
                         {
                             //These major versions indicating that the user control project differed between variants
                             byte minorFirmwareMatchingVersion = Products.IsOneOf(Device.Classifier, (int)ControlBoardType.KipsIP) ? (byte)2 : (byte)1;
@@ -278,7 +278,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                 }
             }
             
-            if ((int) SlotSelection == 0)
+            if (SlotSelection == 0)
             {
                 Logger.Info(
                     "Drive ("+Device.Classifier?.ToString() +") not recognised, or file module type (" + FileModuleType.ToString() + ") not a drive");
@@ -817,7 +817,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
                 
                 if (value == ProductCodes.SI_DeviceNet)
                 {
-                    string bootLoaderVersionString = ((ISlotAccessor)Device).Slot(1)?.Device?.Property("BootloaderVersion") is IStringProperty prop ? prop.Value : null;
+                    string bootLoaderVersionString = Device.Slot(1)?.Device?.Property("BootloaderVersion") is IStringProperty prop ? prop.Value : null;
                     if (!string.IsNullOrEmpty(bootLoaderVersionString))
                     {
                         var bootLoaderVersion = new SemanticVersion(bootLoaderVersionString);
@@ -856,7 +856,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer
             }
         }
 
-        public bool DriveHasOptionModule => (int)SlotSelection == 0 && Device?.Slots.Any(s => s.Device != null) == true;
+        public bool DriveHasOptionModule => SlotSelection == 0 && Device?.Slots.Any(s => s.Device != null) == true;
 
         public string OlyWithOptionWarning => SR.FWTransferOlyWithOptModuleWarning;
 

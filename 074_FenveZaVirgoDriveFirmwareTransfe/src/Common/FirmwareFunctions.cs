@@ -13,7 +13,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer.Common
         {
             // The cast throws InvalidCastException if the device does not implement
             // IDeviceConfiguration; a null device throws too.
-            if (((IDeviceConfiguration)device).Classifier.IsOneOf(Products.GT8B) &&
+            if (device.Classifier.IsOneOf(Products.GT8B) &&
                 (controlBoardType == ControlBoardType.SH || controlBoardType == ControlBoardType.Unidentified) &&
                 slotSelection == SlotNumbers.Drive)
                 return true;
@@ -26,7 +26,7 @@ namespace FenveZa.Virgo.Drive.FirmwareTransfer.Common
         /// </summary>
         public static bool IsGT8DriveWithARMProcessor(IDevice device, ControlBoardType controlBoardType, SlotNumbers slotSelection)
         {
-            if (((IDeviceConfiguration)device).Classifier.IsOneOf(Products.GT8B) && controlBoardType == ControlBoardType.ARM && slotSelection == SlotNumbers.Drive)
+            if (device.Classifier.IsOneOf(Products.GT8B) && controlBoardType == ControlBoardType.ARM && slotSelection == SlotNumbers.Drive)
                 return true;
             return false;
         }
