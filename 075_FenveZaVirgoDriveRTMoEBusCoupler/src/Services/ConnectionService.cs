@@ -62,7 +62,7 @@ namespace FenveZa.Virgo.Drive.RTMoEBusCoupler.Services
             // file transfer.
             Application.Current.Dispatcher.BeginInvoke(
                 DispatcherPriority.Normal,
-                (Action) (() => ConnectionEstablished?.Invoke(this, new ConnectionEventArgs(connection))));
+                 () => ConnectionEstablished?.Invoke(this, new ConnectionEventArgs(connection)));
         }
     }
 }
