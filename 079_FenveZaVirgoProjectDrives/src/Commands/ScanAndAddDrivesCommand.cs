@@ -276,7 +276,7 @@ namespace FenveZa.Virgo.Project.Drives.Commands
 									// An IP address that matches an option module found through
 									// DIP is that module's interface, not a drive address change,
 									// so no reassignment is recorded for it.
-									if (((INode)option).DiscoveredViaDIP && ((INode)option).InterfaceAddress != null && ((INode)option).InterfaceAddress.PrimaryAddressAsString == existingAddress)
+									if (option.DiscoveredViaDIP && option.InterfaceAddress != null && option.InterfaceAddress.PrimaryAddressAsString == existingAddress)
 									{
 										isDipModule = true;
 										break;

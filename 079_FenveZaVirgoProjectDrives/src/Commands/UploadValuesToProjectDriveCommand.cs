@@ -280,7 +280,7 @@ namespace FenveZa.Virgo.Project.Drives.Commands
                 }
 
                 // Merge properties and reopen the value provider
-                _merger.MergeProperties(MergeOptions.MergeOfflineValuesOnly, (IPropertyCollection)offlineDrive, (IPropertyCollection)_tempFile);
+                _merger.MergeProperties(MergeOptions.MergeOfflineValuesOnly, offlineDrive, _tempFile);
                 offlineDrive.OpenValueProvider(content);
             }
 

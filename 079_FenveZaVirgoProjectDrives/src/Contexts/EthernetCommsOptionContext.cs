@@ -71,7 +71,7 @@ namespace FenveZa.Virgo.Project.Drives.Contexts
                                     String.Format("{0} {1}", Virgo.Project.Drives.Strings.SR.StdSlot, Option.SlotNumber);
 
             // If the drive has no such parameter, the hardware address is 0.
-            MACAddress = (ulong)(_ethernetConfigMenu.Parameter(EthernetMacAddressParameter)?.Value.AsULong ?? 0);
+            MACAddress = _ethernetConfigMenu.Parameter(EthernetMacAddressParameter)?.Value.AsULong ?? 0;
             // A missing parameter reads as automatic addressing off.
             DHCPEnabled = 
                 _ethernetConfigMenu.Parameter(DhcpEnableParameter)?.Value.AsBool == true;

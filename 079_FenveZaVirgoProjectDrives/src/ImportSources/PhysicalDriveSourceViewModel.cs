@@ -42,12 +42,12 @@ namespace FenveZa.Virgo.Project.Drives.ImportSources
             {
                 // Assumes the comms object is a DiscoveredNode; any other type throws an
                 // InvalidCastException while the row is displayed.
-                switch (((DiscoveredNode)DiscoveredPhysicalDrive.Drive.CommsDiscoveredDrive).Protocol.Value)
+                switch (DiscoveredPhysicalDrive.Drive.CommsDiscoveredDrive.Protocol.Value)
                 {
                     case T_PROTOCOL.RTU:
                         // Serial rows append the COM port, so two drives on different ports can be
                         // told apart.
-                        return Strings.SR.RTUConnection + ((DiscoveredNode)DiscoveredPhysicalDrive.Drive.CommsDiscoveredDrive).Protocol.ComPort;
+                        return Strings.SR.RTUConnection + DiscoveredPhysicalDrive.Drive.CommsDiscoveredDrive.Protocol.ComPort;
                     case T_PROTOCOL.ETHERNET:
                         return Strings.SR.EthernetConnection;
                     default:

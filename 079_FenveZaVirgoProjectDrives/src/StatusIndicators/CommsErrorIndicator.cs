@@ -23,7 +23,7 @@ namespace FenveZa.Virgo.Project.Drives.StatusIndicators
         public CommsErrorIndicator(IDevice drive)
         {
             _drive = drive;
-            ((IDeviceConfiguration)_drive).ConfigurationStateChanged += OnDriveConfigurationStateChanged;
+            _drive.ConfigurationStateChanged += OnDriveConfigurationStateChanged;
             Icon = PackUriHelper.CreateAssemblyRelativeUri(@"\Images\commslost_24x24.png");
             Tooltip = SR.CommsErrorStatusTooltip;
         }

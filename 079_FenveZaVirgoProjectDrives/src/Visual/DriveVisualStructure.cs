@@ -354,7 +354,7 @@ namespace FenveZa.Virgo.Project.Drives.Visual
 			// dispatcher before touching children.
 			if (!System.Windows.Application.Current.Dispatcher.CheckAccess())
 			{
-				System.Windows.Application.Current.Dispatcher.Invoke((Action) UpdateSafetyOption);
+				System.Windows.Application.Current.Dispatcher.Invoke(UpdateSafetyOption);
 				return;
 			}
 

@@ -104,7 +104,7 @@ namespace FenveZa.Virgo.Project.Drives.Visual.Tools
             // Check if the view is required
             foreach (var category in CategoryNames)
             {
-                if (((IActivityView)view).Category == category)
+                if (view.Category == category)
                 {
                     // Category matches alone are not enough; the view must also accept this
                     // device.
@@ -184,7 +184,7 @@ namespace FenveZa.Virgo.Project.Drives.Visual.Tools
                 }
                 // Needs the device to be IDeviceConfiguration once a mode list is given; compares
                 // the raw mode value with the enum's integer.
-                if (((IDeviceConfiguration)_device).Mode.Value == (int)mode)
+                if (_device.Mode.Value == (int)mode)
                 {
                     enabled = true;
                     break;
