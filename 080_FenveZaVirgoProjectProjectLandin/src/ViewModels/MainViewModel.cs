@@ -367,7 +367,7 @@ namespace FenveZa.Virgo.Project.ProjectLandingView.ViewModels
                                                       System.Globalization.CultureInfo.CurrentCulture,
                                                       System.Globalization.CultureInfo.CurrentUICulture);
 
-                WebLinksManager.Initialise((string) OEMInfo.Get("OEMWebLinksUrl", string.Empty), SystemInfo.UserAppDataFilesPath, System.IO.Path.Combine(SystemInfo.DataFilesPath, "weblinks"));
+                WebLinksManager.Initialise(OEMInfo.Get("OEMWebLinksUrl", string.Empty), SystemInfo.UserAppDataFilesPath, System.IO.Path.Combine(SystemInfo.DataFilesPath, "weblinks"));
 
             }
 
