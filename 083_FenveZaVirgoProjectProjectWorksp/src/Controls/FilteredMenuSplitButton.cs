@@ -332,7 +332,7 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.Controls
                 // Child buttons come only from an unfiltered list. They are made with menuNumbers
                 // null and get their own nested option buttons the same way. This cast throws if
                 // the device does not implement ISlotAccessor.
-                foreach (ISlot slot in ((ISlotAccessor)_device).Slots)
+                foreach (ISlot slot in _device.Slots)
                 {
                     IOption option = slot.Device as IOption;
                     // Safety modules never get a nested button.
@@ -404,7 +404,7 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.Controls
                 _device.PropertyChanged -= this.OnDevicePropertyChanged;
 
                 // Unsubscribe this device's slotted devices
-                foreach (ISlot slot in ((ISlotAccessor)_device).Slots)
+                foreach (ISlot slot in _device.Slots)
                 {
                     slot.PropertyChanged -= this.OnDevicePropertyChanged;
                 }
@@ -418,7 +418,7 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.Controls
                 _device.PropertyChanged += this.OnDevicePropertyChanged;
 
                 // Subscribe this device's slotted devices
-                foreach (ISlot slot in ((ISlotAccessor)_device).Slots)
+                foreach (ISlot slot in _device.Slots)
                 {
                     slot.PropertyChanged += this.OnDevicePropertyChanged;
                 }

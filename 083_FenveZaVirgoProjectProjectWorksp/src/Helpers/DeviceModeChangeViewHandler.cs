@@ -112,7 +112,7 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.Helpers
                                 {
                                     // The cast assumes every IDevice that raises Mode changes also
                                     // implements IDeviceConfiguration.
-                                    deviceViewEvents.OnModeChange(((IDeviceConfiguration)device).Mode);
+                                    deviceViewEvents.OnModeChange(device.Mode);
                                 }
                             }
                         }

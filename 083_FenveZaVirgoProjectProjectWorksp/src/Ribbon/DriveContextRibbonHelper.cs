@@ -287,7 +287,7 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.Ribbon
                     // itself.
                     ribbonControl.CommandParameter = command.IsCheckable
                         ? new CheckableCommandParameter() { Tag = device }
-                        : (object)device;
+                        : device;
                     ribbonGroup.Add(ribbonControl);
                 }
             }
