@@ -117,7 +117,7 @@ namespace FenveZa.Virgo.Project.Templates
 
             // With a null owner, the dialog has no parent window. Drives are taken only when the
             // user accepts.
-            if (viewModel.ShowDialog((Window)null))
+            if (viewModel.ShowDialog(null))
             {
                 // Copies the discovered drives into a new list before the view model is disposed
                 // on the next line.
