@@ -585,7 +585,7 @@ namespace FenveZa.Virgo.UI.Views.Common.BlockDiagrams.Views
                     info.CurrentValue = p.Value.FixedPointValue;
 
                     // This property should not need to be set if dot is sticky.
-                    var property = ((IPropertyAccessor)p).Property("Size");
+                    var property = p.Property("Size");
                     // Size comes from a constant "Size" property when one exists; any other kind
                     // of property falls back to 32.
                     if (property is IConstantValueProperty)
@@ -724,7 +724,7 @@ namespace FenveZa.Virgo.UI.Views.Common.BlockDiagrams.Views
             {
                 // Ok, CommsTimeout, OverRange and ReadOnly map one-to-one. CommsNotImplemented
                 // maps to ErrorUnknown, and any other status maps to ErrorGeneralFail.
-                var result = p.SetValue(new PValue(e.value, (int)e.dpos));
+                var result = p.SetValue(new PValue(e.value, e.dpos));
 
                 if (result == ValueStatus.Ok)
                 {
@@ -914,7 +914,7 @@ namespace FenveZa.Virgo.UI.Views.Common.BlockDiagrams.Views
             //
             // axSelleTix1
             //
-            this.axSelleTix1.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
+            this.axSelleTix1.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right);
             this.axSelleTix1.Enabled = true;
             this.axSelleTix1.Location = new System.Drawing.Point(0, 0);
             this.axSelleTix1.Name = "axSelleTix1";
