@@ -419,7 +419,7 @@ namespace FenveZa.Virgo.UI.Views.Common.ParameterListings.ContextTab
                 }
 
                 var drives = from device in projectManager.CurrentProject.Devices
-                             select (IDevice)device;
+                             select device;
                 var listWindow = new DrivesListWindow(drives, SR.AddAvailableDriveTitle);
                 if (listWindow.ShowDialog() != true)
                 {
@@ -431,7 +431,7 @@ namespace FenveZa.Virgo.UI.Views.Common.ParameterListings.ContextTab
                 // unchecked.
                 if (listWindow.SelectedDrive is IParameters)
                 {
-                    ViewModel.AddValuesColumn(listWindow.SelectedDrive as IParameters, OtherDriveColumnKey, (listWindow.SelectedDrive as IDevice).DisplayName, SR.OtherDriveColumnHeadingToolTip, false, false);
+                    ViewModel.AddValuesColumn(listWindow.SelectedDrive, OtherDriveColumnKey, listWindow.SelectedDrive.DisplayName, SR.OtherDriveColumnHeadingToolTip, false, false);
                     if (button != null)
                     {
                         // The button state is set by hand so the next press takes the removal

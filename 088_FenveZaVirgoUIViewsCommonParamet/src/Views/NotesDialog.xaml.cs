@@ -25,7 +25,7 @@ namespace FenveZa.Virgo.UI.Views.Common.ParameterListings.Views
 
             // A null list or a missing "UserNotes" value both yield an empty string, so bindings
             // never see null.
-            Notes = customList?.GetPropertyValue("UserNotes", (string)null) ?? string.Empty;
+            Notes = customList?.GetPropertyValue("UserNotes", null) ?? string.Empty;
         }
 
         private void Close_Click(object sender, RoutedEventArgs e)
