@@ -67,7 +67,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Main.ViewModels
             {
                 foreach (var parameterName in parameterNames)
                 {
-                    var parameter = ((IDeviceParameterAccessor)ViewDevice).Parameter(parameterName);
+                    var parameter = ViewDevice.Parameter(parameterName);
                     if (parameter != null)
                     {
                         favoriteParameters.Add(parameter);

@@ -42,12 +42,12 @@ namespace FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Parameters.Utilities
             // INotifyPropertyChanged.
             if (isAdd)
             {
-                ((INotifyPropertyChanged)parameter).PropertyChanged -= handler;
-                ((INotifyPropertyChanged)parameter).PropertyChanged += handler;
+                parameter.PropertyChanged -= handler;
+                parameter.PropertyChanged += handler;
             }
             else
             {
-                ((INotifyPropertyChanged)parameter).PropertyChanged -= handler;
+                parameter.PropertyChanged -= handler;
             }
         }
     }
