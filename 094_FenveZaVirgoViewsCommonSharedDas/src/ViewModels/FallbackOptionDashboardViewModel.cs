@@ -137,7 +137,7 @@ namespace FenveZa.Virgo.Views.Common.SharedDashboard.ViewModels
                             // The stack panel is only added when the listing has items, so an
                             // empty listing leaves no blank ribbon entry.
                             ribbonStackPanel.Children.Add(paraListing as System.Windows.UIElement);
-                            ribbonItems.Add((IRibbonItem)ribbonStackPanel);
+                            ribbonItems.Add(ribbonStackPanel);
                         }
                     }
 
@@ -152,7 +152,7 @@ namespace FenveZa.Virgo.Views.Common.SharedDashboard.ViewModels
                         if (blockDiagram.HasItems)
                         {
                             ribbonStackPanel.Children.Add(blockDiagram as System.Windows.UIElement);
-                            ribbonItems.Add((IRibbonItem)ribbonStackPanel);
+                            ribbonItems.Add(ribbonStackPanel);
                         }
                     }
 
