@@ -122,13 +122,13 @@ namespace FenveZa.Services.Parameters.ParameterFileConverters
                     // The four characters are packed big-endian into one 32-bit value, one byte
                     // each, with the first character in the top byte. The value for
                     // 'C','2','0','0' is 0x43323030.
-                    par.Value = (decimal)(System.Convert.ToUInt64('C') * 0x01000000 + System.Convert.ToUInt64('2') * 0x00010000
-                                + System.Convert.ToUInt64('0') * 0x00000100 + System.Convert.ToUInt64('0'));
+                    par.Value = System.Convert.ToUInt64('C') * 0x01000000 + System.Convert.ToUInt64('2') * 0x00010000
+                                + System.Convert.ToUInt64('0') * 0x00000100 + System.Convert.ToUInt64('0');
                 }
                 else
                 {
-                    par.Value = (decimal)(System.Convert.ToUInt64('C') * 0x01000000 + System.Convert.ToUInt64('3') * 0x00010000
-                                + System.Convert.ToUInt64('0') * 0x00000100 + System.Convert.ToUInt64('0'));
+                    par.Value = System.Convert.ToUInt64('C') * 0x01000000 + System.Convert.ToUInt64('3') * 0x00010000
+                                + System.Convert.ToUInt64('0') * 0x00000100 + System.Convert.ToUInt64('0');
                 }
             }
 
@@ -145,25 +145,25 @@ namespace FenveZa.Services.Parameters.ParameterFileConverters
                 par = _outFile.Parameter(11, 79);
                 if (par != null)
                 {
-                    par.Value = (decimal)(System.Convert.ToUInt64(ProductName[0]) * 0x01000000 + System.Convert.ToUInt64(ProductName[1]) * 0x00010000
-                                + System.Convert.ToUInt64(ProductName[2]) * 0x00000100 + System.Convert.ToUInt64(ProductName[3]));
+                    par.Value = System.Convert.ToUInt64(ProductName[0]) * 0x01000000 + System.Convert.ToUInt64(ProductName[1]) * 0x00010000
+                                + System.Convert.ToUInt64(ProductName[2]) * 0x00000100 + System.Convert.ToUInt64(ProductName[3]);
                     par = _outFile.Parameter(11, 80);
                     if (par != null)
                     {
-                        par.Value = (decimal)(System.Convert.ToUInt64(ProductName[4]) * 0x01000000 + System.Convert.ToUInt64(ProductName[5]) * 0x00010000
-                                    + System.Convert.ToUInt64(ProductName[6]) * 0x00000100 + System.Convert.ToUInt64(ProductName[7]));
+                        par.Value = System.Convert.ToUInt64(ProductName[4]) * 0x01000000 + System.Convert.ToUInt64(ProductName[5]) * 0x00010000
+                                    + System.Convert.ToUInt64(ProductName[6]) * 0x00000100 + System.Convert.ToUInt64(ProductName[7]);
                     }
                     par = _outFile.Parameter(11, 81);
                     if (par != null)
                     {
-                        par.Value = (decimal)(System.Convert.ToUInt64(ProductName[8]) * 0x01000000 + System.Convert.ToUInt64(ProductName[9]) * 0x00010000
-                                    + System.Convert.ToUInt64(ProductName[10]) * 0x00000100 + System.Convert.ToUInt64(ProductName[11]));
+                        par.Value = System.Convert.ToUInt64(ProductName[8]) * 0x01000000 + System.Convert.ToUInt64(ProductName[9]) * 0x00010000
+                                    + System.Convert.ToUInt64(ProductName[10]) * 0x00000100 + System.Convert.ToUInt64(ProductName[11]);
                     }
                     par = _outFile.Parameter(11, 82);
                     if (par != null)
                     {
-                        par.Value = (decimal)(System.Convert.ToUInt64(ProductName[12]) * 0x01000000 + System.Convert.ToUInt64(ProductName[13]) * 0x00010000
-                                    + System.Convert.ToUInt64(ProductName[14]) * 0x00000100 + System.Convert.ToUInt64(ProductName[15]));
+                        par.Value = System.Convert.ToUInt64(ProductName[12]) * 0x01000000 + System.Convert.ToUInt64(ProductName[13]) * 0x00010000
+                                    + System.Convert.ToUInt64(ProductName[14]) * 0x00000100 + System.Convert.ToUInt64(ProductName[15]);
                     }
                 }
             }
