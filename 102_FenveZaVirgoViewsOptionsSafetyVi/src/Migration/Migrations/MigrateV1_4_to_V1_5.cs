@@ -56,7 +56,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Migration.Migrations
       // The target parameter is looked up by name without a null check, so a target lacking
       // SafetyNetwork throws here.
       context.TargetModule?.Parameter("SafetyNetwork").SetValue(
-        (PValue)(decimal)includeIndex);
+        (PValue)includeIndex);
     }
   }
 }

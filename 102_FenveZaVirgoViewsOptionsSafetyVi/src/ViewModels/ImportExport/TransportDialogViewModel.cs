@@ -424,7 +424,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.ImportExport
                             {
                                 var config = new PairedConfig(
                                     drive,
-                                    safetySlot == null ? (int?) null : safetySlot.Number,
+                                    safetySlot == null ? null : safetySlot.Number,
                                     compatibility.Value);
                                 configs.Add(config);
                             }

@@ -210,7 +210,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
 			// exists, matching the guarded detach in Release and Dispose.
 			if (IsAlarmVisible)
 			{
-				((ICachedToolParameter) this.GenerateMsfAlarmsParameter).ParameterValueChanged += this.GenerateMsfAlarmsParameter_ValueChanged;
+                GenerateMsfAlarmsParameter.ParameterValueChanged += this.GenerateMsfAlarmsParameter_ValueChanged;
 			}
 
 			base.Activate(mainViewModel);
@@ -225,7 +225,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
 			ResetSourceParameter.ParameterValueChanged -= this.OnResetSourceParameterValueChanged;
 			if (IsAlarmVisible)
 			{
-				((ICachedToolParameter)this.GenerateMsfAlarmsParameter).ParameterValueChanged -= this.GenerateMsfAlarmsParameter_ValueChanged;
+                GenerateMsfAlarmsParameter.ParameterValueChanged -= this.GenerateMsfAlarmsParameter_ValueChanged;
 			}
 
 			base.Release();
@@ -241,7 +241,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
 			ResetSourceParameter.ParameterValueChanged -= this.OnResetSourceParameterValueChanged;
 			if (IsAlarmVisible)
 			{
-				((ICachedToolParameter)this.GenerateMsfAlarmsParameter).ParameterValueChanged -= this.GenerateMsfAlarmsParameter_ValueChanged;
+                GenerateMsfAlarmsParameter.ParameterValueChanged -= this.GenerateMsfAlarmsParameter_ValueChanged;
 			}
 			base.Dispose();
 		}
@@ -464,7 +464,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
 				{
 					// Reads the current check box state; returns false whenever the parameter is
 					// absent.
-					return ((IParameter)GenerateMsfAlarmsParameter).Value.AsBool;
+					return GenerateMsfAlarmsParameter.Value.AsBool;
 				}
 				return false;
 			}

@@ -207,20 +207,20 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
             // 0.001m, the zero speed selector does not, and the deceleration mode is not 0.0m.
             OnlyZero = SlsSafeSpeedControlSelectorParameter.Value == 0.001m &&
                 SlsZeroSpeedControlSelectorParameter.Value != 0.001m &&
-                ((IParameter)SlsDecelerationModeParameter).Value != 0.0m;
+                SlsDecelerationModeParameter.Value != 0.0m;
 
             ResetSourceParameter.ParameterValueChanged += OnResetSourceParameterValueChanged;
             SlsSafeSpeedControlSelectorParameter.ParameterValueChanged += OnInputParameterValueChanged;
             SlsZeroSpeedControlSelectorParameter.ParameterValueChanged += OnInputParameterValueChanged;
-            ((ICachedToolParameter)SlsDecelerationModeParameter).ParameterValueChanged += OnInputParameterValueChanged;
+            SlsDecelerationModeParameter.ParameterValueChanged += OnInputParameterValueChanged;
 
-            ((ICachedToolParameter)SlsDecelerationModeParameter).ParameterValueChanged += ReValidate;
-            ((ICachedToolParameter)SlsDecelerationToSafeSpeedParameter).ParameterValueChanged += ReValidate;
-            ((ICachedToolParameter)SlsDecelerationToZeroSpeedParameter).ParameterValueChanged += ReValidate;
+            SlsDecelerationModeParameter.ParameterValueChanged += ReValidate;
+            SlsDecelerationToSafeSpeedParameter.ParameterValueChanged += ReValidate;
+            SlsDecelerationToZeroSpeedParameter.ParameterValueChanged += ReValidate;
 
             if (IsAlarmVisible)
             {
-                ((ICachedToolParameter)GenerateMsfAlarmsParameter).ParameterValueChanged += GenerateMsfAlarmsParameter_ValueChanged;
+                GenerateMsfAlarmsParameter.ParameterValueChanged += GenerateMsfAlarmsParameter_ValueChanged;
             }
 
             // The base call comes after this class's subscriptions and its OnlyZero setup.
@@ -238,17 +238,17 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
             ResetSourceParameter.ParameterValueChanged -= OnResetSourceParameterValueChanged;
             SlsSafeSpeedControlSelectorParameter.ParameterValueChanged -= OnInputParameterValueChanged;
             SlsZeroSpeedControlSelectorParameter.ParameterValueChanged -= OnInputParameterValueChanged;
-            ((ICachedToolParameter)SlsDecelerationModeParameter).ParameterValueChanged -= OnInputParameterValueChanged;
+            SlsDecelerationModeParameter.ParameterValueChanged -= OnInputParameterValueChanged;
 
-            ((ICachedToolParameter)SlsDecelerationModeParameter).ParameterValueChanged -= ReValidate;
-            ((ICachedToolParameter)SlsDecelerationToSafeSpeedParameter).ParameterValueChanged -= ReValidate;
-            ((ICachedToolParameter)SlsDecelerationToZeroSpeedParameter).ParameterValueChanged -= ReValidate;
+            SlsDecelerationModeParameter.ParameterValueChanged -= ReValidate;
+            SlsDecelerationToSafeSpeedParameter.ParameterValueChanged -= ReValidate;
+            SlsDecelerationToZeroSpeedParameter.ParameterValueChanged -= ReValidate;
 
             // Release uses the same IsAlarmVisible test as Activate, so the alarm handler is
             // removed only where it could have been added.
             if (IsAlarmVisible)
             {
-                ((ICachedToolParameter)GenerateMsfAlarmsParameter).ParameterValueChanged -= GenerateMsfAlarmsParameter_ValueChanged;
+                GenerateMsfAlarmsParameter.ParameterValueChanged -= GenerateMsfAlarmsParameter_ValueChanged;
             }
 
             base.Release();
@@ -265,14 +265,14 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
             ResetSourceParameter.ParameterValueChanged -= OnResetSourceParameterValueChanged;
             SlsSafeSpeedControlSelectorParameter.ParameterValueChanged -= OnInputParameterValueChanged;
             SlsZeroSpeedControlSelectorParameter.ParameterValueChanged -= OnInputParameterValueChanged;
-            ((ICachedToolParameter)SlsDecelerationModeParameter).ParameterValueChanged -= OnInputParameterValueChanged;
+            SlsDecelerationModeParameter.ParameterValueChanged -= OnInputParameterValueChanged;
 
-            ((ICachedToolParameter)SlsDecelerationModeParameter).ParameterValueChanged -= ReValidate;
-            ((ICachedToolParameter)SlsDecelerationToSafeSpeedParameter).ParameterValueChanged -= ReValidate;
-            ((ICachedToolParameter)SlsDecelerationToZeroSpeedParameter).ParameterValueChanged -= ReValidate;
+            SlsDecelerationModeParameter.ParameterValueChanged -= ReValidate;
+            SlsDecelerationToSafeSpeedParameter.ParameterValueChanged -= ReValidate;
+            SlsDecelerationToZeroSpeedParameter.ParameterValueChanged -= ReValidate;
             if (IsAlarmVisible)
             {
-                ((ICachedToolParameter)GenerateMsfAlarmsParameter).ParameterValueChanged -= GenerateMsfAlarmsParameter_ValueChanged;
+                GenerateMsfAlarmsParameter.ParameterValueChanged -= GenerateMsfAlarmsParameter_ValueChanged;
             }
 
             base.Dispose();
@@ -494,7 +494,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
                     // This is read through IParameter because the value is exposed there. It is
                     // meaningful only when the alarm parameter exists, and false is returned
                     // otherwise.
-                    return ((IParameter)GenerateMsfAlarmsParameter).Value.AsBool;
+                    return GenerateMsfAlarmsParameter.Value.AsBool;
                 }
                 else
                 {
@@ -557,7 +557,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
             // differ between load and edit.
             OnlyZero = SlsSafeSpeedControlSelectorParameter.Value == 0.001m &&
                 SlsZeroSpeedControlSelectorParameter.Value != 0.001m &&
-                ((IParameter)SlsDecelerationModeParameter).Value != 0.0m;
+                SlsDecelerationModeParameter.Value != 0.0m;
         }
 
         /// <summary>

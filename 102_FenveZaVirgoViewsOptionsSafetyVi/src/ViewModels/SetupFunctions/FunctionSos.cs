@@ -237,7 +237,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
             // unsubscribing.
             if (IsAlarmVisible)
             {
-                ((ICachedToolParameter)GenerateMsfAlarmsParameter).ParameterValueChanged += GenerateMsfAlarmsParameter_ValueChanged;
+                GenerateMsfAlarmsParameter.ParameterValueChanged += GenerateMsfAlarmsParameter_ValueChanged;
             }
 
             // do this after activation as this may cause validation
@@ -256,7 +256,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
 
             if (IsAlarmVisible)
             {
-                ((ICachedToolParameter)GenerateMsfAlarmsParameter).ParameterValueChanged -= GenerateMsfAlarmsParameter_ValueChanged;
+                GenerateMsfAlarmsParameter.ParameterValueChanged -= GenerateMsfAlarmsParameter_ValueChanged;
             }
 
             // The base release runs last, after this class has detached its own handlers.
@@ -274,7 +274,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
 
             if (IsAlarmVisible)
             {
-                ((ICachedToolParameter)GenerateMsfAlarmsParameter).ParameterValueChanged -= GenerateMsfAlarmsParameter_ValueChanged;
+                GenerateMsfAlarmsParameter.ParameterValueChanged -= GenerateMsfAlarmsParameter_ValueChanged;
             }
             
             base.Dispose();
@@ -448,7 +448,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
             {
                 // When there is no alarm parameter this returns false, so an absent alarm is
                 // treated the same as a disabled one.
-                return IsAlarmVisible ? ((IParameter)GenerateMsfAlarmsParameter).Value.AsBool : false;
+                return IsAlarmVisible ? GenerateMsfAlarmsParameter.Value.AsBool : false;
             }
         }
 

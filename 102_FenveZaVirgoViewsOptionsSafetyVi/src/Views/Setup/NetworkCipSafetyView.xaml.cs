@@ -38,14 +38,14 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Views.Setup
             CipSnnEditorDialog dialog = new CipSnnEditorDialog();
 
             // The dialog starts from the stored value read as an unsigned 64-bit number.
-            dialog.SnnValue = ((IParameter)this._networkConfig.TargetSnn).Value.AsULong;
+            dialog.SnnValue = _networkConfig.TargetSnn.Value.AsULong;
             bool? result = dialog.ShowDialog();
 
             // Only an explicit OK (true) writes back; cancel and close return false or null and
             // leave the parameter unchanged.
             if (result == true)
             {
-                ((IParameter)this._networkConfig.TargetSnn).Value = dialog.SnnValue;
+                _networkConfig.TargetSnn.Value = dialog.SnnValue;
             }
         }
 
@@ -58,14 +58,14 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Views.Setup
         {
             CipSnnEditorDialog dialog = new CipSnnEditorDialog();
 
-            dialog.SnnValue = ((IParameter)this._networkConfig.OriginatorSnn).Value.AsULong;
+            dialog.SnnValue = _networkConfig.OriginatorSnn.Value.AsULong;
             // Marks the dialog as editing the originator number rather than the target one.
             dialog.IsOriginatorSnn = true;
             bool? result = dialog.ShowDialog();
 
             if (result == true)
             {
-                ((IParameter)this._networkConfig.OriginatorSnn).Value = dialog.SnnValue;
+                _networkConfig.OriginatorSnn.Value = dialog.SnnValue;
             }
         }
     }

@@ -61,7 +61,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Views.Backup.Converters
             var creationTime = File.GetCreationTime(backup.ParameterFile.FullPath);
             // Assumes every parameter file here is a DeviceXmlSerializer; any other type throws an
             // invalid cast. A missing "Backup label" property gives null.
-            var backupLabel = ((DeviceXmlSerializer)backup.ParameterFile).PropertyCollection.FirstOrDefault(p => p.Name == "Backup label")?.Value;
+            var backupLabel = backup.ParameterFile.PropertyCollection.FirstOrDefault(p => p.Name == "Backup label")?.Value;
 
             // Gives "2024-03-05 14:07      Left" for the label "Left", padded to ten characters; a
             // null label leaves only the date and a trailing space.
