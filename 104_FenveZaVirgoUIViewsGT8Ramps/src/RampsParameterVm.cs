@@ -135,7 +135,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps
         {
             // Option values are compared as decimal-based PValues, so an option matches only when
             // it equals the local value exactly.
-            var enumValue = MnemonicCaptionList.FirstOrDefault(c => (PValue)(decimal)c.Value == _localValue);
+            var enumValue = MnemonicCaptionList.FirstOrDefault(c => (PValue)c.Value == _localValue);
             // When no option matches, the previous caption stays in place rather than being
             // cleared.
             if (enumValue != null && _mnemonicCaption != enumValue.Name)

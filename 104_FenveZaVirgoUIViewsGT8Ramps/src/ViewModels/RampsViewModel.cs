@@ -806,7 +806,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.ViewModels
 			base.Initialise();
 			// The mode enum's value is cast through int, so the device enumeration and DriveModes
 			// must share the same numbering.
-			DriveMode = (DriveModes)(int)((IEnum)((IDeviceConfiguration)ViewDevice).Mode).Value;
+			DriveMode = (DriveModes)(int)ViewDevice.Mode.Value;
 			RampModeIndex = new RampsParameterVm(2, 4, ViewDevice);
 			// Both lists are cleared first so a repeated Initialise does not duplicate entries.
 			// The S ramp mode list holds one entry per caption of parameter 2.41.
@@ -1139,7 +1139,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.ViewModels
 			base.OnModeChange(newMode);
 			// Only DriveMode and the bindings are refreshed here. Unit lists, labels, rate limits
 			// and the view parameter list keep what Initialise built.
-			DriveMode = (DriveModes)(int)((IEnum)((IDeviceConfiguration)ViewDevice).Mode).Value;
+			DriveMode = (DriveModes)(int)ViewDevice.Mode.Value;
 			RaiseAllPropertiesChanged();
 		}
 

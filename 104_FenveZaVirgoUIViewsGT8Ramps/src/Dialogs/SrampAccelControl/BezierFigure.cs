@@ -42,7 +42,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
         /// </summary>
 		public static readonly DependencyProperty StartXaxisProperty = DependencyProperty.Register
 		(
-    	    "StartXaxis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "StartXaxis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point StartXaxis
@@ -57,7 +57,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
         /// </summary>
 		public static readonly DependencyProperty EndXaxisProperty = DependencyProperty.Register
 		(
-    	    "EndXaxis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "EndXaxis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point EndXaxis
@@ -72,7 +72,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
         /// </summary>
 		public static readonly DependencyProperty StartYaxisProperty = DependencyProperty.Register
 		(
-    	    "StartYaxis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "StartYaxis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point StartYaxis
@@ -87,7 +87,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
         /// </summary>
 		public static readonly DependencyProperty EndYaxisProperty = DependencyProperty.Register
 		(
-    	    "EndYaxis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "EndYaxis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point EndYaxis
@@ -98,7 +98,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty StartY2AxisProperty = DependencyProperty.Register
 		(
-    	    "StartY2Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "StartY2Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point StartY2Axis
@@ -109,7 +109,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
 		public static readonly DependencyProperty EndY2AxisProperty = DependencyProperty.Register
 		(
-    	    "EndY2Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "EndY2Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point EndY2Axis
@@ -120,7 +120,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty StartY3AxisProperty = DependencyProperty.Register
 		(
-    	    "StartY3Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "StartY3Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point StartY3Axis
@@ -131,7 +131,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
 		public static readonly DependencyProperty EndY3AxisProperty = DependencyProperty.Register
 		(
-    	    "EndY3Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "EndY3Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point EndY3Axis
@@ -142,7 +142,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty StartY4AxisProperty = DependencyProperty.Register
 		(
-    	    "StartY4Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "StartY4Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point StartY4Axis
@@ -153,7 +153,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
 		public static readonly DependencyProperty EndY4AxisProperty = DependencyProperty.Register
 		(
-    	    "EndY4Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "EndY4Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point EndY4Axis
@@ -164,7 +164,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty StartX2AxisProperty = DependencyProperty.Register
 		(
-    	    "StartX2Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "StartX2Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point StartX2Axis
@@ -175,7 +175,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
 		public static readonly DependencyProperty EndX2AxisProperty = DependencyProperty.Register
 		(
-    	    "EndX2Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "EndX2Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point EndX2Axis
@@ -186,7 +186,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty StartX3AxisProperty = DependencyProperty.Register
 		(
-    	    "StartX3Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "StartX3Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point StartX3Axis
@@ -197,7 +197,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
 		public static readonly DependencyProperty EndX3AxisProperty = DependencyProperty.Register
 		(
-    	    "EndX3Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "EndX3Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point EndX3Axis
@@ -208,7 +208,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty StartX4AxisProperty = DependencyProperty.Register
 		(
-    	    "StartX4Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "StartX4Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point StartX4Axis
@@ -219,7 +219,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
 		public static readonly DependencyProperty EndX4AxisProperty = DependencyProperty.Register
 		(
-    	    "EndX4Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "EndX4Axis", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point EndX4Axis
@@ -230,7 +230,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Ref0TextPosProperty = DependencyProperty.Register
 		(
-    	    "Ref0TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Ref0TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Ref0TextPos
@@ -252,7 +252,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Ref1TextPosProperty = DependencyProperty.Register
 		(
-    	    "Ref1TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Ref1TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Ref1TextPos
@@ -274,7 +274,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Ref2TextPosProperty = DependencyProperty.Register
 		(
-    	    "Ref2TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Ref2TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Ref2TextPos
@@ -296,7 +296,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Ref3TextPosProperty = DependencyProperty.Register
 		(
-    	    "Ref3TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Ref3TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Ref3TextPos
@@ -318,7 +318,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
         
 		public static readonly DependencyProperty Tick0TextPosProperty = DependencyProperty.Register
 		(
-    	    "Tick0TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick0TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick0TextPos
@@ -329,7 +329,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick1StartProperty = DependencyProperty.Register
 		(
-    	    "Tick1Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick1Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick1Start
@@ -340,7 +340,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
 		public static readonly DependencyProperty Tick1EndProperty = DependencyProperty.Register
 		(
-    	    "Tick1End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick1End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick1End
@@ -362,7 +362,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick1TextPosProperty = DependencyProperty.Register
 		(
-    	    "Tick1TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick1TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick1TextPos
@@ -373,7 +373,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick2StartProperty = DependencyProperty.Register
 		(
-    	    "Tick2Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick2Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick2Start
@@ -384,7 +384,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
 		public static readonly DependencyProperty Tick2EndProperty = DependencyProperty.Register
 		(
-    	    "Tick2End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick2End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick2End
@@ -406,7 +406,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick2TextPosProperty = DependencyProperty.Register
 		(
-    	    "Tick2TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick2TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick2TextPos
@@ -417,7 +417,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick3StartProperty = DependencyProperty.Register
 		(
-    	    "Tick3Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick3Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick3Start
@@ -428,7 +428,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
 		public static readonly DependencyProperty Tick3EndProperty = DependencyProperty.Register
 		(
-    	    "Tick3End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick3End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick3End
@@ -450,7 +450,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick3TextPosProperty = DependencyProperty.Register
 		(
-    	    "Tick3TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick3TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick3TextPos
@@ -461,7 +461,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick4StartProperty = DependencyProperty.Register
 		(
-    	    "Tick4Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick4Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick4Start
@@ -472,7 +472,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
 		public static readonly DependencyProperty Tick4EndProperty = DependencyProperty.Register
 		(
-    	    "Tick4End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick4End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick4End
@@ -494,7 +494,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick4TextPosProperty = DependencyProperty.Register
 		(
-    	    "Tick4TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick4TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick4TextPos
@@ -505,7 +505,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick5StartProperty = DependencyProperty.Register
 		(
-    	    "Tick5Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick5Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick5Start
@@ -516,7 +516,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
 		public static readonly DependencyProperty Tick5EndProperty = DependencyProperty.Register
 		(
-    	    "Tick5End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick5End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick5End
@@ -538,7 +538,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick5TextPosProperty = DependencyProperty.Register
 		(
-    	    "Tick5TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick5TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick5TextPos
@@ -549,7 +549,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick6StartProperty = DependencyProperty.Register
 		(
-    	    "Tick6Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick6Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick6Start
@@ -560,7 +560,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
 		public static readonly DependencyProperty Tick6EndProperty = DependencyProperty.Register
 		(
-    	    "Tick6End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick6End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick6End
@@ -582,7 +582,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick6TextPosProperty = DependencyProperty.Register
 		(
-    	    "Tick6TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick6TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick6TextPos
@@ -593,7 +593,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick7StartProperty = DependencyProperty.Register
 		(
-    	    "Tick7Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick7Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick7Start
@@ -604,7 +604,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
 		public static readonly DependencyProperty Tick7EndProperty = DependencyProperty.Register
 		(
-    	    "Tick7End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick7End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick7End
@@ -626,7 +626,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick7TextPosProperty = DependencyProperty.Register
 		(
-    	    "Tick7TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick7TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick7TextPos
@@ -637,7 +637,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick8StartProperty = DependencyProperty.Register
 		(
-    	    "Tick8Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick8Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick8Start
@@ -648,7 +648,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
 		public static readonly DependencyProperty Tick8EndProperty = DependencyProperty.Register
 		(
-    	    "Tick8End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick8End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick8End
@@ -670,7 +670,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick8TextPosProperty = DependencyProperty.Register
 		(
-    	    "Tick8TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick8TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick8TextPos
@@ -681,7 +681,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick9StartProperty = DependencyProperty.Register
 		(
-    	    "Tick9Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick9Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick9Start
@@ -692,7 +692,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
 		public static readonly DependencyProperty Tick9EndProperty = DependencyProperty.Register
 		(
-    	    "Tick9End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick9End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick9End
@@ -714,7 +714,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick9TextPosProperty = DependencyProperty.Register
 		(
-    	    "Tick9TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick9TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick9TextPos
@@ -725,7 +725,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick10StartProperty = DependencyProperty.Register
 		(
-    	    "Tick10Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick10Start", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick10Start
@@ -736,7 +736,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
 		public static readonly DependencyProperty Tick10EndProperty = DependencyProperty.Register
 		(
-    	    "Tick10End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick10End", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick10End
@@ -758,7 +758,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty Tick10TextPosProperty = DependencyProperty.Register
 		(
-    	    "Tick10TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "Tick10TextPos", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point Tick10TextPos
@@ -825,7 +825,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
 
         public static readonly DependencyProperty BezierPoint1Property = DependencyProperty.Register
 		(
-    	    "BezierPoint1", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "BezierPoint1", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point BezierPoint1
@@ -836,7 +836,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
         
         public static readonly DependencyProperty StartPoint2Property = DependencyProperty.Register
 		(
-    	    "StartPoint2", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "StartPoint2", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point StartPoint2
@@ -847,7 +847,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
         
         public static readonly DependencyProperty EndPoint2Property = DependencyProperty.Register
 		(
-    	    "EndPoint2", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "EndPoint2", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point EndPoint2
@@ -858,7 +858,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
         
         public static readonly DependencyProperty BezierPoint2Property = DependencyProperty.Register
 		(
-    	    "BezierPoint2", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "BezierPoint2", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point BezierPoint2
@@ -869,7 +869,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
         
         public static readonly DependencyProperty EndPoint3Property = DependencyProperty.Register
 		(
-    	    "EndPoint3", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "EndPoint3", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         public Point EndPoint3
@@ -1006,7 +1006,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
             }
 
             //scale the reference range to the grid height
-            Double scaleHeightTemp = (refRange / (double)majorTicks) * 100.0;
+            Double scaleHeightTemp = (refRange / majorTicks) * 100.0;
 
             //Calculations for scaling the X (time based) axis
             scaleWidth = 0.5; //grid unit = 0.5 seconds
@@ -1059,14 +1059,14 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
             // This subtracts the full range height from itself, so the top reference line always
             // lands at Y 20. It uses the same expression as the curve end in EndPoint2 so that the
             // two line up.
-            pt.Y = scaleHeightTemp - ((refRange / (double)majorTicks) * 100.0) + 20.0;
+            pt.Y = scaleHeightTemp - ((refRange / majorTicks) * 100.0) + 20.0;
             StartX2Axis = pt;
 
             pt.X += 800;
             EndX2Axis = pt;
 
             pt.X = 20.0;
-            pt.Y = scaleHeightTemp - ((refRange / (double)majorTicks) * 100.0) + 20.0 - 10.0;
+            pt.Y = scaleHeightTemp - ((refRange / majorTicks) * 100.0) + 20.0 - 10.0;
             Ref1TextPos = pt;
 
             string xvalue = refRange.ToString("F1");
@@ -1224,7 +1224,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
             {
                 //flat part of curve
                 pt.X = ((srampTime / scaleWidth) * 80) + 60.0;
-                pt.Y = scaleHeightTemp - ((accelTime2seg / (double)majorTicks) * 100.0) + 20.0;
+                pt.Y = scaleHeightTemp - ((accelTime2seg / majorTicks) * 100.0) + 20.0;
                 EndPoint1 = pt;
 
                 // This control point is set at half the arc width and at the start height, so the
@@ -1238,7 +1238,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
                 {
                     //monotonic transitional part 
                     pt.X = ((flatPathLength / scaleWidth) * 80) + 60.0;
-                    pt.Y = scaleHeightTemp - (((refRange - accelTime2seg) / (double)majorTicks) * 100.0) + 20.0;
+                    pt.Y = scaleHeightTemp - (((refRange - accelTime2seg) / majorTicks) * 100.0) + 20.0;
                     StartPoint2 = pt;
 
                     // The closing arc ends one curve width after the straight part. The extra 80
@@ -1246,7 +1246,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
                     pt.X += (srampTime / scaleWidth) * 80;
                     Double temp = pt.X;
 
-                    pt.Y = scaleHeightTemp - ((refRange / (double)majorTicks) * 100.0) + 20.0;
+                    pt.Y = scaleHeightTemp - ((refRange / majorTicks) * 100.0) + 20.0;
                     EndPoint2 = pt;
 
                     pt.X = (srampTime / scaleWidth) * 40 + StartPoint2.X;
@@ -1260,13 +1260,13 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
                 {
                     //monotonic transitional part 
                     pt.X = (((srampEndTime - decelTime) / scaleWidth) * 80) + 60.0;
-                    pt.Y = scaleHeightTemp - (((refRange - rateChangeAccel2seg) / (double)majorTicks) * 100.0) + 20.0;
+                    pt.Y = scaleHeightTemp - (((refRange - rateChangeAccel2seg) / majorTicks) * 100.0) + 20.0;
                     StartPoint2 = pt;
 
                     pt.X += (decelTime / scaleWidth) * 80;
                     Double temp2 = pt.X;
 
-                    pt.Y = scaleHeightTemp - ((refRange / (double)majorTicks) * 100.0) + 20.0;
+                    pt.Y = scaleHeightTemp - ((refRange / majorTicks) * 100.0) + 20.0;
                     EndPoint2 = pt;
 
                     pt.X = (decelTime / scaleWidth) * 40 + StartPoint2.X;
@@ -1460,7 +1460,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
         /// </summary>
         public static readonly DependencyProperty StartPoint0Property = DependencyProperty.Register
 		(
-    	    "StartPoint0", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "StartPoint0", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
 
@@ -1470,7 +1470,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
         /// </summary>
         public static readonly DependencyProperty StartPoint1Property = DependencyProperty.Register
 		(
-    	    "StartPoint1", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "StartPoint1", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
         
         /// <summary>
@@ -1479,7 +1479,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampAccelControl
         /// </summary>
         public static readonly DependencyProperty EndPoint1Property = DependencyProperty.Register
 		(
-    	    "EndPoint1", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata((Point)new Point())   
+    	    "EndPoint1", typeof(Point), typeof(BezierFigure), new FrameworkPropertyMetadata(new Point())   
         );
 
         /// <summary>

@@ -1257,11 +1257,11 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampDecelControl
             // This always evaluates to 20, because bezierPointPercent is exactly speedRange /
             // yaxisPercent * 100. The full-range reference line therefore sits at the top of the
             // curve.
-            pointX.Y = (bezierPointPercent - ((speedRange) / (double)yaxisPercent) * 100) + 20;
+            pointX.Y = (bezierPointPercent - ((speedRange) / yaxisPercent) * 100) + 20;
             StartX2Axis = pointX;
             pointX.X = pointX.X + 800;
             EndX2Axis = pointX;
-            Point point0 = new Point(20, (bezierPointPercent - ((speedRange) / (double)yaxisPercent) * 100 - 10) + 20);
+            Point point0 = new Point(20, (bezierPointPercent - ((speedRange) / yaxisPercent) * 100 - 10) + 20);
             Ref1TextPos = point0;
             // The label uses "F1" under the current culture, so the decimal separator follows the
             // user's locale.
