@@ -37,7 +37,7 @@ namespace FenveZa.DeviceSupport.Olympian.Plugins.Base.Method
 						if (parameter.MenuNumber == 8 && parameter.ParamNumber == 21)
                         {
 							// is parameter 31 of the same menu visible?
-							var monitoraMenu8Param31 = ((IMenuParameterAccessor)parameter.ParentMenu).Parameter(31);
+							var monitoraMenu8Param31 = parameter.ParentMenu.Parameter(31);
 							// A missing parameter 31 leaves 8.21 visible.
 							if (monitoraMenu8Param31 != null && monitoraMenu8Param31.Visible)
 							{

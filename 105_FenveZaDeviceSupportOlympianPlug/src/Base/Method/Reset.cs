@@ -31,9 +31,9 @@ namespace FenveZa.DeviceSupport.Olympian.Plugins.Base.Method
                 {
                     // Writes 100 to UserTrip in menu 10, and the result is true only when that
                     // write reports Ok.
-                    PValue newReset = (PValue)(decimal)100;
+                    PValue newReset = (PValue)100;
 
-                    if (((IMenuParameterAccessor)((IMenuAccessor)device).Menu(10)).Parameter("UserTrip").SetValue(
+                    if (device.Menu(10).Parameter("UserTrip").SetValue(
                             newReset) == ValueStatus.Ok)
                     {
                         result = true;

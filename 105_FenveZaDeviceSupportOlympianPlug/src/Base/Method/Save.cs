@@ -25,13 +25,13 @@ namespace FenveZa.DeviceSupport.Olympian.Plugins.Base.Method
                     var status = ValueStatus.BadArguments;
                     if (save)
                     {
-                        status = ((IMenuParameterAccessor)((IMenuAccessor)device).Menu(11)
-                            ).Parameter("ParameterMm00").SetValue((PValue)(decimal)1001);
+                        status = device.Menu(11)
+                            .Parameter("ParameterMm00").SetValue((PValue)1001);
                     }
                     else
                     {
-                        status = ((IMenuParameterAccessor)((IMenuAccessor)device).Menu(11)
-                            ).Parameter("ParameterMm00").SetValue((PValue)(decimal)1000);
+                        status = device.Menu(11)
+                            .Parameter("ParameterMm00").SetValue((PValue)1000);
                     }
 
                     if (status == ValueStatus.Ok)

@@ -31,13 +31,13 @@ namespace FenveZa.DeviceSupport.Olympian.Plugins.Base.Method
 
                 if (licencedDevice.UnitsDictionary.TryGetValue(sourceIndex, out sourceUnit) && licencedDevice.UnitsDictionary.TryGetValue(targetIndex, out targetUnit))
                 {
-                    foreach (var property in ((IPropertyAccessor)sourceUnit).Properties)
+                    foreach (var property in sourceUnit.Properties)
                     {
                         var stringProperty = property as IStringProperty;
                         if (stringProperty != null)
                         {
-                            string name = ((IProperty)stringProperty).Name;
-                            var targetProperty = ((IPropertyAccessor)targetUnit).Property(name) as IStringProperty;
+                            string name = stringProperty.Name;
+                            var targetProperty = targetUnit.Property(name) as IStringProperty;
                             if (targetProperty != null)
                             {
                                 targetProperty.Value = stringProperty.Value;
@@ -65,7 +65,7 @@ namespace FenveZa.DeviceSupport.Olympian.Plugins.Base.Method
                 {
                     long desiredUnit = (long)arg1;
                     result = desiredUnit;
-                    long current = ((IEnum)((IDeviceConfiguration)device).Mode).Value;
+                    long current = device.Mode.Value;
 
                     // Only GeneralSpeedUnit is resolved by mode: open loop gives Hertz and RfcA
                     // gives revolutions per minute. In any other case the desired unit is also the

@@ -45,7 +45,7 @@ namespace FenveZa.DeviceSupport.Olympian.Plugins.Base.Property
                     // match, Voltage is left unchanged.
                     foreach (IEnum t in ((IListProperty) devicePropertyVoltage).List)
                     {
-                        if ((decimal) t.Value == voltageRatingProperty.Value)
+                        if (t.Value == voltageRatingProperty.Value)
                         {
                             ((IListProperty) devicePropertyVoltage).Value = t;
                             break;

@@ -80,7 +80,7 @@ namespace FenveZa.DeviceSupport.Olympian.Plugins.HS.Property
         /// </summary>
         internal static void AddRemoveModeDependentParametersOnPoll(IDevice device, bool add)
         {
-            if (((IEnum)device.Mode).Value == OlympianMode.OpenLoop)
+            if (device.Mode.Value == OlympianMode.OpenLoop)
             {
                 // All of these raise the variable event, so dependent ranges are recomputed. None
                 // raise the unit event.
