@@ -33,7 +33,7 @@ internal sealed partial class _ISelleTixEvents_EventProvider : ValsaLia._ISelleT
 		// if the container exposes no connection point for it.
 		System.Guid tmpGuid = new System.Guid(new byte[] { 111, 190, 235, 166, 181, 103, 53, 64, 141, 122, 237, 190, 173, 108, 127, 15 });
 		m_ConnectionPointContainer.FindConnectionPoint(ref tmpGuid, out tmp);
-		m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint) tmp;
+		m_ConnectionPoint = tmp;
 		// The add_ methods reach this only when m_ConnectionPoint is null, and the remove_ methods
 		// null it together with the list, so no live helper is dropped here.
 		m_aEventSinkHelpers = new System.Collections.ArrayList();
