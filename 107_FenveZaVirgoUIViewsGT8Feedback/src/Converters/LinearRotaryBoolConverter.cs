@@ -68,7 +68,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Feedback.Converters
             // and gives a TypeNotSet value.
             if (value is double && parameter is byte)
             {
-                return new PValue((double)value, (int)(byte)parameter);
+                return new PValue((double)value, (byte)parameter);
             }
             return new PValue(0m, ValueStatus.TypeNotSet);
         }

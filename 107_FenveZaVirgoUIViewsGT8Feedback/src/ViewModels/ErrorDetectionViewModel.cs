@@ -168,7 +168,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Feedback.ViewModels
         {
             // The mask is cast to int, then decimal, to build a PValue; bit 0 and bit 2 set gives
             // 5.
-            _parameter.Value = (PValue)(decimal)(int)_errorDetectionBitEnumLevel;
+            _parameter.Value = (PValue)(int)_errorDetectionBitEnumLevel;
         }
     }
 }

@@ -69,7 +69,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Feedback.ViewModels
         internal void Initialise(ParameterFactory factory)
         {
             ICachedToolParameter deviceType = factory.CreateParameter(new DeviceTypeParameterDefinition(factory.ViewData, this));
-            Encoder = deviceType != null ? (EncoderSelection)new VariableEncoderSelection(deviceType, this) : new FixedEncoderSelection();
+            Encoder = deviceType != null ? new VariableEncoderSelection(deviceType, this) : new FixedEncoderSelection();
 
             ICachedToolParameter errorDetectionLevel = factory.CreateParameter(new ErrorDetectionLevelParameterDefinition(factory.ViewData, this));
             if (errorDetectionLevel != null)
@@ -132,7 +132,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Feedback.ViewModels
         {
             foreach (SimpleFeedbackParameter parameter in Parameters.OfType<SimpleFeedbackParameter>())
             {
-                parameter.SelectedEncoderOnPositionInterface = Encoder.HasSelectedEncoder ? Encoder.SelectedEncoder : (EncoderType?)null;
+                parameter.SelectedEncoderOnPositionInterface = Encoder.HasSelectedEncoder ? Encoder.SelectedEncoder : null;
                 parameter.CheckParameterState(_feedbackViewModel);
             }
 
