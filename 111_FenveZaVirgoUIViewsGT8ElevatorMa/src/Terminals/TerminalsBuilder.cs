@@ -107,7 +107,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.ElevatorMachine.Terminals
 
             // Only parameters in groups whose name starts with "Terminal" are candidates, and of
             // those only pointer parameters are kept.
-            var allParameters = ((IDeviceParameterAccessor)_mainViewModel.ViewDevice).ParameterSearch("Group==Terminal*").ToArray();
+            var allParameters = _mainViewModel.ViewDevice.ParameterSearch("Group==Terminal*").ToArray();
             _terminalPointerParameters = allParameters.Where(p => p.IsParameterPointer).ToArray();
             if (!_terminalPointerParameters.Any())
             {
