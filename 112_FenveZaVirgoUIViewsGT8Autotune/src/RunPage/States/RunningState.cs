@@ -33,7 +33,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.RunPage.States
             }
 
             runPage.Progress.FinishAutotune();
-            runPage.ChangeState(runPage.IsHardwareEnabled ? (RunPageState)new DisableToFinishState() : new DisabledState());
+            runPage.ChangeState(runPage.IsHardwareEnabled ? new DisableToFinishState() : new DisabledState());
         }
     }
 }
