@@ -47,7 +47,7 @@ namespace FenveZa.Database.HeliumPlugins.Method
 
                 // The drive is reset only after the defaults command is accepted.
                 IParameter param = device.Menu(4).Parameter("LoadDefaults");
-                if (param.SetValue((decimal)type) == ValueStatus.ValueOk)
+                if (param.SetValue(type) == ValueStatus.ValueOk)
                 {
                     restore = device.Reset();
                 }

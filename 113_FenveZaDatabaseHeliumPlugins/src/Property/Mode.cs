@@ -47,7 +47,7 @@ namespace FenveZa.Database.HeliumPlugins.Property
         {
             // Only open-loop mode has mode-dependent polled parameters. In any other mode, the
             // call does nothing.
-            if (((IEnum)device.Mode).Value == HeliumMode.OpenLoop)
+            if (device.Mode.Value == HeliumMode.OpenLoop)
             {
                 // These are the parameters the Frequency and MotorCurrent limits read, so their
                 // changes raise variable events.

@@ -51,7 +51,7 @@ namespace FenveZa.Database.HeliumPlugins.Property
                     // entry matches, the voltage is unchanged.
                     foreach (IEnum en in ((IListProperty)voltage).List)
                     {
-                        if ((decimal)en.Value == modelRating.Value)
+                        if (en.Value == modelRating.Value)
                         {
                             ((IListProperty)voltage).Value = en;
                             break;

@@ -36,7 +36,7 @@ namespace FenveZa.Database.HeliumPlugins.Variable
             // maximum at zero.
             decimal maximum = decimal.Zero;
 
-            IDeviceConfiguration configDevice = device as IDeviceConfiguration;
+            IDeviceConfiguration configDevice = device;
             // The cast has no null check, so a device that is not an IDeviceConfiguration throws
             // here.
             switch (configDevice.Model.Voltage)

@@ -34,7 +34,7 @@ namespace FenveZa.Database.HeliumPlugins.Variable
             // Ratings other than 110, 200 and 400 leave the maximum at zero.
             decimal maximum = decimal.Zero;
 
-            IDeviceConfiguration configDevice = device as IDeviceConfiguration;
+            IDeviceConfiguration configDevice = device;
             // A device that is not an IDeviceConfiguration fails here, because the result of the
             // as-cast is used unchecked.
             switch (configDevice.Model.Voltage)

@@ -32,7 +32,7 @@ namespace FenveZa.Database.HeliumPlugins.Variable
         /// <returns></returns>
         public decimal Maximum(IDevice device)
         {
-            IDeviceConfiguration configDevice = device as IDeviceConfiguration;
+            IDeviceConfiguration configDevice = device;
             // The property must be an IConstantValueProperty; any other type, or no property at
             // all, gives a zero limit.
             IConstantValueProperty fsci = configDevice.Model.Property("FullScaleCurrentKc") as IConstantValueProperty;

@@ -36,7 +36,7 @@ namespace FenveZa.Database.HeliumPlugins.Variable
             DriveCurrent current = new DriveCurrent();
 
             //P = V * I * sqrt(3). Denominator is 1000.
-            max = (decimal)1.73205 * voltage.Maximum(device) * current.Maximum(device) / (decimal)1000;
+            max = (decimal)1.73205 * voltage.Maximum(device) * current.Maximum(device) / 1000;
             // Limits to 0 to 99.99. For example 480 * 10 * 1.73205 / 1000 is about 8.31, so it
             // passes through unchanged.
             VariableCommon.Clamp(ref max, (decimal)99.99, decimal.Zero);

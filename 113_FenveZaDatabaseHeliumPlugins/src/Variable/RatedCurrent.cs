@@ -31,7 +31,7 @@ namespace FenveZa.Database.HeliumPlugins.Variable
         /// <returns></returns>
         public decimal Maximum(IDevice device)
         {
-            IDeviceConfiguration configDevice = device as IDeviceConfiguration;
+            IDeviceConfiguration configDevice = device;
             // Returns zero unless the model has HDDriveRatedCurrentA as an IConstantValueProperty.
             IConstantValueProperty ratedCurrent = configDevice.Model.Property("HDDriveRatedCurrentA") as IConstantValueProperty;
 
