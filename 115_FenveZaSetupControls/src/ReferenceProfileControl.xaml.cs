@@ -42,7 +42,7 @@ namespace FenveZa.Setup.Controls
                                  "MaxSpeed",
                                  typeof(double),
                                  typeof(ReferenceProfileControl),
-                                 new PropertyMetadata((double)50.0, new PropertyChangedCallback(OnChangedCallBack)),
+                                 new PropertyMetadata(50.0, new PropertyChangedCallback(OnChangedCallBack)),
                 new ValidateValueCallback(OnValidateNonZeroDouble));
 
         public static readonly DependencyProperty SpeedUnitsProperty =
@@ -67,7 +67,7 @@ namespace FenveZa.Setup.Controls
                                  "AccelTimeSeconds",
                                  typeof(double),
                                  typeof(ReferenceProfileControl),
-                                 new PropertyMetadata((double).2, new PropertyChangedCallback(OnChangedCallBack)),
+                                 new PropertyMetadata(.2, new PropertyChangedCallback(OnChangedCallBack)),
                 new ValidateValueCallback(OnValidateAccelRate));
 
         public static readonly DependencyProperty DecelTimeSecondsProperty =
@@ -75,7 +75,7 @@ namespace FenveZa.Setup.Controls
                                  "DecelTimeSeconds",
                                  typeof(double),
                                  typeof(ReferenceProfileControl),
-                                 new PropertyMetadata((double).2, new PropertyChangedCallback(OnChangedCallBack)),
+                                 new PropertyMetadata(.2, new PropertyChangedCallback(OnChangedCallBack)),
                 new ValidateValueCallback(OnValidateAccelRate));
 
         public static readonly DependencyProperty AxisLineColorProperty =
@@ -135,7 +135,7 @@ namespace FenveZa.Setup.Controls
                                  "RampPercentage",
                                  typeof(double),
                                  typeof(ReferenceProfileControl),
-                                 new PropertyMetadata((double)50.0, new PropertyChangedCallback(OnChangedCallBack)),
+                                 new PropertyMetadata(50.0, new PropertyChangedCallback(OnChangedCallBack)),
                 new ValidateValueCallback(OnValidateRampPercentage));
 
         private static bool OnValidateRampPercentage(object value)
@@ -858,8 +858,8 @@ namespace FenveZa.Setup.Controls
                     {
                         canvasDrawing.Children.Add(_profilePath);
                     }
-                    _profilePath.SetValue(Canvas.LeftProperty, (double)LeftPixel);
-                    _profilePath.SetValue(Canvas.TopProperty, (double)TopPixel);
+                    _profilePath.SetValue(Canvas.LeftProperty, LeftPixel);
+                    _profilePath.SetValue(Canvas.TopProperty, TopPixel);
                 }
                 Canvas.SetLeft(textYAxisLabel, 2);
                 // With the -90 rotation the text extends upward from its Top. Adding half of its
