@@ -99,7 +99,7 @@ namespace FenveZa.DeviceSupport.Helium.Plugins
         internal static void MonitorParameter(IDevice device, string paramName, bool add, bool variableEvent, bool unitEvent, bool destinationEvent)
         {
             // A null result passes through the cast and is reported below.
-            IParameter param = (IParameter)device.Parameter(paramName);
+            IParameter param = device.Parameter(paramName);
 
             // Hidden parameters are skipped in both directions: no handlers are attached or
             // detached and the monitoring flag is left as it was.

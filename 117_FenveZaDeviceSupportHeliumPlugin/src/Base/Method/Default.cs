@@ -21,7 +21,7 @@ namespace FenveZa.DeviceSupport.Helium.Plugins.Base.Method
                 long loadVal;
 
                 // We only have two options here.
-                if (arg1 as IEnum != null && (long)((IEnum)arg1).Value == HeliumControl.LoadUs)
+                if (arg1 as IEnum != null && ((IEnum)arg1).Value == HeliumControl.LoadUs)
                 {
                     loadVal = HeliumControl.LoadUs;
                 }
@@ -32,7 +32,7 @@ namespace FenveZa.DeviceSupport.Helium.Plugins.Base.Method
 
                 // LoadDefaults is found through menu 4. Reset runs only after a NoError write, and
                 // its result is returned.
-                if (((IMenuParameterAccessor)((IMenuAccessor)device).Menu(4)).Parameter("LoadDefaults").SetValue(loadVal) == ValueStatus.NoError)
+                if (device.Menu(4).Parameter("LoadDefaults").SetValue(loadVal) == ValueStatus.NoError)
                 {
                     // Force a reset to get the value loaded properly.
                     returnValue = device.Reset();

@@ -42,7 +42,7 @@ namespace FenveZa.DeviceSupport.Helium.Plugins.Base.Property
         {
             // device.Mode must be an IEnum, or this cast throws. In any mode other than open loop
             // the call does nothing, whether adding or removing.
-            if ((long)((IEnum)device.Mode).Value == HeliumMode.OpenLoop)
+            if (device.Mode.Value == HeliumMode.OpenLoop)
             {
                 // All three raise only the variable min/max event. MaxReferenceClamp feeds the
                 // frequency range and RatedPowerFactor the motor and torque current ranges.

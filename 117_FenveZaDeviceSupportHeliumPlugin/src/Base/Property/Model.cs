@@ -51,7 +51,7 @@ namespace FenveZa.DeviceSupport.Helium.Plugins.Base.Property
                     foreach (IEnum enumValue in ((IListProperty)voltageProperty).List)
                     {
                         // An enum value can be a decimal value so we need to take this into account.
-                        if ((PValue)((decimal)enumValue.Value) == newVoltageRatingEnum.Value)
+                        if ((PValue)enumValue.Value == newVoltageRatingEnum.Value)
                         {
                             ((IListProperty)voltageProperty).Value = enumValue;
                             break;
