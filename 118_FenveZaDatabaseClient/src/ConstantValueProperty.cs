@@ -330,7 +330,7 @@ namespace FenveZa.DatabaseClient
           // Get the value of the property of this object
           var name = operandText.Substring(10);
           var value = string.Empty;
-          var property = ((IPropertyAccessor) _parameter).Property(name);
+          var property = _parameter.Property(name);
           if (property is IConstantValueProperty)
           {
             // A Parameter reference uses the base value, so an override on the referenced property

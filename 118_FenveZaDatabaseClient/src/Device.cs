@@ -886,7 +886,7 @@ namespace FenveZa.DatabaseClient
                 var fileMenu = valueProvider == null ? null : valueProvider.Menu(databaseMenu.Number);
                 IMenu menu = fileMenu != null && fileMenu.Parameters.Any()
                     ? new CustomMenu(this, fileMenu, databaseMenu)
-                    : (IMenu)databaseMenu;
+                    : databaseMenu;
                 if (_menus[i] is CustomMenu)
                 {
                     ((CustomMenu)_menus[i]).Dispose();

@@ -422,7 +422,7 @@ namespace FenveZa.DatabaseClient
                 // Save to the device in file provider mode
                 if (this.Menu.Device.IsFileValueProvider)
                 {
-                    var p = ((IDeviceParameterAccessor)this.Menu.Device.FileValueProvider).Parameter(this.Menu.Number, this.Number);
+                    var p = Menu.Device.FileValueProvider.Parameter(this.Menu.Number, this.Number);
                     if (p != null)
                     {
                         parameterAction(p, result);
@@ -536,7 +536,7 @@ namespace FenveZa.DatabaseClient
                 // which is also what missing properties give, triggers this.
                 if (this.VariableRange && (double)min >= (double)max)
                 {
-                    return (PValue)(decimal)int.MinValue;
+                    return (PValue)int.MinValue;
                 }
 
                 return min;
@@ -553,7 +553,7 @@ namespace FenveZa.DatabaseClient
                 // where the minimum is above the maximum.
                 if (this.VariableRange && (double)min >= (double)max)
                 {
-                    return (PValue)(decimal)int.MaxValue;
+                    return (PValue)int.MaxValue;
                 }
 
                 return max;
@@ -922,7 +922,7 @@ namespace FenveZa.DatabaseClient
                 var p = this.Property("RequestedUpdateRate");
                 if (p != null)
                 {
-                    ((IValueProperty)p).Value = (PValue)(decimal)value;
+                    ((IValueProperty)p).Value = (PValue)value;
                 }
             }
         }

@@ -56,14 +56,14 @@ namespace FenveZa.DatabaseClient
                     {
                         IProperty property = new StringProperty(databaseProperty);
                         PropertiesDictionary.Add(property.Name, property);
-                        (property as INotifyPropertyChanged).PropertyChanged +=
+                        property.PropertyChanged +=
                             RaisePropertyChanged;
                     }
                     else if (databaseProperty.Type == 6)
                     {
                         IProperty property = new TranslatableStringProperty(databaseProperty, _device);
                         PropertiesDictionary.Add(property.Name, property);
-                        (property as INotifyPropertyChanged).PropertyChanged +=
+                        property.PropertyChanged +=
                             RaisePropertyChanged;
 
                         // Only conditional properties listen to the device's configuration
@@ -79,7 +79,7 @@ namespace FenveZa.DatabaseClient
                     {
                         IProperty property = new FileProperty(databaseProperty, device);
                         PropertiesDictionary.Add(property.Name, property);
-                        (property as INotifyPropertyChanged).PropertyChanged +=
+                        property.PropertyChanged +=
                             RaisePropertyChanged;
                         if (databaseProperty.Conditions.Count > 0) 
                         {
@@ -890,19 +890,19 @@ namespace FenveZa.DatabaseClient
             {
                 if (property is StringProperty)
                 {
-                    (property as INotifyPropertyChanged).PropertyChanged -=
+                    property.PropertyChanged -=
                     RaisePropertyChanged;
                 }
                 else if (property is TranslatableStringProperty)
                 {
-                    (property as INotifyPropertyChanged).PropertyChanged -=
+                    property.PropertyChanged -=
                         RaisePropertyChanged;
                     _device.ConfigurationPropertyChanged -=
                                 (property as TranslatableStringProperty).RaisePropertyChanged;
                 }
                 else if (property is FileProperty)
                 {
-                    (property as INotifyPropertyChanged).PropertyChanged -=
+                    property.PropertyChanged -=
                         RaisePropertyChanged;
                     _device.ConfigurationPropertyChanged -=
                                 (property as FileProperty).RaisePropertyChanged;
