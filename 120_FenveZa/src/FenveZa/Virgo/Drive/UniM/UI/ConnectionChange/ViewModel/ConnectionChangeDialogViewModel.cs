@@ -210,10 +210,10 @@ namespace FenveZa.Virgo.Drive.UniM.UI.ConnectionChange.ViewModel
 
                 byte[] ipAddressBytes = this.IPAddress.GetAddressBytes();
                 // Attention: we need to maintain the order of the bytes, thus not using BitConverter.ToInt32
-                int intValue = (int)ipAddressBytes[0] << 24 |
-                               (int)ipAddressBytes[1] << 16 |
-                               (int)ipAddressBytes[2] << 8 |
-                               (int)ipAddressBytes[3];
+                int intValue = ipAddressBytes[0] << 24 |
+                               ipAddressBytes[1] << 16 |
+                               ipAddressBytes[2] << 8 |
+                               ipAddressBytes[3];
 
 
                 // DHCP is turned off first, so that the drive keeps the static address written
