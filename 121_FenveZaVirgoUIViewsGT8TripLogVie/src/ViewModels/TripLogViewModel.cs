@@ -110,7 +110,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.TripLogView.ViewModels
 			for (int number = 1; number <= 10; number++)
 			{
 				// Helium drives keep only an error code per trip; the others its code, sub-code, date and time.
-				TripItem trip = isHelium ? new TripItemHelium(number) : (TripItem)new TripItemDefault(number);
+				TripItem trip = isHelium ? new TripItemHelium(number) : new TripItemDefault(number);
 				trip.Initialise(parameterFactory);
 				trips.Add(trip);
 			}
