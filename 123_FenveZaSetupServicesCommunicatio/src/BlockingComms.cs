@@ -635,8 +635,8 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 
             // SubCommand and Target are both 0 for start, stop and warm reset. The reset variants
             // differ only by SubCommand: 0 is warm, 1 is cold and 2 is origin.
-            req.SubCommand = (byte)0;
-            req.Target = (byte)0;
+            req.SubCommand = 0;
+            req.Target = 0;
 
             var status = GetResponse(_mProtocol, _mAddress, req, out rawResp);
             if ((status == T_RESPONSE_STATUS.RESPONSE_OK) ||
@@ -653,8 +653,8 @@ namespace FenveZa.Setup.Services.Communications.ECMP
             ECMPProgramControlRequest req = new ECMPProgramControlRequest(ProgramControl.Stop);
             ECMPUserResponse rawResp;
 
-            req.SubCommand = (byte)0;
-            req.Target = (byte)0;
+            req.SubCommand = 0;
+            req.Target = 0;
 
             var status = GetResponse(_mProtocol, _mAddress, req, out rawResp);
             if ((status == T_RESPONSE_STATUS.RESPONSE_OK) ||
@@ -671,8 +671,8 @@ namespace FenveZa.Setup.Services.Communications.ECMP
             ECMPProgramControlRequest req = new ECMPProgramControlRequest(ProgramControl.Reset);
             ECMPUserResponse rawResp;
 
-            req.SubCommand = (byte)0;
-            req.Target = (byte)0;
+            req.SubCommand = 0;
+            req.Target = 0;
 
             var status = GetResponse(_mProtocol, _mAddress, req, out rawResp);
             if ((status == T_RESPONSE_STATUS.RESPONSE_OK) ||
@@ -689,8 +689,8 @@ namespace FenveZa.Setup.Services.Communications.ECMP
             ECMPProgramControlRequest req = new ECMPProgramControlRequest(ProgramControl.Reset);
             ECMPUserResponse rawResp;
 
-            req.SubCommand = (byte)1;
-            req.Target = (byte)0;
+            req.SubCommand = 1;
+            req.Target = 0;
 
             var status = GetResponse(_mProtocol, _mAddress, req, out rawResp);
             if ((status == T_RESPONSE_STATUS.RESPONSE_OK) ||
@@ -707,8 +707,8 @@ namespace FenveZa.Setup.Services.Communications.ECMP
             ECMPProgramControlRequest req = new ECMPProgramControlRequest(ProgramControl.Reset);
             ECMPUserResponse rawResp;
 
-            req.SubCommand = (byte)2;
-            req.Target = (byte)0;
+            req.SubCommand = 2;
+            req.Target = 0;
 
             var status = GetResponse(_mProtocol, _mAddress, req, out rawResp);
             if ((status == T_RESPONSE_STATUS.RESPONSE_OK) ||

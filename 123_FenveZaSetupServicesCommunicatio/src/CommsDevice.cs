@@ -164,7 +164,7 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 
             // The deadline is fixed when the first read fails. If Seconds is zero or less, no
             // retry is made.
-            while ((ParameterInformation.Status != T_RESPONSE_STATUS.RESPONSE_OK) && (RightNow.AddSeconds((double)Seconds) > DateTime.Now))
+            while ((ParameterInformation.Status != T_RESPONSE_STATUS.RESPONSE_OK) && (RightNow.AddSeconds(Seconds) > DateTime.Now))
             {
                 ParameterInformation.Status = T_RESPONSE_STATUS.RESPONSE_OK;
 

@@ -118,10 +118,10 @@ namespace FenveZa.Setup.Services.Communications.ECMP
                 case C.T_UINT8:
                     // The unsigned data is truncated to its declared width before widening. For
                     // example, a UINT8 value of 0x1FF comes back as 255.
-                    return new PValue((int)(byte)parameterValue.UINTData, (byte)dpos, status);
+                    return new PValue((byte)parameterValue.UINTData, (byte)dpos, status);
 
                 case C.T_UINT16:
-                    return new PValue((int)(ushort)parameterValue.UINTData, (byte)dpos, status);
+                    return new PValue((ushort)parameterValue.UINTData, (byte)dpos, status);
 
                 case C.T_UINT32:
                     return new PValue(parameterValue.UINTData, (byte)dpos, status);
