@@ -396,7 +396,7 @@ namespace FenveZa.Virgo.UI.Views.Common.DriveViewHost.ViewModels
                     // Only a drive that was online when the dialog opened is taken offline, and
                     // dstateFlag records that so the drive is brought back online after the save
                     // only in that case. A drive that was already offline stays offline.
-                    if (opt != null && ((IDevice)opt).OnlineState == OnlineState.Online)
+                    if (opt != null && opt.OnlineState == OnlineState.Online)
                     {
                         dstateFlag = true;
                         onlineManager.SetDriveOffline(opt.ParentDrive, DriveOfflineOptions.Silent);
@@ -410,7 +410,7 @@ namespace FenveZa.Virgo.UI.Views.Common.DriveViewHost.ViewModels
                         CommitCommand.Execute(AssociatedObject);
                         // The drive is brought back online only when a commit command exists. If
                         // CommitCommand returns null, a drive taken offline above stays offline.
-                        if (opt != null && ((IDevice)opt).OnlineState == OnlineState.Offline && dstateFlag)
+                        if (opt != null && opt.OnlineState == OnlineState.Offline && dstateFlag)
                         {
                             onlineManager.SetDriveOnline(opt.ParentDrive, MismatchBehaviour.Default, DriveOnlineOptions.None);
                         }
