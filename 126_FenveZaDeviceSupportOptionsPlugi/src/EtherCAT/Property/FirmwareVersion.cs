@@ -39,7 +39,7 @@ namespace FenveZa.DeviceSupport.Options.Plugins.EtherCAT.Property
             if (mmmenu != null)
             {
                 // Null passes the cast; an object that is not an IParameter throws.
-                IParameter p = (IParameter)mmmenu.Parameter("SwVersion");
+                IParameter p = mmmenu.Parameter("SwVersion");
                 if (p != null)
                 {
                     // AsInt turns the parameter's value into the returned integer.

@@ -39,7 +39,7 @@ namespace FenveZa.DeviceSupport.Options.Plugins.Ethernet.Property
             if (mmmenu != null)
             {
                 // The cast lets null through but throws if the object is not an IParameter.
-                IParameter p = (IParameter)mmmenu.Parameter("SwVersion");
+                IParameter p = mmmenu.Parameter("SwVersion");
                 if (p != null)
                 {
                     // AsInt converts whatever the parameter holds into the returned integer.

@@ -39,7 +39,7 @@ namespace FenveZa.DeviceSupport.Options.Plugins.IO24Plus.Property
             if (mmmenu != null)
             {
                 // A null parameter passes the cast; an object that is not an IParameter throws.
-                IParameter p = (IParameter)mmmenu.Parameter("SwVersion");
+                IParameter p = mmmenu.Parameter("SwVersion");
                 if (p != null)
                 {
                     // AsInt converts the read value; nothing is cached between calls.

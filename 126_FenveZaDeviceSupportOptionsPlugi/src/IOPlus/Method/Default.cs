@@ -37,7 +37,7 @@ namespace FenveZa.DeviceSupport.Options.Plugins.IOPlus.Method
 
                 if (mmmenu != null)
                 {
-                    IParameter p = (IParameter)mmmenu.Parameter("ModuleDefault");
+                    IParameter p = mmmenu.Parameter("ModuleDefault");
                     if (p != null)
                     {
                         ValueStatus valStatus = p.SetValue(1);

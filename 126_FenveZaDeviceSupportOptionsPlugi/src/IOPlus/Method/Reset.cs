@@ -37,7 +37,7 @@ namespace FenveZa.DeviceSupport.Options.Plugins.IOPlus.Method
 
                 if (mmmenu != null)
                 {
-                    IParameter param = (IParameter)mmmenu.Parameter("ModuleReset");
+                    IParameter param = mmmenu.Parameter("ModuleReset");
                     if (param != null)
                     {
                         ValueStatus valStatus = param.SetValue(1);

@@ -40,7 +40,7 @@ namespace FenveZa.DeviceSupport.Options.Plugins.IOPlus.Property
             {
                 // The cast passes null through but throws if the parameter object is not an
                 // IParameter.
-                IParameter p = (IParameter)mmmenu.Parameter("SwVersion");
+                IParameter p = mmmenu.Parameter("SwVersion");
                 if (p != null)
                 {
                     // AsInt turns the parameter's value into the returned integer.

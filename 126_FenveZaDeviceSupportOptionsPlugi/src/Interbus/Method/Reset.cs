@@ -35,7 +35,7 @@ namespace FenveZa.DeviceSupport.Options.Plugins.Interbus.Method
 
                 if (mmmenu != null)
                 {
-                    IParameter p = (IParameter)mmmenu.Parameter("ModuleReset");
+                    IParameter p = mmmenu.Parameter("ModuleReset");
                     if (p != null)
                     {
                         ValueStatus valStatus = p.SetValue(1);

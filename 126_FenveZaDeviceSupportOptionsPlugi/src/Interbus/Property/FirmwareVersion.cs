@@ -40,7 +40,7 @@ namespace FenveZa.DeviceSupport.Options.Plugins.Interbus.Property
             {
                 // Null passes the cast unchanged; a non-IParameter object throws an invalid cast
                 // exception.
-                IParameter p = (IParameter)mmmenu.Parameter("SwVersion");
+                IParameter p = mmmenu.Parameter("SwVersion");
                 if (p != null)
                 {
                     // AsInt decides how the raw value becomes the returned integer.

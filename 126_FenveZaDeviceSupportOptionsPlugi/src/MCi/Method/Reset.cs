@@ -38,7 +38,7 @@ namespace FenveZa.DeviceSupport.Options.Plugins.MCi.Method
 
                 if (mmmenu != null)
                 {
-                    IParameter param = (IParameter)mmmenu.Parameter("ModuleReset");
+                    IParameter param = mmmenu.Parameter("ModuleReset");
                     if (param != null)
                     {
                         ValueStatus valStatus = param.SetValue(1);
