@@ -49,7 +49,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Coordinators
             // starts at 0 rather than -1.
             _isFlowCompensationRequired = _flowCompensationEnableParameter?.Value.AsLong ?? 0;
 
-            ((INotifyPropertyChanged)cachedParameterRepository.Parameter(NumberOfPumpsField.CmdqNumberOfPumps))
+            cachedParameterRepository.Parameter(NumberOfPumpsField.CmdqNumberOfPumps)
                 .PropertyChanged += NumberOfPumpsParameterOnPropertyChanged;
         }
 

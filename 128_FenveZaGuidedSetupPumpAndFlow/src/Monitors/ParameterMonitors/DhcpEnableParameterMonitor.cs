@@ -50,7 +50,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Monitors.ParameterMonitors
                     // The stored value is applied before the handler is attached, so restoring it
                     // does not write straight back to the setting. A missing setting reads as 0.
                     _dhcpEnableParameter.SetValue(
-                        (PValue)(decimal)_settingsProvider.ReadDeviceSetting<long>(_dhcpEnabledSetting, 0L));
+                        (PValue)_settingsProvider.ReadDeviceSetting<long>(_dhcpEnabledSetting, 0L));
 
                     _dhcpEnableParameter.PropertyChanged += DhcpEnableParameterOnPropertyChanged;
                 }

@@ -50,7 +50,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Monitors.ServiceMonitors
                 // The parameter may be absent from the cached repository, so the write is skipped
                 // when it is null.
                 _motorControlFeedbackParam?.SetValue(
-                    (PValue)(decimal)(int)encoderDrivePortOrder);
+                    (PValue)(int)encoderDrivePortOrder);
             }
         }
     }

@@ -37,7 +37,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.PageViewModels.PageDescriptors
             // The cast assumes the injected device also implements IDeviceConfiguration; otherwise
             // it throws InvalidCastException. The version is compared as a single integer, and
             // 37000101 itself passes.
-            return ((IDeviceConfiguration)_connectDevice).Version.Value >= 37000101;
+            return _connectDevice.Version.Value >= 37000101;
         }
     }   
 }

@@ -52,7 +52,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Services.ContentService
             _contentRepository = contentRepository;
             _coordinator = coordinator;
 
-            ((INotifyPropertyChanged)_coordinator).PropertyChanged += CoordinatorOnPropertyChanged;
+            _coordinator.PropertyChanged += CoordinatorOnPropertyChanged;
         }
 
         #endregion Constructors

@@ -32,7 +32,7 @@ namespace FenveZa.GuidedSetup.PumpAndFlow.Initializers.SettingsInitializers.PidS
         {
             // Parameter is assumed present; a missing PID enable parameter would throw here rather
             // than skip.
-            _cachedParameterRepository.Parameter(PidEnableField.Pid1Enable.ToString()).SetValue((decimal)1);
+            _cachedParameterRepository.Parameter(PidEnableField.Pid1Enable.ToString()).SetValue(1);
 
             return InitializerResponse.Succeeded();
         }
