@@ -172,7 +172,7 @@ namespace FenveZa.Database.HsOlympianPlugins.Variable
         public decimal Maximum(IDevice device)
         {
             decimal max = 0;
-            if ((((IDeviceConfiguration)device).Mode.Value == HsOlympianMode.OpenLoop))
+            if ((device.Mode.Value == HsOlympianMode.OpenLoop))
             {
                 max = new decimal(3200);
                 IMenu speedRampMenu = device.Menu(2);
@@ -228,7 +228,7 @@ namespace FenveZa.Database.HsOlympianPlugins.Variable
         {
             decimal max = new decimal(650);
             // Voltage ratings not listed here keep the default of 650 V.
-            switch (((IDeviceConfiguration)device).Model.Voltage)
+            switch (device.Model.Voltage)
             {
                 case 110:
                     max = new decimal(325);
@@ -262,13 +262,13 @@ namespace FenveZa.Database.HsOlympianPlugins.Variable
         public decimal Maximum(IDevice device)
         {
             decimal max = new decimal(480);
-            IModel model = ((IDeviceConfiguration)(device)).Model;
+            IModel model = device.Model;
             // A null model counts as not large. FrameSize above 4 raises the ceiling for the 110,
             // 200 and 400 V ratings, for example 480 becomes 530.
             bool isLargeModel = ((model != null) && (model.FrameSize > 4));
 
             // Voltage ratings not listed here keep the default of 480 set above.
-            switch (((IDeviceConfiguration)device).Model.Voltage)
+            switch (device.Model.Voltage)
             {
                 case 110:
                     max = isLargeModel ? new decimal(265)
@@ -306,7 +306,7 @@ namespace FenveZa.Database.HsOlympianPlugins.Variable
         {
             decimal max = new decimal(830);
             // Voltage ratings not listed here keep the default of 830.
-            switch (((IDeviceConfiguration)device).Model.Voltage)
+            switch (device.Model.Voltage)
             {
                 case 110:
                     max = new decimal(415);
@@ -342,7 +342,7 @@ namespace FenveZa.Database.HsOlympianPlugins.Variable
             decimal max = new decimal(800);
             // Voltage ratings not listed here keep the default of 800. StandardUnderVoltage and
             // SupplyLossLevel derive their maxima from this value.
-            switch (((IDeviceConfiguration)device).Model.Voltage)
+            switch (device.Model.Voltage)
             {
                 case 110:
                     max = new decimal(410);
@@ -480,7 +480,7 @@ namespace FenveZa.Database.HsOlympianPlugins.Variable
         public decimal Minimum(IDevice device)
         {
             decimal min = 0;
-            long mode = ((IDeviceConfiguration)device).Mode.Value;
+            long mode = device.Mode.Value;
             if (mode == HsOlympianMode.OpenLoop)
             {
                 min = new decimal(-3000);
@@ -513,7 +513,7 @@ namespace FenveZa.Database.HsOlympianPlugins.Variable
         public decimal Maximum(IDevice device)
         {
             decimal max = 0;
-            long mode = ((IDeviceConfiguration)device).Mode.Value;
+            long mode = device.Mode.Value;
             if (mode == HsOlympianMode.OpenLoop)
             {
                 max = new decimal(3000);
@@ -556,7 +556,7 @@ namespace FenveZa.Database.HsOlympianPlugins.Variable
         public decimal Minimum(IDevice device)
         {
             decimal min = 0;
-            long mode = ((IDeviceConfiguration)device).Mode.Value;
+            long mode = device.Mode.Value;
             if (mode == HsOlympianMode.OpenLoop)
             {
                 min = new decimal(-3000);
@@ -585,7 +585,7 @@ namespace FenveZa.Database.HsOlympianPlugins.Variable
         public decimal Maximum(IDevice device)
         {
             decimal max = 0;
-            long mode = ((IDeviceConfiguration)device).Mode.Value;
+            long mode = device.Mode.Value;
             if (mode == HsOlympianMode.OpenLoop)
             {
                 max = new decimal(3000);
@@ -634,7 +634,7 @@ namespace FenveZa.Database.HsOlympianPlugins.Variable
         public decimal Maximum(IDevice device)
         {
             decimal max = 0;
-            if ((((IDeviceConfiguration)device).Mode.Value == HsOlympianMode.OpenLoop))
+            if ((device.Mode.Value == HsOlympianMode.OpenLoop))
             {
                 max = new decimal(3000);
             }
@@ -731,7 +731,7 @@ namespace FenveZa.Database.HsOlympianPlugins.Variable
         public decimal Maximum(IDevice device)
         {
             decimal max = 0;
-            long mode = ((IDeviceConfiguration)device).Mode.Value;
+            long mode = device.Mode.Value;
             if (mode == HsOlympianMode.OpenLoop)
             {
                 max = new decimal(3000);
@@ -830,7 +830,7 @@ namespace FenveZa.Database.HsOlympianPlugins.Variable
         public decimal Minimum(IDevice device)
         {
             decimal min = 0;
-            long mode = ((IDeviceConfiguration)device).Mode.Value;
+            long mode = device.Mode.Value;
             if (mode == HsOlympianMode.OpenLoop)
             {
                 min = new decimal(-3000);
@@ -899,7 +899,7 @@ namespace FenveZa.Database.HsOlympianPlugins.Variable
         {
             decimal min = new decimal(330);
             // Voltage ratings not listed here fall back to 330, the 400 V value.
-            switch (((IDeviceConfiguration)device).Model.Voltage)
+            switch (device.Model.Voltage)
             {
                 case 110:
                     min = new decimal(175);
@@ -940,7 +940,7 @@ namespace FenveZa.Database.HsOlympianPlugins.Variable
         {
             decimal min = new decimal(410);
             // Voltage ratings not listed here fall back to 410, the 400 V value.
-            switch (((IDeviceConfiguration)device).Model.Voltage)
+            switch (device.Model.Voltage)
             {
                 case 110:
                     min = new decimal(205);
