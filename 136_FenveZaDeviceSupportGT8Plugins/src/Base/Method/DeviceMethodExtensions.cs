@@ -145,7 +145,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Method
     {
         public object Method(IDevice device, object arg1, object arg2)
         {
-            IClassifier classifier = ((IDeviceConfiguration) device).Classifier;
+            IClassifier classifier = device.Classifier;
             return Method(classifier);
         }
 
@@ -168,7 +168,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Method
     {
         public object Method(IDevice device, object arg1, object arg2)
         {
-            IClassifier classifier = ((IDeviceConfiguration) device).Classifier;
+            IClassifier classifier = device.Classifier;
 
             /* Determine whether Hardware version is 1 or 2 */
             return Method(classifier);
@@ -199,7 +199,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Method
     {
         public object Method(IDevice device, object arg1, object arg2)
         {
-            IClassifier classifier = ((IDeviceConfiguration) device).Classifier;
+            IClassifier classifier = device.Classifier;
             return Method(classifier);
         }
 
@@ -269,7 +269,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Method
     {
         public object Method(IDevice device, object arg1, object arg2)
         {
-            IClassifier classifier = ((IDeviceConfiguration) device).Classifier;
+            IClassifier classifier = device.Classifier;
             return Method(classifier);
         }
 

@@ -343,7 +343,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Property
             // serialNumberLs holds the upper digits whatever its name says. A missing property
             // counts as 0. For example, SerialNumber1 = 12 and SerialNumber2 = 345678901 give
             // 12345678901.
-            return ((ulong)serialNumberLs * 1000000000) + (ulong)serialNumberMs;  
+            return (serialNumberLs * 1000000000) + serialNumberMs;  
         }
 
         public bool SetProperty(IDevice device, object arg1, object arg2, object arg3)

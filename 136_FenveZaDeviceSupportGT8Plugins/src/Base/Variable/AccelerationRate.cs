@@ -61,7 +61,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
                               {
                                  // Open loop scales by the clamp over 100, e.g. a clamp of 50
                                  // gives 3200 * 50 / 100 = 1600.
-                                 returnValue = (32 * 100) * maxReferenceClampPar.Value.AsDecimal / (decimal)100;
+                                 returnValue = (32 * 100) * maxReferenceClampPar.Value.AsDecimal / 100;
                               }
                               else
                               {
@@ -79,7 +79,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
                            {
                               if (maxReferenceClampValPar.Value.StatusOk)
                               {
-                                 returnValue = (32 * 100) * maxReferenceClampValPar.Value.AsDecimal / (decimal)100;
+                                 returnValue = (32 * 100) * maxReferenceClampValPar.Value.AsDecimal / 100;
                               }
                               else
                               {

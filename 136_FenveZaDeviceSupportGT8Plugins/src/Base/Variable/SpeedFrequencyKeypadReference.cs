@@ -22,7 +22,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
       // Modes other than open loop, RFC-A and RFC-S skip the block below and return 0. Mode is
       // read directly, so device must not be null.
       decimal value = default(decimal);
-      long mode = ((IEnum)device.Mode).Value;
+      long mode = device.Mode.Value;
       if (mode == GT8Mode.OpenLoop || mode == GT8Mode.RfcA || mode == GT8Mode.RfcS)
       {
         // Per-mode default lower bound. It stands whenever a parameter below is missing or

@@ -23,7 +23,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
       // is always the negation of this value, and several other variable types reuse it as their
       // upper bound.
       decimal value = default(decimal);
-      long mode = ((IEnum)device.Mode).Value;
+      long mode = device.Mode.Value;
       if (mode == GT8Mode.OpenLoop || mode == GT8Mode.RfcA || mode == GT8Mode.RfcS)
       {
         if (mode == GT8Mode.OpenLoop)

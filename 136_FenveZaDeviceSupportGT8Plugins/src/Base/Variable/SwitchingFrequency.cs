@@ -16,7 +16,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
     {
       // Regen is the only mode with a non-zero lower bound, which is 1. Every other mode allows 0.
       decimal value = default(decimal);
-      if (((IEnum)device.Mode).Value == GT8Mode.Regen)
+      if (device.Mode.Value == GT8Mode.Regen)
       {
         value = 1;
       }

@@ -21,10 +21,10 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.EVC.Method
             // Otherwise it returns false without writing anything.
             if (arg1 is Parameters.IEnum && device.ValueProvider != null && device.ValueProvider is Parameters.Values.ICommsValueProvider)
             {
-                IMenu menu19 = ((IMenuAccessor) device).Menu(19);
+                IMenu menu19 = device.Menu(19);
                 if (menu19 != null)
                 {
-                    Parameters.IParameter p19016 = ((IMenuParameterAccessor) menu19).Parameter(16);
+                    Parameters.IParameter p19016 = menu19.Parameter(16);
                     if (p19016 != null)
                     {
                         // The reset is attempted only when menu 19 and its parameter 16 exist. The

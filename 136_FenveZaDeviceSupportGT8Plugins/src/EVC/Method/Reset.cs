@@ -22,10 +22,10 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.EVC.Method
             {
                 // This first write is optional. It is skipped if the menu or parameter is missing,
                 // and its status does not affect the result.
-                IMenu menu20 = ((IMenuAccessor) device).Menu(20);
+                IMenu menu20 = device.Menu(20);
                 if (menu20 != null)
                 {
-                    IParameter p30006 = ((IMenuParameterAccessor) menu20).Parameter(6);
+                    IParameter p30006 = menu20.Parameter(6);
                     if (p30006 != null)
                     {
                         p30006.SetValue((PValue) 0m);
@@ -34,8 +34,8 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.EVC.Method
 
                 // Menu 10 and its UserTrip parameter must exist. Success depends only on this
                 // write returning OK.
-                IMenu menu10 = ((IMenuAccessor) device).Menu(10);
-                if (((IMenuParameterAccessor) menu10).Parameter("UserTrip").SetValue((PValue) 100m) == ValueStatus.OK)
+                IMenu menu10 = device.Menu(10);
+                if (menu10.Parameter("UserTrip").SetValue((PValue) 100m) == ValueStatus.OK)
                 {
                     retVal = true;
                 }

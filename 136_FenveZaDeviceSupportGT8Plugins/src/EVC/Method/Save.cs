@@ -22,10 +22,10 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.EVC.Method
             {
                 if (device.ValueProvider != null && device.ValueProvider is ICommsValueProvider)
                 {
-                    IMenu menu11 = ((IMenuAccessor) device).Menu(11);
+                    IMenu menu11 = device.Menu(11);
                     // The device is reset only if writing ParameterMm00 in menu 11 returns OK.
                     // Menu 11 and that parameter must exist.
-                    if (((IMenuParameterAccessor) menu11).Parameter("ParameterMm00").SetValue((PValue) 1000m) == ValueStatus.OK)
+                    if (menu11.Parameter("ParameterMm00").SetValue((PValue) 1000m) == ValueStatus.OK)
                     {
                         retVal = device.Reset();
                     }

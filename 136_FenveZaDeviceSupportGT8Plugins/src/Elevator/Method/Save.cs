@@ -29,11 +29,11 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Elevator.Method
 
                   if (saveToDrive == true)
                   {
-                     status = (device as IMenuAccessor).Menu(1).Parameter("ParameterMm00").SetValue(new decimal(1001));
+                     status = device.Menu(1).Parameter("ParameterMm00").SetValue(new decimal(1001));
                   }
                   else
                   {
-                     status = (device as IMenuAccessor).Menu(1).Parameter("ParameterMm00").SetValue(new decimal(1000));
+                     status = device.Menu(1).Parameter("ParameterMm00").SetValue(new decimal(1000));
                   }
 
                   if (status == ValueStatus.OK)

@@ -45,7 +45,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Elevator.Property
             if (device.ValueProvider is ICommsValueProvider)
             {
                // Set UserDriveMode parameter for real time monitoring
-               if (FenveZa.Parameters.Values.ValueStatus.OK == (device as IMenuAccessor).Menu(1).Parameter("UserDriveMode").SetValue(new decimal(modeArg1.Value)))
+               if (FenveZa.Parameters.Values.ValueStatus.OK == device.Menu(1).Parameter("UserDriveMode").SetValue(new decimal(modeArg1.Value)))
                {
                   // Change mode depending which drive type used
                   long modeValue = GT8Control.ChangeModeLoadUs;
@@ -76,7 +76,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Elevator.Property
                   }
 
                   // then write to ParameterMm00 the value of ChangeMode for the selected drive file and reset
-                  if (PValue.IsValueStatusOk((device as IMenuAccessor).Menu(1).Parameter("ParameterMm00").SetValue(new decimal(modeValue))))
+                  if (PValue.IsValueStatusOk(device.Menu(1).Parameter("ParameterMm00").SetValue(new decimal(modeValue))))
                   {
                      // The reset happens only when both writes return OK. Otherwise the method
                      // returns false.
@@ -87,11 +87,11 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Elevator.Property
             else if (device.ValueProvider is IFileValueProvider)
             {
                // Set UserDriveMode parameter for real time monitoring
-               returnValue = PValue.IsValueStatusOk((device as IMenuAccessor).Menu(1).Parameter("UserDriveMode").SetValue(new decimal(modeArg1.Value)));
+               returnValue = PValue.IsValueStatusOk(device.Menu(1).Parameter("UserDriveMode").SetValue(new decimal(modeArg1.Value)));
             }
             else
             {
-               (device as IMenuAccessor).Menu(1).Parameter("UserDriveMode").SetValue(new decimal(modeArg1.Value));
+               device.Menu(1).Parameter("UserDriveMode").SetValue(new decimal(modeArg1.Value));
 
                // With neither a comms nor a file provider, the write status is ignored and true is
                // returned.

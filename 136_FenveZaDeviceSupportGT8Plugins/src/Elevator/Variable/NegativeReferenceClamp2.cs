@@ -16,7 +16,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Elevator.Variable
         public decimal Minimum(IDevice device)
         {
             decimal minimum = 0;
-            long mode = (long) ((IDeviceConfiguration) device).Mode.Value;
+            long mode = device.Mode.Value;
             switch (mode)
             {
                 case GT8Mode.OpenLoop:
@@ -35,7 +35,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Elevator.Variable
         public decimal Maximum(IDevice device)
         {
             decimal maximum = 0;
-            long mode = (long) ((IDeviceConfiguration) device).Mode.Value;
+            long mode = device.Mode.Value;
             switch (mode)
             {
                 case GT8Mode.OpenLoop:

@@ -23,7 +23,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Elevator.Variable
         public decimal Maximum(IDevice device)
         {
             decimal maximum = 0;
-            long mode = (long) ((IDeviceConfiguration) device).Mode.Value;
+            long mode = device.Mode.Value;
             switch (mode)
             {
                 case GT8Mode.OpenLoop:
@@ -38,11 +38,11 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Elevator.Variable
 
                     // Menu 2 must exist, because its parameters are read without a null check. The
                     // encoder-derived value applies only when RfcFbckMode reads below 1.
-                    IMenu menu2 = ((IMenuAccessor) device).Menu(2);
-                    PValue RfcFbckMode = ((IMenuParameterAccessor) menu2).Parameter("RfcFbckMode").Value;
+                    IMenu menu2 = device.Menu(2);
+                    PValue RfcFbckMode = menu2.Parameter("RfcFbckMode").Value;
                     if (RfcFbckMode.StatusOk && RfcFbckMode.Value < 1)
                     {
-                        PValue P1DeviceType = ((IMenuParameterAccessor) menu2).Parameter("P1DeviceType").Value;
+                        PValue P1DeviceType = menu2.Parameter("P1DeviceType").Value;
                         if (P1DeviceType.StatusOk)
                         {
                             // Device types not listed here keep the 50000 default.
@@ -55,12 +55,12 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Elevator.Variable
                                 case 9: // SC-HIPERFACE Encoder
                                 case 11: // EnDAT 2.1 Encoder
                                 case 12: // EnDAT 2.2 Encoder
-                                    PValue maximumSpeedCommand2 = ((IMenuParameterAccessor) menu2).Parameter("P1RotaryLinesPerRev").Value; // 0r3.034 01
+                                    PValue maximumSpeedCommand2 = menu2.Parameter("P1RotaryLinesPerRev").Value; // 0r3.034 01
                                     if (maximumSpeedCommand2.StatusOk)
                                     {
                                         // 30000000 divided by lines per revolution. For example,
                                         // 1024 lines gives 29296.875.
-                                        maximum = (decimal) (1000 * 30000) / maximumSpeedCommand2.Value;
+                                        maximum = 1000 * 30000 / maximumSpeedCommand2.Value;
                                     }
 
                                     break;
@@ -69,12 +69,12 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Elevator.Variable
                                 case 2: // 2/3 Wire Comms Encoder
                                 case 4: // SinCos Encoder
                                 case 5: // SinCos Cosine
-                                    PValue maximumSpeedCommand1 = ((IMenuParameterAccessor) menu2).Parameter("P1RotaryLinesPerRev").Value; // 0r3.034 01 NOTE: Needs to be actually half so just divide by 2.
+                                    PValue maximumSpeedCommand1 = menu2.Parameter("P1RotaryLinesPerRev").Value; // 0r3.034 01 NOTE: Needs to be actually half so just divide by 2.
                                     if (maximumSpeedCommand1.StatusOk)
                                     {
                                         // Half of the single-rate result. For example, 1024 lines
                                         // gives 30000000 / 1024 / 2 = 14648.4375.
-                                        maximum = (decimal) (1000 * 30000) / maximumSpeedCommand1.Value / 2;
+                                        maximum = 1000 * 30000 / maximumSpeedCommand1.Value / 2;
                                     }
 
                                     break;

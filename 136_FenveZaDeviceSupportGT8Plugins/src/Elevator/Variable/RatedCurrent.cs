@@ -22,15 +22,15 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Elevator.Variable
             // 99999.999 is kept when there is no model, or when the rating property is missing,
             // not positive, or empty.
             decimal refValue = 99999.999M;
-            if ((object) ((IDeviceConfiguration) device).Model != null)
+            if (device.Model != null)
             {
                 // A numeric constant property is preferred and is used only when it is above zero.
                 // The string form below is the fallback.
-                if (((IPropertyAccessor) ((IDeviceConfiguration) device).Model).Property("NDDriveRatedCurrentA") is IConstantValueProperty quickMaximumSpeedReference && (double) quickMaximumSpeedReference.Value > 0)
+                if (device.Model.Property("NDDriveRatedCurrentA") is IConstantValueProperty quickMaximumSpeedReference && (double) quickMaximumSpeedReference.Value > 0)
                 {
                     refValue = quickMaximumSpeedReference.Value.AsDecimal;
                 }
-                else if (((IPropertyAccessor) ((IDeviceConfiguration) device).Model).Property("NDDriveRatedCurrentA") is IStringProperty defaultMaximumSpeed && !string.IsNullOrEmpty(defaultMaximumSpeed.Value))
+                else if (device.Model.Property("NDDriveRatedCurrentA") is IStringProperty defaultMaximumSpeed && !string.IsNullOrEmpty(defaultMaximumSpeed.Value))
                 {
                     // Convert.ToDecimal uses the invariant culture and throws FormatException on
                     // non-numeric text.

@@ -14,7 +14,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Elevator.Variable
         public decimal Minimum(IDevice device)
         {
             decimal refValue = 0;
-            long mode = (long) ((IDeviceConfiguration) device).Mode.Value;
+            long mode = device.Mode.Value;
             switch (mode)
             {
                 case GT8Mode.OpenLoop:

@@ -38,7 +38,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.HS.Variable
             decimal refValue = 0;
             // The device must implement IDeviceConfiguration and must not be null, because Mode is
             // read here before any of the null-conditional parameter lookups below.
-            long mode = (long) ((IDeviceConfiguration) device).Mode.Value;
+            long mode = device.Mode.Value;
             switch (mode)
             {
                 case GT8Mode.OpenLoop:

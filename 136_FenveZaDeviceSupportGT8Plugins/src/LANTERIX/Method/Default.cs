@@ -24,7 +24,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.LANTERIX.Method
             {
                if (device.ValueProvider is ICommsValueProvider)
                {
-                  IMenu systemMenu = (device as IMenuAccessor).Menu(19);
+                  IMenu systemMenu = device.Menu(19);
 
                   if (systemMenu != null)
                   {

@@ -22,7 +22,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.LANTERIX.Method
          {
             if (device.ValueProvider is ICommsValueProvider)
             {
-               IMenu systemMenu = (device as IMenuAccessor).Menu(20);
+               IMenu systemMenu = device.Menu(20);
                
                if (systemMenu != null)
                {
@@ -37,7 +37,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.LANTERIX.Method
                }
 
                // Set trip 100 to power recycle drive
-               if ((device as IMenuAccessor).Menu(10).Parameter("UserTrip").SetValue(new decimal(100)) == ValueStatus.OK)
+               if (device.Menu(10).Parameter("UserTrip").SetValue(new decimal(100)) == ValueStatus.OK)
                {
                   returnValue = true;
                }

@@ -26,7 +26,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.LANTERIX.Method
             {
                if (device.ValueProvider is ICommsValueProvider)
                {
-                  if ((device as IMenuAccessor).Menu(11).Parameter("ParameterMm00").SetValue(new decimal(1000)) == ValueStatus.OK)
+                  if (device.Menu(11).Parameter("ParameterMm00").SetValue(new decimal(1000)) == ValueStatus.OK)
                   {
                      returnValue = device.Reset();
                   }
