@@ -46,7 +46,7 @@ namespace FenveZa.Database.GT8Plugins.Property
                     {
                         // Selects the first voltage list entry whose numeric value equals the
                         // model's rating. If no entry matches, the voltage is left unchanged.
-                        if ((PValue)(decimal)voltage.Value == vProp.Value)
+                        if ((PValue)voltage.Value == vProp.Value)
                         {
                             ((IListProperty)voltageProp).Value = voltage;
                             break;

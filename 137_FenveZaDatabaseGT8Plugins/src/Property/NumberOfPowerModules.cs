@@ -9,7 +9,7 @@ namespace FenveZa.Database.GT8Plugins.Property
         /// </summary>
         public object GetProperty(Devices.IDevice device)
         {
-            Parameters.Values.PValue pval = ((Menus.IMenuAccessor)device).Menu(11).Parameter(71).GetValue();
+            Parameters.Values.PValue pval = device.Menu(11).Parameter(71).GetValue();
 
             if ((pval.StatusOk) && (pval.AsInt >= 1))
             {
@@ -32,7 +32,7 @@ namespace FenveZa.Database.GT8Plugins.Property
                 Parameters.Values.PValue pval = new Parameters.Values.PValue((int)arg1);
 
                 // True only when the device reports a good status for the write.
-                if (Parameters.Values.PValue.IsValueStatusOk(((Menus.IMenuAccessor)device).Menu(11).Parameter(71).SetValue(pval)))
+                if (Parameters.Values.PValue.IsValueStatusOk(device.Menu(11).Parameter(71).SetValue(pval)))
                 {
                     result = true;
                 }

@@ -15,7 +15,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
     {
         public decimal Minimum(IDevice device)
         {
-            return (decimal)0;
+            return 0;
         }
 
         public decimal Maximum(IDevice device)
@@ -110,7 +110,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
             }
 
             // Applies to every branch and holds the result between 0 and 3200.
-            VariableCommon.Clamp(ref accelerationRateMaximum, new decimal(3200), (decimal)0);
+            VariableCommon.Clamp(ref accelerationRateMaximum, new decimal(3200), 0);
 
             return accelerationRateMaximum;
         }

@@ -12,12 +12,12 @@ namespace FenveZa.Database.GT8Plugins.Variable
     {
         public decimal Minimum(IDevice device)
         {
-            return (decimal)int.MinValue;
+            return int.MinValue;
         }
 
         public decimal Maximum(IDevice device)
         {
-            return (decimal)int.MaxValue;
+            return int.MaxValue;
         }
     }
 }

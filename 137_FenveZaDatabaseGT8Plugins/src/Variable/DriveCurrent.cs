@@ -15,7 +15,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
         {
             decimal result = 99999.999M;
             // If the full-scale value cannot be read, the 99999.999 default stands unclamped.
-            Parameters.Values.PValue pval = ((Menus.IMenuAccessor)device).Menu(11).Parameter("FullScaleCurrentKc").Value;
+            Parameters.Values.PValue pval = device.Menu(11).Parameter("FullScaleCurrentKc").Value;
             if (pval.StatusOk)
             {
                 result = pval.Value;

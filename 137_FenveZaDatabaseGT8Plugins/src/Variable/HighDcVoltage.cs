@@ -12,7 +12,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
     {
         public decimal Minimum(IDevice device)
         {
-            return (decimal)0;
+            return 0;
         }
 
         public decimal Maximum(IDevice device)

@@ -96,9 +96,9 @@ namespace FenveZa.Database.GT8Plugins.Variable
             DcVoltageSet valueDcVoltageSet = new DcVoltageSet();
 
             // For example, 800 / 1.1 is about 727.27, and 1150 / 1.1 is about 1045.45.
-            stdUnderVoltageMaximum = valueDcVoltageSet.Maximum(device) / new decimal(11, 0, 0, false, (byte)1);
+            stdUnderVoltageMaximum = valueDcVoltageSet.Maximum(device) / new decimal(11, 0, 0, false, 1);
 
-            VariableCommon.Clamp(ref stdUnderVoltageMaximum, new decimal(1150), (decimal)0);
+            VariableCommon.Clamp(ref stdUnderVoltageMaximum, new decimal(1150), 0);
 
             return stdUnderVoltageMaximum;
         }

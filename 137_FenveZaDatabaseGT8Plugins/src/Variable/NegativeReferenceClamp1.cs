@@ -25,7 +25,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
                 }
 
                 // If the flag is unreadable, the mode default (-599 or -50000) is kept.
-                Parameters.Values.PValue pval = ((Menus.IMenuAccessor)device).Menu(1).Parameter("NegReferenceClampEnable").Value;
+                Parameters.Values.PValue pval = device.Menu(1).Parameter("NegReferenceClampEnable").Value;
                 if (pval.StatusOk)
                 {
                     if (pval.AsBool)
@@ -70,7 +70,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
                     max = 50000.00M;
                 }
 
-                Menus.IMenu menu01 = ((Menus.IMenuAccessor)device).Menu(1);
+                Menus.IMenu menu01 = device.Menu(1);
                 Parameters.Values.PValue pval01 = menu01.Parameter("NegReferenceClampEnable").Value;
                 Parameters.Values.PValue pval02 = menu01.Parameter("BipolarReferenceEnable").Value;
                 // If either flag is unreadable, the mode default (599 or 50000) stands.

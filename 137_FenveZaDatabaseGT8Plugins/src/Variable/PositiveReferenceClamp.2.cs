@@ -31,7 +31,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
                 //
                 // RFC-A, RFC-S only calculate RPM MAX, when feedback mode is encoder or resolver.
                 // 
-                Menus.IMenu menu03 = ((Menus.IMenuAccessor)device).Menu(3);
+                Menus.IMenu menu03 = device.Menu(3);
                 Parameters.Values.PValue fbckMode = menu03.Parameter("RfcFbckMode").Value;
                 // The feedback-derived limit is used only when the feedback mode value is below 1;
                 // otherwise 50000 stays.

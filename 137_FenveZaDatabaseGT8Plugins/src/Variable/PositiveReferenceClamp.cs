@@ -15,7 +15,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
     {
         public decimal Minimum(IDevice device)
         {
-            return (decimal)0;
+            return 0;
         }
 
         public decimal Maximum(IDevice device)
@@ -156,7 +156,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
                 }
 
                 // Holds every RFC result between 0 and 50000, including the large resolver values.
-                VariableCommon.Clamp(ref positiveReferenceClampMaximum, new decimal(50000), (decimal)0);
+                VariableCommon.Clamp(ref positiveReferenceClampMaximum, new decimal(50000), 0);
             }
 
             return positiveReferenceClampMaximum;
@@ -173,7 +173,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
     {
         public decimal Minimum(IDevice device)
         {
-            return (decimal)0;
+            return 0;
         }
 
         public decimal Maximum(IDevice device)
@@ -306,7 +306,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
                 }
 
                 // Holds the result between 0 and 50000.
-                VariableCommon.Clamp(ref positiveReferenceClampMaximum, new decimal(50000), (decimal)0);
+                VariableCommon.Clamp(ref positiveReferenceClampMaximum, new decimal(50000), 0);
             }
 
             return positiveReferenceClampMaximum;

@@ -14,7 +14,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
         public decimal Maximum(Devices.IDevice device)
         {
             decimal result = 99999.999M;
-            Parameters.Values.PValue pval = ((Menus.IMenuAccessor)device).Menu(11).Parameter("MaxRatedCurrent").Value;
+            Parameters.Values.PValue pval = device.Menu(11).Parameter("MaxRatedCurrent").Value;
             if (pval.StatusOk)
             {
                 // A multiplier of 1 or less, or no model, leaves the value unscaled; for example

@@ -29,8 +29,8 @@ namespace FenveZa.Database.GT8Plugins.Variable
                     max = 50000.00M;
                 }
 
-                Menus.IMenu menu01 = ((Menus.IMenuAccessor)device).Menu(1);
-                Menus.IMenu menu11 = ((Menus.IMenuAccessor)device).Menu(11);
+                Menus.IMenu menu01 = device.Menu(1);
+                Menus.IMenu menu11 = device.Menu(11);
 
                 Parameters.Values.PValue pval01 = menu01.Parameter("NegReferenceClampEnable").Value;
                 Parameters.Values.PValue pval02 = menu11.Parameter("SelectMotor2Parameters").Value;
@@ -51,7 +51,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
                     else if (!pval01.AsBool && pval02.AsBool)
                     {
                         // (b) Negative reference not clamped and select motor 2 on.
-                        Parameters.Values.PValue pval04 = ((Menus.IMenuAccessor)device).Menu(21).Parameter("M2MaxReferenceClamp").Value;
+                        Parameters.Values.PValue pval04 = device.Menu(21).Parameter("M2MaxReferenceClamp").Value;
                         if (pval04.StatusOk)
                         {
                             max = pval04.Value;
@@ -80,7 +80,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
                     else if (pval01.AsBool && pval02.AsBool)
                     {
                         // (d) Negative reference clamped and select motor 2 on.
-                        Menus.IMenu menu21 = ((Menus.IMenuAccessor)device).Menu(21);
+                        Menus.IMenu menu21 = device.Menu(21);
                         Parameters.Values.PValue pval07 = menu21.Parameter("M2MaxReferenceClamp").Value;
                         Parameters.Values.PValue pval08 = menu21.Parameter("M2MinReferenceClamp").Value;
                         // MaximumSpeedEstimation

@@ -23,7 +23,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
                     min = -50000.00M;
                 }
 
-                Menus.IMenu menu01 = ((Menus.IMenuAccessor)device).Menu(1);
+                Menus.IMenu menu01 = device.Menu(1);
                 Parameters.Values.PValue pval01 = menu01.Parameter("NegReferenceClampEnable").Value;
                 Parameters.Values.PValue pval02 = menu01.Parameter("BipolarReferenceEnable").Value;
                 // If either flag is unreadable, the mode default (-599 or -50000) is kept.
@@ -44,13 +44,13 @@ namespace FenveZa.Database.GT8Plugins.Variable
                     else
                     {
                         // neither bipolar reference enabled nor negative reference clamped.
-                        Parameters.Values.PValue pval03 = ((Menus.IMenuAccessor)device).Menu(11).Parameter("SelectMotor2Parameters").Value;
+                        Parameters.Values.PValue pval03 = device.Menu(11).Parameter("SelectMotor2Parameters").Value;
                         // If the motor select is unreadable, the mode default is kept.
                         if (pval03.StatusOk)
                         {
                             if (pval03.AsBool)
                             {
-                                Parameters.Values.PValue pval04 = ((Menus.IMenuAccessor)device).Menu(21).Parameter("M2MinReferenceClamp").Value;
+                                Parameters.Values.PValue pval04 = device.Menu(21).Parameter("M2MinReferenceClamp").Value;
                                 // The motor 2 minimum clamp is used only when it can be read.
                                 if (pval04.StatusOk)
                                 {

@@ -51,7 +51,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
             // below never lowers a value from the listed ratings.
             supplyLossLevelMaximum = dcVoltageSet.Maximum(device);
 
-            VariableCommon.Clamp(ref supplyLossLevelMaximum, new decimal(1150), (decimal)0);
+            VariableCommon.Clamp(ref supplyLossLevelMaximum, new decimal(1150), 0);
 
             return supplyLossLevelMaximum;
         }

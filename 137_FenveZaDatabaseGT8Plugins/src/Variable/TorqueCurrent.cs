@@ -38,7 +38,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
                 }
 
                 // Holds the result between 0 and 1000.
-                VariableCommon.Clamp(ref torqueCurrentMaximum, new decimal(1000), (decimal)0);
+                VariableCommon.Clamp(ref torqueCurrentMaximum, new decimal(1000), 0);
             }
 
             return torqueCurrentMaximum;

@@ -28,7 +28,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
             {
                  userCurrentMaximum = valueUserCurrentMaxScale.Value;
 
-                 VariableCommon.Clamp(ref userCurrentMaximum, new decimal(1000), (decimal)0);
+                 VariableCommon.Clamp(ref userCurrentMaximum, new decimal(1000), 0);
             }
 
             return userCurrentMaximum;

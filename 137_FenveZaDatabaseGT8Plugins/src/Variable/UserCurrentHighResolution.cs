@@ -29,7 +29,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
                 userCurrentMaximum = valueUserCurrentMaxScale.Value;
 
                 // Holds the scale between 0 and 1000.
-                VariableCommon.Clamp(ref userCurrentMaximum, new decimal(1000), (decimal)0);
+                VariableCommon.Clamp(ref userCurrentMaximum, new decimal(1000), 0);
             }
 
             return userCurrentMaximum;
