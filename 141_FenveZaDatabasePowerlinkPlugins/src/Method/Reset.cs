@@ -32,10 +32,10 @@ namespace FenveZa.Database.PowerlinkPlugins.Method
             if (device.ValueProvider != null && device.ValueProvider is ICommsValueProvider)
             {
                 IMenu menu = null;
-                IDevice innerDrive = ((ISlotAccessor)device).Slot(1).Device;
+                IDevice innerDrive = device.Slot(1).Device;
                 if (innerDrive != null)
                 {
-                    foreach (IMenu loopMenu in ((IMenuAccessor)innerDrive).Menus)
+                    foreach (IMenu loopMenu in innerDrive.Menus)
                     {
                         // Same lookup as the firmware version property: the first MenuV2 menu on
                         // the slot 1 drive whose slot number matches this module.
@@ -49,7 +49,7 @@ namespace FenveZa.Database.PowerlinkPlugins.Method
                 if (menu != null)
                 {
                     // Do Default
-                    IParameter parModbusDefault = ((IMenuParameterAccessor)menu).Parameter("ModuleDefault");
+                    IParameter parModbusDefault = menu.Parameter("ModuleDefault");
                     // The device reset runs only after the default request has been written
                     // successfully, so a failed or missing "ModuleDefault" parameter never
                     // triggers a reset.
@@ -90,10 +90,10 @@ namespace FenveZa.Database.PowerlinkPlugins.Method
             if (device.ValueProvider is ICommsValueProvider)
             {
                 IMenu menu = null;
-                IDevice innerDrive = ((ISlotAccessor)device).Slot(1).Device;
+                IDevice innerDrive = device.Slot(1).Device;
                 if (innerDrive != null)
                 {
-                    foreach (IMenu loopMenu in ((IMenuAccessor)innerDrive).Menus)
+                    foreach (IMenu loopMenu in innerDrive.Menus)
                     {
                         if ((loopMenu.Type == MenuSubType.MenuV2) && (loopMenu.SlotNumber == device.SlotNumber))
                         {
@@ -105,7 +105,7 @@ namespace FenveZa.Database.PowerlinkPlugins.Method
                 if (menu != null)
                 {
                     // Send the reset command.
-                    IParameter parModbusReset = ((IMenuParameterAccessor)menu).Parameter("ModuleReset");
+                    IParameter parModbusReset = menu.Parameter("ModuleReset");
                     // Writing 1 sends the reset command; unlike the defaults method, the device's
                     // own reset is not called and success means only that the write was accepted.
                     if (parModbusReset != null && parModbusReset.SetValue(decimal.One) == ValueStatus.SetSuccess)

@@ -33,10 +33,10 @@ namespace FenveZa.Database.PowerlinkPlugins.Property
             // The version is read from the drive in slot 1 rather than from this module; the casts
             // throw InvalidCastException if the device does not expose slots or the inner drive
             // does not expose menus.
-            IDevice innerDrive = ((ISlotAccessor)device).Slot(1).Device;
+            IDevice innerDrive = device.Slot(1).Device;
             if (innerDrive != null)
             {
-                foreach (IMenu loopMenu in ((IMenuAccessor)innerDrive).Menus)
+                foreach (IMenu loopMenu in innerDrive.Menus)
                 {
                     // A module is matched to its MenuV2 menu by slot number; the first match wins,
                     // so a second MenuV2 menu for the same slot is never read.
@@ -49,7 +49,7 @@ namespace FenveZa.Database.PowerlinkPlugins.Property
             }
             if (menu != null)
             {
-                IParameter parFirmwareVersion = ((IMenuParameterAccessor)menu).Parameter("SwVersion");
+                IParameter parFirmwareVersion = menu.Parameter("SwVersion");
                 if (parFirmwareVersion != null)
                 {
                     // The value is read as an int, so any fractional part of the parameter is not
