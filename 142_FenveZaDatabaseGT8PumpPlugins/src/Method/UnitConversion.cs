@@ -147,7 +147,7 @@ namespace FenveZa.Database.GT8PumpPlugins.Method
                     long sourceUnit = (long)arg1;
 
                     // Determine conversions by mode and units
-                    long driveMode = ((IEnum)device.Mode).Value;
+                    long driveMode = device.Mode.Value;
 
                     // Algorithm iterates properties of source unit unless CmdqPidUnitSelect
                     if (sourceUnit == GT8PumpUnits.GeneralPidUnit)
