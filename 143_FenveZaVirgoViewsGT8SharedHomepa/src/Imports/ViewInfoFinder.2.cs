@@ -24,7 +24,7 @@ namespace FenveZa.Virgo.Views.GT8.SharedHomepage.Imports
             {
                 // An entry that is not an IDeviceViewInfo is classed as None and never matches
                 // Tool or View, so the cast below only runs on IDeviceViewInfo entries.
-                if ((ViewInfoType)GetViewInfoType(homepageView) == viewInfoType)
+                if (GetViewInfoType(homepageView) == viewInfoType)
                 {
                     //If this is a valid view, add it to the collection
                     if ((homepageView as IDeviceViewInfo).IsViewApplicableForDevice(drive))
