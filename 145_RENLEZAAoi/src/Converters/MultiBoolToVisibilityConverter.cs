@@ -37,7 +37,7 @@ namespace RENLEZA.Aoi.Converters
                 result = useOrLogic ? result | (bool)values[i] : result & (bool)values[i];
             }
 
-            return (Visibility)(result ? TrueValue : FalseValue);
+            return result ? TrueValue : FalseValue;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)

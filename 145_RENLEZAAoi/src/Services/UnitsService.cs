@@ -561,7 +561,7 @@ namespace RENLEZA.Aoi.Services
             // The drive holds integers, so the ratio is turned into a fraction. The margin of
             // error is the part lost by doing so.
             CalculationHelper.Rationalize(this.ValueOutputNumerator, this.ValueOutputDenominator, out var calculatedNumerator, out var calculatedDenominator);
-            this.ValueOutputRatioMarginOfError = this.ValueDecimalOutputRatio - ((double)calculatedNumerator / (double)calculatedDenominator);
+            this.ValueOutputRatioMarginOfError = this.ValueDecimalOutputRatio - (calculatedNumerator / (double)calculatedDenominator);
 
             numerator?.SetValue(calculatedNumerator);
             this.ParametersUnitConfig.GetParameterViewModel(UnitConfigField.AmcOutputUserUnitsRatioDenominator)?.SetValue(calculatedDenominator);
@@ -586,7 +586,7 @@ namespace RENLEZA.Aoi.Services
                 this.ParametersUnitConfig.GetParameterViewModel(UnitConfigField.AmcOutputUserUnitsRatioNumerator);
 
             CalculationHelper.Rationalize(this.ValueOutputNumerator, this.ValueOutputDenominator, out var calculatedNumerator, out var calculatedDenominator);
-            this.ValueOutputRatioMarginOfError = this.ValueDecimalOutputRatio - ((double)calculatedNumerator / (double)calculatedDenominator);
+            this.ValueOutputRatioMarginOfError = this.ValueDecimalOutputRatio - (calculatedNumerator / (double)calculatedDenominator);
 
             numerator?.SetValue(calculatedNumerator);
             this.ParametersUnitConfig.GetParameterViewModel(UnitConfigField.AmcOutputUserUnitsRatioDenominator)?.SetValue(calculatedDenominator);
@@ -619,7 +619,7 @@ namespace RENLEZA.Aoi.Services
             if (numerator == null) return;
 
             CalculationHelper.Rationalize(this.ValueDecimalFeedbackRatio, 1, out var calculatedNumerator, out var calculatedDenominator);
-            this.ValueMarginOfError = ValueDecimalFeedbackRatio - ((double)calculatedNumerator / (double)calculatedDenominator);
+            this.ValueMarginOfError = ValueDecimalFeedbackRatio - (calculatedNumerator / (double)calculatedDenominator);
 
             numerator.SetValue(calculatedNumerator);
 
@@ -650,7 +650,7 @@ namespace RENLEZA.Aoi.Services
             this.ValueOutputNumerator = this.ValueCalculatedDenominator; // umperrev
             this.ValueOutputDenominator = this.ValueCalculatedNumerator; // resolution
             this.ValueDecimalOutputRatio = this.ValueOutputNumerator / this.ValueOutputDenominator;
-            this.ValueOutputRatioMarginOfError = this.ValueDecimalOutputRatio - ((double)calculatedDenominator / (double)calculatedNumerator);
+            this.ValueOutputRatioMarginOfError = this.ValueDecimalOutputRatio - (calculatedDenominator / (double)calculatedNumerator);
 
             this.ParametersUnitConfig.GetParameterViewModel(UnitConfigField.AmcOutputUserUnitsRatioNumerator)?.SetValue(calculatedDenominator);
             this.ParametersUnitConfig.GetParameterViewModel(UnitConfigField.AmcOutputUserUnitsRatioDenominator)?.SetValue(calculatedNumerator);
@@ -769,7 +769,7 @@ namespace RENLEZA.Aoi.Services
             // they were.
             if (numerator == null || !numerator.Exists) return;
             CalculationHelper.Rationalize(this.ValueCalculatedNumerator, this.ValueCalculatedDenominator, out var calculatedNumerator, out var calculatedDenominator);
-            this.ValueMarginOfError = ValueDecimalFeedbackRatio - ((double)calculatedNumerator / (double)calculatedDenominator);
+            this.ValueMarginOfError = ValueDecimalFeedbackRatio - (calculatedNumerator / (double)calculatedDenominator);
 
             numerator.SetValue(calculatedNumerator);
 
@@ -793,7 +793,7 @@ namespace RENLEZA.Aoi.Services
             this.ValueOutputNumerator = this.ValueCalculatedDenominator; // steps
             this.ValueOutputDenominator = this.ValueCalculatedNumerator; // degrees
             this.ValueDecimalOutputRatio = this.ValueOutputNumerator / this.ValueOutputDenominator;
-            this.ValueOutputRatioMarginOfError = this.ValueDecimalOutputRatio - ((double)calculatedDenominator / (double)calculatedNumerator);
+            this.ValueOutputRatioMarginOfError = this.ValueDecimalOutputRatio - (calculatedDenominator / (double)calculatedNumerator);
 
             this.ParametersUnitConfig.GetParameterViewModel(UnitConfigField.AmcOutputUserUnitsRatioNumerator)?.SetValue(calculatedDenominator);
             this.ParametersUnitConfig.GetParameterViewModel(UnitConfigField.AmcOutputUserUnitsRatioDenominator)?.SetValue(calculatedNumerator);

@@ -107,10 +107,10 @@ namespace RENLEZA.Aoi.Coordinators.F600
                 var dryWellModels = _dryWellLoadLoadParameter.Value == 3
                     ? _parameterModelFactory
                         .Build<DryWellField, DryWellLowLoadPidReduction>()
-                        .ToList() as List<IParameterModel>
+                        .ToList()
                     : _parameterModelFactory
                         .Build<DryWellField>()
-                        .ToList() as List<IParameterModel>;
+                        .ToList();
 
                 // In modes 1 and 3 the restart delay field is removed from the list.
                 if (_dryWellLoadLoadParameter.Value == 3 || _dryWellLoadLoadParameter.Value == 1)
@@ -124,7 +124,7 @@ namespace RENLEZA.Aoi.Coordinators.F600
                 if (parameter != null)
                 {
                     var list = parameter.MnemonicCaptionList.Select(x => new NullableKeyValuePair<long, string>(x.Value, x.Name))
-                        .ToList() as List<NullableKeyValuePair<long, string>>;
+                        .ToList();
                     // Option 0 is dropped from the mode choices because 0 is the "detection off"
                     // value, which is set through IsDryWellDetectionRequired instead.
                     list.RemoveAll(x => x.Key == 0);

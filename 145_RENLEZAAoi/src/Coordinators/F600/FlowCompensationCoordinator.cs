@@ -48,7 +48,7 @@ namespace RENLEZA.Aoi.Coordinators.F600
             // starts at 0 rather than -1.
             _isFlowCompensationRequired = _flowCompensationEnableParameter?.Value.AsLong ?? 0;
 
-            ((INotifyPropertyChanged)cachedParameterRepository.Parameter(NumberOfPumpsField.CmdqNumberOfPumps))
+            cachedParameterRepository.Parameter(NumberOfPumpsField.CmdqNumberOfPumps)
                 .PropertyChanged += NumberOfPumpsParameterOnPropertyChanged;
         }
 

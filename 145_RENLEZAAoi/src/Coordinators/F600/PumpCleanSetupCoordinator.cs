@@ -255,7 +255,7 @@ public sealed class PumpCleanSetupCoordinator : CoordinatorBase, IPumpCleanSetup
 
             foreach (var autoCleaningModeModel in AutoCleaningModeModels)
             {
-                ((IParameter)autoCleaningModeModel).SetValue((PValue)0m);
+                autoCleaningModeModel.SetValue((PValue)0m);
             }
 
             // Input selections are reset in place, so listeners are told to re-read the list.

@@ -152,7 +152,7 @@ namespace RENLEZA.Aoi.PageViewModels.PlcCm
         {
             var parameters = this._parameterModelFactory.Build<T>().ToList();
             // Built with no title, no description and no context help.
-            return this._parameterContentModelFactory.Build(parameters, string.Empty, string.Empty, (IContextHelpModel)null);
+            return this._parameterContentModelFactory.Build(parameters, string.Empty, string.Empty, null);
         }
 
         private IParameterContentViewModel GetParameterContentViewModel(Func<IParameterContentModel> func)

@@ -396,7 +396,7 @@ namespace RENLEZA.Aoi.PageViewModels.PlcCm
 
             if (shouldHideRotaryRolloverConfiguration)
             {
-                ((IParameter)RotaryRolloverParameter).SetValue(decimal.Zero);
+                RotaryRolloverParameter.SetValue(decimal.Zero);
             }
         }
 
@@ -718,9 +718,9 @@ namespace RENLEZA.Aoi.PageViewModels.PlcCm
 
                 // The parameter is written only when its value differs, so loading the value from
                 // the parameter does not write it back.
-                if (_speedFeedbackNormalizationTurns != null && _speedFeedbackNormalizationTurns.Value != (decimal)value)
+                if (_speedFeedbackNormalizationTurns != null && _speedFeedbackNormalizationTurns.Value != value)
                 {
-                    _speedFeedbackNormalizationTurns.SetValue((decimal)value);
+                    _speedFeedbackNormalizationTurns.SetValue(value);
                 }
             }
         }

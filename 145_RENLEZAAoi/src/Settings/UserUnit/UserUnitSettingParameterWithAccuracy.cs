@@ -42,17 +42,17 @@ namespace RENLEZA.Aoi.Settings.UserUnit
             {
                 // Selection is derived from the parameter value each time; a missing model or
                 // unknown value gives null.
-                return UserUnits.SingleOrDefault(x => (decimal)x.Key == UnitModel?.Value);
+                return UserUnits.SingleOrDefault(x => x.Key == UnitModel?.Value);
             }
 
             set
             {
                 // Skips writes with no model or an unchanged value, avoiding redundant parameter
                 // writes.
-                if (UnitModel == null || UnitModel.Value == (decimal)value.Key)
+                if (UnitModel == null || UnitModel.Value == value.Key)
                     return;
 
-                UnitModel.Value = (decimal)value.Key;
+                UnitModel.Value = value.Key;
             }
         }
 

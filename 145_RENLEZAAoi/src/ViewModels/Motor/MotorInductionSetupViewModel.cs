@@ -53,7 +53,7 @@ namespace RENLEZA.Aoi.ViewModels.Motor
                 RatedCurrent = motor.Current.Nominal,
                 NumberOfMotorPoles = (int)motor.Poles,
                 RatedSpeed = motor.Speed,
-                RatedVoltage = (decimal)motor.Voltage,
+                RatedVoltage = motor.Voltage,
                 RatedFrequency = motor.Frequency,
                 RatedPowerFactor = motor.PowerFactor,
                 Model = motor.Model,

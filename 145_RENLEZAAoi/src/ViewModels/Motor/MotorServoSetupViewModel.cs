@@ -68,7 +68,7 @@ namespace RENLEZA.Aoi.ViewModels.Motor
                 NumberOfMotorPoles = (int)motor.Poles,
                 RatedSpeed = motor.Speed,
                 MotorThermalTimeConstant1 = motor.ThermalTC,
-                RatedVoltage = (decimal)motor.Voltage,
+                RatedVoltage = motor.Voltage,
                 Model = motor.Model,
                 Power = motor.Power
             };

@@ -295,9 +295,9 @@ namespace RENLEZA.Aoi.ViewModels.PlcCm
                 // Forces the mode into the offered list, for example a stored 0 becomes 8, the
                 // first caption.
                 if (freezeMode != null &&
-                    freezeMode.MnemonicCaptionList.All(x => (decimal)x.Value != freezeMode.Value))
+                    freezeMode.MnemonicCaptionList.All(x => x.Value != freezeMode.Value))
                 {
-                    freezeMode.SetValue((decimal)freezeMode.MnemonicCaptionList.First().Value);
+                    freezeMode.SetValue(freezeMode.MnemonicCaptionList.First().Value);
                 }
             }
             else

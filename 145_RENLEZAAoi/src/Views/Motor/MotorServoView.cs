@@ -37,7 +37,7 @@ namespace RENLEZA.Aoi.Views.Motor
 				column.Header = columnOrder.GetDescription();
 				column.DisplayIndex = (int)columnOrder;
 				// Value zero takes the remaining width; every other column sizes to its content.
-				column.Width = ((int)columnOrder == 0)
+				column.Width = (columnOrder == 0)
 					? new DataGridLength(1, DataGridLengthUnitType.Star)
 					: new DataGridLength(0, DataGridLengthUnitType.Auto);
 			}

@@ -180,7 +180,7 @@ namespace RENLEZA.Aoi.Coordinators.Pid.H300
                 var differentialGain = DiffGainModels.GetParameter(PidDiffGainsField.Pid1DifferentialGain);
                 // The model returned by GetParameter is cast to IParameter, and the cast throws if
                 // the model does not implement it.
-                _parameterHelper.ToDefault((FenveZa.Parameters.IParameter)differentialGain);
+                _parameterHelper.ToDefault(differentialGain);
             }
             // Raised last, after the setting and the parameter reset have been applied.
             RaisePropertyChanged("DiffGainSetupApplicable");
@@ -198,7 +198,7 @@ namespace RENLEZA.Aoi.Coordinators.Pid.H300
                 PidOutputLimitingRequired.ToString());
             if (PidOutputLimitingRequired == 0)
             {
-                ((FenveZa.Parameters.IParameter)PidOutputLimitingModels.GetParameter(PidOutputLimitingField.Pid1OutputLowerLimit)).SetValue((FenveZa.Parameters.Values.PValue)0.00m);
+                PidOutputLimitingModels.GetParameter(PidOutputLimitingField.Pid1OutputLowerLimit).SetValue((FenveZa.Parameters.Values.PValue)0.00m);
                 PidOutputLimitingModels.GetParameter(PidOutputLimitingField.Pid1OutputUpperLimit).ToDefault();
              }
             RaisePropertyChanged("PidOutputLimitingSetupApplicable");

@@ -204,7 +204,7 @@ namespace RENLEZA.Aoi.Coordinators.PumpingMode.F600
 
 			// The null-conditional skips the write when the repository returns no parameter for
 			// this field.
-			_parameterRepository.Parameter(ControlMode.RfcFbckMode)?.SetValue((PValue)(decimal)fbackValue);
+			_parameterRepository.Parameter(ControlMode.RfcFbckMode)?.SetValue((PValue)fbackValue);
 		}
 
 		private void SetControlMode()
@@ -212,7 +212,7 @@ namespace RENLEZA.Aoi.Coordinators.PumpingMode.F600
 			// The enum's integer value is written as the control mode, so the enum numbering must
 			// match the values the drive expects.
 			var currentPumpControlType = (int) _pumpConfiguration.CurrentPumpControlType;
-			_parameterRepository.Parameter(RENLEZA.Aoi.Fields.F600.PumpingMode.PumpingModeSetupField.CmdqControlMode)?.SetValue((PValue)(decimal)currentPumpControlType);
+			_parameterRepository.Parameter(RENLEZA.Aoi.Fields.F600.PumpingMode.PumpingModeSetupField.CmdqControlMode)?.SetValue((PValue)currentPumpControlType);
 		}
 	}
 }

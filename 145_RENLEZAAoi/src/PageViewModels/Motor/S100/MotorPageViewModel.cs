@@ -35,8 +35,8 @@ namespace RENLEZA.Aoi.PageViewModels.Motor.S100
             // The cast assumes ViewParameters implements IDeviceParameterAccessor; if it does not,
             // construction throws InvalidCastException.
             var motorAndFeedbackSetupViewModel = new MotorAndFeedbackSetupViewModel(aggregateService.ConnectDevice, 
-                settingsProvider, 
-                (IDeviceParameterAccessor)cachedParameterRepository.ViewParameters);
+                settingsProvider,
+                cachedParameterRepository.ViewParameters);
             // The outer view model is not stored; only its motor part is exposed to the view.
             MotorSetupViewModel = motorAndFeedbackSetupViewModel.MotorSetupViewModel;
         }

@@ -62,7 +62,7 @@ namespace RENLEZA.Aoi.Services.TabSubTitleService.PlcCm
 
             var subTitle = new List<string>
             {
-                (int)_axisConfiguration.CurrentPlcType == 0 ? Properties.Resources.AoiTabSubTitleNoValue : $"{_axisConfiguration.CurrentPlcType}",
+                _axisConfiguration.CurrentPlcType == 0 ? Properties.Resources.AoiTabSubTitleNoValue : $"{_axisConfiguration.CurrentPlcType}",
                 _axisConfiguration.CurrentControlType == Enums.PlcCm.ControlType.NoSelection ? Properties.Resources.AoiTabSubTitleNoValue : GetControlTypeName(_axisConfiguration.CurrentControlType),
                 _axisConfiguration.CurrentMachineType == Enums.PlcCm.MachineType.NoSelection ? Properties.Resources.AoiTabSubTitleNoValue : GetMachineTypeName(_axisConfiguration.CurrentMachineType)
             };

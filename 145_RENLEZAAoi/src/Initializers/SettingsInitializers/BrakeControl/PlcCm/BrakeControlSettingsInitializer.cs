@@ -71,7 +71,7 @@ namespace RENLEZA.Aoi.Initializers.SettingsInitializers.BrakeControl.PlcCm
             {
                 var isAmc = _axisConfiguration.IsAmcRelatedControlType;
                 // AMC-related control types get stop mode 2, all others 1.
-                stopModeParameter.SetValue((PValue) (decimal) (isAmc ? 2 : 1));
+                stopModeParameter.SetValue((PValue)(isAmc ? 2 : 1));
             }
 
             // The same variable is reused for the ramp mode parameter.

@@ -52,7 +52,7 @@ namespace RENLEZA.Aoi.Initializers.SettingsInitializers.ID30X.PlcCm
             var parameter = _parameterRepository.Parameter(paramEnum);
             if (parameter != null)
             {
-                parameter.Value = (PValue)(decimal)value;
+                parameter.Value = (PValue)value;
             }
         }
 

@@ -38,7 +38,7 @@ namespace RENLEZA.Aoi.Monitors.ServiceMonitors.OptionModules.F600
                 var encoderDrivePortOrderPair = EncoderDrivePortOrderHelper.GetEncoderDrivePortOrder(e.SelectorModel.SlotNumber, 1);
                 // The feedback parameter may be absent from the repository, in which case the
                 // selection is ignored.
-                _motorControlFeedbackParam?.SetValue((decimal)(int)encoderDrivePortOrderPair);
+                _motorControlFeedbackParam?.SetValue((int)encoderDrivePortOrderPair);
             }
         }
     }
