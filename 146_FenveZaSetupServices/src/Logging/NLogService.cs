@@ -58,7 +58,7 @@ namespace FenveZa.Setup.Services.Logging
 
             LogManager.Configuration = logConfig;
             // The generator delegate builds the banner text only if the Info level is enabled.
-            LogManager.GetCurrentClassLogger().Info( (LogMessageGenerator)GenerateStartingBanner);
+            LogManager.GetCurrentClassLogger().Info(GenerateStartingBanner);
         }
 
 
@@ -94,7 +94,7 @@ namespace FenveZa.Setup.Services.Logging
         /// </summary>
         public static void StopLogging()
         {
-            LogManager.GetCurrentClassLogger().Info((LogMessageGenerator)GenerateEndingBanner);
+            LogManager.GetCurrentClassLogger().Info(GenerateEndingBanner);
             // Flush first so the shutdown banner and queued async entries reach the file before
             // shutdown.
             LogManager.Flush();
