@@ -38,7 +38,7 @@ namespace FenveZa.Setup.Services.Devices.EtherCAT
 
             // Throws an InvalidCastException, which is caught by the caller, if the device does
             // not expose menus through IMenuAccessor.
-            foreach(var menu in ((IMenuAccessor)device).Menus)
+            foreach(var menu in device.Menus)
             {
                 var parameters = GetMenuParameters(menu);
                 // A menu with zero or one visible parameter gets neither an object nor a record
@@ -73,7 +73,7 @@ namespace FenveZa.Setup.Services.Devices.EtherCAT
         {
             var mergedDataTypeList = new List<DataTypeType>(dictionaryDataTypes);
 
-            foreach(var menu in ((IMenuAccessor)device).Menus)
+            foreach(var menu in device.Menus)
             {
                 var offset = 0;
                 var parameters = GetMenuParameters(menu);
@@ -187,7 +187,7 @@ namespace FenveZa.Setup.Services.Devices.EtherCAT
             // sub-index 0 is kept for the entry count.
             if(menu != null && menu.Number != 0 && !menu.Name.Contains("EmptyMenu"))
             {
-                foreach(var parameter in ((IMenuParameterAccessor)menu).Parameters)
+                foreach(var parameter in menu.Parameters)
                 {
                     if(parameter.Number != 0 && parameter.Visible)
                     {
