@@ -278,7 +278,7 @@ namespace FenveZa.Connect.Views.KeypadTool.Keypad
                         if( !v.StatusOk ) { return null; }
                         // The raw value is round-tripped through int and decimal before decoding,
                         // so any fractional part is dropped.
-                        li.Version = VersionHelpers.ValueToVersion( (PValue)(decimal)v.AsInt );
+                        li.Version = VersionHelpers.ValueToVersion( (PValue)v.AsInt);
                         // Tracks the highest version seen per LCID so older copies of the same
                         // language can be flagged below.
                         if( !maxLanguageVersions.ContainsKey( li.LCID ) )

@@ -822,7 +822,7 @@ namespace FenveZa.Connect.Views.KeypadTool.ViewModels
                 DetectingKeypads = true;
                 _commsLossRefreshRequired = false;
                 // Work out whether there is a local and/or remote keypad, and what its capabilities are
-                var oldKeypadLoc = (KeypadLocation)(CurrentKeypadInfo?.Location ?? KeypadLocation.Local);
+                var oldKeypadLoc = CurrentKeypadInfo?.Location ?? KeypadLocation.Local;
                 LocalKeypadInfo = null;
                 RemoteKeypadInfo = null;
                 Keypads.Clear();
