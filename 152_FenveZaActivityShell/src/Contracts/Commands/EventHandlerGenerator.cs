@@ -67,7 +67,7 @@ namespace FenveZa.ActivityShell.Contracts.Commands
             generator.Emit(OpCodes.Pop);
             generator.Emit(OpCodes.Ret);
 
-            return (Delegate)dynamicMethod.CreateDelegate(eventHandlerType, methodInvoker);
+            return dynamicMethod.CreateDelegate(eventHandlerType, methodInvoker);
         }
     }
 
