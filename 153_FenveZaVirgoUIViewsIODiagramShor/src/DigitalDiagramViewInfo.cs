@@ -31,7 +31,7 @@ namespace FenveZa.Virgo.UI.Views.IODiagramShortcuts
 			// The constructor runs before any Device is assigned, so everything set here must not
 			// depend on a device.
 			ImageUri = PackUriHelper.CreateAssemblyRelativeUri("/Images/DigitalInputOutputIcon.png");
-			Text = (string)SR.DigToolTitle;
+			Text = SR.DigToolTitle;
 			// Description reads only a string resource, so it is already usable while the
 			// constructor runs.
 			ToolTip = Description;

@@ -30,7 +30,7 @@ namespace FenveZa.Virgo.UI.Views.IODiagramShortcuts
 		protected ViewInfo()
 		{
 			ImageUri = PackUriHelper.CreateAssemblyRelativeUri("/Images/AnalogInputOutputIcon.png");
-			Text = (string)SR.AnalogToolTitle;
+			Text = SR.AnalogToolTitle;
 			ToolTip = Description;
 			// DataObject points back at this entry, so the shell can reach the view info through
 			// the visual structure item.
