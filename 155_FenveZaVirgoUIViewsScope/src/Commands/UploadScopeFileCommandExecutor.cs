@@ -76,7 +76,7 @@ namespace FenveZa.Virgo.UI.Views.Scope.Commands
         {
             if (this._jobFactory != null)
             {
-                this._currentJob = this._jobFactory.CreateReadFileJob(device, driveFile, localFile, FileTransferOptions.Default, (ConnectionSettings)null);
+                this._currentJob = this._jobFactory.CreateReadFileJob(device, driveFile, localFile, FileTransferOptions.Default, null);
 
                 this._currentJob.TransferCompleted += new EventHandler(this.OnJobTransferCompleted);
                 this._currentJob.ProgressChanged += new EventHandler<TransferProgressEventArgs>(this.OnJobProgressChanged);

@@ -83,7 +83,7 @@ namespace FenveZa.Virgo.UI.Views.Scope.Utilities
             SettingsCollection settingsCollection = new SettingsCollection();
             foreach (Channel channel in _channels)
             {
-                Int32 intColor = (Int32)ColorTranslator.ToWin32(ConvertMediaColorToDrawingColor(channel.SelectedBrush.Color));
+                Int32 intColor = ColorTranslator.ToWin32(ConvertMediaColorToDrawingColor(channel.SelectedBrush.Color));
                 SettingValue item = new SettingValue(channel.ChartLineColorUserSettingsKey, intColor);
                 settingsCollection.Add(item);
             }
