@@ -185,7 +185,7 @@ namespace FenveZa.GuidedSetup.HVAC.Coordinators
                 var diffGain = DiffGainModels.GetParameter(PidDiffGainsField.Pid1DifferentialGain);
 
 
-                _parameterHelper.ToDefault((IParameter)diffGain);
+                _parameterHelper.ToDefault(diffGain);
             }
 
             // This notifies after the setting and parameter writes, so the view re-reads
@@ -203,11 +203,11 @@ namespace FenveZa.GuidedSetup.HVAC.Coordinators
             // defaulted.
             if (PidOutputLimitingRequired == 0L)
             {
-                ((IParameter)PidOutputLimitingModels
-                    .GetParameter(PidOutputLimitingField.Pid1OutputLowerLimit))
+                PidOutputLimitingModels
+                    .GetParameter(PidOutputLimitingField.Pid1OutputLowerLimit)
                     .SetValue(0.00m);
-                ((IParameter)PidOutputLimitingModels
-                    .GetParameter(PidOutputLimitingField.Pid1OutputUpperLimit)).ToDefault();
+                PidOutputLimitingModels
+                    .GetParameter(PidOutputLimitingField.Pid1OutputUpperLimit).ToDefault();
             }
 
             RaisePropertyChanged(nameof(PidOutputLimitingSetupApplicable));

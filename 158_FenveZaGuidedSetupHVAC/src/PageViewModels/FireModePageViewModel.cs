@@ -36,7 +36,7 @@ namespace FenveZa.GuidedSetup.HVAC.PageViewModels
             _contentService = contentService;
             _mapper = mapper;
             _coordinator = coordinator;
-            ((INotifyPropertyChanged)_coordinator).PropertyChanged += CoordinatorOnPropertyChanged;
+            _coordinator.PropertyChanged += CoordinatorOnPropertyChanged;
 
             // The question view model is built once here, so content service changes after
             // construction never reach it.
@@ -47,7 +47,7 @@ namespace FenveZa.GuidedSetup.HVAC.PageViewModels
                 // The answer is seeded from the coordinator before the handler is attached, so
                 // this first assignment is not written back to the coordinator.
                 FireModeQuestionViewModel.SelectedValue = _coordinator.FireModeRequired;
-                ((INotifyPropertyChanged)FireModeQuestionViewModel).PropertyChanged += FireModeQuestionViewModelOnPropertyChanged;
+                FireModeQuestionViewModel.PropertyChanged += FireModeQuestionViewModelOnPropertyChanged;
             }
         }
 

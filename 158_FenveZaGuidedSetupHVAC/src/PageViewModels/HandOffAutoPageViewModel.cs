@@ -40,8 +40,8 @@ namespace FenveZa.GuidedSetup.HVAC.PageViewModels
             _coordinator = coordinator;
             _contentService = contentService;
             _mapper = mapper;
-            
-            ((INotifyPropertyChanged)_coordinator).PropertyChanged += CoordinatorOnPropertyChanged;
+
+            _coordinator.PropertyChanged += CoordinatorOnPropertyChanged;
             ((INotifyPropertyChanged)_contentService).PropertyChanged += ContentServiceOnPropertyChanged;
 
             // The question view model is created once; later changes to the question in the
@@ -53,7 +53,7 @@ namespace FenveZa.GuidedSetup.HVAC.PageViewModels
                 // The enum is cast to int so the stored value matches the integer option values of
                 // the question.
                 AutoReferenceSelectionQuestionViewModel.SelectedValue = (int)coordinator.SelectedAutoReference;
-                ((INotifyPropertyChanged)AutoReferenceSelectionQuestionViewModel).PropertyChanged += AutoReferenceSelectionQuestionViewModelOnPropertyChanged;
+                AutoReferenceSelectionQuestionViewModel.PropertyChanged += AutoReferenceSelectionQuestionViewModelOnPropertyChanged;
             }
         }
 

@@ -41,7 +41,7 @@ namespace FenveZa.GuidedSetup.HVAC.PageViewModels
             _selectionService = selectionService;
             _contentService = contentService;
             _mapper = mapper;
-            ((INotifyPropertyChanged)coordinator).PropertyChanged += CoordinatorOnPropertyChanged;
+            coordinator.PropertyChanged += CoordinatorOnPropertyChanged;
         }
         
         #endregion

@@ -37,7 +37,7 @@ namespace FenveZa.GuidedSetup.HVAC.PageViewModels
             _coordinator = coordinator;
             _contentService = contentService;
             _mapper = mapper;
-            ((INotifyPropertyChanged)_coordinator).PropertyChanged += CoordinatorOnPropertyChanged;
+            _coordinator.PropertyChanged += CoordinatorOnPropertyChanged;
 
             // Each question is mapped once; a null mapping leaves its property null and no handler
             // attached.
@@ -48,7 +48,7 @@ namespace FenveZa.GuidedSetup.HVAC.PageViewModels
                 // Seeded before the handler is attached, so this initial value is not pushed back
                 // to the coordinator.
                 PidReferenceQuestionViewModel.SelectedValue = (int)coordinator.PidReferenceSource; // needs to be an int to be compared
-                ((INotifyPropertyChanged)PidReferenceQuestionViewModel).PropertyChanged += SetpointQuestionContentOnPropertyChanged;
+                PidReferenceQuestionViewModel.PropertyChanged += SetpointQuestionContentOnPropertyChanged;
             }
 
             var differentialGainRequiredQuestion = _contentService.DifferentialGainRequiredQuestion;
@@ -56,7 +56,7 @@ namespace FenveZa.GuidedSetup.HVAC.PageViewModels
             if (DiffGainsQuestionViewModel != null)
             {
                 DiffGainsQuestionViewModel.SelectedValue = coordinator.IsDifferentialGainRequired;
-                ((INotifyPropertyChanged)DiffGainsQuestionViewModel).PropertyChanged += DifferentialGainsViewModelOnPropertyChanged;
+                DiffGainsQuestionViewModel.PropertyChanged += DifferentialGainsViewModelOnPropertyChanged;
             }
 
             var errorResponseInvertedQuestion = _contentService.PidErrorResponseInvertedQuestion;
@@ -64,7 +64,7 @@ namespace FenveZa.GuidedSetup.HVAC.PageViewModels
             if (ErrorResponseInvertedQuestionViewModel != null)
             {
                 ErrorResponseInvertedQuestionViewModel.SelectedValue = coordinator.PidErrorResponseInverted;
-                ((INotifyPropertyChanged)ErrorResponseInvertedQuestionViewModel).PropertyChanged += ErrorResponseViewModelOnPropertyChanged;
+                ErrorResponseInvertedQuestionViewModel.PropertyChanged += ErrorResponseViewModelOnPropertyChanged;
             }
 
             var pidOutputLimitingQuestion = _contentService.PidOutputLimitingQuestion;
@@ -72,7 +72,7 @@ namespace FenveZa.GuidedSetup.HVAC.PageViewModels
             if (PidOutputLimitingQuestionViewModel != null)
             {
                 PidOutputLimitingQuestionViewModel.SelectedValue = coordinator.PidOutputLimitingRequired;
-                ((INotifyPropertyChanged)PidOutputLimitingQuestionViewModel).PropertyChanged += PidOutputLimitingQuestionViewModelOnPropertyChanged;
+                PidOutputLimitingQuestionViewModel.PropertyChanged += PidOutputLimitingQuestionViewModelOnPropertyChanged;
             }
         }
 

@@ -35,7 +35,7 @@ namespace FenveZa.GuidedSetup.HVAC.PageViewModels
         {
             _pumpingModeCoordinator = pumpingModeCoordinator;
             _driveModeService = driveModeService;
-            ((INotifyPropertyChanged)_driveModeService).PropertyChanged += DriveModeServiceOnPropertyChanged;
+            _driveModeService.PropertyChanged += DriveModeServiceOnPropertyChanged;
         }
 
         #endregion
