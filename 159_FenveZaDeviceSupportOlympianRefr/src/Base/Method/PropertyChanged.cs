@@ -57,7 +57,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Method
         /// </summary>
         static void MenuChangeAction(IDevicePluginSupport device)
         {
-            ConfigurationState oldConfigState = (device as IDeviceConfiguration).ConfigurationState;
+            ConfigurationState oldConfigState = device.ConfigurationState;
             if (oldConfigState != ConfigurationState.Busy)
             {
                 device.RaiseConfigurationStateChanged(ConfigurationState.Busy);

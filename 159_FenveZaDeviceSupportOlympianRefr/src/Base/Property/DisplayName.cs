@@ -31,7 +31,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Property
                 // place.
                 for (var i = 1; i <= 4; i++)
                 {
-                    var textStringName = (IListProperty)((IPropertyAccessor)device).Property("DisplayName" + i);
+                    var textStringName = (IListProperty)device.Property("DisplayName" + i);
                     if (textStringName != null)
                     {
                         var value = textStringName.Value.Value;
@@ -105,25 +105,25 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Property
                 long long4 = (bytes[12] << 24) + (bytes[13] << 16) + (bytes[14] << 8) + bytes[15];
 
                 // Write it out over 4 longints
-                var propDisplayName = (IListProperty)((IPropertyAccessor)device).Property("DisplayName1");
+                var propDisplayName = (IListProperty)device.Property("DisplayName1");
                 if (propDisplayName != null)
                 {
                     propDisplayName.Value = ConvertToIEnum(long1);
                 }
 
-                propDisplayName = (IListProperty)((IPropertyAccessor)device).Property("DisplayName2");
+                propDisplayName = (IListProperty)device.Property("DisplayName2");
                 if (propDisplayName != null)
                 {
                     propDisplayName.Value = ConvertToIEnum(long2);
                 }
 
-                propDisplayName = (IListProperty)((IPropertyAccessor)device).Property("DisplayName3");
+                propDisplayName = (IListProperty)device.Property("DisplayName3");
                 if (propDisplayName != null)
                 {
                     propDisplayName.Value = ConvertToIEnum(long3);
                 }
 
-                propDisplayName = (IListProperty)((IPropertyAccessor)device).Property("DisplayName4");
+                propDisplayName = (IListProperty)device.Property("DisplayName4");
                 if (propDisplayName != null)
                 {
                     propDisplayName.Value = ConvertToIEnum(long4);

@@ -16,7 +16,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Property
         public object GetProperty(IDevice device)
         {
             var version = 0;
-            var softwareVersion = ((IDeviceParameterAccessor)device).Parameter("SoftwareVersion");
+            var softwareVersion = device.Parameter("SoftwareVersion");
             if (softwareVersion != null)
             {
                 version = softwareVersion.GetValue().AsInt;

@@ -26,16 +26,16 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Property
                 var model = arg1 as IEnum;
 
                 // Get the voltage of the product code
-                var voltageRating = ((IPropertyAccessor)((IDevicePluginSupport)device).GetModel(model.Value)).Property("VoltageRating") as IConstantValueProperty;
+                var voltageRating = ((IDevicePluginSupport)device).GetModel(model.Value).Property("VoltageRating") as IConstantValueProperty;
 
-                var propVoltage = (IListProperty)((IPropertyAccessor)device).Property("Voltage");
+                var propVoltage = (IListProperty)device.Property("Voltage");
                 if (propVoltage != null && voltageRating != null)
                 {
                     // Voltage is left unchanged when no list entry equals the model's
                     // VoltageRating.
                     foreach (IEnum voltage in propVoltage.List)
                     {
-                        if ((decimal)voltage.Value == voltageRating.Value)
+                        if (voltage.Value == voltageRating.Value)
                         {
                             propVoltage.Value = voltage;
                             break;
@@ -44,7 +44,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Property
                 }
 
                 // Update the model property
-                var propModel = (IListProperty)((IPropertyAccessor)device).Property("Model");
+                var propModel = (IListProperty)device.Property("Model");
                 if (propModel != null)
                 {
                     propModel.Value = model;

@@ -21,13 +21,13 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Property
         {
             ulong first = 0;
             ulong second = 0;
-            var prop = (IListProperty)((IPropertyAccessor)device).Property("SerialNumber1");
+            var prop = (IListProperty)device.Property("SerialNumber1");
             if (prop != null)
             {
                 first = (ulong)prop.Value.Value;
             }
 
-            prop = (IListProperty)((IPropertyAccessor)device).Property("SerialNumber2");
+            prop = (IListProperty)device.Property("SerialNumber2");
             if (prop != null)
             {
                 second = (ulong)prop.Value.Value;
@@ -54,13 +54,13 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Property
                 ulong second = value % 1000000;
 
                 // write value out to both properties
-                var prop = (IListProperty)((IPropertyAccessor)device).Property("SerialNumber1");
+                var prop = (IListProperty)device.Property("SerialNumber1");
                 if (prop != null)
                 {
                     prop.Value = ConvertToIEnum((long)first);
                 }
 
-                prop = (IListProperty)((IPropertyAccessor)device).Property("SerialNumber2");
+                prop = (IListProperty)device.Property("SerialNumber2");
                 if (prop != null)
                 {
                     prop.Value = ConvertToIEnum((long)second);
