@@ -299,7 +299,7 @@ namespace FenveZa.Virgo.Project.Dialogs.Contexts
             CommsAddress ethernetAddress = project.GetNextCommsAddress(Protocol.EthernetSerialTunnel);
             //  If there are no RTU devices in the project, then default RTU address settings are used
             CommsAddress rtuCommAddress = project.GetNextCommsAddress(Protocol.RTU) ??
-                                          CommsAddress.CreateRTUAddress(1, -1, ((Byte)0x01));
+                                          CommsAddress.CreateRTUAddress(1, -1, 0x01);
             // Ethernet is the default protocol unless the last drive's settings say RTU.
             var defaultProtocolAddress = ethernetAddress;
 
