@@ -294,7 +294,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.ViewModels
             {
                 // This cast assumes the main view model's device is an IDeviceConfiguration; any
                 // other device throws InvalidCastException.
-                return ((IDeviceConfiguration)_mainViewModel.ViewDevice).Mode;
+                return _mainViewModel.ViewDevice.Mode;
             }
         }
         public MotorType SelectedMotorType

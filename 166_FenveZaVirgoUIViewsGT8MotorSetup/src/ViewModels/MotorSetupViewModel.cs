@@ -269,7 +269,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.ViewModels
             // Add a handler to respond to changes in caching mode
             if (this.ViewDevice != null)
             {
-                ((INotifyPropertyChanged)this.ViewDevice).PropertyChanged += new PropertyChangedEventHandler(this.OnViewDataPropertyChanged);
+                ViewDevice.PropertyChanged += new PropertyChangedEventHandler(this.OnViewDataPropertyChanged);
             }
 
             // An enum's hash code is its underlying value, so this compares the stored mode number
@@ -332,7 +332,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.ViewModels
 
             if (this.ViewDevice != null)
             {
-                ((INotifyPropertyChanged)this.ViewDevice).PropertyChanged -= new PropertyChangedEventHandler(this.OnViewDataPropertyChanged);
+                ViewDevice.PropertyChanged -= new PropertyChangedEventHandler(this.OnViewDataPropertyChanged);
             }
         }
 
@@ -621,15 +621,15 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.ViewModels
                     // number.
                     if (this.OverCurrentTripLevelParameter.Type.Equals(ParameterType.Raw))
                     {
-                        this.OverCurrentTripLevelParameter.Value = (int)((rpmMotor.PctOverCurrTrip / 10) - 1);
+                        this.OverCurrentTripLevelParameter.Value = (rpmMotor.PctOverCurrTrip / 10) - 1;
                     }
                     else
                     {
-                        this.OverCurrentTripLevelParameter.Value = (int)rpmMotor.PctOverCurrTrip;
+                        this.OverCurrentTripLevelParameter.Value = rpmMotor.PctOverCurrTrip;
                     }
                 }
 
-                this.VoltageHeadroomParameter.Value = (int)rpmMotor.VoltHeadroom;
+                this.VoltageHeadroomParameter.Value = rpmMotor.VoltHeadroom;
                 map.MotorThermalTimeConstant1Parameter.Value = rpmMotor.MotorThermalTimeConstant;
 
                 // For motor 1 only...
