@@ -81,8 +81,8 @@ namespace FenveZa.GuidedSetup.SolarPump
                 ParameterFile paramFile = ParameterFile.FromXml(solutionString);
                 // Clears the existing custom menus before loading the solution's menus, so none of
                 // the previous menus remain.
-                device.UnderlyingDevice.UpdateCustomMenus((IFileValueProvider)null);
-                device.UnderlyingDevice.UpdateCustomMenus((IFileValueProvider)paramFile);
+                device.UnderlyingDevice.UpdateCustomMenus(null);
+                device.UnderlyingDevice.UpdateCustomMenus(paramFile);
 
                 // Grab the default values from the solution menu structure
                 var defaultValues = GetCustomMenuData(solutionString);

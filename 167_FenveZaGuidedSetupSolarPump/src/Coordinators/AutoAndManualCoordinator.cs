@@ -136,17 +136,17 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
         /// sections. When the parameter is missing, the comparison is against null and the flag is
         /// false.
         /// </summary>
-        public bool TerminalIoSetupApplicable => _controlInputModeParameter?.GetValue() == (PValue)(decimal)2;
-        public bool KeypadSetupApplicable => _controlInputModeParameter?.GetValue() == (PValue)(decimal)0;
-        public bool ControlWordWatchdogSetupApplicable => _controlInputModeParameter?.GetValue() == (PValue)(decimal)3;
+        public bool TerminalIoSetupApplicable => _controlInputModeParameter?.GetValue() == (PValue)2;
+        public bool KeypadSetupApplicable => _controlInputModeParameter?.GetValue() == (PValue)0;
+        public bool ControlWordWatchdogSetupApplicable => _controlInputModeParameter?.GetValue() == (PValue)3;
         /// <summary>
         /// Auto reference select 2 (PID) makes both auto reference flags false, so neither the
         /// preset nor the analog section is shown for it.
         /// </summary>
-        public bool AutoPresetReferenceApplicable => _autoReferenceSelectParameter?.GetValue() == (PValue)(decimal)0;
-        public bool AutoAnalogReferenceApplicable => _autoReferenceSelectParameter?.GetValue() == (PValue)(decimal)1;
-        public bool ManualPresetReferenceApplicable => _manualReferenceSelectParameter?.GetValue() == (PValue)(decimal)0;
-        public bool ManualAnalogReferenceApplicable => _manualReferenceSelectParameter?.GetValue() == (PValue)(decimal)1;
+        public bool AutoPresetReferenceApplicable => _autoReferenceSelectParameter?.GetValue() == (PValue)0;
+        public bool AutoAnalogReferenceApplicable => _autoReferenceSelectParameter?.GetValue() == (PValue)1;
+        public bool ManualPresetReferenceApplicable => _manualReferenceSelectParameter?.GetValue() == (PValue)0;
+        public bool ManualAnalogReferenceApplicable => _manualReferenceSelectParameter?.GetValue() == (PValue)1;
 
         public long IsControlWordWatchdogRequired
         {

@@ -435,9 +435,9 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                     // parameter.
                     _driveModeService.ChangeDriveMode(driveMode);
                     _parameterRepository.Parameter(RfcFeedbackModeSetupField.RfcFbckMode)
-                                        ?.SetValue((PValue)(decimal)rfcFeedbackMode);
+                                        ?.SetValue((PValue)rfcFeedbackMode);
                     _parameterRepositoryCached.Parameter(RfcFeedbackModeSetupField.RfcFbckMode)
-                                              ?.SetValue((PValue)(decimal)rfcFeedbackMode);
+                                              ?.SetValue((PValue)rfcFeedbackMode);
                     break;
                 case DriveModes.DynamicV2:
                     // ClosedLoopPermanentMagnet is the value written when nothing is selected. The
@@ -464,10 +464,10 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
                     // The live and cached copies get the same integer ControlMode value.
                     _parameterRepository
                        .Parameter(C300PmMotorControlModeField.ControlMode)
-                       ?.SetValue((PValue) (decimal) controlMode);
+                       ?.SetValue((PValue)controlMode);
                     _parameterRepositoryCached
                        .Parameter(C300PmMotorControlModeField.ControlMode)
-                       ?.SetValue((PValue) (decimal) controlMode);
+                       ?.SetValue((PValue)controlMode);
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();
@@ -482,9 +482,9 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
         private void SetControlMode()
         {
             _parameterRepository.Parameter(SolarPumpControlTypeSetupField.PumpLeaderAssistMode)?.SetValue(
-                (PValue)(decimal)(int)_pumpSolarConfiguration.CurrentSolarPumpControlType);
+                (PValue)(int)_pumpSolarConfiguration.CurrentSolarPumpControlType);
             _parameterRepositoryCached.Parameter(SolarPumpControlTypeSetupField.PumpLeaderAssistMode)?.SetValue(
-                (PValue)(decimal)(int)_pumpSolarConfiguration.CurrentSolarPumpControlType);
+                (PValue)(int)_pumpSolarConfiguration.CurrentSolarPumpControlType);
         }
 
         /// <summary>
@@ -494,9 +494,9 @@ namespace FenveZa.GuidedSetup.SolarPump.Coordinators
         private void SetPowerSupplyType()
         {
             _parameterRepository.Parameter(PowerSupplyTypeSetupField.SolarPumpingEnable)?.SetValue(
-                (PValue)(decimal)(int)_pumpSolarConfiguration.CurrentPowerSupplyType);
+                (PValue)(int)_pumpSolarConfiguration.CurrentPowerSupplyType);
             _parameterRepositoryCached.Parameter(PowerSupplyTypeSetupField.SolarPumpingEnable)?.SetValue(
-                (PValue)(decimal)(int)_pumpSolarConfiguration.CurrentPowerSupplyType);
+                (PValue)(int)_pumpSolarConfiguration.CurrentPowerSupplyType);
         }
 
         #endregion

@@ -307,7 +307,7 @@ namespace FenveZa.GuidedSetup.SolarPump.PageViewModels
             get
             {
                 var boolIndicationDictionary = _contentService.PowerSupplyMonitoringBitsContent.Parameters.ToDictionary(
-                    x => ((IParameter)x).Name,
+                    x => x.Name,
                     x => (System.Func<bool>) (() => true ));
                 return new StatusList(
                     _connectDevice,

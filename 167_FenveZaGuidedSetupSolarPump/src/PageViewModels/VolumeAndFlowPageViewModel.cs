@@ -238,7 +238,7 @@ namespace FenveZa.GuidedSetup.SolarPump.PageViewModels
                 // ToDictionary throws if two parameters share a Name, and each parameter must be
                 // castable to IParameter.
                 var boolIndicationDictionary = _contentService.VolumeAndFlowMonitoringBitsContent.Parameters.ToDictionary(
-                    x => ((IParameter)x).Name,
+                    x => x.Name,
                     x => (System.Func<bool>) (() => true ));
                 return new StatusList(
                     _connectDevice,
