@@ -80,7 +80,7 @@ namespace FenveZa.Database.ElevatorPlugins.Method
                     long value = (long)arg1;
 
                     // get the current mode
-                    long mode = ((IEnum)device.Mode).Value;
+                    long mode = device.Mode.Value;
 
                     //////////////////////////////////////
                     // convert from GENERAL to the correct unit for this mode
