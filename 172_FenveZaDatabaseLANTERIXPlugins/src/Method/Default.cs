@@ -19,10 +19,10 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
             // false and writes nothing.
             if (((arg1 is IEnum) && (device.ValueProvider != null)) && (device.ValueProvider is ICommsValueProvider))
             {
-                IMenu menu = (device as IMenuAccessor).Menu(0x13);
+                IMenu menu = device.Menu(0x13);
                 if (menu != null)
                 {
-                    IParameter parameter = (menu as IMenuParameterAccessor).Parameter(0x10);
+                    IParameter parameter = menu.Parameter(0x10);
                     if (parameter != null)
                     {
                         parameter.SetValue(decimal.Zero);

@@ -29,7 +29,7 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
                         {
                             // Only this branch checks the companion for null. In the others, a
                             // null companion raises an exception, which is caught below.
-                            IParameter parameter2 = (parameter.ParentMenu as IMenuParameterAccessor).Parameter(0x1f);
+                            IParameter parameter2 = parameter.ParentMenu.Parameter(0x1f);
                             if ((parameter2 != null) && parameter2.Visible)
                             {
                                 if (parameter2.Value.AsInt > 0)
@@ -40,7 +40,7 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
                         }
                         else if (parameter.ParamNumber == 0x16)
                         {
-                            IParameter parameter3 = (parameter.ParentMenu as IMenuParameterAccessor).Parameter(0x20);
+                            IParameter parameter3 = parameter.ParentMenu.Parameter(0x20);
                             if (parameter3.Visible)
                             {
                                 if (parameter3.Value.AsInt > 0)
@@ -51,7 +51,7 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
                         }
                         else if (parameter.ParamNumber == 0x17)
                         {
-                            IParameter parameter4 = (parameter.ParentMenu as IMenuParameterAccessor).Parameter(0x21);
+                            IParameter parameter4 = parameter.ParentMenu.Parameter(0x21);
                             if (parameter4.Visible && (parameter4.Value.AsInt > 0))
                             {
                                 flag = false;

@@ -18,10 +18,10 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
             if ((device.ValueProvider != null) && (device.ValueProvider is ICommsValueProvider))
             {
                 // Writing 0 to parameter 6 of menu 20 is optional and skipped if absent.
-                IMenu menu = (device as IMenuAccessor).Menu(20);
+                IMenu menu = device.Menu(20);
                 if (menu != null)
                 {
-                    IParameter parameter = (menu as IMenuParameterAccessor).Parameter(6);
+                    IParameter parameter = menu.Parameter(6);
                     if (parameter != null)
                     {
                         parameter.SetValue(decimal.Zero);
@@ -29,7 +29,7 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
                 }
                 // Success depends only on the "UserTrip" write of 100 returning Ok. A missing menu
                 // 10 or parameter throws instead.
-                if (((device as IMenuAccessor).Menu(10) as IMenuParameterAccessor).Parameter("UserTrip").SetValue(new decimal(100)) == ValueStatus.Ok)
+                if (device.Menu(10).Parameter("UserTrip").SetValue(new decimal(100)) == ValueStatus.Ok)
                 {
                     flag = true;
                 }

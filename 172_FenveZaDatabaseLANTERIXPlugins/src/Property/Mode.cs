@@ -102,9 +102,9 @@ namespace FenveZa.Database.LANTERIXPlugins.Property
 
                 PropertyChangedEventHandler[] handlers =
                 {
-                    monitored.Variable ? device.RaiseVariableEvent : (PropertyChangedEventHandler)null,
-                    monitored.Unit ? device.RaiseUnitEvent : (PropertyChangedEventHandler)null,
-                    monitored.Destination ? device.RaiseDestinationEvent : (PropertyChangedEventHandler)null
+                    monitored.Variable ? device.RaiseVariableEvent : null,
+                    monitored.Unit ? device.RaiseUnitEvent : null,
+                    monitored.Destination ? device.RaiseDestinationEvent : null
                 };
                 foreach (var handler in handlers)
                 {

@@ -27,8 +27,8 @@ namespace FenveZa.Database.LANTERIXPlugins.Property
             if (arg1 is IEnum)
             {
                 IEnum enum2 = arg1 as IEnum;
-                IConstantValueProperty property = ((device as Device).GetModel(enum2.Value) as IPropertyAccessor).Property("VoltageRating") as IConstantValueProperty;
-                IProperty property2 = (device as IPropertyAccessor).Property("Voltage");
+                IConstantValueProperty property = (device as Device).GetModel(enum2.Value).Property("VoltageRating") as IConstantValueProperty;
+                IProperty property2 = device.Property("Voltage");
                 // If either property is missing, the voltage is left alone but the model is still
                 // set below.
                 if ((property2 != null) && (property != null))
@@ -44,7 +44,7 @@ namespace FenveZa.Database.LANTERIXPlugins.Property
                         }
                     }
                 }
-                property2 = (device as IPropertyAccessor).Property("Model");
+                property2 = device.Property("Model");
                 if (property2 != null)
                 {
                     (property2 as IListProperty).Value = enum2;

@@ -27,18 +27,18 @@ namespace FenveZa.Database.LANTERIXPlugins.Property
         {
             ulong num = 0UL;
             ulong num2 = 0UL;
-            IProperty property = (device as IPropertyAccessor).Property("SerialNumber1");
+            IProperty property = device.Property("SerialNumber1");
             if (property != null)
             {
-                num = (ulong)((property as IListProperty).Value as IEnum).Value;
+                num = (ulong)(property as IListProperty).Value.Value;
             }
-            property = (device as IPropertyAccessor).Property("SerialNumber2");
+            property = device.Property("SerialNumber2");
             if (property != null)
             {
-                num2 = (ulong)((property as IListProperty).Value as IEnum).Value;
+                num2 = (ulong)(property as IListProperty).Value.Value;
             }
             // Part two is only recovered correctly by SetProperty if it is below 1000000000.
-            return ((num * ((ulong)0x3b9aca00L)) + num2);
+            return ((num * 0x3b9aca00L) + num2);
         }
 
         /// <summary>
@@ -51,14 +51,14 @@ namespace FenveZa.Database.LANTERIXPlugins.Property
             {
                 ulong num2 = (ulong)arg1;
                 // Inverse of GetProperty: 12000000345 gives 12 (quotient) and 345 (remainder).
-                ulong num = num2 / ((ulong)0x3b9aca00L);
-                ulong num3 = num2 % ((ulong)0x3b9aca00L);
-                IProperty property = (device as IPropertyAccessor).Property("SerialNumber1");
+                ulong num = num2 / 0x3b9aca00L;
+                ulong num3 = num2 % 0x3b9aca00L;
+                IProperty property = device.Property("SerialNumber1");
                 if (property != null)
                 {
                     (property as IListProperty).Value = ConvertToIEnum((long)num);
                 }
-                property = (device as IPropertyAccessor).Property("SerialNumber2");
+                property = device.Property("SerialNumber2");
                 if (property != null)
                 {
                     (property as IListProperty).Value = ConvertToIEnum((long)num3);
