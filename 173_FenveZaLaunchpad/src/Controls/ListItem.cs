@@ -37,7 +37,7 @@ namespace FenveZa.Launchpad.Controls
             this.InitializeComponent();
             // The click region runs from x = 14 to x = 52, over the whole control height (kept on
             // resize).
-            this._favouriteClickRegion = new Rectangle((int) (this._favouriteIconLocation.X / 2), 0, ((int) (this._favouriteIconLocation.X / 2)) + 0x18, base.Height);
+            this._favouriteClickRegion = new Rectangle(this._favouriteIconLocation.X / 2, 0, this._favouriteIconLocation.X / 2 + 0x18, base.Height);
         }
 
         /// <summary>

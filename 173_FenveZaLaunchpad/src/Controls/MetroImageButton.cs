@@ -580,7 +580,7 @@ namespace FenveZa.Launchpad.Controls
             int diff = foreColorValue > backColorValue
                            ? foreColorValue - backColorValue
                            : backColorValue - foreColorValue;
-            int col = (int)(((float)diff / (float)steps) * step *
+            int col = (int)((diff / (float)steps) * step *
                             (foreColorValue > backColorValue ? 1 : -1) +
                             backColorValue);
             return col.Clamp(0, 255);
