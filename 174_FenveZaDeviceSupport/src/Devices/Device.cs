@@ -342,7 +342,7 @@ namespace FenveZa.DeviceSupport.Devices
                 var languages = new List<IEnum>();
                 foreach (var culture in DeviceSupportProvider.AvailableLanguages)
                 {
-                    languages.Add((IEnum)DatabaseEnum.GetEnum(culture.LCID, culture.EnglishName));
+                    languages.Add(DatabaseEnum.GetEnum(culture.LCID, culture.EnglishName));
                 }
 
                 if (_languageEnum != null && languages.All(l => l.Value != _languageEnum.Value))
@@ -1161,7 +1161,7 @@ namespace FenveZa.DeviceSupport.Devices
                         case IConstantValueProperty constant:
                             return ((long)constant.Value.AsDecimal, constant.Value.ToString());
                         case IStringProperty text:
-                            return (long.TryParse(text.Value, out var n) ? n : (long?)null, text.Value);
+                            return (long.TryParse(text.Value, out var n) ? n : null, text.Value);
                         default:
                             return (null, null);
                     }
@@ -1282,7 +1282,7 @@ namespace FenveZa.DeviceSupport.Devices
                 AddChild(slot);
             }
 
-            _languageEnum = (IEnum)DatabaseEnum.GetEnum(DeviceSupportProvider.LanguageLCID, CultureInfo.GetCultureInfo(DeviceSupportProvider.LanguageLCID).EnglishName);
+            _languageEnum = DatabaseEnum.GetEnum(DeviceSupportProvider.LanguageLCID, CultureInfo.GetCultureInfo(DeviceSupportProvider.LanguageLCID).EnglishName);
             LoadLanguage();
             _model = Models.FirstOrDefault();
             _mode = Modes.FirstOrDefault();

@@ -344,7 +344,7 @@ namespace FenveZa.DeviceSupport.Devices
         ((Device) result).ConfigurationState = ConfigurationState.ModelMode;
 
       int languageLcid = DeviceSupportProvider.LanguageLCID;
-      ((IDeviceConfiguration) result).Language = (IEnum) DatabaseEnum.GetEnum((long) languageLcid, CultureInfo.GetCultureInfo(languageLcid).EnglishName);
+            result.Language = DatabaseEnum.GetEnum(languageLcid, CultureInfo.GetCultureInfo(languageLcid).EnglishName);
 
       return result;
     }
@@ -484,7 +484,7 @@ namespace FenveZa.DeviceSupport.Devices
       IModel model = null;
       // A model code of 0 is treated as not stored, so the code lookup is skipped.
       if (nvData.ModelCode != 0)
-        model = device.Models.FirstOrDefault(m => m.Value == (long) nvData.ModelCode);
+        model = device.Models.FirstOrDefault(m => m.Value == nvData.ModelCode);
 
       // If the model could not be found by the code from the NVM then fail over
       // to looking at the voltage and heavy duty rating

@@ -67,16 +67,16 @@ namespace FenveZa.DeviceSupport.Devices
             {
                 if (propertyDefinition is StringProperty)
                 {
-                    ((INotifyPropertyChanged)propertyDefinition).PropertyChanged -= RaisePropertyChanged;
+                    propertyDefinition.PropertyChanged -= RaisePropertyChanged;
                 }
                 else if (propertyDefinition is TranslatableStringProperty)
                 {
-                    ((INotifyPropertyChanged)propertyDefinition).PropertyChanged -= RaisePropertyChanged;
+                    propertyDefinition.PropertyChanged -= RaisePropertyChanged;
                     this.Device.ConfigurationPropertyChanged -= (propertyDefinition as TranslatableStringProperty).RaisePropertyChanged;
                 }
                 else if (propertyDefinition is FileProperty)
                 {
-                    ((INotifyPropertyChanged)propertyDefinition).PropertyChanged -= RaisePropertyChanged;
+                    propertyDefinition.PropertyChanged -= RaisePropertyChanged;
                     this.Device.ConfigurationPropertyChanged -= (propertyDefinition as FileProperty).RaisePropertyChanged;
                 }
             }
@@ -253,7 +253,7 @@ namespace FenveZa.DeviceSupport.Devices
                     // hold the same override.
                     if (this.Device.IsFileValueProvider)
                     {
-                        var fileMenu = ((IMenuAccessor)this.Device.FileValueProvider).Menu(Number);
+                        var fileMenu = Device.FileValueProvider.Menu(Number);
                         if (fileMenu != null)
                             fileMenu.Keypad = newValue;
                     }
@@ -307,7 +307,7 @@ namespace FenveZa.DeviceSupport.Devices
 
                     if (this.Device.IsFileValueProvider)
                     {
-                        var fileMenu = ((IMenuAccessor)this.Device.FileValueProvider).Menu(Number);
+                        var fileMenu = Device.FileValueProvider.Menu(Number);
                         if (fileMenu != null)
                             fileMenu.Caption = newValue;
                     }

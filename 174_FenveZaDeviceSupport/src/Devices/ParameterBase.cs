@@ -380,7 +380,7 @@ namespace FenveZa.DeviceSupport.Devices
                     ? value
                     : "";
                 if (Menu.Device.IsFileValueProvider &&
-                    ((IDeviceParameterAccessor)Menu.Device.FileValueProvider).Parameter(Menu.Number, Number) is var parameter &&
+                    Menu.Device.FileValueProvider.Parameter(Menu.Number, Number) is var parameter &&
                     parameter != null)
                 {
                     parameterAction(parameter, resultToBeSet);
@@ -649,7 +649,7 @@ namespace FenveZa.DeviceSupport.Devices
                 if (Property<IValueProperty>("RequestedUpdateRate") is var requested &&
                     requested != null)
                 {
-                    requested.Value = (PValue)(decimal)value;
+                    requested.Value = (PValue)value;
                 }
             }
         }

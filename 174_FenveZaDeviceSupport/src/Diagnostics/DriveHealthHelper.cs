@@ -37,7 +37,7 @@ namespace FenveZa.DeviceSupport.Diagnostics
         return tripFromParameter;
       // A trip code missing from the loaded flags, or with no flags loaded at all, still yields an
       // event through Trip.Unknown.
-      Trip trip = dataLoader.TripFlags?.FirstOrDefault(trp => (FenveZa.Parameters.Values.PValue) (decimal) trp.Id == tripParameterValue) ?? Trip.Unknown(tripParameterValue.AsInt);
+      Trip trip = dataLoader.TripFlags?.FirstOrDefault(trp => (FenveZa.Parameters.Values.PValue)trp.Id == tripParameterValue) ?? Trip.Unknown(tripParameterValue.AsInt);
       DateTime? tripDateTime = new DateTime?();
       bool isDateTimeFromRtc = false;
       ParameterReference date = tripEventParameters.Date;
@@ -46,11 +46,11 @@ namespace FenveZa.DeviceSupport.Diagnostics
       {
         try
         {
-          IParameter dateParameter = ((IDeviceParameterAccessor) drive).Parameter(date.MenuNumber, date.ParameterNumber);
+          IParameter dateParameter = drive.Parameter(date.MenuNumber, date.ParameterNumber);
           int dateValue = dateParameter.Value.AsInt;
           if (setModifiedFlag)
             dateParameter.ModifiedByUser = true;
-          IParameter timeParameter = ((IDeviceParameterAccessor) drive).Parameter(time.MenuNumber, time.ParameterNumber);
+          IParameter timeParameter = drive.Parameter(time.MenuNumber, time.ParameterNumber);
           int timeValue = timeParameter.Value.AsInt;
           if (setModifiedFlag)
             timeParameter.ModifiedByUser = true;
@@ -85,7 +85,7 @@ namespace FenveZa.DeviceSupport.Diagnostics
             int second = int.Parse(timeText.Substring(4, 2));
             DateTime dateTime = new DateTime(year, month, day, hour, minute, second);
             if (extraDays > 0)
-              dateTime = dateTime.AddDays((double) extraDays);
+              dateTime = dateTime.AddDays(extraDays);
             tripDateTime = new DateTime?(dateTime);
           }
         }
@@ -106,7 +106,7 @@ namespace FenveZa.DeviceSupport.Diagnostics
       };
       if (trip.HasSubTrips && tripEventParameters.SubTrip != null)
       {
-        IParameter subTripParameter = ((IDeviceParameterAccessor) drive).Parameter(tripEventParameters.SubTrip.MenuNumber, tripEventParameters.SubTrip.ParameterNumber);
+        IParameter subTripParameter = drive.Parameter(tripEventParameters.SubTrip.MenuNumber, tripEventParameters.SubTrip.ParameterNumber);
         FenveZa.Parameters.Values.PValue subTripParameterValue = subTripParameter.Value;
         if (setModifiedFlag)
           subTripParameter.ModifiedByUser = true;
@@ -120,7 +120,7 @@ namespace FenveZa.DeviceSupport.Diagnostics
             if (match.Success && int.TryParse(match.Groups[0].Value, out slotNumber))
             {
               tripEvent.SlotNumber = slotNumber;
-              IDevice device = ((ISlotAccessor) drive).Slot(slotNumber).Device;
+              IDevice device = drive.Slot(slotNumber).Device;
               if (device != null)
               {
                 IReadOnlyList<Trip> allTrips = device.GetAllTrips();
@@ -135,7 +135,7 @@ namespace FenveZa.DeviceSupport.Diagnostics
                       tripEvent.SubTrip = new SubTripEvent(slotTrip.Id, false)
                       {
                         Caption = slotTrip.Caption,
-                        Display = string.Format("{0}.{1}", (object) trip.Id, (object) slotTrip.Id),
+                        Display = string.Format("{0}.{1}", trip.Id, slotTrip.Id),
                         Suggestions = slotTrip.Suggestions,
                         Summary = slotTrip.Summary
                       };
@@ -148,7 +148,7 @@ namespace FenveZa.DeviceSupport.Diagnostics
                   tripEvent.SubTrip = new SubTripEvent(subTripParameterValue.AsInt, false)
                   {
                     Caption = trip.Caption,
-                    Display = string.Format("{0}.{1}", (object) trip.Id, (object) subTripParameterValue.AsInt),
+                    Display = string.Format("{0}.{1}", trip.Id, subTripParameterValue.AsInt),
                     Suggestions = trip.Suggestions,
                     Summary = trip.Summary
                   };
@@ -167,7 +167,7 @@ namespace FenveZa.DeviceSupport.Diagnostics
                 tripEvent.SubTrip = new SubTripEvent(subTripParameterValue.AsInt, false)
                 {
                   Caption = subTrip.Value.Caption,
-                  Display = string.Format("{0}.{1}", (object) trip.Id, (object) subTripParameterValue.AsInt),
+                  Display = string.Format("{0}.{1}", trip.Id, subTripParameterValue.AsInt),
                   Suggestions = subTrip.Value.Suggestions,
                   Summary = subTrip.Value.Summary
                 };

@@ -44,7 +44,7 @@ namespace FenveZa.DeviceSupport.Diagnostics
     /// </summary>
     internal IParameter ToParameter(IDevice device)
     {
-      return ((IDeviceParameterAccessor) device).Parameter(this.MenuNumber, this.ParameterNumber);
+      return device.Parameter(this.MenuNumber, this.ParameterNumber);
     }
   }
 }

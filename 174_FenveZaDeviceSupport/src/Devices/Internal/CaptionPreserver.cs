@@ -104,7 +104,7 @@ namespace FenveZa.DeviceSupport.Devices.Internal
                     // Values are only preserved when the existing device is backed by a parameter
                     // file.
                     if (existing.ValueProvider is IParameterFile)
-                        parameterInfo.Value = (PValue)oldParameter.Value;
+                        parameterInfo.Value = oldParameter.Value;
                     menuInfo.Parameters.Add(parameterInfo);
                 }
             }

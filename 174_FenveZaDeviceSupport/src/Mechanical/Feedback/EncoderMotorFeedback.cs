@@ -106,7 +106,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
             // same stored string.
             get => this.TryFindEntryItemByName("Device Type", out MechanicalDeviceInfoStringItem item)
                 ? EncoderTypeDataConverter.FromBaseStringToDeviceIndex(item.Value, this.Classifier, this.PositionInterface)
-                : null as int?;
+                : null;
             set
             {
                 // Writes the same "Device Type" entry as the EncoderType setter. A null index is
@@ -131,7 +131,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
             // produce null from the stored text.
             get => this.TryFindEntryItemByName("Supply Voltage", out MechanicalDeviceInfoStringItem item)
                 ? SupplyVoltageDataConverter.FromBaseStringToDeviceIndex(item.Value, this.Classifier, this.PositionInterface)
-                : null as int?;
+                : null;
             set
             {
                 if (this.AddStringItem("Supply Voltage", string.Empty, SupplyVoltageDataConverter.FromDeviceToBaseString(value, this.Classifier, this.PositionInterface)))
@@ -153,7 +153,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
             // false.
             get => this.TryFindEntryItemByName("AutoConfiguration", out MechanicalDeviceParameterItem autoConfig)
                 ? autoConfig.Value > 0
-                : null as bool?;
+                : null;
             set
             {
                 // Both null and false are stored as 0, so setting null reads back as false rather
@@ -175,7 +175,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
         {
             get => this.TryFindEntryItemByName("CommsBits", out MechanicalDeviceParameterItem commsBits)
                 ? commsBits.Value
-                : null as decimal?;
+                : null;
             set
             {
                 if (this.AddParameterItem("CommsBits", "CommsBits", value))
@@ -195,7 +195,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
         {
             get => this.TryFindEntryItemByName("Baud Rate", out MechanicalDeviceInfoStringItem item)
                 ? BaudRateDataConverter.FromBaseStringToDeviceIndex(item.Value, this.Classifier, this.PositionInterface)
-                : null as int?;
+                : null;
             set
             {
                 if (this.AddStringItem("Baud Rate", string.Empty, BaudRateDataConverter.FromDeviceToBaseString(value, this.Classifier, this.PositionInterface)))
@@ -215,7 +215,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
         {
             get => this.TryFindEntryItemByName("TerminationSelect", out MechanicalDeviceParameterItem termSelect)
                 ? termSelect.Value
-                : null as decimal?;
+                : null;
             set
             {
                 // This is the only parameter item added here with an empty second argument.
@@ -238,7 +238,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
             // converts back, so setting 4 pole pairs should store 8 total poles.
             get => this.TryFindEntryItemByName("Resolver Poles", out MechanicalDeviceParameterItem poles)
                 ? PolesConverter.ConvertToDevicePolesPairs((int)poles.Value)
-                : null as int?;
+                : null;
             set
             {
                 // The pole-pair value is turned back into total poles before it is stored.
@@ -259,7 +259,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
         {
             get => this.TryFindEntryItemByName("Resolver Excitation", out MechanicalDeviceInfoStringItem item)
                 ? ResolverExcitationDataConverter.FromBaseStringToDeviceIndex(item.Value, this.Classifier, this.PositionInterface)
-                : null as int?;
+                : null;
             set
             {
                 if (this.AddStringItem("Resolver Excitation", string.Empty, ResolverExcitationDataConverter.FromDeviceToBaseString(value, this.Classifier, this.PositionInterface)))
@@ -298,7 +298,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
             // this spelling.
             get => this.TryFindEntryItemByName("LinesperRevolution", out MechanicalDeviceParameterItem lines)
                 ? (int)lines.Value
-                : null as int?;
+                : null;
             set
             {
                 if (this.AddParameterItem("LinesperRevolution", "RotaryLinesPerRev", value))
@@ -320,7 +320,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
             // a missing entry reads as null.
             get => this.TryFindEntryItemByName("IsLinear", out MechanicalDeviceInfoNumericItem item)
                 ? item.Value == 1
-                : null as bool?;
+                : null;
             set
             {
                 // Both null and false are stored as 0.
@@ -341,7 +341,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
         {
             get => this.TryFindEntryItemByName("LinearCommsPitch", out MechanicalDeviceParameterItem pitch)
                 ? (int)pitch.Value
-                : null as int?;
+                : null;
             set
             {
                 if (this.AddParameterItem("LinearCommsPitch", "LinearCommsPitch", value))
@@ -361,7 +361,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
         {
             get => this.TryFindEntryItemByName("LinearLinePitch", out MechanicalDeviceParameterItem pitch)
                 ? (int)pitch.Value
-                : null as int?;
+                : null;
             set
             {
                 if (this.AddParameterItem("LinearLinePitch", "LinearLinePitch", value))
@@ -381,7 +381,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
         {
             get => this.TryFindEntryItemByName("LinearCommsAndLinePitchUnits", out MechanicalDeviceParameterItem pitch)
                 ? (int)pitch.Value
-                : null as int?;
+                : null;
             set
             {
                 if (this.AddParameterItem("LinearCommsAndLinePitchUnits", "LinearCommsAndLinePitchUnits", value))
@@ -398,7 +398,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
         {
             get => this.TryFindEntryItemByName("ErrorDetectionLevel", out MechanicalDeviceParameterItem item)
                 ? (int)item.Value
-                : null as int?;
+                : null;
             set
             {
                 if (this.AddParameterItem("ErrorDetectionLevel", "ErrorDetectionLevel", value))
@@ -418,7 +418,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
         {
             get => this.TryFindEntryItemByName("AdditionalPowerUpDelay", out MechanicalDeviceParameterItem value)
             ? value.Value
-            : null as decimal?;
+            : null;
             set
             {
                 if (this.AddParameterItem("AdditionalPowerUpDelay", "AdditionalPowerUpDelay", value))
@@ -438,7 +438,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
         {
             get => this.TryFindEntryItemByName("FeedbackFilter", out MechanicalDeviceParameterItem item)
                 ? (int)item.Value
-                : null as int?;
+                : null;
             set
             {
                 if (this.AddParameterItem("FeedbackFilter", "FeedbackFilter", value))
@@ -455,7 +455,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
         {
             get => this.TryFindEntryItemByName("NormalisationTurns", out MechanicalDeviceParameterItem item)
             ? (int)item.Value
-            : null as int?;
+            : null;
             set
             {
                 if (this.AddParameterItem("NormalisationTurns", "NormalisationTurns", value))
@@ -476,7 +476,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
             // Only a stored value of exactly 1 means reversed.
             get => this.TryFindEntryItemByName("FeedbackReverse", out MechanicalDeviceParameterItem item)
             ? item.Value == 1
-            : null as bool?;
+            : null;
             set
             {
                 // Null is stored as 0, so it reads back as false.
@@ -497,7 +497,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
         {
             get => this.TryFindEntryItemByName("CalculationTime", out MechanicalDeviceParameterItem item)
                 ? (int)item.Value
-                : null as int?;
+                : null;
             set
             {
                 if (this.AddParameterItem("CalculationTime", "CalculationTime", value))
@@ -517,7 +517,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
         {
             get => this.TryFindEntryItemByName("AdditionalConfiguration", out MechanicalDeviceParameterItem item)
                 ? (int)item.Value
-                : null as int?;
+                : null;
             set
             {
                 if (this.AddParameterItem("AdditionalConfiguration", "AdditionalConfiguration", value))

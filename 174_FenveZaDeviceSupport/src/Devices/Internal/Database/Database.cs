@@ -921,7 +921,7 @@ namespace FenveZa.DeviceSupport.Devices.Internal.Database
             // A null searchString throws here, outside the try block.
             if (searchString.Length > 0)
             {
-                var lcid = (int)((IDeviceConfiguration)device).Language.Value;
+                var lcid = (int)device.Language.Value;
                 try
                 {
                     var dbParameters = ParameterSearch(classifier, menu.Name, searchString,

@@ -81,11 +81,11 @@ namespace FenveZa.DeviceSupport.Devices.Internal.Database
                 {
                     // The "as" cast yields null when the returned parameter does not implement
                     // IParameter2.
-                    _parameter = ((IDeviceParameterAccessor)_source).Parameter(_parameterName) as IParameter2;
+                    _parameter = _source.Parameter(_parameterName) as IParameter2;
                 }
                 else
                 {
-                    _parameter = ((IDeviceParameterAccessor)_source).Parameter(_menuNumber, _parameterNumber) as IParameter2;
+                    _parameter = _source.Parameter(_menuNumber, _parameterNumber) as IParameter2;
                 }
 
                 return _parameter;

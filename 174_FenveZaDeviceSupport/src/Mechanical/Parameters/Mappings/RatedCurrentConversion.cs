@@ -57,7 +57,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Parameters.Mappings
         {
             // With a null device the nullable is empty and the cast on the next line throws, so
             // callers need a device attached to the parameter.
-            var idx = (long?)device?.Mode.Value;
+            var idx = device?.Mode.Value;
             return (Dev.DriveModes)(int)idx.Value;
         }
 

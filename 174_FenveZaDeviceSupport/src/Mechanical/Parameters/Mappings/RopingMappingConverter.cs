@@ -67,7 +67,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Parameters.Mappings
                 {
                     // The mnemonic's numeric value becomes the parameter value, so the caption
                     // text must stay stable across drive versions.
-                    return (PValue)(decimal)mnemonic.Value;
+                    return (PValue)mnemonic.Value;
                 }
             }
 

@@ -49,7 +49,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Parameters.Mappings
 
                 if (mnemonicCaptionListItem != null)
                 {
-                    return (PValue) (decimal) mnemonicCaptionListItem.Value;
+                    return (PValue)mnemonicCaptionListItem.Value;
                 }
             }
 
