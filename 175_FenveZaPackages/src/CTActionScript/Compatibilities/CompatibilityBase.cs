@@ -60,8 +60,8 @@ public class DeviceCompatibility : CompatibilityBase
 
     internal override async Task<bool> IsCompatible(IConnection connection)
     {
-        ((ICommsNodeIdentification)connection).Identify(connection);
-        var deviceIdent = ((ICommsNodeIdentification)connection).DeviceIdentification;
+        connection.Identify(connection);
+        var deviceIdent = connection.DeviceIdentification;
         if (deviceIdent.DeviceType == DeviceType.ControlModule)
         {
             if (deviceIdent.OptionId == Product)
