@@ -710,7 +710,7 @@ namespace FenveZa.Parameters
                 // Every child element is read, whatever its name. Items with no Name are skipped.
                 // Loaded properties are always persistent, so they are written back on save.
                 var items = from pi in properties.Elements()
-                            let name = XmlHelper.GetAttributeValue(pi, PropertyNameAttributeName, (string)null)
+                            let name = XmlHelper.GetAttributeValue(pi, PropertyNameAttributeName, null)
                             let noclone = XmlHelper.GetAttributeValueAsBool(pi, PropertyNoCloneAttributeName)
                             where !string.IsNullOrEmpty(name)
                             select new PropertyItem(name, pi.Value, true, noclone);
@@ -1212,7 +1212,7 @@ namespace FenveZa.Parameters
                 // With dfdOnly, only parameters that are cloneable and writeable, and that either
                 // have no default or have a value different from it, are kept. Otherwise every parameter
                 // of the menu is taken.
-                var parsOfMenu = from p in ((IMenuParameterAccessor)m).Parameters
+                var parsOfMenu = from p in m.Parameters
                                  where dfdOnly == false || (p.Cloneable && p.Writeable && (p.NoDefault || p.Value != p.Default))
                                  select p;
 
@@ -1837,7 +1837,7 @@ namespace FenveZa.Parameters
         {
             IMenu md = _menuAccessor.Menu(menuNumber);
             if (md == null) return null;
-            return ((IMenuParameterAccessor)md).Parameter(parameterNumber);
+            return md.Parameter(parameterNumber);
         }
 
         /// <summary>

@@ -270,7 +270,7 @@ namespace FenveZa.Parameters
                 }
                 foreach (var option in Slots)
                 {
-                    if (((IFileValueProvider)option).IsModifiedByUser)
+                    if (option.IsModifiedByUser)
                     {
                         return true;
                     }
@@ -291,7 +291,7 @@ namespace FenveZa.Parameters
                     ResetModifiedByUser();
                     foreach (var option in Slots)
                     {
-                        ((IFileValueProvider)option).ResetModifiedByUser();
+                        option.ResetModifiedByUser();
                     }
                 }
             }
@@ -644,7 +644,7 @@ namespace FenveZa.Parameters
                         {
                             // Update existing parameter.
                             ((Parameter)existingParemeter).InternalValue =
-                                !onlyIfValid || driveParameter.Value.StatusOk ? existingParemeter.Value : (PValue)existingParemeter.Default;
+                                !onlyIfValid || driveParameter.Value.StatusOk ? existingParemeter.Value : existingParemeter.Default;
                         }
                     }
                 }
@@ -657,7 +657,7 @@ namespace FenveZa.Parameters
             if (options.HasFlag(ParameterFileUpdateOptions.UpdateOptions))
             {
                 bool onlySameType = options.HasFlag(ParameterFileUpdateOptions.OnlySameType);
-                foreach (var option in ((ISlotAccessor)device).Slots)
+                foreach (var option in device.Slots)
                 {
                     var file = GetOption(option.Number);
 
@@ -699,7 +699,7 @@ namespace FenveZa.Parameters
                                     {
                                         // Update existing parameter.
                                         ((Parameter)existingParemeter).InternalValue =
-                                            !onlyIfValid || driveParameter.Value.StatusOk ? existingParemeter.Value : (PValue)existingParemeter.Default;
+                                            !onlyIfValid || driveParameter.Value.StatusOk ? existingParemeter.Value : existingParemeter.Default;
                                     }
                                 }
                             }

@@ -628,7 +628,7 @@ namespace FenveZa.Parameters.Raw
                 fileSlotData.ParameterValuesAreRaw = false;
                 foreach (RawParameterRecord parameter in value._parameters)
                 {
-                    ((IModifiableParameterSet)fileSlotData).AddParameter(parameter.AsParameter);
+                    fileSlotData.AddParameter(parameter.AsParameter);
                 }
             }
             return parameterFile;
@@ -804,7 +804,7 @@ namespace FenveZa.Parameters.Raw
                 fileSlotData.ParameterSerialisationOptions = seropts;
                 foreach (RawParameterRecord parameter in value._parameters)
                 {
-                    ((IModifiableParameterSet)fileSlotData).AddParameter(parameter.AsParameter);
+                    fileSlotData.AddParameter(parameter.AsParameter);
                 }
             }
         }
@@ -871,7 +871,7 @@ namespace FenveZa.Parameters.Raw
             {
                 foreach (RawParameterRecord parameter in _parameters)
                 {
-                    ((IModifiableParameterSet)fileSlotData).AddParameter(parameter.AsParameter);
+                    fileSlotData.AddParameter(parameter.AsParameter);
                 }
             }
             else if (referenceParameterSet != null)
@@ -881,7 +881,7 @@ namespace FenveZa.Parameters.Raw
                     IParameter referenceParameter = referenceParameterSet[record.Menu, record.Parameter];
                     if (referenceParameter != null)
                     {
-                        ((IModifiableParameterSet)fileSlotData).AddParameter(new Parameter(record.Menu, record.Parameter, record.ValueAsPValueWithPrecision(referenceParameter.Precision, referenceParameter.Signed)));
+                        fileSlotData.AddParameter(new Parameter(record.Menu, record.Parameter, record.ValueAsPValueWithPrecision(referenceParameter.Precision, referenceParameter.Signed)));
                     }
                 }
             }
@@ -889,7 +889,7 @@ namespace FenveZa.Parameters.Raw
             {
                 foreach (ParParameterRecord record in _parameters)
                 {
-                    ((IModifiableParameterSet)fileSlotData).AddParameter(record.AsParameter);
+                    fileSlotData.AddParameter(record.AsParameter);
                 }
             }
             return ParameterFileStatus.Serialise_Succesful;
@@ -923,7 +923,7 @@ namespace FenveZa.Parameters.Raw
             {
                 foreach (RawParameterRecord record in _parameters)
                 {
-                    ((IModifiableParameterSet)fileSlotData).AddParameter(record.AsParameter);
+                    fileSlotData.AddParameter(record.AsParameter);
                 }
             }
             else
@@ -936,11 +936,11 @@ namespace FenveZa.Parameters.Raw
                     IParameter parameter = ((referenceParameterSet != null) ? referenceParameterSet[record.Menu, record.Parameter] : fileSlotData.Parameter(record.Menu, record.Parameter));
                     if (parameter != null)
                     {
-                        ((IModifiableParameterSet)fileSlotData).AddParameter(new Parameter(record.Menu, record.Parameter, record.ValueAsPValueWithPrecision(parameter.Precision, parameter.Signed)));
+                        fileSlotData.AddParameter(new Parameter(record.Menu, record.Parameter, record.ValueAsPValueWithPrecision(parameter.Precision, parameter.Signed)));
                     }
                     else
                     {
-                        ((IModifiableParameterSet)fileSlotData).AddParameter(record.AsParameter);
+                        fileSlotData.AddParameter(record.AsParameter);
                     }
                 }
             }

@@ -191,7 +191,7 @@ namespace FenveZa.Parameters.Raw
         public static ParameterFormat FromString(string s)
         {
             // Tokens are upper-cased, so matching is case-insensitive; unknown tokens are skipped.
-            ParameterFormatMask mask = (ParameterFormatMask)0;
+            ParameterFormatMask mask = 0;
             foreach (string att in s.ToUpper().Split(new char[] { ',' }))
             {
                 switch (att)

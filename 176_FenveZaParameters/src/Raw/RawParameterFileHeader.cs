@@ -172,7 +172,7 @@ namespace FenveZa.Parameters.Raw
                         opfSchema = RawParameterFile.DefaultOpfSchema;
                     }
 
-                    identifier = (uint)(opfSchema == 0 ? OptimisedParFileId0 : OptimisedParFileId1);
+                    identifier = opfSchema == 0 ? OptimisedParFileId0 : OptimisedParFileId1;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("type");
@@ -307,7 +307,7 @@ namespace FenveZa.Parameters.Raw
 
             // The file must implement IFileSlotAccessor, otherwise the cast throws
             // InvalidCastException.
-            return FromDevice(((IFileSlotAccessor)file).Slot(slotNumber), fileType, fallbackConfiguration, useNormalDuty, opfSchema);
+            return FromDevice(file.Slot(slotNumber), fileType, fallbackConfiguration, useNormalDuty, opfSchema);
         }
 
         /// <summary>
@@ -755,7 +755,7 @@ namespace FenveZa.Parameters.Raw
         private static string GetBaseValueString(IModel model, string propertyName)
         {
             // The model must implement IPropertyAccessor, otherwise the cast throws.
-            var property = ((IPropertyAccessor)model).Property(propertyName) as IConstantValueProperty;
+            var property = model.Property(propertyName) as IConstantValueProperty;
 
             if (property != null)
             {

@@ -17,7 +17,7 @@ namespace FenveZa.Parameters.Raw
             var thisValue = (Menu << 16) + Parameter;
             var otherValue = (other.Menu << 16) + other.Parameter;
 
-            return (int)((otherValue >= thisValue ? (otherValue > thisValue ? -1 : 0) : 1));
+            return (otherValue >= thisValue ? (otherValue > thisValue ? -1 : 0) : 1);
         }
 
         /// <summary>
