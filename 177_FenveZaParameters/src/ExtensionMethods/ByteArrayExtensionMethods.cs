@@ -35,7 +35,7 @@ namespace FenveZa.Parameters.ExtensionMethods
             var stringLength = db[offset++];
             if (stringLength > 0)
             {
-                str = db.ExtractString(offset, (int)stringLength, Encoding.UTF8);
+                str = db.ExtractString(offset, stringLength, Encoding.UTF8);
             }
 
             // A zero length leaves the caption empty and moves the offset past the length byte

@@ -483,7 +483,7 @@ namespace FenveZa.Parameters.Internal.Merge
 					if (!overwriteProperties)
 					{
 						// Bug - 43071 didn't preserve existing mode information.
-						var targetProperty = target.GetPropertyValue(sourceProperty.Name, (string)null);
+						var targetProperty = target.GetPropertyValue(sourceProperty.Name, null);
 						if (targetProperty == null)
 							target.SetProperty(sourceProperty);
 					}
