@@ -36,7 +36,7 @@ namespace QuaneniaSoftware.Windows.Controls.Editors
 			base.OnTextChanged(e);
 			if (_showingValue)
 				return;
-			Value = double.TryParse(Text, NumberStyles.Float, CultureInfo.CurrentCulture, out double value) ? value : (double?)null;
+			Value = double.TryParse(Text, NumberStyles.Float, CultureInfo.CurrentCulture, out double value) ? value : null;
 		}
 
 		protected override void OnLostFocus(RoutedEventArgs e)

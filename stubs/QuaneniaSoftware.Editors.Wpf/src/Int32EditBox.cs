@@ -38,7 +38,7 @@ namespace QuaneniaSoftware.Windows.Controls.Editors
 		protected override void OnTextChanged(TextChangedEventArgs e)
 		{
 			base.OnTextChanged(e);
-			Value = int.TryParse(Text, NumberStyles.Integer, CultureInfo.CurrentCulture, out int value) ? value : (int?)null;
+			Value = int.TryParse(Text, NumberStyles.Integer, CultureInfo.CurrentCulture, out int value) ? value : null;
 		}
 
 		private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
