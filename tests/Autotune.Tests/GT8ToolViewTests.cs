@@ -30,7 +30,7 @@ namespace Autotune.Tests
             return catalogue.GetDevice(catalogue.GetClassifier(0, 1));
         }
 
-        private static decimal Value(IDevice drive, string name) => ((IDeviceParameterAccessor)drive).Parameter(name).Value.AsDecimal;
+        private static decimal Value(IDevice drive, string name) => drive.Parameter(name).Value.AsDecimal;
 
         private static async Task<CachedMainViewModel> OpenEncoderView(decimal encoderType, decimal status = 1m, decimal mode = 0m)
         {

@@ -165,7 +165,7 @@ namespace Autotune.Tests
             Assert.Equal((3.4m, 1420m, 3m, 400m, 50m), (Value(drive, "RatedCurrent"), Value(drive, "RatedSpeed"), Value(drive, "NumberOfMotorPoles"), Value(drive, "RatedVoltage"), Value(drive, "RatedFrequency")));
         }
 
-        private static decimal Value(IDevice drive, string name) => ((IDeviceParameterAccessor)drive).Parameter(name).Value.AsDecimal;
+        private static decimal Value(IDevice drive, string name) => drive.Parameter(name).Value.AsDecimal;
 
         [Fact]
         public void DestinationConflictsItemOfTheHomepages_OpensOnTheDrive()

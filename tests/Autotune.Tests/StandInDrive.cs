@@ -41,7 +41,7 @@ namespace Autotune.Tests
         {
             get
             {
-                var parameter = ((IDeviceParameterAccessor)Device).Parameter(name);
+                var parameter = Device.Parameter(name);
                 return Drive.TryGet(parameter.MenuNumber, parameter.Number, out int value) ? value : -1;
             }
         }
@@ -49,7 +49,7 @@ namespace Autotune.Tests
         /// <summary>Sets the stand-in's value of the drive's parameter of this name.</summary>
         public void Set(string name, int value)
         {
-            var parameter = ((IDeviceParameterAccessor)Device).Parameter(name);
+            var parameter = Device.Parameter(name);
             Drive.Set(parameter.MenuNumber, parameter.Number, value);
         }
 

@@ -62,7 +62,7 @@ namespace Commands.Tests
             var file = new ParameterFile();
             file.Create(path);
             file.Classifier = Shell.Product(Products.UnidriveM200);
-            ((IModifiableParameterSet)file).AddParameter(new FenveZa.Parameters.Parameter(DriveFixture.Menu, DriveFixture.WritableParameter, new PValue(66)));
+            file.AddParameter(new FenveZa.Parameters.Parameter(DriveFixture.Menu, DriveFixture.WritableParameter, new PValue(66)));
             file.Save();
             byte[] saved = File.ReadAllBytes(path);
             opener.Setup(o => o.GetUserSelectedFile(TransferType.FileToPhysicalDevice, It.IsAny<string>(), It.IsAny<string[]>())).Returns(path);
@@ -95,7 +95,7 @@ namespace Commands.Tests
             var values = new ParameterFile();
             values.Create();
             values.Classifier = Shell.Product(Products.UnidriveM200);
-            ((IModifiableParameterSet)values).AddParameter(new FenveZa.Parameters.Parameter(DriveFixture.Menu, DriveFixture.WritableParameter, new PValue(55)));
+            values.AddParameter(new FenveZa.Parameters.Parameter(DriveFixture.Menu, DriveFixture.WritableParameter, new PValue(55)));
             var offline = transfers.Drive();
             offline.Setup(d => d.ValueProvider).Returns(values);
             var drive = transfers.Drive();

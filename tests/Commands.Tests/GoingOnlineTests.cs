@@ -207,7 +207,7 @@ namespace Commands.Tests
                     var file = new ParameterFile();
                     file.Create(path);
                     file.Classifier = drive.Classifier;
-                    ((IModifiableParameterSet)file).AddParameter(new FenveZa.Parameters.Parameter(DriveFixture.Menu, DriveFixture.WritableParameter, new PValue(online ? 66 : 77)));
+                    file.AddParameter(new FenveZa.Parameters.Parameter(DriveFixture.Menu, DriveFixture.WritableParameter, new PValue(online ? 66 : 77)));
                     file.Save();
                     opener.Setup(o => o.GetUserSelectedFile(TransferType.FileToPhysicalDevice, It.IsAny<string>(), It.IsAny<string[]>())).Returns(path);
 

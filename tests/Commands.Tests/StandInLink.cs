@@ -52,7 +52,7 @@ namespace Commands.Tests
             {
                 var requested = numbers.ToList();
                 ThreadPool.QueueUserWorkItem(_ => link.Raise(l => l.ParameterValuesReturn += null,
-                    (IDictionary<ParameterNumber, PValue>)requested.ToDictionary(n => n, n => Read(settings.Address, n))));
+                    requested.ToDictionary(n => n, n => Read(settings.Address, n))));
                 return true;
             });
             link.Setup(l => l.GetMonitor(It.IsAny<object>())).Returns(() =>

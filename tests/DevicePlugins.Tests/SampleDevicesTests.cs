@@ -56,7 +56,7 @@ namespace DevicePlugins.Tests
             // A device starts in its data's first mode, named in the device's language as its other modes are.
             var m700 = await Device(0, 1);
             Assert.Equal(new[] { "Open loop", "RFC-A", "RFC-S", "Regen" }, m700.Modes.Select(m => m.Name));
-            Assert.Equal("Open loop", ((IDeviceConfiguration)m700).Mode.Name);
+            Assert.Equal("Open loop", m700.Mode.Name);
         }
 
         [Fact]

@@ -35,10 +35,10 @@ namespace FileServices.Tests
         private static IDrive DriveWithSiIoV2(IClassifier classifier, params IParameter[] menu15)
         {
             var option = Fake.Of<IDevice>(m => m == "get_Classifier" ? new Classifier(DeviceType.Option, Products.IOExpansionFamily, 212)
-                : m == "get_SlotNumber" ? (object)1 : m == "get_Parameters" ? new IParameter[0] : null);
+                : m == "get_SlotNumber" ? 1 : m == "get_Parameters" ? new IParameter[0] : null);
             var slot = Fake.Of<ISlot>(m => option);
-            var menu = Fake.Of<IMenu>(m => m == "get_Type" ? MenuSubType.OptionSetup : m == "get_Parameters" ? menu15 : (object)(m == "get_SlotNumber" ? 1 : 15));
-            return Fake.Of<IDrive>(m => m == "get_Classifier" ? classifier : m == "Slot" ? slot : m == "get_Menus" ? new[] { menu } : (object)menu);
+            var menu = Fake.Of<IMenu>(m => m == "get_Type" ? MenuSubType.OptionSetup : m == "get_Parameters" ? menu15 : m == "get_SlotNumber" ? 1 : 15);
+            return Fake.Of<IDrive>(m => m == "get_Classifier" ? classifier : m == "Slot" ? slot : m == "get_Menus" ? new[] { menu } : menu);
         }
 
         [Fact]

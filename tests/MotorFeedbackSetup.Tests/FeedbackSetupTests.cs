@@ -32,7 +32,7 @@ namespace MotorFeedbackSetup.Tests
             options.ScanPaths.Add(Path.Combine(Path.GetDirectoryName(new System.Uri(typeof(FeedbackSetupTests).Assembly.CodeBase).LocalPath), "TestData"));
             Assert.True(await DeviceSupportProvider.BuildAsync(options));
             var provider = DeviceSupportProvider.DeviceProvider;
-            return (IDeviceParameterAccessor)provider.GetDevice(provider.GetClassifier(2, 1));
+            return provider.GetDevice(provider.GetClassifier(2, 1));
         }
 
         [Fact]

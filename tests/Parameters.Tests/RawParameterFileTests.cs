@@ -87,7 +87,7 @@ namespace Parameters.Tests
         {
             var xml = new ParameterFile(new TestDevice((1, 1, 50m, 0m)));
             var option = xml.AddOption(1, new Classifier(300, 301, -1) { DeviceType = DeviceType.Option });
-            ((IModifiableParameterSet)option).AddParameter(new Parameter(15, 4, new PValue(7m)) { Default = new PValue(0m), Name = "P15_4" });
+            option.AddParameter(new Parameter(15, 4, new PValue(7m)) { Default = new PValue(0m), Name = "P15_4" });
             string path = ParameterFileTests.TempFile("options.mac"), converted = ParameterFileTests.TempFile("options.parfile");
 
             RawParameterFile.CreateFromParameterFileWithOptions(xml, RawParameterFileType.Macro).Write(path, true);

@@ -177,7 +177,7 @@ namespace Safety.Tests
         {
             var provider = await SampleDevices.Catalogue();
             var drive = SampleDevices.ProjectDrive(provider.GetClassifier(5, 1));
-            return (IOption)drive.SetOption(1, provider.GetClassifier(Products.SafetyFamily, 502, 1040000));
+            return drive.SetOption(1, provider.GetClassifier(Products.SafetyFamily, 502, 1040000));
         }
 
         /// <summary>A dialog view model, made as its command makes it (through its internal constructor).</summary>
