@@ -632,8 +632,6 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.SimulatedEncoderOutputSetup.Vi
 
         private void RefreshOutputAvailability()
         {
-            string message = String.Empty;
-
             //check for relevant incompatibilities between DriveEncoderType and SimulationMode
             int? driveEncoderType = this._mainViewModel.BasicSetup.DriveEncoderType?.Value.AsInt;            
             if (SimulationModeParameter != null)
@@ -647,7 +645,6 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.SimulatedEncoderOutputSetup.Vi
                     {
                         EncoderSimulationOutputOnEnabledState = false;                        
                         EncoderSimulationOutputOnCheckedState = false;
-                        message = Resources.EncoderAvailability_UnavailableWithSource;                        
                     }                                
                     else
                     {
