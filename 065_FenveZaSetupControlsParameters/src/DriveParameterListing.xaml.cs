@@ -321,7 +321,7 @@ namespace FenveZa.Setup.Controls.Parameters
         private void ButtonPrevious_Click(object sender, RoutedEventArgs e)
         {
             int deviceIndex, menuIndex;
-            var current = PreviousMenu(out deviceIndex, out menuIndex);
+            PreviousMenu(out deviceIndex, out menuIndex);
             if (deviceIndex != -1 && menuIndex != -1)
             {
                 // The device must be selected first, because that reloads listMenus; the menu
@@ -334,7 +334,7 @@ namespace FenveZa.Setup.Controls.Parameters
         private void ButtonNext_Click(object sender, RoutedEventArgs e)
         {
             int deviceIndex, menuIndex;
-            var current = NextMenu(out deviceIndex, out menuIndex);
+            NextMenu(out deviceIndex, out menuIndex);
             if (deviceIndex != -1 && menuIndex != -1)
             {
                 listDevices.SelectedIndex = deviceIndex;
