@@ -323,9 +323,7 @@ namespace FenveZa.Setup.Controls.Scope
         /// </summary>
         private double MinCycleTimeAllowed(double accelTimeSeconds, double decelTimeSeconds)
         {
-            double timeRequiredToMeetRampTime = 0.0;
-
-            timeRequiredToMeetRampTime = accelTimeSeconds + decelTimeSeconds;
+            double timeRequiredToMeetRampTime = accelTimeSeconds + decelTimeSeconds;
 
             timeRequiredToMeetRampTime += 0.4;
 
