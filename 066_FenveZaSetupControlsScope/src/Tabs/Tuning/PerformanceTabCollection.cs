@@ -122,7 +122,7 @@ namespace FenveZa.Setup.Controls.Scope.Tabs.Tuning
       if( deviceMode.Value == 5 )
       {
         IParameter controlModeParam = device.Parameter( "ControlMode" );
-        if( controlModeParam == null || controlModeParam.Value != 8)
+        if( controlModeParam == null || controlModeParam.Value != PMClosedLoop )
         {
           return false;
         }
