@@ -321,8 +321,6 @@ namespace FenveZa.Virgo.Common.DriveControls.Views {
 
                 var grid = sender as DataGrid;
                 if (grid != null) {
-                    var currentCell = grid.CurrentCell;
-
                     if (selectedRow != null && !selectedRow.IsEditing) {
                         var dataView = System.Windows.Data.CollectionViewSource.GetDefaultView(grid.Items);
 
