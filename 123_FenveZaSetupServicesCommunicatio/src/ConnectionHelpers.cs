@@ -72,8 +72,7 @@ namespace FenveZa.Setup.Services.Communications.ECMP
 
         public static ConnectionSettings CreateConnectionSettingsFromProtocol(P protocol, CommsAddress address)
         {
-            ConnectionSettings s = null;
-            s = new ConnectionSettings(CreateCommsAddressFromCommsServerObject(address, protocol.ComPort));
+            ConnectionSettings s = new ConnectionSettings(CreateCommsAddressFromCommsServerObject(address, protocol.ComPort));
             s.BaudRateEnumValue = (int)protocol.BaudRate;
             return s;
         }
