@@ -41,7 +41,6 @@ namespace FenveZa.Core.Splash
             int idx = version.IndexOf("+");
             if (idx > 0)
             {
-                string tmp = version.Substring(idx);
                 version = version.Substring(0, idx);
             }
             // VersionFull keeps any prerelease suffix and only loses the "+" part.
