@@ -488,15 +488,15 @@ public partial class AutoTuneControl : DeviceControlBase
         {
             // Handlers move from the old status parameter to the new one, so only the current
             // parameter drives the warning refresh.
-            IParameter parameter = e.OldValue as IParameter;
-            if (parameter != null)
+            IParameter oldParameter = e.OldValue as IParameter;
+            if (oldParameter != null)
             {
-                parameter.PropertyChanged -= autoTuneControl.OnDriveStatusChanged;
+                oldParameter.PropertyChanged -= autoTuneControl.OnDriveStatusChanged;
             }
-            IParameter parameter2 = e.NewValue as IParameter;
-            if (parameter2 != null)
+            IParameter newParameter = e.NewValue as IParameter;
+            if (newParameter != null)
             {
-                parameter2.PropertyChanged += autoTuneControl.OnDriveStatusChanged;
+                newParameter.PropertyChanged += autoTuneControl.OnDriveStatusChanged;
             }
         }
     }
@@ -948,10 +948,10 @@ public partial class AutoTuneControl : DeviceControlBase
         if (base.Device != null)
         {
             IEnumerable<string> autotuneTypes = DeviceServices.GetDeviceProxy<IAutoTuneProxy>(base.Device).GetAutotuneTypes();
-            int num = 0;
+            int typeNumber = 0;
             foreach (string item in autotuneTypes)
             {
-                num++;
+                typeNumber++;
                 if (item == selectionBoxItem.ToString())
                 {
                     // The counter is incremented before the comparison, so the first listed type
@@ -959,7 +959,7 @@ public partial class AutoTuneControl : DeviceControlBase
                     // against the proxy's full, unfiltered list, so filtering the combo box does
                     // not shift the mapping. If there is no match or no device, the result is
                     // NOT_SPECIFIED.
-                    return (T_AUTOTUNE)num;
+                    return (T_AUTOTUNE)typeNumber;
                 }
             }
         }
@@ -970,21 +970,21 @@ public partial class AutoTuneControl : DeviceControlBase
     {
         // The list is walked from the end because RemoveAt shifts later items down. A forward walk
         // would skip the item after each one removed.
-        for (int num = typesList.Count - 1; num >= 0; num--)
+        for (int index = typesList.Count - 1; index >= 0; index--)
         {
             // Both spellings are matched so that either one is treated as an inertia type.
             // Standard mode drops inertia types, Inertia mode keeps only them, and any other mode
             // leaves the list unchanged. The passed list is modified in place and returned.
-            if (typesList[num].Contains("Inertia") || typesList[num].Contains("Intertia"))
+            if (typesList[index].Contains("Inertia") || typesList[index].Contains("Intertia"))
             {
                 if (autoTuneMode == AutoTuneMode.Standard)
                 {
-                    typesList.RemoveAt(num);
+                    typesList.RemoveAt(index);
                 }
             }
             else if (autoTuneMode == AutoTuneMode.Inertia)
             {
-                typesList.RemoveAt(num);
+                typesList.RemoveAt(index);
             }
         }
         return typesList;
