@@ -36,9 +36,9 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 		/// </summary>
 		public override bool STOExists()
 		{
-			PValue pValue = this.ReadParameter(8, 39);
-			PValue pValue2 = this.ReadParameter(8, 40);
-			return pValue.StatusOk && pValue2.StatusOk;
+			PValue stoInput1 = this.ReadParameter(8, 39);
+			PValue stoInput2 = this.ReadParameter(8, 40);
+			return stoInput1.StatusOk && stoInput2.StatusOk;
 		}
 
 		/// <summary>
@@ -46,9 +46,9 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 		/// </summary>
 		public override bool ReadSTOStatus()
 		{
-			PValue pValue = this.ReadParameter(8, 39);
-			PValue pValue2 = this.ReadParameter(8, 40);
-			return pValue.AsBool && pValue2.AsBool;
+			PValue stoInput1 = this.ReadParameter(8, 39);
+			PValue stoInput2 = this.ReadParameter(8, 40);
+			return stoInput1.AsBool && stoInput2.AsBool;
 		}
 
 		/// <summary>

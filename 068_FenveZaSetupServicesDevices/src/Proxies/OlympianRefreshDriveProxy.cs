@@ -33,26 +33,26 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 			// Packs the flags into bits 0 to 9 plus reset at bit 13 and watchdog at bit 14; bits
 			// 10 to 12 stay clear. For example, driveEnable, notStop and autoManual give 1 + 64 +
 			// 128 = 193.
-			int num = 0;
-			num = DriveProxyBase.SetBit(num, 0, driveEnable);
-			num = DriveProxyBase.SetBit(num, 1, runForward);
-			num = DriveProxyBase.SetBit(num, 2, jog);
-			num = DriveProxyBase.SetBit(num, 3, runReverse);
-			num = DriveProxyBase.SetBit(num, 4, forwardReverse);
-			num = DriveProxyBase.SetBit(num, 5, run);
-			num = DriveProxyBase.SetBit(num, 6, notStop);
-			num = DriveProxyBase.SetBit(num, 7, autoManual);
-			num = DriveProxyBase.SetBit(num, 8, analoguePresetReference);
-			num = DriveProxyBase.SetBit(num, 9, jogReverse);
-			num = DriveProxyBase.SetBit(num, 13, reset);
-			num = DriveProxyBase.SetBit(num, 14, watchdog);
-			return this.WriteParameter(6, 85, (PValue)num);
+			int controlWord = 0;
+			controlWord = DriveProxyBase.SetBit(controlWord, 0, driveEnable);
+			controlWord = DriveProxyBase.SetBit(controlWord, 1, runForward);
+			controlWord = DriveProxyBase.SetBit(controlWord, 2, jog);
+			controlWord = DriveProxyBase.SetBit(controlWord, 3, runReverse);
+			controlWord = DriveProxyBase.SetBit(controlWord, 4, forwardReverse);
+			controlWord = DriveProxyBase.SetBit(controlWord, 5, run);
+			controlWord = DriveProxyBase.SetBit(controlWord, 6, notStop);
+			controlWord = DriveProxyBase.SetBit(controlWord, 7, autoManual);
+			controlWord = DriveProxyBase.SetBit(controlWord, 8, analoguePresetReference);
+			controlWord = DriveProxyBase.SetBit(controlWord, 9, jogReverse);
+			controlWord = DriveProxyBase.SetBit(controlWord, 13, reset);
+			controlWord = DriveProxyBase.SetBit(controlWord, 14, watchdog);
+			return this.WriteParameter(6, 85, (PValue)(decimal)controlWord);
 		}
 
 		public override bool WriteControlWordOverrideEnable(bool enable, bool disableUserProgramOnEnable)
 		{
 			// Enabling writes 2, not 1; disableUserProgramOnEnable is ignored here.
-			return this.WriteParameter(6, 86, (PValue)((!enable) ? 0 : 2));
+			return this.WriteParameter(6, 86, (PValue)(decimal)((!enable) ? 0 : 2));
 		}
 
 		public override PValue ReadControlWordOverrideEnable()

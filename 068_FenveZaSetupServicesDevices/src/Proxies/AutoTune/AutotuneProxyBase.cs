@@ -103,18 +103,18 @@ namespace FenveZa.Setup.Services.Devices.Proxies.AutoTune
 		{
 			if (ok)
 			{
-				bool failed2 = false;
+				bool tuneFailed = false;
 				bool complete = false;
 				while (!cancelled)
 				{
 					// Both checks read the status word, so it is read twice on each pass.
-					failed2 = this.AutoTuneFailed(ref ok);
+					tuneFailed = this.AutoTuneFailed(ref ok);
 					complete = this.AutoTuneComplete(ref ok);
 					if (!ok)
 					{
 						return null;
 					}
-					if (failed2)
+					if (tuneFailed)
 					{
 						this.SendStatus(T_AUTOTUNE_STATUS.AutoTuneFailed);
 						ok = false;
@@ -195,10 +195,10 @@ namespace FenveZa.Setup.Services.Devices.Proxies.AutoTune
 			if (ok)
 			{
 				int enableConditions = this.GetEnableConditions(ref ok);
-				int num = this.StatusWord(ref ok);
+				int statusWord = this.StatusWord(ref ok);
 				// Complete means bit value 4 of the enable conditions is clear while status bit 0
 				// is set; if a read fails, the -1 value is ignored because ok is false.
-				if (ok && (enableConditions & 4) == 0 && (num & 1) == 1)
+				if (ok && (enableConditions & 4) == 0 && (statusWord & 1) == 1)
 				{
 					result = true;
 				}
@@ -232,10 +232,10 @@ namespace FenveZa.Setup.Services.Devices.Proxies.AutoTune
 			bool result = false;
 			if (ok)
 			{
-				int num = this.StatusWord(ref ok);
+				int statusWord = this.StatusWord(ref ok);
 				// Status bit 0 clear counts as failure, so the same bit set is required for
 				// completion.
-				if (ok && (num & 1) == 0)
+				if (ok && (statusWord & 1) == 0)
 				{
 					result = true;
 				}

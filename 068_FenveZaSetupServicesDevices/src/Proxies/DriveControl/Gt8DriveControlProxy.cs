@@ -105,11 +105,11 @@ namespace FenveZa.Setup.Services.Devices.Proxies.DriveControl
 		/// </summary>
 		public bool RelinquishDriveControl(bool controlWordEnable)
 		{
-			bool flag = false;
-			bool flag2 = this.DriveProxy.WriteControlWordOverrideEnable(false, false);
-			bool flag3 = this.DriveProxy.WriteControlWordOverride(false, false, false, false, false, false, false, false, false, false);
-			bool flag4 = this.DriveProxy.WriteControlWordEnable(controlWordEnable);
-			bool flag5 = this.DriveProxy.WriteControlWord(0);
+			bool released = false;
+			bool overrideEnableWritten = this.DriveProxy.WriteControlWordOverrideEnable(false, false);
+			bool overrideWritten = this.DriveProxy.WriteControlWordOverride(false, false, false, false, false, false, false, false, false, false);
+			bool controlWordEnableWritten = this.DriveProxy.WriteControlWordEnable(controlWordEnable);
+			bool controlWordWritten = this.DriveProxy.WriteControlWord(0);
 			// The saved program enable is written back and the flag is cleared so a second release
 			// does not restore it again.
 			if (this.UserProgramDisabled)
@@ -119,16 +119,16 @@ namespace FenveZa.Setup.Services.Devices.Proxies.DriveControl
 			}
 			if (this.EtherCATControlDisabled)
 			{
-				this.DriveProxy.SetEtherCATDriveControl(ref flag, !this.EtherCATControlDisabled);
+				this.DriveProxy.SetEtherCATDriveControl(ref released, !this.EtherCATControlDisabled);
 			}
 			// Only the four control writes count toward success; the program restore and the
 			// EtherCAT restore do not.
-			flag = (flag2 && flag3 && flag4 && flag5);
-			if (flag)
+			released = (overrideEnableWritten && overrideWritten && controlWordEnableWritten && controlWordWritten);
+			if (released)
 			{
 				this.HasDriveControl = false;
 			}
-			return flag;
+			return released;
 		}
 
 		public bool TriggerAutoTune(bool runForwards)

@@ -78,10 +78,10 @@ namespace FenveZa.Setup.Services.Devices.Proxies.DriveControl
 
 		public virtual bool RelinquishDriveControl(bool controlWordEnable)
 		{
-			bool flag = false;
-			bool flag2 = this.DriveProxy.WriteControlWordEnable(controlWordEnable);
-			bool flag3 = this.DriveProxy.WriteControlWord(0);
-			bool flag4 = this.DriveProxy.WriteRun(false);
+			bool released = false;
+			bool controlWordEnableWritten = this.DriveProxy.WriteControlWordEnable(controlWordEnable);
+			bool controlWordWritten = this.DriveProxy.WriteControlWord(0);
+			bool runWritten = this.DriveProxy.WriteRun(false);
 			// Unlike the other control proxies, UserProgramDisabled is not cleared here, so a
 			// later release writes the saved value again.
 			if (this.UserProgramDisabled)
@@ -90,35 +90,35 @@ namespace FenveZa.Setup.Services.Devices.Proxies.DriveControl
 			}
 			if (this.EtherCATControlDisabled)
 			{
-				this.DriveProxy.SetEtherCATDriveControl(ref flag, !this.EtherCATControlDisabled);
+				this.DriveProxy.SetEtherCATDriveControl(ref released, !this.EtherCATControlDisabled);
 			}
 			// Success depends only on the control word and run writes.
-			flag = (flag2 && flag3 && flag4);
-			if (flag)
+			released = (controlWordEnableWritten && controlWordWritten && runWritten);
+			if (released)
 			{
 				this.HasDriveControl = false;
 			}
-			return flag;
+			return released;
 		}
 
 		public virtual bool TriggerAutoTune(bool runForwards)
 		{
-			bool flag = false;
+			bool ok = false;
 			// The direction is written before run, and run is written only if that write
 			// succeeded.
 			if (!runForwards)
 			{
-				flag = this.DriveProxy.WriteReverse(true);
+				ok = this.DriveProxy.WriteReverse(true);
 			}
 			else
 			{
-				flag = this.DriveProxy.WriteReverse(false);
+				ok = this.DriveProxy.WriteReverse(false);
 			}
-			if (flag)
+			if (ok)
 			{
-				flag = this._driveProxy.WriteRun(true);
+				ok = this._driveProxy.WriteRun(true);
 			}
-			return flag;
+			return ok;
 		}
 	}
 }

@@ -50,27 +50,27 @@ namespace FenveZa.Setup.Services.Devices.Proxies.DriveControl
 		public override bool RelinquishDriveControl(bool controlWordEnable)
 		{
 			// If clearing the override fails, nothing else is restored and control is still held.
-			bool flag = base.DriveProxy.WriteControlWordOverride(false, false, false, false, false, false, false, false, false, false);
-			if (flag)
+			bool released = base.DriveProxy.WriteControlWordOverride(false, false, false, false, false, false, false, false, false, false);
+			if (released)
 			{
-				flag = base.DriveProxy.WriteControlWordOverrideEnable(false, false);
+				released = base.DriveProxy.WriteControlWordOverrideEnable(false, false);
 				if (base.UserProgramDisabled)
 				{
 					base.DriveProxy.WriteOnboardUserProgramEnable(base.DriveProxy.OnBoardUserProgramState);
 				}
-				if (flag && base.EtherCATControlDisabled)
+				if (released && base.EtherCATControlDisabled)
 				{
-					flag = base.DriveProxy.SetEtherCATDriveControl(ref flag, !base.EtherCATControlDisabled);
+					released = base.DriveProxy.SetEtherCATDriveControl(ref released, !base.EtherCATControlDisabled);
 				}
 				// The drive enable is restored whatever the outcome of the earlier steps, as long
 				// as clearing the override succeeded.
 				base.DriveProxy.WriteDriveEnable(this._enabledOnEntry);
 			}
-			if (flag)
+			if (released)
 			{
 				base.HasDriveControl = false;
 			}
-			return flag;
+			return released;
 		}
 
 		public override bool TriggerAutoTune(bool runForwards)
