@@ -23,35 +23,35 @@ namespace FenveZa.MotorSetup.MotorParametersModels
 			// A new factory is built on each read, so every access to TestManualParameters creates
 			// new parameter objects.
 			ParameterFactory parameterFactory = new ParameterFactory(_source);
-			List<IParameter> list = new List<IParameter>();
-			List<string> list2 = new List<string>();
+			List<IParameter> parameters = new List<IParameter>();
+			List<string> parameterNames = new List<string>();
 			// Induction motors list rated frequency and power factor. All other types list Ke and
 			// torque per amp, with poles ahead of voltage.
 			if (MotorType == MechanicalDeviceType.AsynchronousInduction)
 			{
-				list2.Add("RatedCurrent");
-				list2.Add("RatedVoltage");
-				list2.Add("NumberOfMotorPoles");
-				list2.Add("RatedFrequency");
-				list2.Add("RatedPowerFactor");
+				parameterNames.Add("RatedCurrent");
+				parameterNames.Add("RatedVoltage");
+				parameterNames.Add("NumberOfMotorPoles");
+				parameterNames.Add("RatedFrequency");
+				parameterNames.Add("RatedPowerFactor");
 			}
 			else
 			{
-				list2.Add("RatedCurrent");
-				list2.Add("NumberOfMotorPoles");
-				list2.Add("RatedVoltage");
-				list2.Add("Ke");
-				list2.Add("TorquePerAmpRfcs");
+				parameterNames.Add("RatedCurrent");
+				parameterNames.Add("NumberOfMotorPoles");
+				parameterNames.Add("RatedVoltage");
+				parameterNames.Add("Ke");
+				parameterNames.Add("TorquePerAmpRfcs");
 			}
-			if (list2 != null)
+			if (parameterNames != null)
 			{
-				foreach (string item in list2)
+				foreach (string item in parameterNames)
 				{
 					IParameter parameter = parameterFactory.CreateParameter(item, "");
-					list.Add(parameter);
+					parameters.Add(parameter);
 				}
 			}
-			return list;
+			return parameters;
 		}
 	}
 }

@@ -143,26 +143,26 @@ namespace FenveZa.MotorSetup.ThermistorConfiguration.Models
 		private void AddP1Interfaces()
 		{
 			// Index 0 is the drive's own P1. Indices 1 to 3 are the option slots.
-			int num = 4;
-			for (int i = 0; i < num; i++)
+			int p1InputCount = 4;
+			for (int i = 0; i < p1InputCount; i++)
 			{
 				string name = ((i == 0) ? "Drive P1" : $"Slot {i} P1");
-				IParameter parameter = base.ParameterSource.Parameter("P1ThermistorFaultDetect", i);
-				IParameter parameter2 = base.ParameterSource.Parameter("P1ThermistorType", i);
-				IParameter parameter3 = base.ParameterSource.Parameter("P1ThermistorTripThreshold", i);
-				IParameter parameter4 = base.ParameterSource.Parameter("P1ThermistorResetThreshold", i);
-				IParameter parameter5 = base.ParameterSource.Parameter("P1ThermistorTripTemperature", i);
-				IParameter parameter6 = base.ParameterSource.Parameter("P1ThermistorResetTemperature", i);
-				bool flag = i == 0;
+				IParameter faultDetection = base.ParameterSource.Parameter("P1ThermistorFaultDetect", i);
+				IParameter thermistorType = base.ParameterSource.Parameter("P1ThermistorType", i);
+				IParameter tripThreshold = base.ParameterSource.Parameter("P1ThermistorTripThreshold", i);
+				IParameter resetThreshold = base.ParameterSource.Parameter("P1ThermistorResetThreshold", i);
+				IParameter tripTemperature = base.ParameterSource.Parameter("P1ThermistorTripTemperature", i);
+				IParameter resetTemperature = base.ParameterSource.Parameter("P1ThermistorResetTemperature", i);
+				bool isDriveP1 = i == 0;
 				// On elevator drives only the drive's own P1 goes through the input selector. Slot
 				// P1 inputs keep their own fault-detection parameter.
-				if (IsElevatorDrive && flag)
+				if (IsElevatorDrive && isDriveP1)
 				{
-					ValidateAndAddElevatorInterface(ThermistorInterfaceType.P1, ElevatorThermistorInputSelect, ElevatorThermistorInput.P1, parameter2, parameter3, parameter4);
+					ValidateAndAddElevatorInterface(ThermistorInterfaceType.P1, ElevatorThermistorInputSelect, ElevatorThermistorInput.P1, thermistorType, tripThreshold, resetThreshold);
 				}
 				else
 				{
-					ValidateAndAddInterface(name, ThermistorInterfaceType.P1, 0, parameter, parameter2, parameter3, parameter4, parameter5, parameter6);
+					ValidateAndAddInterface(name, ThermistorInterfaceType.P1, 0, faultDetection, thermistorType, tripThreshold, resetThreshold, tripTemperature, resetTemperature);
 				}
 			}
 		}
@@ -172,36 +172,36 @@ namespace FenveZa.MotorSetup.ThermistorConfiguration.Models
 			// Called first so these numbered parameters are requested before the named analogue
 			// lookups below.
 			IncompleteParameterMapWorkaround();
-			int num = 3;
-			for (int i = 1; i <= num; i++)
+			int analogueInputCount = 3;
+			for (int i = 1; i <= analogueInputCount; i++)
 			{
 				string name = $"Analogue {i}";
-				IParameter parameter = base.ParameterSource.Parameter($"AnalogueInput{i}Mode");
-				IParameter parameter2 = base.ParameterSource.Parameter($"AnalogueInput{i}ThermistorType");
-				IParameter parameter3 = base.ParameterSource.Parameter($"An{i}ThermistorTripThreshold");
-				IParameter parameter4 = base.ParameterSource.Parameter($"An{i}ThermistorResetThreshold");
+				IParameter faultDetection = base.ParameterSource.Parameter($"AnalogueInput{i}Mode");
+				IParameter thermistorType = base.ParameterSource.Parameter($"AnalogueInput{i}ThermistorType");
+				IParameter tripThreshold = base.ParameterSource.Parameter($"An{i}ThermistorTripThreshold");
+				IParameter resetThreshold = base.ParameterSource.Parameter($"An{i}ThermistorResetThreshold");
 				if (IsElevatorDrive)
 				{
-					ValidateAndAddElevatorInterface(ThermistorInterfaceType.Analog, ElevatorThermistorInputSelect, ElevatorThermistorInput.Analog, parameter2, parameter3, parameter4);
+					ValidateAndAddElevatorInterface(ThermistorInterfaceType.Analog, ElevatorThermistorInputSelect, ElevatorThermistorInput.Analog, thermistorType, tripThreshold, resetThreshold);
 					continue;
 				}
 				// Offers only values below 6 or equal to 9. For example, choices 0 to 10 become 0
 				// to 5 and 9. The result is null when the mode parameter is missing, and the
 				// interface is then skipped.
-				IEnumerable<long> restrictedFaultDetectionValues = parameter?.MnemonicCaptionList.Select((IEnum mnemonic) => mnemonic.Value).Where((long value) => value < 6 || value == 9);
-				ValidateAndAddInterface(name, ThermistorInterfaceType.Analog, 6, parameter, parameter2, parameter3, parameter4, null, null, restrictedFaultDetectionValues);
+				IEnumerable<long> restrictedFaultDetectionValues = faultDetection?.MnemonicCaptionList.Select((IEnum mnemonic) => mnemonic.Value).Where((long value) => value < 6 || value == 9);
+				ValidateAndAddInterface(name, ThermistorInterfaceType.Analog, 6, faultDetection, thermistorType, tripThreshold, resetThreshold, null, null, restrictedFaultDetectionValues);
 			}
 		}
 
 		private void AddDigitalInterface5()
 		{
-			IParameter parameter = base.ParameterSource.Parameter("Di05Mode");
-			IParameter parameter2 = base.ParameterSource.Parameter("ThermistorType");
-			IParameter parameter3 = base.ParameterSource.Parameter("ThermistorTripThreshold");
-			IParameter parameter4 = base.ParameterSource.Parameter("ThermistorResetThreshold");
+			IParameter faultDetection = base.ParameterSource.Parameter("Di05Mode");
+			IParameter thermistorType = base.ParameterSource.Parameter("ThermistorType");
+			IParameter tripThreshold = base.ParameterSource.Parameter("ThermistorTripThreshold");
+			IParameter resetThreshold = base.ParameterSource.Parameter("ThermistorResetThreshold");
 			// Only values above 2 are offered.
-			IEnumerable<long> restrictedFaultDetectionValues = parameter?.MnemonicCaptionList.Select((IEnum mnemonic) => mnemonic.Value).Where((long value) => value > 2);
-			ValidateAndAddInterface("Digital 5", ThermistorInterfaceType.Digital, 0, parameter, parameter2, parameter3, parameter4, null, null, restrictedFaultDetectionValues);
+			IEnumerable<long> restrictedFaultDetectionValues = faultDetection?.MnemonicCaptionList.Select((IEnum mnemonic) => mnemonic.Value).Where((long value) => value > 2);
+			ValidateAndAddInterface("Digital 5", ThermistorInterfaceType.Digital, 0, faultDetection, thermistorType, tripThreshold, resetThreshold, null, null, restrictedFaultDetectionValues);
 		}
 
 		private void IncompleteParameterMapWorkaround()
@@ -226,17 +226,17 @@ namespace FenveZa.MotorSetup.ThermistorConfiguration.Models
 			// A failed type read also leaves the interface out.
 			if (thermistorType.Value.StatusOk)
 			{
-				CachedParameterViewModel cachedParameterViewModel = null;
+				CachedParameterViewModel tripTemperatureViewModel = null;
 				if (tripTemperature != null)
 				{
-					cachedParameterViewModel = new CachedParameterViewModel(tripTemperature);
+					tripTemperatureViewModel = new CachedParameterViewModel(tripTemperature);
 				}
-				CachedParameterViewModel cachedParameterViewModel2 = null;
+				CachedParameterViewModel resetTemperatureViewModel = null;
 				if (resetTemperature != null)
 				{
-					cachedParameterViewModel2 = new CachedParameterViewModel(resetTemperature);
+					resetTemperatureViewModel = new CachedParameterViewModel(resetTemperature);
 				}
-				ThermistorInterfaceModel thermistorInterfaceModel = new ThermistorInterfaceModel(name, type, disabledValue, new CachedParameterViewModel(faultDetection, null, restrictedFaultDetectionValues), new CachedParameterViewModel(thermistorType), new CachedParameterViewModel(tripThreshold), new CachedParameterViewModel(resetThreshold), cachedParameterViewModel, cachedParameterViewModel2);
+				ThermistorInterfaceModel thermistorInterfaceModel = new ThermistorInterfaceModel(name, type, disabledValue, new CachedParameterViewModel(faultDetection, null, restrictedFaultDetectionValues), new CachedParameterViewModel(thermistorType), new CachedParameterViewModel(tripThreshold), new CachedParameterViewModel(resetThreshold), tripTemperatureViewModel, resetTemperatureViewModel);
 				// Only these four go into Parameters. Temperature parameters are reached through
 				// TripThreshold and ResetThreshold.
 				base.Parameters.Add(thermistorInterfaceModel.FaultDetection);
@@ -321,28 +321,28 @@ namespace FenveZa.MotorSetup.ThermistorConfiguration.Models
 		private void SetDefaultValuesForSelectedThermistorType()
 		{
 			PValue value = SelectedInterface.ThermistorType.Value;
-			bool flag = value == 0;
-			bool flag2 = value == 1;
-			bool flag3 = value == 2;
-			bool flag4 = value == 3;
-			bool flag5 = value == 4;
-			bool flag6 = value == 5;
-			if (flag || flag3)
+			bool isType0 = value == 0;
+			bool isType1 = value == 1;
+			bool isType2 = value == 2;
+			bool isType3 = value == 3;
+			bool isType4 = value == 4;
+			bool isType5 = value == 5;
+			if (isType0 || isType2)
 			{
 				SelectedInterface.TripThreshold.Value = 3300;
 				SelectedInterface.ResetThreshold.Value = 1800;
 			}
-			else if (flag2 || flag4)
+			else if (isType1 || isType3)
 			{
 				SelectedInterface.TripThreshold.Value = 1223;
 				SelectedInterface.ResetThreshold.Value = 729;
 			}
-			else if (flag5)
+			else if (isType4)
 			{
 				SelectedInterface.TripThreshold.Value = 1223;
 				SelectedInterface.ResetThreshold.Value = 729;
 			}
-			else if (flag6)
+			else if (isType5)
 			{
 				SelectedInterface.TripThreshold.Value = 145;
 				SelectedInterface.ResetThreshold.Value = 60;

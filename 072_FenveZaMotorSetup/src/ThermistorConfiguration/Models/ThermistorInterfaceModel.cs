@@ -21,10 +21,10 @@ namespace FenveZa.MotorSetup.ThermistorConfiguration.Models
 			get
 			{
 				IParameter faultDetection = FaultDetection;
-				int? num = faultDetection?.Value.AsInt;
+				int? faultDetectionValue = faultDetection?.Value.AsInt;
 				// A missing fault-detection parameter counts as enabled, since null never equals
 				// an int.
-				return num != _disabledValue;
+				return faultDetectionValue != _disabledValue;
 			}
 		}
 
