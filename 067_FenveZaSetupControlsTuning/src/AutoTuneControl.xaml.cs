@@ -393,13 +393,13 @@ public partial class AutoTuneControl : DeviceControlBase
                 // active.
                 switch (DriveStatus.Value.AsInt)
                 {
-                case 15:
+                case UnderVoltage:
                     return FenveZa.Setup.Controls.Tuning.Properties.SR.AutotuneDisabledUndervoltageWarning;
-                case 9:
+                case TripActive:
                     return FenveZa.Setup.Controls.Tuning.Properties.SR.AutotuneDisabledTrippedWarning;
                 default:
                     return FenveZa.Setup.Controls.Tuning.Properties.SR.AutotuneDisabledDriveActiveWarning;
-                case 0:
+                case Inhibit:
                     break;
                 }
             }
@@ -809,7 +809,7 @@ public partial class AutoTuneControl : DeviceControlBase
     {
         // The status panel is cleared, and monitoring stopped, only when no tune is running, the
         // connection is up, and the drive is not tripped.
-        if (!AutotuneInProgress && DeviceHasHealthyConnection() && _driveStatus?.Value != 9)
+        if (!AutotuneInProgress && DeviceHasHealthyConnection() && _driveStatus?.Value != TripActive)
         {
             HidePanel();
             StopStatusMonitoring();
@@ -1033,12 +1033,12 @@ public partial class AutoTuneControl : DeviceControlBase
         OnPropertyChanged("ShowInhibitWarning");
         // A trip is remembered when status becomes 9. The panel is hidden on the first later
         // status that is not 9, and only once per trip.
-        if (_driveWasTripped && DriveStatus.Value != 9)
+        if (_driveWasTripped && DriveStatus.Value != TripActive)
         {
             _driveWasTripped = false;
             HidePanel();
         }
-        else if (DriveStatus.Value == 9)
+        else if (DriveStatus.Value == TripActive)
         {
             _driveWasTripped = true;
         }
@@ -1058,7 +1058,7 @@ public partial class AutoTuneControl : DeviceControlBase
         // Values 2 and 5 match the Fixed and Square constants. Value 6 (OlympianFixedTapered)
         // counts only for the classifiers checked in IsRelevantOlympian. A null parameter means
         // the step cannot be passed.
-        if (controlMode != null && (controlMode.Value == 2 || controlMode.Value == 5 || IsOlympianInFixedTapered(controlMode.Value)))
+        if (controlMode != null && (controlMode.Value == Fixed || controlMode.Value == Square || IsOlympianInFixedTapered(controlMode.Value)))
         {
             return true;
         }
@@ -1069,7 +1069,7 @@ public partial class AutoTuneControl : DeviceControlBase
     {
         if (IsRelevantOlympian())
         {
-            return controlMode == 6;
+            return controlMode == OlympianFixedTapered;
         }
         return false;
     }
