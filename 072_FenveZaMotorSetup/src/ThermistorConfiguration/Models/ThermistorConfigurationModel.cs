@@ -162,7 +162,7 @@ namespace FenveZa.MotorSetup.ThermistorConfiguration.Models
 				}
 				else
 				{
-					ValidateAndAddInterface(name, ThermistorInterfaceType.P1, 0, faultDetection, thermistorType, tripThreshold, resetThreshold, tripTemperature, resetTemperature);
+					ValidateAndAddInterface(name, ThermistorInterfaceType.P1, P1FaultDetectionNone, faultDetection, thermistorType, tripThreshold, resetThreshold, tripTemperature, resetTemperature);
 				}
 			}
 		}
@@ -189,7 +189,7 @@ namespace FenveZa.MotorSetup.ThermistorConfiguration.Models
 				// to 5 and 9. The result is null when the mode parameter is missing, and the
 				// interface is then skipped.
 				IEnumerable<long> restrictedFaultDetectionValues = faultDetection?.MnemonicCaptionList.Select((IEnum mnemonic) => mnemonic.Value).Where((long value) => value < 6 || value == 9);
-				ValidateAndAddInterface(name, ThermistorInterfaceType.Analog, 6, faultDetection, thermistorType, tripThreshold, resetThreshold, null, null, restrictedFaultDetectionValues);
+				ValidateAndAddInterface(name, ThermistorInterfaceType.Analog, AnalogInputModeNone, faultDetection, thermistorType, tripThreshold, resetThreshold, null, null, restrictedFaultDetectionValues);
 			}
 		}
 
@@ -201,7 +201,7 @@ namespace FenveZa.MotorSetup.ThermistorConfiguration.Models
 			IParameter resetThreshold = base.ParameterSource.Parameter("ThermistorResetThreshold");
 			// Only values above 2 are offered.
 			IEnumerable<long> restrictedFaultDetectionValues = faultDetection?.MnemonicCaptionList.Select((IEnum mnemonic) => mnemonic.Value).Where((long value) => value > 2);
-			ValidateAndAddInterface("Digital 5", ThermistorInterfaceType.Digital, 0, faultDetection, thermistorType, tripThreshold, resetThreshold, null, null, restrictedFaultDetectionValues);
+			ValidateAndAddInterface("Digital 5", ThermistorInterfaceType.Digital, DigitalInputModeNone, faultDetection, thermistorType, tripThreshold, resetThreshold, null, null, restrictedFaultDetectionValues);
 		}
 
 		private void IncompleteParameterMapWorkaround()
