@@ -1265,16 +1265,16 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampDecelControl
             Ref1TextPos = point0;
             // The label uses "F1" under the current culture, so the decimal separator follows the
             // user's locale.
-            string str1 = speedRange.ToString("F1");
-            Ref1Text = str1;
+            string ref1Label = speedRange.ToString("F1");
+            Ref1Text = ref1Label;
             point0.X = 20;
             // The unit label sits just above the x axis, next to the origin.
             point0.Y = StartXaxis.Y - 20;
             Ref0TextPos = point0;
 
 
-            string str = (driveMode == 1) ? "Hz" : "rpm";
-            Ref0Text = str;
+            string unitLabel = (driveMode == 1) ? "Hz" : "rpm";
+            Ref0Text = unitLabel;
 
             // Ten ticks are placed 80 pixels apart from x = 140. Each step of 80 pixels equals one
             // xAxisPercent of time.
@@ -1334,45 +1334,45 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampDecelControl
             Tick1TextPos = point1;
             // Tick i is labelled i * xAxisPercent in seconds with one decimal. Example: a step of
             // 5 gives the labels 5.0 to 50.0.
-            string str2 = xAxisPercent.ToString("F1");
-            Tick1Text = str2;
+            string tick1Label = xAxisPercent.ToString("F1");
+            Tick1Text = tick1Label;
             point1.X = point1.X + 80;
             Tick2TextPos = point1;
 
-            string str3 = (xAxisPercent * 2).ToString("F1");
-            Tick2Text = str3;
+            string tick2Label = (xAxisPercent * 2).ToString("F1");
+            Tick2Text = tick2Label;
             point1.X = point1.X + 80;
             Tick3TextPos = point1;
-            string str4 = (xAxisPercent * 3).ToString("F1");
-            Tick3Text = str4;
+            string tick3Label = (xAxisPercent * 3).ToString("F1");
+            Tick3Text = tick3Label;
             point1.X = point1.X + 80;
             Tick4TextPos = point1;
-            string str5 = (xAxisPercent * 4).ToString("F1");
-            Tick4Text = str5;
+            string tick4Label = (xAxisPercent * 4).ToString("F1");
+            Tick4Text = tick4Label;
             point1.X = point1.X + 80;
             Tick5TextPos = point1;
-            string str6 = (xAxisPercent * 5).ToString("F1");
-            Tick5Text = str6;
+            string tick5Label = (xAxisPercent * 5).ToString("F1");
+            Tick5Text = tick5Label;
             point1.X = point1.X + 80;
             Tick6TextPos = point1;
-            string str7 = (xAxisPercent * 6).ToString("F1");
-            Tick6Text = str7;
+            string tick6Label = (xAxisPercent * 6).ToString("F1");
+            Tick6Text = tick6Label;
             point1.X = point1.X + 80;
             Tick7TextPos = point1;
-            string str8 = (xAxisPercent * 7).ToString("F1");
-            Tick7Text = str8;
+            string tick7Label = (xAxisPercent * 7).ToString("F1");
+            Tick7Text = tick7Label;
             point1.X = point1.X + 80;
             Tick8TextPos = point1;
-            string str9 = (xAxisPercent * 8).ToString("F1");
-            Tick8Text = str9;
+            string tick8Label = (xAxisPercent * 8).ToString("F1");
+            Tick8Text = tick8Label;
             point1.X = point1.X + 80;
             Tick9TextPos = point1;
-            string str10 = (xAxisPercent * 9).ToString("F1");
-            Tick9Text = str10;
+            string tick9Label = (xAxisPercent * 9).ToString("F1");
+            Tick9Text = tick9Label;
             point1.X = point1.X + 80;
             Tick10TextPos = point1;
-            string str11 = (xAxisPercent * 10).ToString("F1");
-            Tick10Text = str11;
+            string tick10Label = (xAxisPercent * 10).ToString("F1");
+            Tick10Text = tick10Label;
 
             // The curve starts at the top line (y = 20). StartPoint0 sits 5 pixels left of the
             // origin, which gives a short lead-in before the first corner.
@@ -1474,8 +1474,8 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampDecelControl
                 point0.X = 20;
                 point0.Y = EndPoint1.Y - 10;
                 Ref2TextPos = point0;
-                string str12 = (speedRange - Srt).ToString("F1");
-                Ref2Text = str12;
+                string ref2Label = (speedRange - Srt).ToString("F1");
+                Ref2Text = ref2Label;
 
                 //Tick lines
                 pointX.X = 60;
@@ -1490,13 +1490,13 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampDecelControl
                 // Srt or Srx that was actually drawn.
                 if (srampMode != 2 || Srt == Srx)
                 {
-                    string str13 = Srt.ToString("F1");
-                    Ref3Text = str13;
+                    string ref3Label = Srt.ToString("F1");
+                    Ref3Text = ref3Label;
                 }
                 else
                 {
-                    string str14 = Srx.ToString("F1");
-                    Ref3Text = str14;
+                    string ref3Label = Srx.ToString("F1");
+                    Ref3Text = ref3Label;
                 }
 
 
@@ -1556,8 +1556,8 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampDecelControl
                 point0.Y = EndPoint1.Y - 10;
                 Ref2TextPos = point0;
                 // The guide label shows half the range, which matches EndPoint1 at half height.
-                string str12 = (speedRange / 2).ToString("F1");
-                Ref2Text = str12;
+                string ref2Label = (speedRange / 2).ToString("F1");
+                Ref2Text = ref2Label;
 
                 //Tick lines
                 pointX.X = 0;
@@ -1567,8 +1567,8 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Dialogs.SrampDecelControl
                 point0.X = 0;
                 point0.Y = 0;
                 Ref3TextPos = point0;
-                string str13 = "";
-                Ref3Text = str13;
+                string ref3Label = "";
+                Ref3Text = ref3Label;
               
             }
         }
