@@ -19,12 +19,12 @@ namespace FenveZa.Setup.Controls.Devices.Converters
             // not an int is returned unchanged.
             if (value is int)
             {
-                var value2 = (int)value;
+                var version = (int)value;
 
-                if (value2 == 0)
+                if (version == 0)
                     return SR.FwUploadRequired;
 
-                var valueStr = value2.ToString();
+                var valueStr = version.ToString();
                 while (valueStr.Length < 8)
                     valueStr = "0" + valueStr;
 
