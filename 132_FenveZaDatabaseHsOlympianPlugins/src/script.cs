@@ -431,7 +431,7 @@ namespace FenveZa.Database.HsOlympianPlugins.Variable
 
         public decimal Maximum(IDevice device)
         {
-            decimal max = new decimal(1150);
+            decimal max;
             // The upper limit of the low under-voltage level is the lower limit of the standard
             // under-voltage level, so the two ranges meet but do not overlap. For 400 V this is
             // 330, and the clamp then keeps it within 24..1150.
