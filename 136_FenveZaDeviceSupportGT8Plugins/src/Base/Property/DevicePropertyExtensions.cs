@@ -149,10 +149,9 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Property
                 ParameterMonitor.MonitorParameter(device, "M2MinReferenceClamp", add);
                 ParameterMonitor.MonitorParameter(device, "NumberOfPowerModulesDetected", add);
 
-                IParameter param;
                 // LinearSpeedSelect is polled only when UnitEx.SupportsLinear says so. The out
                 // parameter is not used.
-                if (UnitEx.SupportsLinear(device, out param))
+                if (UnitEx.SupportsLinear(device, out _))
                 {
                     ParameterMonitor.MonitorParameter(
                         device, "LinearSpeedSelect", add, false, true, false);
@@ -190,8 +189,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Property
                 ParameterMonitor.MonitorParameter(device, "M2MinReferenceClamp", add);
                 ParameterMonitor.MonitorParameter(device, "NumberOfPowerModulesDetected", add);
 
-                IParameter param;
-                if (UnitEx.SupportsLinear(device, out param))
+                if (UnitEx.SupportsLinear(device, out _))
                 {
                     ParameterMonitor.MonitorParameter(
                         device, "LinearSpeedSelect", add, false, true, false);

@@ -14,7 +14,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
 
         public decimal Maximum(IDevice device)
         {
-            decimal maximum = 99999.999m;
+            decimal maximum;
             DriveCurrent extension = new DriveCurrent();
             // Takes the maximum from DriveCurrent, so a missing FullScaleCurrentKc is logged under
             // VM_DRIVE_CURRENT.

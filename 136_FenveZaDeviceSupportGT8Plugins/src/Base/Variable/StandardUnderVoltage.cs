@@ -37,7 +37,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
     /// <param name="device">Device object</param>
     public decimal Maximum(IDevice device)
     {
-      decimal value = default(decimal);
+      decimal value;
       DcVoltageSet volt = new DcVoltageSet();
       // Sits 10% below the DC voltage set maximum. For example, 1100 gives 1000.
       value = volt.Maximum(device) / 1.1m;

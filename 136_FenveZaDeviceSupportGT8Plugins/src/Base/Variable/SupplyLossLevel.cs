@@ -43,7 +43,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
     /// <param name="device">Device object</param>
     public decimal Maximum(IDevice device)
     {
-      decimal value = default(decimal);
+      decimal value;
       DcVoltageSet volt = new DcVoltageSet();
       // Unlike VM_STD_UNDER_VOLTS, the DC voltage set maximum is used without the 1.1 divisor. It
       // is then kept within 0..1150.

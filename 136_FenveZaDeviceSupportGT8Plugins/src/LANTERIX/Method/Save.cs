@@ -20,8 +20,6 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.LANTERIX.Method
 
          if (arg1 is bool)
          {
-            bool saveToDrive = (bool)arg1;
-
             if (device.ValueProvider != null)
             {
                if (device.ValueProvider is ICommsValueProvider)
