@@ -49,7 +49,7 @@ namespace FenveZa.Database.GT8Plugins.Property
                 // provider just has the user mode value written.
                 switch (device.ValueProvider)
                 {
-                    case ICommsValueProvider commsValueProvider:
+                    case ICommsValueProvider:
 
                         // Write the target value to the user mode parameter.
                         if (device.Menu(11).Parameter("UserDriveMode").SetValue(targetMode.Value) == ValueStatus.Ok)
@@ -76,7 +76,7 @@ namespace FenveZa.Database.GT8Plugins.Property
                         }
                         break;
 
-                    case IFileValueProvider fileValueProvider:
+                    case IFileValueProvider:
 
                         // Write the mode value to the file.
                         result = PValue.IsValueStatusOk(device.Menu(11).Parameter("UserDriveMode").SetValue(targetMode.Value));

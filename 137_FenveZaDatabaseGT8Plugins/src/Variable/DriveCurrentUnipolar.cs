@@ -18,7 +18,7 @@ namespace FenveZa.Database.GT8Plugins.Variable
 
         public decimal Maximum(IDevice device)
         {
-            decimal driveCurrentMaximum = new decimal(99999999, 0, 0, false, 3);
+            decimal driveCurrentMaximum;
 
             DriveCurrent valueDriveCurrent = new DriveCurrent();
 

@@ -91,7 +91,6 @@ namespace FenveZa.Database.GT8Plugins.Variable
         public decimal Maximum(IDevice device)
         {
 			decimal stdUnderVoltageMaximum;
-			stdUnderVoltageMaximum = default(decimal);
             
             DcVoltageSet valueDcVoltageSet = new DcVoltageSet();
 

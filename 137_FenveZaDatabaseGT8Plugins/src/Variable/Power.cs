@@ -19,7 +19,6 @@ namespace FenveZa.Database.GT8Plugins.Variable
         public decimal Maximum(IDevice device)
         {
 			decimal driveApparentPowerMaximum;
-			driveApparentPowerMaximum = default(decimal);
             
             AcVoltage acVoltage = new AcVoltage();
             DriveCurrent driveCurrent = new DriveCurrent();

@@ -10,7 +10,6 @@ namespace FenveZa.Database.GT8Plugins.Variable
         public decimal Minimum(Devices.IDevice device)
         {
             decimal min;
-            min = 0.00M;
             Variable.SpeedFrequencyReference speedRef = new Variable.SpeedFrequencyReference();
             min = speedRef.Minimum(device) * 2M;
             // Clamp keeps the minimum between -50000 and 0.
@@ -21,7 +20,6 @@ namespace FenveZa.Database.GT8Plugins.Variable
         public decimal Maximum(Devices.IDevice device)
         {
             decimal max;
-            max = 0.00M;
             Variable.SpeedFrequencyReference speedRef = new Variable.SpeedFrequencyReference();
             max = speedRef.Maximum(device) * 2M;
             VariableCommon.Clamp(ref max, 50000M, 0.00M);

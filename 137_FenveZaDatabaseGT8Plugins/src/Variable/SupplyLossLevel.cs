@@ -43,7 +43,6 @@ namespace FenveZa.Database.GT8Plugins.Variable
         public decimal Maximum(IDevice device)
         {
 			decimal supplyLossLevelMaximum;
-			supplyLossLevelMaximum = default(decimal);
             
             DcVoltageSet dcVoltageSet = new DcVoltageSet();
 
