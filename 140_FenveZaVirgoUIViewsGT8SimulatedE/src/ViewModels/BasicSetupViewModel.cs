@@ -369,7 +369,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.SimulatedEncoderOutputSetup.ViewModels
             UpdatedSourceAreaUI();
             UpdateOutputComboboxUI();
 
-            if (SimulationOutputUnavailable(out bool noHardwareOutput))
+            if (SimulationOutputUnavailable(out _))
             {
                 EncoderSimulationOutputOnEnabledState = false;
                 // Clearing the checkbox re-enters UpdateOutputAreaUI through its setter.
