@@ -52,7 +52,7 @@ namespace FenveZa.ActivityShell.Contracts.Commands.Utils
             var key = Key.None;
 
             // Strips the 4-character "Key." prefix; a name that does not parse leaves Key.None.
-            var validParse = System.Enum.TryParse(keyString.Remove(0, 4), out key);
+            System.Enum.TryParse(keyString.Remove(0, 4), out key);
 
             return key;
         }
@@ -62,7 +62,7 @@ namespace FenveZa.ActivityShell.Contracts.Commands.Utils
             var modifierKey = ModifierKeys.None;
 
             // 13 is the length of the "ModifierKeys." prefix.
-            var validParse = System.Enum.TryParse(modifierKeyString.Remove(0, 13), out modifierKey);
+            System.Enum.TryParse(modifierKeyString.Remove(0, 13), out modifierKey);
 
             return modifierKey;
         }
