@@ -23,7 +23,7 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Variable
 
         public decimal Maximum(IDevice device)
         {
-            var maximum = default(decimal);
+            decimal maximum;
             AcVoltage voltage = new AcVoltage();
             DriveCurrent current = new DriveCurrent();
             // This is three-phase power: √3 × V × I / 1000. Example: 400 and 10 give 1.73205 *
