@@ -37,7 +37,7 @@ namespace FenveZa.Database.ElevatorPlugins.Variable
         /// </returns>
         public decimal Maximum(IDevice device)
         {
-            decimal systemValue = 99999.999M;
+            decimal systemValue;
 
             // The maximum comes from DriveCurrent, so it follows the full-scale current read from
             // menu 9.

@@ -38,7 +38,7 @@ namespace FenveZa.Database.ElevatorPlugins.Variable
         /// </returns>
         public decimal Maximum(IDevice device)
         {
-            decimal systemValue = 99999.999M;
+            decimal systemValue;
 
             AcVoltage acVoltage = new AcVoltage();
             DriveCurrent driveCurrent = new DriveCurrent();
