@@ -304,7 +304,7 @@ namespace FenveZa.DeviceSupport.Devices
                 else
                 {
                     // Could still be a literal if doesn't start with smart-group names, so check for number and if not it's a literal
-                    if (Decimal.TryParse(operandText, out decimal number))
+                    if (Decimal.TryParse(operandText, out _))
                     {
                         Number = operandText; // Faster than ToString
                         Value = Number;

@@ -537,8 +537,6 @@ namespace FenveZa.DeviceSupport.Devices
       ParameterDatabase parameters = FenveZa.Parameters.ParameterManager.CreateParameterDatabase(binaryDatabase, null);
       if (parameters != null)
       {
-        int version = parameters.Version;
-        int productType = parameters.ProductType;
         // Normally ConfigureParameters will be called from outside DeviceManager with correct mode and region
         // but it should be possible to call it from inside DeviceManager.GetDevice too in which case
         // the passed in values are "don't care" anyway.

@@ -37,7 +37,7 @@ namespace FenveZa.DeviceSupport.Mechanical.DataConverters
         /// </summary>
         private static SupplyVoltage SupplyVoltageFromString(string value)
         {
-            if (int.TryParse(value, out int xx))
+            if (int.TryParse(value, out _))
             {
                 value = $"V{value}";
             }

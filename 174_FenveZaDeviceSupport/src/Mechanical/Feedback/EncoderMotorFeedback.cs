@@ -641,7 +641,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
                     AddStringCollectionItem("AssociatedMotorIdentifiers", "", new string[] { });
                     // The entry is looked up again after it is added, so the value returned is the
                     // stored collection.
-                    var collectionItem1 = this.TryFindEntryItemByName<MechanicalDeviceStringCollectionItem>("AssociatedMotorIdentifiers", out var collectionItem2);
+                    this.TryFindEntryItemByName<MechanicalDeviceStringCollectionItem>("AssociatedMotorIdentifiers", out var collectionItem2);
 
                     return collectionItem2;
                 }

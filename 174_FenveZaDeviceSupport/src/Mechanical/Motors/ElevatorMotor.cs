@@ -359,10 +359,10 @@ namespace FenveZa.DeviceSupport.Mechanical.Motors
         /// </summary>
         /// <returns></returns>
         public override bool ValidateMandatory() => base.ValidateMandatory() &&
-                                                    this.TryFindParameterEntry("Ex00Roping", out MechanicalDeviceParameterItem entry1) &&
-                                                    this.TryFindParameterEntry("Ex00SheaveDiameter", out MechanicalDeviceParameterItem entry2) &&
-                                                    this.TryFindParameterEntry("Ex00NominalElevatorSpeed", out MechanicalDeviceParameterItem entry3) &&
-                                                    this.TryFindEntryItemByName("CabinLoad", out MechanicalDeviceInfoNumericItem entry4);
+                                                    this.TryFindParameterEntry("Ex00Roping", out MechanicalDeviceParameterItem _) &&
+                                                    this.TryFindParameterEntry("Ex00SheaveDiameter", out MechanicalDeviceParameterItem _) &&
+                                                    this.TryFindParameterEntry("Ex00NominalElevatorSpeed", out MechanicalDeviceParameterItem _) &&
+                                                    this.TryFindEntryItemByName("CabinLoad", out MechanicalDeviceInfoNumericItem _);
 
         #endregion
 

@@ -61,7 +61,7 @@ namespace FenveZa.DeviceSupport.Devices.Internal.Database
 
                 int l = Convert.ToInt32(attributeLcid.Value);
 
-                if (lmap.TryGetValue(l, out System.Xml.Linq.XElement element))
+                if (lmap.TryGetValue(l, out _))
                 {
                     Log.Warn("Duplicate language section, lcid " + l);
                     continue;

@@ -206,11 +206,10 @@ namespace FenveZa.DeviceSupport.Devices.Internal.Database
                 {
                     if (String.Compare(item.Item1, prop.Name, true, CultureInfo.InvariantCulture) == 0)
                     {
-                        int val;
                         // An enumeration property holds a language index. Text that is not an
                         // integer is compared with the translated entry. Integer text falls
                         // through to a raw value comparison.
-                        if ((prop.Type == PropertyType.Enumeration) && (!Int32.TryParse(item.Item2, out val)))
+                        if ((prop.Type == PropertyType.Enumeration) && (!Int32.TryParse(item.Item2, out _)))
                         {
                             var key = _language[Convert.ToInt32(prop.Value)];
                             return String.Compare(item.Item2, key, true, CultureInfo.InvariantCulture) == 0;
