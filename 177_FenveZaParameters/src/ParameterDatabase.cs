@@ -381,11 +381,10 @@ namespace FenveZa.Parameters
 
         public bool IsCustomMenuDefined(int menuNumber)
         {
-            UInt32 crc;
             // A custom menu counts as defined only when it has a table for the current mode with a
             // non-zero version.
             return GetMenuType(menuNumber) == TableType.CustomMenuTable
-                && GetVersionAndCrc(menuNumber, out crc) > 0;
+                && GetVersionAndCrc(menuNumber, out _) > 0;
         }
 
         public IMenu Menu(int menuNumber)

@@ -142,10 +142,9 @@ namespace ParameterManagerWrapper
         /// <returns>true if the menu is defined, false otherwise</returns>
         public bool IsCustomMenuDefined(int menuNum)
         {
-            uint crc;
             // A menu counts as defined only if it has a non-zero size (selector 0) and a version
             // above 0. The CRC is fetched again when the menu is built.
-            return (GetCustomisedMenuData(menuNum, 0) > 0 && GetVersionAndCrc(menuNum, out crc) > 0);
+            return (GetCustomisedMenuData(menuNum, 0) > 0 && GetVersionAndCrc(menuNum, out _) > 0);
         }
 
         /// <summary>
