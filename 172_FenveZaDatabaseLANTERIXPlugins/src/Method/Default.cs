@@ -14,7 +14,7 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
     {
         public object Method(IDevice device, object arg1, object arg2)
         {
-            bool flag = false;
+            bool result = false;
             // Only runs with an IEnum argument and a comms value provider. Otherwise it returns
             // false and writes nothing.
             if (((arg1 is IEnum) && (device.ValueProvider != null)) && (device.ValueProvider is ICommsValueProvider))
@@ -28,11 +28,11 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
                         parameter.SetValue(decimal.Zero);
                         // The result is the reset's outcome. A missing menu or parameter returns
                         // false.
-                        flag = device.Reset();
+                        result = device.Reset();
                     }
                 }
             }
-            return flag;
+            return result;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
     {
         public object Method(IDevice device, object arg1, object arg2)
         {
-            bool flag = true;
+            bool result = true;
             try
             {
                 if (arg1 is IParameter)
@@ -29,32 +29,32 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
                         {
                             // Only this branch checks the companion for null. In the others, a
                             // null companion raises an exception, which is caught below.
-                            IParameter parameter2 = parameter.ParentMenu.Parameter(0x1f);
-                            if ((parameter2 != null) && parameter2.Visible)
+                            IParameter companion = (parameter.ParentMenu as IMenuParameterAccessor).Parameter(0x1f);
+                            if ((companion != null) && companion.Visible)
                             {
-                                if (parameter2.Value.AsInt > 0)
+                                if (companion.Value.AsInt > 0)
                                 {
-                                    flag = false;
+                                    result = false;
                                 }
                             }
                         }
                         else if (parameter.ParamNumber == 0x16)
                         {
-                            IParameter parameter3 = parameter.ParentMenu.Parameter(0x20);
-                            if (parameter3.Visible)
+                            IParameter companion = (parameter.ParentMenu as IMenuParameterAccessor).Parameter(0x20);
+                            if (companion.Visible)
                             {
-                                if (parameter3.Value.AsInt > 0)
+                                if (companion.Value.AsInt > 0)
                                 {
-                                    flag = false;
+                                    result = false;
                                 }
                             }
                         }
                         else if (parameter.ParamNumber == 0x17)
                         {
-                            IParameter parameter4 = parameter.ParentMenu.Parameter(0x21);
-                            if (parameter4.Visible && (parameter4.Value.AsInt > 0))
+                            IParameter companion = (parameter.ParentMenu as IMenuParameterAccessor).Parameter(0x21);
+                            if (companion.Visible && (companion.Value.AsInt > 0))
                             {
-                                flag = false;
+                                result = false;
                             }
                         }
                     }
@@ -62,9 +62,9 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
             }
             catch (Exception)
             {
-                flag = true;
+                result = true;
             }
-            return flag;
+            return result;
         }
     }
 }

@@ -12,13 +12,13 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
     {
         public object Method(IDevice device, object arg1, object arg2)
         {
-            bool flag = false;
+            bool result = false;
             if (arg1 is long)
             {
-                long num = (long)arg1;
-                flag = ((((num == GT8LanterixUnits.GeneralAccelerationUnit) || (num == GT8LanterixUnits.GeneralJerkUnit)) || (num == GT8LanterixUnits.GeneralPositionUnit)) || (((num == GT8LanterixUnits.GeneralSpeedUnit) || (num == GT8LanterixUnits.ClosedLoopAccelerationUnit)) || (num == GT8LanterixUnits.ClosedLoopJerkUnit))) || (num == GT8LanterixUnits.ClosedLoopSpeedUnit);
+                long unitIndex = (long)arg1;
+                result = ((((unitIndex == GT8LanterixUnits.GeneralAccelerationUnit) || (unitIndex == GT8LanterixUnits.GeneralJerkUnit)) || (unitIndex == GT8LanterixUnits.GeneralPositionUnit)) || (((unitIndex == GT8LanterixUnits.GeneralSpeedUnit) || (unitIndex == GT8LanterixUnits.ClosedLoopAccelerationUnit)) || (unitIndex == GT8LanterixUnits.ClosedLoopJerkUnit))) || (unitIndex == GT8LanterixUnits.ClosedLoopSpeedUnit);
             }
-            return flag;
+            return result;
         }
     }
 }

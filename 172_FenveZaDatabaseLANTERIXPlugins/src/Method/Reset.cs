@@ -14,7 +14,7 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
     {
         public object Method(IDevice device, object arg1, object arg2)
         {
-            bool flag = false;
+            bool result = false;
             if ((device.ValueProvider != null) && (device.ValueProvider is ICommsValueProvider))
             {
                 // Writing 0 to parameter 6 of menu 20 is optional and skipped if absent.
@@ -31,10 +31,10 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
                 // 10 or parameter throws instead.
                 if (device.Menu(10).Parameter("UserTrip").SetValue(new decimal(100)) == ValueStatus.Ok)
                 {
-                    flag = true;
+                    result = true;
                 }
             }
-            return flag;
+            return result;
         }
     }
 }

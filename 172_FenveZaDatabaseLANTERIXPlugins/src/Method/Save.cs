@@ -13,17 +13,17 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
     {
         public object Method(IDevice device, object arg1, object arg2)
         {
-            bool flag = false;
+            bool result = false;
             if (arg1 is bool)
             {
                 // Writes 1000 to "ParameterMm00" in menu 11. The reset runs only if that write
                 // returns Ok, and its result is returned.
                 if (((device.ValueProvider != null) && (device.ValueProvider is FenveZa.Parameters.Values.ICommsValueProvider)) && (device.Menu(11).Parameter("ParameterMm00").SetValue(new decimal(0x3e8)) == FenveZa.Parameters.Values.ValueStatus.Ok))
                 {
-                    flag = device.Reset();
+                    result = device.Reset();
                 }
             }
-            return flag;
+            return result;
         }
     }
 }

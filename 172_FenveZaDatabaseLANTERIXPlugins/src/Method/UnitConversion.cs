@@ -22,11 +22,11 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
         /// </summary>
         private static bool IsLinear(IDevice device)
         {
-            bool flag = false;
-            if (device.Menu(1).Parameter("LinearSpeedSelect").Value.AsBool)
+            bool result = false;
+            if (((device as IMenuAccessor).Menu(1) as IMenuParameterAccessor).Parameter("LinearSpeedSelect").Value.AsBool)
             {
-                IMenu menu = device.Menu(3);
-                IMenuParameterAccessor parameters = menu;
+                IMenu menu = (device as IMenuAccessor).Menu(3);
+                IMenuParameterAccessor parameters = menu as IMenuParameterAccessor;
                 if (!parameters.Parameter("SensorlessModeActive").Value.AsBool)
                 {
                     // An even "MotorControlFbck" checks port 1's linear flag. An odd value checks
@@ -35,16 +35,16 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
                     {
                         if (parameters.Parameter("P1LinearFeedback").Value.AsBool)
                         {
-                            flag = true;
+                            result = true;
                         }
                     }
                     else if (parameters.Parameter("P2LinearFeedback").Value.AsBool)
                     {
-                        flag = true;
+                        result = true;
                     }
                 }
             }
-            return flag;
+            return result;
         }
 
         private static readonly Logger Log = LogManager.GetCurrentClassLogger();
@@ -56,26 +56,26 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
         /// </summary>
         private bool ConvertUnit(IDevice device, long targetIndex, long sourceIndex)
         {
-            bool flag = false;
-            Unit unit;
-            Unit unit2;
-            if ((device as Device).UnitsDictionary.TryGetValue(sourceIndex, out unit) && (device as Device).UnitsDictionary.TryGetValue(targetIndex, out unit2))
+            bool result = false;
+            Unit sourceUnit;
+            Unit targetUnit;
+            if ((device as Device).UnitsDictionary.TryGetValue(sourceIndex, out sourceUnit) && (device as Device).UnitsDictionary.TryGetValue(targetIndex, out targetUnit))
             {
-                foreach (IProperty property in unit.Properties)
+                foreach (IProperty property in sourceUnit.Properties)
                 {
-                    IStringProperty property2 = property as IStringProperty;
-                    if (property2 != null)
+                    IStringProperty stringProperty = property as IStringProperty;
+                    if (stringProperty != null)
                     {
-                        string name = property2.Name;
-                        if ((unit2.Property(name) as IStringProperty) != null)
+                        string name = stringProperty.Name;
+                        if ((targetUnit.Property(name) as IStringProperty) != null)
                         {
-                            (unit2.Property(name) as IStringProperty).Value = property2.Value;
+                            (targetUnit.Property(name) as IStringProperty).Value = stringProperty.Value;
                         }
                     }
                 }
-                flag = true;
+                result = true;
             }
-            return flag;
+            return result;
         }
 
         /// <summary>
@@ -85,123 +85,123 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
         {
             // Stays Blank for unknown indices and for any mode other than RfcS. The conversion
             // below is then skipped.
-            long blank = GT8LanterixUnits.Blank;
+            long sourceIndex = GT8LanterixUnits.Blank;
             try
             {
                 if (arg1 is long)
                 {
                     long index = (long)arg1;
-                    long num2 = device.Mode.Value;
+                    long mode = ((IEnum)(device as IDeviceConfiguration).Mode).Value;
                     if (index == GT8LanterixUnits.GeneralPositionUnit)
                     {
-                        if (num2 == GT8LanterixMode.RfcS)
+                        if (mode == GT8LanterixMode.RfcS)
                         {
                             if (IsLinear(device))
                             {
-                                blank = GT8LanterixUnits.Millimetres;
+                                sourceIndex = GT8LanterixUnits.Millimetres;
                             }
                             else
                             {
-                                blank = GT8LanterixUnits.Revolutions;
+                                sourceIndex = GT8LanterixUnits.Revolutions;
                             }
                         }
                     }
                     else if (index == GT8LanterixUnits.GeneralSpeedUnit)
                     {
-                        if (num2 == GT8LanterixMode.RfcS)
+                        if (mode == GT8LanterixMode.RfcS)
                         {
                             if (IsLinear(device))
                             {
-                                blank = GT8LanterixUnits.MillimetresPerSecond;
+                                sourceIndex = GT8LanterixUnits.MillimetresPerSecond;
                             }
                             else
                             {
-                                blank = GT8LanterixUnits.RevolutionsPerMinute;
+                                sourceIndex = GT8LanterixUnits.RevolutionsPerMinute;
                             }
                         }
                     }
                     else if (index == GT8LanterixUnits.ClosedLoopSpeedUnit)
                     {
-                        if (num2 == GT8LanterixMode.RfcS)
+                        if (mode == GT8LanterixMode.RfcS)
                         {
                             if (IsLinear(device))
                             {
-                                blank = GT8LanterixUnits.MillimetresPerSecond;
+                                sourceIndex = GT8LanterixUnits.MillimetresPerSecond;
                             }
                             else
                             {
-                                blank = GT8LanterixUnits.RevolutionsPerMinute;
+                                sourceIndex = GT8LanterixUnits.RevolutionsPerMinute;
                             }
                         }
                     }
                     else if (index == GT8LanterixUnits.GeneralAccelerationUnit)
                     {
-                        if (num2 == GT8LanterixMode.RfcS)
+                        if (mode == GT8LanterixMode.RfcS)
                         {
                             if (IsLinear(device))
                             {
-                                blank = GT8LanterixUnits.SecondsPer1000MillimetresPerSecond;
+                                sourceIndex = GT8LanterixUnits.SecondsPer1000MillimetresPerSecond;
                             }
                             else
                             {
-                                blank = GT8LanterixUnits.SecondsPer1000Rpm;
+                                sourceIndex = GT8LanterixUnits.SecondsPer1000Rpm;
                             }
                         }
                     }
                     else if (index == GT8LanterixUnits.ClosedLoopAccelerationUnit)
                     {
-                        if (num2 == GT8LanterixMode.RfcS)
+                        if (mode == GT8LanterixMode.RfcS)
                         {
                             if (IsLinear(device))
                             {
-                                blank = GT8LanterixUnits.SecondsPer1000MillimetresPerSecond;
+                                sourceIndex = GT8LanterixUnits.SecondsPer1000MillimetresPerSecond;
                             }
                             else
                             {
-                                blank = GT8LanterixUnits.SecondsPer1000Rpm;
+                                sourceIndex = GT8LanterixUnits.SecondsPer1000Rpm;
                             }
                         }
                     }
                     else if (index == GT8LanterixUnits.GeneralJerkUnit)
                     {
-                        if (num2 == GT8LanterixMode.RfcS)
+                        if (mode == GT8LanterixMode.RfcS)
                         {
                             if (IsLinear(device))
                             {
-                                blank = GT8LanterixUnits.SecondsSquaredPer1000MillimetresPerSecond;
+                                sourceIndex = GT8LanterixUnits.SecondsSquaredPer1000MillimetresPerSecond;
                             }
                             else
                             {
-                                blank = GT8LanterixUnits.SecondsSquaredPer1000Rpm;
+                                sourceIndex = GT8LanterixUnits.SecondsSquaredPer1000Rpm;
                             }
                         }
                     }
-                    else if ((index == GT8LanterixUnits.ClosedLoopJerkUnit) && (num2 == GT8LanterixMode.RfcS))
+                    else if ((index == GT8LanterixUnits.ClosedLoopJerkUnit) && (mode == GT8LanterixMode.RfcS))
                     {
                         if (IsLinear(device))
                         {
-                            blank = GT8LanterixUnits.SecondsSquaredPer1000MillimetresPerSecond;
+                            sourceIndex = GT8LanterixUnits.SecondsSquaredPer1000MillimetresPerSecond;
                         }
                         else
                         {
-                            blank = GT8LanterixUnits.SecondsSquaredPer1000Rpm;
+                            sourceIndex = GT8LanterixUnits.SecondsSquaredPer1000Rpm;
                         }
                     }
-                    // Source and target are passed as (index, blank) to match ConvertUnit's
+                    // Source and target are passed as (index, sourceIndex) to match ConvertUnit's
                     // (target, source) order. Swapping them would overwrite the concrete unit.
-                    if (blank != GT8LanterixUnits.Blank && !this.ConvertUnit(device, index, blank))
+                    if (sourceIndex != GT8LanterixUnits.Blank && !this.ConvertUnit(device, index, sourceIndex))
                     {
                         // A failed copy is only logged. The chosen index is still returned.
-                        Log.Warn("UnitConversion.ConvertUnit failed: source " + blank.ToString() + ", target " + index.ToString());
+                        Log.Warn("UnitConversion.ConvertUnit failed: source " + sourceIndex.ToString() + ", target " + index.ToString());
                     }
                 }
             }
             catch (Exception exception)
             {
                 Log.Error("UnitConversion.Method threw an exception: " + ((exception == null) ? null : exception.ToString()));
-                blank = GT8LanterixUnits.Blank;
+                sourceIndex = GT8LanterixUnits.Blank;
             }
-            return blank;
+            return sourceIndex;
         }
     }
 }

@@ -13,13 +13,13 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
     {
         public object Method(IDevice device, object arg1, object arg2)
         {
-            bool flag = true;
-            Device device2 = device as Device;
+            bool result = true;
+            Device dev = device as Device;
             if (device.ValueProvider != null)
             {
-                Property.Mode.AddRemoveModeDependentParametersOnPoll(device2, true);
+                Property.Mode.AddRemoveModeDependentParametersOnPoll(dev, true);
             }
-            return flag;
+            return result;
         }
     }
 }

@@ -23,36 +23,36 @@ namespace FenveZa.Database.LANTERIXPlugins.Property
         /// </summary>
         public bool SetProperty(IDevice device, object arg1, object arg2, object arg3)
         {
-            bool flag = false;
+            bool result = false;
             if (arg1 is IEnum)
             {
-                IEnum enum2 = arg1 as IEnum;
-                IConstantValueProperty property = (device as Device).GetModel(enum2.Value).Property("VoltageRating") as IConstantValueProperty;
-                IProperty property2 = device.Property("Voltage");
+                IEnum model = arg1 as IEnum;
+                IConstantValueProperty voltageRating = ((device as Device).GetModel(model.Value) as IPropertyAccessor).Property("VoltageRating") as IConstantValueProperty;
+                IProperty listProperty = (device as IPropertyAccessor).Property("Voltage");
                 // If either property is missing, the voltage is left alone but the model is still
                 // set below.
-                if ((property2 != null) && (property != null))
+                if ((listProperty != null) && (voltageRating != null))
                 {
-                    foreach (IEnum enum3 in (property2 as IListProperty).List)
+                    foreach (IEnum voltage in (listProperty as IListProperty).List)
                     {
                         // The first list entry whose value equals the rating wins. If none
                         // matches, the voltage stays unchanged.
-                        if (enum3.Value == property.Value)
+                        if (voltage.Value == voltageRating.Value)
                         {
-                            (property2 as IListProperty).Value = enum3;
+                            (listProperty as IListProperty).Value = voltage;
                             break;
                         }
                     }
                 }
-                property2 = device.Property("Model");
-                if (property2 != null)
+                listProperty = (device as IPropertyAccessor).Property("Model");
+                if (listProperty != null)
                 {
-                    (property2 as IListProperty).Value = enum2;
+                    (listProperty as IListProperty).Value = model;
                 }
                 // Returns true once arg1 is an IEnum, even if neither property existed.
-                flag = true;
+                result = true;
             }
-            return flag;
+            return result;
         }
     }
 }

@@ -25,20 +25,20 @@ namespace FenveZa.Database.LANTERIXPlugins.Property
         /// </summary>
         public object GetProperty(IDevice device)
         {
-            ulong num = 0UL;
-            ulong num2 = 0UL;
-            IProperty property = device.Property("SerialNumber1");
+            ulong sn1 = 0UL;
+            ulong sn2 = 0UL;
+            IProperty property = (device as IPropertyAccessor).Property("SerialNumber1");
             if (property != null)
             {
-                num = (ulong)(property as IListProperty).Value.Value;
+                sn1 = (ulong)((property as IListProperty).Value as IEnum).Value;
             }
-            property = device.Property("SerialNumber2");
+            property = (device as IPropertyAccessor).Property("SerialNumber2");
             if (property != null)
             {
-                num2 = (ulong)(property as IListProperty).Value.Value;
+                sn2 = (ulong)((property as IListProperty).Value as IEnum).Value;
             }
             // Part two is only recovered correctly by SetProperty if it is below 1000000000.
-            return ((num * 0x3b9aca00L) + num2);
+            return ((sn1 * ((ulong)0x3b9aca00L)) + sn2);
         }
 
         /// <summary>
@@ -46,26 +46,26 @@ namespace FenveZa.Database.LANTERIXPlugins.Property
         /// </summary>
         public bool SetProperty(IDevice device, object arg1, object arg2, object arg3)
         {
-            bool flag = false;
+            bool result = false;
             if (arg1 is ulong)
             {
-                ulong num2 = (ulong)arg1;
+                ulong sn = (ulong)arg1;
                 // Inverse of GetProperty: 12000000345 gives 12 (quotient) and 345 (remainder).
-                ulong num = num2 / 0x3b9aca00L;
-                ulong num3 = num2 % 0x3b9aca00L;
-                IProperty property = device.Property("SerialNumber1");
+                ulong sn1 = sn / ((ulong)0x3b9aca00L);
+                ulong sn2 = sn % ((ulong)0x3b9aca00L);
+                IProperty property = (device as IPropertyAccessor).Property("SerialNumber1");
                 if (property != null)
                 {
-                    (property as IListProperty).Value = ConvertToIEnum((long)num);
+                    (property as IListProperty).Value = ConvertToIEnum((long)sn1);
                 }
-                property = device.Property("SerialNumber2");
+                property = (device as IPropertyAccessor).Property("SerialNumber2");
                 if (property != null)
                 {
-                    (property as IListProperty).Value = ConvertToIEnum((long)num3);
+                    (property as IListProperty).Value = ConvertToIEnum((long)sn2);
                 }
-                flag = true;
+                result = true;
             }
-            return flag;
+            return result;
         }
     }
 }
