@@ -75,7 +75,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Property
     /// </summary>
     public bool SetProperty(IDevice device, object arg1, object arg2, object arg3)
     {
-      bool flag = false;
+      bool result = false;
       if (arg1 is string)
       {
         string str = arg1 as string;
@@ -121,9 +121,9 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Property
         {
           ((IListProperty)disp).Value = ConvertToIEnum(labelValueFour);
         }
-        flag = true;
+        result = true;
       }
-      return flag;
+      return result;
     }
   }
 }

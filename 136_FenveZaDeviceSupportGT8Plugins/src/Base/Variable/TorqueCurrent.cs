@@ -31,8 +31,8 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
         }
         else
         {
-          Motor1CurrentLimit cur2 = new Motor1CurrentLimit();
-          value = cur2.Maximum(device);
+          Motor1CurrentLimit cur = new Motor1CurrentLimit();
+          value = cur.Maximum(device);
         }
       }
       else
