@@ -39,8 +39,8 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
         IParameter motor2Param = device?.Parameter("SelectMotor2Parameters");
         if (clampEnableParam != null && clampEnableParam.Value.StatusOk && motor2Param != null && motor2Param.Value.StatusOk)
         {
+          IParameter minClampParam;
           IParameter maxClampParam;
-          IParameter maxClampParam2;
           // With negative clamp enabled, the larger magnitude of the active motor's minimum and
           // maximum clamp is taken so the symmetric range covers both. For example, clamps of -80
           // and 50 give 80.
@@ -48,11 +48,11 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
           {
             if (motor2Param.Value.AsBool)
             {
-              maxClampParam = device?.Parameter("M2MinReferenceClamp");
-              maxClampParam2 = device?.Parameter("M2MaxReferenceClamp");
-              if (maxClampParam != null && maxClampParam.Value.StatusOk && maxClampParam2 != null && maxClampParam2.Value.StatusOk)
+              minClampParam = device?.Parameter("M2MinReferenceClamp");
+              maxClampParam = device?.Parameter("M2MaxReferenceClamp");
+              if (minClampParam != null && minClampParam.Value.StatusOk && maxClampParam != null && maxClampParam.Value.StatusOk)
               {
-                value = ((Math.Abs(maxClampParam.Value.AsDecimal) > Math.Abs(maxClampParam2.Value.AsDecimal)) ? Math.Abs(maxClampParam.Value.AsDecimal) : Math.Abs(maxClampParam2.Value.AsDecimal));
+                value = ((Math.Abs(minClampParam.Value.AsDecimal) > Math.Abs(maxClampParam.Value.AsDecimal)) ? Math.Abs(minClampParam.Value.AsDecimal) : Math.Abs(maxClampParam.Value.AsDecimal));
               }
               else
               {
@@ -61,11 +61,11 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
             }
             else
             {
-              maxClampParam = device?.Parameter("MinReferenceClamp");
-              maxClampParam2 = device?.Parameter("MaxReferenceClamp");
-              if (maxClampParam != null && maxClampParam.Value.StatusOk && maxClampParam2 != null && maxClampParam2.Value.StatusOk)
+              minClampParam = device?.Parameter("MinReferenceClamp");
+              maxClampParam = device?.Parameter("MaxReferenceClamp");
+              if (minClampParam != null && minClampParam.Value.StatusOk && maxClampParam != null && maxClampParam.Value.StatusOk)
               {
-                value = ((Math.Abs(maxClampParam2.Value.AsDecimal) > Math.Abs(maxClampParam.Value.AsDecimal)) ? Math.Abs(maxClampParam2.Value.AsDecimal) : Math.Abs(maxClampParam.Value.AsDecimal));
+                value = ((Math.Abs(maxClampParam.Value.AsDecimal) > Math.Abs(minClampParam.Value.AsDecimal)) ? Math.Abs(maxClampParam.Value.AsDecimal) : Math.Abs(minClampParam.Value.AsDecimal));
               }
               else
               {
