@@ -54,19 +54,19 @@ namespace FenveZa.Parameters
             _menus = new Dictionary<int, FileMenu>(100);
             foreach (IParameter p in pars)
             {
-                int num = p.MenuNumber;
-                if (num == lastMenuNumber)
+                int menuNumber = p.MenuNumber;
+                if (menuNumber == lastMenuNumber)
                 {
                     currentMenu.AddParameter(p);
                 }
                 else
                 {
-                    if (!_menus.TryGetValue(num, out currentMenu))
+                    if (!_menus.TryGetValue(menuNumber, out currentMenu))
                     {
-                        currentMenu = new FileMenu(num, p.ParentMenu);
-                        _menus.Add(num, currentMenu);
+                        currentMenu = new FileMenu(menuNumber, p.ParentMenu);
+                        _menus.Add(menuNumber, currentMenu);
                     }
-                    lastMenuNumber = num;
+                    lastMenuNumber = menuNumber;
                     currentMenu.AddParameter(p);
                     
                 }

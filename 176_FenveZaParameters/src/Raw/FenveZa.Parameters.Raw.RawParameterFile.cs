@@ -472,7 +472,7 @@ namespace FenveZa.Parameters.Raw
                 }
                 if (includeOptions)
                 {
-                    byte[] array = null;
+                    byte[] slotData = null;
                     // These three zero bytes take the place of the menu 0 / parameter 0 terminator
                     // record that Read looks for. With no slots, three more zero bytes follow.
                     writer.Write(new byte[3]);
@@ -480,13 +480,13 @@ namespace FenveZa.Parameters.Raw
                     {
                         foreach (KeyValuePair<int, RawParameterFile> slot in Slots)
                         {
-                            if (array != null)
+                            if (slotData != null)
                             {
                                 // Pads after the previous slot block, never before the first,
                                 // using the same 13-modulo-16 rule as ReadOptionData. Example: a
                                 // 20-byte block is followed by 9 zero bytes, a 30-byte block by
                                 // 15.
-                                int padding = 13 - array.Length % 16;
+                                int padding = 13 - slotData.Length % 16;
                                 if (padding < 0)
                                 {
                                     padding += 16;
@@ -499,14 +499,14 @@ namespace FenveZa.Parameters.Raw
                             // Each slot is written as a slot byte, a 16-bit length and the slot
                             // file's header and records, without its own terminator or nested
                             // slots.
-                            array = slot.Value.GetData();
+                            slotData = slot.Value.GetData();
                             writer.Write((byte)key);
                             // Mirrors the swap in ReadOptionData: for drive family 1 the length
                             // bytes are exchanged, so 288 (0x0120) is written as 0x2001. Lengths
                             // above 65535 do not fit this field and are truncated by the cast.
-                            ushort value = (ushort)((!sizeIsLittleEndian) ? array.Length : (((array.Length & 0xFF) << 8) + (array.Length >> 8 & 0xFF)));
+                            ushort value = (ushort)((!sizeIsLittleEndian) ? slotData.Length : (((slotData.Length & 0xFF) << 8) + (slotData.Length >> 8 & 0xFF)));
                             writer.Write(value);
-                            writer.Write(array);
+                            writer.Write(slotData);
                         }
                     }
                     else
