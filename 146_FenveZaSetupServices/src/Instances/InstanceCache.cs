@@ -139,13 +139,13 @@ namespace FenveZa.Setup.Services.Instances
             {
                 if (property.CanWrite)
                 {
-                    var service1 = property.GetCustomAttributes(typeof (AutoInstanceAttribute), true).OfType<AutoInstanceAttribute>().FirstOrDefault();
+                    var autoInstance = property.GetCustomAttributes(typeof (AutoInstanceAttribute), true).OfType<AutoInstanceAttribute>().FirstOrDefault();
 
-                    if (service1 != null)
+                    if (autoInstance != null)
                     {
                         // The attribute's Type, when set, overrides the property type for the
                         // lookup. The default instance name is used.
-                        var requestedObject = GetInstance(service1.Type ?? property.PropertyType);
+                        var requestedObject = GetInstance(autoInstance.Type ?? property.PropertyType);
                         if (requestedObject != null)
                         {
                             try
