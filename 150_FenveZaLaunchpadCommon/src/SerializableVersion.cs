@@ -42,11 +42,11 @@ namespace FenveZa.Launchpad.Common
             // text before any field is copied.
             _build = -1;
             _revision = -1;
-            SerializableVersion version2 = Parse(version);
-            this._major = version2._major;
-            this._minor = version2._minor;
-            this._build = version2._build;
-            this._revision = version2._revision;
+            SerializableVersion parsed = Parse(version);
+            this._major = parsed._major;
+            this._minor = parsed._minor;
+            this._build = parsed._build;
+            this._revision = parsed._revision;
         }
 
         /// <summary>
@@ -274,12 +274,12 @@ namespace FenveZa.Launchpad.Common
             {
                 return 1;
             }
-            SerializableVersion version2 = version as SerializableVersion;
-            if (version2 == null)
+            SerializableVersion other = version as SerializableVersion;
+            if (other == null)
             {
                 throw new ArgumentException("Arg_MustBeSerializableVersion");
             }
-            return this.CompareTo(version2);
+            return this.CompareTo(other);
         }
 
         /// <summary>
