@@ -123,10 +123,10 @@ namespace FenveZa.ActivityShell.Application.Systems
         ApplicationVersionString = ApplicationVersion.ToString();
       }
 
-      var att2 = app.GetCustomAttributes(typeof(AssemblyFileVersionAttribute), false);
+      var fileVersionAttributes = app.GetCustomAttributes(typeof(AssemblyFileVersionAttribute), false);
       // The entry assembly must carry AssemblyFileVersion; otherwise this throws inside the static
       // constructor and every SystemInfo member becomes unusable.
-      ApplicationBuildVersion = new Version(((AssemblyFileVersionAttribute)att2[0]).Version);
+      ApplicationBuildVersion = new Version(((AssemblyFileVersionAttribute)fileVersionAttributes[0]).Version);
     }
 
     /// <summary>
