@@ -99,34 +99,34 @@ namespace FenveZa.DeviceSupport.OlympianRefresh.Plugins.Base.Property
 
                 // Packed in the same byte order that GetProperty reads. Example: "AB  " gives
                 // 0x41422020.
-                long long1 = (bytes[0] << 24) + (bytes[1] << 16) + (bytes[2] << 8) + bytes[3];
-                long long2 = (bytes[4] << 24) + (bytes[5] << 16) + (bytes[6] << 8) + bytes[7];
-                long long3 = (bytes[8] << 24) + (bytes[9] << 16) + (bytes[10] << 8) + bytes[11];
-                long long4 = (bytes[12] << 24) + (bytes[13] << 16) + (bytes[14] << 8) + bytes[15];
+                long labelValueOne = (bytes[0] << 24) + (bytes[1] << 16) + (bytes[2] << 8) + bytes[3];
+                long labelValueTwo = (bytes[4] << 24) + (bytes[5] << 16) + (bytes[6] << 8) + bytes[7];
+                long labelValueThree = (bytes[8] << 24) + (bytes[9] << 16) + (bytes[10] << 8) + bytes[11];
+                long labelValueFour = (bytes[12] << 24) + (bytes[13] << 16) + (bytes[14] << 8) + bytes[15];
 
                 // Write it out over 4 longints
                 var propDisplayName = (IListProperty)device.Property("DisplayName1");
                 if (propDisplayName != null)
                 {
-                    propDisplayName.Value = ConvertToIEnum(long1);
+                    propDisplayName.Value = ConvertToIEnum(labelValueOne);
                 }
 
                 propDisplayName = (IListProperty)device.Property("DisplayName2");
                 if (propDisplayName != null)
                 {
-                    propDisplayName.Value = ConvertToIEnum(long2);
+                    propDisplayName.Value = ConvertToIEnum(labelValueTwo);
                 }
 
                 propDisplayName = (IListProperty)device.Property("DisplayName3");
                 if (propDisplayName != null)
                 {
-                    propDisplayName.Value = ConvertToIEnum(long3);
+                    propDisplayName.Value = ConvertToIEnum(labelValueThree);
                 }
 
                 propDisplayName = (IListProperty)device.Property("DisplayName4");
                 if (propDisplayName != null)
                 {
-                    propDisplayName.Value = ConvertToIEnum(long4);
+                    propDisplayName.Value = ConvertToIEnum(labelValueFour);
                 }
 
                 // Returns true even if none of the four properties exist.
