@@ -36,10 +36,10 @@ namespace FenveZa.Launchpad
             // before returning.
             IntPtr Hicon = image.GetHicon();
             Icon icn = Icon.FromHandle(Hicon);
-            Icon icn2 = (Icon)icn.Clone();
+            Icon iconCopy = (Icon)icn.Clone();
             DestroyIcon(icn.Handle);
 
-            return icn2;
+            return iconCopy;
         }
     }
 }

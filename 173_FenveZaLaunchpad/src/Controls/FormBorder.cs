@@ -427,14 +427,14 @@ namespace FenveZa.Launchpad.Controls
                     }
                     IntPtr dc = Win32.GetDC(IntPtr.Zero);
                     IntPtr hdc = Win32.CreateCompatibleDC(dc);
-                    IntPtr zero = IntPtr.Zero;
-                    IntPtr ptr4 = IntPtr.Zero;
+                    IntPtr hBitmap = IntPtr.Zero;
+                    IntPtr oldBitmap = IntPtr.Zero;
                     try
                     {
                         // The background colour given has zero alpha, so untouched pixels stay
                         // fully transparent in the layered window.
-                        zero = this._glowBorderBitmap.GetHbitmap(Color.FromArgb(0));
-                        ptr4 = Win32.SelectObject(hdc, zero);
+                        hBitmap = this._glowBorderBitmap.GetHbitmap(Color.FromArgb(0));
+                        oldBitmap = Win32.SelectObject(hdc, hBitmap);
                         Win32.Size size = new Win32.Size(this._glowBorderBitmap.Width, this._glowBorderBitmap.Height);
                         Win32.Point pprSrc = new Win32.Point(0, 0);
                         Win32.Point pptDst = new Win32.Point(this.Left, this.Top);
@@ -457,10 +457,10 @@ namespace FenveZa.Launchpad.Controls
                         // before deletion, whether or not the update failed, so GDI handles are
                         // not leaked.
                         Win32.ReleaseDC(IntPtr.Zero, dc);
-                        if (zero != IntPtr.Zero)
+                        if (hBitmap != IntPtr.Zero)
                         {
-                            Win32.SelectObject(hdc, ptr4);
-                            Win32.DeleteObject(zero);
+                            Win32.SelectObject(hdc, oldBitmap);
+                            Win32.DeleteObject(hBitmap);
                         }
                         Win32.DeleteDC(hdc);
                     }
@@ -566,7 +566,7 @@ namespace FenveZa.Launchpad.Controls
 
             protected override void WndProc(ref Message m)
             {
-                bool flag = true;
+                bool callBase = true;
                 switch (m.Msg)
                 {
                     // WM_ACTIVATE: the active state is tracked locally and focus is forwarded to
@@ -577,7 +577,7 @@ namespace FenveZa.Launchpad.Controls
                         {
                             this._parentForm.Activate();
                         }
-                        flag = false;
+                        callBase = false;
                         break;
 
                     // WM_NCHITTEST: any point in the outer 10-pixel band is reported as an edge or
@@ -587,16 +587,16 @@ namespace FenveZa.Launchpad.Controls
                     {
                         // Screen coordinates are packed into LParam as 16-bit halves. Values above
                         // 0xffff after PointToClient are wrapped back into range.
-                        Point point = new Point(m.LParam.ToInt32() & 0xffff, m.LParam.ToInt32() >> 0x10);
-                        Point point2 = base.PointToClient(point);
+                        Point screenPoint = new Point(m.LParam.ToInt32() & 0xffff, m.LParam.ToInt32() >> 0x10);
+                        Point clientPoint = base.PointToClient(screenPoint);
                         if (this._sizeable && (base.WindowState != FormWindowState.Maximized))
                         {
-                            int x = point2.X;
+                            int x = clientPoint.X;
                             if (x > 0xffff)
                             {
                                 x -= 0xffff;
                             }
-                            int y = point2.Y;
+                            int y = clientPoint.Y;
                             if (y > 0xffff)
                             {
                                 y -= 0xffff;
@@ -615,7 +615,7 @@ namespace FenveZa.Launchpad.Controls
                                 {
                                     m.Result = new IntPtr(10L);
                                 }
-                                flag = false;
+                                callBase = false;
                             }
                             else if (x >= (base.Width + this._offset.X))
                             {
@@ -631,17 +631,17 @@ namespace FenveZa.Launchpad.Controls
                                 {
                                     m.Result = new IntPtr(11L);
                                 }
-                                flag = false;
+                                callBase = false;
                             }
                             else if (y <= -this._offset.Y)
                             {
                                 m.Result = new IntPtr(12L);
-                                flag = false;
+                                callBase = false;
                             }
                             else if (y >= (base.Height + this._offset.Y))
                             {
                                 m.Result = new IntPtr(15L);
-                                flag = false;
+                                callBase = false;
                             }
                         }
                         break;
@@ -652,10 +652,10 @@ namespace FenveZa.Launchpad.Controls
                         m.Result = new IntPtr(3L);
                         this._active = true;
                         this._parentForm.Activate();
-                        flag = false;
+                        callBase = false;
                         break;
                 }
-                if (flag)
+                if (callBase)
                 {
                     base.WndProc(ref m);
                 }

@@ -94,10 +94,10 @@ namespace FenveZa.Launchpad.Controls
             {
                 // A repaint happens only when the pointer crosses the icon border, not on every
                 // move.
-                bool flag = this._favouriteClickRegion.Contains(e.Location);
-                if (flag != this._isHoveringOverFavouriteIcon)
+                bool isHovering = this._favouriteClickRegion.Contains(e.Location);
+                if (isHovering != this._isHoveringOverFavouriteIcon)
                 {
-                    this._isHoveringOverFavouriteIcon = flag;
+                    this._isHoveringOverFavouriteIcon = isHovering;
                     this.Refresh();
                 }
             }
