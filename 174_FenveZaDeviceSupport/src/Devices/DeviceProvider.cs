@@ -185,21 +185,21 @@ namespace FenveZa.DeviceSupport.Devices
 
                 // If Products or Versions returns null, the foreach throws into the general catch,
                 // which logs and returns whatever was chosen so far.
-                foreach (IClassifier version1 in Versions(product))
+                foreach (IClassifier versionClassifier in Versions(product))
                 {
-                  if (version1.Version.Value > version)
+                  if (versionClassifier.Version.Value > version)
                   {
-                    classifierToReturn = version1;
-                    version = version1.Version.Value;
+                    classifierToReturn = versionClassifier;
+                    version = versionClassifier.Version.Value;
                   }
                   // A nonzero requested version that exists wins and stops the scan. Otherwise the
                   // highest positive version is returned, so entries at zero or below are never
                   // chosen.
-                  if (version1.Version.Value == versionValue && versionValue != 0)
+                  if (versionClassifier.Version.Value == versionValue && versionValue != 0)
                   {
                     // If we are using specific version that we don't
                     //  want to search for more.
-                    classifierToReturn = version1;
+                    classifierToReturn = versionClassifier;
                     break;
                   }
                 }
@@ -240,43 +240,43 @@ namespace FenveZa.DeviceSupport.Devices
                 Log.Info("GetClassifierForFirmware: Found Product:" + productValue);
                 int version = 0;
 
-                foreach (IClassifier version1 in Versions(product))
+                foreach (IClassifier versionClassifier in Versions(product))
                 {
-                  Log.Info("GetClassifierForFirmware: Try to match Version:" + version1.Version.Value + ", FirmwareVersion:" + version1.FirmwareVersion + " to FirmwareVersion:" + firmwareVersion);
+                  Log.Info("GetClassifierForFirmware: Try to match Version:" + versionClassifier.Version.Value + ", FirmwareVersion:" + versionClassifier.FirmwareVersion + " to FirmwareVersion:" + firmwareVersion);
                   // Firmware matching applies only when both the request and the entry carry
                   // firmware. Entries without it fall to the version-only branch below.
-                  if (firmwareVersion > 0 && version1.FirmwareVersion > 0)
+                  if (firmwareVersion > 0 && versionClassifier.FirmwareVersion > 0)
                   {
                     // An entry newer than the requested firmware is taken only when nothing is
                     // chosen yet. Later entries at or below the request replace a chosen entry
                     // only if the chosen entry is newer than the request or their firmware is higher,
                     // and equal firmware is settled by the higher Version.Value.
-                    if (version1.FirmwareVersion <= firmwareVersion || classifierToReturn == null)
+                    if (versionClassifier.FirmwareVersion <= firmwareVersion || classifierToReturn == null)
                     {
                       if (classifierToReturn == null || classifierToReturn.FirmwareVersion == 0 || classifierToReturn.FirmwareVersion > firmwareVersion)
                       {
-                        Log.Info("GetClassifierForFirmware: Found Version:" + version1.Version.Value + ", FirmwareVersion:" + version1.FirmwareVersion);
-                        classifierToReturn = version1;
-                        version = version1.Version.Value;
+                        Log.Info("GetClassifierForFirmware: Found Version:" + versionClassifier.Version.Value + ", FirmwareVersion:" + versionClassifier.FirmwareVersion);
+                        classifierToReturn = versionClassifier;
+                        version = versionClassifier.Version.Value;
                       }
-                      else if (version1.FirmwareVersion > classifierToReturn.FirmwareVersion)
+                      else if (versionClassifier.FirmwareVersion > classifierToReturn.FirmwareVersion)
                       {
-                        Log.Info("GetClassifierForFirmware: Found Version:" + version1.Version.Value + ", FirmwareVersion:" + version1.FirmwareVersion);
-                        classifierToReturn = version1;
-                        version = version1.Version.Value;
+                        Log.Info("GetClassifierForFirmware: Found Version:" + versionClassifier.Version.Value + ", FirmwareVersion:" + versionClassifier.FirmwareVersion);
+                        classifierToReturn = versionClassifier;
+                        version = versionClassifier.Version.Value;
                       }
-                      else if (version1.FirmwareVersion == classifierToReturn.FirmwareVersion)
+                      else if (versionClassifier.FirmwareVersion == classifierToReturn.FirmwareVersion)
                       {
-                        Log.Info("GetClassifierForFirmware: Found Version:" + version1.Version.Value + ", FirmwareVersion:" + version1.FirmwareVersion);
-                        if (version1.Version.Value > version)
+                        Log.Info("GetClassifierForFirmware: Found Version:" + versionClassifier.Version.Value + ", FirmwareVersion:" + versionClassifier.FirmwareVersion);
+                        if (versionClassifier.Version.Value > version)
                         {
-                          classifierToReturn = version1;
-                          version = version1.Version.Value;
+                          classifierToReturn = versionClassifier;
+                          version = versionClassifier.Version.Value;
                         }
                       }
                     }
                   }
-                  else if (version1.Version.Value > version)
+                  else if (versionClassifier.Version.Value > version)
                   {
                     // A version-only pick never displaces an entry chosen by firmware unless no
                     // firmware was requested. For example, with a request of 5 and entries with
@@ -284,9 +284,9 @@ namespace FenveZa.DeviceSupport.Devices
                     // 3.
                     if (classifierToReturn == null || classifierToReturn.FirmwareVersion == 0 || firmwareVersion == 0)
                     {
-                      Log.Info("GetClassifierForFirmware: Found Version:" + version1.Version.Value + ", FirmwareVersion:" + version1.FirmwareVersion);
-                      classifierToReturn = version1;
-                      version = version1.Version.Value;
+                      Log.Info("GetClassifierForFirmware: Found Version:" + versionClassifier.Version.Value + ", FirmwareVersion:" + versionClassifier.FirmwareVersion);
+                      classifierToReturn = versionClassifier;
+                      version = versionClassifier.Version.Value;
                     }
                   }
                 }

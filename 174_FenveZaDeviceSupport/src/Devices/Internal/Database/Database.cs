@@ -337,10 +337,10 @@ namespace FenveZa.DeviceSupport.Devices.Internal.Database
                             // A file joins the index only when its Family property holds exactly
                             // one Item. The item name becomes the family name, and the item value,
                             // parsed as an integer, becomes the family key.
-                            if (metaData.TryGetValue("Family", out var prop2) && prop2.Items.Count == 1)
+                            if (metaData.TryGetValue("Family", out var familyMeta) && familyMeta.Items.Count == 1)
                             {
                                 var family = new DatabaseFamily();
-                                var familyProperty = prop2.Items.FirstOrDefault();
+                                var familyProperty = familyMeta.Items.FirstOrDefault();
                                 family.Name = familyProperty.Key;
                                 family.Value = Convert.ToInt32(familyProperty.Value);
                                 var classifier = new DatabaseClassifier(family, null, null, DeviceType.Unknown, "", "",

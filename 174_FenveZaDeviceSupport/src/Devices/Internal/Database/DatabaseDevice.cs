@@ -105,9 +105,9 @@ namespace FenveZa.DeviceSupport.Devices.Internal.Database
             {
                 List<XElement> slotsElements = slotsElement.Elements("Slot").ToList();
                 slots = new List<DatabaseSlot>(slotsElements.Count());
-                foreach (var slotsElement2 in slotsElements)
+                foreach (var slotElement in slotsElements)
                 {
-                    slots.Add(new DatabaseSlot(slotsElement2));
+                    slots.Add(new DatabaseSlot(slotElement));
                 }
             }
 
