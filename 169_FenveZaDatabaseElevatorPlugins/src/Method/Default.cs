@@ -28,28 +28,28 @@ namespace FenveZa.Database.ElevatorPlugins.Method
                 // returns false without doing anything.
                 if (device.ValueProvider != null && device.ValueProvider is ICommsValueProvider)
                 {
-                    long param1;
+                    long loadType;
 
                     // The enum value is compared against the control constant, so the caller
                     // passes the defaults selector itself rather than a drive mode.
                     if (enumMode.Value == GT8ElevatorControl.LoadUs) 
                     {
                         if (scope == DefaultScope.ExceptOptions)
-                            param1 = GT8ElevatorControl.LoadUsExceptOptions;
+                            loadType = GT8ElevatorControl.LoadUsExceptOptions;
                         else
-                            param1 = GT8ElevatorControl.LoadUs;
+                            loadType = GT8ElevatorControl.LoadUs;
                     }
                     else 
                     {
                         if (scope == DefaultScope.ExceptOptions)
-                            param1 = GT8ElevatorControl.LoadStandardExceptOptions;
+                            loadType = GT8ElevatorControl.LoadStandardExceptOptions;
                         else
-                            param1 = GT8ElevatorControl.LoadStandard;
+                            loadType = GT8ElevatorControl.LoadStandard;
                     }
 
                     // A zero status means the command was accepted. Only then is the drive reset
                     // so the defaults are applied.
-                    if (device.Menu(1).Parameter("ParameterMm00").SetValue((PValue)param1) == 0) 
+                    if (device.Menu(1).Parameter("ParameterMm00").SetValue((PValue)loadType) == 0) 
                     {
                         success = device.Reset();
                     }

@@ -43,26 +43,26 @@ namespace FenveZa.Database.ElevatorPlugins.Property
                     // both steps and returns false.
                     if (device.Menu(1).Parameter("UserDriveMode").SetValue((PValue)enumNewMode.Value) == 0)
                     {
-                        long param1;
+                        long loadType;
 
                         // The defaults loaded with the mode change follow the old mode's value: US
                         // defaults if it was LoadUs, standard defaults otherwise.
                         if (enumOldMode.Value == GT8ElevatorControl.LoadUs)
                         {
                             if (scope == DefaultScope.ExceptOptions)
-                                param1 = GT8ElevatorControl.ChangeModeLoadUsExceptOptions;
+                                loadType = GT8ElevatorControl.ChangeModeLoadUsExceptOptions;
                             else
-                                param1 = GT8ElevatorControl.ChangeModeLoadUs;
+                                loadType = GT8ElevatorControl.ChangeModeLoadUs;
                         }
                         else
                         {
                             if (scope == DefaultScope.ExceptOptions)
-                                param1 = GT8ElevatorControl.ChangeModeLoadStandardExceptOptions;
+                                loadType = GT8ElevatorControl.ChangeModeLoadStandardExceptOptions;
                             else
-                                param1 = GT8ElevatorControl.ChangeModeLoadStandard;
+                                loadType = GT8ElevatorControl.ChangeModeLoadStandard;
                         }
 
-                        if (PValue.IsValueStatusOk(device.Menu(1).Parameter("ParameterMm00").SetValue((PValue)param1)))
+                        if (PValue.IsValueStatusOk(device.Menu(1).Parameter("ParameterMm00").SetValue((PValue)loadType)))
                         {
                             success = device.Reset();
                         }

@@ -41,14 +41,14 @@ namespace FenveZa.Database.ElevatorPlugins.Variable
             {
                 systemValue = 50000;
 
-                var rfcMenux1 = device.Menu(2);
-                var rfcFbckMode = rfcMenux1.Parameter("RfcFbckMode").Value;
+                var rfcMenu = device.Menu(2);
+                var rfcFbckMode = rfcMenu.Parameter("RfcFbckMode").Value;
 
                 // The feedback-based limit applies only when the feedback mode reads OK and is
                 // below 1; otherwise 50000 stays.
                 if (rfcFbckMode.StatusOk && rfcFbckMode.Value < 1)
                 {
-                    var p1DeviceType = rfcMenux1.Parameter("P1DeviceType").Value;
+                    var p1DeviceType = rfcMenu.Parameter("P1DeviceType").Value;
 
                     if (p1DeviceType.StatusOk)
                     {
@@ -60,7 +60,7 @@ namespace FenveZa.Database.ElevatorPlugins.Variable
                             || p1DeviceType.AsInt == 11
                             || p1DeviceType.AsInt == 12)
                         {
-                            var linesPerRev = rfcMenux1.Parameter("P1RotaryLinesPerRev").Value;
+                            var linesPerRev = rfcMenu.Parameter("P1RotaryLinesPerRev").Value;
                             if (linesPerRev.StatusOk)
                             {
                                 // For these device types the limit is 30000000 over the lines per
@@ -73,7 +73,7 @@ namespace FenveZa.Database.ElevatorPlugins.Variable
                             || p1DeviceType.AsInt == 4
                             || p1DeviceType.AsInt == 5)
                         {
-                            var linesPerRev = rfcMenux1.Parameter("P1RotaryLinesPerRev").Value;
+                            var linesPerRev = rfcMenu.Parameter("P1RotaryLinesPerRev").Value;
                             if (linesPerRev.StatusOk)
                             {
                                 // These device types halve the limit; 1024 lines give about
