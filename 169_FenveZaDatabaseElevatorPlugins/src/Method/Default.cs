@@ -49,7 +49,7 @@ namespace FenveZa.Database.ElevatorPlugins.Method
 
                     // A zero status means the command was accepted. Only then is the drive reset
                     // so the defaults are applied.
-                    if (device.Menu(1).Parameter("ParameterMm00").SetValue((PValue)loadType) == 0) 
+                    if (device.Menu(1).Parameter("ParameterMm00").SetValue((PValue)loadType) == ValueStatus.Ok) 
                     {
                         success = device.Reset();
                     }

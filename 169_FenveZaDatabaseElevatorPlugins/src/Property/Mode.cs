@@ -41,7 +41,7 @@ namespace FenveZa.Database.ElevatorPlugins.Property
                     // Over comms, a new mode only takes effect after the mode-change command is
                     // written to ParameterMm00 and the drive is reset. A failed mode write skips
                     // both steps and returns false.
-                    if (device.Menu(1).Parameter("UserDriveMode").SetValue((PValue)enumNewMode.Value) == 0)
+                    if (device.Menu(1).Parameter("UserDriveMode").SetValue((PValue)enumNewMode.Value) == ValueStatus.Ok)
                     {
                         long loadType;
 
