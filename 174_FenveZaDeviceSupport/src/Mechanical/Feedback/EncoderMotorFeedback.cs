@@ -641,9 +641,9 @@ namespace FenveZa.DeviceSupport.Mechanical.Feedback
                     AddStringCollectionItem("AssociatedMotorIdentifiers", "", new string[] { });
                     // The entry is looked up again after it is added, so the value returned is the
                     // stored collection.
-                    this.TryFindEntryItemByName<MechanicalDeviceStringCollectionItem>("AssociatedMotorIdentifiers", out var collectionItem2);
+                    this.TryFindEntryItemByName<MechanicalDeviceStringCollectionItem>("AssociatedMotorIdentifiers", out var addedItem);
 
-                    return collectionItem2;
+                    return addedItem;
                 }
             }
         }
