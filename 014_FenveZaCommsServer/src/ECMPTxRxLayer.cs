@@ -577,9 +577,6 @@ namespace FenveZa.CommsServer
         {
           if (Frame[From + 3] == (0xff ^ Frame[From] ^ Frame[From + 1] ^ Frame[From + 2]))
           {
-            ushort dataLength = (ushort)(Frame[From] << 8);
-            dataLength |= Frame[From + 1];
-
             From += 4;
           }
           else

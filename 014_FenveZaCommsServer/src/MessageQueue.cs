@@ -1108,8 +1108,7 @@ namespace FenveZa.CommsServer
 
                 var retValRequest = DeleteFile(Address, req.TargetFileName, out fileStatus);
 
-                FileDeleteMessageResponse response = null;
-                response = new FileDeleteMessageResponse(req);
+                FileDeleteMessageResponse response = new FileDeleteMessageResponse(req);
                 response.TargetFileName = req.TargetFileName;
                 response.Status = fileStatus;
 

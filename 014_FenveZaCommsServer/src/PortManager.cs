@@ -254,7 +254,6 @@ namespace FenveZa.CommsServer
         public static DataLoop LoopForProtocol(Protocol TheProtocol, out T_STATUS Status)
         {
         	Port LoopPort = null;
-			Status = T_STATUS.OK;
         	DataLoop Result = null;
         	
         	Status = T_STATUS.FAILED_TO_REGISTER;
