@@ -95,7 +95,6 @@ namespace FenveZa.TorsaRex.EncoderCommsTool
             byte[] comm, resp, syncpos;
             int cnt;
             bool UserOutputDone = false;
-            int DataFieldsTotalMemory = 0;
             int[] DataFieldSizes = new int[16];
             byte[] DataFieldStatus = new byte[16];
             int TotalMemory = 0;
