@@ -44,7 +44,6 @@ namespace FenveZa.GuidedSetup.Shared.Helpers
 
             var downloadProjectValuesToDriveCommand =
                 _connectCommandManager.GetCommandByName("DownloadProjectValuesToDriveCommand");
-            var connection = _connectDevice.UnderlyingDevice;
 
             // When the command is not registered, the download is skipped silently but the reset
             // below still runs.
