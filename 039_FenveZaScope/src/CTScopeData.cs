@@ -603,7 +603,6 @@ namespace FenveZa.Scope
                                             {
                                                 xValue = xMax + 0.0001;
                                                 ctTraceData.Xs[i] = xValue;
-                                                xMax = xValue;
                                             }
                                             xMax = xValue;
                                         }

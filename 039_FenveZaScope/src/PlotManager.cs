@@ -676,9 +676,7 @@ namespace FenveZa.Scope
 
                 AxisLimits limits = this._plots[0].Plot.Axes.GetLimits();
                 double xMin = limits.Left;
-                double xMax = limits.Right;
-
-                xMax = xMin + _plotWidthMs;
+                double xMax = xMin + _plotWidthMs;
 
                 // Only the first chart is set; the AxisLimitsChanged handler passes the new limits
                 // to the other charts.
@@ -1039,7 +1037,6 @@ namespace FenveZa.Scope
                     // the appropriate new mouse cursor and behaviours
                     //
 
-                    PresentationSource source = PresentationSource.FromVisual(plot);
                     Point pos = e.GetPosition(plot);
                     Pixel pixel = new Pixel((float)pos.X * plot.DisplayScale, (float)pos.Y * plot.DisplayScale);
 

@@ -42,8 +42,6 @@ namespace FenveZa.Scope
             {
                 _path = path;
 
-                cDataList = new List<XCData>();
-                // The CDATA list assigned just above is replaced by the out parameter.
                 element = RawScopeDataFromDocument(path, out cDataList);
                 _scopeCoordinates = ChannelDataFromTraceDataElement(element);
                 _settingsData = ParseCData(cDataList);
