@@ -910,7 +910,6 @@ namespace FenveZa.Services.Discovery.DeviceDiscoveryService
                 string protocol = (string)element.Attribute("Protocol");
                 string baudRate = (string)element.Attribute("BaudRate");
                 string driveName = (string)element.Element("DriveName");
-                string driveType = (string)element.Element("DriveType");
                 
                 // Handle store upgrade from .NET 2 to .NET 4.0
                 if (baudRate == null)
