@@ -429,9 +429,9 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Feedback
                 else
                 {
                     this.EntryModifier.AddStringCollectionItem("AssociatedMotorIdentifiers", "", new string[] { });
-                    var collectionItem1 = this.TryFindEntryItemByName<IStringCollectionItem>("AssociatedMotorIdentifiers", out var collectionItem2);
+                    this.TryFindEntryItemByName<IStringCollectionItem>("AssociatedMotorIdentifiers", out var addedCollectionItem);
 
-                    return collectionItem2;
+                    return addedCollectionItem;
                 }
             }
         }
