@@ -100,7 +100,6 @@ namespace FenveZa.Services.Printing
             if (g != null)
             {
                 g.Dispose();
-                g = null;
             }
         }
 
