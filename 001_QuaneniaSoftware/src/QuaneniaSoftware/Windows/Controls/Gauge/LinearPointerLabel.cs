@@ -134,15 +134,15 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
 
 		static LinearPointerLabel()
 		{
-			LinearPointerLabel.AngleProperty = DependencyProperty.Register("Angle", typeof(double), typeof(LinearPointerLabel), new FrameworkPropertyMetadata(0.0, FrameworkPropertyMetadataOptions.AffectsRender));
-			LinearPointerLabel.FontFamilyProperty = TextBlock.FontFamilyProperty.AddOwner(typeof(LinearPointerLabel), null);
-			LinearPointerLabel.FontSizeProperty = DependencyProperty.RegisterAttached("FontSize", typeof(Unit), typeof(LinearPointerLabel), new FrameworkPropertyMetadata(Unit.Pixel(SystemFonts.MessageFontSize), FrameworkPropertyMetadataOptions.Inherits | FrameworkPropertyMetadataOptions.AffectsRender), new ValidateValueCallback(Unit.ValidateIsPositive));
-			LinearPointerLabel.FontStyleProperty = TextBlock.FontStyleProperty.AddOwner(typeof(LinearPointerLabel), null);
-			LinearPointerLabel.FontWeightProperty = TextBlock.FontWeightProperty.AddOwner(typeof(LinearPointerLabel), null);
-			LinearPointerLabel.ForegroundProperty = TextBlock.ForegroundProperty.AddOwner(typeof(LinearPointerLabel), new FrameworkPropertyMetadata(Brushes.WhiteSmoke, FrameworkPropertyMetadataOptions.AffectsRender));
-			LinearPointerLabel.RoundModeProperty = DependencyProperty.Register("RoundMode", typeof(RoundMode), typeof(LinearPointerLabel), new FrameworkPropertyMetadata(RoundMode.X, FrameworkPropertyMetadataOptions.AffectsRender));
-			LinearPointerLabel.TextFormatProperty = DependencyProperty.Register("TextFormat", typeof(string), typeof(LinearPointerLabel), new FrameworkPropertyMetadata("{0}", FrameworkPropertyMetadataOptions.AffectsRender), new ValidateValueCallback(LinearPointerLabel.IsTextFormatValid));
-			LinearPointerLabel.TextProperty = TextBlock.TextProperty.AddOwner(typeof(LinearPointerLabel), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender));
+			LinearPointerLabel.AngleProperty = DependencyProperty.Register("Angle", typeof(double), typeof(LinearPointerLabel), new FrameworkPropertyMetadata((object) 0.0, FrameworkPropertyMetadataOptions.AffectsRender));
+			LinearPointerLabel.FontFamilyProperty = TextBlock.FontFamilyProperty.AddOwner(typeof(LinearPointerLabel), (PropertyMetadata) null);
+			LinearPointerLabel.FontSizeProperty = DependencyProperty.RegisterAttached("FontSize", typeof(Unit), typeof(LinearPointerLabel), new FrameworkPropertyMetadata((object) Unit.Pixel(SystemFonts.MessageFontSize), FrameworkPropertyMetadataOptions.Inherits | FrameworkPropertyMetadataOptions.AffectsRender), new ValidateValueCallback(Unit.ValidateIsPositive));
+			LinearPointerLabel.FontStyleProperty = TextBlock.FontStyleProperty.AddOwner(typeof(LinearPointerLabel), (PropertyMetadata) null);
+			LinearPointerLabel.FontWeightProperty = TextBlock.FontWeightProperty.AddOwner(typeof(LinearPointerLabel), (PropertyMetadata) null);
+			LinearPointerLabel.ForegroundProperty = TextBlock.ForegroundProperty.AddOwner(typeof(LinearPointerLabel), new FrameworkPropertyMetadata((object) Brushes.WhiteSmoke, FrameworkPropertyMetadataOptions.AffectsRender));
+			LinearPointerLabel.RoundModeProperty = DependencyProperty.Register("RoundMode", typeof(RoundMode), typeof(LinearPointerLabel), new FrameworkPropertyMetadata((object) RoundMode.X, FrameworkPropertyMetadataOptions.AffectsRender));
+			LinearPointerLabel.TextFormatProperty = DependencyProperty.Register("TextFormat", typeof(string), typeof(LinearPointerLabel), new FrameworkPropertyMetadata((object) "{0}", FrameworkPropertyMetadataOptions.AffectsRender), new ValidateValueCallback(LinearPointerLabel.IsTextFormatValid));
+			LinearPointerLabel.TextProperty = TextBlock.TextProperty.AddOwner(typeof(LinearPointerLabel), (PropertyMetadata) new FrameworkPropertyMetadata((object) null, FrameworkPropertyMetadataOptions.AffectsRender));
 		}
 
 		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults")]
@@ -153,7 +153,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
 			{
 				try
 				{
-					string.Format(CultureInfo.CurrentCulture, format, 0.0);
+					string.Format(CultureInfo.CurrentCulture, format, (object) 0.0);
 				}
 				catch (FormatException)
 				{
@@ -167,10 +167,10 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
 		protected virtual string GetValueText(double value)
 		{
 			value = MathHelper.Round(this.RoundMode, value);
-			return string.Format(CultureInfo.CurrentCulture, this.TextFormat, new object[1]
+			return string.Format((IFormatProvider) CultureInfo.CurrentCulture, this.TextFormat, new object[1]
 			{
-                 value
-            });
+				(object) value
+			});
 		}
 
 		protected override void OnRender(DrawingContext drawingContext)
@@ -186,7 +186,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
 				return;
 			}
 			Point center = new Point(this.ActualWidth / 2, this.ActualHeight / 2);
-			double num1 = this.Angle;
+			double angle = this.Angle;
 			FontFamily fontFamily = this.FontFamily;
 			Unit fontSize = this.FontSize;
 			double pixels = fontSize.GetPixels(Orientation.Vertical == this.Orientation ? this.ActualWidth : this.ActualHeight);
@@ -210,59 +210,59 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
 			Rect bounds = Rect.Empty;
 			if (Orientation.Horizontal == this.Orientation)
 			{
-				double num2 = center.X - this.ScaleBarExtent / 2 - formattedText.Width / 2;
+				double labelLeft = center.X - this.ScaleBarExtent / 2 - formattedText.Width / 2;
 				fontSize = this.ScaleOffset;
-				double pixels1 = fontSize.GetPixels(this.ActualHeight);
+				double scaleOffsetPixels = fontSize.GetPixels(this.ActualHeight);
 				switch (this.ScalePlacement)
 				{
 					case QuaneniaSoftware.Windows.Controls.Gauge.ScalePlacement.Inside:
-						bounds = new Rect(num2, center.Y + this.ScaleBarAscent / 2 + pixels1, formattedText.Width, formattedText.Height);
+						bounds = new Rect(labelLeft, center.Y + this.ScaleBarAscent / 2 + scaleOffsetPixels, formattedText.Width, formattedText.Height);
 						break;
 					case QuaneniaSoftware.Windows.Controls.Gauge.ScalePlacement.Outside:
-						bounds = new Rect(num2, center.Y - this.ScaleBarAscent / 2 - formattedText.Height - pixels1, formattedText.Width, formattedText.Height);
+						bounds = new Rect(labelLeft, center.Y - this.ScaleBarAscent / 2 - formattedText.Height - scaleOffsetPixels, formattedText.Width, formattedText.Height);
 						break;
 					case QuaneniaSoftware.Windows.Controls.Gauge.ScalePlacement.Overlay:
-						bounds = new Rect(num2, center.Y - formattedText.Height / 2 - pixels1, formattedText.Width, formattedText.Height);
+						bounds = new Rect(labelLeft, center.Y - formattedText.Height / 2 - scaleOffsetPixels, formattedText.Width, formattedText.Height);
 						break;
 				}
 			}
 			else
 			{
-				double num2 = center.Y + this.ScaleBarExtent / 2 - formattedText.Height / 2;
+				double labelTop = center.Y + this.ScaleBarExtent / 2 - formattedText.Height / 2;
 				fontSize = this.ScaleOffset;
-				double pixels1 = fontSize.GetPixels(this.ActualWidth);
+				double scaleOffsetPixels = fontSize.GetPixels(this.ActualWidth);
 				switch (this.ScalePlacement)
 				{
 					case QuaneniaSoftware.Windows.Controls.Gauge.ScalePlacement.Inside:
-						bounds = new Rect(center.X - this.ScaleBarAscent / 2 - formattedText.Width - pixels1, num2, formattedText.Width, formattedText.Height);
+						bounds = new Rect(center.X - this.ScaleBarAscent / 2 - formattedText.Width - scaleOffsetPixels, labelTop, formattedText.Width, formattedText.Height);
 						break;
 					case QuaneniaSoftware.Windows.Controls.Gauge.ScalePlacement.Outside:
-						bounds = new Rect(center.X + this.ScaleBarAscent / 2 + pixels1, num2, formattedText.Width, formattedText.Height);
+						bounds = new Rect(center.X + this.ScaleBarAscent / 2 + scaleOffsetPixels, labelTop, formattedText.Width, formattedText.Height);
 						break;
 					case QuaneniaSoftware.Windows.Controls.Gauge.ScalePlacement.Overlay:
-						bounds = new Rect(center.X - formattedText.Width / 2 + pixels1, num2, formattedText.Width, formattedText.Height);
+						bounds = new Rect(center.X - formattedText.Width / 2 + scaleOffsetPixels, labelTop, formattedText.Width, formattedText.Height);
 						break;
 				}
 			}
 			Point point = new Point(bounds.Left + bounds.Width / 2, bounds.Top + bounds.Height / 2);
-			double num3 = this.ValueExtent;
+			double valueExtent = this.ValueExtent;
 			if (Orientation.Horizontal == this.Orientation)
-				drawingContext.PushTransform(new TranslateTransform(num3, 0.0));
+				drawingContext.PushTransform(new TranslateTransform(valueExtent, 0.0));
 			else
-				drawingContext.PushTransform(new TranslateTransform(0.0, -num3));
+				drawingContext.PushTransform(new TranslateTransform(0.0, -valueExtent));
 			try
 			{
-				drawingContext.PushTransform(new RotateTransform(num1, point.X, point.Y));
+				drawingContext.PushTransform(new RotateTransform(angle, point.X, point.Y));
 				try
 				{
-					MatrixTransform matrixTransform = null;
+					MatrixTransform matrixTransform = (MatrixTransform) null;
 					if (System.Windows.FlowDirection.RightToLeft == this.FlowDirection)
 						matrixTransform = new MatrixTransform(-1.0, 0.0, 0.0, 1.0, point.X * 2, 0.0);
 					Geometry geometry = formattedText.BuildGeometry(System.Windows.FlowDirection.LeftToRight == this.FlowDirection ? bounds.TopLeft : bounds.TopRight);
 					if (this.HasDropShadow)
-						ShadowHelper.DrawGeometryShadow(drawingContext, geometry, 2.0, 2.0, num1, matrixTransform);
+						ShadowHelper.DrawGeometryShadow(drawingContext, geometry, 2.0, 2.0, angle, (Transform) matrixTransform);
 					if (matrixTransform != null)
-						drawingContext.PushTransform(matrixTransform);
+						drawingContext.PushTransform((Transform) matrixTransform);
 					try
 					{
 						drawingContext.DrawGeometry(brush, pen, geometry);
