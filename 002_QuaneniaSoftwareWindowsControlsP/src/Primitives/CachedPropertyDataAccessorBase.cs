@@ -65,7 +65,7 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 		private object												standardValue;
 		private string												standardValueAsString;
 		private string												valueName;
-		private object[]											standardValues2;
+		private object[]											values;
 		private DataTemplate										valueTemplate;
 		private object												valueTemplateKey;
 		private DataTemplateSelector								valueTemplateSelector;
@@ -753,10 +753,10 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 		public override object[] Values {
 			get {
 				if (!this.accessFlags[(int)Flags.Values]) {
-					this.standardValues2 = this.ValuesInternal;
+					this.values = this.ValuesInternal;
 					this.accessFlags[(int)Flags.Values] = true;
 				}
-				return this.standardValues2;
+				return this.values;
 			}
 		}
 		/// <summary>

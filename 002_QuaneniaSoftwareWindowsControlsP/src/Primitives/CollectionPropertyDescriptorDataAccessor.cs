@@ -123,39 +123,39 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 
 			// Private members
 			WeakReference dataAccessorReference;
-			private INotifyCollectionChanged collection1; //We can only cast to these until we make a more detailed check, best to just cast to one interface
-			private INotifyPropertyChanged collection2;
+			private INotifyCollectionChanged collectionChangedSource; //We can only cast to these until we make a more detailed check, best to just cast to one interface
+			private INotifyPropertyChanged propertyChangedSource;
 
-			private CollectionChangeNotifier(CollectionPropertyDescriptorDataAccessor dataAccessor, INotifyPropertyChanged collection1, INotifyCollectionChanged collection2) {
+			private CollectionChangeNotifier(CollectionPropertyDescriptorDataAccessor dataAccessor, INotifyPropertyChanged propertyChangedSource, INotifyCollectionChanged collectionChangedSource) {
 				this.dataAccessorReference = new WeakReference(dataAccessor);
 
 				//Property change notifications are used when available
-				this.collection2 = collection1;
-				if (this.collection2 != null) {
-					this.collection2.PropertyChanged += new PropertyChangedEventHandler(this.OnNotifyPropertyChanged);
+				this.propertyChangedSource = propertyChangedSource;
+				if (this.propertyChangedSource != null) {
+					this.propertyChangedSource.PropertyChanged += new PropertyChangedEventHandler(this.OnNotifyPropertyChanged);
 				} else {
-					this.collection1 = collection2;
-					if (collection2 != null)
-						collection2.CollectionChanged += new NotifyCollectionChangedEventHandler(this.OnNotifyCollectionChanged);
+					this.collectionChangedSource = collectionChangedSource;
+					if (collectionChangedSource != null)
+						collectionChangedSource.CollectionChanged += new NotifyCollectionChangedEventHandler(this.OnNotifyCollectionChanged);
 				}
 			}
 
 			public void Release() {
-				if (this.collection2 != null) {
-					this.collection2.PropertyChanged -= new PropertyChangedEventHandler(this.OnNotifyPropertyChanged);
-					this.collection2 = null;
+				if (this.propertyChangedSource != null) {
+					this.propertyChangedSource.PropertyChanged -= new PropertyChangedEventHandler(this.OnNotifyPropertyChanged);
+					this.propertyChangedSource = null;
 				}
-				if (this.collection1 != null) {
-					this.collection1.CollectionChanged -= new NotifyCollectionChangedEventHandler(this.OnNotifyCollectionChanged);
-					this.collection1 = null;
+				if (this.collectionChangedSource != null) {
+					this.collectionChangedSource.CollectionChanged -= new NotifyCollectionChangedEventHandler(this.OnNotifyCollectionChanged);
+					this.collectionChangedSource = null;
 				}
 			}
 
 			public static CollectionChangeNotifier Create(CollectionPropertyDescriptorDataAccessor dataAccessor, object collection) {
-				INotifyPropertyChanged collection1 = collection as INotifyPropertyChanged;
-				INotifyCollectionChanged collection2 = collection as INotifyCollectionChanged;
-				if ((dataAccessor != null) && ((collection1 != null) || (collection2 != null))) {
-					return new CollectionChangeNotifier(dataAccessor, collection1, collection2);
+				INotifyPropertyChanged propertyChangedSource = collection as INotifyPropertyChanged;
+				INotifyCollectionChanged collectionChangedSource = collection as INotifyCollectionChanged;
+				if ((dataAccessor != null) && ((propertyChangedSource != null) || (collectionChangedSource != null))) {
+					return new CollectionChangeNotifier(dataAccessor, propertyChangedSource, collectionChangedSource);
 				}
 				return null;
 			}

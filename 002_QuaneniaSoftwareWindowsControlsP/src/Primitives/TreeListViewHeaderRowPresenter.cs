@@ -34,14 +34,14 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 			if (columns == null)
 				return;
 
-			Binding binding = new Binding();
+			Binding splitterStyleBinding = new Binding();
 
-			binding.Path = new PropertyPath(SplitterStyleProperty);
-			binding.Source = this;
-			Binding binding2 = new Binding();
+			splitterStyleBinding.Path = new PropertyPath(SplitterStyleProperty);
+			splitterStyleBinding.Source = this;
+			Binding canResizeBinding = new Binding();
 
-			binding2.Path = new PropertyPath(CanResizeProperty);
-			binding2.Source = this;
+			canResizeBinding.Path = new PropertyPath(CanResizeProperty);
+			canResizeBinding.Source = this;
 			foreach (TreeListViewColumn treeListViewColumn in columns) {
 				if (treeListViewColumn == null)
 					continue;
@@ -57,16 +57,16 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 
 				treeListViewSplitter.IsInHeader = true;
 				SetColumn(treeListViewSplitter, treeListViewColumn.Index);
-				treeListViewSplitter.SetBinding(StyleProperty, binding);
-				treeListViewSplitter.SetBinding(UIElement.IsEnabledProperty, binding2);
+				treeListViewSplitter.SetBinding(StyleProperty, splitterStyleBinding);
+				treeListViewSplitter.SetBinding(UIElement.IsEnabledProperty, canResizeBinding);
 				Children.Add(treeListViewSplitter);
 				TreeListViewColumnHeader treeListViewColumnHeader = uie as TreeListViewColumnHeader;
 
 				if (treeListViewColumnHeader != null) {
-					Binding binding3 = new Binding("IsMouseOver");
+					Binding isMouseOverBinding = new Binding("IsMouseOver");
 
-					binding3.Source = treeListViewSplitter;
-					treeListViewColumnHeader.SetBinding(TreeListViewColumnHeader.IsMouseOverSplitterProperty, binding3);
+					isMouseOverBinding.Source = treeListViewSplitter;
+					treeListViewColumnHeader.SetBinding(TreeListViewColumnHeader.IsMouseOverSplitterProperty, isMouseOverBinding);
 				}
 			}
 		}

@@ -64,14 +64,14 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 			if (Children.Count != 0)
 				Children.Clear();
 
-			Binding binding = new Binding();
+			Binding splitterStyleBinding = new Binding();
 
-			binding.Path = new PropertyPath(SplitterStyleProperty);
-			binding.Source = this;
-			Binding binding2 = new Binding();
+			splitterStyleBinding.Path = new PropertyPath(SplitterStyleProperty);
+			splitterStyleBinding.Source = this;
+			Binding canResizeBinding = new Binding();
 
-			binding2.Path = new PropertyPath(CanResizeProperty);
-			binding2.Source = this;
+			canResizeBinding.Path = new PropertyPath(CanResizeProperty);
+			canResizeBinding.Source = this;
 
 			TreeListViewColumnCollection columns = Columns;
 
@@ -89,8 +89,8 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 
 					treeListViewSplitter.ResizeBehavior = GridResizeBehavior.CurrentAndNext;
 					SetColumn(treeListViewSplitter, treeListViewColumn.Index);
-					treeListViewSplitter.SetBinding(StyleProperty, binding);
-					treeListViewSplitter.SetBinding(UIElement.IsEnabledProperty, binding2);
+					treeListViewSplitter.SetBinding(StyleProperty, splitterStyleBinding);
+					treeListViewSplitter.SetBinding(UIElement.IsEnabledProperty, canResizeBinding);
 					Children.Add(treeListViewSplitter);
 				}
 			}
