@@ -49,12 +49,12 @@ namespace FenveZa.Common.Utils.IO
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < s.Length; i++)
             {
-                uint num;
+                uint charCode;
                 // Two characters must follow the '%'. A '%' without two hex digits after it is
                 // copied as it stands.
-                if ((s[i] == '%') && (i < s.Length - 2) && uint.TryParse(s.Substring(i + 1, 2), NumberStyles.HexNumber, null, out num))
+                if ((s[i] == '%') && (i < s.Length - 2) && uint.TryParse(s.Substring(i + 1, 2), NumberStyles.HexNumber, null, out charCode))
                 {
-                    sb.Append(Convert.ToChar(num));
+                    sb.Append(Convert.ToChar(charCode));
                     i += 2;
                 }
                 else
