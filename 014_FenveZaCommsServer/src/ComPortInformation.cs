@@ -203,9 +203,9 @@ namespace FenveZa.CommsServer
         {
             // Matching is case-sensitive, and a name such as "COM-1" parses to a negative number,
             // which GetPorts then treats as not present.
-            if (!string.IsNullOrEmpty(name) && name.StartsWith("COM") && int.TryParse(name.Substring(3), out int num))
+            if (!string.IsNullOrEmpty(name) && name.StartsWith("COM") && int.TryParse(name.Substring(3), out int portNumber))
             {
-                return num;
+                return portNumber;
             }
             return 0;
         }

@@ -225,7 +225,7 @@ namespace FenveZa.CommsServer
                             throw new NullReferenceException("TransportAddress");
                         // A zero byte is written before the raw address bytes. An IPv4 address
                         // then takes 1 + 4 = 5 bytes, and an IPv6 address takes 1 + 16 = 17 bytes.
-                        ret.Add(0x00);
+                        ret.Add((byte)0x00);
                         foreach (var b in TransportAddress.GetAddressBytes())
                             ret.Add(b);
                         break;
@@ -788,13 +788,13 @@ namespace FenveZa.CommsServer
                         // The trace is a sequence of 4-byte values. A length of 12 gives 3
                         // entries.
                         var dataLength = len / 4;
-                        var res1 = new List<uint>(dataLength);
+                        var traceEntries = new List<uint>(dataLength);
                         for (int j = 0; j < dataLength; ++j)
                         {
-                            res1.Add(ByteManipulators.SwapByteOrder(BitConverter.ToUInt32(data, from)));
+                            traceEntries.Add((uint)ByteManipulators.SwapByteOrder(BitConverter.ToUInt32(data, from)));
                             from += 4;
                         }
-                        ret.RtmoeStateMachineTrace = res1;
+                        ret.RtmoeStateMachineTrace = traceEntries;
                         break;
                     case T_DIAGNOSTIC_ATTRIBUTE.NETWORK_STATUS:
                         DataSizeCheck(len, 1);
