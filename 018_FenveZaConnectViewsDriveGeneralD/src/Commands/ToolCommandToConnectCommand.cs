@@ -55,9 +55,9 @@ namespace FenveZa.Connect.Views.Drive.General.DriveSetup.Commands
             {
                 return new SendToCommandContext(sendToFileCommandContext);
             }
-            else if (context.Parameter is SendToFileCommandContext sendToFileCommandContext2)
+            else if (context.Parameter is SendToFileCommandContext parameterSendToFileContext)
             {
-                return new SendToCommandContext(sendToFileCommandContext2);
+                return new SendToCommandContext(parameterSendToFileContext);
             }
 
             return context.Parameter;
