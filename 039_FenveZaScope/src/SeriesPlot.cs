@@ -118,16 +118,16 @@ namespace FenveZa.Scope
         {
             if (_yAxis != null)
             {
-                int num = _plots.NumberOfVisiblePlots;
+                int visiblePlotCount = _plots.NumberOfVisiblePlots;
                 // The label font shrinks as more plots are stacked, from 16 pt with one plot down
                 // to 10 pt with four or more.
-                if (num == 1) // full title of the plotted dataset
+                if (visiblePlotCount == 1) // full title of the plotted dataset
                 {
                     _yAxis.Label.FontSize = 16;
-                } else if (num == 2) // full data against full units
+                } else if (visiblePlotCount == 2) // full data against full units
                 {
                     _yAxis.Label.FontSize = 14;
-                } else if (num == 3) // less full title against full data 
+                } else if (visiblePlotCount == 3) // less full title against full data 
                 {
                     _yAxis.Label.FontSize = 12;
                 } else // More than three
