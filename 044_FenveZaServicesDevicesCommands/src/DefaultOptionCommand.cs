@@ -66,12 +66,12 @@ public class DefaultOptionCommand : DeviceControlCommand
 		{
 			IDrive parentDrive = (device as IOption)?.ParentDrive;
 			// True only when a parent drive exists and is offline.
-			bool flag = parentDrive != null && parentDrive.OnlineState.Equals(OnlineState.Offline);
+			bool parentDriveOffline = parentDrive != null && parentDrive.OnlineState.Equals(OnlineState.Offline);
 			if (Products.IsOneOf(device.Classifier, 65840, 65844))
 			{
 				result = true;
 			}
-			else if (Products.IsOneOf(device.Classifier, 65856) && flag)
+			else if (Products.IsOneOf(device.Classifier, 65856) && parentDriveOffline)
 			{
 				result = false;
 			}
@@ -97,8 +97,8 @@ public class DefaultOptionCommand : DeviceControlCommand
 					return;
 				}
 				// The result of Default decides whether the parent drive is saved below.
-				bool flag = device.Default(device.Region);
-				if (device is IOption option && flag)
+				bool defaulted = device.Default((IEnum)device.Region);
+				if (device is IOption option && defaulted)
 				{
 					// The save goes through the parent drive and is skipped when the option has no
 					// parent.
