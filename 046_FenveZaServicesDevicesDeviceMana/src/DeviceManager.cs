@@ -452,8 +452,8 @@ namespace FenveZa.Services.Devices.DeviceManager
 
             lock (_driveCreationLock)
             {
-                var db2 = _deviceDatabases.Where(db => db.IsClassifierSupported(configuration.Classifier));
-                foreach (IDeviceDatabase deviceDatabase in db2)
+                var supportingDatabases = _deviceDatabases.Where(db => db.IsClassifierSupported(configuration.Classifier));
+                foreach (IDeviceDatabase deviceDatabase in supportingDatabases)
                 {
                     {
                         IDevice device = deviceDatabase.CreateBasicDevice(configuration.Classifier);
@@ -573,8 +573,8 @@ namespace FenveZa.Services.Devices.DeviceManager
 
             lock (_driveCreationLock)
             {
-                var db2 = _deviceDatabases.Where(db => db.IsClassifierSupported(configuration.Classifier));
-                foreach (IDeviceDatabase db in db2)
+                var supportingDatabases = _deviceDatabases.Where(db => db.IsClassifierSupported(configuration.Classifier));
+                foreach (IDeviceDatabase db in supportingDatabases)
                 {
                     {
                         var device = db.CreateFullDrive(configuration.Classifier);
