@@ -1555,30 +1555,30 @@ namespace FenveZa.Services.Parameters.SPParameterFileConverter
                     case 51:
                         // Cases 51 to 56 round to 1, 2, 3 or 6 decimals. They parse and format
                         // with the invariant culture, like the parsing used elsewhere.
-                        double num = Convert.ToDouble(gt8Value, NumberFormatInfo.InvariantInfo);
-                        num = Math.Round(num, 1);
-                        SetArray(gt8Mnu, gt8Prm, num.ToString(CultureInfo.InvariantCulture));
+                        double numericValue = Convert.ToDouble(gt8Value, NumberFormatInfo.InvariantInfo);
+                        numericValue = Math.Round(numericValue, 1);
+                        SetArray(gt8Mnu, gt8Prm, numericValue.ToString(CultureInfo.InvariantCulture));
                         status = "Y";
                         break;
 
                     case 52:
-                        num = Convert.ToDouble(gt8Value, NumberFormatInfo.InvariantInfo);
-                        num = Math.Round(num, 2);
-                        SetArray(gt8Mnu, gt8Prm, num.ToString(CultureInfo.InvariantCulture));
+                        numericValue = Convert.ToDouble(gt8Value, NumberFormatInfo.InvariantInfo);
+                        numericValue = Math.Round(numericValue, 2);
+                        SetArray(gt8Mnu, gt8Prm, numericValue.ToString(CultureInfo.InvariantCulture));
                         status = "Y";
                         break;
 
                     case 53:
-                        num = Convert.ToDouble(gt8Value, NumberFormatInfo.InvariantInfo);
-                        num = Math.Round(num, 3);
-                        SetArray(gt8Mnu, gt8Prm, num.ToString(CultureInfo.InvariantCulture));
+                        numericValue = Convert.ToDouble(gt8Value, NumberFormatInfo.InvariantInfo);
+                        numericValue = Math.Round(numericValue, 3);
+                        SetArray(gt8Mnu, gt8Prm, numericValue.ToString(CultureInfo.InvariantCulture));
                         status = "Y";
                         break;
 
                     case 56:
-                        num = Convert.ToDouble(gt8Value, NumberFormatInfo.InvariantInfo);
-                        num = Math.Round(num, 6);
-                        SetArray(gt8Mnu, gt8Prm, num.ToString(CultureInfo.InvariantCulture));
+                        numericValue = Convert.ToDouble(gt8Value, NumberFormatInfo.InvariantInfo);
+                        numericValue = Math.Round(numericValue, 6);
+                        SetArray(gt8Mnu, gt8Prm, numericValue.ToString(CultureInfo.InvariantCulture));
                         status = "Y";
                         break;
 
