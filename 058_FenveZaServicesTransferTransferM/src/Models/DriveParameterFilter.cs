@@ -272,9 +272,9 @@ namespace FenveZa.Services.Transfer.TransferManager.Models
                 if (m.Attribute("UserExcluded").Value == "True") menu.UserExcluded = true;
                 foreach (var p in m.Elements())
                 {
-                    int num = int.Parse(p.Attribute("Number").Value);
+                    int parameterNumber = int.Parse(p.Attribute("Number").Value);
                     // Parameters not present in the matched menu are ignored without an error.
-                    var parameter = menu.Parameters.Where(p1 => p1.Parameter == num).FirstOrDefault();
+                    var parameter = menu.Parameters.Where(p1 => p1.Parameter == parameterNumber).FirstOrDefault();
                     if (parameter != null)
                     {
                         if (p.Attribute("UserExcluded").Value == "True") parameter.UserExcluded = true;
