@@ -127,9 +127,9 @@ namespace FenveZa.DatabaseServices
                     }
                     string name = nameAttribute.Value;
 
-                    Mnemonics item1 = new Mnemonics(name);
-                    item1.Load(item);
-                    result.Add(name, item1);
+                    Mnemonics mnemonics = new Mnemonics(name);
+                    mnemonics.Load(item);
+                    result.Add(name, mnemonics);
                 }
             }
             return result;
@@ -154,9 +154,9 @@ namespace FenveZa.DatabaseServices
                     }
                     string value = valueAttribute.Value;
 
-                    Group item1 = new Group(value);
-                    item1.Load(item);
-                    result.Add(value, item1);
+                    Group group = new Group(value);
+                    group.Load(item);
+                    result.Add(value, group);
                 }
             }
             return result;
@@ -181,9 +181,9 @@ namespace FenveZa.DatabaseServices
                     }
                     long value = Convert.ToInt64(valueAttribute.Value);
 
-                    ValueProperties item1 = new ValueProperties(value);
-                    item1.Load(item);
-                    result.Add(value, item1);
+                    ValueProperties valueProperties = new ValueProperties(value);
+                    valueProperties.Load(item);
+                    result.Add(value, valueProperties);
                 }
             }
             return result;
@@ -230,9 +230,9 @@ namespace FenveZa.DatabaseServices
                     }
                     long value = Convert.ToInt64(valueAttribute.Value);
 
-                    ValueProperties item1 = new ValueProperties(value);
-                    item1.Load(item);
-                    result.Add(value, item1);
+                    ValueProperties valueProperties = new ValueProperties(value);
+                    valueProperties.Load(item);
+                    result.Add(value, valueProperties);
                 }
             }
             return result;
@@ -253,9 +253,9 @@ namespace FenveZa.DatabaseServices
                     }
                     long value = Convert.ToInt64(valueAttribute.Value);
 
-                    ValueProperties item1 = new ValueProperties(value);
-                    item1.Load(item);
-                    result.Add(value, item1);
+                    ValueProperties valueProperties = new ValueProperties(value);
+                    valueProperties.Load(item);
+                    result.Add(value, valueProperties);
                 }
             }
             return result;
@@ -283,9 +283,9 @@ namespace FenveZa.DatabaseServices
                     }
                     string name = nameAttribute.Value;
 
-                    Menu item1 = new Menu(name);
-                    item1.Load(item);
-                    cache.Add(name, item1);
+                    Menu menu = new Menu(name);
+                    menu.Load(item);
+                    cache.Add(name, menu);
                 }
             }
             return cache;

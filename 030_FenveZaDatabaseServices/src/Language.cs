@@ -33,7 +33,7 @@ namespace FenveZa.DatabaseServices
                 // Clear down
                 Texts.Clear();
 
-                XElement languagesElement = document.Element("Languages");
+                XElement languagesElement = (document.Element("Languages") as XElement);
                 if (languagesElement == null)
                 {
                     throw new DeviceServicesException("Languages element missing", System.Diagnostics.TraceEventType.Error, DeviceServicesException.EventId.Loading);
@@ -49,9 +49,9 @@ namespace FenveZa.DatabaseServices
                     }
                     // Only the first section for each lcid is kept; later duplicates are logged
                     // and ignored.
-                    int lcid = System.Convert.ToInt32(lcidAttribute.Value);
-                    XElement item1;
-                    if (!(languagesCache.TryGetValue(lcid, out item1)))
+                    int lcid = ((int)System.Convert.ToInt32(lcidAttribute.Value));
+                    XElement existingFormat;
+                    if (!(languagesCache.TryGetValue(lcid, out existingFormat)))
                     {
                         languagesCache.Add(lcid, formatElement);
                     }
@@ -112,9 +112,9 @@ namespace FenveZa.DatabaseServices
                     {
                         foreach (XElement textElement in languageElement.Elements("Text"))
                         {
-                            Text item1 = new Text();
-                            item1.Load(textElement);
-                            this.Texts.Add(item1);
+                            Text text = new Text();
+                            text.Load(textElement);
+                            this.Texts.Add(text);
                         }
                     }
                     else
@@ -151,9 +151,9 @@ namespace FenveZa.DatabaseServices
                                 {
                                     foreach (XElement textElement in doc.Elements("Text"))
                                     {
-                                        Text item1 = new Text();
-                                        item1.Load(textElement);
-                                        this.Texts.Add(item1);
+                                        Text text = new Text();
+                                        text.Load(textElement);
+                                        this.Texts.Add(text);
                                     }
                                 }
                                 else
