@@ -93,7 +93,7 @@ namespace FenveZa.CommsServer
                                                             };
                 // Digital channel n goes to index 8 + n. For example, the third digital channel
                 // lands at index 10.
-                _channelDefinitions[8 + _digitalChannelCount] = Definition;
+                _channelDefinitions[MAX_NUMBER_OF_ANALOGUE_CHANNELS + _digitalChannelCount] = Definition;
                 _digitalChannelCount++;
                 return true;
             }
@@ -122,13 +122,13 @@ namespace FenveZa.CommsServer
             // The byte cast keeps only the low 8 bits, so a SampleRate above 255 is truncated.
             Payload[Index++] = (byte)(SampleRate);
             Payload[Index++] = (byte)(Timestamp16BitsRequired ? 1 : 0);
-            Payload[Index++] = 0;
-            Payload[Index++] = 0;
-            Payload[Index++] = 0;
-            Payload[Index++] = 0;
-            Payload[Index++] = 0;
-            Payload[Index++] = 0;
-            for (int ChannelIndex = 0; ChannelIndex < 8; ChannelIndex++)
+            Payload[Index++] = (byte)(0);
+            Payload[Index++] = (byte)(0);
+            Payload[Index++] = (byte)(0);
+            Payload[Index++] = (byte)(0);
+            Payload[Index++] = (byte)(0);
+            Payload[Index++] = (byte)(0);
+            for (int ChannelIndex = 0; ChannelIndex < MAX_NUMBER_OF_ANALOGUE_CHANNELS; ChannelIndex++)
             {
                 Payload[Index++] = (byte)(_channelDefinitions[ChannelIndex].Slot);
                 Payload[Index++] = (byte)(_channelDefinitions[ChannelIndex].Menu);
@@ -138,7 +138,7 @@ namespace FenveZa.CommsServer
                 ByteManipulators.ToBigEndianBytesINT32(Payload, ref Index, _channelDefinitions[ChannelIndex].Maximum);
             }
             // Digital records always send a maximum of 0, whatever the definition holds.
-            for (int ChannelIndex = 8; ChannelIndex < 16; ChannelIndex++)
+            for (int ChannelIndex = MAX_NUMBER_OF_ANALOGUE_CHANNELS; ChannelIndex < MAX_NUMBER_OF_CHANNELS; ChannelIndex++)
             {
                 Payload[Index++] = (byte)(_channelDefinitions[ChannelIndex].Slot);
                 Payload[Index++] = (byte)(_channelDefinitions[ChannelIndex].Menu);

@@ -398,7 +398,7 @@ namespace FenveZa.CommsServer
 				return SmlProcessingResult.FailedUnrecognisedFormat;
 
 			// Only version 0 is accepted, matching SmlVersion.
-			if ((headerIdVersion & SmlHeaderIdVersionMask) != 0x00)
+			if ((headerIdVersion & SmlHeaderIdVersionMask) != SmlVersion)
 				return SmlProcessingResult.FailedUnsupportedVersion;
 
 			//
