@@ -65,12 +65,12 @@ namespace FenveZa.Services.Parameters.SPParameterFileConverter
         /// <summary>
         /// Holds the converted file so it can be looked at here.
         /// </summary>
-        public readonly string[,] Gt8ExValues = new string[30, 100];
+        public readonly string[,] Gt8ExValues = new string[MaxNumberOfHiddenMenus, MaxNumberOfParameters];
 
         /// <summary>
         /// Holds the converted file so it can be looked at here.
         /// </summary>
-        public readonly string[,] Gt8Values = new string[30, 100];
+        public readonly string[,] Gt8Values = new string[MaxNumberOfMenus, MaxNumberOfParameters];
 
         /// <summary>
         /// File info object used for the filename to convert.
@@ -239,7 +239,7 @@ namespace FenveZa.Services.Parameters.SPParameterFileConverter
             // Both arrays are reset to empty strings on every call. SetArray treats empty as
             // "unset", so stale values from a previous conversion would otherwise win over new
             // zeros.
-            for (int i = 0; i < 30; i++)
+            for (int i = 0; i < MaxNumberOfMenus; i++)
             {
                 for (int j = 0; j < MaxNumberOfParameters; j++)
                 {
@@ -247,7 +247,7 @@ namespace FenveZa.Services.Parameters.SPParameterFileConverter
                 }
             }
 
-            for (int i = 0; i < 30; i++)
+            for (int i = 0; i < MaxNumberOfHiddenMenus; i++)
             {
                 for (int j = 0; j < MaxNumberOfParameters; j++)
                 {
@@ -1065,7 +1065,7 @@ namespace FenveZa.Services.Parameters.SPParameterFileConverter
                 short prm = Convert.ToInt16(gt8ParamText.Substring(pos + 1));
 
                 // Menus 30 to 69 fall between the two arrays and are reported but not stored.
-                if (mnu < 30)
+                if (mnu < MaxNumberOfMenus)
                 {
                     SetArray(mnu, prm, gt8Value);
                 }
