@@ -134,15 +134,15 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
 
 		static LinearPointerLabel()
 		{
-			LinearPointerLabel.AngleProperty = DependencyProperty.Register("Angle", typeof(double), typeof(LinearPointerLabel), new FrameworkPropertyMetadata((object) 0.0, FrameworkPropertyMetadataOptions.AffectsRender));
-			LinearPointerLabel.FontFamilyProperty = TextBlock.FontFamilyProperty.AddOwner(typeof(LinearPointerLabel), (PropertyMetadata) null);
-			LinearPointerLabel.FontSizeProperty = DependencyProperty.RegisterAttached("FontSize", typeof(Unit), typeof(LinearPointerLabel), new FrameworkPropertyMetadata((object) Unit.Pixel(SystemFonts.MessageFontSize), FrameworkPropertyMetadataOptions.Inherits | FrameworkPropertyMetadataOptions.AffectsRender), new ValidateValueCallback(Unit.ValidateIsPositive));
-			LinearPointerLabel.FontStyleProperty = TextBlock.FontStyleProperty.AddOwner(typeof(LinearPointerLabel), (PropertyMetadata) null);
-			LinearPointerLabel.FontWeightProperty = TextBlock.FontWeightProperty.AddOwner(typeof(LinearPointerLabel), (PropertyMetadata) null);
-			LinearPointerLabel.ForegroundProperty = TextBlock.ForegroundProperty.AddOwner(typeof(LinearPointerLabel), new FrameworkPropertyMetadata((object) Brushes.WhiteSmoke, FrameworkPropertyMetadataOptions.AffectsRender));
-			LinearPointerLabel.RoundModeProperty = DependencyProperty.Register("RoundMode", typeof(RoundMode), typeof(LinearPointerLabel), new FrameworkPropertyMetadata((object) RoundMode.X, FrameworkPropertyMetadataOptions.AffectsRender));
-			LinearPointerLabel.TextFormatProperty = DependencyProperty.Register("TextFormat", typeof(string), typeof(LinearPointerLabel), new FrameworkPropertyMetadata((object) "{0}", FrameworkPropertyMetadataOptions.AffectsRender), new ValidateValueCallback(LinearPointerLabel.IsTextFormatValid));
-			LinearPointerLabel.TextProperty = TextBlock.TextProperty.AddOwner(typeof(LinearPointerLabel), (PropertyMetadata) new FrameworkPropertyMetadata((object) null, FrameworkPropertyMetadataOptions.AffectsRender));
+			LinearPointerLabel.AngleProperty = DependencyProperty.Register("Angle", typeof(double), typeof(LinearPointerLabel), new FrameworkPropertyMetadata(0.0, FrameworkPropertyMetadataOptions.AffectsRender));
+			LinearPointerLabel.FontFamilyProperty = TextBlock.FontFamilyProperty.AddOwner(typeof(LinearPointerLabel), null);
+			LinearPointerLabel.FontSizeProperty = DependencyProperty.RegisterAttached("FontSize", typeof(Unit), typeof(LinearPointerLabel), new FrameworkPropertyMetadata(Unit.Pixel(SystemFonts.MessageFontSize), FrameworkPropertyMetadataOptions.Inherits | FrameworkPropertyMetadataOptions.AffectsRender), new ValidateValueCallback(Unit.ValidateIsPositive));
+			LinearPointerLabel.FontStyleProperty = TextBlock.FontStyleProperty.AddOwner(typeof(LinearPointerLabel), null);
+			LinearPointerLabel.FontWeightProperty = TextBlock.FontWeightProperty.AddOwner(typeof(LinearPointerLabel), null);
+			LinearPointerLabel.ForegroundProperty = TextBlock.ForegroundProperty.AddOwner(typeof(LinearPointerLabel), new FrameworkPropertyMetadata(Brushes.WhiteSmoke, FrameworkPropertyMetadataOptions.AffectsRender));
+			LinearPointerLabel.RoundModeProperty = DependencyProperty.Register("RoundMode", typeof(RoundMode), typeof(LinearPointerLabel), new FrameworkPropertyMetadata(RoundMode.X, FrameworkPropertyMetadataOptions.AffectsRender));
+			LinearPointerLabel.TextFormatProperty = DependencyProperty.Register("TextFormat", typeof(string), typeof(LinearPointerLabel), new FrameworkPropertyMetadata("{0}", FrameworkPropertyMetadataOptions.AffectsRender), new ValidateValueCallback(LinearPointerLabel.IsTextFormatValid));
+			LinearPointerLabel.TextProperty = TextBlock.TextProperty.AddOwner(typeof(LinearPointerLabel), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender));
 		}
 
 		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults")]
@@ -153,7 +153,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
 			{
 				try
 				{
-					string.Format(CultureInfo.CurrentCulture, format, (object) 0.0);
+					string.Format(CultureInfo.CurrentCulture, format, 0.0);
 				}
 				catch (FormatException)
 				{
@@ -167,10 +167,10 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
 		protected virtual string GetValueText(double value)
 		{
 			value = MathHelper.Round(this.RoundMode, value);
-			return string.Format((IFormatProvider) CultureInfo.CurrentCulture, this.TextFormat, new object[1]
+			return string.Format(CultureInfo.CurrentCulture, this.TextFormat, new object[1]
 			{
-				(object) value
-			});
+                 value
+            });
 		}
 
 		protected override void OnRender(DrawingContext drawingContext)
@@ -255,14 +255,14 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
 				drawingContext.PushTransform(new RotateTransform(angle, point.X, point.Y));
 				try
 				{
-					MatrixTransform matrixTransform = (MatrixTransform) null;
+					MatrixTransform matrixTransform = null;
 					if (System.Windows.FlowDirection.RightToLeft == this.FlowDirection)
 						matrixTransform = new MatrixTransform(-1.0, 0.0, 0.0, 1.0, point.X * 2, 0.0);
 					Geometry geometry = formattedText.BuildGeometry(System.Windows.FlowDirection.LeftToRight == this.FlowDirection ? bounds.TopLeft : bounds.TopRight);
 					if (this.HasDropShadow)
-						ShadowHelper.DrawGeometryShadow(drawingContext, geometry, 2.0, 2.0, angle, (Transform) matrixTransform);
+						ShadowHelper.DrawGeometryShadow(drawingContext, geometry, 2.0, 2.0, angle, matrixTransform);
 					if (matrixTransform != null)
-						drawingContext.PushTransform((Transform) matrixTransform);
+						drawingContext.PushTransform(matrixTransform);
 					try
 					{
 						drawingContext.DrawGeometry(brush, pen, geometry);
