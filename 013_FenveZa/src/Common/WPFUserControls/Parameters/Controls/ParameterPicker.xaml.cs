@@ -139,7 +139,7 @@ namespace FenveZa.Common.WPFUserControls.Parameters.Controls
             // left as it was.
             try
             {
-                ((Popup)((Control)textBox).Template.FindName("CustomPopup", textBox)).IsOpen = false;
+                ((Popup)textBox.Template.FindName("CustomPopup", textBox)).IsOpen = false;
             }
             catch (Exception) { }
         }
@@ -151,7 +151,7 @@ namespace FenveZa.Common.WPFUserControls.Parameters.Controls
         {
             try
             {
-                ((Popup)((Control)textBox).Template.FindName("CustomPopup", textBox)).IsOpen = true;
+                ((Popup)textBox.Template.FindName("CustomPopup", textBox)).IsOpen = true;
             }
             catch (Exception) { }
         }
@@ -168,7 +168,7 @@ namespace FenveZa.Common.WPFUserControls.Parameters.Controls
                     return;
                 }
 
-                ((Popup)((Control)textBox).Template.FindName("CustomPopup", textBox)).IsOpen = false;
+                ((Popup)textBox.Template.FindName("CustomPopup", textBox)).IsOpen = false;
             }
             catch (Exception)
             {
@@ -443,7 +443,7 @@ namespace FenveZa.Common.WPFUserControls.Parameters.Controls
         private void SetListViewSelectedIndex(string listViewName, int selectedIndex)
         {
             // The lists live in the popup template; if it is not applied yet, nothing is changed.
-            var listView = ((Control)textBox).Template.FindName(listViewName, textBox) as ListView;
+            var listView = textBox.Template.FindName(listViewName, textBox) as ListView;
             if (listView == null)
             {
                 return;
