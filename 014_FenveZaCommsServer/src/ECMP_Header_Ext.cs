@@ -225,7 +225,7 @@ namespace FenveZa.CommsServer
                             throw new NullReferenceException("TransportAddress");
                         // A zero byte is written before the raw address bytes. An IPv4 address
                         // then takes 1 + 4 = 5 bytes, and an IPv6 address takes 1 + 16 = 17 bytes.
-                        ret.Add((byte)0x00);
+                        ret.Add(0x00);
                         foreach (var b in TransportAddress.GetAddressBytes())
                             ret.Add(b);
                         break;
@@ -791,7 +791,7 @@ namespace FenveZa.CommsServer
                         var traceEntries = new List<uint>(dataLength);
                         for (int j = 0; j < dataLength; ++j)
                         {
-                            traceEntries.Add((uint)ByteManipulators.SwapByteOrder(BitConverter.ToUInt32(data, from)));
+                            traceEntries.Add(ByteManipulators.SwapByteOrder(BitConverter.ToUInt32(data, from)));
                             from += 4;
                         }
                         ret.RtmoeStateMachineTrace = traceEntries;

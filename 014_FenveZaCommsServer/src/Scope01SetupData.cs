@@ -122,12 +122,12 @@ namespace FenveZa.CommsServer
             // The byte cast keeps only the low 8 bits, so a SampleRate above 255 is truncated.
             Payload[Index++] = (byte)(SampleRate);
             Payload[Index++] = (byte)(Timestamp16BitsRequired ? 1 : 0);
-            Payload[Index++] = (byte)(0);
-            Payload[Index++] = (byte)(0);
-            Payload[Index++] = (byte)(0);
-            Payload[Index++] = (byte)(0);
-            Payload[Index++] = (byte)(0);
-            Payload[Index++] = (byte)(0);
+            Payload[Index++] = 0;
+            Payload[Index++] = 0;
+            Payload[Index++] = 0;
+            Payload[Index++] = 0;
+            Payload[Index++] = 0;
+            Payload[Index++] = 0;
             for (int ChannelIndex = 0; ChannelIndex < MAX_NUMBER_OF_ANALOGUE_CHANNELS; ChannelIndex++)
             {
                 Payload[Index++] = (byte)(_channelDefinitions[ChannelIndex].Slot);
