@@ -33,7 +33,7 @@ namespace FenveZa.DatabaseServices
                 // Clear down
                 Texts.Clear();
 
-                XElement languagesElement = (document.Element("Languages") as XElement);
+                XElement languagesElement = document.Element("Languages");
                 if (languagesElement == null)
                 {
                     throw new DeviceServicesException("Languages element missing", System.Diagnostics.TraceEventType.Error, DeviceServicesException.EventId.Loading);
@@ -49,7 +49,7 @@ namespace FenveZa.DatabaseServices
                     }
                     // Only the first section for each lcid is kept; later duplicates are logged
                     // and ignored.
-                    int lcid = ((int)System.Convert.ToInt32(lcidAttribute.Value));
+                    int lcid = System.Convert.ToInt32(lcidAttribute.Value);
                     XElement existingFormat;
                     if (!(languagesCache.TryGetValue(lcid, out existingFormat)))
                     {
