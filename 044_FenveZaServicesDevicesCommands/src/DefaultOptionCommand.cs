@@ -97,7 +97,7 @@ public class DefaultOptionCommand : DeviceControlCommand
 					return;
 				}
 				// The result of Default decides whether the parent drive is saved below.
-				bool defaulted = device.Default((IEnum)device.Region);
+				bool defaulted = device.Default(device.Region);
 				if (device is IOption option && defaulted)
 				{
 					// The save goes through the parent drive and is skipped when the option has no
