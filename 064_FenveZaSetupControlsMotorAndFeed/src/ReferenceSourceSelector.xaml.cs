@@ -454,7 +454,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
 
         private ExpectedValueSet GetAnalogInputCurrentValues()
         {
-            switch (((IDeviceConfiguration) Device).Classifier.Family.Value)
+            switch (Device.Classifier.Family.Value)
             {
                 // Within this family the selector value for analogue input differs by product; the
                 // other items are the same.
@@ -511,7 +511,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
 
         private ExpectedValueSet GetAnalogInputVoltageValues()
         {
-            switch (((IDeviceConfiguration)Device).Classifier.Family.Value)
+            switch (Device.Classifier.Family.Value)
             {
                 case 0: //m700
                     if (DevicesProducts.IsOneOf(Device.Classifier, DevicesProducts.DigitaxHDDrives))
@@ -565,7 +565,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
 
         private ExpectedValueSet GetPresetReferenceValues()
         {
-            switch (((IDeviceConfiguration)Device).Classifier.Family.Value)
+            switch (Device.Classifier.Family.Value)
             {
                 case 0: //m700
                     return new ExpectedValueSet
@@ -598,7 +598,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
 
         private ExpectedValueSet GetKeypadReferenceValues()
         {
-            switch (((IDeviceConfiguration)Device).Classifier.Family.Value)
+            switch (Device.Classifier.Family.Value)
             {
                 case 0: //m700
                     return new ExpectedValueSet
@@ -629,7 +629,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
 
         private ExpectedValueSet GetKeypadRefReferenceValues()
         {
-            switch (((IDeviceConfiguration)Device).Classifier.Family.Value)
+            switch (Device.Classifier.Family.Value)
             {
                 case 0: //m700
                     return new ExpectedValueSet
@@ -661,7 +661,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
 
         private ExpectedValueSet GetPrecisionReferenceValues()
         {
-            switch (((IDeviceConfiguration)Device).Classifier.Family.Value)
+            switch (Device.Classifier.Family.Value)
             {
                 case 0: //m700
                     return new ExpectedValueSet
@@ -682,7 +682,7 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback
 
         private ExpectedValueSet GetMotionControlOverFieldbusValues()
         {
-            switch (((IDeviceConfiguration)Device).Classifier.Family.Value)
+            switch (Device.Classifier.Family.Value)
             {
                 case 0: //m700
                     return new ExpectedValueSet
