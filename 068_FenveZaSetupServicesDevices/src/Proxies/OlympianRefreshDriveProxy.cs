@@ -46,13 +46,13 @@ namespace FenveZa.Setup.Services.Devices.Proxies
 			controlWord = DriveProxyBase.SetBit(controlWord, 9, jogReverse);
 			controlWord = DriveProxyBase.SetBit(controlWord, 13, reset);
 			controlWord = DriveProxyBase.SetBit(controlWord, 14, watchdog);
-			return this.WriteParameter(6, 85, (PValue)(decimal)controlWord);
+			return this.WriteParameter(6, 85, (PValue)controlWord);
 		}
 
 		public override bool WriteControlWordOverrideEnable(bool enable, bool disableUserProgramOnEnable)
 		{
 			// Enabling writes 2, not 1; disableUserProgramOnEnable is ignored here.
-			return this.WriteParameter(6, 86, (PValue)(decimal)((!enable) ? 0 : 2));
+			return this.WriteParameter(6, 86, (PValue)((!enable) ? 0 : 2));
 		}
 
 		public override PValue ReadControlWordOverrideEnable()
