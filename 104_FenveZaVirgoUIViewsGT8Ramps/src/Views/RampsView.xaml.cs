@@ -594,31 +594,31 @@ namespace FenveZa.Virgo.UI.Views.GT8.Ramps.Views
             {
                 case 0:
                     // type 0 is Rc1, type 1 is Src1, and any other value is Src2.
-                    ti1.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : (object)Src2;
+                    ti1.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : Src2;
                     break;
                 case 1:
-                    ti2.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : (object)Src2;
+                    ti2.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : Src2;
                     break;
                 case 2:
-                    ti3.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : (object)Src2;
+                    ti3.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : Src2;
                     break;
                 case 3:
-                    ti4.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : (object)Src2;
+                    ti4.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : Src2;
                     break;
                 case 4:
-                    ti5.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : (object)Src2;
+                    ti5.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : Src2;
                     break;
                 case 5:
-                    ti6.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : (object)Src2;
+                    ti6.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : Src2;
                     break;
                 case 6:
-                    ti7.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : (object)Src2;
+                    ti7.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : Src2;
                     break;
                 case 7:
-                    ti8.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : (object)Src2;
+                    ti8.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : Src2;
                     break;
                 case 8:
-                    tij.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : (object)Src2;
+                    tij.Content = (type == 0) ? Rc1 : (type == 1) ? Src1 : Src2;
                     break;
             }
         }
