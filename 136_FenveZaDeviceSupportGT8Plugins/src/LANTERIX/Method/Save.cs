@@ -24,7 +24,7 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.LANTERIX.Method
             {
                if (device.ValueProvider is ICommsValueProvider)
                {
-                  if ((device as IMenuAccessor).Menu(11).Parameter("ParameterMm00").SetValue(new decimal(GT8Control.NvSave)) == ValueStatus.OK)
+                  if (device.Menu(11).Parameter("ParameterMm00").SetValue(new decimal(GT8Control.NvSave)) == ValueStatus.OK)
                   {
                      returnValue = device.Reset();
                   }
