@@ -29,7 +29,7 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
                         {
                             // Only this branch checks the companion for null. In the others, a
                             // null companion raises an exception, which is caught below.
-                            IParameter companion = (parameter.ParentMenu as IMenuParameterAccessor).Parameter(0x1f);
+                            IParameter companion = parameter.ParentMenu.Parameter(0x1f);
                             if ((companion != null) && companion.Visible)
                             {
                                 if (companion.Value.AsInt > 0)
@@ -40,7 +40,7 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
                         }
                         else if (parameter.ParamNumber == 0x16)
                         {
-                            IParameter companion = (parameter.ParentMenu as IMenuParameterAccessor).Parameter(0x20);
+                            IParameter companion = parameter.ParentMenu.Parameter(0x20);
                             if (companion.Visible)
                             {
                                 if (companion.Value.AsInt > 0)
@@ -51,7 +51,7 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
                         }
                         else if (parameter.ParamNumber == 0x17)
                         {
-                            IParameter companion = (parameter.ParentMenu as IMenuParameterAccessor).Parameter(0x21);
+                            IParameter companion = parameter.ParentMenu.Parameter(0x21);
                             if (companion.Visible && (companion.Value.AsInt > 0))
                             {
                                 result = false;

@@ -18,7 +18,7 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
             {
                 // Writes 1000 to "ParameterMm00" in menu 11. The reset runs only if that write
                 // returns Ok, and its result is returned.
-                if (((device.ValueProvider != null) && (device.ValueProvider is FenveZa.Parameters.Values.ICommsValueProvider)) && (((device as IMenuAccessor).Menu(11) as IMenuParameterAccessor).Parameter("ParameterMm00").SetValue(new decimal(GT8Control.NvSave)) == FenveZa.Parameters.Values.ValueStatus.Ok))
+                if (((device.ValueProvider != null) && (device.ValueProvider is FenveZa.Parameters.Values.ICommsValueProvider)) && (device.Menu(11).Parameter("ParameterMm00").SetValue(new decimal(GT8Control.NvSave)) == FenveZa.Parameters.Values.ValueStatus.Ok))
                 {
                     result = device.Reset();
                 }

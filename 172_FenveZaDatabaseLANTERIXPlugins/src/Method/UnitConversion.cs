@@ -23,10 +23,10 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
         private static bool IsLinear(IDevice device)
         {
             bool result = false;
-            if (((device as IMenuAccessor).Menu(1) as IMenuParameterAccessor).Parameter("LinearSpeedSelect").Value.AsBool)
+            if (device.Menu(1).Parameter("LinearSpeedSelect").Value.AsBool)
             {
-                IMenu menu = (device as IMenuAccessor).Menu(3);
-                IMenuParameterAccessor parameters = menu as IMenuParameterAccessor;
+                IMenu menu = device.Menu(3);
+                IMenuParameterAccessor parameters = menu;
                 if (!parameters.Parameter("SensorlessModeActive").Value.AsBool)
                 {
                     // An even "MotorControlFbck" checks port 1's linear flag. An odd value checks
@@ -91,7 +91,7 @@ namespace FenveZa.Database.LANTERIXPlugins.Method
                 if (arg1 is long)
                 {
                     long index = (long)arg1;
-                    long mode = ((IEnum)(device as IDeviceConfiguration).Mode).Value;
+                    long mode = device.Mode.Value;
                     if (index == GT8LanterixUnits.GeneralPositionUnit)
                     {
                         if (mode == GT8LanterixMode.RfcS)

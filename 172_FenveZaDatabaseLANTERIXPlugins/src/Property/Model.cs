@@ -27,8 +27,8 @@ namespace FenveZa.Database.LANTERIXPlugins.Property
             if (arg1 is IEnum)
             {
                 IEnum model = arg1 as IEnum;
-                IConstantValueProperty voltageRating = ((device as Device).GetModel(model.Value) as IPropertyAccessor).Property("VoltageRating") as IConstantValueProperty;
-                IProperty listProperty = (device as IPropertyAccessor).Property("Voltage");
+                IConstantValueProperty voltageRating = (device as Device).GetModel(model.Value).Property("VoltageRating") as IConstantValueProperty;
+                IProperty listProperty = device.Property("Voltage");
                 // If either property is missing, the voltage is left alone but the model is still
                 // set below.
                 if ((listProperty != null) && (voltageRating != null))
@@ -44,7 +44,7 @@ namespace FenveZa.Database.LANTERIXPlugins.Property
                         }
                     }
                 }
-                listProperty = (device as IPropertyAccessor).Property("Model");
+                listProperty = device.Property("Model");
                 if (listProperty != null)
                 {
                     (listProperty as IListProperty).Value = model;

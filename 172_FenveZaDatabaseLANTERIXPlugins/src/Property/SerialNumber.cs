@@ -27,18 +27,18 @@ namespace FenveZa.Database.LANTERIXPlugins.Property
         {
             ulong sn1 = 0UL;
             ulong sn2 = 0UL;
-            IProperty property = (device as IPropertyAccessor).Property("SerialNumber1");
+            IProperty property = device.Property("SerialNumber1");
             if (property != null)
             {
-                sn1 = (ulong)((property as IListProperty).Value as IEnum).Value;
+                sn1 = (ulong)(property as IListProperty).Value.Value;
             }
-            property = (device as IPropertyAccessor).Property("SerialNumber2");
+            property = device.Property("SerialNumber2");
             if (property != null)
             {
-                sn2 = (ulong)((property as IListProperty).Value as IEnum).Value;
+                sn2 = (ulong)(property as IListProperty).Value.Value;
             }
             // Part two is only recovered correctly by SetProperty if it is below 1000000000.
-            return ((sn1 * ((ulong)0x3b9aca00L)) + sn2);
+            return ((sn1 * 0x3b9aca00L) + sn2);
         }
 
         /// <summary>
@@ -51,14 +51,14 @@ namespace FenveZa.Database.LANTERIXPlugins.Property
             {
                 ulong sn = (ulong)arg1;
                 // Inverse of GetProperty: 12000000345 gives 12 (quotient) and 345 (remainder).
-                ulong sn1 = sn / ((ulong)0x3b9aca00L);
-                ulong sn2 = sn % ((ulong)0x3b9aca00L);
-                IProperty property = (device as IPropertyAccessor).Property("SerialNumber1");
+                ulong sn1 = sn / 0x3b9aca00L;
+                ulong sn2 = sn % 0x3b9aca00L;
+                IProperty property = device.Property("SerialNumber1");
                 if (property != null)
                 {
                     (property as IListProperty).Value = ConvertToIEnum((long)sn1);
                 }
-                property = (device as IPropertyAccessor).Property("SerialNumber2");
+                property = device.Property("SerialNumber2");
                 if (property != null)
                 {
                     (property as IListProperty).Value = ConvertToIEnum((long)sn2);
