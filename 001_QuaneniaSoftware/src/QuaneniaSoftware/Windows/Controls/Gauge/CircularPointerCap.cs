@@ -190,7 +190,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 							double scaleY = circleBounds.Height / capBounds.Height;
 
 							TransformGroup transform = new TransformGroup();
-							transform.Children.Add(new ScaleTransform(scaleX, scaleY, capBounds.Width / 2, capBounds.Height / 2));
+							transform.Children.Add(new ScaleTransform(scaleX, scaleY, capBounds.Left + capBounds.Width / 2, capBounds.Top + capBounds.Height / 2));
 							transform.Children.Add(new TranslateTransform(x, y));
 							
 							drawingContext.PushTransform(transform);
