@@ -235,6 +235,8 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 			// Coerce unreasonable values
 			//
 			double angle = (double)value;
+			if (double.IsNaN(angle) || double.IsInfinity(angle))
+				return 0d;
 			while (angle > 360)
 				angle -= 360;
 			while (angle < 0)
