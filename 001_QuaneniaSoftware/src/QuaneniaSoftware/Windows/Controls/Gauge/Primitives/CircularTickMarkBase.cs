@@ -168,7 +168,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 			}
 
 			// Get the angle to rotate the tick
-			double radians = AlgorithmHelper.ConvertAngleToRadians(Angle);
+			double angle = Angle;
 
 			// Render all tick points
 			DoubleCollection values = GetValues();
@@ -178,7 +178,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 					drawingContext.PushTransform(new RotateTransform(tickAngle, center.X, center.Y));
 
 					try {
-						drawingContext.PushTransform(new RotateTransform(radians, tickCenter.X, tickCenter.Y));
+						drawingContext.PushTransform(new RotateTransform(angle, tickCenter.X, tickCenter.Y));
 
 						try {
 							if (transform != null)
@@ -191,7 +191,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 								}
 								else if (tick != null) {
 									if (HasDropShadow)
-										ShadowHelper.DrawShadow(drawingContext, tick, 2, 2, tickAngle + radians);
+										ShadowHelper.DrawShadow(drawingContext, tick, 2, 2, tickAngle + angle);
 
 									drawingContext.DrawGeometry(Background, pen, tick);
 								}
