@@ -130,6 +130,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					graduation = (Math.Log(maximum, logarithmicBase) - Math.Log(minimum, logarithmicBase)) / scaleExtent;
 					minimum = Math.Log(minimum, logarithmicBase);
 				}
+				maximum = Math.Log(maximum, logarithmicBase);
 			}
 
 			double returnValue;
