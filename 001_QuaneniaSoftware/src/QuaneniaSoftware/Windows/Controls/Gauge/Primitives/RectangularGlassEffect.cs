@@ -56,6 +56,8 @@ internal class RectangularGlassEffect : GaugeElement
 		}
 
 		Rect innerBounds = new Rect(default(Point), new Size(ActualWidth, ActualHeight));
+		double rimWidth = Math.Min(ActualWidth, ActualHeight) * 0.02;
+		innerBounds.Inflate(-rimWidth, -rimWidth);
 		switch (glassType)
 		{
 		case RectangularGlassType.ClippedRectangle:
