@@ -174,8 +174,8 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 			}
 
 			private void OnNotifyPropertyChanged(object sender, PropertyChangedEventArgs args) {
-				if (args.PropertyName.Equals("Count", StringComparison.OrdinalIgnoreCase)) {
-					//Update the live collection, only when the collection has had a new item added or removed (or will soon)
+				if (string.IsNullOrEmpty(args.PropertyName) || args.PropertyName.Equals("Count", StringComparison.OrdinalIgnoreCase)) {
+					//Update the live collection, only when the collection has had a new item added or removed (or will soon), or all its properties changed
 					CollectionPropertyDescriptorDataAccessor dataAccessor = dataAccessorReference.Target as CollectionPropertyDescriptorDataAccessor;
 					if (dataAccessor != null) {
 						dataAccessor.Refresh();
