@@ -421,7 +421,7 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
                 new Dictionary<IPropertyDataAccessor, List<IPropertyDataAccessor>>(new PropertyDataAccessorEqualityComparer());
             // First retrieve all properties for all objects
             foreach (object value in values) {
-                if (IsFrozenObject(values[0])) {
+                if (IsFrozenObject(value)) {
                     return null;
                 }
 
