@@ -106,7 +106,7 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
             FrameworkElement containerElement = container as FrameworkElement;
             if ((propertyEditor != null) && (propertyEditor.NameStyles != null) && (containerElement != null)) {
                 foreach (PropertyEditorStyle style in propertyEditor.NameStyles) {
-                    containerElement.Resources.Add(style.Key, style.Style);
+                    containerElement.Resources[style.Key] = style.Style;
                 }
             }
 
