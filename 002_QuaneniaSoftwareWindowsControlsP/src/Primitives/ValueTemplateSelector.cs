@@ -115,7 +115,7 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives
 			if ((editor != null) && (editor.ValueStyles != null) && (frameworkElement != null)) {
 				// Add any additional style resources the editor has defined
 				foreach (PropertyEditorStyle propertyEditorStyle in editor.ValueStyles)
-					frameworkElement.Resources.Add(propertyEditorStyle.Key, propertyEditorStyle.Style);
+					frameworkElement.Resources[propertyEditorStyle.Key] = propertyEditorStyle.Style;
 			}
 
 			return template;
