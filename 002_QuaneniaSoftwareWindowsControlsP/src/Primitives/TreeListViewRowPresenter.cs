@@ -9,7 +9,7 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 	public class TreeListViewRowPresenter : TreeListViewRowPresenterBase {
 		
 		/// <summary>Identifies the <see cref="Content"/> dependency property.</summary>
-		public static readonly DependencyProperty ContentProperty = ContentControl.ContentProperty.AddOwner(typeof(TreeListViewRowPresenter));
+		public static readonly DependencyProperty ContentProperty = ContentControl.ContentProperty.AddOwner(typeof(TreeListViewRowPresenter), new FrameworkPropertyMetadata(null, OnContentChanged));
 		
 		/// <summary>Identifies the <see cref="IndentationIncrement"/> dependency property.</summary>
 		public static readonly DependencyProperty IndentationIncrementProperty = TreeListView.IndentationIncrementProperty.AddOwner(typeof(TreeListViewRowPresenter));
@@ -19,6 +19,16 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 		public object Content {
 			get { return GetValue(ContentProperty); }
 			set { SetValue(ContentProperty, value); }
+		}
+
+		/// <summary>Called when the content has been changed.</summary>
+		/// <param name="d">The <see cref="DependencyObject"/> on which the property has changed value.</param>
+		/// <param name="e">Event data that is issued by any event that tracks changes to the effective value of this property.</param>
+		static void OnContentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
+			TreeListViewRowPresenter treeListViewRowPresenter = d as TreeListViewRowPresenter;
+
+			if (treeListViewRowPresenter != null)
+				treeListViewRowPresenter.UpdateChildren();
 		}
 
 		/// <summary>Creates a cell UI for a given column.</summary>
