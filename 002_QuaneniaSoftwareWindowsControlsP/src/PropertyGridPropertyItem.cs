@@ -214,7 +214,7 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid {
 				object value = propertyItem.Value;
 
 				if ((defaultValue == null) || (value == null))
-					return (defaultValue == null) && (value != null);
+					return (defaultValue != null) || (value != null);
 
 				return !defaultValue.Equals(value);
 			}
