@@ -221,7 +221,7 @@ namespace QuaneniaSoftware.Windows.Controls.PropertyGrid.Primitives {
 					if (string.Compare(value, categoryParts[index++], System.StringComparison.CurrentCulture) != 0) return false;
 				}
 
-				return true;
+				return (index == categoryParts.Count);
 			} finally {
 				if (enumerator != null) enumerator.Dispose();
 			} 
