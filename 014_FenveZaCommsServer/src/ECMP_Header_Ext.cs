@@ -777,6 +777,7 @@ namespace FenveZa.CommsServer
                         DataSizeCheck(len, 4);
                         var res = new byte[4];
                         Array.Copy(data, from, res, 0, 4);
+                        ret.RuntimeStatus = RuntimeStatus.Parse(res);
                         from += 4;
                         break;
                     case T_DIAGNOSTIC_ATTRIBUTE.SYSTEM_STATUS:

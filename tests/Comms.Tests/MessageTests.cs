@@ -62,6 +62,17 @@ namespace Comms.Tests
         }
 
         [Fact]
+        public void DiagnosticResponse_DecodesTheRuntimeStatus()
+        {
+            // count, then attribute, length, big-endian runtime error id, task error id, program status
+            byte[] frame = { 1, (byte)T_DIAGNOSTIC_ATTRIBUTE.RUNTIME_STATUS, 4, 0x01, 0x02, 7, 3 };
+            RuntimeStatus status = ECMPDiagnosticMessageResponse.CreateFrom(frame, 0).Response.RuntimeStatus;
+            Assert.Equal(0x0102, status.RuntimeErrorId);
+            Assert.Equal(7, status.TaskErrorId);
+            Assert.Equal(3, (int)status.ProgramStatus);
+        }
+
+        [Fact]
         public void FileExistsRequest_SendsANonAsciiNameThatReadsBack()
         {
             byte[] bytes = ECMPFileExistsMessageRequest.CreateFileExistsMessage("/men\u00FC.txt").ToBytes();
