@@ -73,6 +73,13 @@ namespace Comms.Tests
         }
 
         [Fact]
+        public void ParameterIdentifier_IsSlotSpecificOnlyWithASlot()
+        {
+            Assert.True(new FenveZa.Comms.ParameterIdentifier(2, 1, 3).SlotSpecific);
+            Assert.False(new FenveZa.Comms.ParameterIdentifier(1, 3).SlotSpecific);
+        }
+
+        [Fact]
         public void FileExistsRequest_SendsANonAsciiNameThatReadsBack()
         {
             byte[] bytes = ECMPFileExistsMessageRequest.CreateFileExistsMessage("/men\u00FC.txt").ToBytes();

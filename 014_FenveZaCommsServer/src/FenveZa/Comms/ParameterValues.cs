@@ -5,10 +5,10 @@ namespace FenveZa.Comms
     public class ParameterIdentifier
     {
         /// <summary>
-        /// True only for identifiers built with the two-argument constructor, which stores the slot
-        /// as -1.
+        /// False only for identifiers without a slot, such as those built with the two-argument
+        /// constructor, which stores the slot as -1.
         /// </summary>
-        public bool SlotSpecific => Slot == -1;
+        public bool SlotSpecific => Slot != -1;
 
         public int Slot { get; set; }
 
@@ -24,7 +24,7 @@ namespace FenveZa.Comms
         }
 
         /// <summary>
-        /// Leaves the slot unset by storing -1, so SlotSpecific reports true for these identifiers.
+        /// Leaves the slot unset by storing -1, so SlotSpecific reports false for these identifiers.
         /// </summary>
         public ParameterIdentifier(int menu, int parameter)
         {
