@@ -255,9 +255,11 @@ namespace FenveZa.CommsServer
                     break;
 
                 case T_PARAMETER_ADDRESSING_SCHEME.VARIABLE:
-                    // Only the ASCII characters are written, with no length or terminator added
-                    // here. Characters outside ASCII become '?', and a null VariableName throws.
-                    data.AddRange(System.Text.Encoding.ASCII.GetBytes(VariableName));
+                    // A big-endian length then the UTF-8 bytes, as the parsing constructor reads
+                    // it. A null VariableName throws.
+                    var name = System.Text.Encoding.UTF8.GetBytes(VariableName);
+                    data.AddRange(BitConverter.GetBytes(ByteManipulators.SwapByteOrder((ushort)name.Length)));
+                    data.AddRange(name);
                     break;
 
                 case T_PARAMETER_ADDRESSING_SCHEME.NULL:

@@ -80,6 +80,15 @@ namespace Comms.Tests
         }
 
         [Fact]
+        public void VariableAddress_ReadsBackWithDataAfterIt()
+        {
+            byte[] bytes = new ParameterAddress("Speed").ToBytes().Concat(new byte[] { 9 }).ToArray();
+            int at = 0;
+            Assert.Equal("Speed", new ParameterAddress(bytes, ref at).VariableName);
+            Assert.Equal(bytes.Length - 1, at);
+        }
+
+        [Fact]
         public void FileExistsRequest_SendsANonAsciiNameThatReadsBack()
         {
             byte[] bytes = ECMPFileExistsMessageRequest.CreateFileExistsMessage("/men\u00FC.txt").ToBytes();
