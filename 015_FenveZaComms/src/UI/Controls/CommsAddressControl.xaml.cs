@@ -288,11 +288,11 @@ namespace FenveZa.Comms.UI.Controls
         }
 
         /// <summary>
-        /// Returns early when the protocol kind is unchanged, so a new Ethernet protocol replacing
-        /// an old one does nothing here. Setting ActualProtocol re-enters this method with a
-        /// Protocol built from the stale ComPort and BaudRate. That nested call stops at the
-        /// equality check. The lines after it then copy the real baud rate and port from
-        /// newProtocol into the fields.
+        /// Returns early when the protocol kind is unchanged and, for serial, the port and baud
+        /// rate already match the fields, so a new Ethernet protocol replacing an old one does
+        /// nothing here. Setting ActualProtocol, BaudRate or ComPort re-enters this method with a
+        /// Protocol built from the fields. That nested call stops at the equality check. The lines
+        /// after it then copy the real baud rate and port from newProtocol into the fields.
         /// </summary>
         private static void OnProtocolChanged(DependencyObject dependencyObject,
                                                                 DependencyPropertyChangedEventArgs
@@ -300,7 +300,8 @@ namespace FenveZa.Comms.UI.Controls
         {
             var control = (CommsAddressControl)dependencyObject;
             var newProtocol = (Protocol)dependencyPropertyChangedEventArgs.NewValue;
-            if (control.ActualProtocol == newProtocol.Value)
+            if (control.ActualProtocol == newProtocol.Value && (newProtocol.Value != Protocol.T_PROTOCOL.RTU ||
+                (newProtocol.ComPort == control.ComPort && newProtocol.BaudRate == FenveZa.CommsServer.BaudRate.Convert(control.BaudRate))))
             {
                 return;
             }
