@@ -1,6 +1,8 @@
 using System.IO;
+using System.Linq;
 using System.Net;
 using FenveZa.Comms.Discovery;
+using FenveZa.Comms.UI.ConnectionHelpers;
 using FenveZa.Comms.UI.ViewModels;
 using FenveZa.CommsServer;
 using Xunit;
@@ -43,6 +45,23 @@ namespace Discovery.Tests
             Assert.False(loaded.ScanRTU);
             Assert.Equal(9, loaded.EndRtuNode);
             Directory.Delete(Path.GetDirectoryName(file), true);
+        }
+
+        // A dialog edits a clone of the RTU settings; the original's ports stay as they were.
+        [Fact]
+        public void RtuSettingsClone_LeavesTheOriginalPortsUnchanged()
+        {
+            var port = new RtuPortSettings { PortNumber = 250, BaudRate = "All" };
+            var original = new RtuSettings { RtuPorts = new System.Collections.Generic.List<RtuPortSettings> { port } };
+            original.ExcludedRtuPorts.Add(port);
+
+            var clone = (RtuSettings)original.Clone();
+            clone.RtuPorts.First(p => p.PortNumber == 250).BaudRate = "57600";
+            clone.RtuPorts.Clear();
+
+            Assert.Equal("All", port.BaudRate);
+            Assert.Contains(port, original.RtuPorts);
+            Assert.Equal("57600", clone.ExcludedRtuPorts[0].BaudRate);
         }
 
         [Fact]

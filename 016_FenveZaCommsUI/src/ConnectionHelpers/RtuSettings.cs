@@ -108,9 +108,12 @@ namespace FenveZa.Comms.UI.ConnectionHelpers
 		public object Clone()
 		{
 			var clone = (RtuSettings)this.MemberwiseClone();
-			// The excluded list gets its own copy, so adding or removing exclusions on the clone
-			// leaves the original's list unchanged.
-			clone.ExcludedRtuPorts = new List<RtuPortSettings>(this.ExcludedRtuPorts);
+			// Both lists and their entries get their own copies, so edits on the clone leave the
+			// original unchanged. An excluded entry that is also in the port list stays the same
+			// object as the clone's copy of it.
+			Func<RtuPortSettings, RtuPortSettings> copy = p => new RtuPortSettings { PortNumber = p.PortNumber, BaudRate = p.BaudRate, PortName = p.PortName, Description = p.Description };
+			clone.rtuPorts = this.rtuPorts.Select(copy).ToList();
+			clone.ExcludedRtuPorts = this.ExcludedRtuPorts.Select(p => this.rtuPorts.Contains(p) ? clone.rtuPorts[this.rtuPorts.IndexOf(p)] : copy(p)).ToList();
 			return clone;
 		}
 
