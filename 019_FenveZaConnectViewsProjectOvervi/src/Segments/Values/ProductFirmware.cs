@@ -59,7 +59,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.Segments.Values
 		{
 			// Equality does not apply the zero rule, so firmware 0 and null are unequal even
 			// though both count as undefined.
-			return Product.Equals(other.Product) && Firmware == other.Firmware;
+			return Nullable.Equals(Product, other.Product) && Firmware == other.Firmware;
 		}
 
 		public override bool Equals(object obj)
