@@ -31,6 +31,9 @@ namespace FenveZa.TorsaRex.PowerSystemDiagTool
                 return;
             }
 
+            // Refresh waits until this run ends, so no second run shares the list or the connection.
+            _tc.RefreshButton.IsEnabled = false;
+
             // The connection is made on the UI thread before the background reads below.
             _comms.ConnectToDrive();
 
@@ -46,6 +49,7 @@ namespace FenveZa.TorsaRex.PowerSystemDiagTool
                 PowerNodes.Add(new PowerNode(driveStatus, PowerNodeType.None, driveErrorMessage));
                 _tc.PowerSystemTreeView.DataContext = PowerNodes;
                 _tc.PowerNodePath.Text = driveErrorMessage;
+                _tc.RefreshButton.IsEnabled = true;
                 return;
             }
 
@@ -62,6 +66,7 @@ namespace FenveZa.TorsaRex.PowerSystemDiagTool
                     PowerNodes.Add(new PowerNode(unknownDriveType, PowerNodeType.None, compatibleTypesErrorMessage));
                     _tc.PowerSystemTreeView.DataContext = PowerNodes;
                     _tc.PowerNodePath.Text = compatibleTypesErrorMessage;
+                    _tc.RefreshButton.IsEnabled = true;
                     return;
             }
 
@@ -74,6 +79,7 @@ namespace FenveZa.TorsaRex.PowerSystemDiagTool
                 PowerNodes.Add(new PowerNode(incompatibleFirmware, PowerNodeType.None, incompatibleFirmwareErrorMessage));
                 _tc.PowerSystemTreeView.DataContext = PowerNodes;
                 _tc.PowerNodePath.Text = incompatibleFirmwareErrorMessage;
+                _tc.RefreshButton.IsEnabled = true;
                 return;
             }
 
@@ -200,6 +206,7 @@ namespace FenveZa.TorsaRex.PowerSystemDiagTool
             // The tree is bound only after every node is added; List does not notify the view of
             // changes.
             _tc.PowerSystemTreeView.DataContext = PowerNodes;
+            _tc.RefreshButton.IsEnabled = true;
         }
 
         /// <summary>

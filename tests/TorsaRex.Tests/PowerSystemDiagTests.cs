@@ -26,16 +26,21 @@ namespace TorsaRex.Tests
         /// The tool as its view shows it, given the drive's address and online: the tree it lists once loaded. There is no
         /// UI thread here, so the discovery's steps after its drive reads go on on the pool.
         /// </summary>
-        private List<PowerNode> Discover()
+        private List<PowerNode> Discover(bool refreshWhileLoading = false)
         {
             var tool = new PowerSystemDiagToolControl();
             tool.DefineCommsSettings(true, "127.0.0.1:" + _drive.Drive.Port, 0, 0, 0);
             tool.DriveOnLine(true);
+            var refresh = (Button)typeof(PowerSystemDiagToolControl).GetField("RefreshButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tool);
+            refresh.IsEnabled = true; // as a WPF button starts
             var context = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(null);
             try
             {
                 typeof(PowerSystemDiagToolControl).GetMethod("MainForm_Loaded", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tool, new object[] { null, null });
+                // The user clicks Refresh while the load-time discovery still reads the drive, if the button lets them.
+                if (refreshWhileLoading && refresh.IsEnabled)
+                    typeof(PowerSystemDiagToolControl).GetMethod("RefreshButton_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tool, new object[] { null, null });
             }
             finally
             {
@@ -43,7 +48,7 @@ namespace TorsaRex.Tests
             }
 
             var tree = (TreeView)typeof(PowerSystemDiagToolControl).GetField("PowerSystemTreeView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tool);
-            for (var waited = Stopwatch.StartNew(); tree.DataContext == null && waited.Elapsed < TimeSpan.FromSeconds(30);)
+            for (var waited = Stopwatch.StartNew(); (tree.DataContext == null || !refresh.IsEnabled) && waited.Elapsed < TimeSpan.FromSeconds(30);)
             {
                 Thread.Sleep(10);
             }
@@ -52,7 +57,7 @@ namespace TorsaRex.Tests
         }
 
         // On the stand-in started as the sample M700 the tool identifies a Unidrive (drive type 0) of core database
-        // version 41.00 and lists the power system; a drive of an older version is refused.
+        // version 41.00 and lists the power system, once however Refresh is clicked; a drive of an older version is refused.
         [Fact]
         public void Discovery_IdentifiesTheM700_AndListsItsPowerSystem()
         {
@@ -62,6 +67,9 @@ namespace TorsaRex.Tests
                 nodes.Select(n => n.PowerNodeName));
             var powerModule = nodes[2].SubNodes.Single();
             Assert.Equal(new[] { "PowerBoard", "RectifierAuxiliary", "RectifierAuxiliary" }, new[] { powerModule }.Concat(powerModule.SubNodes).Select(n => n.TypeOfPowerNode.ToString()));
+
+            // A Refresh clicked while the load-time discovery still reads the drive: the tree is listed once.
+            Assert.Equal(nodes.Select(n => n.PowerNodeName), Discover(refreshWhileLoading: true).Select(n => n.PowerNodeName));
 
             _drive.Drive.DatabaseVersion = 0x2863; // 40.99
             Assert.Equal("Incorrect firmware version", Discover().Single().PowerNodeName);
