@@ -6,6 +6,7 @@ using System.Xml.Linq;
 using FenveZa.KeypadSupport;
 using FenveZa.KeypadSupport.Characters;
 using FenveZa.KeypadSupport.StringDatabase;
+using FenveZa.KeypadSupport.StringDatabase.V3Schema;
 using Xunit;
 
 namespace Standalone.Tests
@@ -92,6 +93,23 @@ namespace Standalone.Tests
             {
                 Directory.Delete(folder, true);
             }
+        }
+
+        // A lone derivative (high ID left unset) is written as the range 5..5, so it follows the range 2..3.
+        [Fact]
+        public void ProductsIndexV3_LoneDerivative_IsWrittenInHighIdOrder()
+        {
+            var index = new ProductsIndexV3();
+            index.ProductVariations.Add(new ProductIndexEntryV3 { ProductId = 1, LowDerivativeId = 5 });
+            index.ProductVariations.Add(new ProductIndexEntryV3 { ProductId = 1, LowDerivativeId = 2, HighDerivativeId = 3 });
+            var stream = new MemoryStream();
+
+            index.Write(new LittleEndianStringDatabaseWriter(stream) { SizeOfOffsetValues = 4 });
+
+            // The index closes the stream: count, entry size, then two 12-byte entries (product, low, high, flags, offset).
+            var bytes = stream.ToArray();
+            int start = bytes.Length - 26;
+            Assert.Equal(new[] { 2, 3, 5, 5 }, new[] { 4, 6, 16, 18 }.Select(at => (int)BitConverter.ToUInt16(bytes, start + at)));
         }
 
         [Fact]

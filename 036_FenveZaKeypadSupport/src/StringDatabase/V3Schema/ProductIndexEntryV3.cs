@@ -86,7 +86,8 @@ namespace FenveZa.KeypadSupport.StringDatabase.V3Schema
         }
 
         /// <summary>
-        /// Orders by product ID, then high derivative ID, then low derivative ID; null sorts first.
+        /// Orders by product ID, then high derivative ID as Write writes it (raised to the low ID when
+        /// below it), then low derivative ID; null sorts first.
         /// </summary>
         public int CompareTo(ProductIndexEntryV3 other)
         {
@@ -105,12 +106,14 @@ namespace FenveZa.KeypadSupport.StringDatabase.V3Schema
                 return 1;
             }
 
-            if (this.HighDerivativeId < other.HighDerivativeId)
+            int highDerivativeId = Math.Max(this.HighDerivativeId, this.LowDerivativeId);
+            int otherHighDerivativeId = Math.Max(other.HighDerivativeId, other.LowDerivativeId);
+            if (highDerivativeId < otherHighDerivativeId)
             {
                 return -1;
             }
 
-            if (this.HighDerivativeId > other.HighDerivativeId)
+            if (highDerivativeId > otherHighDerivativeId)
             {
                 return 1;
             }
