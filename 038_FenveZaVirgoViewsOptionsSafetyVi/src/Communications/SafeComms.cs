@@ -745,6 +745,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
             // size rather than waiting for a response that will never come.
             if (pResponse != T_STATUS.OK)
             {
+                _postInfoReponseAction = null;
                 action();
             }
         }
