@@ -152,6 +152,9 @@ namespace FenveZa.Services.Connections.ConnectionManager.CMP
                 // verdict is carried only in status.
                 switch(e.Response.Status)
                 {
+                    case StatusCodes.Ok:
+                        status = FileStatus.Ok;
+                        break;
                     // Both codes are reported to callers as a flash-protected file.
                     case StatusCodes.DriveIoInProgress:
                     case StatusCodes.InvalidData:
