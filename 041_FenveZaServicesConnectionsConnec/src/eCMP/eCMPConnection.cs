@@ -210,7 +210,10 @@ namespace FenveZa.Services.Connections.ConnectionManager.eCMP
                 monitor.Stop();
             }
 
-            this._readRequestQueue.Clear();
+            lock (_readRequestQueue)
+            {
+                this._readRequestQueue.Clear();
+            }
             Log.Info("Connection STOPPED for node address {0}", Settings.Address);
             return this.Status;
         }
@@ -891,8 +894,8 @@ namespace FenveZa.Services.Connections.ConnectionManager.eCMP
             T_STATUS qStatus = this._aSyncReadUser.ReadWithType(address, request);
             if (qStatus == T_STATUS.STATUS_OK)
             {
-                // The enqueue runs under a lock on the queue, but the dequeues in
-                // OnASynchronousMessageResponse and the Clear in Stop take no lock.
+                // The enqueue, the dequeues in OnASynchronousMessageResponse and the Clear in Stop
+                // all run under a lock on the queue.
                 lock (_readRequestQueue)
                 {
                     this._readRequestQueue.Enqueue(request);
@@ -1213,7 +1216,11 @@ namespace FenveZa.Services.Connections.ConnectionManager.eCMP
                             // Requests and responses are paired by queue order alone. A failed or
                             // timed-out response still dequeues one request so that later
                             // responses line up with their own requests.
-                            var request = _readRequestQueue.Dequeue();
+                            ECMPReadWithTypeRequest request;
+                            lock (_readRequestQueue)
+                            {
+                                request = _readRequestQueue.Dequeue();
+                            }
                             if (request != null)
                             {
                                 // A response that is neither a timeout nor an error response still
@@ -1254,7 +1261,10 @@ namespace FenveZa.Services.Connections.ConnectionManager.eCMP
                         ECMPReadWithTypeRequest request = null;
                         try
                         {
-                            request = _readRequestQueue.Dequeue();
+                            lock (_readRequestQueue)
+                            {
+                                request = _readRequestQueue.Dequeue();
+                            }
                         }
                         catch (InvalidOperationException invalidOp)
                         {
