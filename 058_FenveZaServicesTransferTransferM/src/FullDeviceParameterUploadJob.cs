@@ -87,6 +87,7 @@ namespace FenveZa.Services.Transfer.TransferManager
 
 
             _parameterFile = new ParameterFile();
+            _parameterFile.Create(parameterFile);
 
             // The file is set up from the device before the jobs are created, because the
             // uploaders are handed this same file.

@@ -65,5 +65,22 @@ namespace Commands.Tests
             Assert.True(_drive.Drive.TryGet(DriveFixture.Menu, DriveFixture.WritableParameter, out int value) && value == 3);
             Directory.Delete(folder, true);
         }
+
+        // A read job the job factory builds on a file path writes the drive's values into that file.
+        [Fact]
+        public void ReadParameterFileJob_OnAPath_SavesTheDrivesValuesThere()
+        {
+            var container = Shell.Compose(typeof(TransferJobFactory), typeof(TransferManager));
+            var transfers = new StandInTransfers(container, _drive.Address);
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".parfile");
+            var drive = transfers.Drive();
+            drive.Setup(d => d.Parameters).Returns(new IParameter[] { new FenveZa.Parameters.Parameter(DriveFixture.Menu, DriveFixture.Parameter, new PValue(5)) });
+
+            transfers.Run(container.GetExportedValue<ITransferJobFactory>().CreateReadParameterFileJob(drive.Object, path, ParameterTransferOptions.Default));
+
+            Assert.Equal(TransferResult.Success, transfers.Job.Result);
+            Assert.Equal(DriveFixture.Value, ParameterFile.LoadFile(path).Parameter(DriveFixture.Menu, DriveFixture.Parameter).Value.AsInt);
+            File.Delete(path);
+        }
     }
 }

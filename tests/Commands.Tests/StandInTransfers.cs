@@ -130,7 +130,7 @@ namespace Commands.Tests
         /// Queues the job with the transfer manager, as the dialog does, and waits for it to end; queued from a thread of
         /// its own, so that a job that blocks fails the test instead of holding the test host.
         /// </summary>
-        private void Run(ITransferJob job)
+        internal void Run(ITransferJob job)
         {
             Assert.NotNull(job);
             Job = job;
