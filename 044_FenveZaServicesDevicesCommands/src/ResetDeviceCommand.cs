@@ -73,8 +73,9 @@ namespace FenveZa.Services.Devices.Commands
             var device = GetDevice(commandContext.Parameter);
             if (device != null)
             {
-                // Execution is enabled only while the device itself is online.
-                return device.OnlineState.Equals(OnlineState.Online);
+                // Execution is enabled while the device itself is online, or while it is offline and a
+                // connected drive finder is there to reset it through the physically connected drive.
+                return device.OnlineState.Equals(OnlineState.Online) || (device.OnlineState.Equals(OnlineState.Offline) && _connectedDriveFinder != null);
             }
             return false;
         }

@@ -85,6 +85,17 @@ namespace Commands.Tests
             Assert.True(RunExecutor("ResetCommandExecutor", option.Object, Finder(option.Object, null).Object));
         }
 
+        // With the program's connected drive finder composed, an offline drive can be reset through the drive connected to it.
+        [Fact]
+        public void Reset_OfflineDriveWithAConnectedDriveFinder_IsEnabled()
+        {
+            var container = Shell.Compose(typeof(ResetDeviceCommand), typeof(FenveZa.Virgo.Project.Drives.Tools.ConnectedDriveFinder),
+                typeof(FenveZa.Virgo.Project.Drives.Management.CommsAddressDescriber), typeof(FenveZa.Services.Connections.ConnectionManager.ConnectionManager),
+                typeof(FenveZa.Services.Devices.DeviceManager.DeviceManager));
+
+            Assert.True(Shell.CanExecute(Shell.Command<ResetDeviceCommand>(container), Shell.Device<IDrive>(Products.UnidriveM200).Object));
+        }
+
         [Fact]
         public void NvSave_OnlyOnlineDrives_SavesOfflineDriveThroughConnectedDrive()
         {
