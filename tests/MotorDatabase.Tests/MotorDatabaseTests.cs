@@ -67,6 +67,29 @@ public class MotorDatabaseTests
         }
     }
 
+    [Fact]
+    public void CustomPermanentMagnetProcessMotor_KeepsItsSensorlessNominalCurrent()
+    {
+        var customPath = Path.Combine(Path.GetTempPath(), "MotorDatabaseTests_" + Guid.NewGuid().ToString("N"));
+        try
+        {
+            var motor = (IPermanentMagnetProcessCustomMotor)new DatabaseEntryBuilder(DatabaseEntryType.PMProcessMotors, true) { Manufacturer = "User", Model = "Pump" }.Build();
+            motor.CurrentNominalSensorless = 3.5m;
+            Assert.Equal(3.5m, motor.CurrentNominalSensorless);
+
+            // Saved to the custom file and read back by a new database.
+            Load(customPath).AddCustomEntries(new[] { (IDatabaseEntry)motor });
+            Assert.Equal(3.5m, Load(customPath).Entries.PermanentMagnetProcessMotors.Single(m => m.IsCustom).CurrentNominalSensorless);
+        }
+        finally
+        {
+            if (Directory.Exists(customPath))
+            {
+                Directory.Delete(customPath, true);
+            }
+        }
+    }
+
     [Theory]
     [InlineData("SM 6P 3000", 261, 2232)] // per phase: Ld 10 mH, R 2 ohm
     [InlineData("SM 8P 2000", 157, 895)] // phase to phase: Ld 12 mH, R 1.6 ohm halved

@@ -29,9 +29,9 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
         /// </value>
         public decimal? CurrentNominalSensorless
         {
-            // Read as a parameter item by name but written through AddNumericItem, so the item
-            // kind read and written differ.
-            get => this.TryFindEntryItemByName("CurrentNominal_Sensorless", out IParameterItem item) ? item.Value : null;
+            // Written through AddNumericItem; read as any numeric item, so a parameter item of
+            // this name in a file is read as well.
+            get => this.TryFindEntryItemByName("CurrentNominal_Sensorless", out IInfoNumericItem item) ? item.Value : null;
             set
             {
                 if (this.EntryModifier.AddNumericItem("CurrentNominal_Sensorless", value))
