@@ -90,6 +90,27 @@ public class MotorDatabaseTests
         }
     }
 
+    [Fact]
+    public void CustomHybridProcessMotor_KeepsItsSensorlessNominalCurrent()
+    {
+        var customPath = Path.Combine(Path.GetTempPath(), "MotorDatabaseTests_" + Guid.NewGuid().ToString("N"));
+        try
+        {
+            var motor = (IHybridProcessCustomMotor)new DatabaseEntryBuilder(DatabaseEntryType.HybridProcessMotors, true) { Manufacturer = "User", Model = "Fan" }.Build();
+            motor.CurrentNominalSensorless = 2.5m;
+
+            Load(customPath).AddCustomEntries(new[] { (IDatabaseEntry)motor });
+            Assert.Equal(2.5m, Load(customPath).Entries.HybridProcessMotors.Single(m => m.IsCustom).CurrentNominalSensorless);
+        }
+        finally
+        {
+            if (Directory.Exists(customPath))
+            {
+                Directory.Delete(customPath, true);
+            }
+        }
+    }
+
     [Theory]
     [InlineData("SM 6P 3000", 261, 2232)] // per phase: Ld 10 mH, R 2 ohm
     [InlineData("SM 8P 2000", 157, 895)] // phase to phase: Ld 12 mH, R 1.6 ohm halved

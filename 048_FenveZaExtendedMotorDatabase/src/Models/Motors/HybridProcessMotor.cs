@@ -40,7 +40,7 @@ namespace FenveZa.ExtendedMotorDatabase.Models.Motors
             // parameter mapping, so it carries no ParameterMapping attribute.
             get
             {
-                if (!this.TryFindEntryItemByName("CurrentNominal_Sensorless", out IParameterItem item))
+                if (!this.TryFindEntryItemByName("CurrentNominal_Sensorless", out IInfoNumericItem item))
                 {
                     return null;
                 }
