@@ -3,7 +3,10 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using FenveZa.Devices;
+using FenveZa.Mechanical;
 using FenveZa.Mechanical.Motors;
+using FenveZa.Mechanical.Motors.Custom;
+using FenveZa.DeviceSupport.Mechanical;
 using FenveZa.DeviceSupport;
 using FenveZa.DeviceSupport.Diagnostics;
 using FenveZa.Parameters.Values;
@@ -88,6 +91,28 @@ namespace DeviceSupport.Tests
             Assert.Equal(new[] { "Generic", "Mine" }, motors.Select(m => m.Manufacturer));
             Assert.Equal(new[] { false, true }, motors.Select(m => m.IsCustom));
             Assert.Equal(400, motors[0].Voltage);
+        }
+
+        // Custom process motors saved with a sensorless nominal current keep it when the save folder is read again.
+        [Fact]
+        public async Task CustomProcessMotors_KeepTheirSensorlessNominalCurrent()
+        {
+            var options = Options(allowUnsigned: false);
+            options.AllowScanningForMotors = true;
+            options.SavePath = Path.Combine(Path.GetTempPath(), "DeviceSupport.Tests.Sensorless." + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(options.SavePath);
+            Assert.True(await DeviceSupportProvider.BuildAsync(options));
+
+            var pm = (IPermanentMagnetProcessCustomMotor)new MechanicalDeviceBuilder(MechanicalDeviceType.PMProcessMotors, true) { Manufacturer = "Mine", Model = "PM" }.Build();
+            var hybrid = (IHybridProcessCustomMotor)new MechanicalDeviceBuilder(MechanicalDeviceType.HybridProcessMotors, true) { Manufacturer = "Mine", Model = "Hybrid" }.Build();
+            pm.CurrentNominalSensorless = 3.5m;
+            hybrid.CurrentNominalSensorless = 2.5m;
+            DeviceSupportProvider.MechanicalDeviceProvider.AddCustomDevices(new IMechanicalDevice[] { pm, hybrid });
+
+            Assert.True(await DeviceSupportProvider.BuildAsync(options));
+            Assert.Equal(3.5m, DeviceSupportProvider.MechanicalDeviceProvider.PermanentMagnetProcessMotors.Single(m => m.IsCustom).CurrentNominalSensorless);
+            Assert.Equal(2.5m, DeviceSupportProvider.MechanicalDeviceProvider.HybridProcessMotors.Single(m => m.IsCustom).CurrentNominalSensorless);
+            Directory.Delete(options.SavePath, true);
         }
 
         // The project drive (043) with the test option in slot 1.

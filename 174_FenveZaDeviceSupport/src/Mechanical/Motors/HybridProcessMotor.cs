@@ -27,9 +27,9 @@ namespace FenveZa.DeviceSupport.Mechanical.Motors
         {
             get
             {
-                // Reads the item as a parameter item, while the setter stores it through
-                // AddNumericItem. Reader and writer must stay on the same entry name.
-                if (!TryFindEntryItemByName("CurrentNominal_Sensorless", out MechanicalDeviceParameterItem entry))
+                // Reads the numeric item the setter stores through AddNumericItem. Reader and
+                // writer must stay on the same entry name.
+                if (!TryFindEntryItemByName("CurrentNominal_Sensorless", out MechanicalDeviceInfoNumericItem entry))
                     return null;
 
                 return entry.Value;

@@ -25,7 +25,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Motors
         {
             get
             {
-                MechanicalDeviceParameterItem item;
+                MechanicalDeviceInfoNumericItem item;
                 if (!TryFindEntryItemByName("CurrentNominal_Sensorless", out item))
                     return null;
 
@@ -33,8 +33,7 @@ namespace FenveZa.DeviceSupport.Mechanical.Motors
             }
             set
             {
-                // Stored as a numeric item while the getter asks for a parameter item under the
-                // same name.
+                // Stored as a numeric item, which the getter reads under the same name.
                 if (AddNumericItem("CurrentNominal_Sensorless", value))
                     OnPropertyChanged(nameof(CurrentNominalSensorless));
             }
