@@ -1245,11 +1245,11 @@ namespace FenveZa.MotorSetup.ViewModels
               case "SI-I/O24 Plus":
                 return true;
               default:
-                return false;
+                break;
             }
           }
 
-          break;
+          return false;
       }
 
       return true;
