@@ -68,5 +68,18 @@ namespace DeviceSupportPlugins.Tests
 
             Assert.Equal(550m, device.Parameter("Preset1").Maximum.AsDecimal);
         }
+
+        // TestData/gt8.xdb is a GT8 (family 0) drive in open loop: with negative clamp off, the maximum clamp is the range.
+        [Fact]
+        public async Task GT8SpeedReferenceRange_IsTheMaximumClampInOpenLoop()
+        {
+            Assert.True(await DeviceSupportProvider.BuildAsync(Options(allowUnsigned: true)));
+            var device = DeviceSupportProvider.DeviceProvider.GetDevice(DeviceSupportProvider.DeviceProvider.GetClassifier(0, 1));
+            device.OpenValueProvider(new Values { [1006] = 50, [1007] = 0, [1008] = 0, [1009] = 0 });
+            IParameter preset = device.Parameter("Preset1");
+
+            Assert.Equal(50m, preset.Maximum.AsDecimal);
+            Assert.Equal(-50m, preset.Minimum.AsDecimal);
+        }
     }
 }

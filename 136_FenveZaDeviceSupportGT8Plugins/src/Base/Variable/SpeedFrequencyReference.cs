@@ -107,12 +107,12 @@ namespace FenveZa.DeviceSupport.GT8.Plugins.Base.Variable
         {
           // Kept between 0 and 599 in open loop, so a larger or negative clamp value cannot leave
           // that span.
-          MathsExtensions.Clamp(ref value, 0, 599);
+          MathsExtensions.Clamp(ref value, 599, 0);
         }
         else if (mode == GT8Mode.RfcA || mode == GT8Mode.RfcS)
         {
           // The same bound applies to RFC-A and RFC-S, with 33000 as the limit.
-          MathsExtensions.Clamp(ref value, 0, 33000);
+          MathsExtensions.Clamp(ref value, 33000, 0);
         }
       }
       return value;
