@@ -81,5 +81,16 @@ namespace DeviceSupportPlugins.Tests
             Assert.Equal(50m, preset.Maximum.AsDecimal);
             Assert.Equal(-50m, preset.Minimum.AsDecimal);
         }
+
+        // TestData/ethercat.xdb is an EtherCAT option (65971) at 03.00.00.00: below V2 (20.00.00.00) for help as for diagnostics.
+        [Fact]
+        public async Task EtherCatHelpIdentifier_IsNotV2BelowVersion20()
+        {
+            Assert.True(await DeviceSupportProvider.BuildAsync(Options(allowUnsigned: true)));
+            var device = DeviceSupportProvider.DeviceProvider.GetDevice(DeviceSupportProvider.DeviceProvider.GetClassifier(400, 435));
+
+            Assert.Equal("EtherCat", device.GetDiagnosticsIdentifier());
+            Assert.Equal("EtherCAT", new FenveZa.DeviceSupport.Options.Plugins.EtherCAT.Method.GetHelpIdentifier().Method(device, null, null));
+        }
     }
 }

@@ -20,8 +20,8 @@ namespace FenveZa.DeviceSupport.Options.Plugins.EtherCAT.Method
                 firmwareVersion = "SI-EtherCat";
             }
 
-            // Example: version value 1999999 gives "EtherCAT", 2000000 gives "EtherCAT V2".
-            if (device.Version.Value < 2000000)
+            // Example: version value 19999999 gives "EtherCAT", 20000000 gives "EtherCAT V2".
+            if (device.Version.Value < 20000000)
             {
                 return(firmwareVersion ) ;
             }
