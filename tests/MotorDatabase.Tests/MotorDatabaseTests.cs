@@ -68,39 +68,21 @@ public class MotorDatabaseTests
     }
 
     [Fact]
-    public void CustomPermanentMagnetProcessMotor_KeepsItsSensorlessNominalCurrent()
+    public void CustomProcessMotors_KeepTheirSensorlessNominalCurrent()
     {
         var customPath = Path.Combine(Path.GetTempPath(), "MotorDatabaseTests_" + Guid.NewGuid().ToString("N"));
         try
         {
-            var motor = (IPermanentMagnetProcessCustomMotor)new DatabaseEntryBuilder(DatabaseEntryType.PMProcessMotors, true) { Manufacturer = "User", Model = "Pump" }.Build();
-            motor.CurrentNominalSensorless = 3.5m;
-            Assert.Equal(3.5m, motor.CurrentNominalSensorless);
+            var pm = (IPermanentMagnetProcessCustomMotor)new DatabaseEntryBuilder(DatabaseEntryType.PMProcessMotors, true) { Manufacturer = "User", Model = "Pump" }.Build();
+            var hybrid = (IHybridProcessCustomMotor)new DatabaseEntryBuilder(DatabaseEntryType.HybridProcessMotors, true) { Manufacturer = "User", Model = "Fan" }.Build();
+            pm.CurrentNominalSensorless = 3.5m;
+            hybrid.CurrentNominalSensorless = 2.5m;
 
             // Saved to the custom file and read back by a new database.
-            Load(customPath).AddCustomEntries(new[] { (IDatabaseEntry)motor });
-            Assert.Equal(3.5m, Load(customPath).Entries.PermanentMagnetProcessMotors.Single(m => m.IsCustom).CurrentNominalSensorless);
-        }
-        finally
-        {
-            if (Directory.Exists(customPath))
-            {
-                Directory.Delete(customPath, true);
-            }
-        }
-    }
-
-    [Fact]
-    public void CustomHybridProcessMotor_KeepsItsSensorlessNominalCurrent()
-    {
-        var customPath = Path.Combine(Path.GetTempPath(), "MotorDatabaseTests_" + Guid.NewGuid().ToString("N"));
-        try
-        {
-            var motor = (IHybridProcessCustomMotor)new DatabaseEntryBuilder(DatabaseEntryType.HybridProcessMotors, true) { Manufacturer = "User", Model = "Fan" }.Build();
-            motor.CurrentNominalSensorless = 2.5m;
-
-            Load(customPath).AddCustomEntries(new[] { (IDatabaseEntry)motor });
-            Assert.Equal(2.5m, Load(customPath).Entries.HybridProcessMotors.Single(m => m.IsCustom).CurrentNominalSensorless);
+            Load(customPath).AddCustomEntries(new[] { (IDatabaseEntry)pm, (IDatabaseEntry)hybrid });
+            var entries = Load(customPath).Entries;
+            Assert.Equal(3.5m, entries.PermanentMagnetProcessMotors.Single(m => m.IsCustom).CurrentNominalSensorless);
+            Assert.Equal(2.5m, entries.HybridProcessMotors.Single(m => m.IsCustom).CurrentNominalSensorless);
         }
         finally
         {
