@@ -6,11 +6,14 @@ using System.Security;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using FenveZa.Common.Devices;
 using FenveZa.Devices;
 using FenveZa.Parameters.Values;
 using FenveZa.Services.Database.MarvinDeviceData;
 using FenveZa.Services.Devices.DeviceManager;
 using FenveZa.Services.UI.UserUnitManager;
+using FenveZa.Services.UI.Views;
+using FenveZa.Virgo.Project.BasicFeatures.DriveViews;
 using FenveZa.Virgo.ProjectActivity.Projects.Management;
 using FenveZa.Virgo.Views.Options.SafetyViews.Extensions;
 using FenveZa.Virgo.Views.Options.SafetyViews.Migration;
@@ -149,6 +152,19 @@ namespace Safety.Tests
             Assert.False(tool.Working);
             Assert.Null(tool.MigrationContext);
             Assert.False(((ICommand)view.Get(tool, "ApplyMigration", "Command")).CanExecute(null));
+        }
+
+        // The version tool swaps the module in the project for another version of it: the module's launch offers it
+        // offline, not online.
+        [Fact]
+        public async Task VersionToolOpensOnTheModuleOfflineOnly()
+        {
+            var module = await Module();
+            var tool = SafetyServices.Install(new Mock<IProjectManager>().Object, Type.GetType(
+                "FenveZa.Virgo.Views.Options.SafetyViews.ViewInfo.SafetyVersionMigrationViewInfo, FenveZa.Virgo.Views.Options.SafetyViews", true)).GetExportedValue<IDeviceViewInfo>();
+
+            Assert.True(new OptionViewData(module).LaunchCommand.CanExecute(tool));
+            Assert.False(new OptionViewData(Mock.Of<IOption>(m => m.OnlineState == OnlineState.Online)).LaunchCommand.CanExecute(tool));
         }
 
         // The login the register dialog submits needs a name and a password entered twice (six characters at least);

@@ -93,7 +93,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewInfo
 
         public ViewDataMode DataMode
         {
-            get { return ViewDataMode.Both; }
+            get { return ViewDataMode.OfflineOnly; }
         }
 
         public bool IsViewApplicableForDevice(Devices.IDevice device)
