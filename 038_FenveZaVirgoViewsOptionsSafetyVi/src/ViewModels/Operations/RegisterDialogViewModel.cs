@@ -59,9 +59,13 @@ public class RegisterDialogViewModel : DialogViewModel
         }
         // Successful, so save settings
         SafetyManager.LoginSettingsManager.Save();
-        // The login result is ignored; the dialog is marked successful whatever it returns.
-        SafetyManager.Login(ProjectOnlyLogin);
-        HasCompletedSuccessfully = true;
+        // A failed login leaves the dialog open with a warning, not marked successful.
+        HasCompletedSuccessfully = SafetyManager.Login(ProjectOnlyLogin) == CommandMessages.CommandMessageResult.Success;
+        if (!HasCompletedSuccessfully)
+        {
+            WarningMessage = SR.LoginWarning_CannotContinueBecauseLoginInvalid;
+            return;
+        }
 
         CloseDialog();
     }
