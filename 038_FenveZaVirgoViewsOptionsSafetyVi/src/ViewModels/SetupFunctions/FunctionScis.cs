@@ -268,7 +268,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
         {
             get
             {
-                // Only the four outputs are listed for diagnostics; the constants, ready and
+                // The four outputs and their constants are listed for diagnostics; the ready and
                 // activate parameters are left out.
                 return new ISafetyParameter[]
                     {
@@ -276,6 +276,10 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
                         this.Output2Parameter,
                         this.Output3Parameter,
                         this.Output4Parameter,
+                        this.Constant1Parameter,
+                        this.Constant2Parameter,
+                        this.Constant3Parameter,
+                        this.Constant4Parameter,
                     };
             }
         }

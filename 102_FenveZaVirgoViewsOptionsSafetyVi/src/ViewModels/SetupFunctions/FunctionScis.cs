@@ -229,9 +229,9 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
         /// </summary>
         protected override ISafetyParameter[] DiagnosticsParameters
         {
-            // Only the four outputs go into the diagnostic report; constants, activate and ready
-            // are left out.
-            get { return new ISafetyParameter[] { Output1Parameter, Output2Parameter, Output3Parameter, Output4Parameter }; }
+            // The four outputs and their constants go into the diagnostic report; activate and
+            // ready are left out.
+            get { return new ISafetyParameter[] { Output1Parameter, Output2Parameter, Output3Parameter, Output4Parameter, Constant1Parameter, Constant2Parameter, Constant3Parameter, Constant4Parameter }; }
         }
 
         #endregion validation
