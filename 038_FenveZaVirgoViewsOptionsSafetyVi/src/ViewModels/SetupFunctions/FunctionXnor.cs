@@ -16,7 +16,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
 
 
         // Function-specific parameter name constants
-        private const string SXnor = "Snxor";
+        private const string SXnor = "Sxnor";
         /// <summary>
         /// The suffixes are shared with the other logic functions, so the prefix alone separates
         /// XNOR parameter names. Number is appended through NameBuilder.

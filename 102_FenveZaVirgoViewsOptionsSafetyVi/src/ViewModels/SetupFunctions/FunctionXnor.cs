@@ -21,7 +21,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
         /// <summary>
         /// String to build the function name based on the number
         /// </summary>
-        private const string SXnor = "Snxor";
+        private const string SXnor = "Sxnor";
 
         /// <summary>
         /// String used to build the parameter starting with input "a"
@@ -110,7 +110,7 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.ViewModels.SetupFunctions
             // parameter names are built.
             base.Initialise(mainViewModel);
 
-            // The XNOR name prefix is "Snxor", and NameBuilder combines it with the function
+            // The XNOR name prefix is "Sxnor", and NameBuilder combines it with the function
             // number and each suffix.
             this.ActivateParameter = mainViewModel.ParameterFactory.GenerateSafetyParameter(NameBuilder(SXnor, this.Number, SActivate), this, true);
 
