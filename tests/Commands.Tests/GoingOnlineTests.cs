@@ -185,6 +185,24 @@ namespace Commands.Tests
             }
         }
 
+        // The scan-and-add command starts its own progress overlay and hands the scanned drives to 079's add-drives
+        // command with its name as the context: the add-drives command leaves that overlay open for the scan to close.
+        [Fact]
+        public async Task AddDrives_FromTheScan_LeavesTheScansOverlayOpen()
+        {
+            using (var sd200 = StartAs(5, 2))
+            {
+                var (container, _, _) = await ComposeProject(sd200, typeof(AddDrivesToProjectCommand));
+                var overlay = (ProgressOverlayViewModel)container.GetExportedValue<IProgressOverlay>();
+                overlay.Start("Adding drives");
+
+                ((FenveZa.ActivityShell.Commands.Command)Shell.Command<AddDrivesToProjectCommand>(container)).Execute(
+                    new FenveZa.ActivityShell.Commands.CommandContext("ScanAndAddDrivesCommand", null, new FenveZa.Comms.Discovery.INetworkScanDrive[0]));
+
+                Assert.True(overlay.IsVisible);
+            }
+        }
+
         // File-to-drive (059's command and 058's job): with the project drive offline the connected drive finder makes
         // the drive from the link, with it online (gone online with 079's online command) the project drive is used;
         // either way the job's temporary device is made from the link, the transfer ends and the file's value is read

@@ -82,9 +82,6 @@ namespace FenveZa.Virgo.Project.Drives.Commands
 			if (this._hideOverlaySenders.Contains(commandContext.Context))
 			{
 				this._showOverlay = false;
-				// Closes any overlay the calling context left open, so this command's own messages
-				// are not mixed into it.
-				_progress.Stop();
 			}
 			else
 			{
