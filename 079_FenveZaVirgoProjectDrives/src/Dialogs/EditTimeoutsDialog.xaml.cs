@@ -16,12 +16,13 @@ namespace FenveZa.Virgo.Project.Drives.Dialogs
         public EditTimeoutsDialog()
         {
             this.InitializeComponent();
-            this.DataContext = this;
             _settings = IoC.GetInstance<ISettings>("UserSettings");
             _cm = IoC.TryGetInstance<IConnectionManager>();
             // The live connection manager's value takes precedence, and the stored user setting is
             // the fallback, defaulting to 0.
             Timeout = _cm != null ? _cm.TimeoutExtension : _settings.ReadInt(SettingKey, 0);
+            // Timeout raises no change notification, so the bindings must first read it once it holds its value.
+            this.DataContext = this;
         }
 
         public void SaveTimeout()
