@@ -72,8 +72,8 @@ namespace FenveZa.Virgo.Project.ProjectWorkspace.Commands
         {
             get
             {
-                // None keeps the command out of every project window tab group.
-                return ProjectWindowTabGroup.None;
+                // Cascade and both tile commands sit in the Arrange group.
+                return ProjectWindowTabGroup.Arrange;
             }
         }
         #endregion Methods
