@@ -61,8 +61,8 @@ namespace FenveZa.Virgo.UI.Views.GT8.Autotune.Wizard.Summary
         private WizardSummaryElementViewModel CreateRotationElement()
         {
             var rotationString = EnumTypeManager.GetEnumMemberDisplayName(_config.RotateDirection);
-            // With NoPower there is no rotation to report, so no row is returned.
-            return _config.RotateDirection != RotateDirectionType.NoPower
+            // With NotRequired there is no rotation to report, so no row is returned.
+            return _config.RotateDirection != RotateDirectionType.NotRequired
                        ? new WizardSummaryElementViewModel(Strings.ConfigSummary.RotationLabel, rotationString)
                        : null;
         }
