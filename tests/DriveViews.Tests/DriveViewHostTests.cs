@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using FenveZa.DeviceSupport;
+using FenveZa.Parameters;
+using FenveZa.Services.UI.Views;
 using FenveZa.Parameters.Values;
 using FenveZa.Virgo.UI.Views.Common.DriveViewHost.ViewModels;
 using FenveZa.Virgo.UI.Views.GT8.DriveViewCommon.Main.ViewModels;
@@ -20,6 +22,34 @@ namespace DriveViews.Tests
             protected override void InitialiseMain()
             {
                 AddValidParameter(new CachedToolParameter(ViewDevice.Parameter(1, 6).Name, ViewDevice));
+            }
+        }
+
+        private class RegionView : SpeedView
+        {
+            internal IEnum Region;
+
+            public override void OnRegionChange(IEnum newRegion) => Region = newRegion;
+        }
+
+        // Both hosts (the plain one and the filtered one) hand the drive's new region to the hosted view when it changes
+        // (the sample drives have one region, so the new one is made here).
+        [Fact]
+        public async Task DrivesRegionChanges_HostedViewGetsTheNewRegion()
+        {
+            Assert.True(await SampleDevices.Built);
+            var provider = DeviceSupportProvider.DeviceProvider;
+            foreach (var host in new IViewHost[] { new DriveViewHostViewModel(), new FilteredHostViewModel() })
+            {
+                var drive = provider.GetDevice(provider.GetClassifier(5, 2));
+                var view = new RegionView();
+                host.HostedView = view;
+                host.AssociatedObject = drive;
+                host.Initialise();
+
+                var region = new FenveZa.Devices.Implementation.Region("Other", 1);
+                drive.Region = region;
+                Assert.Same(region, view.Region);
             }
         }
 

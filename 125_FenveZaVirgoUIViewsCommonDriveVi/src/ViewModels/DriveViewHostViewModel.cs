@@ -583,7 +583,7 @@ namespace FenveZa.Virgo.UI.Views.Common.DriveViewHost.ViewModels
 			}
 			else if (e.PropertyName == "Region")
 			{
-				deviceViewEvents.OnRegionChange(device.Mode);
+				deviceViewEvents.OnRegionChange(device.Region);
 			}
 			else if (e.PropertyName == "CustomMenus")
 			{

@@ -658,7 +658,7 @@ namespace FenveZa.Virgo.UI.Views.Common.DriveViewHost.ViewModels
 
 				if (e.PropertyName == "Region")
 				{
-					((IDeviceViewEvents) HostedView).OnRegionChange(device.Mode);
+					((IDeviceViewEvents) HostedView).OnRegionChange(device.Region);
 				}
 
 				if (e.PropertyName == "CustomMenus")
