@@ -13,8 +13,8 @@ namespace FenveZa.Virgo.ProjectActivity.Workspace.Commands
         ArrangeWindows = Arrange,
         CloseWindow = Close,
 
-        // Names the project workspace's tab commands use: the arrange commands sit in no group, reset layout in
-        // the workspace group.
+        // Names the project workspace's tab commands use: None for no group, reset layout in the workspace group
+        // (the arrange commands sit in Arrange).
         None,
         Workspace
     }
