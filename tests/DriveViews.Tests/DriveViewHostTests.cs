@@ -17,6 +17,10 @@ namespace DriveViews.Tests
     // the host hands its device, title and commit state through from the hosted view.
     public class DriveViewHostTests
     {
+        // The filtered host keeps its local toolbar's Controls. WpfStandIn is shared with TorsaRex.Tests, which makes a
+        // Control of its own, so this one is made here.
+        static DriveViewHostTests() => ConnectExtensions.Tests.Wpf.Module("PresentationFramework").DefineType("System.Windows.Controls.Control", System.Reflection.TypeAttributes.Public).CreateType();
+
         private class SpeedView : CachedMainViewModel
         {
             protected override void InitialiseMain()
