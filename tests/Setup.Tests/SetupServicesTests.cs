@@ -51,6 +51,16 @@ namespace Setup.Tests
             Assert.Same(manager, Assert.Single(instances.GetInstances<INotificationManager>()));
         }
 
+        [Fact]
+        public void GetInstance_FindsAnInstanceRegisteredUnderAName_ByThatName()
+        {
+            var instances = new InstanceManager();
+            var manager = new NotificationManager();
+            instances.RegisterInstance<INotificationManager>(manager, "Device");
+
+            Assert.Same(manager, instances.GetInstance<INotificationManager>("Device"));
+        }
+
         private sealed class TraceManager : ITelemetryTraceManager
         {
             public List<string> Calls { get; } = new List<string>();

@@ -26,7 +26,7 @@ namespace FenveZa.Setup.Services.Instances
             {
                 throw new ArgumentNullException("instance");
             }
-            _cache.RegisterInstance(instance);
+            _cache.RegisterInstance(instance, instanceName);
         }
 
         /// <summary>
