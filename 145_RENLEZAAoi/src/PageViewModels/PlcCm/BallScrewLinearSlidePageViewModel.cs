@@ -37,6 +37,8 @@ namespace RENLEZA.Aoi.PageViewModels.PlcCm
             GearboxDataControlViewModel = gearboxDataControlViewModelFactory.Create(
                 machineTypeUnitSetting,
                 Resources.GearboxDataControlSetupOuputNameBallScrewLinearSlide);
+
+            _isCheckedGearbox = _settingsProvider.ReadDeviceSetting(SettingNameIsCheckedGearbox, false);
         }
 
         public IBallScrewLinearSlideMachineTypeUnitSetting MachineTypeUnitSetting { get; }

@@ -30,6 +30,7 @@ namespace RENLEZA.Aoi.PageViewModels.PlcCm
             MachineTypeUnitSetting = machineTypeUnitSetting;
             ImageDiagram = new BitmapImage(FenveZa.Common.Utils.PackUriHelper.CreateAssemblyRelativeUri("/Assets/RackAndPinionDiag.png"));
             GearboxDataControlViewModel = gearboxDataControlViewModelFactory.Create(machineTypeUnitSetting, Properties.Resources.GearboxDataControlSetupOuputNameRackAndPinion);
+            _isCheckedGearbox = _settingsProvider.ReadDeviceSetting(SettingNameIsCheckedGearbox, false);
         }
 
         public IRackAndPinionMachineTypeUnitSetting MachineTypeUnitSetting { get; }
