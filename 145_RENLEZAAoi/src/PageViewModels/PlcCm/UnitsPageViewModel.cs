@@ -199,13 +199,13 @@ namespace RENLEZA.Aoi.PageViewModels.PlcCm
                 {
                     nameof(_unitsService.SpeedFeedbackNormalizationTurnsParameter), () =>
                     {
-                        // A missing parameter gives zero turns. This assignment runs while the
-                        // field below still holds the previous parameter, so the setter may write
-                        // the new value into that old parameter before it is replaced.
+                        // A missing parameter gives zero turns. The field takes the new parameter
+                        // first, so the setter compares against it and leaves the previous one as
+                        // the units service left it.
+                        _speedFeedbackNormalizationTurns = _unitsService.SpeedFeedbackNormalizationTurnsParameter;
+
                         SelectedValueNormalizationTurns = _unitsService.SpeedFeedbackNormalizationTurnsParameter?.Value.AsLong
                                                             ?? 0L;
-
-                        _speedFeedbackNormalizationTurns = _unitsService.SpeedFeedbackNormalizationTurnsParameter;
                     }
                 },
                 {
