@@ -190,6 +190,34 @@ public class PlcControlledMotionTests
         });
     }
 
+    // The ball-screw page's gearbox box, once checked, is checked again when the setup opens anew on the drive.
+    [Fact]
+    public void OnTheM700_TheBallScrewsGearboxBox_StaysCheckedWhenTheSetupOpensAgain()
+    {
+        UiThread.Run(async () =>
+        {
+            var view = await SampleDriveView.Open(0, 1);
+            BallScrewLinearSlidePageViewModel NextToTheBallScrewPage(PlcCmHost setup)
+            {
+                while (!(setup.Tabs.SelectedTabItem.ContentViewModel is BallScrewLinearSlidePageViewModel))
+                {
+                    if (setup.Tabs.SelectedTabItem.ContentViewModel is MotorPageViewModel motor)
+                        motor.SelectedMotorType = motor.ItemsMotorTypes.Single(m => m.Item == RENLEZA.Motors.MotorType.Induction);
+                    setup.ViewModel.CommandNext.Execute(null);
+                }
+                return (BallScrewLinearSlidePageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel;
+            }
+            var first = new PlcCmHost(view);
+            var hardware = (HardwareSelectionPageViewModel)first.Tabs.SelectedTabItem.ContentViewModel;
+            hardware.PlcSelectionDataModels.Single(m => m.PlcType == PlcType.Siemens).CommandChecked.Execute(null);
+            ((HardwareSelectionPageViewModel)first.Tabs.SelectedTabItem.ContentViewModel).MachineSelectionDataModels
+                .Single(m => m.SelectionControlType == MachineType.BallScrewLinearSlide).CommandChecked.Execute(null);
+            NextToTheBallScrewPage(first).IsCheckedGearbox = true;
+
+            Assert.True(NextToTheBallScrewPage(new PlcCmHost(view)).IsCheckedGearbox);
+        });
+    }
+
     private static readonly string[] UserUnitRatios =
         { "AmcSlaveUserUnitsRatioNumerator", "AmcSlaveUserUnitsRatioDenominator", "AmcOutputUserUnitsRatioNumerator", "AmcOutputUserUnitsRatioDenominator" };
 

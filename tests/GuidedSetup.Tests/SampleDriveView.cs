@@ -41,6 +41,9 @@ internal sealed class SampleDriveView : ConnectViewBase, FenveZa.GuidedSetup.Sha
         var settings = new Mock<ISettingsProvider>();
         settings.Setup(s => s.ReadSetting(It.IsAny<string>(), It.IsAny<string>(), SettingContext.Device))
             .Returns((string n, string v, SettingContext c) => Stored.TryGetValue(n, out var stored) ? stored : v);
+        // A flag is stored as its text and read back as 017's provider converts it.
+        settings.Setup(s => s.ReadSetting(It.IsAny<string>(), It.IsAny<bool>(), SettingContext.Device))
+            .Returns((string n, bool v, SettingContext c) => Stored.TryGetValue(n, out var stored) ? Convert.ToBoolean(stored) : v);
         settings.Setup(s => s.WriteSetting(It.IsAny<string>(), It.IsAny<string>(), SettingContext.Device))
             .Callback((string n, string v, SettingContext c) => Stored[n] = v).Returns(true);
         Settings = settings.Object;

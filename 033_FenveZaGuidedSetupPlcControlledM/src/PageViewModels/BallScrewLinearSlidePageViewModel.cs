@@ -30,6 +30,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
             MachineTypeUnitSetting = machineTypeUnitSetting;
             ImageDiagram = new BitmapImage(PackUriHelper.CreateAssemblyRelativeUri("/Assets/BallScrewDiag.png"));
             GearboxDataControlViewModel = gearboxDataControlViewModelFactory.Create(machineTypeUnitSetting, Resources.GearboxDataControlSetupOuputNameBallScrewLinearSlide);
+            _isCheckedGearbox = _settingsProvider.ReadDeviceSetting(SettingNameIsCheckedGearbox, false);
         }
 
         public IBallScrewLinearSlideMachineTypeUnitSetting MachineTypeUnitSetting { get; }

@@ -30,6 +30,7 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
             MachineTypeUnitSetting = machineTypeUnitSetting;
             ImageDiagram = new BitmapImage(PackUriHelper.CreateAssemblyRelativeUri("/Assets/RackAndPinionDiag.png"));
             GearboxDataControlViewModel = gearboxDataControlViewModelFactory.Create(machineTypeUnitSetting, Resources.GearboxDataControlSetupOuputNameRackAndPinion);
+            _isCheckedGearbox = _settingsProvider.ReadDeviceSetting(SettingNameIsCheckedGearbox, false);
         }
 
         public IRackAndPinionMachineTypeUnitSetting MachineTypeUnitSetting { get; }
