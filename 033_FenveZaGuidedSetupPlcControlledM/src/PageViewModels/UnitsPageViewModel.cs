@@ -112,12 +112,10 @@ namespace FenveZa.GuidedSetup.PlcControlledMotion.PageViewModels
                         nameof(IUnitsService.SpeedFeedbackNormalizationTurnsParameter), () =>
                         {
                             // parameter instance changed
-                            SelectedValueNormalizationTurns = _unitsService.SpeedFeedbackNormalizationTurnsParameter?.Value.AsLong ?? 0;
-                            // The field is replaced only after the selected value is set. That
-                            // assignment therefore compares against, and can write into, the
-                            // parameter instance held before. On the first run the field is still
-                            // null, so nothing is written back.
+                            // The field takes the new parameter first, so the selected value is
+                            // compared against it and the previous one stays as the units service left it.
                             _speedFeedbackNormalizationTurns = _unitsService.SpeedFeedbackNormalizationTurnsParameter;
+                            SelectedValueNormalizationTurns = _unitsService.SpeedFeedbackNormalizationTurnsParameter?.Value.AsLong ?? 0;
                         }
                     },
                     {
