@@ -70,10 +70,10 @@ namespace FenveZa.DeviceSupport.Mechanical
             get
             {
                 // A key that is present but mapped to null also yields null. The value returned is
-                // the item's Name, not its stored string value.
+                // the item's stored string value.
                 if (Items.TryGetValue("Manufacturer", out IMechanicalDeviceItem item))
                 {
-                    return item?.Name;
+                    return item?.RawValue;
                 }
 
                 return null;
@@ -97,7 +97,7 @@ namespace FenveZa.DeviceSupport.Mechanical
             {
                 if (Items.TryGetValue("Model", out IMechanicalDeviceItem item))
                 {
-                    return item?.Name;
+                    return item?.RawValue;
                 }
 
                 return null;
