@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using FenveZa.Devices;
 using FenveZa.Parameters.Values;
 using Xunit;
 
@@ -16,6 +17,23 @@ namespace DatabasePlugins.Tests
 
             Assert.Equal(9L, Method("GT8Pump", "UnitConversion").Method(device, 15L, null));
             Assert.Equal("mm/s", device.UnitsDictionary[15].Property("UnitSymbol").ToString());
+        }
+
+        // Over comms, defaults (1233) and a mode change (1253) load with the options unless the scope leaves them out (1234, 1255).
+        [Theory]
+        [InlineData(DefaultScope.All, 1233, 1253)]
+        [InlineData(DefaultScope.ExceptOptions, 1234, 1255)]
+        public void DefaultsAndModeChangeLoadTheOptionsUnlessTheScopeLeavesThemOut(DefaultScope scope, int defaults, int modeChange)
+        {
+            var values = new Dictionary<int, decimal>();
+            var device = OpenDevice(2, "x", "", "10:" + Parameter(10, 38, "UserTrip"), "11:" + Parameter(11, 0, "ParameterMm00") + Parameter(11, 31, "UserDriveMode"));
+            device.OpenValueProvider(Drive<ICommsValueProvider>(values).Object);
+
+            Method("GT8Pump", "Default").Method(device, new Enum(1233), scope);
+            Assert.Equal(defaults, values[1100]);
+            Property("GT8Pump", "Mode").SetProperty(device, new Enum(1), new Enum(1233), scope);
+            Assert.Equal(1, values[1131]);
+            Assert.Equal(modeChange, values[1100]);
         }
 
         // Digital output 8.21 is no destination while its mode select 8.31 is set.

@@ -9,10 +9,6 @@ namespace FenveZa.Devices
         /// The drive and its options.
         /// </summary>
         Drive,
-        /// <summary>
-        /// This device only.
-        /// </summary>
-        Instance,
         All,
         AllMenus,
         ExceptOptions,
@@ -39,6 +35,8 @@ namespace FenveZa.Devices
         SaveFixedParameters = Drive,
         // The UniM restore-defaults dialog (120): everything, or everything but the option boards' values.
         AllSet = All,
-        KeepOptionBoardSet = ExceptOptions
+        KeepOptionBoardSet = ExceptOptions,
+        // The GT8 Pump plug-ins (142): this drive's own settings, without the option menus.
+        Instance = ExceptOptions
     }
 }
