@@ -141,8 +141,8 @@ namespace FenveZa.Setup.Controls.MotorAndFeedback.Controls
             if (oldDevice != null)
             {
                 SaveSettings();
-                ClearParameters();
                 SetMonitoring(false);
+                ClearParameters();
                 ClearSettingsProvider();
             }
 
