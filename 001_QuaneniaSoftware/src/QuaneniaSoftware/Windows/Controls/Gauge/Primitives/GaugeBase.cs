@@ -340,6 +340,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 			System.Windows.Size measuredSize = this.MeasureCore(new System.Windows.Size(System.Double.PositiveInfinity, System.Double.PositiveInfinity));
 			if (measuredSize.Height != 0d) {
 				if (measuredSize.Width != 0d) {
+					if (this.ActualWidth == 0d || this.ActualHeight == 0d) this.Arrange(new System.Windows.Rect(measuredSize));
 					bit = new System.Windows.Media.Imaging.RenderTargetBitmap((System.Int32)(this.ActualWidth * dpiX / 96d), (System.Int32)(this.ActualHeight * dpiY / 96d), dpiX, dpiY, System.Windows.Media.PixelFormats.Pbgra32);
 					if ((QuaneniaSoftware.Windows.Media.VisualTreeHelperExtended.GetAncestor(this, typeof(System.Windows.UIElement)) as System.Windows.UIElement) == null) {
 						bit.Render(this);
