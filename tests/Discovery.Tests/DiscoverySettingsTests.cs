@@ -64,6 +64,31 @@ namespace Discovery.Tests
             Assert.Equal("57600", clone.ExcludedRtuPorts[0].BaudRate);
         }
 
+        // The dialog's node boxes validate through the settings' error indexer whenever a node property
+        // is announced, as a binding with ValidatesOnDataErrors does. Once the start node is lowered
+        // below the end node again, the end node's error clears and the settings can be saved.
+        [Fact]
+        public void RtuSettings_LoweringStartNodeBelowEndNodeClearsTheEndNodeError()
+        {
+            var settings = new RtuSettings();
+            settings.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == "StartRtuNode" || e.PropertyName == "EndRtuNode")
+                {
+                    _ = settings[e.PropertyName];
+                }
+            };
+
+            settings.StartRtuNode = 3;
+            settings.EndRtuNode = 2;
+            Assert.False(settings.CanSave);
+
+            settings.StartRtuNode = 1;
+
+            Assert.False(settings.EndNodeError);
+            Assert.True(settings.CanSave);
+        }
+
         [Fact]
         public void ValidateChecksWhatIsToBeScanned()
         {

@@ -61,6 +61,7 @@ namespace FenveZa.Comms.UI.ConnectionHelpers
 			{
 				this.startRtuNode = value;
 				this.NotifyPropertyChanged("StartRtuNode");
+				this.NotifyPropertyChanged("EndRtuNode");
 			}
 		}
 
@@ -75,6 +76,7 @@ namespace FenveZa.Comms.UI.ConnectionHelpers
 			{
 				this.endRtuNode = value;
 				this.NotifyPropertyChanged("EndRtuNode");
+				this.NotifyPropertyChanged("StartRtuNode");
 			}
 		}
 
