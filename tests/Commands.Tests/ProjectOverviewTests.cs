@@ -4,12 +4,14 @@ using System.Threading;
 using System.Threading.Tasks;
 using FenveZa.Connect.Views.ProjectOverview.ConnectionProperties;
 using FenveZa.Connect.Views.ProjectOverview.ConnectionProperties.DriveName;
+using FenveZa.Connect.Views.ProjectOverview.Connections;
 using FenveZa.Connect.Views.ProjectOverview.Drives;
 using FenveZa.Connect.Views.ProjectOverview.Enums;
 using FenveZa.Devices;
 using FenveZa.Devices.Implementation;
 using FenveZa.Parameters;
 using FenveZa.Parameters.Values;
+using FenveZa.Slots;
 using FenveZa.Virgo.Project.Drives.Management;
 using Moq;
 using Xunit;
@@ -43,6 +45,25 @@ namespace Commands.Tests
                     Assert.Equal(SlotSegmentCategory.Empty, overview.SlotOverview1.SlotSegmentCategory);
                 }
             }
+        }
+
+        // A drive whose slot 4 is its onboard slot: the overview's onboard column finds that slot in the project drive,
+        // and the drive side's slot 4 connection counts it as shown, so the column does not show the slot as missing.
+        [Fact]
+        public async Task OnboardSlot_IsShownOnTheProjectAndTheDriveSide()
+        {
+            using (var sd100 = GoingOnlineTests.StartAs(5, 1)) await GoingOnlineTests.ComposeProject(sd100);
+            var onboard = new Mock<ISlot>();
+            onboard.Setup(s => s.SlotType).Returns(SlotType.Onboard);
+            onboard.Setup(s => s.Number).Returns(4);
+            var drive = new Mock<IDrive>();
+            drive.Setup(d => d.Slots).Returns(new[] { onboard.Object });
+            drive.Setup(d => d.Slot(4)).Returns(onboard.Object);
+
+            Assert.Same(onboard.Object, new InternalSlotOverview().GetVisibleSlot(drive.Object));
+            var connection = new SlotConnection(4);
+            connection.Refresh(null, drive.Object, null);
+            Assert.True(connection.IsVisible);
         }
 
         // The overview's run speed for a drive in RFC-A mode that has no speed feedback parameter: the drive starting

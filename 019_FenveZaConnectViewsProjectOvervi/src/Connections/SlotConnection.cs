@@ -100,6 +100,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.Connections
 
             switch (slot.SlotType)
             {
+                case SlotType.Onboard:
                 case SlotType.BuiltIn:
                     return true;
                 case SlotType.Compatible:

@@ -215,6 +215,7 @@ namespace FenveZa.Connect.Views.ProjectOverview.Drives
                 case SlotType.Option:
                     // Option slots are only visible if they have a device in them.
                     return slot.Required.Any();
+                case SlotType.Onboard:
                 case SlotType.User:
                     return true;
 
