@@ -413,9 +413,10 @@ namespace FenveZa.Virgo.Views.Options.SafetyViews.Communications
             }
 
             // Any queued reads are drained here, one request per response, so each reply starts
-            // the next read.
+            // the next read. Busy is held for the read sent, so its reply is not dropped as stale.
             if (_readRequestBuffer.Count > 0)
             {
+                _busy = true;
                 ReadRequest();
             }
 
