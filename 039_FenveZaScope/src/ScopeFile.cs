@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using System.Xml.Linq;
 
@@ -238,10 +239,13 @@ namespace FenveZa.Scope
         private ScopeCoordinate CreateNewCoordinate(XElement currentNode)
         {
             // Reads the first attribute as X and the last as Y, so attribute order in the file
-            // decides the axes. With a single attribute, both X and Y come from it. double.Parse
-            // uses the current culture, so a comma decimal separator setting changes how values
-            // are read.
-            return new ScopeCoordinate(double.Parse(currentNode.FirstAttribute.Value), double.Parse(currentNode.LastAttribute.Value));
+            // decides the axes. With a single attribute, both X and Y come from it. The numbers are
+            // written with the decimal separator the TraceData element names in its decsep
+            // attribute; it is swapped for "." and the values parsed invariantly, whatever the
+            // current culture.
+            string decSep = (string)currentNode.Parent.Parent.Attribute("decsep");
+            Func<string, double> parse = text => double.Parse(String.IsNullOrEmpty(decSep) ? text : text.Replace(decSep, "."), CultureInfo.InvariantCulture);
+            return new ScopeCoordinate(parse(currentNode.FirstAttribute.Value), parse(currentNode.LastAttribute.Value));
         }
 
         private List<List<ScopeCoordinate>> GenerateCoordinateList(List<XNode> channelList)

@@ -1,4 +1,7 @@
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using FenveZa.Scope;
 using Xunit;
 
@@ -35,6 +38,31 @@ namespace Scope.Tests
             Assert.Equal(500, channel.TraceData.BufferSize);
             Assert.Equal(new[] { 0.5, 1.0, 1.0001 }, channel.TraceData.Xs);
             Assert.Equal(new[] { 1.25, 2.0, 3.0 }, channel.TraceData.Ys);
+        }
+
+        // The same captures read through ScopeFile on a system whose culture differs from the file's: the points read by
+        // the decimal separator the file names (decsep), a dot file on a comma-decimal system and a comma file on a dot one.
+        [Fact]
+        public void ScopeFile_ReadsPointsByTheFilesDecimalSeparator_WhateverTheCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                foreach (var (system, decsep) in new[] { ("de-DE", "."), ("en-US", ",") })
+                {
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo(system);
+                    var file = new ScopeFile(Write("<Scope>" + Settings + "<TraceData decsep=\"" + decsep + "\"><Channel_1 BufferSize=\"5\" NumElements=\"2\">"
+                        + "<P X=\"0" + decsep + "5\" Y=\"1" + decsep + "25\" /><P X=\"1\" Y=\"2\" /></Channel_1></TraceData></Scope>"));
+
+                    var points = Assert.Single(file._scopeCoordinates);
+                    Assert.Equal(new[] { 0.5, 1.0 }, points.Select(p => p.X));
+                    Assert.Equal(new[] { 1.25, 2.0 }, points.Select(p => p.Y));
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
