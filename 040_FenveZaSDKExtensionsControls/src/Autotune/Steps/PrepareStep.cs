@@ -119,7 +119,10 @@ namespace FenveZa.SDK.Extensions.Controls.Autotune.Steps
 
         public void Deactivate()
         {
-            PropertyChangedEventManager.RemoveHandler(_hardwareEnableParameter, OnHardwareEnableParameter_ParameterValueChanged, "Value");
+            if (_hardwareEnableParameter != null)
+            {
+                PropertyChangedEventManager.RemoveHandler(_hardwareEnableParameter, OnHardwareEnableParameter_ParameterValueChanged, "Value");
+            }
 
             foreach (var condition in _preconditions)
             {
