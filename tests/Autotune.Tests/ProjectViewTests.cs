@@ -167,6 +167,39 @@ namespace Autotune.Tests
 
         private static decimal Value(IDevice drive, string name) => drive.Parameter(name).Value.AsDecimal;
 
+        // The motor setup on a drive with the lift's roping (1:1 up to 4:1): a view bound to the motor maps as they are made
+        // (the setup announces its new maps before it fills them) reads the roping choices at the maps' refresh.
+        [Fact]
+        public void MotorSetup_ShowsTheRopingChoicesToAViewBoundToTheNewMotorMap()
+        {
+            var drive = new DriveViews.Tests.ScopeTestDevice((19, 3, "Ex00Roping", 1m)) { Model = new FenveZa.Devices.Implementation.Model() };
+            var roping = (Parameter)drive.Parameter("Ex00Roping");
+            (roping.Visible, roping.Maximum) = (true, new PValue(4m));
+            var views = ProjectViews();
+            MotorSetupViewModel setup = null;
+            EventHandler<ViewEventArgs> created = (s, e) => setup = (MotorSetupViewModel)e.View;
+            views.ViewCreated += created;
+            try
+            {
+                views.CreateView(views.GetViewInfo("Virgo.UI.Views.GT8.MotorSetup"), drive, null);
+            }
+            finally
+            {
+                views.ViewCreated -= created;
+            }
+
+            IEnumerable<string> shown = null;
+            setup.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(MotorSetupViewModel.MotorMaps))
+                    foreach (var map in setup.MotorMaps)
+                        map.PropertyChanged += (m, a) => shown = string.IsNullOrEmpty(a.PropertyName) || a.PropertyName == "Roping" ? map.Roping : shown;
+            };
+            setup.Initialise();
+
+            Assert.Equal(new[] { "1:1", "2:1", "3:1", "4:1" }, shown);
+        }
+
         [Fact]
         public void DestinationConflictsItemOfTheHomepages_OpensOnTheDrive()
         {

@@ -378,13 +378,13 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.ViewModels
             MotorInertiaParameter = factory.CreateParameter(MotorInertiaParameterName, SR.MotorInertia,
                 0, 3000, MotorType.Elevator, MotorType.ElevatorNA);
 
-            // Every parameter property was just replaced, so a change notification is raised for
-            // all of them at once rather than one by one.
-            RefreshParameters();
-
             // This must run after RopingParameter has been created, because the roping choices
             // come from that parameter's maximum.
             UpdateRoping();
+
+            // Every parameter property was just replaced, so a change notification is raised for
+            // all of them at once rather than one by one.
+            RefreshParameters();
         }
 
         internal void RefreshParameters()
