@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using FenveZa.ActivityShell.Application.Systems;
 using FenveZa.ActivityShell.Contracts;
+using FenveZa.ActivityShell.Contracts.UI;
 using FenveZa.Common.Utils.MVVM.ViewModels;
 using FenveZa.Parameters;
 using FenveZa.Virgo.UI.Views.GT8.MotorSetup.MotorTypes;
@@ -158,7 +159,8 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.ViewModels
         {
             string userMotorDbPath = Path.Combine(SystemInfo.UserAppDataFilesPath, MotorDatabaseSubDirectory);
 
-            // Write failures are only traced. The change stays in memory even if it was not saved.
+            // A write failure is traced and shown to the user. The change stays in memory even if
+            // it was not saved.
             try
             {
                 _motors.Write(userMotorDbPath);
@@ -166,6 +168,7 @@ namespace FenveZa.Virgo.UI.Views.GT8.MotorSetup.ViewModels
             catch (Exception err)
             {
                 Logger.Trace(err.Message);
+                MessageDialog.Error(err.Message, Strings.SR.MotorConfiguration);
             }
         }
        
