@@ -124,6 +124,37 @@ public class SolarPumpCoordinatorsTests
         });
     }
 
+    // Induction sensorless on the M700, at the motor page: a feedback mode other than sensorless set on the drive
+    // (3.24 = 0) is put back to sensorless (3.24 = 1), once.
+    [Fact]
+    public void SensorlessOnTheM700_AnotherFeedbackModeIsPutBackToSensorless()
+    {
+        UiThread.Run(async () =>
+        {
+            var (feedbackMode, _, _) = await SensorlessMotorPage();
+
+            feedbackMode.Value = new FenveZa.Parameters.Values.PValue(0m);
+
+            Assert.Equal(1m, feedbackMode.Value.AsDecimal);
+        });
+    }
+
+    /// <summary>The setup on the M700 with induction sensorless chosen, at its motor page: the drive's feedback mode (as
+    /// the setup monitors it), the page, and the motor and feedback views the host made for it.</summary>
+    private static async System.Threading.Tasks.Task<(FenveZa.Parameters.IParameter, MotorPageViewModel, List<FenveZa.Connect.Extensions.IConnectViewHost>)> SensorlessMotorPage()
+    {
+        var view = await SampleDriveView.Open(0, 1);
+        var made = new List<FenveZa.Connect.Extensions.IConnectViewHost>();
+        view.OnCreateView += (s, e) => made.Add(e.Result = new Moq.Mock<FenveZa.Connect.Extensions.IConnectViewHost>().Object);
+        var setup = new SolarPumpHost(view);
+        var mode = (SolarPumpModePageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel;
+        mode.MotorControlTypeDataModels.Single(m => m.IsChecked).CommandUnchecked.Execute(null);
+        mode.MotorControlTypeDataModels.Single(m => m.SelectionControlType == MotorControlType.InductionSensorless).CommandChecked.Execute(null);
+        while (setup.Tabs.SelectedTabItem.TabPageOrder.Identifier != "MotorAndFeedback")
+            setup.ViewModel.CommandNext.Execute(null);
+        return (view.MonitoredParameters.Parameter("RfcFbckMode"), (MotorPageViewModel)setup.Tabs.SelectedTabItem.ContentViewModel, made);
+    }
+
     // Control word (3) is the control input mode whose watchdog applies: a required watchdog keeps its timeout there,
     // and another mode switches it off.
     [Fact]

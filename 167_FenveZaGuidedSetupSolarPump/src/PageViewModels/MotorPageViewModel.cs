@@ -145,8 +145,9 @@ namespace FenveZa.GuidedSetup.SolarPump.PageViewModels
             if (_config.CurrentMotorControlType == MotorControlType.PermanentMagnetSensorless || _config.CurrentMotorControlType == MotorControlType.InductionSensorless)
             {
                 // Under sensorless control, any feedback mode other than 1 is reset to 1. The view
-                // is then recreated so it shows the forced mode.
-                if (_monitoredParameterRepository.Parameter(MotorAndFeedbackField.RfcFbckMode).GetValue().AsInt != 1)
+                // is then recreated so it shows the forced mode. Only a value change counts: the
+                // write raises other changes (ModifiedByUser) before it stores the value.
+                if (Equals(e.PropertyName, nameof(IParameter.Value)) && _monitoredParameterRepository.Parameter(MotorAndFeedbackField.RfcFbckMode).GetValue().AsInt != 1)
                 {
                     _monitoredParameterRepository.Parameter(MotorAndFeedbackField.RfcFbckMode).SetValue(1);
                     _viewService.CreateChildView<IConnectViewHost>(CommonViews.MotorAndEncoder, _args);
