@@ -139,6 +139,26 @@ public class SolarPumpCoordinatorsTests
         });
     }
 
+    // The motor page holds the host's motor and feedback view; when the feedback mode is put back to sensorless, the page
+    // shows a new motor and feedback view in place of the old one.
+    [Fact]
+    public void SensorlessOnTheM700_AFeedbackModePutBack_TheMotorPageShowsANewMotorView()
+    {
+        UiThread.Run(async () =>
+        {
+            var (feedbackMode, motor, made) = await SensorlessMotorPage();
+            var shown = motor.MotorAndEncoderView;
+            var changed = new List<string>();
+            motor.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+            feedbackMode.Value = new FenveZa.Parameters.Values.PValue(0m);
+
+            Assert.NotSame(shown, motor.MotorAndEncoderView);
+            Assert.Same(made.Last(), motor.MotorAndEncoderView);
+            Assert.Contains(nameof(MotorPageViewModel.MotorAndEncoderView), changed);
+        });
+    }
+
     /// <summary>The setup on the M700 with induction sensorless chosen, at its motor page: the drive's feedback mode (as
     /// the setup monitors it), the page, and the motor and feedback views the host made for it.</summary>
     private static async System.Threading.Tasks.Task<(FenveZa.Parameters.IParameter, MotorPageViewModel, List<FenveZa.Connect.Extensions.IConnectViewHost>)> SensorlessMotorPage()

@@ -150,13 +150,15 @@ namespace FenveZa.GuidedSetup.SolarPump.PageViewModels
                 if (Equals(e.PropertyName, nameof(IParameter.Value)) && _monitoredParameterRepository.Parameter(MotorAndFeedbackField.RfcFbckMode).GetValue().AsInt != 1)
                 {
                     _monitoredParameterRepository.Parameter(MotorAndFeedbackField.RfcFbckMode).SetValue(1);
-                    _viewService.CreateChildView<IConnectViewHost>(CommonViews.MotorAndEncoder, _args);
+                    MotorAndEncoderView = _viewService.CreateChildView<IConnectViewHost>(CommonViews.MotorAndEncoder, _args);
+                    RaisePropertyChanged(nameof(MotorAndEncoderView));
+                    MotorAndEncoderView?.OnViewActivated();
                 }
             }
         }
 
         public IParameterContentViewModel TitleContentViewModel => GetParameterContentViewModel(() => _contentService.TitleContent);
-        public IConnectViewHost MotorAndEncoderView { get; }
+        public IConnectViewHost MotorAndEncoderView { get; private set; }
 
         #region Mapper
 
