@@ -378,7 +378,7 @@ namespace FenveZa.GuidedSetup.SolarPump
                 {
                     arguments.Add(
                             "power_firmware_path",
-                            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), @"FenveZa\Solar Pump Solution\Commander C\PowerLarge_V01100158.img")
+                            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), @"FenveZa\Solar Pump Solution\Commander C\PowerLarge_V01110158.img")
                         );
                 }
                 else if (!ifPowerCv2Detected && ifNewer)
@@ -392,7 +392,7 @@ namespace FenveZa.GuidedSetup.SolarPump
                 {
                     arguments.Add(
                             "power_firmware_path",
-                            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), @"FenveZa\Solar Pump Solution\Commander C\PowerLarge_V01110158.img")
+                            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), @"FenveZa\Solar Pump Solution\Commander C\PowerLarge_V01100158.img")
                         );
                 }
             } 

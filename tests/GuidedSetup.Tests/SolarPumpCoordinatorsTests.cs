@@ -191,6 +191,36 @@ public class SolarPumpCoordinatorsTests
         Assert.Equal((0L, 0m), (autoAndManual.IsControlWordWatchdogRequired, drive.Value("PumpControlWordWatchdogTimeout")));
     }
 
+    // The firmware download (the setup's first step) on a Commander C200 (1.8) online whose power stage is large
+    // (11.66 = 0): a power stage of the new generation (11.35 at 1.11.00 or later) is sent the newer large power image
+    // (01.11.01.58), an older one the older image (01.10.01.58), as the normal power images go.
+    [Theory]
+    [InlineData(1110000, "PowerLarge_V01110158.img")]
+    [InlineData(1100106, "PowerLarge_V01100158.img")]
+    public void CommanderC200_WithALargePowerStage_IsSentTheLargePowerImageOfItsGeneration(int powerFirmware, string image)
+    {
+        var drive = new HvacSolarPumpDrive();
+        var underlying = new Moq.Mock<FenveZa.Devices.IDevice> { DefaultValue = Moq.DefaultValue.Mock };
+        underlying.Setup(d => d.FirmwareVersion).Returns(1110304);
+        underlying.Setup(d => d.Parameter(11, 35)).Returns(new FenveZa.Parameters.Parameter(11, 35, new FenveZa.Parameters.Values.PValue(powerFirmware)));
+        underlying.Setup(d => d.Parameter(11, 66)).Returns(new FenveZa.Parameters.Parameter(11, 66, new FenveZa.Parameters.Values.PValue(0m)));
+        drive.Device.Setup(d => d.Classifier).Returns(new FenveZa.Devices.Implementation.Classifier(FenveZa.Devices.DeviceType.Drive, 1, 8));
+        drive.Device.Setup(d => d.IsOnline).Returns(true);
+        drive.Device.Setup(d => d.UnderlyingDevice).Returns(underlying.Object);
+        IDictionary<string, object> sent = null;
+        var transfer = new Moq.Mock<System.Windows.Input.ICommand>();
+        transfer.Setup(c => c.Execute(Moq.It.IsAny<object>())).Callback<object>(a => sent = (IDictionary<string, object>)a);
+        var commands = new Moq.Mock<FenveZa.Connect.Extensions.IConnectCommandManager> { DefaultValue = Moq.DefaultValue.Mock };
+        commands.Setup(c => c.GetCommandByName("FirmwareTransferCommand")).Returns(transfer.Object);
+        drive.View.Setup(v => v.CommandManager).Returns(commands.Object);
+        var setup = drive.Kernel(new SolarPumpModules()).Get<SolarPumpViewModel>();
+        setup.Initialize(commands.Object);
+
+        ((CommandFlowItem)setup.StartFlowItems.First()).Command.Execute(null);
+
+        Assert.EndsWith(image, (string)sent["power_firmware_path"]);
+    }
+
     /// <summary>
     /// What the setup's view (167's SolarPump, a WPF control) does with its setup: it builds it and applies the
     /// solution's custom menu as it opens on the drive; once the tabs are shown it runs the setup's initializers (the
