@@ -45,7 +45,7 @@ namespace FenveZa.GuidedSetup.SolarPump.PageViewModels
 
             var question = _contentService.ControlWordWatchdogRequiredQuestion;
             // The mapper may return null when no question content exists. Every use below is
-            // guarded, except the coordinator handler that writes SelectedValue back.
+            // guarded, the coordinator handler that writes SelectedValue back included.
             ControlWordWatchdogRequiredQuestionViewModel = _mapper.Map<IMultipleChoiceQuestionViewModel>(question);
             if (ControlWordWatchdogRequiredQuestionViewModel != null)
             {
