@@ -150,6 +150,7 @@ namespace FenveZa.GuidedSetup.SolarPump.PageViewModels
                 if (Equals(e.PropertyName, nameof(IParameter.Value)) && _monitoredParameterRepository.Parameter(MotorAndFeedbackField.RfcFbckMode).GetValue().AsInt != 1)
                 {
                     _monitoredParameterRepository.Parameter(MotorAndFeedbackField.RfcFbckMode).SetValue(1);
+                    MotorAndEncoderView?.OnViewDeactivated();
                     MotorAndEncoderView = _viewService.CreateChildView<IConnectViewHost>(CommonViews.MotorAndEncoder, _args);
                     RaisePropertyChanged(nameof(MotorAndEncoderView));
                     MotorAndEncoderView?.OnViewActivated();
