@@ -194,8 +194,8 @@ namespace FenveZa.Setup.Controls.Devices.EtherCAT
 
                 _filterText = value;
                 // Re-runs the view's filter predicate so the new text applies at once, before
-                // listeners are told of the change.
-                ViewSource.View.Refresh();
+                // listeners are told of the change; with no view source there is nothing to filter.
+                ViewSource?.View.Refresh();
                 OnPropertyChanged();
             }
         }
