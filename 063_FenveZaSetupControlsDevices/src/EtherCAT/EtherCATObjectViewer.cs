@@ -582,10 +582,11 @@ namespace FenveZa.Setup.Controls.Devices.EtherCAT
 
         private void RefreshAndRestartLoop()
         {
-            // The deferred call can fire after the option was cleared; it then does nothing.
+            // The deferred call can fire after the option was cleared, or after a rebuild left no
+            // view source; it then does nothing.
             if (EtherCATOption == null) return;
 
-            ViewSource.View.Refresh();
+            ViewSource?.View.Refresh();
         }
 
         /// <summary>
