@@ -440,6 +440,7 @@ namespace FenveZa.Setup.Controls.Devices.EtherCAT
                         OnPropertyChanged(nameof(ControlWordObject));
                         OnPropertyChanged(nameof(StatusWordObject));
                         OnPropertyChanged(nameof(ErrorHistory1Object));
+                        OnPropertyChanged(nameof(ErrorRegisterObject));
                         OnPropertyChanged(nameof(DisplayModesObject));
 
                         // The deferred refresh must exist before the loop can deliver updates that
