@@ -22,7 +22,7 @@ namespace FenveZa.Setup.Controls.Devices.DestinationConflicts.ViewModels
     /// whose target is shared with another parameter.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class DestinationConflictsViewModel : PropertyChangedBase
+    public class DestinationConflictsViewModel : PropertyChangedBase, IDisposable
     {
         private readonly ParameterValueToAlphanumericParameterIdentifierConverter
             _parameterValueToAlphanumericParameterIdentifierConverter =
@@ -59,6 +59,15 @@ namespace FenveZa.Setup.Controls.Devices.DestinationConflicts.ViewModels
             _device.DestinationPropertyChanged += RebuildDestinationConfiltsList;
 
             RebuildDestinationConfiltsList(null, null);
+        }
+
+        /// <summary>
+        /// Stops following the device's destinations and stops monitoring the listed parameters.
+        /// </summary>
+        public void Dispose()
+        {
+            _device.DestinationPropertyChanged -= RebuildDestinationConfiltsList;
+            ClearViewList();
         }
 
         /// <summary>

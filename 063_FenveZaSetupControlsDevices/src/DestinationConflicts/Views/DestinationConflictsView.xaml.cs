@@ -21,6 +21,7 @@ namespace FenveZa.Setup.Controls.Devices.DestinationConflicts.Views
                 if (DataContext is DestinationConflictsViewModel oldViewModel)
                 {
                     IsVisibleChanged -= oldViewModel.OnVisibleChanged;
+                    oldViewModel.Dispose();
                 }
                 // Cleared first, so if no new device is attached, the grid keeps no rows from the
                 // old one.
