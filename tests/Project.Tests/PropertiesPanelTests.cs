@@ -39,6 +39,19 @@ namespace Project.Tests
             Assert.Equal("No parameter selected", panel.Caption);
         }
 
+        // A read-only parameter selected after a writeable one is announced as read-only once the panel knows it.
+        [Fact]
+        public void ParameterPanelAnnouncesWhetherTheNewSelectionIsWriteable()
+        {
+            var panel = Panel<ParameterPropertiesPanelViewModel>();
+            panel.IsApplicableForObject(new Parameter(1, 6, new PValue(100), "Speed"));
+            var announced = new System.Collections.Generic.List<bool>();
+            panel.PropertyChanged += (s, e) => { if (e.PropertyName == "" || e.PropertyName == nameof(panel.Writeable)) announced.Add(panel.Writeable); };
+
+            panel.IsApplicableForObject(new Parameter(1, 7, new PValue(0), "Status") { Writeable = false });
+            Assert.False(announced.Last());
+        }
+
         // The option module panel takes a drive's slot that holds a module, and shows that module.
         [Fact]
         public async Task OptionPanelShowsTheModuleInASelectedSlot()

@@ -33,6 +33,7 @@ namespace FenveZa.Virgo.Panels.PropertiesPanel.ViewModels
         private IHelpService _helpService;
 
         private IParameter _parameter;
+        private bool _writeable;
         private readonly ParameterValueToSlotMenuParameterStringConverter
             _parameterValueToSlotMenuParameterStringConverter = new ParameterValueToSlotMenuParameterStringConverter();
 
@@ -284,7 +285,18 @@ namespace FenveZa.Virgo.Panels.PropertiesPanel.ViewModels
         /// <summary>
         /// Gets/Sets whether this parameter is writeable in its current selection context.
         /// </summary>
-        public bool Writeable { get; set; }
+        public bool Writeable
+        {
+            get
+            {
+                return _writeable;
+            }
+            set
+            {
+                _writeable = value;
+                RaisePropertyChanged(() => Writeable);
+            }
+        }
 
         /// <summary>
         /// Gets a value indicating whether the build is a debug build.
