@@ -129,6 +129,7 @@ namespace RENLEZA.Aoi.PageViewModels.PlcCm
             }
 
             this.LockingSpeedBandParameters = this.GetParameterContentViewModel(() => lockSpeedBandModel);
+            this.RaisePropertyChanged(nameof(this.LockingSpeedBandParameters));
 
             // An empty speed band is an error rather than a hidden section, and the error is
             // cleared again once it has parameters.
