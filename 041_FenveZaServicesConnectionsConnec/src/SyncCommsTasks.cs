@@ -175,6 +175,17 @@ namespace FenveZa.Services.Connections.ConnectionManager
                         Log.Trace("FileExists requested sent to CommsServer");
                         break;
 
+                    case FileIsWriteOnlyCheckMessageRequest fileIsWriteOnlyRequest:
+                        retStatus = _user.FileIsWriteOnly(address, fileIsWriteOnlyRequest);
+                        if (retStatus != T_STATUS.OK)
+                        {
+                            CleanUpUserTask();
+                            Log.Error($"Failed to issue FileIsWriteOnly = {retStatus}");
+                            return Task.FromResult<(T_RESPONSE_STATUS, ECMPUserResponse)>((T_RESPONSE_STATUS.ERR_PROCESS_NOT_STARTED, null));
+                        }
+                        Log.Trace("FileIsWriteOnly requested sent to CommsServer");
+                        break;
+
                     // Request types not listed are rejected as structure errors; every exit from
                     // this switch either cleans up or leaves the handler to do so.
                     default:

@@ -138,6 +138,17 @@ namespace Connections.Tests
             Assert.Equal(new byte[] { 1, 2, 3 }, written);
         }
 
+        // 041's eCMP file operations asked about a file the drive opens for reading: it is not write-only.
+        [Fact]
+        public void IsFileWriteOnly_AReadableFile_IsNot()
+        {
+            var files = (ICommsFileOperations)System.Activator.CreateInstance(typeof(ConnectionManager).Assembly.GetType(
+                "FenveZa.Services.Connections.ConnectionManager.eCMP.ECMPFileOperations", true), new ConnectionSettings(_drive.Address));
+            _drive.Drive.SetFile("/par/readable", new byte[] { 1, 2, 3 });
+
+            Assert.False(files.IsFileWriteOnly("/par/readable"));
+        }
+
         [Fact]
         public void NullRequest_IsRefusedWithoutComms()
         {

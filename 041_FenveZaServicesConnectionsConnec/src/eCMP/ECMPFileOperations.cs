@@ -220,15 +220,12 @@ namespace FenveZa.Services.Connections.ConnectionManager.eCMP
         /// <returns>  <c>True</c> if the file is in a write-only mode, otherwise <c>False</c>. </returns>
         public bool IsFileWriteOnly(string file)
         {
-            if (_active) return false;
-            // No filename is passed, so this check never raises the timeouts.
-            EstablishAsyncConnection(null, false, null);
-
             var fileWriteOnlyCheckRequest = new FileIsWriteOnlyCheckMessageRequest(file);
 
-            // The result reflects only whether the request was accepted (RUN_OK), not the
-            // write-only answer itself.
-            return _aSyncUser.FileIsWriteOnly(_address, fileWriteOnlyCheckRequest) == T_STATUS.RUN_OK;
+            // Like FileExists, the check waits for the target's answer on its own synchronous
+            // protocol object; a failed request counts as not write-only.
+            var response = SyncCommsTasks.Instance.GetRequestResponse(ConnectionHelpers.CreateProtocolObject(_settings), _address, fileWriteOnlyCheckRequest);
+            return response.Item1 == T_RESPONSE_STATUS.OK && response.Item2 is FileIsWriteOnlyCheckMessageResponse writeOnlyResponse && writeOnlyResponse.FileIsWriteOnly;
         }
 
         /// <summary>
