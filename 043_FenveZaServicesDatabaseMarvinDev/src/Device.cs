@@ -79,14 +79,14 @@ namespace FenveZa.Services.Database.MarvinDeviceData
 			_dbDevice.Owner = this;
 			this.AddDeviceChangedHandlers();
 			this.IsInitialised = true;
-			// An option shares its parent's ConnectionSettings instance. Its address is then
-			// replaced with one built from the parent address and the slot number. The settings
-			// object is not copied, so this assignment also changes the parent's Address.
+			// An option takes a copy of its parent's ConnectionSettings. The copy's address is then
+			// replaced with one built from the parent address and the slot number, so the parent's
+			// own Address is left as it is.
 			if (parent != null && device.Classifier.DeviceType == DeviceType.Option)
 			{
 				if (parent is IConnectionSettingsProvider connection)
 				{
-					this.Settings = connection.Settings;
+					this.Settings = new ConnectionSettings(connection.Settings);
 					this.Settings.Address = new CommsAddress(this.Settings.Address, slotNumber);
 				}
 			}

@@ -126,6 +126,19 @@ namespace DeviceSupport.Tests
             return (drive, drive.SetOption(1, provider.GetClassifier(9, 2)));
         }
 
+        // An option drive made over a parent project drive takes the slot's address on its own settings.
+        [Fact]
+        public async Task OptionDevice_MadeUnderAParent_LeavesTheParentsAddressAlone()
+        {
+            var (parent, _) = await ProjectDriveWithTestOption();
+            var option = DeviceSupportProvider.DeviceProvider.GetDevice(DeviceSupportProvider.DeviceProvider.GetClassifier(9, 2));
+
+            var optionDrive = System.Activator.CreateInstance(parent.GetType(), option, parent, 1);
+
+            Assert.Equal(0, ((FenveZa.Connection.IConnectionSettingsProvider)parent).Settings.Address.Slot);
+            Assert.Equal(1, ((FenveZa.Connection.IConnectionSettingsProvider)optionDrive).Settings.Address.Slot);
+        }
+
         private static void Configured(IDrive drive) =>
             ((IDevicePluginSupport)drive.GetType().GetProperty("UnderlyingDevice", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(drive))
                 .RaiseConfigurationStateChanged(ConfigurationState.Configured);
