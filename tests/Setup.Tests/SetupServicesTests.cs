@@ -61,6 +61,15 @@ namespace Setup.Tests
             Assert.Same(manager, instances.GetInstance<INotificationManager>("Device"));
         }
 
+        [Fact]
+        public void GetInstance_FindsATransient_ThroughABaseInterface_ByTheDefaultName()
+        {
+            var instances = new InstanceManager();
+            instances.RegisterTransient<IInstanceManager, InstanceManager>();
+
+            Assert.IsType<InstanceManager>(instances.GetInstance<IDisposable>());
+        }
+
         private sealed class TraceManager : ITelemetryTraceManager
         {
             public List<string> Calls { get; } = new List<string>();

@@ -9,7 +9,7 @@ namespace FenveZa.Setup.Services.Instances
         private readonly bool _singleton;
 
         internal Type ObjectType { get; }
-        internal string InstanceName { get; }
+        internal string InstanceName { get; } = "";
 
         internal InstanceCacheObject(Type type, bool singleton, InstanceCache cache)
         {
