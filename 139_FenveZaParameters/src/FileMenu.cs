@@ -125,9 +125,8 @@ namespace FenveZa.Parameters
 
         public int LastParameterNumber
         {
-            // Throws InvalidOperationException for a menu with no parameters, since Max has no
-            // element to return.
-            get { return _pars.Max(p => p.Number); }
+            // A menu with no parameters gives 0.
+            get { return _pars.Count == 0 ? 0 : _pars.Max(p => p.Number); }
         }
 
         public int Number

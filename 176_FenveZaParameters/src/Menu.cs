@@ -274,9 +274,9 @@ namespace FenveZa.Parameters
         {
             get
             {
-                // Enumerable.Max throws InvalidOperationException on an empty menu. The result is
-                // the highest number present, not the count, so gaps are allowed.
-                return _pars.Max(p => p.Number);
+                // A menu with no parameters gives 0. The result is the highest number present, not
+                // the count, so gaps are allowed.
+                return _pars.Count == 0 ? 0 : _pars.Max(p => p.Number);
             }
         }
 

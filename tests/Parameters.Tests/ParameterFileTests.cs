@@ -53,6 +53,13 @@ namespace Parameters.Tests
 
         // A file of the differences from default keeps the changed values and leaves out those at their default.
         [Fact]
+        public void LastParameterNumber_OfAMenuWithNoParameters_IsZero()
+        {
+            Assert.Equal(0, new Menu(20).LastParameterNumber);
+            Assert.Equal(0, new FileMenu(20).LastParameterNumber);
+        }
+
+        [Fact]
         public void SerializeDevice_DifferencesFromDefaultOnly_KeepsTheChangedParameters()
         {
             var file = new ParameterFile();
