@@ -376,12 +376,32 @@ namespace FenveZa.Services.Discovery
 
             #endregion
 
+            #region Excluded Protocols
+
+            XElement excProtocolNode = connectionNode.Element(ExcludedProtocolElementName);
+            if (excProtocolNode != null)
+            {
+                foreach (XElement excProtocol in excProtocolNode.Elements("Protocol"))
+                {
+                    if (excProtocol.Value == "Ethernet")
+                    {
+                        settings.ScanEthernet = false;
+                    }
+                    if (excProtocol.Value == "Rtu")
+                    {
+                        settings.ScanRTU = false;
+                    }
+                }
+            }
+
+            #endregion
+
             return settings;
         }
 
         /// <summary>
-        /// The ExcludedProtocol element is written but never read by LoadFromXml. When loaded,
-        /// ScanRTU and ScanEthernet stay at their default of true.
+        /// Each protocol that is not scanned is listed under ExcludedProtocol, which LoadFromXml
+        /// reads back into ScanRTU and ScanEthernet.
         /// </summary>
         public static XElement SaveToXml(DiscoverySettings connectionSettings)
         {
