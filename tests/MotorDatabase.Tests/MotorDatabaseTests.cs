@@ -93,6 +93,16 @@ public class MotorDatabaseTests
         }
     }
 
+    // A custom elevator motor and a custom NA elevator motor that tie on their shared fields are ordered one way round.
+    [Fact]
+    public void CustomElevatorMotors_OfTheTwoKinds_CompareOppositeWaysRound()
+    {
+        var plain = (IElevatorCustomMotor)new DatabaseEntryBuilder(DatabaseEntryType.ElevatorMotors, true) { Manufacturer = "User", Model = "Lift" }.Build();
+        var na = (IElevatorNACustomMotor)new DatabaseEntryBuilder(DatabaseEntryType.ElevatorMotorsNA, true) { Manufacturer = "User", Model = "Lift" }.Build();
+
+        Assert.Equal(-Math.Sign(na.CompareTo(plain)), Math.Sign(plain.CompareTo(na)));
+    }
+
     [Theory]
     [InlineData("SM 6P 3000", 261, 2232)] // per phase: Ld 10 mH, R 2 ohm
     [InlineData("SM 8P 2000", 157, 895)] // phase to phase: Ld 12 mH, R 1.6 ohm halved

@@ -20,8 +20,9 @@ public class CustomElevatorMotor : ElevatorMotor, IElevatorCustomMotor
     /// <inheritdoc />
     public override int CompareTo(IMotor? other)
     {
-        // When the base ordering ties, a non-custom motor, or a custom motor of another kind,
-        // sorts after this one.
+        // When the base ordering ties, a non-custom motor sorts after this one. The only other
+        // custom kind that ties here is a custom NA elevator motor, whose own comparison puts it
+        // ahead of this one, so it sorts ahead and the ordering is symmetric.
         var result = base.CompareTo(other);
         if (result != 0)
             return result;
@@ -30,7 +31,7 @@ public class CustomElevatorMotor : ElevatorMotor, IElevatorCustomMotor
             return -1;
 
         return other is not IElevatorCustomMotor
-                   ? -1
+                   ? 1
                    : result;
     }
 }
