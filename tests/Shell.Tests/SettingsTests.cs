@@ -75,5 +75,18 @@ namespace Shell.Tests
             provider.SaveNonDefaults(loaded);
             Assert.Equal("de", Assert.Single(provider.Load().Values).Value);
         }
+
+        // A stored setting whose type is outside mscorlib (UriKind lives in System.dll) is skipped; the rest still load.
+        [Fact]
+        public void SettingOfATypeNotFoundIsSkippedAndTheRestLoad()
+        {
+            string file = Path.Combine(UserFolder.Path, "Other.xml");
+            Guid guid = Guid.NewGuid();
+            UserFolder.Clear();
+            var provider = new XMLSettingsProvider(file, guid);
+            provider.Save(new SettingsCollection { new SettingValue("Kind", UriKind.Absolute), new SettingValue("Banner", 1) });
+
+            Assert.Equal(1, Assert.Single(provider.Load().Values).Value);
+        }
     }
 }

@@ -183,8 +183,8 @@ namespace FenveZa.ActivityShell.Application.Settings
       {
         SettingValue sv = new SettingValue();
         sv.Key = internalSetting.Key;
-        // Only InvalidCastException drops a single entry and lets the rest load; other conversion
-        // errors propagate out of Load.
+        // InvalidCastException, or ArgumentNullException when the stored type is not found, drops
+        // a single entry and lets the rest load; other conversion errors propagate out of Load.
         try
         {
           // The name comes from Type.ToString on save; Type.GetType resolves such names only for
@@ -209,6 +209,10 @@ namespace FenveZa.ActivityShell.Application.Settings
         catch (InvalidCastException)
         {
           // NB: No Messages
+        }
+        catch (ArgumentNullException)
+        {
+          // The type lives in an assembly Type.GetType does not search, e.g. an application enum.
         }
       }
       return result;
