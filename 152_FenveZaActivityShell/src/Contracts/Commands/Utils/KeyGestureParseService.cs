@@ -7,7 +7,8 @@ namespace FenveZa.ActivityShell.Contracts.Commands.Utils
     {
         /// <summary>
         /// Parses space-separated parts such as "ModifierKeys.Control Key.S". Returns null for null
-        /// or empty input, when no key is recognised, or for a modifier without a key.
+        /// or empty input, when no key is recognised, for a modifier without a key, or when WPF does
+        /// not accept the key and modifier as a gesture (e.g. a letter key alone).
         /// </summary>
         public static InputGesture ConvertFromString(string inputGestureString)
         {
@@ -34,14 +35,21 @@ namespace FenveZa.ActivityShell.Contracts.Commands.Utils
                 }
             }
 
-            if(key != Key.None && modifier != ModifierKeys.None)
+            try
             {
-                return new KeyGesture(key, modifier);
-            }
+                if(key != Key.None && modifier != ModifierKeys.None)
+                {
+                    return new KeyGesture(key, modifier);
+                }
 
-            if (key != Key.None && modifier == ModifierKeys.None)
+                if (key != Key.None && modifier == ModifierKeys.None)
+                {
+                    return new KeyGesture(key);
+                }
+            }
+            catch (System.NotSupportedException)
             {
-                return new KeyGesture(key);
+                // WPF refuses a letter or digit key without Control, Alt or Windows as a gesture.
             }
 
             return null;
