@@ -164,8 +164,9 @@ namespace FenveZa.ActivityShell.Application.Settings
             {
                 SettingValue sv = new SettingValue();
                 sv.Key = ins_setting.Key;
-                // Only InvalidCastException is caught, and it drops that one setting from the
-                // result. Other conversion exceptions propagate to the caller of Load.
+                // InvalidCastException, or ArgumentNullException when the stored type is not found,
+                // drops that one setting from the result. Other conversion exceptions propagate to
+                // the caller of Load.
                 try
                 {
                     // The name was written with Type.ToString(), such as "System.Int32". Without
@@ -189,6 +190,10 @@ namespace FenveZa.ActivityShell.Application.Settings
                 catch (InvalidCastException)
                 {
 
+                }
+                catch (ArgumentNullException)
+                {
+                    // The type lives in an assembly Type.GetType does not search, e.g. an application enum.
                 }
             }
 
