@@ -396,8 +396,8 @@ namespace FenveZa.Web
                 var links = ParseJsonLinkString(jsonString);
 
                 // The cache file and the event are only updated when the remote reply parses and
-                // differs by count or by LinkId order from what was already shown, so an unchanged
-                // reply raises no second event.
+                // differs from what was already shown (count, LinkId order or any link's content),
+                // so an unchanged reply raises no second event.
                 if (links != null && AreLinksDifferent(links, cachedLinks))
                 {
                     // The raw JSON text is stored rather than re-serialized, so the cache file
@@ -544,11 +544,15 @@ namespace FenveZa.Web
                 return true;
             }
 
-            // Links are compared position by position using only LinkId, so a reordered list
-            // counts as different while edited text, URLs or images under the same ids do not.
+            // Links are compared position by position, by LinkId and by every field the service
+            // sends, so a reordered list and an edited link under the same id both count as different.
             for (var i = 0; i < links1.Count; i++)
             {
-                if (!links1[i].Equals(links2[i]))
+                WebLink a = links1[i], b = links2[i];
+                if (!a.Equals(b) || a.DisplayText != b.DisplayText || a.Tooltip != b.Tooltip || a.Url != b.Url
+                    || a.Emphasise != b.Emphasise || a.Published != b.Published || a.NumDaysNew != b.NumDaysNew
+                    || a.Status != b.Status || a.Category != b.Category || a.RawImageData != b.RawImageData
+                    || a.OnlineOnly != b.OnlineOnly)
                 {
                     return true;
                 }

@@ -103,6 +103,39 @@ public class ToolTests
         Assert.Equal("Manual", Fetch().Links[0].DisplayText);
     }
 
+    // The service renamed a cached link under the same id: the reply is raised and replaces the cache.
+    [Fact]
+    public void WebLinks_EditedOnServerUnderTheSameId_ReplaceTheCachedOnes()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        var url = "http://127.0.0.1:" + ((IPEndPoint)l.LocalEndpoint).Port + "/links/";
+        l.Stop();
+        var server = new HttpListener();
+        server.Prefixes.Add(url);
+        server.Start();
+        server.BeginGetContext(ar =>
+        {
+            var ctx = server.EndGetContext(ar);
+            var body = Encoding.UTF8.GetBytes("[{\"LinkId\":\"0f8fad5b-d9cb-469f-a165-70867728950e\",\"DisplayText\":\"Handbook\"}]");
+            ctx.Response.OutputStream.Write(body, 0, body.Length);
+            ctx.Response.Close();
+        }, null);
+        var cache = Temp();
+        File.WriteAllText(Path.Combine(cache, "weblinks-Main.json"), "[{\"LinkId\":\"0f8fad5b-d9cb-469f-a165-70867728950e\",\"DisplayText\":\"Manual\"}]");
+        WebLinksManager.Initialise(url, cache, Temp());
+
+        var texts = new System.Collections.Concurrent.BlockingCollection<string>();
+        var wlm = new WebLinksManager();
+        wlm.LinksUpdated += (s, e) => texts.Add(e.Links[0].DisplayText);
+        Assert.True(wlm.RequestLinks("Main"));
+        bool gotCached = texts.TryTake(out _, 10000), gotFresh = texts.TryTake(out var fresh, 10000);
+        server.Close();
+        Assert.True(gotCached && gotFresh);
+        Assert.Equal("Handbook", fresh);
+        Assert.Contains("Handbook", File.ReadAllText(Path.Combine(cache, "weblinks-Main.json")));
+    }
+
     static WebLinksUpdatedEventArgs Fetch()
     {
         WebLinksUpdatedEventArgs got = null;
