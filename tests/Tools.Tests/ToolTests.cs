@@ -77,22 +77,8 @@ public class ToolTests
     [Fact]
     public void WebLinks_ComeFromServer_ThenFromCacheWhenServerIsDown()
     {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        var url = "http://127.0.0.1:" + ((IPEndPoint)l.LocalEndpoint).Port + "/links/";
-        l.Stop();
-        var server = new HttpListener();
-        server.Prefixes.Add(url);
-        server.Start();
         string query = null;
-        server.BeginGetContext(ar =>
-        {
-            var ctx = server.EndGetContext(ar);
-            query = ctx.Request.Url.Query;
-            var body = Encoding.UTF8.GetBytes("[{\"LinkId\":\"0f8fad5b-d9cb-469f-a165-70867728950e\",\"DisplayText\":\"Manual\"}]");
-            ctx.Response.OutputStream.Write(body, 0, body.Length);
-            ctx.Response.Close();
-        }, null);
+        var server = Serve("Manual", out var url, request => query = request.Url.Query);
         var cache = Temp();
         WebLinksManager.Initialise(url, cache, Temp());
 
@@ -107,22 +93,9 @@ public class ToolTests
     [Fact]
     public void WebLinks_EditedOnServerUnderTheSameId_ReplaceTheCachedOnes()
     {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        var url = "http://127.0.0.1:" + ((IPEndPoint)l.LocalEndpoint).Port + "/links/";
-        l.Stop();
-        var server = new HttpListener();
-        server.Prefixes.Add(url);
-        server.Start();
-        server.BeginGetContext(ar =>
-        {
-            var ctx = server.EndGetContext(ar);
-            var body = Encoding.UTF8.GetBytes("[{\"LinkId\":\"0f8fad5b-d9cb-469f-a165-70867728950e\",\"DisplayText\":\"Handbook\"}]");
-            ctx.Response.OutputStream.Write(body, 0, body.Length);
-            ctx.Response.Close();
-        }, null);
+        var server = Serve("Handbook", out var url);
         var cache = Temp();
-        File.WriteAllText(Path.Combine(cache, "weblinks-Main.json"), "[{\"LinkId\":\"0f8fad5b-d9cb-469f-a165-70867728950e\",\"DisplayText\":\"Manual\"}]");
+        File.WriteAllText(Path.Combine(cache, "weblinks-Main.json"), Links("Manual"));
         WebLinksManager.Initialise(url, cache, Temp());
 
         var texts = new System.Collections.Concurrent.BlockingCollection<string>();
@@ -135,6 +108,29 @@ public class ToolTests
         Assert.Equal("Handbook", fresh);
         Assert.Contains("Handbook", File.ReadAllText(Path.Combine(cache, "weblinks-Main.json")));
     }
+
+    // A links service on a free local port that answers one request with one link of the given text.
+    static HttpListener Serve(string displayText, out string url, Action<HttpListenerRequest> seen = null)
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        url = "http://127.0.0.1:" + ((IPEndPoint)l.LocalEndpoint).Port + "/links/";
+        l.Stop();
+        var server = new HttpListener();
+        server.Prefixes.Add(url);
+        server.Start();
+        server.BeginGetContext(ar =>
+        {
+            var ctx = server.EndGetContext(ar);
+            seen?.Invoke(ctx.Request);
+            var body = Encoding.UTF8.GetBytes(Links(displayText));
+            ctx.Response.OutputStream.Write(body, 0, body.Length);
+            ctx.Response.Close();
+        }, null);
+        return server;
+    }
+
+    static string Links(string displayText) => "[{\"LinkId\":\"0f8fad5b-d9cb-469f-a165-70867728950e\",\"DisplayText\":\"" + displayText + "\"}]";
 
     static WebLinksUpdatedEventArgs Fetch()
     {
